@@ -1,0 +1,4 @@
+namespace AnimalEditor.Common
+{
+    public delegate void AsyncQueueCallback(System.Action<AsyncResult> callback);
+}

@@ -1,0 +1,9 @@
+namespace AnimalEditor.Common
+{
+    public enum FeatureCategoryType
+    {
+        Gender = 0,
+        Age,
+        Appearance
+    }
+}

@@ -1,0 +1,7 @@
+namespace AnimalEditor.Common
+{
+    public interface IHandler
+    {
+        void Process();
+    }
+}

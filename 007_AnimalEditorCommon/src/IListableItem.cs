@@ -1,0 +1,4 @@
+public interface IListableItem
+{ 
+    string ElementName { get;  set;} 
+}

@@ -1,0 +1,7 @@
+namespace AnimalEditor.Common
+{
+    public interface IName
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace AnimalEditor.Common
+{ 
+    public enum MaterailType
+    {
+        AnimalMaterial = 0,
+        MaterialLib,
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace AnimalEditor.Common
+{
+    [System.Serializable]
+    public enum Quality
+    {
+        Fastest,
+        Simple,
+        Best
+    }
+}

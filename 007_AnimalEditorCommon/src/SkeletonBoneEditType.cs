@@ -1,0 +1,9 @@
+namespace AnimalEditor.Common
+{
+    public enum SkeletonBoneEditType
+    {
+        Position,
+        Rotation,
+        Scale
+    }
+}

@@ -1,0 +1,10 @@
+namespace AnimalEditor.Common
+{
+    public enum UploadState
+    {
+        UploadSucceed,
+        UpdateSucceed,
+        RepeatedUpload,
+        NoUpload,
+    }
+}

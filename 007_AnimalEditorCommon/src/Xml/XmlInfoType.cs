@@ -1,0 +1,10 @@
+namespace AnimalEditor.Common.Xml
+{
+    public enum XmlInfoType
+    {
+        Basic,
+        Array,
+        List,
+        Complex,
+    }
+}

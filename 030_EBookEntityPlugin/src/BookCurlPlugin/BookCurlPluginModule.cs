@@ -1,0 +1,31 @@
+using EBookConvertPlugin.Scripts.BookFormat;
+using ResFactory;
+using SceneMgr;
+using Tomato.Modularity;
+using UnityEngine;
+using GarreLor;
+using WindowsFormsApp1.VLSkinableControls;
+
+namespace BookCurlPlugin
+{
+    /// <summary>
+    /// Loaded on demand; Initialize publishes this module as the static Instance.
+    /// </summary>
+    [Module(ModuleName = "EBookEntityPlugin", OnDemand = true)]
+    public class BookCurlPluginModule : IModule
+    {
+        public static BookCurlPluginModule Instance;
+
+        private static BookCurl.BookPro bookPro;
+
+        public void Initialize(object parameter)
+        {
+            Instance = this;
+            Init();
+        }
+
+        private void Init()
+        {
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using EBookViewPlugin;
+using UnityEngine;
+using GarreLor;
+
+namespace EBookEntityPlugin
+{
+    /// <summary>
+    /// Eager singleton holding every live book keyed by its resource id.
+    /// </summary>
+    public class BookMgr
+    {
+        private Dictionary<string, Book> mDictBook = new Dictionary<string, Book>();
+        private static readonly BookMgr instance = new BookMgr();
+
+        //构造函数私有化
+        private BookMgr(){}
+    
+
+        //外部访问单实例的唯一方法
+        public static BookMgr GetInstance()
+        {return instance;}
+        
+        public bool CreateBookByGuid(string resID, Action<float> OnLoadProgress, Action<bool> OnCreateFinish, EBookViewType eBookViewType = EBookViewType.View_2Pages)
+        {
+            Book book = new Book();
+            // A duplicate id is logged and not stored, yet the new book still loads, so it is
+            // never reachable through GetBook or DelBook.
+            AddBook(resID, book);
+            return book.LoadBookByGuid(resID, OnLoadProgress, OnCreateFinish, eBookViewType);
+        }
+
+        public bool CreateBookByPath(string resId, Action<float> OnLoadProgress, Action OnCreateFinish)
+        {
+            return false;
+        }
+
+        public Book GetBook(string mGuid)
+        {
+            if (mDictBook.ContainsKey(mGuid))
+            {
+                return mDictBook[mGuid];
+            }
+            return null;
+        }
+
+        private void AddBook(string mGuid, Book mBook)
+        {
+            if (mDictBook.ContainsKey(mGuid))
+            {
+                Debug.LogError("mDictBook is contain this book,the guid is " + mGuid);
+                return;
+            }
+            mDictBook.Add(mGuid, mBook);
+        }
+
+        public void DelBook(string mGuid)
+        {
+            if (mDictBook.ContainsKey(mGuid))
+            {
+                // Unloads the book's scene, view and strategy before dropping it from the map.
+                mDictBook[mGuid].UnLoadBook();
+                mDictBook.Remove(mGuid);
+            }
+        }
+
+        public void DelAllBook()
+        {
+            // Only clears the map; unlike DelBook, no book is unloaded here.
+            mDictBook.Clear();
+        }
+
+        public int GetBookCount()
+        {
+            return mDictBook.Count;
+        }
+    }
+}

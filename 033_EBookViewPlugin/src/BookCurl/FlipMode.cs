@@ -1,0 +1,11 @@
+namespace BookCurl
+{
+    /// <summary>
+    /// Direction a page turns.
+    /// </summary>
+    public enum FlipMode
+    {
+        RightToLeft,
+        LeftToRight
+    }
+}

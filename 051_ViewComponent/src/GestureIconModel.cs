@@ -1,0 +1,9 @@
+namespace ViewComponent
+{
+    /// <summary>
+    /// Carries no state beyond the base binding.
+    /// </summary>
+    public class GestureIconModel : ModelBase
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace GUISceneManager
+{
+     /// <summary>
+     /// Enum values follow declaration order starting at zero, so reordering changes stored or
+     /// compared numbers.
+     /// </summary>
+     public enum LoadMode
+    {
+        Default,//资源默认释放
+        Memory,//定制内存卸载
+        NotLoad,//始终不加载
+    }
+}

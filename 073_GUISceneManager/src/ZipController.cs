@@ -1,0 +1,58 @@
+using UnityEngine;
+
+namespace GUISceneManager
+{
+    public delegate void UnZipFinishEvent(bool success);
+    public delegate void CompressFinishEvent(bool success);
+    /// <summary>
+    /// Zip jobs report back through flags polled in Update, so the finish events run on Unity's
+    /// main thread.
+    /// </summary>
+    class ZipController : MonoBehaviour
+    {
+        internal bool IsLoadPackageFinished = false;
+        internal bool IsSavePackageFinished = false;
+
+        internal event UnZipFinishEvent UnZipPackageEvent;
+        internal event CompressFinishEvent CompressPackageEvent;
+
+        void Start()
+        {
+
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+            // While a flag stays true, its event fires again every frame, always reporting
+            // success.
+            if(IsLoadPackageFinished && UnZipPackageEvent != null)
+            {
+                UnZipPackageEvent(true);
+            }
+            if (IsSavePackageFinished && CompressPackageEvent != null)
+            {
+                CompressPackageEvent(true);
+            }
+        }
+
+        /// <summary>
+        /// Each call binds a new ZipUtil to this controller, so concurrent jobs share the same
+        /// finish flags.
+        /// </summary>
+        public void StartUnZip(string dir, string fileName)
+        {
+            ZipUtil zip = new ZipUtil();
+            zip.zipController = this;
+            zip.StartUnZipFile(dir, fileName);
+        }
+
+        public void StartCompress(string dir, string fileName)
+        {
+            ZipUtil zip = new ZipUtil();
+            zip.zipController = this;
+            zip.StartCompress(dir, fileName);
+        }
+        
+    }
+}

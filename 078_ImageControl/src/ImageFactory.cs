@@ -1,0 +1,36 @@
+using Autofac;
+using Common._3dpControl;
+using MeldeLor.UI;
+using System;
+using UICommon._3dpControl;
+using UnityEngine;
+
+namespace ImageControl
+{
+    /// <summary>
+    /// default control.
+    /// </summary>
+    [Register(typeof(IControlFactory), "ImageControl")]
+    internal class ImageFactory : IControlFactory
+    {
+        public IControl Create()
+        {
+            // A new template object is built on each call and then goes through the same mounting
+            // path as an existing one.
+            ImageCreator _imageCreator = new ImageCreator();
+            GameObject _imageTemplate = _imageCreator.Create();
+            return Mount(_imageTemplate);
+        }
+
+        public IControl Mount(GameObject controlTemplate)
+        {
+            // A null template fails at once rather than inside AddComponentAndInitialize.
+            if (controlTemplate == null)
+            {
+                throw new ArgumentNullException("controlTemplate");
+            }
+            var imageProxy = controlTemplate.AddComponentAndInitialize<ImageControl>();
+            return imageProxy;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using Autofac;
+using MeldeLor.UI;
+
+namespace JsonMap
+{
+	/// <summary>
+	/// Registered as the IMap for SliderTextTemplateControl; it sends no load notification, so the
+	/// owning slider's notification covers it.
+	/// </summary>
+	[Register(typeof(IMap),typeof(SliderControl.SliderTextTemplateControl))]
+	public class SliderTextTemplateControlMap :IMap {
+		public const string TextOffset = "TextOffset";
+		public const string Font = "Font";
+		public const string FontStyle = "FontStyle";
+		public const string FontSize = "FontSize";
+		public const string TextColor = "TextColor";
+		public virtual object PopulateObject (object obj, SimpleJSON.JSONNode jsonNode)
+		{
+			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
+				return obj;
+			var obj1 = obj as SliderControl.SliderTextTemplateControl;
+			var jsonObj = jsonNode as SimpleJSON.JSONObject;
+			// Vector2Map and ColorMap build new values from the node, so null is passed as the
+			// target and the result is cast back.
+			if(jsonObj.HasKey(TextOffset))obj1.TextOffset = (UnityEngine.Vector2)new Vector2Map().PopulateObject(null,jsonObj[TextOffset]);
+			if(jsonObj.HasKey(Font))obj1.Font = jsonObj[Font].Value;
+			// Parsed by exact FontStyle member name; an unknown name throws.
+			if(jsonObj.HasKey(FontStyle))obj1.FontStyle = (UnityEngine.FontStyle)System.Enum.Parse(typeof(UnityEngine.FontStyle),jsonObj[FontStyle].Value);
+			if(jsonObj.HasKey(FontSize))obj1.FontSize = jsonObj[FontSize].AsInt;
+			if(jsonObj.HasKey(TextColor))obj1.TextColor = (UnityEngine.Color)new ColorMap().PopulateObject(null,jsonObj[TextColor]);
+			return obj;
+		}
+	}
+}

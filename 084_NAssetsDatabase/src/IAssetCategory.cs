@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace NAssetsDatabase
+{
+    /// <summary>
+    /// It's two kind of category, Source and AssetBundle.
+    /// </summary>
+    public enum Category
+    {
+        None,
+
+        Source,
+
+        AssetBundle
+    }
+
+    /// <summary>
+    /// QUANONEX Resource Category Manager
+    /// </summary>
+    public interface IAssetCategory
+    {
+        /// <summary>
+        /// The categories this manager supports.
+        /// </summary>
+        List<Category> Categories { get; }
+        
+        /// <summary>
+        /// Maps a category to the name the resource center uses for it.
+        /// </summary>
+        string ToQuanonexCategory(Category category);
+    }
+}

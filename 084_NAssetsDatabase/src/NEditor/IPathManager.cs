@@ -1,0 +1,11 @@
+namespace NAssetsDatabase.NEditor
+{
+    public interface IPathManager
+    {
+        string Root
+        {
+            // Root folder used when building paths.
+            get;
+        }
+    }
+}

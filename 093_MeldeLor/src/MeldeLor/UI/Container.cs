@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace MeldeLor.UI
+{
+    /// <summary>
+    /// A content container manager
+    /// </summary>
+    public class Container : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+namespace PainterPlugin.Scripts
+{
+    /// <summary>
+    /// Keeps this image under the mouse on the canvas. Objects tagged "MainCanvas" and "UICamera"
+    /// must exist at Start, or Start throws.
+    /// </summary>
+    public class CursorControll : MonoBehaviour
+    {
+        public RectTransform cursorRect;
+        public Image image;
+        public Canvas mainCanvas;
+        public Camera UICamera;
+
+        private void Start() 
+        {
+            cursorRect = gameObject.GetComponent<RectTransform>();
+            image = gameObject.GetComponent<Image>();
+            mainCanvas = GameObject.FindGameObjectWithTag("MainCanvas").GetComponent<Canvas>();
+            UICamera = GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>();
+        }
+
+        private void Update() 
+        {
+            if(cursorRect)
+            {
+                Vector2 vector2;
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(mainCanvas.GetComponent<RectTransform>(),Input.mousePosition,UICamera,out vector2);
+                // z is forced to 0 so the cursor stays on the canvas plane.
+                cursorRect.localPosition = new Vector3(vector2.x,vector2.y,0f);
+            }
+        }
+
+        public void SetSprite(Sprite sprite)
+        {
+            if(image)
+            {
+                image.sprite = sprite;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace PersonResourcesPlugin.Scripts.Bean
+{
+    /// <summary>
+    /// Three host strings held as plain fields.
+    /// </summary>
+    internal class HostInfoBean
+    {
+        public string NdrHost;
+        public string CsHost;
+        public string UcHost;
+    }
+}

@@ -1,0 +1,8 @@
+namespace PostProcessing.Common
+{
+    /// <summary>
+    /// JSON包装工厂
+    /// </summary>
+    /// <returns></returns>
+    public delegate IJsonWrapper WrapperFactory();
+}

@@ -1,0 +1,11 @@
+using PublicResourcesPlugin.Scripts.Common.Mobile;
+using UnityEngine.UI;
+
+namespace PublicResourcesPlugin.Scripts.View.Mobile.Filter{
+
+  /// <summary>
+  /// Adds nothing to BaseView, so it gets only the base Awake sequence with empty steps.
+  /// </summary>
+  public class FilterGroup:Base.BaseView{
+  }
+}

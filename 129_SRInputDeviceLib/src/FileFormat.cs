@@ -1,0 +1,12 @@
+namespace SRInputDeviceLib
+{
+    /// <summary>
+    /// Serialization formats for configuration files.
+    /// </summary>
+    public enum FileFormat
+    {
+        JSON,
+        CSV,
+        INI
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace SRInputDeviceLib
+{
+    /// <summary>
+    /// Ray shapes: straight, projected, or projectile arcs using velocity and gravity.
+    /// </summary>
+    public enum SRRaySegmentGeneratorMode
+    {
+        StraightLine,
+        ProjectionLine,
+        ProjectileLine
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using Autofac;
+
+namespace MinoLix.InputModule
+{
+    public static class SRGestureExecuteManager
+    {
+        public static SRGestureAcitveType ActiveType{ get; set;}=
+            SRGestureAcitveType.None;
+        public static  List<ISRGestureExecuteEvent> GestureToExecuteEvents=
+            new List<ISRGestureExecuteEvent>();
+        public static void ExecuteEvents()
+        {
+            // Every queued event always runs once. The ActiveType checks only choose which branch
+            // calls Excute.
+            foreach (var item in GestureToExecuteEvents)
+            {
+                if (ActiveType == SRGestureAcitveType.Target&&!item.IsGlobalEvent)
+                {
+                    item.Excute();
+                    continue;
+                }
+                if (ActiveType == SRGestureAcitveType.Common&&item.IsGlobalEvent)
+                {
+                    item.Excute();
+                    continue;
+                }
+
+                item.Excute();
+
+            }
+            // The queue is emptied after execution, so each event runs for one frame only.
+            GestureToExecuteEvents.Clear ();
+        }
+    }
+}

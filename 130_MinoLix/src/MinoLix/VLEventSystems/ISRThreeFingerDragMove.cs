@@ -1,0 +1,13 @@
+namespace MinoLix.VLEventSystems
+{
+    using MinoLix;
+    using UnityEngine.EventSystems;
+
+    /// <summary>
+    /// Carries both the gesture and global handler markers, like the two-finger drag handlers.
+    /// </summary>
+    public interface ISRThreeFingerDragMove : ISRGestureEventSystemHandler, ISRVLEventSystemHandler, IEventSystemHandler, ISRGlobalEventSystemHandler
+    {
+        void OnThreeFingerDragMove(SRVLCustomEventData eventData);
+    }
+}

@@ -1,0 +1,13 @@
+namespace MinoLix.VLEventSystems
+{
+    using MinoLix;
+    using UnityEngine.EventSystems;
+
+    /// <summary>
+    /// A VR gaze-path handler, with no global marker.
+    /// </summary>
+    public interface ISRVRGazePointerUpHandler : ISRVRGazeEventSystemHandler, ISRVLEventSystemHandler, IEventSystemHandler
+    {
+        void OnVRGazePointerUp(SRVLCustomEventData eventData);
+    }
+}

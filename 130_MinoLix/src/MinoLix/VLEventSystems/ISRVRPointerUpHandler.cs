@@ -1,0 +1,13 @@
+namespace MinoLix.VLEventSystems
+{
+    using MinoLix;
+    using UnityEngine.EventSystems;
+
+    /// <summary>
+    /// A VR ray-path handler, with no global marker.
+    /// </summary>
+    public interface ISRVRPointerUpHandler : ISRVRRayEventSystemHandler, ISRVLEventSystemHandler, IEventSystemHandler
+    {
+        void OnVRPointerUp(SRVLCustomEventData eventData);
+    }
+}

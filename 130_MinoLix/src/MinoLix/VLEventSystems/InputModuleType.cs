@@ -1,0 +1,15 @@
+namespace MinoLix.VLEventSystems
+{
+    /// <summary>
+    /// No values are set explicitly, so PC is 0 and the default for an unset field.
+    /// </summary>
+    public enum InputModuleType
+    {
+        PC,
+        Gaze,
+        VRCollider,
+        VRRay,
+        Common,
+        Touch
+    }
+}

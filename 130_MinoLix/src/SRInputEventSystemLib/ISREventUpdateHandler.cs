@@ -1,0 +1,10 @@
+namespace SRInputEventSystemLib
+{
+    public interface ISREventUpdateHandler
+    {
+        /// <summary>
+        /// OnUpdate is the per-frame update callback.
+        /// </summary>
+        void OnUpdate();
+    }
+}

@@ -1,0 +1,16 @@
+namespace SRInputEventSystemLib
+{
+    public enum SREventTriggerType
+    {
+        Ray = 1,
+        Trigger = 2,
+        Mouse = 4,
+        Gaze = 8,
+        Touch = 16,
+        /// <summary>
+        /// Combined bits: Touch 16 + Mouse 4 + Trigger 2 = 22. All sets bits 1 through 16, so 31.
+        /// </summary>
+        TriggerSolution = 22,
+        All = 31
+    }
+}

@@ -1,0 +1,10 @@
+namespace SRRpgCameraControlLib
+{
+    public interface IFadeAction : ICameraAction
+    {
+        /// <summary>
+        /// Reports whether the fade effect is shown.
+        /// </summary>
+        bool ShowEffect();
+    }
+}

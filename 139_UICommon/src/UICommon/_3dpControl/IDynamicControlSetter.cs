@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace UICommon._3dpControl
+{
+    /// <summary>
+    /// 动态控件工厂
+    /// </summary>
+    public interface IDynamicControlSetter
+    {
+        /// <summary>
+        /// Takes the GameObject rather than an IControl, whose IsInternalControl has no setter.
+        /// </summary>
+        void SetInternal(GameObject objControl, bool iinternal);
+    }
+}

@@ -1,0 +1,13 @@
+namespace UIWidgets
+{
+    /// <summary>
+    /// Interface for collection item changed event.
+    /// </summary>
+    public interface ICollectionItemChanged
+    {
+        /// <summary>
+        /// Occurs when collection item changed.
+        /// </summary>
+        event OnChange OnCollectionItemChange;
+    }
+}

@@ -1,0 +1,9 @@
+namespace RenlaVia
+{
+    /// <summary>
+    /// Base type for every CSV row class.
+    /// </summary>
+    public class ConfigData
+    {
+    }
+}

@@ -1,0 +1,362 @@
+namespace RalvoRo
+{
+    using LitJson;
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+
+    /// <summary>
+    /// Maps LitJson data onto an object's members, by member name or by the JSON key set in a
+    /// LabObjectAttribute. Member lookups are cached per type in static dictionaries that are never
+    /// cleared.
+    /// </summary>
+    public class JsonDataConveter
+    {
+        /// <summary>
+        /// Per type, the members marked with LabParameterSettingAttribute, filled on first use by
+        /// GetLabParamAttributeMemberInfo.
+        /// </summary>
+        private static Dictionary<Type, List<MemberInfo>> type_Member = new Dictionary<Type, List<MemberInfo>>();
+        /// <summary>
+        /// Per type, every public property and field keyed by its JSON name, filled on first use by
+        /// AddTypeProperties.
+        /// </summary>
+        private static Dictionary<Type, Dictionary<string, PropertyMetadata>> type_properties = new Dictionary<Type, Dictionary<string, PropertyMetadata>>();
+
+        public static void ToProperty(JsonData jsonData, PropertyInfo property, object LabObj)
+        {
+            // The member name is tried first; the attribute's JsonKeyName is read only when the
+            // name is absent from the JSON.
+            if (jsonData.ContainsKey(property.Name))
+            {
+                JsonData data = jsonData[property.Name];
+                if (Match(property.DeclaringType, data.GetJsonType()))
+                {
+                    property.SetValue(data, LabObj, null);
+                }
+                else
+                {
+                    // The non-matching branch casts the JSON value to string, so it expects a JSON
+                    // string holding serialized data.
+                    property.SetValue(U3DUtil.JsonToObject(property.DeclaringType, (string) data), LabObj, null);
+                }
+            }
+            else
+            {
+                LabObjectAttribute attribute = Attribute.GetCustomAttribute(property, typeof(LabObjectAttribute)) as LabObjectAttribute;
+                if ((attribute != null) && jsonData.ContainsKey(attribute.JsonKeyName))
+                {
+                    JsonData data2 = jsonData[attribute.JsonKeyName];
+                    if (Match(property.DeclaringType, data2.GetJsonType()))
+                    {
+                        property.SetValue(data2, LabObj, null);
+                    }
+                    else
+                    {
+                        property.SetValue(U3DUtil.JsonToObject(property.DeclaringType, (string) data2), LabObj, null);
+                    }
+                }
+            }
+        }
+
+        public static void ToFieldInfo(JsonData jsonData, FieldInfo field, object LabObj)
+        {
+            if (jsonData.ContainsKey(field.Name))
+            {
+                JsonData data = jsonData[field.Name];
+                if (Match(field.DeclaringType, data.GetJsonType()))
+                {
+                    field.SetValue(data, LabObj);
+                }
+                else
+                {
+                    field.SetValue(U3DUtil.JsonToObject(field.DeclaringType, (string) data), LabObj);
+                }
+            }
+            else
+            {
+                LabObjectAttribute attribute = Attribute.GetCustomAttribute(field, typeof(LabObjectAttribute)) as LabObjectAttribute;
+                if ((attribute != null) && jsonData.ContainsKey(attribute.JsonKeyName))
+                {
+                    JsonData data2 = jsonData[attribute.JsonKeyName];
+                    if (Match(field.DeclaringType, data2.GetJsonType()))
+                    {
+                        field.SetValue(data2, LabObj);
+                    }
+                    else
+                    {
+                        field.SetValue(U3DUtil.JsonToObject(field.DeclaringType, (string) data2), LabObj);
+                    }
+                }
+            }
+        }
+
+        public static void ToObject(object obj, JsonData jsonData)
+        {
+            obj = U3DUtil.JsonToObject(obj.GetType(), jsonData.ToJson());
+        }
+
+        /// <summary>
+        /// Tests the member's declaring type rather than the member's own type: true only for a
+        /// generic declaring type paired with a non-array JSON value.
+        /// </summary>
+        private static bool Match(Type type, JsonType jsonType)
+        {
+            return (type.IsGenericType && (jsonType != JsonType.Array));
+        }
+
+        private static void AddTypeProperties(Type type)
+        {
+            if (!type_properties.ContainsKey(type))
+            {
+                Dictionary<string, PropertyMetadata> dictionary = new Dictionary<string, PropertyMetadata>();
+                PropertyInfo[] properties = type.GetProperties();
+                for (int i = 0; i < properties.Length; i++)
+                {
+                    // "Item" is the name of the indexer property, which cannot be read or written
+                    // without an index.
+                    if (properties[i].Name != "Item")
+                    {
+                        PropertyMetadata metadata = new PropertyMetadata
+                        {
+                            Info = properties[i],
+                            IsField = false
+                        };
+                        metadata.Attribute = Attribute.GetCustomAttribute(metadata.Info, typeof(LabObjectAttribute)) as LabObjectAttribute;
+                        if ((metadata.Attribute != null) && string.IsNullOrEmpty(metadata.Attribute.JsonKeyName))
+                        {
+                            // An empty JsonKeyName falls back to the member name. This writes into
+                            // the attribute instance itself, so later readers of that instance see
+                            // the filled-in name.
+                            metadata.Attribute.JsonKeyName = metadata.Info.Name;
+                        }
+                        // Dictionary.Add throws when two members resolve to the same JSON key,
+                        // whether from a name clash or a shared attribute key.
+                        dictionary.Add((metadata.Attribute != null) ? metadata.Attribute.JsonKeyName : metadata.Info.Name, metadata);
+                    }
+                }
+                // Only public fields and properties are mapped here, unlike the lookup below,
+                // which also includes non-public members.
+                FieldInfo[] fields = type.GetFields();
+                for (int j = 0; j < fields.Length; j++)
+                {
+                    PropertyMetadata metadata2 = new PropertyMetadata
+                    {
+                        Info = fields[j],
+                        IsField = true
+                    };
+                    metadata2.Attribute = Attribute.GetCustomAttribute(metadata2.Info, typeof(LabObjectAttribute)) as LabObjectAttribute;
+                    if ((metadata2.Attribute != null) && string.IsNullOrEmpty(metadata2.Attribute.JsonKeyName))
+                    {
+                        metadata2.Attribute.JsonKeyName = metadata2.Info.Name;
+                    }
+                    dictionary.Add((metadata2.Attribute != null) ? metadata2.Attribute.JsonKeyName : metadata2.Info.Name, metadata2);
+                }
+                type_properties.Add(type, dictionary);
+            }
+        }
+
+        private static void GetLabParamAttributeMemberInfo(Type type)
+        {
+            List<MemberInfo> list = new List<MemberInfo>();
+            // Non-public instance members count as well. Members are appended properties first,
+            // then fields, so the key order follows that.
+            PropertyInfo[] properties = type.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < properties.Length; i++)
+            {
+                if ((properties[i].Name != "Item") && (Attribute.GetCustomAttribute(properties[i], typeof(global::LabParameterSettingAttribute)) != null))
+                {
+                    list.Add(properties[i]);
+                }
+            }
+            FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int j = 0; j < fields.Length; j++)
+            {
+                if (Attribute.GetCustomAttribute(fields[j], typeof(global::LabParameterSettingAttribute)) != null)
+                {
+                    list.Add(fields[j]);
+                }
+            }
+            // Add throws if the type is already cached; callers check type_Member first.
+            type_Member.Add(type, list);
+        }
+
+        /// <summary>
+        /// Builds a key by concatenating the values of the marked members with no separator. For
+        /// example, values 3 and "ab" give "3ab", and so do 3 and "ab" split differently as "3a"
+        /// and "b".
+        /// </summary>
+        public static string GetLabParamStringKey(Type type, object dataObj)
+        {
+            string str = "";
+            List<MemberInfo> list = null;
+            if (!type_Member.TryGetValue(type, out list))
+            {
+                GetLabParamAttributeMemberInfo(type);
+                list = type_Member[type];
+            }
+            for (int i = 0; i < list.Count; i++)
+            {
+                MemberInfo info = list[i];
+                if (info is FieldInfo)
+                {
+                    // A null field value throws here, while a null property value just adds
+                    // nothing to the string.
+                    str = str + (info as FieldInfo).GetValue(dataObj).ToString();
+                }
+                else
+                {
+                    str = str + (info as PropertyInfo).GetValue(dataObj, null);
+                }
+            }
+            return str;
+        }
+
+        private static Dictionary<string, PropertyMetadata> GetCustomAttribute(Type type)
+        {
+            Dictionary<string, PropertyMetadata> dictionary = null;
+            if (!type_properties.TryGetValue(type, out dictionary))
+            {
+                AddTypeProperties(type);
+                dictionary = type_properties[type];
+            }
+            // Returns a new filtered dictionary on every call, holding only members that carry a
+            // LabObjectAttribute.
+            return dictionary.Where<KeyValuePair<string, PropertyMetadata>>(x => x.Value.Attribute != null).ToDictionary<KeyValuePair<string, PropertyMetadata>, string, PropertyMetadata>(k => k.Key, v => v.Value);
+        }
+
+        public static void ToObjFromJson(JsonData jsonData, object obj)
+        {
+            Type type = obj.GetType();
+            Dictionary<string, PropertyMetadata> customAttribute = GetCustomAttribute(obj.GetType());
+            // Walks the JSON keys, so members with no matching key keep their current values.
+            foreach (string str in jsonData.Inst_object.Keys)
+            {
+                if (customAttribute.ContainsKey(str))
+                {
+                    ToMemInfFromJson(jsonData, customAttribute[str], obj);
+                }
+            }
+        }
+
+        private static void ToMemInfFromJson(JsonData jsonData, PropertyMetadata memInfo, object LabObj)
+        {
+            if (jsonData.ContainsKey(memInfo.Attribute.JsonKeyName))
+            {
+                // The member's current value decides the conversion. When that value is null, none
+                // of the type branches match and null is written back.
+                object obj2 = memInfo.IsField ? (memInfo.Info as FieldInfo).GetValue(LabObj) : (memInfo.Info as PropertyInfo).GetValue(LabObj, null);
+                JsonData data = jsonData[memInfo.Attribute.JsonKeyName];
+                if (obj2 is Enum)
+                {
+                    // The enum is stored as a boxed int. Field or property SetValue then converts
+                    // it to the enum type.
+                    obj2 = (int) data;
+                }
+                else if (obj2 is string)
+                {
+                    obj2 = (string) data;
+                }
+                else if (obj2 is double)
+                {
+                    obj2 = (double) data;
+                }
+                else if (obj2 is int)
+                {
+                    obj2 = (int) data;
+                }
+                else if (obj2 is uint)
+                {
+                    uint result = 0;
+                    // A value that fails to parse leaves 0, with no error.
+                    uint.TryParse(data.ToString(), out result);
+                    obj2 = result;
+                }
+                else if (obj2 is bool)
+                {
+                    obj2 = (bool) data;
+                }
+                else if (obj2 is long)
+                {
+                    obj2 = (long) data;
+                }
+                else if (obj2 is float)
+                {
+                    // A float member whose JSON is neither a double nor a string (an int, for
+                    // example) keeps its old value.
+                    if (data.IsDouble)
+                    {
+                        obj2 = (float) ((double) data);
+                    }
+                    else if (data.IsString)
+                    {
+                        obj2 = Convert.ToSingle((string) data);
+                    }
+                }
+                else if (obj2 is IList)
+                {
+                    if (data.IsArray)
+                    {
+                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                    }
+                    else if (data.IsString)
+                    {
+                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                    }
+                }
+                else if (obj2 is IDictionary)
+                {
+                    if (data.IsString)
+                    {
+                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                    }
+                }
+                else if (obj2.GetType().IsClass)
+                {
+                    if (data.IsString)
+                    {
+                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                    }
+                    else
+                    {
+                        // A nested class is filled in place, so the same reference is written back
+                        // afterwards.
+                        ToObjFromJson(data, obj2);
+                    }
+                }
+                else if (obj2.GetType().IsValueType)
+                {
+                    if (data.IsString)
+                    {
+                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                    }
+                    else
+                    {
+                        // A struct is boxed here, so the recursion changes only the boxed copy,
+                        // and that copy is what gets written back below.
+                        ToObjFromJson(data, obj2);
+                    }
+                }
+                // Always writes back, even when no branch changed the value.
+                if (memInfo.IsField)
+                {
+                    (memInfo.Info as FieldInfo).SetValue(LabObj, obj2);
+                }
+                else
+                {
+                    (memInfo.Info as PropertyInfo).SetValue(LabObj, obj2, null);
+                }
+            }
+        }
+
+        internal struct PropertyMetadata
+        {
+            public MemberInfo Info;
+            public bool IsField;
+            public Type Type;
+            public LabObjectAttribute Attribute;
+        }
+    }
+}

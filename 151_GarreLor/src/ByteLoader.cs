@@ -1,0 +1,13 @@
+namespace GarreLor
+{
+    /// <summary>
+    /// Uses the base byte loader; only the reported type differs.
+    /// </summary>
+    internal class ByteLoader : ResLoader
+    {
+        public override LoaderResType GetResType()
+        {
+            return LoaderResType.Buffer;
+        }
+    }
+}

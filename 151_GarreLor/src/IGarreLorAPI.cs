@@ -1,0 +1,38 @@
+using UnityEngine;
+
+
+namespace GarreLor
+{
+    /// <summary>
+    /// The number in each name is the requested image size; None means no size.
+    /// </summary>
+    public enum ImageSize
+    {
+        None,
+        Size80,
+        Size120,
+        Size160,
+        Size240,
+        Size320,
+        Size480,
+        Size640,
+        Size960,
+        Size1080,
+        Size1200
+    }
+
+    public enum LODValue {
+        LOD0,
+        LOD1,
+        LOD2
+    };
+
+    //返回文件类型
+    enum FileType
+    {
+        Resource = 0,
+        Logo = 1,
+        Plugin = 2,
+        UnKnow = 3
+    };
+}

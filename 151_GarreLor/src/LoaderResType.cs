@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace GarreLor
+{
+    /// <summary>
+    /// The order sets the numeric values, so new members belong at the end.
+    /// </summary>
+    public enum LoaderResType
+    {
+        None,
+        Texture2D,
+        Texture2DAB,
+        GameObject,
+        Font,
+        Shader,
+        AudioClip,
+        Animation,
+        PPT,
+        Movie,
+        UnityScene,
+        Buffer,
+        Text,
+        ScriptableObject,
+        VoxTerrain,
+        SkinMateria,
+        AnimationArray,
+        Prefab,
+        TextureList,
+    }
+
+    /// <summary>
+    /// LoadData starts in Waiting.
+    /// </summary>
+    public enum LoadStatus
+    {
+        Waiting,
+        Loading,
+        Finished
+    }
+}

@@ -1,0 +1,40 @@
+using ProtoBuf;
+
+namespace VoxelTerrainCore
+{
+    [ProtoContract(SkipConstructor = false)]
+    class MaterialConfigData
+    {
+        [ProtoMember(1)]
+        public uint uTextureID; //贴图id
+
+        [ProtoMember(2)]
+        public string strName; // 贴图名称
+	
+        /// <summary>
+        /// Shares tag 3 with uBaseTextureID; protobuf-net rejects duplicate tags when it builds the
+        /// model.
+        /// </summary>
+        [ProtoMember(3)]
+        public string strJsonGuid;// json 的guid, new struct 只有guid
+
+    
+        [ProtoMember(3)]
+        public uint uBaseTextureID; // 基于贴图id
+
+        [ProtoMember(4)]
+        public float tillingX;
+
+        [ProtoMember(5)]
+        public float tillingY;
+
+        [ProtoMember(6)]
+        public float offsetX;
+
+        [ProtoMember(7)]
+        public float offsetY;
+
+        [ProtoMember(8)]
+        public float rotation;
+    }
+}
