@@ -80,10 +80,10 @@ namespace RalvoRo.ChemistryContainer
             }
         } LinkData linkdata = null;
         /// <summary>
-        /// By default a new channel passes gas, solid, liquid and particle; SetPhysicalTypes may
+        /// By default a new channel passes gas, solid, liquid and solution; SetPhysicalTypes may
         /// replace this list, even with null.
         /// </summary>
-        private List<PhysicalType> transferablePhysicalTypes = new List<PhysicalType>() { PhysicalType.GAS,PhysicalType.SOLIDON,PhysicalType.LIQUID,PhysicalType.PARTICLE };
+        private List<PhysicalType> transferablePhysicalTypes = new List<PhysicalType>() { PhysicalType.Gas,PhysicalType.Solid,PhysicalType.Liquid,PhysicalType.Solution };
 
         public Channel(ReactionOwner owner)
         {

@@ -111,8 +111,8 @@ namespace RalvoRo.ChemistryContainer
     {
         public static ArtifactUnitType GetUnitType(PhysicalType phyType)
         {
-            // Every type other than Gas, including Solid, maps to the Liquid unit type.
-            return phyType == PhysicalType.Gas ? ArtifactUnitType.Gas : ArtifactUnitType.Liquid;
+            // The engine has only g and ml; gas and every other type, solid included, move in ml.
+            return phyType == PhysicalType.Gas ? ArtifactUnitType.ml : ArtifactUnitType.ml;
         }
 
     }

@@ -60,9 +60,9 @@ namespace RalvoRo.ChemistryContainer
                 foreach (var info in artifact.MatterInfos)
                 {
                     string key = info.matName;
-                    // Colloid matter is keyed as liquid so lookups by name plus liquid find it in
+                    // Solution matter is keyed as liquid so lookups by name plus liquid find it in
                     // the same place as plain liquids.
-                    if(PhysicalType.ColloidSolution == artifact.PhyType)
+                    if(PhysicalType.Solution == artifact.PhyType)
                     {
                         key += ArtifactProperty.Liquid;
                     }

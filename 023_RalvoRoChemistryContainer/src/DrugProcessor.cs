@@ -64,7 +64,7 @@ namespace RalvoRo.ChemistryContainer
                 GasVolume += artifact.Volume;
                 GasMass += artifact.Mass;
             }
-            else if (PhysicalType.Liquid == artifact.PhyType || PhysicalType.ColloidSolution == artifact.PhyType)
+            else if (PhysicalType.Liquid == artifact.PhyType || PhysicalType.Solution == artifact.PhyType)
             {
                 //容器液柱药剂列表更新
                 liquidDrugList.Add(new OwnerDrug(artifact));

@@ -25,22 +25,22 @@ namespace RalvoRo.ChemistryContainer
         /// <param name="phyType">药品物理状态</param>
         public void AddDrug(Channel channel, int drugId, double amount, PhysicalType phyType)
         {
-            // Stays null when the physical type is NONE, so nothing is added and no channel check
+            // Stays null when the physical type is Invalid, so nothing is added and no channel check
             // runs.
             string artID = null;
             switch (phyType)
             {
                 // Solids are measured in grams; every other physical type is measured in
                 // millilitres.
-                case PhysicalType.SOLID:
-                    artID = EngineSyncAddAmountDrug(drugId, amount, ArtifactUnitType.G);
+                case PhysicalType.Solid:
+                    artID = EngineSyncAddAmountDrug(drugId, amount, ArtifactUnitType.g);
                     break;
-                case PhysicalType.LIQUID:
-                case PhysicalType.GAS:
-                case PhysicalType.MIXTURE:
-                    artID = EngineSyncAddAmountDrug(drugId, amount, ArtifactUnitType.ML);
+                case PhysicalType.Liquid:
+                case PhysicalType.Gas:
+                case PhysicalType.Solution:
+                    artID = EngineSyncAddAmountDrug(drugId, amount, ArtifactUnitType.ml);
                     break;
-                case PhysicalType.NONE:
+                case PhysicalType.Invalid:
                     break;
             }
 
@@ -122,7 +122,7 @@ namespace RalvoRo.ChemistryContainer
         {
             string newDrugID;
             // The new drug ID given by the engine is not used; the amount is always in grams.
-            owner.EngineContainer?.SyncTakeDrug(artID, amount, ArtifactUnitType.G, out newDrugID);
+            owner.EngineContainer?.SyncTakeDrug(artID, amount, ArtifactUnitType.g, out newDrugID);
         }
         public void RemoveDrug(string artID)
         {
@@ -148,7 +148,7 @@ namespace RalvoRo.ChemistryContainer
 
             // The engine fills artID only on success, so an empty value after the call means the
             // take failed.
-            owner.EngineContainer?.SyncTakeDrug(phyType, ShapeType.NONE, amount, ArtifactUnitType.ML, ref artID);
+            owner.EngineContainer?.SyncTakeDrug(phyType, ShapeType.None, amount, ArtifactUnitType.ml, out artID);
             if (!string.IsNullOrEmpty(artID))
             {
                 Logger.TransLog("{0}->*{1}*", owner.Name, phyType.ToString());
@@ -186,7 +186,7 @@ namespace RalvoRo.ChemistryContainer
         {
             // Smog solids are measured in millilitres and powder in grams, matching the transfer
             // methods below.
-            EngineSyncTakeAmountSolidDrug(amount, ShapeType.SMOG, ArtifactUnitType.ML);
+            EngineSyncTakeAmountSolidDrug(amount, ShapeType.Smog, ArtifactUnitType.ml);
         }
         /// <summary>
         /// 【同步】取出反应板粉末药品
@@ -194,7 +194,7 @@ namespace RalvoRo.ChemistryContainer
         /// <param name="amount"></param>
         public void TakePowerDrug(double amount)
         {
-            EngineSyncTakeAmountSolidDrug(amount, ShapeType.POWDER, ArtifactUnitType.G);
+            EngineSyncTakeAmountSolidDrug(amount, ShapeType.Powder, ArtifactUnitType.g);
         }
         /// <summary>
         /// 【反应板其他数量固态】同步移除
@@ -204,9 +204,9 @@ namespace RalvoRo.ChemistryContainer
         {
             string artID = string.Empty;
 
-            // SOLID with a shape other than NONE picks the matching solid portion, unlike the
-            // fluid take, which uses ShapeType.NONE.
-            owner.EngineContainer?.SyncTakeDrug(PhysicalType.SOLID, shType, amount, unitType, ref artID);
+            // Solid with a shape other than None picks the matching solid portion, unlike the
+            // fluid take, which uses ShapeType.None.
+            owner.EngineContainer?.SyncTakeDrug(PhysicalType.Solid, shType, amount, unitType, out artID);
             if (!string.IsNullOrEmpty(artID))
             {
                 Logger.TransLog("{0}->*{1} Solid*", owner.Name, shType.ToString());
@@ -275,7 +275,7 @@ namespace RalvoRo.ChemistryContainer
         /// <param name="amount"></param>
         public void TransPowerSolid(ReactionOwner linkOwner, Channel toChannel, double amount)
         {
-            string toOwnerArtId = EngineSyncTransAmountSolid(linkOwner.OwnerID, amount, ShapeType.POWDER, ArtifactUnitType.G);
+            string toOwnerArtId = EngineSyncTransAmountSolid(linkOwner.OwnerID, amount, ShapeType.Powder, ArtifactUnitType.g);
             if (string.IsNullOrEmpty(toOwnerArtId))
                 return;
             Logger.TransLog("{0}->*Power Solid*->{1}", owner.Name, linkOwner.Name);
@@ -290,7 +290,7 @@ namespace RalvoRo.ChemistryContainer
         /// <param name="amount"></param>
         public void SyncTransSmogSolid(ReactionOwner linkOwner, Channel toChannel, double amount)
         {
-            string toOwnerArtId = EngineSyncTransAmountSolid(linkOwner.OwnerID, amount, ShapeType.SMOG, ArtifactUnitType.ML);
+            string toOwnerArtId = EngineSyncTransAmountSolid(linkOwner.OwnerID, amount, ShapeType.Smog, ArtifactUnitType.ml);
             if (string.IsNullOrEmpty(toOwnerArtId))
                 return;
             // This log uses the same label as powder transfers, although the unit here is
@@ -335,7 +335,7 @@ namespace RalvoRo.ChemistryContainer
         {
             string toOwnerArtId;
             // Unlike the methods above, this does not guard against a null EngineContainer.
-            if (owner.EngineContainer.SyncTransDrug(toOwnerID, phyType, ShapeType.NONE, amount, ArtifactUnitType.ML, out toOwnerArtId))
+            if (owner.EngineContainer.SyncTransDrug(toOwnerID, phyType, ShapeType.None, amount, ArtifactUnitType.ml, out toOwnerArtId))
                 return toOwnerArtId;
             Logger.ErrorLog("{0} Engine Sync Trans Drug Failed", owner.Name);
             return null;
@@ -366,7 +366,7 @@ namespace RalvoRo.ChemistryContainer
         private string EngineSyncTransAmountSolid(string toOwnerID, double amount, ShapeType shType, ArtifactUnitType unitType)
         {
             string toOwnerArtId;
-            if (owner.EngineContainer.SyncTransDrug(toOwnerID, PhysicalType.SOLID, shType, amount, unitType, out toOwnerArtId))
+            if (owner.EngineContainer.SyncTransDrug(toOwnerID, PhysicalType.Solid, shType, amount, unitType, out toOwnerArtId))
                 return toOwnerArtId;
             Logger.ErrorLog("{0} Engine Sync Trans Drug Failed", owner.Name);
             return null;

@@ -44,10 +44,10 @@ namespace RalvoRo.ChemistryContainer
             Volume = art.Volume;
             Mole = art.Mole;
             Density = art.Density;
-            // Particles are stored as solids, so later code never sees PARTICLE on an OwnerDrug.
-            if (PhysicalType.PARTICLE == art.PhyType)
+            // Solids (particles included) are stored as solids.
+            if (PhysicalType.Solid == art.PhyType)
             {
-                PhyType = PhysicalType.SOLIDON;
+                PhyType = PhysicalType.Solid;
             }
             else 
             {
@@ -61,9 +61,9 @@ namespace RalvoRo.ChemistryContainer
             Volume = art.Volume;
             Mole = art.Mole;
             Density = art.Density;
-            if (PhysicalType.PARTICLE == art.PhyType)
+            if (PhysicalType.Solid == art.PhyType)
             {
-                PhyType = PhysicalType.SOLIDON;
+                PhyType = PhysicalType.Solid;
             }
             else
             {

@@ -88,7 +88,7 @@ namespace RalvoRo.ChemistryContainer
             var index = -1;
             for (var i = 0; i < count; i++)
             {
-                if (PhysicalType.LIQUID == DrugList[i].PhyType)
+                if (PhysicalType.Liquid == DrugList[i].PhyType)
                 {
                     if (-1 != index)
                     {
@@ -227,7 +227,7 @@ namespace RalvoRo.ChemistryContainer
             {
                 foreach (var drug in addDrugs)
                 {
-                    if (PhysicalType.LIQUID == drug.PhyType)
+                    if (PhysicalType.Liquid == drug.PhyType)
                         liquidStartPos -= pipe.GetDrugLength(drug.Volume);
                     drugEndPos += pipe.GetDrugLength(drug.Volume);
                 }
@@ -244,7 +244,7 @@ namespace RalvoRo.ChemistryContainer
             {
                 foreach (var drug in addDrugs)
                 {
-                    if (PhysicalType.LIQUID == drug.PhyType)
+                    if (PhysicalType.Liquid == drug.PhyType)
                         liquidEndPos += pipe.GetDrugLength(drug.Volume);
                     drugEndPos += pipe.GetDrugLength(drug.Volume);
                 }

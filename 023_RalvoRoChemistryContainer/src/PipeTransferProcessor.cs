@@ -39,13 +39,13 @@ namespace RalvoRo.ChemistryContainer
                 if (0 >= totalVolume)
                     break;
                 var drug = owner.EngineContainer.GetArtifact(drugIDs[i]);
-                if (null != drug && drug.PhyType != PhysicalType.NONE && linkOwner.ChannelAllowTransDrug(linkChannel, drug.PhyType))
+                if (null != drug && drug.PhyType != PhysicalType.Invalid && linkOwner.ChannelAllowTransDrug(linkChannel, drug.PhyType))
                 {
                     amount = Math.Min(totalVolume, drug.Volume);
                     string toOwnerArtId;
                     var log = string.Format("{0}->*{1}*->{2}", owner.Name, drug.CnName, linkOwner.name);
                     var trans = string.Format("Amount:{0}ml, OwnerID:{1}, ToOwnerID:{2}", amount.ToString(), owner.ownerID, linkOwner.ownerID);
-                    bool ret = owner.EngineContainer.SyncTransDrug(linkOwner.OwnerID, drug.ComponentID, amount, ArtifactUnitType.ML, out toOwnerArtId);
+                    bool ret = owner.EngineContainer.SyncTransDrug(linkOwner.OwnerID, drug.ComponentID, amount, ArtifactUnitType.ml, out toOwnerArtId);
                     if (ret)
                     {
                         Logger.TransLog(log);
@@ -72,12 +72,12 @@ namespace RalvoRo.ChemistryContainer
                 if (0 >= totalVolume)
                     return;
                 var drug = owner.EngineContainer.GetArtifact(drugIDs[i]);
-                if (null != drug && drug.PhyType != PhysicalType.NONE)
+                if (null != drug && drug.PhyType != PhysicalType.Invalid)
                 {
                     amount = Math.Min(totalVolume, drug.Volume);
                     string toOwnerArtId;
                     var log = string.Format("{0}->*{1}*", owner.name, drug.CnName);
-                    bool ret = owner.EngineContainer.SyncTakeDrug(drug.ComponentID, amount, ArtifactUnitType.ML, out toOwnerArtId);
+                    bool ret = owner.EngineContainer.SyncTakeDrug(drug.ComponentID, amount, ArtifactUnitType.ml, out toOwnerArtId);
                     if (ret)
                     {
                         totalVolume -= amount;

@@ -352,7 +352,7 @@ namespace RalvoRo.ChemistryContainer
             ReactionOwner linkOwner = null;
             Channel toChannel = null;
             Channel channel = null;
-            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, out channel, out linkOwner, out toChannel))
+            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, ref channel, ref linkOwner, ref toChannel))
             {
                 return false;
             }
@@ -367,7 +367,7 @@ namespace RalvoRo.ChemistryContainer
             ReactionOwner linkOwner = null;
             Channel toChannel = null;
             Channel channel = null;
-            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, out channel, out linkOwner, out toChannel))
+            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, ref channel, ref linkOwner, ref toChannel))
             {
                 return;
             }
@@ -383,7 +383,7 @@ namespace RalvoRo.ChemistryContainer
             ReactionOwner linkOwner = null;
             Channel toChannel = null;
             Channel channel = null;
-            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, out channel, out linkOwner, out toChannel))
+            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, ref channel, ref linkOwner, ref toChannel))
             {
                 return;
             }
@@ -399,18 +399,18 @@ namespace RalvoRo.ChemistryContainer
             ReactionOwner linkOwner = null;
             Channel toChannel = null;
             Channel channel = null;
-            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, out channel, out linkOwner, out toChannel))
+            if (!CheckOwnerChannel(channelName, toOwnerID, toOwnerChannelName, ref channel, ref linkOwner, ref toChannel))
             {
                 return false;
             }
 
             PhysicalType physicalType = (PhysicalType)type;
 
-            // Solid amounts take the powder path. Liquid, gas and blend share the physical-type
+            // Solid amounts take the powder path. Liquid, gas and solution share the physical-type
             // transfer.
             switch (physicalType)
             {
-                case PhysicalType.Unknown:
+                case PhysicalType.Invalid:
                     return false;
 
                 case PhysicalType.Solid:
@@ -419,7 +419,7 @@ namespace RalvoRo.ChemistryContainer
 
                 case PhysicalType.Liquid:
                 case PhysicalType.Gas:
-                case PhysicalType.Blend:
+                case PhysicalType.Solution:
                     AddContainerOperate(() => { operateProcessor?.TransPhyTypeDrug(linkOwner, toChannel, amount, physicalType); });
                     break;
             }
@@ -745,7 +745,7 @@ namespace RalvoRo.ChemistryContainer
 
 
         /// <summary>
-        /// Blend is judged by liquid volume and solid by mass. Unknown and unlisted types return
+        /// Solution is judged by liquid volume and solid by mass. Invalid and unlisted types return
         /// false.
         /// </summary>
         public bool ContainsPhyType(int phyType)
@@ -758,7 +758,7 @@ namespace RalvoRo.ChemistryContainer
                     return drugProcessor == null ? false : drugProcessor.SolidMass > 0;
                 case PhysicalType.Gas:
                     return drugProcessor == null ? false : drugProcessor.GasVolume > 0;
-                case PhysicalType.Blend:
+                case PhysicalType.Solution:
                     return drugProcessor == null ? false : drugProcessor.LiquidVolume > 0;
                 default:
                     return false;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using RenlaVia.Collision;
 using RenlaVia.Utils;
 
 namespace RenlaVia

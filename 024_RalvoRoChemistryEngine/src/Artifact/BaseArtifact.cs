@@ -39,11 +39,11 @@ namespace RalvoRo.ChemistryEngine.Artifact
         /// <summary>
         /// 制品类型（气体，液体等）
         /// </summary>
-        public ArtifactType ArtType { get; set; } = ArtifactType.None;
+        public ArtifactType ArtType { get; set; } = ArtifactType.Undefined;
         /// <summary>
         /// 物理类型
         /// </summary>
-        public PhysicalType PhyType { get; set; } = PhysicalType.None;
+        public PhysicalType PhyType { get; set; } = PhysicalType.Invalid;
         /// <summary>
         /// 形态类型（颗粒还是片状）
         /// </summary>
@@ -1113,7 +1113,7 @@ namespace RalvoRo.ChemistryEngine.Artifact
             bool isBleachability = false;
             foreach (ChemicalMatter mat in Matters)
             {
-                if (mat.GetChemical().Bleachability != Data.BleachabilityType.None)
+                if (mat.GetChemical().Bleachability != Data.LevelValue.None)
                 {
                     isBleachability = true;
                     break;

@@ -70,10 +70,10 @@ namespace RalvoRo.ChemistryEngine.Common {
             foreach (var baseArtifact in artifacts) {
                 if (baseArtifact.FindMatter(inchi, phyType) == null) continue;
                 if (shape != ShapeType.None && baseArtifact.ShType != shape) continue;
-                // AnyElectricity matches any nonzero current or potential. Positive needs either
+                // Electrify matches any nonzero current or potential. Positive needs either
                 // value above zero. Every other demand value is treated as negative. A zero
                 // current with a potential of 2 still counts as positive.
-                if (electrify == ElectrifyDemand.AnyElectricity) {
+                if (electrify == ElectrifyDemand.Electrify) {
                     if (baseArtifact.ElectricCurrent != 0 || baseArtifact.ElectricPotential != 0) {
                         return baseArtifact;
                     }

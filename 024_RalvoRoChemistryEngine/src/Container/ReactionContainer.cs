@@ -528,7 +528,7 @@ namespace RalvoRo.ChemistryEngine.Container
                 return outputAtf;
             }
             //出了筛选反应室之后创建新的物料
-            BaseArtifact filterArtifact = new BaseArtifact(Guid.NewGuid().ToString(),
+            BaseArtifact filterArtifact = new BaseArtifact(System.Guid.NewGuid().ToString(),
                 filMatterList.Count > 1 ? ArtifactType.SolidMixture : ArtifactType.Solid);
             // The filtered-out part keeps the temperature of the material it came from.
             filterArtifact.Temperature = srcArtifact.Temperature;
@@ -1051,6 +1051,7 @@ namespace RalvoRo.ChemistryEngine.Container
             reactor.AddComponent<DissolveProcessor>();
             var reactProcessor = reactor.AddComponent<ReactProcessor>();
             reactProcessor.OnReactionEvent += OnReactionChanged;
+            reactProcessor.OnMatterReactEvent += OnMatterReactAmount;
             mixProcessor = reactor.AddComponent<MixProcessor>();
             reactor.AddComponent<AdsorbProcessor>();
             reactor.AddComponent<IonizeProcessor>();
@@ -1059,6 +1060,7 @@ namespace RalvoRo.ChemistryEngine.Container
             reactor.AddComponent<HeatShareProcessor>();
             var notifyProcessor = reactor.AddComponent<UnifyNotifyProcessor>();
             notifyProcessor.OnReactionStartNotify += OnReactionStartedNotify;
+            notifyProcessor.OnMatterReactAmountNotify += OnMatterReactedAmountNotify;
             notifyProcessor.OnArtifactChangeNotify += OnArtifactChangedNotify;
             notifyProcessor.OnContainerValueChangeNotify += OnContainerValueChangedNotify;
             notifyProcessor.OnPhenomenonNotify += OnPhenomenonedNotify;

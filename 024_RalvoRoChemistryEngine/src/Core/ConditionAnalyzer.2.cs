@@ -74,7 +74,7 @@ namespace RalvoRo.ChemistryEngine.Core
                 var artifact = Utils.FindArtifactByIons(artifacts, ion_name).FirstOrDefault();
                 if (ion_exist && artifact is null)
                     return false;
-                if (!ion_exist && artifact is not null)
+                if (!ion_exist && artifact != null)
                     return false;
             }
             return true;

@@ -206,7 +206,7 @@ namespace RalvoRo.ChemistryEngine.Core
                 {
                     // Counts how many requested reactants this route contains; a route is kept
                     // only when all are present, so an empty array keeps every route.
-                    if (route.Reactants.Contains(reacts[rt]))
+                    if (route.Reactants.Any(r => r.chemical.Record.inChi == reacts[rt]))
                     {
                         matchcount++;
                     }

@@ -41,32 +41,32 @@ namespace RalvoRo.ChemistryEngine.Core {
         private static readonly ObjectPool<ChemicalMatter> matterPool =
             new ObjectPool<ChemicalMatter>(ChemicalMatter.Create);
 
-        protected Dictionary<string, ReactionNotifyData> running_reactions = new();
-        private readonly List<ChemicalMatter> allMatters = new();
+        protected Dictionary<string, ReactionNotifyData> running_reactions = new Dictionary<string, ReactionNotifyData>();
+        private readonly List<ChemicalMatter> allMatters = new List<ChemicalMatter>();
 
-        private List<ChemReactionData> _validFormulas = new();
-        private readonly List<BaseArtifact> reactArtifactList = new();
-        private readonly Dictionary<string, BaseArtifact[]> jointlyReactArts = new();
-        private readonly List<ChemicalMatter> matterTempList = new();
-        private readonly List<BaseArtifact> elecArtsRecord = new();
-        private readonly Dictionary<string, BaseArtifact> elecArtTemps = new();
+        private List<ChemReactionData> _validFormulas = new List<ChemReactionData>();
+        private readonly List<BaseArtifact> reactArtifactList = new List<BaseArtifact>();
+        private readonly Dictionary<string, BaseArtifact[]> jointlyReactArts = new Dictionary<string, BaseArtifact[]>();
+        private readonly List<ChemicalMatter> matterTempList = new List<ChemicalMatter>();
+        private readonly List<BaseArtifact> elecArtsRecord = new List<BaseArtifact>();
+        private readonly Dictionary<string, BaseArtifact> elecArtTemps = new Dictionary<string, BaseArtifact>();
         private ContainerProcessor container;
 
-        private readonly List<string> listName = new();
-        private readonly List<PhysicalType> listType = new();
-        private readonly List<ChemReactionData> listFormula = new();
+        private readonly List<string> listName = new List<string>();
+        private readonly List<PhysicalType> listType = new List<PhysicalType>();
+        private readonly List<ChemReactionData> listFormula = new List<ChemReactionData>();
         private List<ChemReactionData> _allFormulaInDb;
 
         /// <summary>
         /// Maps a balance group to the capped rates of its formulas for the current step.
         /// PreAnalyseSpeed fills it and AnalyseReversibleReaction consumes and clears it.
         /// </summary>
-        private readonly Dictionary<int, List<double>> reversibleReaction = new();
+        private readonly Dictionary<int, List<double>> reversibleReaction = new Dictionary<int, List<double>>();
 
-        private readonly List<BaseArtifact> artifactTempList = new();
+        private readonly List<BaseArtifact> artifactTempList = new List<BaseArtifact>();
         private int _totalCycle;
 
-        private readonly List<string> finished_formulas = new();
+        private readonly List<string> finished_formulas = new List<string>();
         public event Action<ReactionNotifyData> OnReactionEvent;
         public event Action<MatterReactAmountNotifyData> OnMatterReactEvent;
 
@@ -224,8 +224,8 @@ namespace RalvoRo.ChemistryEngine.Core {
                     if (formula.Conditions != null && formula.Conditions.Length != 0) {
                         foreach (var condition in formula.Conditions) {
                             if (condition.elec_Condition != null
-                                && condition.elec_Condition.anodeMatters is { Length: > 0 }
-                                && condition.elec_Condition.cathodeMatters is { Length: > 0 }) {
+                                && condition.elec_Condition.anodeMatters != null && condition.elec_Condition.anodeMatters.Length > 0
+                                && condition.elec_Condition.cathodeMatters != null && condition.elec_Condition.cathodeMatters.Length > 0) {
                                 elecData = new ElectrodeData();
                                 var electrifyAnode = ElectrifyDemand.Electrify;
                                 var electrifyCathode = ElectrifyDemand.Electrify;
@@ -337,10 +337,10 @@ namespace RalvoRo.ChemistryEngine.Core {
                                 || formula.FormulaFlag == FormulaFlag.Electrolytic) {
                                 if (phenData.relative_matter.position == MatterPosition.ContainerAnode) {
                                     container.NotifyReactionPhen(formula.Record.equation,
-                                        phenData, new() { elecData.anodeArt.Guid });
+                                        phenData, new List<string>() { elecData.anodeArt.Guid });
                                 } else if (phenData.relative_matter.position == MatterPosition.ContainerCathode) {
                                     container.NotifyReactionPhen(formula.Record.equation,
-                                        phenData, new() { elecData.cathodeArt.Guid });
+                                        phenData, new List<string>() { elecData.cathodeArt.Guid });
                                 } else {
                                     NotifyReactionPhen(formula.Record.equation, phenData, jointlyReactArts);
                                 }
@@ -356,7 +356,7 @@ namespace RalvoRo.ChemistryEngine.Core {
                 // capped so no reactant goes negative, then by the current for electrolysis, then
                 // at 100.
                 var speed = formula.Record.speed;
-                if (formula.Catalysts is { Length: > 0 })
+                if (formula.Catalysts != null && formula.Catalysts.Length > 0)
                     speed = AdjustSpeedByCatalyst(speed, formula.Catalysts, allMatters);
                 // The concentration factor is applied only when the catalyst did not raise the
                 // rate by at least 1e-5. A catalysed rate is therefore used as it is.
@@ -498,6 +498,26 @@ namespace RalvoRo.ChemistryEngine.Core {
                     }
                 }
 
+                // The amount of each reactant this step consumed goes out as the matter-react-amount
+                // notice of this formula.
+                var reactDatas = new MatterReactAmountData[formula.Reactants.Length];
+                for (var r = 0; r < formula.Reactants.Length; r++) {
+                    var reactant = formula.Reactants[r];
+                    var reactMole = speed * reactant.coefficient * EngineConfig.TimeStep;
+                    var reactMass = reactMole * reactant.chemical.Record.relMass;
+                    reactDatas[r] = new MatterReactAmountData {
+                        matterFormula = reactant.chemical.Record.formula,
+                        reactMole = reactMole,
+                        reactMass = reactMass,
+                        reactVolume = reactMass / ChemDataInstance.Instance.ChemicalFormInstance
+                            .Get(reactant.chemical.Record.inChi, reactant.phType).Record.density
+                    };
+                }
+                NotifyMatterReactEvent(new MatterReactAmountNotifyData {
+                    reactFormula = formula.Record.equation,
+                    reactDatas = reactDatas
+                });
+
                 // Heat is enthalpy times the moles of reaction in this step, passed to the
                 // environment as it is.
                 var deltaTemp = formula.Record.enthalpy * speed * EngineConfig.TimeStep;
@@ -612,7 +632,7 @@ namespace RalvoRo.ChemistryEngine.Core {
             var list = FilterFormula(listName, listType);
             for (var i = 0; i < list.Count; i++) {
                 var formula = list[i];
-                if (formula.Conditions is { Length: > 0 }) {
+                if (formula.Conditions != null && formula.Conditions.Length > 0) {
                     foreach (var condition in formula.Conditions)
                         if (ConditionAnalyzer.MatchConditions(condition, artifacts, container)) {
                             _validFormulas.Add(formula);
@@ -715,8 +735,8 @@ namespace RalvoRo.ChemistryEngine.Core {
             var totalPartialpower = 0d;
             for (int i = 0, imax = reactantList.Length; i < imax; i++) {
                 ReactionMatter reactant = reactantList[i];
-                var matter = matters.Find(matter =>
-                    matter.inchi == reactant.chemical.Record.inChi && matter.phyType == reactant.phType);
+                var matter = matters.Find(m =>
+                    m.inchi == reactant.chemical.Record.inChi && m.phyType == reactant.phType);
                 // A reactant missing from the mix adds nothing to the sum, which lowers the
                 // factor.
                 if (matter != null) {
@@ -775,7 +795,7 @@ namespace RalvoRo.ChemistryEngine.Core {
                 }
 
                 speed = formula.Record.speed;
-                if (formula.Catalysts is { Length: > 0 })
+                if (formula.Catalysts != null && formula.Catalysts.Length > 0)
                     speed = AdjustSpeedByCatalyst(speed, formula.Catalysts, all_matters);
                 if (speed - formula.Record.speed < 0.00001)
                     speed = AdjustSpeedByConcentration(speed, all_matters, formula.Reactants);
@@ -843,7 +863,7 @@ namespace RalvoRo.ChemistryEngine.Core {
             for (var i = 0; i < reactions.Count; i++) {
                 var reaction = reactions[i];
                 // Forward-only formulas are never limited by equilibrium.
-                if (reaction.FormulaFlag == FormulaFlag.Positive)
+                if (reaction.FormulaFlag == FormulaFlag.Ordinary)
                     continue;
                 var poType = reaction.PolynomialType;
                 switch (poType) {

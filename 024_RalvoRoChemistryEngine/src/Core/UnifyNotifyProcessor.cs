@@ -33,9 +33,10 @@ namespace RalvoRo.ChemistryEngine.Core
             if (countTimer < cycleScale) return;
             countTimer = 0;
 
-            // Listeners receive the start notice first and the end notice last, with artifact,
-            // container and phenomenon changes in between.
+            // Listeners receive the start notice first and the end notice last, with reacted
+            // amounts, artifact, container and phenomenon changes in between.
             NotifyReactionStart();
+            NotifyMatterReactAmount();
             NotifyArtifactChange();
             NotifyContainerValueChange();
             NotifyPhenomenon();

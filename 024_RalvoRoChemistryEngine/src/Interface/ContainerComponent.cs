@@ -808,7 +808,7 @@ namespace RalvoRo.ChemistryEngine.Interface
 			{
 				// The component is already destroyed at this point, even if the engine removal
 				// does not return SUCCESS.
-				return tmpContainer.RemoveArtifact(artifactCompId) == ErrorCode.SUCCESS ? true:false;
+				return tmpContainer.RemoveArtifact(artifactCompId) == ReturnCode.Success ? true:false;
 			}
 			return false;
 		}
@@ -1019,7 +1019,7 @@ namespace RalvoRo.ChemistryEngine.Interface
                 return false;
             }        
 
-            if (physical == PhysicalType.Unknwon)
+            if (physical == PhysicalType.Invalid)
             {
                 return false;
             }
@@ -1036,7 +1036,7 @@ namespace RalvoRo.ChemistryEngine.Interface
             if (engineContainer != null)
             {
                 string artID = newArtID = System.Guid.NewGuid().ToString();
-                return tmpContainer.TakeArtifact(physical, shape, amount, unitType, artID) == ErrorCode.SUCCESS ? true : false;
+                return tmpContainer.TakeArtifact(physical, shape, amount, unitType, artID) == ReturnCode.Success ? true : false;
             }
             return false;
         }
@@ -1243,7 +1243,7 @@ namespace RalvoRo.ChemistryEngine.Interface
 			if (engineContainer != null)
 			{
                 string artID = newArtID = System.Guid.NewGuid().ToString();
-                return tmpContainer.TransArtifact(dstContainer.engineContainer, artifactCompId, amount, unitType, guarantee, artID) == ErrorCode.SUCCESS ? true:false;
+                return tmpContainer.TransArtifact(dstContainer.engineContainer, artifactCompId, amount, unitType, guarantee, artID) == ReturnCode.Success ? true:false;
 			}
 			return false;
 		}
@@ -1327,7 +1327,7 @@ namespace RalvoRo.ChemistryEngine.Interface
                 return false;
             }
 
-            if (physical == PhysicalType.Unknwon)
+            if (physical == PhysicalType.Invalid)
             {
                 return false;
             }
@@ -1348,7 +1348,7 @@ namespace RalvoRo.ChemistryEngine.Interface
             if (engineContainer != null)
             {
                 string artID = newArtID = System.Guid.NewGuid().ToString();
-                return tmpContainer.TransArtifact(dstContainer.engineContainer, physical, shape, amount, unitType, artID) == ErrorCode.SUCCESS ? true : false;
+                return tmpContainer.TransArtifact(dstContainer.engineContainer, physical, shape, amount, unitType, artID) == ReturnCode.Success ? true : false;
             }
             return false;
         }

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using StateMachineComponent;
+
+namespace Examples
+{
+    // mono out/Examples.exe 041 GREETING WAVEHAND! READ_POEM
+    // Switches to each state in turn (printing the enter/update/leave events), then queues them all
+    // and plays the queue; a name ending in '!' is marked done, which ends the queue there.
+    public static class Example041
+    {
+        public static int Run(string[] args)
+        {
+            var sm = new StateMachine();
+            sm.EnterEvent = s => Console.WriteLine("enter  " + s);
+            sm.UpdateEvent = s => Console.WriteLine("update " + s);
+            sm.LeaveEvent = s => Console.WriteLine("leave  " + s);
+            var states = new List<StateEnum>();
+            foreach (var arg in args)
+            {
+                var state = (StateEnum)Enum.Parse(typeof(StateEnum), "STATE_" + arg.TrimEnd('!'), true);
+                states.Add(state);
+                Console.WriteLine("-- Switch " + state);
+                sm.Switch(state);
+                sm.UpdateState();
+            }
+            for (int i = 0; i < args.Length; i++)
+                sm.SetStateDone(states[i], args[i].EndsWith("!"));
+            Console.WriteLine("-- PlayStateQueue");
+            states.ForEach(sm.AddState);
+            var queue = sm.PlayStateQueue();
+            while (queue.MoveNext())
+                Console.WriteLine("playing " + sm.CurState.Type);
+            Console.WriteLine("stopped at " + sm.CurState.Type + (sm.CurState.IsDone ? " (done)" : ""));
+            sm.Reset();
+            Console.WriteLine("-- Reset: " + sm.CurState.Type);
+            return 0;
+        }
+    }
+}
