@@ -10,24 +10,26 @@ namespace UnityEngine
     /// <summary>Finds and calls script messages (methods by name, any access level) on components.</summary>
     internal static class Messages
     {
-        static readonly Dictionary<string, MethodInfo> s_Cache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         /// <summary>The most derived method with that name and parameter count (-1: 0 or 1 parameters, 0 preferred last).</summary>
         internal static MethodInfo Find(Type type, string name, int paramCount)
         {
-            string key = type.AssemblyQualifiedName + "|" + name + "|" + paramCount;
+            string key = paramCount == 0 ? name : name + "|" + paramCount;
             MethodInfo m;
             lock (s_Cache)
             {
-                if (s_Cache.TryGetValue(key, out m)) return m;
+                Dictionary<string, MethodInfo> byName;
+                if (!s_Cache.TryGetValue(type, out byName)) s_Cache[type] = byName = new Dictionary<string, MethodInfo>();
+                if (byName.TryGetValue(key, out m)) return m;
                 for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
                 {
                     m = t.GetMethods(Flags).FirstOrDefault(mi => mi.Name == name && !mi.IsGenericMethodDefinition &&
                         (paramCount < 0 ? mi.GetParameters().Length <= 1 : mi.GetParameters().Length == paramCount));
                     if (m != null) break;
                 }
-                s_Cache[key] = m;
+                byName[key] = m;
                 return m;
             }
         }

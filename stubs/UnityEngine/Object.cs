@@ -95,7 +95,6 @@ namespace UnityEngine
                 foreach (var c in go.m_Components)
                 {
                     if (c.m_Destroyed || !type.IsInstanceOfType(c)) continue;
-                    if (!includeInactive && c is Behaviour && !((Behaviour)c).enabled) continue;
                     yield return c;
                 }
             }

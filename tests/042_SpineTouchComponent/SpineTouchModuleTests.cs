@@ -5,8 +5,10 @@ using Xunit;
 
 namespace Tests.SpineTouchComponent
 {
+    [Collection("EngineFrames")]
     public class SpineTouchModuleTests
     {
+        // Registered characters stay in the module (it has no unregister), so each test hides its own at the end.
         // A character whose skeleton holds a head at (0,1.6,0) and a hand bone under a longer name.
         private static GameObject Character(string name, List<SpineColliderData> hits)
         {
@@ -35,7 +37,7 @@ namespace Tests.SpineTouchComponent
             Assert.Equal(SpineType.Head, head.GetComponent<SpineCollider>().spineData.spineType);
             Assert.Equal(0.11f, head.GetComponent<CapsuleCollider>().radius);
             Assert.NotNull(root.transform.Find("BIP_ROOT/Bip01 L Hand").GetComponent<SpineCollider>());
-            Object.DestroyImmediate(root);
+            root.SetActive(false);
         }
 
         [Fact]
@@ -47,7 +49,7 @@ namespace Tests.SpineTouchComponent
             SpineTouchModule.Instance.HandleColliderTouchEvent(Towards(0.78f, 1f));
             SpineTouchModule.Instance.HandleColliderTouchEvent(Towards(0.5f, 0.3f));
             Assert.Equal(new[] { "头部", "手掌" }, hits.ConvertAll(h => h.name));
-            Object.DestroyImmediate(root);
+            root.SetActive(false);
         }
 
         [Fact]
@@ -64,8 +66,7 @@ namespace Tests.SpineTouchComponent
             Assert.Empty(first);
             Assert.Empty(hidden);
             Assert.Single(second);
-            Object.DestroyImmediate(root);
-            Object.DestroyImmediate(other);
+            root.SetActive(false);
         }
     }
 }

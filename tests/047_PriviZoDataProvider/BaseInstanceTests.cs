@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.PriviZo.DataProvider
 {
+    [Collection("EngineFrames")]
     public class BaseInstanceTests
     {
         private class VideoData : BaseData
