@@ -19,11 +19,7 @@ namespace Tomato
         public void Run()
         {
             ModuleCatalog = CreateModuleCatalog();
-            var builder = new ContainerBuilder();
-            DependencyInjection.RegisterAll(builder, AppDomain.CurrentDomain.GetAssemblies());
-            builder.RegisterInstance(ModuleCatalog).As<IModuleCatalog>();
-            Container = builder.Build();
-            DependencyInjection.Container = Container;
+            Container = DependencyInjection.Build(builder => builder.RegisterInstance(ModuleCatalog).As<IModuleCatalog>());
             ConfigureModuleCatalog();
             InitializeModules();
         }

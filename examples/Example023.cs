@@ -16,8 +16,6 @@ namespace Examples
     // of ContainerConfig.json (1 beaker, 2 test tube). e.g. 023 4:5:solid 1:20:solution
     public static class Example023
     {
-        private static readonly object printLock = new object();
-
         public static int Run(string[] args)
         {
             string assets = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data/StreamingAssets");
@@ -43,7 +41,7 @@ namespace Examples
 
             // The caller's part: the engine's database first, then the container manager's config folder.
             ChemistryEngineMgr.DatabaseRoot = db;
-            ChemistryEngineMgr.Instance.SetLogger(new QuietLogger());
+            ChemistryEngineMgr.Instance.SetLogger(new Example024.ConsoleLogger());
             Logger.LoggerImpl = new ErrorLogger();
             ChemistryContainerMgr mgr = ChemistryContainerMgr.GetInstance();
             mgr.Init(config);
@@ -54,15 +52,15 @@ namespace Examples
                 Console.Error.WriteLine("no vessel of type " + vesselType + " in " + config);
                 return 1;
             }
-            Print("vessel {0} ({1}): capacity {2:0.##} ml", vessel.Name, vessel.OwnerID, vessel.ContainerVolume);
+            Example024.Print("vessel {0} ({1}): capacity {2:0.##} ml", vessel.Name, vessel.OwnerID, vessel.ContainerVolume);
             DateTime lastEvent = DateTime.Now;
             int running = 0;
             vessel.OnReactionNotify += (s, e) =>
             {
                 Interlocked.Add(ref running, e.DrugReac.ReacState == RalvoRo.ChemistryEngine.Events.ReactionState.Start ? 1 : -1);
-                Print("reaction {0}: {1}", e.DrugReac.ReacState, e.DrugReac.Formula);
+                Example024.Print("reaction {0}: {1}", e.DrugReac.ReacState, e.DrugReac.Formula);
             };
-            vessel.OnPhenomenonNotify += (s, e) => Print("phenomenon {0} {1}", e.DrugPhen.phenType, e.DrugPhen.phenState);
+            vessel.OnPhenomenonNotify += (s, e) => Example024.Print("phenomenon {0} {1}", e.DrugPhen.phenType, e.DrugPhen.phenState);
             vessel.OnDrugListChangedNotify += (s, e) => lastEvent = DateTime.Now;
             vessel.OnDrugChangedNotify += (s, e) =>
             {
@@ -71,9 +69,9 @@ namespace Examples
                 if (e.Datas.TryGetValue("OperateTypes", out ops) && ops is System.Collections.IEnumerable && !(ops is string))
                     ops = string.Join("/", ((System.Collections.IEnumerable)ops).Cast<object>());
                 if (ops != null && ops.ToString() != "React")
-                    Print("drug {0} {1}", name, ops);
+                    Example024.Print("drug {0} {1}", name, ops);
             };
-            vessel.OnExceptionNotify += (s, e) => Print("exception: {0}", e.message);
+            vessel.OnExceptionNotify += (s, e) => Example024.Print("exception: {0}", e.message);
 
             if (angle >= 0) vessel.SetRotationAngle(angle);
             if (stir) vessel.SwitchStirState(true);
@@ -83,28 +81,21 @@ namespace Examples
             {
                 int phase = (int)(PhysicalType)Enum.Parse(typeof(PhysicalType), d[2], true);
                 bool queued = vessel.AddDrug(channel, int.Parse(d[0]), double.Parse(d[1]), phase);
-                Print("add drug {0} {1} ({2}) through {3}: {4}", d[0], d[1], d[2], channel, queued ? "queued" : "refused");
+                Example024.Print("add drug {0} {1} ({2}) through {3}: {4}", d[0], d[1], d[2], channel, queued ? "queued" : "refused");
             }
 
-            DateTime start = DateTime.Now;
-            Thread.Sleep(500);
-            while ((DateTime.Now - start).TotalSeconds < seconds
-                && (Volatile.Read(ref running) > 0 || (DateTime.Now - lastEvent).TotalSeconds < 1.0))
-            {
-                Thread.Sleep(100);
-            }
-            Print("settled after {0:0.0} s", (DateTime.Now - start).TotalSeconds);
-            PrintVessel("contents", vessel);
+            Example024.Settle(() => Volatile.Read(ref running), () => lastEvent, seconds);
+            PrintVessel("contents", vessel, channel);
 
             if (restore)
             {
                 ContainerRecord record = vessel.GetContainerRecord();
                 vessel.ClearDrugs();
                 Thread.Sleep(500);
-                PrintVessel("emptied", vessel);
+                PrintVessel("emptied", vessel, channel);
                 vessel.RecoverContainerRecord(record);
                 Thread.Sleep(800);
-                PrintVessel("restored from " + record.artifacts.Count + " records", vessel);
+                PrintVessel("restored from " + record.artifacts.Count + " records", vessel, channel);
             }
             mgr.RemoveOwner(vessel.OwnerID);
             ChemistryEngineMgr.Instance.StopReaction();
@@ -117,36 +108,21 @@ namespace Examples
             return vesselType == 2 ? "Mouth" : "Top";
         }
 
-        private static void PrintVessel(string title, IReactionOwner vessel)
+        private static void PrintVessel(string title, IReactionOwner vessel, string channel)
         {
-            lock (printLock)
+            lock (Example024.printLock)
             {
                 Console.WriteLine("{0}:", title);
                 Console.WriteLine("  solid {0:0.####} g ({1:0.####} ml), liquid {2:0.####} g ({3:0.####} ml), gas {4:0.####} g ({5:0.####} ml)",
                     vessel.SolidMass, vessel.SolidVolume, vessel.LiquidMass, vessel.LiquidVolume, vessel.GasMass, vessel.GasVolume);
                 Console.WriteLine("  liquid level {0:0.####} of the vessel height, pressure at {1}: {2:0.###} kPa",
-                    vessel.GetLiquidLevel(vessel.LiquidVolume), FirstChannel(vessel.Name == "TestTube" ? 2 : 1),
-                    vessel.GetChannelPressure(FirstChannel(vessel.Name == "TestTube" ? 2 : 1)));
+                    vessel.GetLiquidLevel(vessel.LiquidVolume), channel, vessel.GetChannelPressure(channel));
                 var engine = ChemistryEngineMgr.Instance.GetComponentById(vessel.OwnerID) as ContainerComponent;
                 if (engine == null) return;
                 foreach (ChemArtifactInfo info in engine.GetArtifactInfos())
                     Console.WriteLine("  {0} [{1}] {2:0.####} g, {3:0.####} ml, {4:0.#####} mol",
                         info.CnName, info.PhyType, info.Mass, info.Volume, info.Mole);
             }
-        }
-
-        private static void Print(string format, params object[] args)
-        {
-            lock (printLock) Console.WriteLine(format, args);
-        }
-
-        // Engine log: warnings and errors only.
-        private class QuietLogger : RalvoRo.ChemistryEngine.Interface.ILogger
-        {
-            public void LogDebug(string format, params object[] args) { }
-            public void LogInfo(string format, params object[] args) { }
-            public void LogWarn(string format, params object[] args) { Console.Error.WriteLine("[engine] " + string.Format(format, args)); }
-            public void LogError(string format, params object[] args) { Console.Error.WriteLine("[engine] " + string.Format(format, args)); }
         }
 
         // Container log: errors only.

@@ -14,7 +14,7 @@ namespace Examples
     // e.g. 024 2:10ml 5:1ml 1:10ml   (sodium hydroxide, phenolphthalein, hydrochloric acid; ids from che_drug.csv)
     public static class Example024
     {
-        private static readonly object printLock = new object();
+        internal static readonly object printLock = new object();
 
         public static int Run(string[] args)
         {
@@ -104,15 +104,7 @@ namespace Examples
                 Print("add drug {0}: {1}", d, art == null ? "refused" : art.CnName + " " + art.ComponentID);
             }
 
-            // Run until no reaction is running and nothing has changed for a second.
-            DateTime start = DateTime.Now;
-            Thread.Sleep(500);
-            while ((DateTime.Now - start).TotalSeconds < seconds
-                && (Volatile.Read(ref running) > 0 || (DateTime.Now - lastEvent).TotalSeconds < 1.0))
-            {
-                Thread.Sleep(100);
-            }
-            Print("settled after {0:0.0} s", (DateTime.Now - start).TotalSeconds);
+            Settle(() => Volatile.Read(ref running), () => lastEvent, seconds);
             PrintContents("contents", container);
 
             if (restore)
@@ -149,13 +141,26 @@ namespace Examples
             }
         }
 
-        private static void Print(string format, params object[] args)
+        // Runs until no reaction is running and nothing has changed for a second (shared with 023).
+        internal static void Settle(Func<int> running, Func<DateTime> lastEvent, double seconds)
+        {
+            DateTime start = DateTime.Now;
+            Thread.Sleep(500);
+            while ((DateTime.Now - start).TotalSeconds < seconds
+                && (running() > 0 || (DateTime.Now - lastEvent()).TotalSeconds < 1.0))
+            {
+                Thread.Sleep(100);
+            }
+            Print("settled after {0:0.0} s", (DateTime.Now - start).TotalSeconds);
+        }
+
+        internal static void Print(string format, params object[] args)
         {
             lock (printLock) Console.WriteLine(format, args);
         }
 
         // Engine log: warnings and errors only.
-        private class ConsoleLogger : ILogger
+        internal class ConsoleLogger : ILogger
         {
             public void LogDebug(string format, params object[] args) { }
             public void LogInfo(string format, params object[] args) { }

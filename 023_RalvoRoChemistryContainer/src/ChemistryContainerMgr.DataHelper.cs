@@ -112,7 +112,7 @@ namespace RalvoRo.ChemistryContainer
         public static ArtifactUnitType GetUnitType(PhysicalType phyType)
         {
             // The engine has only g and ml; gas and every other type, solid included, move in ml.
-            return phyType == PhysicalType.Gas ? ArtifactUnitType.ml : ArtifactUnitType.ml;
+            return ArtifactUnitType.ml;
         }
 
     }

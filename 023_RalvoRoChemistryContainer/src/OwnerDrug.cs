@@ -44,15 +44,7 @@ namespace RalvoRo.ChemistryContainer
             Volume = art.Volume;
             Mole = art.Mole;
             Density = art.Density;
-            // Solids (particles included) are stored as solids.
-            if (PhysicalType.Solid == art.PhyType)
-            {
-                PhyType = PhysicalType.Solid;
-            }
-            else 
-            {
-                PhyType = art.PhyType;
-            }
+            PhyType = art.PhyType;
             CnName = art.CnName;            
         }
         internal OwnerDrug(ArtifactComponent art)
@@ -61,14 +53,7 @@ namespace RalvoRo.ChemistryContainer
             Volume = art.Volume;
             Mole = art.Mole;
             Density = art.Density;
-            if (PhysicalType.Solid == art.PhyType)
-            {
-                PhyType = PhysicalType.Solid;
-            }
-            else
-            {
-                PhyType = art.PhyType;
-            }
+            PhyType = art.PhyType;
             CnName = art.CnName;
         }
         /// <summary>

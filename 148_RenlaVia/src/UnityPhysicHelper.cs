@@ -42,8 +42,8 @@ namespace RenlaVia
 
         private void OnCollisionEnter(UnityEngine.Collision collision)
         {
-            MechanicObject other = MechanicEngine.GetInstance().GetObject(collision.gameObject);
-            if (CollisionEvent != null && other != null)
+            MechanicObject other = CollisionEvent == null ? null : MechanicEngine.GetInstance().GetObject(collision.gameObject);
+            if (other != null)
             {
                 CollisionEvent.OnCollisionEnter(other, collision);
             }
@@ -51,8 +51,8 @@ namespace RenlaVia
 
         private void OnCollisionExit(UnityEngine.Collision collision)
         {
-            MechanicObject other = MechanicEngine.GetInstance().GetObject(collision.gameObject);
-            if (CollisionEvent != null && other != null)
+            MechanicObject other = CollisionEvent == null ? null : MechanicEngine.GetInstance().GetObject(collision.gameObject);
+            if (other != null)
             {
                 CollisionEvent.OnCollisionExit(other, collision);
             }

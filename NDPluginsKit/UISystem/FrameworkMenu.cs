@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Autofac;
 using NDPluginsKit.FrameworkAttribute;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,7 +30,7 @@ namespace NDPluginsKit.UISystem
             var items = new List<KeyValuePair<FrameworkMenuItemAttribute, MethodInfo>>();
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                foreach (Type type in LoadableTypes(assembly))
+                foreach (Type type in DependencyInjection.LoadableTypes(assembly))
                 {
                     foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
@@ -84,18 +85,6 @@ namespace NDPluginsKit.UISystem
             catch (TargetInvocationException ex)
             {
                 Debug.LogError(string.Format("Menu {0}: {1}", path, ex.InnerException));
-            }
-        }
-
-        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
-        {
-            try
-            {
-                return assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                return ex.Types.Where(t => t != null);
             }
         }
     }

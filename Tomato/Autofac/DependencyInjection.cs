@@ -16,13 +16,26 @@ namespace Autofac
         /// <summary>Builds the container from the loaded assemblies unless one is already built.</summary>
         public static void Init()
         {
-            if (Container != null)
+            if (Container == null)
             {
-                return;
+                Build(null);
             }
+        }
+
+        /// <summary>
+        /// Builds the container from every [Register] class of the loaded assemblies, plus what
+        /// extra adds, and makes it the application's container.
+        /// </summary>
+        public static IContainer Build(Action<ContainerBuilder> extra)
+        {
             var builder = new ContainerBuilder();
             RegisterAll(builder, AppDomain.CurrentDomain.GetAssemblies());
+            if (extra != null)
+            {
+                extra(builder);
+            }
             Container = builder.Build();
+            return Container;
         }
 
         public static void RegisterAll(ContainerBuilder builder, IEnumerable<Assembly> assemblies)
@@ -64,7 +77,8 @@ namespace Autofac
             }
         }
 
-        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        /// <summary>The assembly's types, leaving out those that cannot be loaded.</summary>
+        public static IEnumerable<Type> LoadableTypes(Assembly assembly)
         {
             try
             {
