@@ -28,7 +28,6 @@ namespace UnityEngine
                 if (ctor != null) ctor.Invoke(c, null);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-            c.m_GameObject = go;
             FieldSerializer.FillNulls(c);
             return c;
         }

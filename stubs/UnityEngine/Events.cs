@@ -24,9 +24,7 @@ namespace UnityEngine.Events
         internal void AddDelegate(Delegate d) { if (d != null) Listeners.Add(d); }
         internal void RemoveDelegate(Delegate d)
         {
-            if (d == null) return;
-            int i = Listeners.FindIndex(x => x.Equals(d));
-            if (i >= 0) Listeners.RemoveAt(i);
+            if (d != null) Listeners.Remove(d);
         }
         public void RemoveAllListeners() { Listeners.Clear(); }
         public int GetPersistentEventCount() { return 0; }

@@ -45,6 +45,20 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>An array or List of the given collection type holding the items.</summary>
+        internal static object MakeCollection(Type type, Type elem, IList<object> items)
+        {
+            if (type.IsArray)
+            {
+                var arr = Array.CreateInstance(elem, items.Count);
+                for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
+                return arr;
+            }
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (var x in items) list.Add(x);
+            return list;
+        }
+
         internal static bool IsSerializableType(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;

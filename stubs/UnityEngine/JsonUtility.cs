@@ -174,16 +174,7 @@ namespace UnityEngine
             {
                 var items = raw as List<object>;
                 if (items == null) return current;
-                var values = items.Select(x => ToType(x, elem, null)).ToList();
-                if (type.IsArray)
-                {
-                    var arr = Array.CreateInstance(elem, values.Count);
-                    for (int i = 0; i < values.Count; i++) arr.SetValue(values[i], i);
-                    return arr;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (var v in values) list.Add(v);
-                return list;
+                return FieldSerializer.MakeCollection(type, elem, items.Select(x => ToType(x, elem, null)).ToList());
             }
             var dict = raw as Dictionary<string, object>;
             if (dict == null) return current;
@@ -208,9 +199,9 @@ namespace UnityEngine
                 if (c == '{') return Obj();
                 if (c == '[') return Arr();
                 if (c == '"') return Str();
-                if (s.Substring(i).StartsWith("true")) { i += 4; return true; }
-                if (s.Substring(i).StartsWith("false")) { i += 5; return false; }
-                if (s.Substring(i).StartsWith("null")) { i += 4; return null; }
+                if (string.CompareOrdinal(s, i, "true", 0, 4) == 0) { i += 4; return true; }
+                if (string.CompareOrdinal(s, i, "false", 0, 5) == 0) { i += 5; return false; }
+                if (string.CompareOrdinal(s, i, "null", 0, 4) == 0) { i += 4; return null; }
                 int start = i;
                 while (i < s.Length && "+-0123456789.eEINaity".IndexOf(s[i]) >= 0) i++;
                 if (i == start) throw Error("unexpected '" + c + "'");

@@ -43,7 +43,6 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             return null;
         }
-        internal static bool Has(object target, string name) { return Find(target.GetType(), name, 0) != null; }
 
         /// <summary>SendMessage to every MonoBehaviour of an active object.</summary>
         internal static bool Send(GameObject go, string name, object value)
@@ -176,7 +175,7 @@ namespace UnityEngine
         internal static void RunMessage(string message)
         {
             foreach (var b in s_Behaviours.ToArray())
-                if (b.m_Started && b.m_OnEnableCalled && !b.m_Destroyed && Messages.Has(b, message))
+                if (b.m_Started && b.m_OnEnableCalled && !b.m_Destroyed)
                     Messages.Call(b, message);
         }
 

@@ -210,7 +210,6 @@ namespace UnityEngine
             foreach (var co in s_Running.ToArray())
                 if (co.m_Owner != null && co.m_Owner.m_GameObject == go) Stop(co);
         }
-        internal static int Count { get { return s_Running.Count; } }
     }
 
     internal static class InvokeRunner

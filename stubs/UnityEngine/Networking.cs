@@ -102,9 +102,7 @@ namespace UnityEngine.Networking
         protected virtual string GetText()
         {
             var d = GetData();
-            if (d == null) return null;
-            int skip = d.Length >= 3 && d[0] == 0xEF && d[1] == 0xBB && d[2] == 0xBF ? 3 : 0;
-            return Encoding.UTF8.GetString(d, skip, d.Length - skip);
+            return d == null ? null : TextAsset.Utf8Text(d);
         }
         /// <summary>Receives the whole response (called once the transfer is done).</summary>
         internal virtual void Receive(byte[] data) { m_Data = data; isDone = true; }
@@ -379,15 +377,7 @@ namespace UnityEngine
         public string error { get { return m_Transfer.Done ? m_Transfer.Error : null; } }
         public Dictionary<string, string> responseHeaders { get { return m_Transfer.Done ? new Dictionary<string, string>(m_Transfer.ResponseHeaders) : new Dictionary<string, string>(); } }
         public byte[] bytes { get { return m_Transfer.Done ? (m_Transfer.Data ?? new byte[0]) : new byte[0]; } }
-        public string text
-        {
-            get
-            {
-                var d = bytes;
-                int skip = d.Length >= 3 && d[0] == 0xEF && d[1] == 0xBB && d[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(d, skip, d.Length - skip);
-            }
-        }
+        public string text { get { return TextAsset.Utf8Text(bytes); } }
         public Texture2D texture
         {
             get

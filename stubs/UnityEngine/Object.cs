@@ -22,7 +22,6 @@ namespace UnityEngine
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return m_InstanceId; }
 
-        internal bool IsAlive { get { return !m_Destroyed; } }
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
         public static implicit operator bool(Object exists) { return !IsNull(exists); }

@@ -105,7 +105,7 @@ namespace UnityEngine
             PlayerPrefs.SaveIfLoaded();
             HasQuit = true;
             // the scene is unloaded: OnDisable and OnDestroy for every object
-            foreach (var root in GameObject.s_Roots.ToArray()) if (root) root.DestroyNow();
+            ClearScene();
         }
 
         /// <summary>Destroys every object of the scene at once (OnDisable, OnDestroy), e.g. between tests.</summary>

@@ -254,15 +254,7 @@ namespace UnityEngine
             {
                 string inner = s.StartsWith("[") && s.EndsWith("]") ? s.Substring(1, s.Length - 2) : s;
                 var items = SplitList(inner).Select(x => Convert(x, elem, root, file, n)).ToList();
-                if (type.IsArray)
-                {
-                    var arr = Array.CreateInstance(elem, items.Count);
-                    for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
-                    return arr;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (var x in items) list.Add(x);
-                return list;
+                return FieldSerializer.MakeCollection(type, elem, items);
             }
             if (type == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
             if (type.IsEnum)

@@ -28,11 +28,12 @@ namespace UnityEngine
         {
             if (s_Index != null && !rebuild) return s_Index;
             var index = new Dictionary<string, List<string>>();
-            if (Directory.Exists(Root))
-                foreach (var f in Directory.GetFiles(Root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+            string root = Root;
+            if (Directory.Exists(root))
+                foreach (var f in Directory.GetFiles(root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
                 {
                     if (f.EndsWith(".meta")) continue;
-                    string rel = f.Substring(Root.Length).TrimStart('/', '\\').Replace('\\', '/');
+                    string rel = f.Substring(root.Length).TrimStart('/', '\\').Replace('\\', '/');
                     string key = (Path.GetDirectoryName(rel).Replace('\\', '/') + "/" + Path.GetFileNameWithoutExtension(rel)).TrimStart('/').ToLowerInvariant();
                     List<string> list;
                     if (!index.TryGetValue(key, out list)) index[key] = list = new List<string>();

@@ -14,13 +14,11 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
         public byte[] bytes { get { return m_Bytes; } }
         /// <summary>The bytes as UTF-8 text (a byte order mark is dropped, as Unity does).</summary>
-        public string text
+        public string text { get { return Utf8Text(m_Bytes); } }
+        internal static string Utf8Text(byte[] d)
         {
-            get
-            {
-                int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
-            }
+            int skip = d.Length >= 3 && d[0] == 0xEF && d[1] == 0xBB && d[2] == 0xBF ? 3 : 0;
+            return Encoding.UTF8.GetString(d, skip, d.Length - skip);
         }
         public long dataSize { get { return m_Bytes.Length; } }
         public override string ToString() { return text; }

@@ -141,10 +141,8 @@ namespace UnityEngine
                 m_LocalScale = new Vector3(ps.x != 0 ? ws.x / ps.x : ws.x, ps.y != 0 ? ws.y / ps.y : ws.y, ps.z != 0 ? ws.z / ps.z : ws.z);
             }
             hasChanged = true;
-            OnParentChanged();
             if (wasActive != m_GameObject.activeInHierarchy) Lifecycle.Refresh(m_GameObject);
         }
-        internal virtual void OnParentChanged() { }
 
         internal void Detach()
         {
@@ -159,7 +157,6 @@ namespace UnityEngine
             return false;
         }
 
-        List<Transform> Siblings { get { return m_Parent != null ? m_Parent.m_Children : GameObject.s_Roots.Select(g => g.m_Transform).ToList(); } }
         public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : GameObject.s_Roots.IndexOf(m_GameObject); }
         public void SetSiblingIndex(int index)
         {

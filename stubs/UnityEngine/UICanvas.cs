@@ -312,7 +312,6 @@ namespace UnityEngine
         {
             lock (s_Ids) { int id; if (!s_Ids.TryGetValue(name, out id)) s_Ids[name] = id = s_Ids.Count + 1; return id; }
         }
-        internal static string NameOf(int id) { lock (s_Ids) return s_Ids.FirstOrDefault(p => p.Value == id).Key; }
         public bool isSupported { get { return true; } }
         public int renderQueue { get { return 2000; } }
         public static void EnableKeyword(string keyword) { s_Keywords.Add(keyword); }

@@ -55,7 +55,7 @@ namespace UnityPlayer
         /// <summary>Runs n frames; false once the program has quit.</summary>
         static bool RunFrames(int n)
         {
-            for (int i = 0; i < n && !PlayerLoopRunner.HasQuit; i++) PlayerLoopRunner.RunFrame();
+            PlayerLoopRunner.RunFrames(n);
             return !PlayerLoopRunner.HasQuit;
         }
 
