@@ -78,6 +78,17 @@ namespace Examples
             };
             container.OnExceptionNotify += (s, e) => Print("exception: {0}", e.message);
 
+            foreach (var d in drugs)
+            {
+                var parts = d.Split(':');
+                string amountText = parts[1];
+                ArtifactUnitType unit = amountText.EndsWith("ml") ? ArtifactUnitType.ml : ArtifactUnitType.g;
+                double amount = double.Parse(amountText.TrimEnd('m', 'l', 'g'));
+                var art = container.AddDrug(int.Parse(parts[0]), amount, unit);
+                Print("add drug {0}: {1}", d, art == null ? "refused" : art.CnName + " " + art.ComponentID);
+            }
+
+            // Set after the drugs are in: the engine drops heat put into an empty container.
             foreach (var c in conditions)
             {
                 switch (c)
@@ -92,16 +103,6 @@ namespace Examples
                         else Console.Error.WriteLine("unknown condition: " + c);
                         break;
                 }
-            }
-
-            foreach (var d in drugs)
-            {
-                var parts = d.Split(':');
-                string amountText = parts[1];
-                ArtifactUnitType unit = amountText.EndsWith("ml") ? ArtifactUnitType.ml : ArtifactUnitType.g;
-                double amount = double.Parse(amountText.TrimEnd('m', 'l', 'g'));
-                var art = container.AddDrug(int.Parse(parts[0]), amount, unit);
-                Print("add drug {0}: {1}", d, art == null ? "refused" : art.CnName + " " + art.ComponentID);
             }
 
             Settle(() => Volatile.Read(ref running), () => lastEvent, seconds);
