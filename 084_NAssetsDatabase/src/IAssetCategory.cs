@@ -28,6 +28,6 @@ namespace NAssetsDatabase
         /// <summary>
         /// Maps a category to the name the resource center uses for it.
         /// </summary>
-        string ToQuanonexCategory(Category category);
+        string ToNdrCategory(Category category);
     }
 }

@@ -44,7 +44,7 @@ namespace NAssetsDatabase.Assets
             Register<Vedio, NVedio>();
             Register<AudioSource, NAudio>();
             Register<GifSprite, NGifSprite>();
-            Register<AssetSubtitleText, NAssetSubtitleText>();
+            Register<N.AssetSubtitleText, NAssetSubtitleText>();
         }
     }
 }

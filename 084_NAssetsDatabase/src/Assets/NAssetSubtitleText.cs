@@ -9,7 +9,7 @@ namespace NAssetsDatabase.Assets
     {
         public NAssetSubtitleText(string identifier, string absolutePath) : base(identifier, absolutePath)
         {
-            Source = new AssetSubtitleText(identifier, absolutePath);
+            Source = new N.AssetSubtitleText(identifier, absolutePath);
         }
         
         protected override void SetLoader()

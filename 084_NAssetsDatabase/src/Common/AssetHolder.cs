@@ -8,7 +8,7 @@ namespace NAssetsDatabase.Common
     /// Tracks which asset each bind target uses, and lowers the asset's RefCount when a binding is
     /// dropped.
     /// </summary>
-    public class AssetHolder : IAssetHolder
+    public partial class AssetHolder : IAssetHolder
     {
         protected readonly Dictionary<object, NAsset> Dict = new Dictionary<object, NAsset>();
 

@@ -36,6 +36,10 @@ namespace NAssetsDatabase.Helper
         /// <summary>
         /// ab
         /// </summary>
-        AssetBundle
+        AssetBundle,
+        /// <summary>
+        /// 背景音乐
+        /// </summary>
+        BackgroundMuisc
     }
 }

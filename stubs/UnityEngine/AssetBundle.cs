@@ -1,0 +1,112 @@
+// Part of the Unity engine stand-in: AssetBundle. A stand-in bundle file is a zip archive of asset files; its images load
+// as Texture2D or Sprite (named by file name without extension, or by the entry's path), as Resources loads them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public partial class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle { get; internal set; }
+    }
+
+    public partial class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get { return allAssets.FirstOrDefault(); } }
+        public Object[] allAssets { get; internal set; }
+    }
+
+    public partial class AssetBundle : Object
+    {
+        static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif" };
+        readonly Dictionary<string, byte[]> m_Entries = new Dictionary<string, byte[]>();
+        readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
+
+        /// <summary>The bundle in the file, or null (with an error logged) when it is missing or not a bundle.</summary>
+        public static AssetBundle LoadFromFile(string path)
+        {
+            try
+            {
+                var bundle = new AssetBundle { name = Path.GetFileName(path) };
+                using (var zip = new ZipArchive(File.OpenRead(path), ZipArchiveMode.Read))
+                    foreach (var entry in zip.Entries.Where(e => e.Name.Length > 0))
+                        using (var s = entry.Open())
+                        {
+                            var ms = new MemoryStream();
+                            s.CopyTo(ms);
+                            bundle.m_Entries[entry.FullName.Replace('\\', '/')] = ms.ToArray();
+                        }
+                return bundle;
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Unable to open archive file: " + path + " (" + e.Message + ")");
+                return null;
+            }
+        }
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            var request = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
+            request.Complete();
+            return request;
+        }
+
+        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
+        public Object LoadAsset(string name, Type type)
+        {
+            string key = m_Entries.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase))
+                ?? m_Entries.Keys.FirstOrDefault(k => string.Equals(Path.GetFileNameWithoutExtension(k), name, StringComparison.OrdinalIgnoreCase));
+            return key == null ? null : Load(key, type);
+        }
+
+        public T[] LoadAllAssets<T>() where T : Object
+        {
+            return m_Entries.Keys.OrderBy(k => k, StringComparer.Ordinal).Select(k => Load(k, typeof(T))).OfType<T>().ToArray();
+        }
+
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
+        {
+            var o = LoadAsset(name, typeof(T));
+            var request = new AssetBundleRequest { allAssets = o == null ? new Object[0] : new[] { o } };
+            request.Complete();
+            return request;
+        }
+
+        public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
+        {
+            var request = new AssetBundleRequest { allAssets = LoadAllAssets<T>() };
+            request.Complete();
+            return request;
+        }
+
+        /// <summary>Frees the bundle's data; loaded assets stay unless unloadAllLoadedObjects.</summary>
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects)
+                foreach (var o in m_Loaded.Values) Destroy(o);
+            m_Loaded.Clear();
+            m_Entries.Clear();
+        }
+
+        Object Load(string key, Type type)
+        {
+            if (!ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
+            bool sprite = type == typeof(Sprite);
+            if (!sprite && !type.IsAssignableFrom(typeof(Texture2D))) return null;
+            string cacheKey = key + (sprite ? "|sprite" : "");
+            Object o;
+            if (m_Loaded.TryGetValue(cacheKey, out o) && o) return o;
+            var tex = new Texture2D(2, 2);
+            tex.LoadImage(m_Entries[key]);
+            tex.name = Path.GetFileNameWithoutExtension(key);
+            o = sprite ? (Object)Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
+            o.name = tex.name;
+            m_Loaded[cacheKey] = o;
+            return o;
+        }
+    }
+}
