@@ -24,7 +24,7 @@ namespace NAssetsDatabase.Common
                 var bound = GetBindTargetAsset(bindTarget);
                 if (bound != asset)
                 {
-                    if (bound != null) Remove(bindTarget, bound.Identifier);
+                    if (bound != null) Drop(bindTarget, bound);
                     Dict[bindTarget] = asset;
                     asset.RefCount++;
                 }
@@ -42,7 +42,7 @@ namespace NAssetsDatabase.Common
                         if (IsDestroied || GetBindTargetAsset(bindTarget) != asset) return;
                         if (source == null)
                         {
-                            Remove(bindTarget, asset.Identifier);
+                            Drop(bindTarget, asset);
                             OnError(description, new InvalidDataException("Asset not loaded: " + asset.AbsolutePath), error);
                             return;
                         }
@@ -51,7 +51,7 @@ namespace NAssetsDatabase.Common
                 }
                 catch (Exception e)
                 {
-                    Remove(bindTarget, asset.Identifier);
+                    Drop(bindTarget, asset);
                     OnError(description, e, error);
                 }
             });
@@ -59,8 +59,19 @@ namespace NAssetsDatabase.Common
 
         public void UnBind(object bindTarget, IAssetDescription description)
         {
-            GetBindTargetAsset(bindTarget)?.RemoveTargetBindHandler(bindTarget);
-            Remove(bindTarget, description?.Identifier);
+            var asset = GetBindTargetAsset(bindTarget);
+            if (asset != null) Drop(bindTarget, asset);
+        }
+
+        /// <summary>
+        /// Ends a binding: its pending load handler and entry go first, so the asset's destruction (at the last reference)
+        /// calls back nothing of it.
+        /// </summary>
+        private void Drop(object bindTarget, NAsset asset)
+        {
+            asset.RemoveTargetBindHandler(bindTarget);
+            Dict.Remove(bindTarget);
+            ReleaseTargetRefAsset(ref asset);
         }
     }
 }

@@ -47,10 +47,21 @@ namespace Com.SydeVia.NDR.Client.DL.Domain
                     return;
                 }
                 string localPath = Path.Combine(Path.Combine(CacheFolder, answer.id), answer.name).Replace('\\', '/');
-                var file = new UnityWebRequest(Host + answer.url, UnityWebRequest.kHttpVerbGET, new DownloadHandlerFile(localPath), null);
+                // Each download has its own part file, put in place on the frame loop: fetches of one resource may overlap.
+                string part = localPath + "." + Guid.NewGuid().ToString("N") + ".part";
+                var file = new UnityWebRequest(Host + answer.url, UnityWebRequest.kHttpVerbGET, new DownloadHandlerFile(part), null);
                 file.SendWebRequest().completed += __ =>
                 {
                     string error = file.error;
+                    if (error == null)
+                    {
+                        if (File.Exists(localPath)) File.Delete(localPath);
+                        File.Move(part, localPath);
+                    }
+                    else if (File.Exists(part))
+                    {
+                        File.Delete(part);
+                    }
                     handler?.Invoke(answer.id, error == null ? localPath : null, error);
                 };
             };
