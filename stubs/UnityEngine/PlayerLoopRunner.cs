@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Runs frames: time advances by a fixed 1/60 s a frame; then Start, FixedUpdate, Update, Invoke timers,
-    /// coroutines, LateUpdate, end-of-frame coroutines and the deferred Destroy calls.
+    /// coroutines, LateUpdate, the layout and graphic rebuilds, end-of-frame coroutines and the deferred Destroy calls.
     /// </summary>
     public static partial class PlayerLoopRunner
     {
@@ -54,6 +54,7 @@ namespace UnityEngine
                 CoroutineRunner.RunNormal();
                 Lifecycle.RunMessage("LateUpdate");
                 UI.LayoutRebuilder.RebuildAll();
+                UI.CanvasUpdateRegistry.PerformGraphicUpdate();
                 CoroutineRunner.RunEndOfFrame();
                 RunDestroys();
                 Input.EndFrame();

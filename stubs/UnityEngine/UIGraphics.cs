@@ -29,11 +29,11 @@ namespace UnityEngine.UI
         public static CanvasUpdateRegistry instance { get { return s_Instance; } }
         public static void RegisterCanvasElementForLayoutRebuild(ICanvasElement element) { }
         public static bool TryRegisterCanvasElementForLayoutRebuild(ICanvasElement element) { return true; }
-        public static void RegisterCanvasElementForGraphicRebuild(ICanvasElement element) { }
-        public static bool TryRegisterCanvasElementForGraphicRebuild(ICanvasElement element) { return true; }
-        public static void UnRegisterCanvasElementForRebuild(ICanvasElement element) { }
+        public static void RegisterCanvasElementForGraphicRebuild(ICanvasElement element) { QueueGraphic(element); }
+        public static bool TryRegisterCanvasElementForGraphicRebuild(ICanvasElement element) { return QueueGraphic(element); }
+        public static void UnRegisterCanvasElementForRebuild(ICanvasElement element) { s_GraphicQueue.Remove(element); }
         public static bool IsRebuildingLayout() { return false; }
-        public static bool IsRebuildingGraphics() { return false; }
+        public static bool IsRebuildingGraphics() { return s_RebuildingGraphics; }
     }
 
     /// <summary>Collects vertices and triangles (for code that builds its own UI mesh).</summary>
@@ -99,9 +99,9 @@ namespace UnityEngine.UI
 
         public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
         public virtual void SetLayoutDirty() { LayoutRebuilder.MarkLayoutForRebuild(rectTransform); }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
-        public virtual void Rebuild(CanvasUpdate update) { }
+        public virtual void SetVerticesDirty() { MarkVerticesDirty(); }
+        public virtual void SetMaterialDirty() { MarkMaterialDirty(); }
+        public virtual void Rebuild(CanvasUpdate update) { RebuildDirty(update); }
         public virtual void LayoutComplete() { }
         public virtual void GraphicUpdateComplete() { }
         public virtual void SetNativeSize() { }
@@ -140,7 +140,7 @@ namespace UnityEngine.UI
         public Vector2 PixelAdjustPoint(Vector2 point) { return point; }
         public Rect GetPixelAdjustedRect() { return rectTransform != null ? rectTransform.rect : new Rect(); }
 
-        protected override void OnEnable() { base.OnEnable(); GraphicRegistry.Register(this); }
+        protected override void OnEnable() { base.OnEnable(); GraphicRegistry.Register(this); SetAllDirty(); }
         protected override void OnDisable() { GraphicRegistry.Unregister(this); base.OnDisable(); }
     }
 

@@ -18,6 +18,8 @@ using RichText.Core.Tags.OutlineTag;
 using RichText.Core.Tags.PlaceHolderTag;
 using UnityEngine;
 using UnityEngine.UI;
+// The outline of the editor data below is the outline tag's, not uGUI's Outline effect.
+using Outline = RichText.Core.Tags.OutlineTag.Outline;
 
 namespace RichText.Core
 {
