@@ -10,12 +10,12 @@ namespace Examples
         public static int Run(string[] args)
         {
             string source = args.Length > 0 ? string.Join(" ", args) : Console.In.ReadToEnd();
-            Console.WriteLine("plain: " + RichText.GetParsedString(source));
+            Console.WriteLine("plain: " + RichTextComponent.RichText.GetParsedString(source));
             Console.WriteLine("runs:");
-            foreach (RichData run in RichText.ParseRichText(source))
+            foreach (RichData run in RichTextComponent.RichText.ParseRichText(source))
                 Console.WriteLine("  [" + run.startIndex + "+" + run.count + "] " + run);
             Console.WriteLine("tree:");
-            Print(RichText.ParseRichTextToNodeTree(source), "  ");
+            Print(RichTextComponent.RichText.ParseRichTextToNodeTree(source), "  ");
             return 0;
         }
 

@@ -157,7 +157,9 @@ namespace UnityPlayer
                         string path, text;
                         var field = FindInputField(rest, out path, out text);
                         if (field == null) { Console.WriteLine("error: no input field at " + (path ?? rest)); return true; }
-                        if (!InputField.SimulateTyping(field, text)) Console.WriteLine("error: " + path + " does not take input");
+                        var uguiField = field as InputField;
+                        if (!(uguiField != null ? InputField.SimulateTyping(uguiField, text) : TypeInto((Selectable)field, text)))
+                            Console.WriteLine("error: " + path + " does not take input");
                         return RunFrames(1);
                     }
                 case "key":
@@ -217,8 +219,33 @@ namespace UnityPlayer
             return inactive;
         }
 
+        /// <summary>
+        /// Typing into an input field of the parts' own (a Selectable that takes OnUpdateSelected, as uGUI's does): it is selected,
+        /// takes focus in a frame, gets the text as typed keys the next frame (an empty text is a backspace), then is left.
+        /// </summary>
+        static bool TypeInto(Selectable field, string text)
+        {
+            if (!field.IsActive() || !field.IsInteractable()) return false;
+            var es = EventSystem.EnsureCurrent();
+            es.SetSelectedGameObject(field.gameObject);
+            if (!RunFrames(1)) return false;
+            Input.SimulateText(text.Length > 0 ? text : "\b");
+            if (!RunFrames(1)) return false;
+            es.SetSelectedGameObject(null);
+            return true;
+        }
+
+        /// <summary>An input field at go: uGUI's, or one of the parts' own (a Selectable taking OnUpdateSelected).</summary>
+        static Component TypeTarget(GameObject go)
+        {
+            if (go == null) return null;
+            var field = go.GetComponent<InputField>();
+            if (field != null) return field;
+            return go.GetComponents<Selectable>().FirstOrDefault(s => s is IUpdateSelectedHandler);
+        }
+
         /// <summary>"PATH TEXT": PATH may be quoted; otherwise the longest prefix naming an input field is the path.</summary>
-        static InputField FindInputField(string rest, out string path, out string text)
+        static Component FindInputField(string rest, out string path, out string text)
         {
             path = null; text = "";
             if (rest.StartsWith("\""))
@@ -227,8 +254,7 @@ namespace UnityPlayer
                 if (end < 0) return null;
                 path = rest.Substring(1, end - 1);
                 text = rest.Substring(end + 1).TrimStart();
-                var go = FindPath(path);
-                return go != null ? go.GetComponent<InputField>() : null;
+                return TypeTarget(FindPath(path));
             }
             var spaces = new List<int>();
             for (int i = 0; i < rest.Length; i++) if (rest[i] == ' ') spaces.Add(i);
@@ -236,8 +262,7 @@ namespace UnityPlayer
             for (int k = spaces.Count - 1; k >= 0; k--)
             {
                 string p = rest.Substring(0, spaces[k]);
-                var go = FindPath(p);
-                var field = go != null ? go.GetComponent<InputField>() : null;
+                var field = TypeTarget(FindPath(p));
                 if (field == null) continue;
                 path = p;
                 text = spaces[k] < rest.Length ? rest.Substring(spaces[k] + 1) : "";

@@ -12,13 +12,13 @@ namespace Tests.RichTextComponent
         [Fact]
         public void GetParsedStringStripsTags()
         {
-            Assert.Equal("Hi red big link", RichText.GetParsedString(Source));
+            Assert.Equal("Hi red big link", global::RichTextComponent.RichText.GetParsedString(Source));
         }
 
         [Fact]
         public void ParseRichTextGivesRunsWithOutermostTagFirst()
         {
-            var runs = RichText.ParseRichText(Source);
+            var runs = global::RichTextComponent.RichText.ParseRichText(Source);
             // the empty run between </size> and </color> stays, as a tag encloses it
             Assert.Equal(new[] { "Hi ", "red ", "big", "", " ", "link" }, runs.Select(r => r.valueText));
             Assert.Empty(runs[0].tagDatas);
@@ -31,7 +31,7 @@ namespace Tests.RichTextComponent
         [Fact]
         public void ParseRichTextToNodeTreeGroupsRunsUnderTheirTags()
         {
-            var root = RichText.ParseRichTextToNodeTree(Source);
+            var root = global::RichTextComponent.RichText.ParseRichTextToNodeTree(Source);
             Assert.Equal(new[] { "Hi ", null, " ", null }, root.childNodes.Select(n => n.leafValue));
             var color = root.childNodes[1];
             Assert.Equal(TagType.color, color.tagData.type);
@@ -43,8 +43,8 @@ namespace Tests.RichTextComponent
         [Fact]
         public void ClosingTagsPairWithLastOpenedAndStrayOnesStay()
         {
-            Assert.Equal("a</b>c", RichText.GetParsedString("a</b>c"));
-            var runs = RichText.ParseRichText("<i>x</bd><foo>y</foo>");
+            Assert.Equal("a</b>c", global::RichTextComponent.RichText.GetParsedString("a</b>c"));
+            var runs = global::RichTextComponent.RichText.ParseRichText("<i>x</bd><foo>y</foo>");
             Assert.Equal(TagType.i, runs[0].tagDatas[0].type);
             Assert.Equal(TagType.none, runs[1].tagDatas[0].type);
         }
