@@ -131,6 +131,18 @@ namespace Tests.MeldeLor
         }
 
         [Fact]
+        public void PasswordFieldEditsItsTextWhileTheLabelShowsAsterisks()
+        {
+            var field = AddInputField("");
+            field.contentType = RichInputField.ContentType.Password;
+            Select(field.gameObject);
+            Type("abc\b");
+
+            Assert.Equal("ab", field.Text);
+            Assert.Equal("**", field.TextComponent.Text);
+        }
+
+        [Fact]
         public void TagParserKeepsAStackPerStyleAndShowsUnknownOrMalformedTagsAsText()
         {
             var parser = new TagParser();

@@ -1196,7 +1196,8 @@ namespace RichText.InputField
 
 			if (CaretPositionInternal == CaretSelectPositionInternal)
 				return;
-			var tagMarker = _textComponent.TagMarker;
+			// The field's own marker edits _text; the text component's holds the label, masked for passwords.
+			var tagMarker = TagMarker;
 			if (CaretPositionInternal < CaretSelectPositionInternal)
 			{
 				// Removes the text between anchor and focus and collapses the selection onto the
@@ -1232,7 +1233,7 @@ namespace RichText.InputField
 				// marker.
 				if (CaretPositionInternal < Text.Length)
 				{
-					var tagMarker = _textComponent.TagMarker;
+					var tagMarker = TagMarker;
 					_text = tagMarker.Remove(CaretPositionInternal, 1);
 					tagMarker.Text = _text;
 					SendOnValueChangedAndUpdateLabel();
@@ -1257,7 +1258,7 @@ namespace RichText.InputField
 			{
 				if (CaretPositionInternal > 0)
 				{
-					_text = _textComponent.TagMarker.Remove(CaretPositionInternal - 1, 1);
+					_text = TagMarker.Remove(CaretPositionInternal - 1, 1);
 					_textComponent.Text = _text;
 					// Anchor and focus both move back onto the removed character's index.
 					CaretSelectPositionInternal = CaretPositionInternal = CaretPositionInternal - 1;
@@ -1288,7 +1289,7 @@ namespace RichText.InputField
 
 			// _caretPosition is the anchor. After Delete it equals the focus, so the character
 			// goes at the caret.
-			_text = _textComponent.TagMarker.Insert(_caretPosition, replace);
+			_text = TagMarker.Insert(_caretPosition, replace);
 			_textComponent.Text = _text;
 			// Get the length of the _text after insert.
 			var afterLengh = Length;
