@@ -1,6 +1,5 @@
 using MeldeLor.UI.Skin;
 using MeldeLor.UI.Skin.Core;
-using MeldeLor.UI.Skin.Value;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -16,11 +16,15 @@ namespace MeldeLor.UI
         public abstract GameObject Create();
 
         /// <summary>
-        /// create a default controll game object to target game object 
+        /// create a default controll game object to target game object; creators that only build
+        /// new objects do not support it
         /// </summary>
         /// <param name="target"></param>
         /// <returns></returns>
-        public abstract GameObject Create(GameObject target);
+        public virtual GameObject Create(GameObject target)
+        {
+            throw new NotSupportedException();
+        }
 
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using PelroZa.Utility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

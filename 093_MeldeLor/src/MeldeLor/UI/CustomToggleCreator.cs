@@ -1,4 +1,3 @@
-using PelroZa;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -21,7 +21,7 @@ namespace MeldeLor.UI
             var viewButton= buttonObj.AddComponent<Button>();
             
             //设置Button颜色
-            ColorBlock cb=new ColorBlock();
+            var cb=new UnityEngine.UI.ColorBlock();
             cb.normalColor=new Color(233/255f,233/255f,233/255f,1);
             cb.highlightedColor=new Color(220/255f,220/255f,220/255f,1);
             cb.pressedColor=new Color(200/255f,200/255f,200/255f,1);

@@ -1,4 +1,3 @@
-using zalveRix.Extension;
 using MeldeLor.UI.Skin.Core;
 using UnityEngine;
 using UnityEngine.UI;

@@ -269,7 +269,7 @@ namespace MeldeLor.UI
         {
             var temp = new UguiButtonCreator().Create();
             temp.name = CleanButton;
-            var colorBlock = new ColorBlock();
+            var colorBlock = new UnityEngine.UI.ColorBlock();
 
             // Grey 0x99 for normal and disabled, darker 0x66 for hover and press.
             colorBlock.disabledColor = colorBlock.normalColor = new Color32(0x99,0x99,0x99, 0xff);

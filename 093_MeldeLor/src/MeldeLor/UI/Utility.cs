@@ -42,7 +42,7 @@ namespace MeldeLor.UI{
             {
                 throw new System.ArgumentNullException("selectable");
             }
-            ColorBlock colors = selectable.colors;
+            var colors = selectable.colors;
             colors.highlightedColor = new Color(0.882f, 0.882f, 0.882f);    
             colors.pressedColor = new Color(0.698f, 0.698f, 0.698f);    
             colors.disabledColor = new Color(0.521f, 0.521f, 0.521f);  

@@ -56,7 +56,7 @@ namespace MeldeLor.UI.Calendar
                         _chineseDateTime.FromDateTime(dateTime);
                         str = _chineseDateTime.GetDay();
                     }
-                    catch (Exception)
+                    catch (System.Exception)
                     {
                         str = string.Empty;
                     }

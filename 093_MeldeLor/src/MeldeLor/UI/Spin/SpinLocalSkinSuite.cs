@@ -1,6 +1,5 @@
 using System;
 using MeldeLor.UI.Skin.Core;
-using MeldeLor.UI.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

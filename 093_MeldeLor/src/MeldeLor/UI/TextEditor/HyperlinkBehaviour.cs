@@ -1,5 +1,3 @@
-using MeldeLor.Extension;
-using MeldeLor.UI.Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MeldeLor.UI;
-using MeldeLor.UI.Toast;
 
 namespace MeldeLor.UI.ToastInternal {
 public class PositionAdaptor : MonoBehaviour {

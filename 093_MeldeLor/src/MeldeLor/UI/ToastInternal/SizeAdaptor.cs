@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using MeldeLor.UI;
-using MeldeLor.UI.Toast;
 
 namespace MeldeLor.UI.ToastInternal {
 public class SizeAdaptor : MonoBehaviour {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MeldeLor.UI.Creator.Base;
 using MeldeLor.UI.Extension;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using MeldeLor.UI.Creator.Base;
 using MeldeLor.UI.Extension;
 using UnityEngine;
 using UnityEngine.UI;
