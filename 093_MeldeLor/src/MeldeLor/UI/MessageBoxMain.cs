@@ -64,15 +64,17 @@ namespace MeldeLor.UI
                 if(item == null) continue;
                 item.GetComponent<Button>().onClick.AddListener(() =>
                 {
+                    // Index from the list itself, e.g. the second button reports 1; a button
+                    // listed twice reports its first index. It is taken before the box is
+                    // destroyed, since destroyed buttons all compare equal.
+                    var index = Buttons.IndexOf(item);
                     if (_destoryOnClick)
                     {
                         // Destroys at once, before the event runs; handlers must not touch this
                         // box's objects.
                         DestroyImmediate(gameObject);
                     }
-                    // Index from the list itself, e.g. the second button reports 1; a button
-                    // listed twice reports its first index.
-                    ClickEvent?.Invoke(Buttons.IndexOf(item));
+                    ClickEvent?.Invoke(index);
                 });
             }
         }
