@@ -100,11 +100,13 @@ namespace Examples
             return go;
         }
 
+        // Slider [Normal|CircleNode|RectangleNode]
         private static GameObject Slider(string[] args)
         {
             var go = new SliderCreator().CreateWithSkins(new SliderLocalSkinSuite());
             var slider = go.GetComponent<SliderExtension>();
             slider.ShowInputField = true;
+            if (args.Length > 0) slider.StyleEnum = (SliderStyle)Enum.Parse(typeof(SliderStyle), args[0], true);
             slider.OnValueChanged.AddListener(v => Debug.Log("OnValueChanged " + v));
             return go;
         }
