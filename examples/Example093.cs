@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MeldeLor.UI;
-using MeldeLor.UI.Calendar;
 using MeldeLor.UI.Creator.Creator;
 using MeldeLor.UI.Skin.Core;
 using MeldeLor.UI.Spin;
