@@ -23,15 +23,9 @@ namespace Tests.NAssetsDatabaseTests
     /// <summary>The NDR stand-in of stubs/LocalServer on a free port, with a data folder of its own.</summary>
     public sealed class NdrServerFixture : IDisposable
     {
-        public readonly string Data = Path.Combine(Path.GetTempPath(), "ndr-tests-" + Guid.NewGuid().ToString("N"));
-        public readonly LocalServer.Server Server;
-        public readonly string Url;
-
-        public NdrServerFixture()
-        {
-            Server = new LocalServer.Server(Data);
-            Url = Server.Start(0) + "ndr/";
-        }
+        private readonly LocalServerProcess _server = new LocalServerProcess();
+        public string Data => _server.Data;
+        public string Url => _server.Url + "ndr/";
 
         /// <summary>Stores a file on the service as if uploaded, and returns its id.</summary>
         public string Store(string name, byte[] content)
@@ -44,8 +38,7 @@ namespace Tests.NAssetsDatabaseTests
 
         public void Dispose()
         {
-            Server.Dispose();
-            Directory.Delete(Data, true);
+            _server.Dispose();
         }
     }
 
