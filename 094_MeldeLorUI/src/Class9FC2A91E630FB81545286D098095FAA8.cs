@@ -96,7 +96,7 @@ namespace MeldeLor.UI
 
                 callback(string.Empty, length);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 callback(ex.Message, 0f);
             }

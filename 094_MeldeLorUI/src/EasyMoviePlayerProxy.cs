@@ -202,7 +202,7 @@ namespace MeldeLor.UI
             {
                 _mediaPlayerCtrl.Play();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Debug.LogError("VideoPlayer 播放失败" + e.Message);
             }
@@ -215,7 +215,7 @@ namespace MeldeLor.UI
             {
                 _mediaPlayerCtrl.Pause();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Debug.LogError("VideoPlayer 暂停失败" + e.Message);
             }
@@ -228,7 +228,7 @@ namespace MeldeLor.UI
             {
                 _mediaPlayerCtrl.Stop();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Debug.LogError("VideoPlayer 停止失败" + e.Message);
             }
@@ -249,7 +249,7 @@ namespace MeldeLor.UI
                 _mediaPlayerCtrl.SeekTo(time);
                 Task.CreateTask(WaitForFrame(), true);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Debug.LogError("VideoPlayer 设置进度值失败" + e.Message);
             }
@@ -277,7 +277,7 @@ namespace MeldeLor.UI
             {
                 _mediaPlayerCtrl.Stop();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Debug.LogError("VideoPlayer 停止失败" + e.Message);
             }
@@ -286,7 +286,7 @@ namespace MeldeLor.UI
             {
                 _mediaPlayerCtrl.UnLoad();
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Debug.Log("VideoPlayer 卸载失败" + e.Message);
             }

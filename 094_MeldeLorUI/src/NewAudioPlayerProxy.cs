@@ -25,6 +25,7 @@ namespace MeldeLor.UI
         public PlayerChangeEvent OnProgressValueChanged { get; set; } = new PlayerChangeEvent();
         public PlayerChangeEvent OnTimeValueChanged { get; set; } = new PlayerChangeEvent();
         public UnityEvent PlayEndEvent { get; set; } = new UnityEvent();
+        public PlayerEvent OnSeekCompletedEvent { get; set; } = new PlayerEvent();
 
         public NewAudioPlayerProxy(AudioSource audioSource)
         {
@@ -163,6 +164,17 @@ namespace MeldeLor.UI
         public void Seek(float progress)
         {
             Progress = progress;
+        }
+
+        /// <summary>
+        /// Stops and drops the clip; the next Play loads the path again.
+        /// </summary>
+        public void Clear()
+        {
+            Stop();
+            var clip = _audioSource.clip;
+            _audioSource.clip = null;
+            if (clip) UnityEngine.Object.DestroyImmediate(clip, true);
         }
 
         public void Stop()

@@ -8,6 +8,7 @@ namespace MeldeLor.UI
     using UnityEngine.EventSystems;
     using UnityEngine.Serialization;
     using UnityEngine.UI;
+    using UnityEngine.UI.Wrapper;
 
     /// <summary>
     /// On-screen player panel. Playback goes through one proxy, and the panel's status and time

@@ -8,6 +8,8 @@ namespace UnityEngine
 
     public sealed partial class SystemInfo
     {
+        /// <summary>A desktop's model, as Unity reports a PC's (no phone model matches it).</summary>
+        public static string deviceModel { get { return "PC"; } }
         public static OperatingSystemFamily operatingSystemFamily
         {
             get

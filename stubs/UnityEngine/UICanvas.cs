@@ -31,6 +31,7 @@ namespace UnityEngine
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
         public bool pixelPerfect { get { return m_PixelPerfect; } set { m_PixelPerfect = value; } }
+        public bool overridePixelPerfect { get; set; }
         public float planeDistance { get { return m_PlaneDistance; } set { m_PlaneDistance = value; } }
         public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; FitScreen(); } }
         public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
