@@ -154,7 +154,7 @@ namespace MeldeLor.UI
 
             _isFullScreen = false;
 
-            if (_isFullscreenCanvasNotNull)
+            if (_fullscreenCanvas != null)
             {
                 _fullscreenCanvas.gameObject.SetActive(false);
             }
