@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MeldeLor.UI.TextEditor;
+using MeldeLor.UI.TextEditor.Interface;
 using RichText.Core;
 using RichText.Core.Generator;
 using RichText.Core.Marker;
@@ -277,6 +279,87 @@ namespace Tests.MeldeLor
             Assert.Equal(2, populator.LineCount);
             Assert.Equal(3, populator.Lines[1].startCharIdx);
             Assert.Equal(populator.Lines[1].topY, populator.Characters[populator.CharacterCount].cursorPos.y);
+        }
+
+        private class RecordedText : IRichText
+        {
+            public readonly List<string> Calls = new List<string>();
+            public string Link = "";
+            public void SetFont(string fontName) { Calls.Add("SetFont " + fontName); }
+            public void SetFontSize(int fontSize) { Calls.Add("SetFontSize " + fontSize); }
+            public void SetBold(bool on) { Calls.Add("SetBold " + on); }
+            public void SetItalic(bool on) { Calls.Add("SetItalic " + on); }
+            public void SetUnderline(bool on) { Calls.Add("SetUnderline " + on); }
+            public void SetStrike(bool on) { Calls.Add("SetStrike " + on); }
+            public void SetFontColor(Color color) { Calls.Add("SetFontColor " + color); }
+            public void SetBackgroundColor(Color color) { Calls.Add("SetBackgroundColor " + color); }
+            public void UnBackgroundColor() { Calls.Add("UnBackgroundColor"); }
+            public string GetHyperlink() { return Link; }
+            public void SetHyperlink(string link) { Calls.Add("SetHyperlink " + link); }
+            public void UnHyperlink() { Calls.Add("UnHyperlink"); }
+            public void SetCharSpacing(float value) { Calls.Add("SetCharSpacing " + value); }
+            public void SetSupMark(bool on) { Calls.Add("SetSupMark " + on); }
+            public void SetSubMark(bool on) { Calls.Add("SetSubMark " + on); }
+        }
+
+        private class Info : IRichTextInfo
+        {
+            public string Font { get; set; }
+            public int FontSize { get; set; }
+            public bool IsBold { get; set; }
+            public bool IsItalic { get; set; }
+            public bool IsUnderline { get; set; }
+            public bool IsStrike { get; set; }
+            public bool IsSupMark { get; set; }
+            public bool IsSubMark { get; set; }
+            public bool IsHyperlink { get; set; }
+        }
+
+        [Fact]
+        public void TextEditorToolbarSendsEachStyleToItsTextAndShowsTheTextsStylesWithoutSendingThem()
+        {
+            var toolbar = Object.Instantiate(Resources.Load<GameObject>("MeldeLor/RichTextEditor"), _canvas.transform);
+            var editor = new RichTextEditor(toolbar.transform);
+            editor.Initialization();
+            var text = new RecordedText { Link = "http://a.org" };
+            editor.RichText = text;
+            editor.AddFont("Arial");
+            editor.AddFont("SimHei");
+            editor.AddFont("Arial");
+            var font = toolbar.transform.Find("Top/Font").GetComponent<Dropdown>();
+            Assert.Equal(new[] { "Arial", "SimHei" }, font.options.Select(o => o.text).ToArray());
+            Assert.Empty(text.Calls);
+
+            var bold = toolbar.transform.Find("Top/Group/Bold/Button");
+            EventSystem.SimulateClick(bold.gameObject);
+            Assert.True(bold.Find("Check").gameObject.activeSelf);
+            EventSystem.SimulateClick(bold.gameObject);
+            EventSystem.SimulateClick(toolbar.transform.Find("Buttom/SupMark/Button").gameObject);
+            toolbar.transform.Find("Top/FontSize").GetComponent<Dropdown>().value = 6;
+            toolbar.transform.Find("Buttom/Charspacing").GetComponent<Dropdown>().value = 2;
+            font.value = 1;
+            EventSystem.SimulateClick(toolbar.transform.Find("Top/TextColor/TextColorSetter").gameObject);
+
+            // the hyperlink panel opens on the text's link; its remove button takes the link off (once as the field
+            // empties, once as the edit ends)
+            var hyperlink = toolbar.transform.Find("Buttom/Hyperlink/Button");
+            EventSystem.SimulateClick(hyperlink.gameObject);
+            var panel = toolbar.transform.Find("HyperlinkPanel");
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal("http://a.org", panel.GetComponentInChildren<InputField>().text);
+            EventSystem.SimulateClick(panel.Find("Remove").gameObject);
+            Assert.False(panel.gameObject.activeSelf);
+            Assert.Equal(new[] { "SetBold True", "SetBold False", "SetSupMark True", "SetFontSize 18", "SetCharSpacing 2", "SetFont SimHei",
+                "SetFontColor RGBA(0.196, 0.196, 0.196, 1.000)", "UnHyperlink", "UnHyperlink" }, text.Calls.ToArray());
+
+            text.Calls.Clear();
+            editor.UpdateUi(new Info { Font = "Arial", FontSize = 24, IsItalic = true, IsHyperlink = true });
+            Assert.Equal(0, font.value);
+            Assert.Equal(9, toolbar.transform.Find("Top/FontSize").GetComponent<Dropdown>().value);
+            Assert.True(toolbar.transform.Find("Top/Group/Italic/Button/Check").gameObject.activeSelf);
+            Assert.False(toolbar.transform.Find("Buttom/SupMark/Button/Check").gameObject.activeSelf);
+            Assert.True(hyperlink.Find("Check").gameObject.activeSelf);
+            Assert.Empty(text.Calls);
         }
     }
 }
