@@ -67,12 +67,18 @@ namespace Examples
             player.OnWillFullscreen += () => Debug.Log("OnWillFullscreen");
             player.OnAlreadyEnterFullScreen += () => Debug.Log("OnAlreadyEnterFullScreen, parent " + player.transform.parent.name);
             player.OnExitedFullscreen += () => Debug.Log("OnExitedFullscreen, parent " + player.transform.parent.name);
-            var proxy = player.PlayerProxy;
-            proxy.OnPlayStausValueChanged.AddListener(s =>
-                Debug.Log("status " + s + " at " + player.CurrTime.text + "/" + player.TotalTime.text + " (progress " + F(player.PlayerProxy.Progress) + ")"));
-            proxy.OnLoadSuccess.AddListener(() => Debug.Log("OnLoadSuccess " + player.Title.text + ", " + player.PlayerProxy.FrameCount + " frames at " + player.PlayerProxy.FrameRate + "/s"));
-            proxy.OnSeekCompletedEvent.AddListener(() => Debug.Log("OnSeekCompletedEvent, progress " + F(player.PlayerProxy.Progress)));
+            Action<IPlayerProxy> listen = proxy =>
+            {
+                proxy.OnPlayStausValueChanged.AddListener(s =>
+                    Debug.Log("status " + s + " at " + player.CurrTime.text + "/" + player.TotalTime.text + " (progress " + F(player.PlayerProxy.Progress) + ")"));
+                proxy.OnLoadSuccess.AddListener(() => Debug.Log("OnLoadSuccess " + player.Title.text + ", " + player.PlayerProxy.FrameCount + " frames at " + player.PlayerProxy.FrameRate + "/s"));
+                proxy.OnSeekCompletedEvent.AddListener(() => Debug.Log("OnSeekCompletedEvent, progress " + F(player.PlayerProxy.Progress)));
+            };
+            var first = player.PlayerProxy;
+            listen(first);
             player.FilePath = file;
+            // A streamed path switches to the Unity video player's proxy (it is prepared once its download ends).
+            if (player.PlayerProxy != first) listen(player.PlayerProxy);
         }
 
         private static string F(float f) { return f.ToString("0.###", CultureInfo.InvariantCulture); }
