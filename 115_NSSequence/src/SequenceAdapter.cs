@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
 
 namespace NS_Sequence
@@ -50,7 +51,7 @@ namespace NS_Sequence
         public GetAnimatorByNameHandler GetAnimatorByName_;
 
 
-        public List<string> GetAgentEvents(GameObject obj)
+        public virtual List<string> GetAgentEvents(GameObject obj)
         {
             if (AgentEventList != null)
                 return AgentEventList(obj);
@@ -58,7 +59,7 @@ namespace NS_Sequence
             return null;
         }
 
-        public bool BindAgentWithObject(GameObject go, string guid, string agentClass)
+        public virtual bool BindAgentWithObject(GameObject go, string guid, string agentClass)
         {
             if (this.Bind_Agent_With_Object != null)
                 return Bind_Agent_With_Object(go, guid, agentClass);
@@ -67,7 +68,7 @@ namespace NS_Sequence
         }
 
 
-        public bool RemoveObjectBindAgent(GameObject go, string guid)
+        public virtual bool RemoveObjectBindAgent(GameObject go, string guid)
         {
             if (this.Remove_Object_Bind_Agent != null)
                 return Remove_Object_Bind_Agent(go, guid);
@@ -79,7 +80,7 @@ namespace NS_Sequence
         /// Sequence.Load relies on this returning null without an assigned hook, so it keeps any
         /// gObj already set.
         /// </summary>
-        public GameObject GetObjByGuid(string guid)
+        public virtual GameObject GetObjByGuid(string guid)
         {
             if (GetObjByGuid_ != null)
                 return GetObjByGuid_(guid);
@@ -108,6 +109,27 @@ namespace NS_Sequence
             return null;
         }
 
+        // A host (118's MySequenceAdapter) overrides these and the virtual wrappers above; SequenceControl
+        // calls the adapter handed to Init. Without a host a resource is not found: LoadFinish gets null, so
+        // the keyframe waiting on it still finishes loading.
+        public virtual object GetAnimationResourceByGuid(string guid, string type, Action<object> LoadFinish = null)
+        {
+            if (LoadFinish != null)
+                LoadFinish(null);
+            return null;
+        }
 
+        public virtual object GetAudioResourceByGuid(string guid, string type, Action<object> LoadFinish = null)
+        {
+            if (LoadFinish != null)
+                LoadFinish(null);
+            return null;
+        }
+
+        public virtual void DoLuaString(GameObject obj, string luaStr) { }
+
+        public virtual void CallLuaFunc(GameObject obj, string name, List<object> objs) { }
+
+        public virtual void toSave(Action successTips) { }
     }
 }

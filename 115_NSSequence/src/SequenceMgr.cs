@@ -9,7 +9,9 @@ namespace NS_Sequence
     ///<summary>
     /// 主控制节点， 一个Mgr管理多个Sequence
     ///</summary>
-    [XmlRootAttribute("SequenceMgr", Namespace = "http://www.cpandl.com",IsNullable = false)]
+    // No XmlRoot namespace: Mono's XmlSerializer then maps the mgr's members apart from the track and keyframe
+    // types handed in as extra types, and refuses to write any track ("type ... was not expected").
+    [XmlRootAttribute("SequenceMgr", IsNullable = false)]
     public class SequenceMgr   
     {
 

@@ -13,6 +13,10 @@ namespace NS_Sequence
         inputfield,
         LoopCreate,
         TimeLine,
+        // Styles the keyframes of 066 and 059 ask for; ES_Dropdown is 116's name for Dropdown.
+        eObjectField,
+        DropDownItemSeperate,
+        ES_Dropdown = Dropdown,
     }
 
     public struct MergeInfo
