@@ -10,7 +10,7 @@ namespace Inspector.UI
 	{
 		public float[] Items { get; }
 
-		public DropdownRangeAttribute(float[] items)
+		public DropdownRangeAttribute(params float[] items)
 		{
 			Items = items;
 		}

@@ -13,6 +13,9 @@ namespace Inspector.UI
 
 		public IInspectorProperty InspectorProperty { get; set; }
 
+		/// <summary>The value this property draws.</summary>
+		public object Target => InspectorProperty?.Value;
+
 		internal void Start()
 		{
 			// Any HeaderAttribute, InspectorLabelAttribute among them, sets the label before

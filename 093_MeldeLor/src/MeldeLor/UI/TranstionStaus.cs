@@ -9,5 +9,11 @@ namespace MeldeLor.UI
         HightLight = 1,
         Pressed = 2,
         Disabled = 3,
+        Select = 4,
+        // The callers name the same states in other spellings too.
+        Highlight = HightLight,
+        Highlighted = HightLight,
+        Press = Pressed,
+        Disable = Disabled,
     }
 }
