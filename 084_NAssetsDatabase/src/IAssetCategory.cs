@@ -12,7 +12,12 @@ namespace NAssetsDatabase
 
         Source,
 
-        AssetBundle
+        AssetBundle,
+
+        // A skin's sprite is an asset in its skin pack's bundle; the skin suites name the category so.
+        Skin = AssetBundle,
+
+        SkinSuite = AssetBundle
     }
 
     /// <summary>

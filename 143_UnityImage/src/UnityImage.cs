@@ -5,7 +5,6 @@ using Common._3dpControl;
 using UnityEngine;	// 使用Unity3D
 using UI = UnityEngine.UI;
 using UICommon.Inspector;
-using InspectorLabel = UICommon.Inspector.InspectorLabelAttribute;
 using UICommon._3dpControl;
 
 namespace UnityImage

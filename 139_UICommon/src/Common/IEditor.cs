@@ -25,7 +25,7 @@ namespace Common
         /// <summary>
         ///     组件
         /// </summary>
-        Common._3dpControl.IControl _3DpControl { get; set; }
+        _3dpControl.IControl _3DpControl { get; set; }
 
         /// <summary>
         ///     编辑对象

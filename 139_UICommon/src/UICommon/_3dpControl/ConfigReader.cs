@@ -9,7 +9,7 @@ namespace UICommon._3dpControl
 {
     public class ConfigReader
     {
-        private Common.Task _loadTask = null;
+        private global::Common.Task _loadTask = null;
 
         public delegate void OnConfigLoadDelegate(string text);
         
@@ -31,7 +31,7 @@ namespace UICommon._3dpControl
         {
             // Stops the previous load task before this reader starts another.
             _loadTask?.Stop();
-            _loadTask = Common.Task.CreateTask(Loadwww(path, onConfigLoadSuccessed, onConfigLoadFailed), true);
+            _loadTask = global::Common.Task.CreateTask(Loadwww(path, onConfigLoadSuccessed, onConfigLoadFailed), true);
         }
 
         private IEnumerator Loadwww(string path, OnConfigLoadDelegate onConfigLoadSuccessed, OnConfigLoadDelegate onConfigLoadFailed)

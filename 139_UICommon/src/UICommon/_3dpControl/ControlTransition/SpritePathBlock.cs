@@ -1,4 +1,5 @@
 using System;
+using MeldeLor.UI;
 using UnityEngine;
 
 namespace UICommon._3dpControl.ControlTransition
