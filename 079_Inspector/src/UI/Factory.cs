@@ -238,7 +238,10 @@ namespace Inspector.UI
         }
     }
 
-    /// <summary>A colour swatch: its Image shows Color, with an outline OuelineWidth wide (below 0: none).</summary>
+    /// <summary>
+    /// A colour swatch: its Image shows Color, with an outline OuelineWidth wide (below 0: none); a ColorSucker beside
+    /// it shows the colour's text.
+    /// </summary>
     internal class MainColorTape : MonoBehaviour
     {
         public float OuelineWidth { get; set; }
@@ -246,7 +249,12 @@ namespace Inspector.UI
         public Color Color
         {
             get { return GetComponent<Image>().color; }
-            set { GetComponent<Image>().color = value; }
+            set
+            {
+                GetComponent<Image>().color = value;
+                var sucker = transform.parent != null ? transform.parent.GetComponentInChildren<ColorSucker>() : null;
+                if (sucker != null) sucker.Show(value);
+            }
         }
     }
 
@@ -261,6 +269,13 @@ namespace Inspector.UI
         private void Awake()
         {
             GetComponent<InputField>().onEndEdit.AddListener(OnEndEdit);
+        }
+
+        /// <summary>Shows the colour's text unless it is being typed.</summary>
+        public void Show(Color color)
+        {
+            var input = GetComponent<InputField>();
+            if (!input.isFocused) input.text = ToHex(color);
         }
 
         private void OnEndEdit(string text)
