@@ -49,6 +49,7 @@ namespace Tests.UICommonTests
             var image = new UguiImageCreator().Create();
             IControl mounted = image.Mount("UnityImage");
             Assert.IsType<global::UnityImage.UnityImage>(mounted);
+            Assert.Equal("UnityImage", ControlUtility.GetControlType(mounted));
             Assert.Equal(UnityEngine.UI.Image.Type.Sliced, image.GetComponent<UnityEngine.UI.Image>().type);
 
             var text = new UguiTextCreator().Create().Mount<global::UnityText.UnityText>();

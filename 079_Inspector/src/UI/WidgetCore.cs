@@ -235,6 +235,8 @@ namespace Inspector.UI
         {
             if (widget?.InspectorProperty == null) return;
             object value = Value;
+            // A value-type member that cannot be read yet has nothing to show.
+            if (value == null && widget.InspectorProperty.Type.IsValueType) return;
             if (!force && Equals(value, _shown)) return;
             _shown = value;
             OnValueChanged(value);
