@@ -21,10 +21,14 @@ namespace GarreLor
         Size1200
     }
 
+    /// <summary>
+    /// NONE (044's) asks for no particular level.
+    /// </summary>
     public enum LODValue {
         LOD0,
         LOD1,
-        LOD2
+        LOD2,
+        NONE
     };
 
     //返回文件类型

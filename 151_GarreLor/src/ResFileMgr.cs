@@ -68,7 +68,7 @@ namespace GarreLor
         /// <param name="resourceId"></param>
         /// <param name="finished"></param>
         /// <param name="isAlwaysDown">无论是否存在是否强行下载再保存一次</param>
-        public void GetLogoFile(string id, string resourceId, GetFileFinished finished, bool isAlwaysDown,ImageSize imageSize , bool important)
+        public void GetLogoFile(string id, string resourceId, GetFileFinished finished, bool isAlwaysDown,ImageSize imageSize , bool important = true)
         {
             // A resource id that is not GUID-shaped fails at once through the callback. FileDic is
             // set to "" so progress is not reported as complete.
@@ -269,7 +269,7 @@ namespace GarreLor
         /// The URL itself is the cache key, and there is no version check. A cached URL is reused
         /// until isAlwaysDown is set. An empty URL leaves FileDic untouched.
         /// </summary>
-        public void GetFileByUrl(string id, string url, GetFileFinished finished, bool isAlwaysDown, bool important)
+        public void GetFileByUrl(string id, string url, GetFileFinished finished, bool isAlwaysDown, bool important = true)
         {
             if (string.IsNullOrEmpty(url))
             {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace GarreLor
 {
-    delegate void DelegateLoadFinished(ResLoaderData resData);
-
     /// <summary>
     /// Merges concurrent loads of the same path and answers repeat loads from AssetsCacheMgr.
     /// </summary>
@@ -29,7 +27,7 @@ namespace GarreLor
             loadingDataList = new List<LoadData>();
         }
 
-        public void LoadResource(LoaderResType loaderType, string path, DelegateLoadFinished dgLoadFinished, System.Action<LoadProgress> progressAction, bool isAlwaysNew,bool important)
+        public void LoadResource(LoaderResType loaderType, string path, DelegateLoadFinished dgLoadFinished, System.Action<LoadProgress> progressAction, bool isAlwaysNew,bool important = true)
         {
             // Without a finish callback the request is dropped and nothing is loaded.
             if (dgLoadFinished == null) {

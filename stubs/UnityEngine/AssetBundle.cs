@@ -1,5 +1,7 @@
 // Part of the Unity engine stand-in: AssetBundle. A stand-in bundle file is a zip archive of asset files; its images load
-// as Texture2D or Sprite (named by file name without extension, or by the entry's path), as Resources loads them.
+// as Texture2D or Sprite (named by file name without extension, or by the entry's path), as Resources loads them, and
+// its .prefab files (the stand-in's prefab text) as GameObjects. A bundle of .unity files is a scene bundle (see
+// AssetBundleScenes.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,22 +32,42 @@ namespace UnityEngine
         {
             try
             {
-                var bundle = new AssetBundle { name = Path.GetFileName(path) };
-                using (var zip = new ZipArchive(File.OpenRead(path), ZipArchiveMode.Read))
-                    foreach (var entry in zip.Entries.Where(e => e.Name.Length > 0))
-                        using (var s = entry.Open())
-                        {
-                            var ms = new MemoryStream();
-                            s.CopyTo(ms);
-                            bundle.m_Entries[entry.FullName.Replace('\\', '/')] = ms.ToArray();
-                        }
-                return bundle;
+                return Open(File.OpenRead(path), Path.GetFileName(path));
             }
             catch (Exception e)
             {
                 Debug.LogError("Unable to open archive file: " + path + " (" + e.Message + ")");
                 return null;
             }
+        }
+
+        /// <summary>The bundle in the bytes (a zip), or null (with an error logged).</summary>
+        public static AssetBundle LoadFromMemory(byte[] binary)
+        {
+            try
+            {
+                return Open(new MemoryStream(binary ?? new byte[0]), "");
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Unable to read asset bundle from memory (" + e.Message + ")");
+                return null;
+            }
+        }
+
+        static AssetBundle Open(Stream stream, string name)
+        {
+            var bundle = new AssetBundle { name = name };
+            using (var zip = new ZipArchive(stream, ZipArchiveMode.Read))
+                foreach (var entry in zip.Entries.Where(e => e.Name.Length > 0))
+                    using (var s = entry.Open())
+                    {
+                        var ms = new MemoryStream();
+                        s.CopyTo(ms);
+                        bundle.m_Entries[entry.FullName.Replace('\\', '/')] = ms.ToArray();
+                    }
+            bundle.RegisterScenes();
+            return bundle;
         }
 
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
@@ -65,20 +87,26 @@ namespace UnityEngine
 
         public T[] LoadAllAssets<T>() where T : Object
         {
-            return m_Entries.Keys.OrderBy(k => k, StringComparer.Ordinal).Select(k => Load(k, typeof(T))).OfType<T>().ToArray();
+            return LoadAllAssets(typeof(T)).OfType<T>().ToArray();
+        }
+        public Object[] LoadAllAssets(Type type)
+        {
+            return m_Entries.Keys.OrderBy(k => k, StringComparer.Ordinal).Select(k => Load(k, type)).Where(o => o != null).ToArray();
         }
 
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
+        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
-            var o = LoadAsset(name, typeof(T));
+            var o = LoadAsset(name, type);
             var request = new AssetBundleRequest { allAssets = o == null ? new Object[0] : new[] { o } };
             request.Complete();
             return request;
         }
 
-        public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
+        public AssetBundleRequest LoadAllAssetsAsync<T>()
         {
-            var request = new AssetBundleRequest { allAssets = LoadAllAssets<T>() };
+            var request = new AssetBundleRequest { allAssets = LoadAllAssets(typeof(T)) };
             request.Complete();
             return request;
         }
@@ -90,10 +118,12 @@ namespace UnityEngine
                 foreach (var o in m_Loaded.Values) Destroy(o);
             m_Loaded.Clear();
             m_Entries.Clear();
+            ForgetScenes();
         }
 
         Object Load(string key, Type type)
         {
+            if (Path.GetExtension(key).ToLowerInvariant() == ".prefab") return LoadPrefab(key, type);
             if (!ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
             bool sprite = type == typeof(Sprite);
             if (!sprite && !type.IsAssignableFrom(typeof(Texture2D))) return null;

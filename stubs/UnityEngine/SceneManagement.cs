@@ -1,5 +1,6 @@
 // Part of the Unity engine stand-in: SceneManagement. One scene of live objects; loading a scene by name clears the
-// objects not kept by DontDestroyOnLoad and, if Resources/Scenes/<name>.prefab exists, instantiates its root objects.
+// objects not kept by DontDestroyOnLoad and, if Resources/Scenes/<name>.prefab exists (or a loaded bundle holds the
+// scene, see AssetBundleScenes.cs), instantiates its root objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -129,7 +130,8 @@ namespace UnityEngine.SceneManagement
             s_Scenes.Add(new KeyValuePair<int, string>(handle, sceneName));
             if (mode == LoadSceneMode.Single) s_Active = handle;
             s_LevelLoadTime = Time.time;
-            foreach (var root in PrefabLoader.LoadRoots("Scenes/" + sceneName))
+            var bundled = AssetBundle.SceneLines(sceneName);
+            foreach (var root in bundled != null ? PrefabLoader.LoadRoots(bundled, sceneName) : PrefabLoader.LoadRoots("Scenes/" + sceneName))
                 Object.Instantiate(root).name = root.name;
             var loaded = sceneLoaded; if (loaded != null) loaded(Make(handle), mode);
         }

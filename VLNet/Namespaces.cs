@@ -1,0 +1,15 @@
+// Company library VLNet: 151's GarreLorAPI.cs imports VLNet, VLNet.API and uses none of their types (nor does any
+// other file in the tree). A namespace exists only through a type, so each holds this one empty marker and nothing
+// else.
+
+namespace VLNet
+{
+    /// <summary>Marks the namespace; nothing in the tree calls into it.</summary>
+    public static class NamespaceMarker { }
+}
+
+namespace VLNet.API
+{
+    /// <summary>Marks the namespace; nothing in the tree calls into it.</summary>
+    public static class NamespaceMarker { }
+}
