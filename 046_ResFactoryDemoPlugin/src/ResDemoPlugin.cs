@@ -10,7 +10,9 @@ namespace ResFactoryDemoPlugin
     {
         public void Initialize(object parameter)
         {
-            
+            // The factory reads its hosts from StreamingAssets/GarreLor/ResManagerConfig.json; a host that has
+            // initialized it already keeps its own settings.
+            ResFactory.Instance.Init(Application.persistentDataPath + "/ResFactoryDemo/");
         }
 
         /// <summary>
@@ -31,7 +33,8 @@ namespace ResFactoryDemoPlugin
 
                      // This runs even when the download reported an error, so the load is
                      // attempted anyway and any failure surfaces through errorMsg below.
-                     ResFactory.Instance.LoadRes(LoaderResType.Prefab, resID, delegate(ResLoaderData loadResult)
+                     // The downloaded file is an asset bundle holding the model prefab.
+                     ResFactory.Instance.LoadRes(LoaderResType.GameObject, resID, delegate(ResLoaderData loadResult)
                         {
                             if (loadResult.Get() != null)
                             {

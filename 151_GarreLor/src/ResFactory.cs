@@ -323,6 +323,15 @@ namespace GarreLor {
             return GetAssetFilePrivate(resourceId, finished, progressAction, isAlwaysDown, lanbetecCategory, LODValue.LOD0, true);
         }
 
+        /// <summary>
+        /// 获取资源(按下载模型: 资源ID, LOD, 优先级)
+        /// </summary>
+        public string GetAssetFile(DownloadModel model, GetFileFinished finished
+            = null, Action<DownloadProgress> progressAction = null, bool isAlwaysDown = false)
+        {
+            return GetAssetFilePrivate(model.ResourceId, finished, progressAction, isAlwaysDown, model.LanbeTecCategory, model.Lod, model.Important);
+        }
+
         private string GetAssetFilePrivate(string resourceId, GetFileFinished finished
             , Action<DownloadProgress> progressAction, bool isAlwaysDown, string lanbetecCategory,LODValue lodValue,bool important) {
             if (string.IsNullOrEmpty(resourceId)) {

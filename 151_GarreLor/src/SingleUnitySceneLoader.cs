@@ -44,6 +44,11 @@ namespace GarreLor
                 {
                     data.errorMsg = "m_go is null";
                 }
+                else
+                {
+                    // Also runs once the bundle is open, before the scene is there: that error is dropped.
+                    data.errorMsg = "";
+                }
             }
         }
 
