@@ -167,7 +167,8 @@ namespace Examples
                 Console.WriteLine(method + " " + url + " failed: " + (answer == null ? "no answer" : answer.StatusCode + " " + answer.DataAsText));
                 return null;
             }
-            return JObject.Parse(answer.DataAsText);
+            using (var reader = new Newtonsoft.Json.JsonTextReader(new StringReader(answer.DataAsText)) { DateParseHandling = Newtonsoft.Json.DateParseHandling.None })
+                return JObject.Load(reader);
         }
 
         private static DownloadData Fetch(Action<GetFileFinished> start)

@@ -77,6 +77,9 @@ namespace GarreLor
                 var request = (HttpWebRequest)WebRequest.Create(data.Url);
                 request.Timeout = 30000;
                 request.ReadWriteTimeout = 30000;
+                // The queue above decides how many downloads run (up to five); the framework's default of two connections
+                // a host must not hold the rest back.
+                if (request.ServicePoint.ConnectionLimit < 5) request.ServicePoint.ConnectionLimit = 5;
                 using (var response = (HttpWebResponse)request.GetResponse())
                 using (var input = response.GetResponseStream())
                 {
