@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): AudioSource plays nothing but keeps its clip, state and time;
 // while playing, its time advances with the frames (unscaled time times pitch), wraps round when looping and otherwise
-// stops at the clip's end (time back to 0). WWW.GetAudioClip reads a WAV or Ogg Vorbis file's header for the clip's
-// length (its samples stay silent); other data (MP3 included, as on Unity's Windows player) gives no clip.
+// length (a PCM WAV's samples too);
+// length, and a PCM WAV's 8 or 16 bit samples; other data (MP3 included, as on Unity's Windows player) gives no clip.
 using System;
 using System.IO;
 using System.Text;
@@ -56,7 +56,7 @@ namespace UnityEngine
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) { return GetAudioClip(threeD, stream); }
     }
 
-    /// <summary>Makes a clip of the right length, channels and rate from a WAV or Ogg Vorbis file's headers.</summary>
+    /// <summary>Makes a clip of the right length, channels and rate from a WAV or Ogg Vorbis file's headers (a PCM WAV's samples too).</summary>
     internal static class AudioClipReader
     {
         internal static AudioClip Read(string name, byte[] data)
@@ -71,22 +71,28 @@ namespace UnityEngine
 
         static AudioClip ReadWave(string name, byte[] d)
         {
-            int channels = 0, rate = 0, blockAlign = 0;
+            int channels = 0, rate = 0, blockAlign = 0, bits = 0;
             for (int pos = 12; pos + 8 <= d.Length;)
             {
                 string id = Encoding.ASCII.GetString(d, pos, 4);
                 int size = BitConverter.ToInt32(d, pos + 4);
-                if (id == "fmt " && pos + 22 <= d.Length)
+                if (id == "fmt " && pos + 24 <= d.Length)
                 {
                     channels = BitConverter.ToInt16(d, pos + 10);
                     rate = BitConverter.ToInt32(d, pos + 12);
                     blockAlign = BitConverter.ToInt16(d, pos + 20);
+                    bits = BitConverter.ToInt16(d, pos + 22);
                 }
                 else if (id == "data" && blockAlign > 0)
                 {
                     // A streamed writer may leave the size open: the data then runs to the end of the file.
                     long bytes = size <= 0 || pos + 8L + size > d.Length ? d.Length - pos - 8 : size;
-                    return new AudioClip(name, (int)(bytes / blockAlign), channels, rate);
+                    var clip = new AudioClip(name, (int)(bytes / blockAlign), channels, rate);
+                    // 8 and 16 bit PCM keep their samples; wider ones only their length.
+                    if (bits == 8 || bits == 16)
+                        for (int i = 0, at = pos + 8; i < clip.samples * channels; i++, at += bits / 8)
+                            clip.WriteValue(i, bits == 8 ? (d[at] - 128) / 128f : BitConverter.ToInt16(d, at) / 32768f);
+                    return clip;
                 }
                 if (size < 0) break;
                 pos += 8 + size + (size & 1);
