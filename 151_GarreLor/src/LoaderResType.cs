@@ -26,6 +26,9 @@ namespace GarreLor
         AnimationArray,
         Prefab,
         TextureList,
+        // The names 066's and 070's sequence tracks load clips by.
+        RES_ANIMATION = Animation,
+        Audio_Extend = AudioClip,
     }
 
     /// <summary>

@@ -6,10 +6,11 @@ namespace GarreLor
         Source
     }
 
-    /// <summary>Kind of file asked for (044 asks for an asset bundle).</summary>
+    /// <summary>Kind of file asked for (044 asks for an asset bundle, 070 for media).</summary>
     public enum FileCategory
     {
-        AssetBundle
+        AssetBundle,
+        Media
     }
 
     /// <summary>JSON of the resource services, read with Newtonsoft.Json.</summary>

@@ -5,5 +5,6 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         public Bounds bounds { get; set; }
+        public bool enabled { get; set; } = true;
     }
 }

@@ -61,7 +61,7 @@ namespace UnityEngine
             if (ext == ".asset") return type == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(type);
             if (Is(file, TextExtensions)) return type.IsAssignableFrom(typeof(TextAsset));
             if (Is(file, ImageExtensions)) return type.IsAssignableFrom(typeof(Texture2D)) || type == typeof(Sprite);
-            return CustomLoader(type) != null;
+            return CustomLoader(type) != null || (type == typeof(Object) && AnimationAssets.TypeOf(file) != null);
         }
 
         /// <summary>A type of the stand-in may load its own files: a static method FromResourceFile(string file) returning the object.</summary>
@@ -92,7 +92,7 @@ namespace UnityEngine
             }
             else
             {
-                var loader = CustomLoader(type);
+                var loader = CustomLoader(type == typeof(Object) ? AnimationAssets.TypeOf(file) ?? type : type);
                 if (loader != null) result = loader.Invoke(null, new object[] { file }) as Object;
             }
             if (result == null) return null;
