@@ -4,7 +4,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using GarreLor;
 using NS_Sequence;
+using SequenceExtension;
 using SequencePlayer;
 using UnityEngine;
 
@@ -22,7 +24,9 @@ namespace Examples
     // snapshot, and saves the scene to streamingAssets/Save/<scene>.xml and reads it back.
     // TRACK: a short name below, or a track type's name; VALUE goes to the keyframe's [DragInfo(bGuid)] field
     // (a dropped resource) if it has one, else its first [ShowUI] field (Vector3 "x,y,z", rotation as Euler
-    // angles "x,y,z", bool, number, text). Hide keys: bHide is handed to SetActive, so false hides.
+    // angles "x,y,z", bool, number, text). Hide keys: bHide is handed to SetActive, so false hides. res:ID=FILE
+    // registers a file as resource ID with 151's resource factory (offline): anim keys take the ID of an asset
+    // bundle holding a NAME.anim ("length: SECONDS"), audio keys the ID of a .wav/.ogg file.
     public static class Example115
     {
         static readonly Dictionary<string, string> Tracks = new Dictionary<string, string>
@@ -31,18 +35,43 @@ namespace Examples
             { "rot", "SequenceTrack_Rotation" },
             { "scale", "SequenceTrack_Scale" },
             { "hide", "SequenceTrack_Hide" },
+            { "anim", "SequenceTrack_PlayAnimation" },
+            { "audio", "SequenceTrack_PlayAudio" },
         };
 
         const string SceneId = "DemoScene";
         static readonly Dictionary<string, GameObject> Objects = new Dictionary<string, GameObject>();
 
-        // The host's adapter: objects by guid (here their name).
+        // The host's adapter, as 118's: objects by guid (here their name), clips through 151's resource factory.
         class Adapter : SequenceAdapter
         {
             public override GameObject GetObjByGuid(string guid)
             {
                 GameObject go;
                 return Objects.TryGetValue(guid, out go) ? go : null;
+            }
+
+            public override object GetAnimationResourceByGuid(string guid, string type, Action<object> LoadFinish = null)
+            {
+                return Load(LoaderResType.Animation, guid, LoadFinish);
+            }
+
+            public override object GetAudioResourceByGuid(string guid, string type, Action<object> LoadFinish = null)
+            {
+                return Load(LoaderResType.AudioClip, guid, LoadFinish);
+            }
+
+            static object Load(LoaderResType type, string guid, Action<object> LoadFinish)
+            {
+                ResFactory.Instance.GetAssetFile(guid, data =>
+                {
+                    if (LoadFinish == null) return;
+                    if (string.IsNullOrEmpty(data.Error))
+                        ResFactory.Instance.LoadRes(type, guid, loaded => LoadFinish(loaded.Get()));
+                    else
+                        LoadFinish(null);
+                });
+                return null;
             }
         }
 
@@ -61,9 +90,15 @@ namespace Examples
 
         public static int Run(string[] args)
         {
-            var opt = args.Select(a => a == "scene" ? "scene=" : a).Where(a => a.Contains("=") && !a.Contains("@") && !a.StartsWith("section:"))
+            var opt = args.Select(a => a == "scene" ? "scene=" : a).Where(a => a.Contains("=") && !a.Contains("@") && !a.StartsWith("section:") && !a.StartsWith("res:"))
                 .Select(a => a.Split(new[] { '=' }, 2)).ToDictionary(a => a[0], a => a[1]);
             int frames = Int(opt, "frames", 60);
+
+            // Resources (clips) come from files registered with the resource factory, working offline.
+            var res = args.Where(a => a.StartsWith("res:")).Select(a => a.Substring(4).Split(new[] { '=' }, 2))
+                .ToDictionary(a => a[0], a => new LocalRes(a[0], Path.GetFullPath(a[1]), Path.GetFileName(a[1])));
+            ResFactory.Instance.Init("localhost/cs", "http://localhost/res", Path.Combine(Path.GetTempPath(), "example115-cache"), true);
+            ResFactory.Instance.InitLocalRes(res);
 
             // The player loads every assembly of its folder; 118 hands over those named *SequenceExtension*.
             string dir = Path.GetDirectoryName(typeof(Example115).Assembly.Location);
@@ -115,10 +150,17 @@ namespace Examples
             SequenceControl.singleton.listXml.Clear();
             scene.SaveAllmgr();
             var loaded = new SequenceMgr();
-            scene.LoadSequenceDataByXml(SequenceControl.singleton.listXml["Demo"], ref loaded,
-                (ok, m) => Console.WriteLine("loaded {0} from XML: {1} sequences, sections {2}", m.name, m.listSequence.Count,
-                    string.Join(" ", m.sections.Select(s => s.name + ":" + s.beginFrame + "-" + s.endFrame))));
+            bool ready = false;
+            scene.LoadSequenceDataByXml(SequenceControl.singleton.listXml["Demo"], ref loaded, (ok, m) =>
+            {
+                ready = true;
+                Console.WriteLine("loaded {0} from XML: {1} sequences, sections {2}", m.name, m.listSequence.Count,
+                    string.Join(" ", m.sections.Select(s => s.name + ":" + s.beginFrame + "-" + s.endFrame)));
+            });
             mgr = scene.curMgr = loaded;
+            // Clips load over frames, read on worker threads.
+            for (int i = 0; i < 600 && !ready; i++)
+                Frame();
 
             if (opt.ContainsKey("sample"))
             {
@@ -185,7 +227,7 @@ namespace Examples
             };
             for (; engineFrame < frames * 3 && !over && (mode != "scene" || engineFrame == 0 || player.GetRunFrame(mgr) >= 0); engineFrame++)
             {
-                PlayerLoopRunner.RunFrame();
+                Frame();
                 if (paused && engineFrame - pausedAt == Int(opt, "resume", -1))
                 {
                     Console.WriteLine("resume after {0} engine frames", engineFrame - pausedAt);
@@ -195,6 +237,13 @@ namespace Examples
             }
             UnityEngine.Object.Destroy(printer.gameObject);
             PlayerLoopRunner.RunFrame();
+        }
+
+        // One frame, in real time (1/60 s), so that what loads on worker threads lands as it would in the player.
+        static void Frame()
+        {
+            PlayerLoopRunner.RunFrame();
+            System.Threading.Thread.Sleep(16);
         }
 
         static void Record(SequenceMgr mgr, Dictionary<string, string> opt)
@@ -300,7 +349,11 @@ namespace Examples
             Console.WriteLine(what + ": " + string.Join("  ", mgr.listSequence.Where(s => s.gObj != null).Select(s =>
             {
                 Transform t = s.gObj.transform;
-                return string.Format("{0} pos {1} rot {2} scale {3} {4}", s.name, V(t.position), V(t.eulerAngles), V(t.localScale), s.gObj.activeSelf ? "shown" : "hidden");
+                var anim = s.gObj.GetComponent<AnimationPlayer>();
+                var audio = s.gObj.GetComponent<AudioSource>();
+                return string.Format("{0} pos {1} rot {2} scale {3} {4}{5}{6}", s.name, V(t.position), V(t.eulerAngles), V(t.localScale), s.gObj.activeSelf ? "shown" : "hidden",
+                    anim != null && anim.clip != null ? " anim " + anim.clip.name : "",
+                    audio != null && audio.clip != null ? string.Format(CultureInfo.InvariantCulture, " audio {0} {1:0.00}s{2}", audio.clip.name, audio.time, audio.isPlaying ? " playing" : "") : "");
             })));
         }
 
