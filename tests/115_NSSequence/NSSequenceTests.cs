@@ -18,6 +18,8 @@ namespace Tests.NSSequence
             SequenceMgr mgr = Init();
             Assert.IsType<SequenceTrack_Location>(SequenceTrackFactory.CreateTrack("SequenceTrack_Location"));
             Assert.IsType<Track_KeyFrame_Hide>(KeyFrameFactory.CreateKeyFrame("Track_KeyFrame_Hide"));
+            Assert.IsType<SequenceTrack_PlayAudio>(SequenceTrackFactory.CreateTrack("SequenceTrack_PlayAudio"));
+            Assert.IsType<Track_KeyFrame_PlayRoleAudio>(KeyFrameFactory.CreateKeyFrame("Track_KeyFrame_PlayRoleAudio"));
             Assert.IsType<TestRecordController>(RecordControllerFactory.CreateController("TestRecordController"));
             Assert.Null(SequenceTrackFactory.CreateTrack("SequenceTrack_Nothing"));
 
