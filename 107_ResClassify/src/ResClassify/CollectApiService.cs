@@ -7,6 +7,7 @@ using ResClassify.Adapter;
 
 namespace ResClassify
 {    
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Favourites service client. Each method forwards its arguments to SendRequest and casts the
     /// result, so the parameter order and the Query and Body attributes have to match the

@@ -10,6 +10,7 @@ using ResClassify.Scripts.Service;
 
 namespace ResClassify
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Wraps each backend call in its own cold observable. Every Subscribe sends a new request, and
     /// nothing is cached between calls.

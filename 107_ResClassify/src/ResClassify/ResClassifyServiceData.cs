@@ -9,6 +9,7 @@ using ResClassify.Scripts.Adapter;
 
 namespace ResClassify
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Wraps each API call in its own observable. Each wrapper emits one value and completes, or
     /// sends one error. Category and resource results are also mirrored into FrontCategoryCache.

@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace ResClassify.Api
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     public interface ICollectApi
     {
         /// <summary>

@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace ResClassify.Api
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     public interface ICopyMapApi
     {
         [Post("/v1.0/user_copymap_catalogs")]

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ResClassify.Api;
-using AuthorityRepBean;
+using static ResClassify.AuthorityRepBean;
 using Retrofit.Parameters;
 using UniRx;
 using UnityEngine;

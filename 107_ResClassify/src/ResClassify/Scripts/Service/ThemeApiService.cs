@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ResClassify.Api;
-using ThemePackBean;
+using static ResClassify.ThemePackBean;
 using Retrofit.Parameters;
 using UniRx;
 using UnityEngine;
