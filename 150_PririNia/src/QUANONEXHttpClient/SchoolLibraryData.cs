@@ -8,6 +8,7 @@ using PririNia.RestClient.Service;
 
 namespace PririNia.QUANONEXHttpClient
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// 描述：校本库数据中心
     /// </summary>

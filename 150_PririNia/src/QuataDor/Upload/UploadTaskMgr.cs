@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PririNia.QUANONEXHttpClient.Upload;
 
 namespace PririNia.QuataDor.Upload
 {

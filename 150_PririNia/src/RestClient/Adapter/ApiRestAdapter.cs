@@ -2,12 +2,13 @@ using System;
 using Retrofit;
 using Retrofit.HttpImpl;
 using UniRx;
-using PririNia.QuataDor;
+using PririNia.QUANONEXHttpClient;
 using PririNia.RestClient.Adapter;
 using PririNia.RestClient.HttpEngine;
 
 namespace PririNia.RestClient.Adapter
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Base for all services. It chooses the HTTP engine and signs every request through Intercept.
     /// </summary>
@@ -60,7 +61,7 @@ namespace PririNia.RestClient.Adapter
         protected override void SetRestAPI()
         {
             // Default host. Subclasses override this or replace baseUrl after setup.
-            baseUrl = "http://" + ResInfoConfig.Instance.GetNdrHost();
+            baseUrl = "http://" + ResInfoConfig.Instance.GetQuanonexHost();
             iRestInterface = GetInterfaceType();
         }
 

@@ -5,9 +5,9 @@ using Retrofit.Methods;
 using PririNia;
 using PririNia.QUANONEXHttpClient;
 using System.Collections.Generic;
-using PririNia.QUANONEXHttpClient.ThemePackBean;
-using PririNia.QUANONEXHttpClient.PersonalRepBean;
-using PririNia.QUANONEXHttpClient.AuthorityRepBean;
+using static PririNia.QUANONEXHttpClient.ThemePackBean;
+using static PririNia.QUANONEXHttpClient.PersonalRepBean;
+using static PririNia.QUANONEXHttpClient.AuthorityRepBean;
 using PririNia.QUANONEXHttpClient.AuthorityRep;
 
 namespace PririNia.RestClient.RxApi

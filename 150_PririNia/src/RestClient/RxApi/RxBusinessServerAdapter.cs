@@ -10,19 +10,20 @@ using Retrofit.Parameters;
 using Object = UnityEngine.Object;
 using PririNia.RestClient.Adapter;
 using PririNia.CS;
-using PririNia.QuataDor;
-using PririNia.QuataDor.Bean;
+using PririNia.QUANONEXHttpClient;
+using PririNia.QUANONEXHttpClient.Bean;
 using PririNia.RestClient.HttpEngine;
-using PririNia.QuataDor.CustomException;
-using PririNia.QuataDor.ThemePackBean;
-using PririNia.QuataDor.Catagory;
+using PririNia.QUANONEXHttpClient.Bean;
+using static PririNia.QUANONEXHttpClient.ThemePackBean;
+using PririNia.QUANONEXHttpClient.Catagory;
 using System.Collections.Concurrent;
-using PririNia.QuataDor.PersonalRepBean;
-using PririNia.QuataDor.AuthorityRepBean;
-using PririNia.QuataDor.AuthorityRep;
+using static PririNia.QUANONEXHttpClient.PersonalRepBean;
+using static PririNia.QUANONEXHttpClient.AuthorityRepBean;
+using PririNia.QUANONEXHttpClient.AuthorityRep;
 
 namespace PririNia.RestClient.RxApi
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// BusinessServerAPi类
     /// 读取resinfo中的serverHost作为baseUrl

@@ -10,11 +10,12 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using PririNia.RestClient.HttpEngine;
 using PririNia.CS;
-using PririNia.QuataDor;
-using PririNia.QuataDor.Catagory;
+using PririNia.QUANONEXHttpClient;
+using PririNia.QUANONEXHttpClient.Catagory;
 
 namespace PririNia.RestClient.RxApi
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// 与平台抽象相关的接口定义类
     /// </summary>

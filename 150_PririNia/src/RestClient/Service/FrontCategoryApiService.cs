@@ -8,6 +8,7 @@ using PririNia.QUANONEXHttpClient.Bean;
 
 namespace PririNia.RestClient.Service
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Catalogue browsing, search and download service; Awake sets up the base URL without calling
     /// base.Awake.

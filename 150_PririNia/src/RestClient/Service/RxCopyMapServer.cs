@@ -13,6 +13,7 @@ using PririNia.RestClient.Service;
 
 namespace PririNia.RestClient.Service
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Reactive service for levels and their folders; each call returns the adapter observable cast
     /// to its typed form.

@@ -18,6 +18,7 @@ using UniRx;
 
 namespace PririNia.RestClient.Service
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     public class RxLoginServer : ApiRestAdapter, ILoginApi
     {
 

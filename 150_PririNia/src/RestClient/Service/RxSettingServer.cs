@@ -1,12 +1,12 @@
-using PririNia.QuataDor;
-using PririNia.QuataDor.CustomException;
-using PririNia.QuataDor.Utils;
+using PririNia.QUANONEXHttpClient;
+using PririNia.QUANONEXHttpClient.Bean;
+using PririNia.QUANONEXHttpClient.Util;
 using PririNia.RestClient.Adapter;
 using PririNia.RestClient.Api;
 using PririNia.RestClient.RxApi;
 using Retrofit.Converter;
 using System.IO;
-using PririNia.QuataDor.Bean;
+using PririNia.QUANONEXHttpClient.Bean;
 using System;
 using UniRx;
 using UnityEngine;
@@ -19,6 +19,7 @@ using PririNia.RestClient.HttpEngine;
 
 namespace PririNia.RestClient.Service
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Service for avatar upload and file download. It points at the upload host rather than the
     /// server host the business adapters use.

@@ -11,14 +11,15 @@ using Object = UnityEngine.Object;
 using PririNia.RestClient.Adapter;
 using PririNia.CS;
 using PririNia.RestClient.RxApi;
-using PririNia.QuataDor;
+using PririNia.QUANONEXHttpClient;
 using PririNia.RestClient.HttpEngine;
-using PririNia.QuataDor.CustomException;
-using PririNia.QuataDor.Catagory;
+using PririNia.QUANONEXHttpClient.Bean;
+using PririNia.QUANONEXHttpClient.Catagory;
 using System.Collections.Concurrent;
 
 namespace PririNia.RestClient.Service
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// School library requests. The base URL comes from InitBaseUrl, so it is the configured server
     /// host.

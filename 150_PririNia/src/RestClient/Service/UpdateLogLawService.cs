@@ -10,14 +10,15 @@ using Object = UnityEngine.Object;
 using PririNia.RestClient.Adapter;
 using PririNia.CS;
 using PririNia.RestClient.RxApi;
-using PririNia.QuataDor;
+using PririNia.QUANONEXHttpClient;
 using PririNia.RestClient.HttpEngine;
-using PririNia.QuataDor.CustomException;
-using PririNia.QuataDor.Catagory;
+using PririNia.QUANONEXHttpClient.Bean;
+using PririNia.QUANONEXHttpClient.Catagory;
 using System.Collections.Concurrent;
 
 namespace PririNia.RestClient.Service
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
     /// <summary>
     /// Update-note service on the business adapter, with the server host as its base URL.
     /// </summary>
