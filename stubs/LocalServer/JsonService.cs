@@ -68,7 +68,7 @@ namespace LocalServer
             get
             {
                 var match = Regex.Match(Context.Request.Headers["Authorization"] ?? "", "MAC id=\"([^\"]*)\"");
-                return match.Success ? match.Groups[1].Value : "visitor";
+                return match.Success && match.Groups[1].Length > 0 ? match.Groups[1].Value : "visitor";
             }
         }
 

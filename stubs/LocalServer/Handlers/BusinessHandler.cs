@@ -395,7 +395,7 @@ namespace LocalServer.Handlers
         private static void OpenSession(JsonCall c, Match m)
         {
             string resource = c.Query("resource_id") ?? c.Query("copymap_id") ?? Guid.NewGuid().ToString();
-            var session = Session(c, "/" + c.User + "/" + resource + "/" + (c.Query("format_type") ?? "file"));
+            var session = Session(c, "/" + c.User + "/" + resource);
             session["resource_id"] = resource;
             session["cover_dist_path"] = session["dist_path"] + ".cover";
             session["version"] = "1";

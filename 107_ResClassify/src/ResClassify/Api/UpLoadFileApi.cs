@@ -7,8 +7,9 @@ namespace ResClassify.Api
 {
     /// <summary>
     /// Blocking upload to and download from the content service, for the services that run them inside an observable
-    /// (on a pool thread through BindLifecycle). An upload is one multipart POST to {CsHost}/v0.1/upload?session=SESSION
-    /// with the fields of HTTPClient's content-service upload: filePath (where the file goes), scope and file.
+    /// (on a pool thread through BindLifecycle). An upload is one multipart POST to {ServerHost}/v0.1/upload?session=SESSION
+    /// (the host whose v0.1/csession gives the session and whose v0.1/static gives the file back, IAccountApi) with the
+    /// fields of HTTPClient's content-service upload: filePath (where the file goes), scope and file.
     /// </summary>
     public class UpLoadFileApi
     {
@@ -21,7 +22,7 @@ namespace ResClassify.Api
         /// <summary>The service's answer (JSON text); an exception when the upload fails.</summary>
         public string UploadFile(FileInfo fileInfo, string distFilePath, string sessionId, bool isPublic, UploadCallback upLoadCallBack = null)
         {
-            string url = ResInfoConfig.Instance.GetCsHost().TrimEnd('/') + "/v0.1/upload?session=" + Uri.EscapeDataString(sessionId);
+            string url = ResInfoConfig.Instance.GetServerHost().TrimEnd('/') + "/v0.1/upload?session=" + Uri.EscapeDataString(sessionId);
             string boundary = "----" + Guid.NewGuid().ToString("N");
             var head = new StringBuilder();
             head.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"filePath\"\r\n\r\n").Append(distFilePath).Append("\r\n");
