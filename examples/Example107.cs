@@ -120,18 +120,18 @@ namespace Examples
         }
 
         /// <summary>The observable's first value (frames run until it comes), or null after printing its error.</summary>
-        private static T Wait<T>(UniRx.IObservable<T> source) where T : class
+        internal static T Wait<T>(UniRx.IObservable<T> source) where T : class
         {
             T value = null;
             Exception error = null;
             bool done = false;
             source.BindLifecycle().Subscribe(v => { value = v; done = true; }, e => { error = e; done = true; });
-            if (!Frames(() => done)) Console.WriteLine("no answer: is the stand-in running where ResClassifyConfig.json points?");
+            if (!Frames(() => done)) Console.WriteLine("no answer: is the stand-in running where the hosts point?");
             if (error != null) Console.WriteLine("error: " + Describe(error));
             return value;
         }
 
-        private static int Print<T>(UniRx.IObservable<T> source, Func<T, IEnumerable<string>> lines) where T : class
+        internal static int Print<T>(UniRx.IObservable<T> source, Func<T, IEnumerable<string>> lines) where T : class
         {
             var value = Wait(source);
             if (value == null) return 1;
@@ -142,7 +142,10 @@ namespace Examples
         private static string Describe(Exception e)
         {
             var info = e as ErrorMsgInfo;
-            return info != null && info.responseErrorMsgInfo != null ? info.responseErrorMsgInfo.code + " " + info.responseErrorMsgInfo.message : e.Message;
+            var info150 = e as PririNia.QUANONEXHttpClient.Bean.ErrorMsgInfo;
+            if (info != null && info.responseErrorMsgInfo != null) return info.responseErrorMsgInfo.code + " " + info.responseErrorMsgInfo.message;
+            if (info150 != null && info150.responseErrorMsgInfo != null) return info150.responseErrorMsgInfo.code + " " + info150.responseErrorMsgInfo.message;
+            return e.Message;
         }
 
         private static int Fail(string message)
@@ -151,7 +154,7 @@ namespace Examples
             return 1;
         }
 
-        private static bool Frames(Func<bool> done)
+        internal static bool Frames(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
             while (!done() && watch.Elapsed.TotalSeconds < 10)
