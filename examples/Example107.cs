@@ -19,7 +19,7 @@ namespace Examples
     //   mono out/Examples.exe 107 resources TAG [WORDS]     the resources of a category (named like WORDS)
     //   mono out/Examples.exe 107 search WORDS              the search page
     //   mono out/Examples.exe 107 detail ID | url ID [PLATFORM]
-    //   mono out/Examples.exe 107 cache TAG                 the resources online, then offline from the cache
+    //   mono out/Examples.exe 107 cache TAG                 the resources online, then offline from the cache, then cleared
     //   mono out/Examples.exe 107 favorite ID...            collects the resources, lists the favourites
     //   mono out/Examples.exe 107 theme NAME ID...          a theme pack with the resources
     //   mono out/Examples.exe 107 store CATALOG FILE        uploads FILE into a new catalog of the personal store
@@ -62,7 +62,9 @@ namespace Examples
                 case "cache":
                     Print(ResClassifyMgr.Instance.GetFrontCategoryList(Filter(a1, null)), e => new[] { "online:" }.Concat(Items(e)));
                     ResInfoConfig.Instance.SetOfflineMode(true);
-                    return Print(ResClassifyMgr.Instance.GetFrontCategoryList(Filter(a1, null)), e => new[] { "offline (" + ResClassifyMgr.Instance.GetType().Name + "):" }.Concat(Items(e)));
+                    Print(ResClassifyMgr.Instance.GetFrontCategoryList(Filter(a1, null)), e => new[] { "offline (" + ResClassifyMgr.Instance.GetType().Name + "):" }.Concat(Items(e)));
+                    ResClassifyComponent.Instance.ResClassifyCacheClear();
+                    return Print(ResClassifyMgr.Instance.GetFrontCategoryList(Filter(a1, null)), e => new[] { "offline after ResClassifyCacheClear:" }.Concat(Items(e)));
                 case "favorite":
                     var body = new CollectBookBody().SetBookIds(args.Skip(1).Select(id => new CollectBookId().SetBookId(id)).ToList()).SetCategoryId("");
                     if (Wait(CollectApiService.Instance.BatchCollectBook(body)) == null) return 1;

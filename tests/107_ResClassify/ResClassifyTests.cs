@@ -99,7 +99,7 @@ namespace Tests.ResClassifyTests
             }
         }
 
-        /// <summary>Online the lists come from the service and fill the cache; offline ResClassifyMgr answers the same from it.</summary>
+        /// <summary>Online the lists come from the service and fill the cache; offline ResClassifyMgr answers the same from it, until it is cleared.</summary>
         [Fact]
         public void BrowsesOnlineThenTheSameFromTheCacheOffline()
         {
@@ -115,6 +115,8 @@ namespace Tests.ResClassifyTests
                 Assert.IsType<ResClassifyLocalData>(ResClassifyMgr.Instance);
                 var cached = ObservableWait.Await(ResClassifyMgr.Instance.GetFrontCategoryList(Books("birds")));
                 Assert.Equal(new[] { "owl", "crow" }, cached.items.Select(r => r.id).OrderByDescending(i => i));
+                ResClassifyComponent.Instance.ResClassifyCacheClear();
+                Assert.Empty(ObservableWait.Await(ResClassifyMgr.Instance.GetFrontCategoryList(Books("birds"))).items);
             }
             finally
             {

@@ -898,6 +898,7 @@ namespace ResClassify
                 // The second argument is the database name. The path and name must stay the same
                 // between runs for the cache to be found.
                 SqliteClient.SqlServer.Instance.Init(dataPath, "ResClassify");
+                ResCache.FrontCategoryCacheMgr.Instance.Init();
                 // Set only after SqlServer.Init returns, so a throwing Init leaves the next call
                 // free to retry.
                 isSqlInit = true;
