@@ -9,6 +9,13 @@ namespace CustomToggleControl
 {
 	public class CustomToggleControl : Control
 	{
+		// The parts 053's factory mounts and 080's map fills: the toggle (056) on this object, the "Image" child (078)
+		// and the grey checkmark (143).
+		public UnityToggle.UnityToggle UnityToggle;
+		public ImageControl.ImageControl Image;
+		public UnityImage.UnityImage ImageCheckmarkGray;
+		private CustomToggle _toggle;
+
 		/// <summary>
 		/// Style and LayoutStyle read and write _toggle, so they are usable only after OnAwake has
 		/// run.

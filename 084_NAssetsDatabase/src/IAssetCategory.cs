@@ -14,10 +14,12 @@ namespace NAssetsDatabase
 
         AssetBundle,
 
-        // A skin's sprite is an asset in its skin pack's bundle; the skin suites name the category so.
+        // A skin's sprite is an asset in its skin pack's bundle; the skin suites name the category so (078's image skin: Images).
         Skin = AssetBundle,
 
-        SkinSuite = AssetBundle
+        SkinSuite = AssetBundle,
+
+        Images = AssetBundle
     }
 
     /// <summary>

@@ -10,5 +10,7 @@ namespace MeldeLor.UI
         /// </summary>
         Once = 0,
         Loop = 1,
+        // plays once when the runtime switches to Play mode (078)
+        AutoPlay = 2,
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,11 +12,14 @@ namespace MeldeLor.UI
     {
         Static = 0,
         Animation = 1,
+        // 078's name for a frame animation
+        SequenceFrame = Animation,
     }
 
     /// <summary>
     /// Extends the Image on its object: a source sprite, or a list of frames played by an
-    /// ImageExtendAnimPlayer (added when the image turns to Animation).
+    /// ImageExtendAnimPlayer (added when the image turns to Animation) at the FpsType rate; an AutoPlay
+    /// animation waits for ReplayAnimOnece. Fill type, amount, method and origins are the Image's own.
     /// </summary>
     [RequireComponent(typeof(Image))]
     [DisallowMultipleComponent]
@@ -28,6 +32,9 @@ namespace MeldeLor.UI
         [SerializeField]
         private FrameAnimPlayType _animPlayType = FrameAnimPlayType.Loop;
         private List<Sprite> _frameAnimSpritesList = new List<Sprite>();
+        private FrameAnimFpsType _fpsType = FrameAnimFpsType.TwentyFour;
+        private string _gifSourceImagePath = string.Empty;
+        private static readonly float[] FpsValues = { 8, 16, 24, 30, 60, 100 };
 
         private Image Image { get { return GetComponent<Image>(); } }
 
@@ -84,6 +91,85 @@ namespace MeldeLor.UI
             }
         }
 
+        public FrameAnimFpsType FpsType
+        {
+            get { return _fpsType; }
+            set
+            {
+                _fpsType = value;
+                var player = GetComponent<ImageExtendAnimPlayer>();
+                if (player != null) player.Framerate = FpsValues[(int)value];
+            }
+        }
+
+        /// <summary>
+        /// PreserveAdpect is a Simple image keeping its aspect; the others are the Image types of their names.
+        /// </summary>
+        public FilledType FillType
+        {
+            get
+            {
+                switch (Image.type)
+                {
+                    case Image.Type.Tiled: return FilledType.Tiled;
+                    case Image.Type.Filled: return FilledType.Filled;
+                    case Image.Type.Sliced: return FilledType.Sliced;
+                    default: return FilledType.PreserveAdpect;
+                }
+            }
+            set
+            {
+                Image.type = value == FilledType.Tiled ? Image.Type.Tiled : value == FilledType.Filled ? Image.Type.Filled
+                    : value == FilledType.Sliced ? Image.Type.Sliced : Image.Type.Simple;
+                Image.preserveAspect = value == FilledType.PreserveAdpect;
+            }
+        }
+
+        public float FillAmount { get { return Image.fillAmount; } set { Image.fillAmount = value; } }
+        public Image.FillMethod FillMethod { get { return Image.fillMethod; } set { Image.fillMethod = value; } }
+        public Image.OriginHorizontal OriginHorizontal { get { return (Image.OriginHorizontal)Image.fillOrigin; } set { Image.fillOrigin = (int)value; } }
+        public Image.OriginVertical Originvertical { get { return (Image.OriginVertical)Image.fillOrigin; } set { Image.fillOrigin = (int)value; } }
+        public Image.Origin90 Origin90 { get { return (Image.Origin90)Image.fillOrigin; } set { Image.fillOrigin = (int)value; } }
+        public Image.Origin180 Origin180 { get { return (Image.Origin180)Image.fillOrigin; } set { Image.fillOrigin = (int)value; } }
+        public Image.Origin360 Origin360 { get { return (Image.Origin360)Image.fillOrigin; } set { Image.fillOrigin = (int)value; } }
+
+        /// <summary>
+        /// A gif file shown on the image; its frames are not decoded, the file is shown as one sprite named after it.
+        /// </summary>
+        public string GifSourceImagePath
+        {
+            get { return _gifSourceImagePath; }
+            set
+            {
+                _gifSourceImagePath = value ?? string.Empty;
+                if (!File.Exists(_gifSourceImagePath)) return;
+                var texture = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(_gifSourceImagePath) };
+                texture.LoadImage(File.ReadAllBytes(_gifSourceImagePath));
+                var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                sprite.name = texture.name;
+                Image.sprite = sprite;
+            }
+        }
+
+        /// <summary>
+        /// Forgets the gif path; the shown sprite stays.
+        /// </summary>
+        public void ClearGif()
+        {
+            _gifSourceImagePath = string.Empty;
+        }
+
+        /// <summary>
+        /// Plays the frame animation once from its first frame.
+        /// </summary>
+        public void ReplayAnimOnece()
+        {
+            var player = GetComponent<ImageExtendAnimPlayer>();
+            if (player == null) return;
+            player.Loop = false;
+            player.RePlay();
+        }
+
         private void Refresh()
         {
             var player = GetComponent<ImageExtendAnimPlayer>();
@@ -95,10 +181,12 @@ namespace MeldeLor.UI
             }
             if (player == null) player = gameObject.AddComponent<ImageExtendAnimPlayer>();
             player.Loop = _animPlayType == FrameAnimPlayType.Loop;
+            player.Framerate = FpsValues[(int)_fpsType];
             if (_frameAnimSpritesList.Count > 0)
             {
                 Image.sprite = _frameAnimSpritesList[0];
                 player.RefreshData(_frameAnimSpritesList);
+                if (_animPlayType == FrameAnimPlayType.AutoPlay) player.Stop();
             }
         }
     }
