@@ -19,7 +19,10 @@ namespace ImageControl
             // path as an existing one.
             ImageCreator _imageCreator = new ImageCreator();
             GameObject _imageTemplate = _imageCreator.Create();
-            return Mount(_imageTemplate);
+            var imageControl = (ImageControl)Mount(_imageTemplate);
+            // A new image control takes left clicks: its click handler raises the control's OnClick.
+            _imageTemplate.AddComponent<ImageClickHandler>().OnClick = imageControl.OnClick;
+            return imageControl;
         }
 
         public IControl Mount(GameObject controlTemplate)
