@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Autofac;
+using Common;
+using Common._3dpControl;
+using MeldeLor.UI;
+using NAssetsDatabase;
+using UICommon._3dpControl;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Image = UnityEngine.UI.Image;
+
+namespace Tests.ImageControlTests
+{
+    /// <summary>The designer shell's run/edit switch, which image controls listen to.</summary>
+    public class ShellRuntime : IRuntime
+    {
+        private RuntimeMode _mode;
+        public event Action<RuntimeMode> RuntimeContextChangedEvent;
+
+        public RuntimeMode Mode
+        {
+            get { return _mode; }
+            set { _mode = value; RuntimeContextChangedEvent?.Invoke(value); }
+        }
+    }
+
+    [Collection("Designer")]
+    public class ImageControlTests
+    {
+        private readonly ShellRuntime _runtime = new ShellRuntime();
+
+        public ImageControlTests()
+        {
+            PlayerLoopRunner.ClearScene();
+            var part = typeof(global::ImageControl.ImageControl);
+            DependencyInjection.Build(b => b.RegisterInstance(_runtime).As<IRuntime>());
+        }
+
+        private static global::ImageControl.ImageControl Create()
+        {
+            var info = DependencyInjection.Container.ResolveKeyed<IControlInfo>("ImageInfo");
+            var control = (global::ImageControl.ImageControl)Control.Create(info.Type);
+            PlayerLoopRunner.RunFrame();
+            return control;
+        }
+
+        [Fact]
+        public void CatalogueEntryMakesAnImageControlWhoseLeftClicksRaiseOnClick()
+        {
+            var control = Create();
+            Assert.Equal("图片", DependencyInjection.Container.ResolveKeyed<IControlInfo>("ImageInfo").ControlName);
+            Assert.NotNull(control.GetComponent<ImageExtend>());
+            int clicks = 0;
+            control.OnClick.AddListener(() => clicks++);
+            EventSystem.SimulateClick(control.gameObject);
+            control.GetComponent<global::ImageControl.ImageClickHandler>().OnPointerClick(
+                new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right });
+            Assert.Equal(1, clicks);
+        }
+
+        [Fact]
+        public void FillSettingsReachTheImageAndAnOriginNeedsItsFillMethod()
+        {
+            var control = Create();
+            var image = control.GetImage();
+            control.FillType = FilledType.Filled;
+            control.FillAmount = 0.25f;
+            control.FillMethod = Image.FillMethod.Horizontal;
+            control.OriginHorizontal = Image.OriginHorizontal.Right;
+            control.OriginVertical = Image.OriginVertical.Bottom;
+            Assert.Equal(new object[] { Image.Type.Filled, 0.25f, (int)Image.OriginHorizontal.Right },
+                new object[] { image.type, image.fillAmount, image.fillOrigin });
+
+            var gif = Path.Combine(Path.GetTempPath(), "imagecontrol-test.gif");
+            File.WriteAllBytes(gif, new byte[] { 0x47, 0x49, 0x46, 0x38, 0x39, 0x61, 4, 0, 2, 0, 0, 0, 0, 0x3B });
+            control.GifPath = gif;
+            Assert.Equal("imagecontrol-test", image.sprite.name);
+        }
+
+        [Fact]
+        public void AnAutoPlaySequenceWaitsForPlayModeThenPlaysOnce()
+        {
+            var control = Create();
+            var frames = new List<Sprite>();
+            for (int i = 0; i < 3; i++)
+            {
+                frames.Add(Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero));
+                frames[i].name = "f" + i;
+            }
+            control.PlayMode = FrameAnimPlayType.AutoPlay;
+            control.ImageType = ImageType.SequenceFrame;
+            control.Fps = FrameAnimFpsType.Sixty;
+            control.SquenceList = frames;
+            PlayerLoopRunner.RunFrames(30);
+            Assert.Equal("f0", control.GetImage().sprite.name);
+
+            _runtime.Mode = RuntimeMode.Play;
+            PlayerLoopRunner.RunFrames(30);
+            Assert.Equal("f2", control.GetImage().sprite.name);
+        }
+
+        [Fact]
+        public void DefaultSkinSetsTheImageSourceFromItsPack()
+        {
+            var control = Create();
+            control.ImageSource = null;
+            var suite = DependencyInjection.Container.ResolveKeyed<SkinSuiteBase>(typeof(global::ImageControl.ImageControl));
+            suite.ApplyNewSkin(control.gameObject);
+            Assert.Equal("6b87b9f1-16ff-4080-8ca6-fd2246563e5c", control.ImageSource.PackIdentifier);
+            Assert.Equal(Category.AssetBundle, control.ImageSource.Category);
+        }
+    }
+}
