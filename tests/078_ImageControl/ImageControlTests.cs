@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using Autofac;
 using Common;
+using Com.SydeVia.NDR.Client.DL.Domain;
 using Common._3dpControl;
 using MeldeLor.UI;
 using NAssetsDatabase;
@@ -73,11 +75,26 @@ namespace Tests.ImageControlTests
             control.OriginVertical = Image.OriginVertical.Bottom;
             Assert.Equal(new object[] { Image.Type.Filled, 0.25f, (int)Image.OriginHorizontal.Right },
                 new object[] { image.type, image.fillAmount, image.fillOrigin });
+        }
 
-            var gif = Path.Combine(Path.GetTempPath(), "imagecontrol-test.gif");
-            File.WriteAllBytes(gif, new byte[] { 0x47, 0x49, 0x46, 0x38, 0x39, 0x61, 4, 0, 2, 0, 0, 0, 0, 0x3B });
-            control.GifPath = gif;
-            Assert.Equal("imagecontrol-test", image.sprite.name);
+        [Fact]
+        public void AGifSourceLoadsItsFileFromThePackAndShowsIt()
+        {
+            using (var server = new LocalServerProcess())
+            {
+                var pack = Path.Combine(server.Data, "ndr", "gif-pack");
+                Directory.CreateDirectory(pack);
+                File.WriteAllBytes(Path.Combine(pack, "wave.gif"), new byte[] { 0x47, 0x49, 0x46, 0x38, 0x39, 0x61, 4, 0, 2, 0, 0, 0, 0, 0x3B });
+                NdrResourceClient.Host = server.Url + "ndr/";
+                NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
+
+                var control = Create();
+                control.GifSource = new AssetGif { PackIdentifier = "gif-pack" };
+                var clock = Stopwatch.StartNew();
+                while (string.IsNullOrEmpty(control.GifPath) && clock.Elapsed.TotalSeconds < 10) PlayerLoopRunner.RunFrame();
+                Assert.Equal("wave.gif", Path.GetFileName(control.GifPath));
+                Assert.Equal("wave", control.GetImage().sprite.name);
+            }
         }
 
         [Fact]
