@@ -1,8 +1,6 @@
-using Common.Attribute;
 using UICommon._3dpControl.ControlTransition;
 using Newtonsoft.Json;
 using UICommon._3dpControl;
-using UICommon._3dpControl.Attribute;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,7 @@
 using Autofac;
 using Common._3dpControl;
 using UICommon._3dpControl;
+using ControlTransition = UICommon._3dpControl.ControlTransition;
 using UnityEngine;
 
 namespace UnityInputField

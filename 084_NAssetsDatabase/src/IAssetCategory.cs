@@ -17,7 +17,9 @@ namespace NAssetsDatabase
         // A skin's sprite is an asset in its skin pack's bundle; the skin suites name the category so.
         Skin = AssetBundle,
 
-        SkinSuite = AssetBundle
+        SkinSuite = AssetBundle,
+
+        Sprite = AssetBundle
     }
 
     /// <summary>
