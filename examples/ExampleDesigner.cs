@@ -1,12 +1,14 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Reflection;
 using Autofac;
 using Common;
 using Common._3dpControl;
 using Inspector.UI;
 using UICommon._3dpControl;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -17,7 +19,7 @@ namespace Examples
     // control named by its IControlFactory key (Control.Create: the keyed factory mounts it through 139's
     // GameObjectExtension), names it "Canvas/KEY", dresses it with its default skin (the SkinSuiteBase registered for its
     // type), then enters run mode (IRuntime.Mode = Play, and each IPlayRuntimeContext registered under a key runs). A
-    // click on a control shows it in the inspector.
+    // click on a control shows it in the inspector. The control's events (its UnityEvent members) print when raised.
     public class ExampleDesigner : MonoBehaviour
     {
         private IUIInspector _inspector;
@@ -75,7 +77,31 @@ namespace Examples
                 ((SkinSuiteBase)suite).ApplyNewSkin(go);
             go.AddComponent<ShowInInspector>().Show = () => _inspector.Show(new object[] { control });
             Debug.Log(key + " mounted: " + control.GetType().FullName);
+            PrintEvents(key, control);
             return control;
+        }
+
+        /// <summary>Listens to each public UnityEvent member (none or one argument) of the control, as a host would.</summary>
+        private static void PrintEvents(string key, IControl control)
+        {
+            foreach (var member in control.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
+            {
+                var field = member as FieldInfo;
+                var property = member as PropertyInfo;
+                var type = field != null ? field.FieldType : property != null && property.GetIndexParameters().Length == 0 ? property.PropertyType : null;
+                if (type == null || !typeof(UnityEventBase).IsAssignableFrom(type)) continue;
+                var e = field != null ? field.GetValue(control) : property.GetValue(control, null);
+                var name = key + "." + member.Name;
+                if (e is UnityEvent) ((UnityEvent)e).AddListener(() => Debug.Log(name + "()"));
+                for (var t = e == null ? null : e.GetType(); t != null; t = t.BaseType)
+                    if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(UnityEvent<>))
+                        typeof(ExampleDesigner).GetMethod("Print", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(t.GetGenericArguments()).Invoke(null, new[] { e, name });
+            }
+        }
+
+        private static void Print<T>(UnityEvent<T> e, string name)
+        {
+            e.AddListener(value => Debug.Log(name + "(" + value + ")"));
         }
 
         private class ShowInInspector : MonoBehaviour, IPointerClickHandler
