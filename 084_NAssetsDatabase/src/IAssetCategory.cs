@@ -19,7 +19,8 @@ namespace NAssetsDatabase
 
         SkinSuite = AssetBundle,
 
-        Images = AssetBundle
+        Images = AssetBundle,
+        Sprite = AssetBundle
     }
 
     /// <summary>
