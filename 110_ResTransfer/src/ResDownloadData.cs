@@ -68,6 +68,7 @@ namespace ResTransfer
         public string Error { get; set; }
         public string FileTag { get; set; }
         public string LastUpdateTime { get; set; }
+        public bool IsExistFile { get; set; }
 
         public DownloadResult(string strID, string strResourceID, string strLocalPath, string strError)
         {

@@ -150,6 +150,7 @@ namespace ResTransfer
 
     public class UploadFileResult
     {
+        public string UploadId;
         public string LocalPath;
         public string FileTag;
         public string LogoTag;

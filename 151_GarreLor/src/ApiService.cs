@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Web;
 using BestHTTP;
+using HTTPClient;
 using UnityEngine;
 using VLAuthorization;
 

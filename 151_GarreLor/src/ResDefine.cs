@@ -11,13 +11,4 @@ namespace GarreLor
     {
         AssetBundle
     }
-
-    /// <summary>JSON of the resource services, read with Newtonsoft.Json.</summary>
-    internal static class JsonTool
-    {
-        public static T FromJson<T>(string json)
-        {
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
-        }
-    }
 }

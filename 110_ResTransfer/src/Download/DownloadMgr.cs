@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
 using ResTransfer.HttpClient.NDRHttpClient;
+using NDRHttpClient = ResTransfer.HttpClient.NDRHttpClient; // NDRHttpClient.ResourceApi names the namespace by its last part
 using System.Collections;
 using BestHTTP;
 using System.Text.RegularExpressions;

@@ -7,6 +7,9 @@ namespace ResTransfer.Upload
     using HttpClient.JavaHttpClient.JsonData;
     using HttpClient.NDRHttpClient;
     using HttpClient.NDRHttpClient.JsonData;
+    // NDRHttpClient.ResourceApi names the namespace by its last part, and NDRRequestInterface is QUANONEXRequestInterface
+    using NDRHttpClient = ResTransfer.HttpClient.NDRHttpClient;
+    using NDRRequestInterface = ResTransfer.Common.RequestInterface.QUANONEXRequestInterface;
     using Log;
     using Newtonsoft.Json;
     using RequestService;

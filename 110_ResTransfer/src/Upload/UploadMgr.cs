@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Text.RegularExpressions;
-using ResTransfer.HttpClient.QUANONEXHttpClient;
+using ResTransfer.HttpClient.NDRHttpClient; // ResourceApi (QUANONEXHttpClient is the same namespace under its other name)
 using Newtonsoft.Json;
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ResTransfer.HttpClient.QUANONEXHttpClient;
+using ResTransfer.HttpClient.NDRHttpClient; // ResourceApi (QUANONEXHttpClient is the same namespace under its other name)
 using HttpBody;
 using ResTransfer.Common.HttpClient;
 using ResTransfer.Common.FileProcess;

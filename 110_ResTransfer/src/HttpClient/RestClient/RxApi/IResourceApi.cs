@@ -8,6 +8,8 @@ using UniRx;
 
 namespace ResTransfer.HttpClient.RestClient.RxApi
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
+
     /// <summary>
     /// Retrofit-style declaration: each attribute's path template is filled from the [Path]
     /// arguments with matching names, and results arrive as UniRx observables.
