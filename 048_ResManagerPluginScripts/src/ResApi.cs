@@ -11,6 +11,8 @@ using GarreLor;
 
 namespace ResManagerPlugin.Scripts
 {
+    using UniRx; // IObservable<T> is UniRx's here, not System's (net48 has both)
+
     /// <summary>
     /// Wraps the personal resource store: keeps a name-to-folder-id map, uploads copies of files
     /// into the mapped folder, and downloads, deletes or replaces stored resources.
@@ -278,7 +280,7 @@ namespace ResManagerPlugin.Scripts
                     string attributes = String.Format("User/{0}/OWNER", USER_ID);
                     var fileInfos = new List<FileInfoData>();
                     var fileInfo = new FileInfoData(Path.Combine(copyFileInfo.DirectoryName, copyFileInfo.Name),
-                        ResPlatform.RsIOS, ResFileType.FIleAssetBundle);
+                        ResPlatform.IOS, ResFileType.PLATFORM_FILE); // named RsIOS and FIleAssetBundle here; 110's enums call them so
                     // An empty handler is set because upload progress is not reported to callers.
                     fileInfo.ProgressAction = progress => { };
                     fileInfos.Add(fileInfo);

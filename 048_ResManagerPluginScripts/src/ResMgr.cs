@@ -14,7 +14,8 @@ namespace ResManagerPlugin.Scripts
     /// </summary>
     public enum ResType
     {
-        Doudle
+        Doudle,
+        Image = Doudle, // 010's PaintMgr stores its page paintings (doodles) under this name
 
     }
 
@@ -25,7 +26,7 @@ namespace ResManagerPlugin.Scripts
     {
 
         /// <summary>
-        /// Kept under this name but not passed to ResApi in this class.
+        /// The application context's key of the signed-in user's id, which ResApi marks its uploads with.
         /// </summary>
         private const string USER_ID = "UserInfo.UserId";
         private static ResMgr _instance;
@@ -42,6 +43,7 @@ namespace ResManagerPlugin.Scripts
                 if (_instance == null)
                 {
                     _instance = new ResMgr();
+                    _instance.Init();
                 }
                 return _instance;
             }
@@ -53,8 +55,10 @@ namespace ResManagerPlugin.Scripts
         public void Init()
         {
             // Adds the service component that ResApi's requests use through
-            // PersonalApiService.Instance. It does not create resApi.
+            // PersonalApiService.Instance, then the ResApi of the signed-in user.
             ResClassifyComponent.Instance.GetServerObj().AddComponent<PersonalApiService>();
+            resApi = new ResApi { USER_ID = Context.ApplicationContext.Instance.GetBundle().GetValue<string>(USER_ID) };
+            resApi.Init();
         }
         
         /// <summary>
@@ -63,8 +67,8 @@ namespace ResManagerPlugin.Scripts
         public void UploadRes(string resPath, ResType resType,
             Action<string> OnUploadFinish = null)
         {
-            // Every operation returns quietly without calling its callback while resApi is null.
-            // Nothing in this class assigns it.
+            // Every operation returns quietly without calling its callback while resApi is null
+            // (before Init).
             if (resApi == null)
             {
                 return;

@@ -77,6 +77,25 @@ namespace UniRx
             });
         }
 
+        /// <summary>For each value, a result for each element of the collection it selects (048's ResApi.Init).</summary>
+        public static IObservable<TR> SelectMany<T, TC, TR>(this IObservable<T> source, Func<T, IEnumerable<TC>> collectionSelector, Func<T, TC, TR> resultSelector)
+        {
+            return Create<TR>(o => source.Subscribe(v =>
+            {
+                var results = new List<TR>();
+                try
+                {
+                    foreach (var c in collectionSelector(v)) results.Add(resultSelector(v, c));
+                }
+                catch (Exception e)
+                {
+                    o.OnError(e);
+                    return;
+                }
+                foreach (var r in results) o.OnNext(r);
+            }, o.OnError, o.OnCompleted));
+        }
+
         /// <summary>Runs the coroutine after each value (Unit when it ends).</summary>
         public static IObservable<Unit> SelectMany<T>(this IObservable<T> source, Func<IEnumerator> coroutine)
         {

@@ -9,6 +9,9 @@
 //     searches (the words searched, for the hot words), users, revoked_tokens; uploaded files in DATA/bs/files/.
 // Uploads: a GET of an upload_info (or v0.1/csession/avatar) opens a session; POST v0.1/upload?session=ID (multipart:
 // filePath, scope, file) stores the file at filePath; GET v0.1/static/PATH gives it back.
+// A personal resource created with the resource_dentry_id of a file on the content server (the cs service, 048's
+// upload through 110) is also published to the resource-info service (DATA/res/assets/ID.json, its source that file),
+// as the platform does, so that it downloads by id; deleting the personal resource removes that record.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,7 +89,7 @@ namespace LocalServer.Handlers
             .Add("PUT", "v1.0/user_store_catalogs/" + Id + "/name", (c, m) => Edit(c, "user_store_catalogs", "catalog_id", m.Groups["id"].Value, k => k["name"] = c.Body["name"]))
             .Add("DELETE", "v1.0/user_store_catalogs/" + Id, (c, m) => Remove(c, "user_store_catalogs", "catalog_id", m.Groups["id"].Value))
             .Add("GET", "v1.0/(?:user_store_resources|general/resource|user_copymaps|school_library)/upload_info|v1.0/general/resource_upload_info", OpenSession)
-            .Add("POST", "v1.0/user_store_catalogs/" + Id + "/resources", (c, m) => c.Reply(Stored(c, "user_store_resources", m.Groups["id"].Value)))
+            .Add("POST", "v1.0/user_store_catalogs/" + Id + "/resources", (c, m) => c.Reply(Publish(c, Stored(c, "user_store_resources", m.Groups["id"].Value))))
             .Add("GET", "v1.0/user_store_catalogs/" + Id + "/resources", (c, m) => c.Reply(c.Page(Sort(c, c.Load("user_store_resources").Where(r =>
                 (string)r["catalog_id"] == m.Groups["id"].Value)))))
             .Add("PUT", "v1.0/user_store_resources/" + Id + "/(?<field>title|catalog|info)", (c, m) => Edit(c, "user_store_resources", "id", m.Groups["id"].Value, r =>
@@ -97,7 +100,12 @@ namespace LocalServer.Handlers
                 if (body["description"] != null) r["description"] = body["description"];
                 if (body["custom_tags"] != null) r["custom_tags"] = body["custom_tags"];
             }))
-            .Add("DELETE", "v1.0/user_store_resources/" + Id, (c, m) => Remove(c, "user_store_resources", "id", m.Groups["id"].Value))
+            .Add("DELETE", "v1.0/user_store_resources/" + Id, (c, m) =>
+            {
+                string record = ResRecord(c, m.Groups["id"].Value);
+                if (record != null && File.Exists(record)) File.Delete(record);
+                Remove(c, "user_store_resources", "id", m.Groups["id"].Value);
+            })
             .Add("GET", "v1.0/user_store_resources/" + Id + "/download_info", (c, m) => FileUrl(c, c.Find(c.Load("user_store_resources"), "id", m.Groups["id"].Value)))
             // saved maps (copymaps)
             .Add("POST", "v1.0/user_copymap_catalogs", (c, m) => c.Reply(Create(c, "user_copymap_catalogs", "catalog_id", new JObject { ["name"] = c.Body["name"] })))
@@ -431,6 +439,37 @@ namespace LocalServer.Handlers
             if (collection == "school_resources") stored["audit_status"] = 0;
             c.Save(collection, items);
             return stored;
+        }
+
+        /// <summary>Publishes a personal resource whose body names a content-server dentry to the res service; answers it.</summary>
+        private static JObject Publish(JsonCall c, JObject stored)
+        {
+            string dentry = (string)c.Body["resource_dentry_id"];
+            string infoFolder = Path.Combine(Path.GetDirectoryName(c.Folder.TrimEnd(Path.DirectorySeparatorChar)), "cs", "info");
+            string record = ResRecord(c, (string)stored["id"]);
+            if (string.IsNullOrEmpty(dentry) || record == null || !Directory.Exists(infoFolder)) return stored;
+            var info = Directory.GetFiles(infoFolder, "*.json", SearchOption.AllDirectories).Select(f => JObject.Parse(File.ReadAllText(f)))
+                .FirstOrDefault(i => (string)i["dentry_id"] == dentry);
+            if (info == null) return stored;
+            string now = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'+0000'");
+            var source = new JObject { ["location"] = "${ref-path}" + info["path"], ["size"] = info["inode"]["size"], ["md5"] = info["inode"]["md5"], ["format"] = info["inode"]["mime"] };
+            var resource = new JObject
+            {
+                ["identifier"] = stored["id"],
+                ["title"] = (string)stored["name"] ?? "",
+                ["life_cycle"] = new JObject { ["version"] = "v0.1", ["status"] = "CREATED", ["creator"] = c.User, ["create_time"] = now, ["last_update"] = now },
+                ["tech_info"] = new JObject { ["source"] = source, ["href"] = source.DeepClone() },
+            };
+            Directory.CreateDirectory(Path.GetDirectoryName(record));
+            File.WriteAllText(record, resource.ToString());
+            return stored;
+        }
+
+        /// <summary>The res service's record file of the resource id (null for an id that is no file name).</summary>
+        private static string ResRecord(JsonCall c, string id)
+        {
+            if (string.IsNullOrEmpty(id) || id.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0) return null;
+            return Path.Combine(Path.GetDirectoryName(c.Folder.TrimEnd(Path.DirectorySeparatorChar)), "res", "assets", id + ".json");
         }
 
         /// <summary>A new version of a copymap: the file of the body's upload session.</summary>

@@ -13,11 +13,18 @@
 //          {"uuid","session_id","access_url":"http://HOST/cs/v0.1/upload","access_method":"POST","dist_path":"/edu/esp/assets/ID.pkg"}
 //          (ID "none" or empty: a new ID)
 //   GET    /res/v0.6/assets/list?include=&rid=A,B      -> {ID: record, ...} of those stored
-//   GET    /res/v0.7/assets/actions/query?include=&words=&tags=&category=&coverage=&limit=(OFFSET,SIZE)
-//          -> {"limit":"(o,s)","total":N,"items":[records]}, newest change first. words: in title, description, keywords
-//          or tags (case ignored); tags and category (comma lists; category may be given more than once): each one held
-//          (a category code as a taxoncode, or within a taxonpath); coverage "TYPE/TARGET/STRATEGY" (an empty part matches
-//          any). prop, orderby and force_status are accepted and not applied.
+//   GET    /res/v0.7/assets/actions/query?include=&words=&tags=&category=&coverage=&relation=&limit=(OFFSET,SIZE)
+//          (also under v0.6) -> {"limit":"(o,s)","total":N,"items":[records]}, newest change first. words: in title,
+//          description, keywords or tags (case ignored); tags and category (comma lists; category may be given more than
+//          once): each one held (a category code as a taxoncode, or within a taxonpath); coverage "TYPE/TARGET/STRATEGY"
+//          (an empty part matches any); relation "assets/ID/": the records with a relation whose source is ID. prop,
+//          orderby and force_status are accepted and not applied.
+//   GET    /res/v0.6/assets/ID/coverages              -> [{identifier,target_type,target,strategy,target_title,resource,resource_type}]
+//                                                        of the record's coverages
+//   POST   /res/v0.6/assets/ID/lifecycle/steps  body: step {target_name,target_type,target_id,message,lifecycle_status,process,..}
+//          -> the step stored in <data>/res/lifecycle/ID.json (identifier, contribute_time set); the record's
+//          life_cycle.status becomes its lifecycle_status
+//   GET    /res/v0.6/assets/ID/lifecycle/steps?limit=(o,s) -> {"limit","total","items":[steps]}, oldest first
 //   GET    /res/v1.0/general/resources_specs?keys=ID|CATEGORY|PLATFORM,... -> [records of the IDs stored, with TI and LC]
 //   GET    /res/v1.0/vr/plugins/CODE/versions/V      -> the plug-in version record {id,plugin_id,version,source_file,...}
 //   POST   /res/v1.0/vr/plugins/CODE/versions/V      body: record -> stores it (id, plugin_id, version, times set)
@@ -56,7 +63,11 @@ namespace LocalServer.Handlers
                 Asset(context, folder, method, path[2], q);
             else if (path.Length == 4 && path[0] == "v0.6" && path[1] == "assets" && path[3] == "uploadurl" && method == "GET")
                 UploadUrl(context, path[2]);
-            else if (p == "v0.7/assets/actions/query" && method == "GET")
+            else if (path.Length == 4 && path[0] == "v0.6" && path[1] == "assets" && path[3] == "coverages" && method == "GET")
+                Coverages(context, folder, path[2]);
+            else if (path.Length == 5 && path[0] == "v0.6" && path[1] == "assets" && path[3] == "lifecycle" && path[4] == "steps")
+                Steps(context, folder, method, path[2], q);
+            else if ((p == "v0.7/assets/actions/query" || p == "v0.6/assets/actions/query") && method == "GET")
                 Query(context, folder, q);
             else if (p == "v1.0/general/resources_specs" && method == "GET")
                 Specs(context, folder, q["keys"]);
@@ -159,7 +170,10 @@ namespace LocalServer.Handlers
             var tags = Values(q, "tags");
             var categories = Values(q, "category");
             string coverage = q["coverage"] ?? "";
+            string relation = (q["relation"] ?? "").Trim('/');
+            string source = relation.StartsWith("assets/") ? relation.Substring(7) : relation;
             var matches = All(folder, "assets")
+                .Where(r => source.Length == 0 || (r["relations"] as JArray ?? new JArray()).Any(x => (string)x["source"] == source))
                 .Where(r => words.Length == 0 || Text(r).IndexOf(words, StringComparison.OrdinalIgnoreCase) >= 0)
                 .Where(r => tags.All(t => Strings(r["tags"]).Contains(t)))
                 .Where(r => categories.All(c => HasCategory(r, c)))
@@ -167,6 +181,64 @@ namespace LocalServer.Handlers
                 .OrderByDescending(r => (string)r.SelectToken("life_cycle.last_update") ?? "", StringComparer.Ordinal)
                 .ToList();
             Page(context, matches.Select(r => (JToken)Included(r, q["include"])).ToList(), q["limit"]);
+        }
+
+        private static void Coverages(HttpListenerContext context, string folder, string id)
+        {
+            var record = Load(folder, id);
+            if (record == null)
+            {
+                NotFound(context, id);
+                return;
+            }
+            var result = new JArray((record["coverages"] as JArray ?? new JArray()).OfType<JObject>().Select((c, i) => new JObject
+            {
+                ["identifier"] = id + "-" + i,
+                ["target_type"] = c["target_type"],
+                ["target"] = c["target"],
+                ["strategy"] = c["strategy"],
+                ["target_title"] = c["target_title"],
+                ["resource"] = id,
+                ["resource_type"] = "assets",
+            }));
+            Server.Reply(context, 200, result.ToString(Formatting.None));
+        }
+
+        private static void Steps(HttpListenerContext context, string folder, string method, string id, System.Collections.Specialized.NameValueCollection q)
+        {
+            string recordFile = RecordFile(folder, "assets", id);
+            if (recordFile == null || !File.Exists(recordFile))
+            {
+                NotFound(context, id);
+                return;
+            }
+            string file = RecordFile(folder, "lifecycle", id);
+            var steps = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+            if (method == "GET")
+            {
+                Page(context, steps.ToList(), q["limit"]);
+                return;
+            }
+            if (method != "POST")
+            {
+                Error(context, 405, "LC/METHOD_NOT_ALLOWED", method + " not supported here");
+                return;
+            }
+            var step = Body(context);
+            step["identifier"] = Guid.NewGuid().ToString();
+            step["contribute_time"] = Now();
+            steps.Add(step);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, steps.ToString());
+            var record = Parse(File.ReadAllText(recordFile));
+            if (step["lifecycle_status"] != null)
+            {
+                if (!(record["life_cycle"] is JObject)) record["life_cycle"] = new JObject();
+                record["life_cycle"]["status"] = step["lifecycle_status"];
+            }
+            Stamp(record, false);
+            File.WriteAllText(recordFile, record.ToString());
+            Reply(context, step);
         }
 
         private static void Specs(HttpListenerContext context, string folder, string keys)

@@ -114,7 +114,7 @@ namespace ResClassify.Scripts.Service
         /// <summary>
         /// 获取上传信息 此次上传为创建申请资源版本的上传 格式类型（PROJECT、AB、STANDARDVIDEO、COMPRESSEDVIDEO）
         /// </summary>
-        public IObservable<PersonalRepBean.PersonalResUploadInfo> GetPersonalResUploadInfo([Query("format_type")] string formatType, [Query("resource_id")] string resId)
+        public IObservable<PersonalRepBean.PersonalResUploadInfo> GetPersonalResUploadInfo([Query("format_type")] string formatType, [Query("resource_id")] string resId = null)
         {
             // The format type comes first and the resource id second, matching the query order
             // declared on the interface.
