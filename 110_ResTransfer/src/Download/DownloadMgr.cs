@@ -504,16 +504,12 @@ namespace ResTransfer.Download
                 {
                     ResourceInfoData resData = resInfos[i];
                     string streamingUrl = "";
-                    // This branch is guarded by the preview count, yet it reads techInfoData. A
-                    // resource with no previews gets no URL even when it has files.
-                    if (resData.preview.Count != 0)
+                    if (resData.techInfoData.Count != 0)
                     {
                         foreach (var kvPair in resData.techInfoData)
                         {
                             if (kvPair.Key.Contains("source"))
                             {
-                               // Only the fallback strips "${ref-path}". The URL from the "source"
-                               // entry is used exactly as stored.
                                streamingUrl = kvPair.Value.location;
                                break;
                             }
@@ -529,7 +525,8 @@ namespace ResTransfer.Download
                             DownloadInfo downloadInfo = downloadInfos[j];
                             if (downloadInfo.ResourceId == resData.ResourceID)
                             {
-                                downloadInfo.Url = streamingUrl;
+                                // A location is a path on the CS, as in DownloadResourceByGuid.
+                                downloadInfo.Url = GetRealDownUrl("", streamingUrl);
                                 downloadInfo.LocalPath = downloadInfo.LocalFloder + downloadInfo.FileName;
                             }
                         }
