@@ -10,7 +10,8 @@
 // Uploads: a GET of an upload_info (or v0.1/csession/avatar) opens a session; POST v0.1/upload?session=ID (multipart:
 // filePath, scope, file) stores the file at filePath; GET v0.1/static/PATH gives it back.
 // A personal resource created with the resource_dentry_id of a file on the content server (the cs service, 048's
-// upload through 110) is also published to the resource-info service (DATA/res/assets/ID.json, its source that file),
+// upload through 110) is also published to the resource-info service (DATA/res/assets/ID.json, its source that file, and
+// its config file too for a format type ending in CONFIG_FILE),
 // as the platform does, so that it downloads by id; deleting the personal resource removes that record.
 using System;
 using System.Collections.Generic;
@@ -459,7 +460,10 @@ namespace LocalServer.Handlers
                 ["title"] = (string)stored["name"] ?? "",
                 ["life_cycle"] = new JObject { ["version"] = "v0.1", ["status"] = "CREATED", ["creator"] = c.User, ["create_time"] = now, ["last_update"] = now },
                 ["tech_info"] = new JObject { ["source"] = source, ["href"] = source.DeepClone() },
+                ["preview"] = new JObject(),
             };
+            // A configuration file (format type ..._CONFIG_FILE, as 048 uploads) is also the resource's "config" file.
+            if (((string)c.Body["format_type"] ?? "").EndsWith("CONFIG_FILE")) resource["tech_info"]["config"] = source.DeepClone();
             Directory.CreateDirectory(Path.GetDirectoryName(record));
             File.WriteAllText(record, resource.ToString());
             return stored;
