@@ -12,13 +12,4 @@ namespace GarreLor
         AssetBundle,
         Media
     }
-
-    /// <summary>JSON of the resource services, read with Newtonsoft.Json.</summary>
-    internal static class JsonTool
-    {
-        public static T FromJson<T>(string json)
-        {
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
-        }
-    }
 }
