@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): AudioClip keeps its samples (nothing is
 // played), and Microphone is a plain stand-in for the device, as 043_MicrophoneCompl uses them.
-// The one stand-in device records in frame time (Time.unscaledTime): the samples the host feeds in
+// The one stand-in device records in frame time (Time.unscaledTimeAsDouble): the samples the host feeds in
 // with Microphone.SimulateInput, in order, and silence when there are none.
 using System;
 using System.Collections.Generic;
@@ -64,7 +64,7 @@ namespace UnityEngine
         {
             public AudioClip clip;
             public bool loop;
-            public float start;
+            public double start;
             public long written;
             public readonly Queue<float> pending = new Queue<float>();
         }
@@ -86,7 +86,7 @@ namespace UnityEngine
             {
                 clip = new AudioClip("Microphone", lengthSec * frequency, 1, frequency),
                 loop = loop,
-                start = Time.unscaledTime
+                start = Time.unscaledTimeAsDouble
             };
             s_Recordings[name] = rec;
             return rec.clip;
@@ -119,7 +119,7 @@ namespace UnityEngine
 
         static void Advance(Recording rec)
         {
-            long target = (long)((Time.unscaledTime - rec.start) * rec.clip.frequency);
+            long target = (long)((Time.unscaledTimeAsDouble - rec.start) * rec.clip.frequency);
             if (!rec.loop) target = Math.Min(target, rec.clip.samples);
             for (; rec.written < target; rec.written++)
             {

@@ -32,9 +32,9 @@ namespace UnityEngine
                 float dt = Time.FrameStep;
                 Time.frameCount++;
                 Time.unscaledDeltaTime = dt;
-                Time.unscaledTime += dt;
+                Time.s_UnscaledTime += dt;
                 Time.deltaTime = dt * Time.timeScale;
-                Time.time += Time.deltaTime;
+                Time.s_Time += Time.deltaTime;
                 Input.BeginFrame();
 
                 RunPosted();

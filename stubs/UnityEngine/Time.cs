@@ -6,9 +6,13 @@ namespace UnityEngine
         internal const float FrameStep = 1f / 60f;
         static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
 
-        public static float time { get; internal set; }
+        // Frame time adds up in double (as Unity does) so that it keeps its precision in a long run.
+        internal static double s_Time, s_UnscaledTime;
+        public static float time { get { return (float)s_Time; } }
+        public static double timeAsDouble { get { return s_Time; } }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
+        public static double unscaledTimeAsDouble { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get; internal set; }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedTime { get; internal set; }

@@ -191,8 +191,10 @@ namespace Tests.RalvoRo.ChemistryEngine
             much.AddDrug(3, 20, ArtifactUnitType.g);
             much.AddDrug(6, 20, ArtifactUnitType.ml);
             Assert.True(WaitFor(() => Infos(much).Count == 2 && Infos(much).Any(i => i.PhyType == PhysicalType.Solution)));
-            Thread.Sleep(500);
-            var dissolved = Infos(much).Single(i => i.PhyType == PhysicalType.Solution).Mass - 20;
+            Func<double> solute = () => Infos(much).Single(i => i.PhyType == PhysicalType.Solution).Mass - 20;
+            Assert.True(WaitFor(() => solute() >= 7.1));
+            Thread.Sleep(500); // past the limit, nothing more dissolves
+            var dissolved = solute();
             Assert.InRange(dissolved, 7.1, 7.3);
             Assert.Equal(20 - dissolved, Infos(much).Single(i => i.PhyType == PhysicalType.Solid).Mass, 6);
         }
