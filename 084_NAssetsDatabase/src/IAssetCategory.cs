@@ -20,7 +20,10 @@ namespace NAssetsDatabase
         SkinSuite = AssetBundle,
 
         Images = AssetBundle,
-        Sprite = AssetBundle
+        Sprite = AssetBundle,
+
+        // The skin suites of 114, 120 and 122 name a skin pack's bundle so too.
+        UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle
     }
 
     /// <summary>

@@ -11,5 +11,9 @@ namespace MeldeLor.UI
         Normal = 0,
         Image = 1,
         InputField = 2,
+        // 028's drop-down control names the same modes so.
+        NormalMode = Normal,
+        ImageMode = Image,
+        OtherMode = InputField,
     }
 }
