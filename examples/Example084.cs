@@ -67,7 +67,7 @@ namespace Examples
                     Console.WriteLine("panel: pack \"" + panel.transform.Find("AssetPack/InputField").GetComponent<InputField>().text
                         + "\", asset \"" + panel.transform.Find("AssetBinder/InputField").GetComponent<InputField>().text
                         + "\", asset row shown: " + panel.transform.Find("AssetBinder").gameObject.activeSelf + "\npicker row: " + picker.BindIdentifier);
-                    Func<AssetRegistHolder> bound = () => image.GetComponent<AssetRegistHolder>();
+                    Func<NAssetsDatabase.AssetRegistHolder> bound = () => image.GetComponent<NAssetsDatabase.AssetRegistHolder>();
                     if (!Frames(() => bound() != null && bound().AssetHolder.Assets.Any(x => x.Source != null))) return 1;
                     Console.WriteLine("image's asset: " + bound().AssetHolder.Assets[0].Identifier + " -> " + bound().AssetHolder.Assets[0].AbsolutePath);
                     return 0;

@@ -1,7 +1,6 @@
 using Autofac;
 using Common;
 using Common._3dpControl;
-using MeldeLor.Exceptions;
 using MeldeLor.UI;
 using System;
 using UICommon._3dpControl;

@@ -3,8 +3,6 @@ using Common;
 using Common._3dpControl;
 using Inspector.UI;
 using Newtonsoft.Json;
-using NGUI.DynamicGeneratedNumberInputfield;
-using NGUI.PropertyBinder;
 using MeldeLor;
 using MeldeLor.UI;
 using System;

@@ -3,7 +3,6 @@ using Common;
 using Common._3dpControl;
 using Inspector.UI;
 using NAssetsDatabase;
-using NGUI.DynamicGeneratedNumberInputfield;
 using MeldeLor.UI;
 using UICommon._3dpControl;
 using UICommon._3dpControl.ControlTransition;

@@ -3,7 +3,6 @@ using Autofac;
 using Common;
 using UICommon._3dpControl;
 using Common._3dpControl;
-using MeldeLor.Exceptions;
 using Tomato.Exceptions;
 using DropDownControl;
 using UnityImage;

@@ -1,7 +1,5 @@
-using CLUtils;
 using Common._3dpControl;
 using NAssetsDatabase.Common;
-using UICommon.SceneControl;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,9 +4,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Common;
 using Common._3dpControl;
-using Common._3dp.Event;
-using Common.Plugins.UndoRedo;
-using Common.Plugins.CopyPaste;
 
 namespace VerticalScrollBarControl
 {

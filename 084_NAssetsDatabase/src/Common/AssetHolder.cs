@@ -68,7 +68,7 @@ namespace NAssetsDatabase.Common
             {
                 try
                 {
-                    AssetRegistHolder arh = description.Target?.GetComponent<AssetRegistHolder>();
+                    NAssetsDatabase.AssetRegistHolder arh = description.Target?.GetComponent<NAssetsDatabase.AssetRegistHolder>();
 
                     if (arh != null && !arh.IsDestroied)
                     {
