@@ -1,11 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Autofac;
 using Common;
 using Common._3dpControl;
 using Inspector.UI;
+using NAssetsDatabase.NEditor;
 using UICommon._3dpControl;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,10 +21,13 @@ namespace Examples
     // control named by its IControlFactory key (Control.Create: the keyed factory mounts it through 139's
     // GameObjectExtension), names it "Canvas/KEY", dresses it with its default skin (the SkinSuiteBase registered for its
     // type), then enters run mode (IRuntime.Mode = Play, and each IPlayRuntimeContext registered under a key runs). A
-    // click on a control shows it in the inspector. The control's events (its UnityEvent members) print when raised.
+    // click on a control shows it in the inspector, and the panels of its own editors ([ControlEditor] IEditors) at
+    // "Canvas/RESPATH". The control's events (its UnityEvent members) print when raised. "KEY=a,b,c" hands the control
+    // its data list: the values go to each settable List<string> member (the shell's list editing).
     public class ExampleDesigner : MonoBehaviour
     {
         private IUIInspector _inspector;
+        private readonly List<Common.IEditor> _editors = new List<Common.IEditor>();
 
         private IEnumerator Start()
         {
@@ -42,6 +47,7 @@ namespace Examples
             _inspector = inspector.GetComponent<IUIInspector>();
 
             var mounted = keys.Select(key => Mount(key, canvas.transform)).ToArray();
+            keys = keys.Select(key => key.Split('=')[0]).ToArray();
             yield return null;
 
             var container = DependencyInjection.Container;
@@ -59,6 +65,8 @@ namespace Examples
 
         private IControl Mount(string key, Transform canvas)
         {
+            var data = key.Contains('=') ? key.Substring(key.IndexOf('=') + 1).Split(',') : null;
+            key = key.Split('=')[0];
             IControl control;
             try
             {
@@ -75,10 +83,28 @@ namespace Examples
             object suite;
             if (DependencyInjection.Container.TryResolveKeyed(control.GetType(), typeof(SkinSuiteBase), out suite))
                 ((SkinSuiteBase)suite).ApplyNewSkin(go);
-            go.AddComponent<ShowInInspector>().Show = () => _inspector.Show(new object[] { control });
+            go.AddComponent<ShowInInspector>().Show = () => Show(control, canvas);
             Debug.Log(key + " mounted: " + control.GetType().FullName);
+            if (data != null)
+                foreach (var list in control.GetType().GetProperties().Where(p => p.PropertyType == typeof(List<string>) && p.CanWrite && p.GetSetMethod() != null))
+                {
+                    list.SetValue(control, new List<string>(data), null);
+                    Debug.Log(key + "." + list.Name + " = " + string.Join(",", data));
+                }
             PrintEvents(key, control);
             return control;
+        }
+
+        private void Show(IControl control, Transform canvas)
+        {
+            _inspector.Show(new object[] { control });
+            foreach (var editor in _editors) editor.Destroy();
+            _editors.Clear();
+            foreach (var editor in control.GetEditors())
+            {
+                editor.CreateInspectorGui().transform.SetParent(canvas, false);
+                _editors.Add(editor);
+            }
         }
 
         /// <summary>Listens to each public UnityEvent member (none or one argument) of the control, as a host would.</summary>
@@ -97,6 +123,16 @@ namespace Examples
                     if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(UnityEvent<>))
                         typeof(ExampleDesigner).GetMethod("Print", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(t.GetGenericArguments()).Invoke(null, new[] { e, name });
             }
+            // The observers (Action<T> fields named *Observer) of the widgets on the control's object, e.g. 052's scroll value.
+            foreach (var widget in control.gameObject.GetComponents<MonoBehaviour>().Where(c => !(c is Control)))
+                foreach (var field in widget.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+                    if (field.Name.EndsWith("Observer") && field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(Action<>))
+                        typeof(ExampleDesigner).GetMethod("Observe", BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(field.FieldType.GetGenericArguments()).Invoke(null, new object[] { widget, field, key + "." + field.Name });
+        }
+
+        private static void Observe<T>(object widget, FieldInfo field, string name)
+        {
+            field.SetValue(widget, (Action<T>)field.GetValue(widget) + (value => Debug.Log(name + "(" + value + ")")));
         }
 
         private static void Print<T>(UnityEvent<T> e, string name)
@@ -132,6 +168,52 @@ namespace Examples
                 _mode = value;
                 RuntimeContextChangedEvent?.Invoke(value);
             }
+        }
+    }
+
+    /// <summary>The shell's editor lookup: the IEditor class that names the component's type in its [ControlEditor].</summary>
+    [Register(ServiceType = typeof(IEditorManager), Singleton = true)]
+    internal class DesignerEditorManager : IEditorManager
+    {
+        public Common.IEditor GetEditor(Type component)
+        {
+            foreach (var type in AppDomain.CurrentDomain.GetAssemblies().SelectMany(DependencyInjection.LoadableTypes))
+            {
+                var of = (ControlEditorAttribute)Attribute.GetCustomAttribute(type, typeof(ControlEditorAttribute));
+                if (of == null || of.ControlType != component) continue;
+                foreach (RegisterAttribute r in type.GetCustomAttributes(typeof(RegisterAttribute), false))
+                    if (r.ServiceType == typeof(Common.IEditor))
+                        return r.Key == null ? DependencyInjection.Container.Resolve<Common.IEditor>() : DependencyInjection.Container.ResolveKeyed<Common.IEditor>(r.Key);
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// The shell's asset browser: OpenAssets shows "Canvas/AssetBrowser", an input field where the user enters the
+    /// identifier of the asset to bind (PACK, or PACK/ASSET in a bundle); ending the edit binds it and closes the browser.
+    /// </summary>
+    [Register(ServiceType = typeof(INAssetBrowser), Singleton = true)]
+    internal class DesignerAssetBrowser : INAssetBrowser
+    {
+        public Action<string, int, int> OnAssetBindEvent { get; set; }
+
+        public Action<string> OnAssetFileSelectedEvent { get; set; }
+
+        public void OpenAssets()
+        {
+            var panel = new MeldeLor.UI.UguiInputFieldCreator().Create();
+            panel.name = "AssetBrowser";
+            panel.transform.SetParent(GameObject.Find("Canvas").transform, false);
+            panel.GetComponent<InputField>().onEndEdit.AddListener(identifier =>
+            {
+                UnityEngine.Object.Destroy(panel);
+                OnAssetBindEvent?.Invoke(identifier, 1, 0);
+            });
+        }
+
+        public void OpenAssetFilePicker(NAssetsDatabase.IAssetDescription description)
+        {
         }
     }
 }
