@@ -63,7 +63,7 @@ namespace SliderControl
                 DefaultIdentifier = DefaultIdentifier,
                 CircleNormal = SliderSkinDefine.NodeStyleCircleNormal,
                 CircleDisable = SliderSkinDefine.NodeStyleCircleDisable,
-                RectangleNormal = SliderSkinDefine.NodeStyleCircleDisable,
+                RectangleNormal = SliderSkinDefine.NodeStyleRectangleNormal,
                 RectangleDisable = SliderSkinDefine.NodeStyleRectangleDisable,
             };
             // Registered on the slider itself, because the node icon asset belongs to

@@ -154,9 +154,8 @@ namespace MeldeLor.UI
                 var check = item.Toggle.graphic as Image;
                 if (check != null && icon != null) check.sprite = icon;
             }
+            // In the group a chosen item turns the others off, so of several chosen the last stays.
             foreach (var item in ItemList) item.Toggle.group = radio ? group : null;
-            if (radio && ItemList.Count(item => item.IsOn) > 1)
-                foreach (var item in ItemList.Where(item => item.IsOn).Skip(1)) item.IsOn = false;
         }
     }
 }
