@@ -20,7 +20,10 @@ namespace NAssetsDatabase
         SkinSuite = AssetBundle,
 
         Images = AssetBundle,
-        Sprite = AssetBundle
+        Sprite = AssetBundle,
+
+        // 105's radio group names its skin sprite so: embedded in the skin pack's bundle.
+        Embedded = AssetBundle
     }
 
     /// <summary>

@@ -369,7 +369,9 @@ namespace MeldeLor.UI
         public enum Style
         {
             Text,
-            Image
+            Image,
+            // 053's radio starts with it: neither the label nor the image shows, only the box
+            Unchecked
         }
 
         public enum LayoutStyle

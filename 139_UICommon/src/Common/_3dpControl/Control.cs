@@ -30,6 +30,7 @@ namespace Common._3dpControl
     {
         private readonly List<string> _hiddenInspectorProperties = new List<string>();
         private ControlLifeCycle _lifeCycle = ControlLifeCycle.None;
+        private ControlLayout _layout;
 
         [HideIn_Inspector]
         public bool UseStageEditor { get; set; } = true;
@@ -97,8 +98,15 @@ namespace Common._3dpControl
             }
             set
             {
+                _layout = value;
                 if (value != null) value.ApplyTo(transform);
             }
+        }
+
+        /// <summary>Applies again the layout last given (as loading does), after the control was moved (a container links its children).</summary>
+        public void DeserializedLayout()
+        {
+            if (_layout != null) _layout.ApplyTo(transform);
         }
 
         [JsonIgnore]
