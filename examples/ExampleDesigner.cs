@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Autofac;
@@ -20,9 +22,14 @@ namespace Examples
     // GameObjectExtension), names it "Canvas/KEY", dresses it with its default skin (the SkinSuiteBase registered for its
     // type), then enters run mode (IRuntime.Mode = Play, and each IPlayRuntimeContext registered under a key runs). A
     // click on a control shows it in the inspector. The control's events (its UnityEvent members) print when raised.
+    // The host's other part, after the first frame and in the order given: PARENT/KEY hands the control mounted for it to
+    // the control named PARENT (AddChild, as when a control is dropped on a container); NAME.Method(ARG,...) calls a
+    // method of the control named NAME (an argument is a value or a control's name) and prints what it returns. A name
+    // already taken gets " (n)" added.
     public class ExampleDesigner : MonoBehaviour
     {
         private IUIInspector _inspector;
+        private readonly Dictionary<string, IControl> _controls = new Dictionary<string, IControl>();
 
         private IEnumerator Start()
         {
@@ -41,15 +48,23 @@ namespace Examples
             inspectorRect.sizeDelta = new Vector2(350, 0);
             _inspector = inspector.GetComponent<IUIInspector>();
 
-            var mounted = keys.Select(key => Mount(key, canvas.transform)).ToArray();
+            var words = keys.Where(w => !w.Contains("(")).ToArray();
+            var mounted = words.Select(w => Mount(w.Substring(w.LastIndexOf('/') + 1), canvas.transform)).ToArray();
             yield return null;
+            var next = 0;
+            foreach (var word in keys)
+            {
+                if (word.Contains("(")) Call(word);
+                else if (mounted[next++] != null && word.Contains("/"))
+                    Debug.Log(word + ": " + _controls[word.Remove(word.LastIndexOf('/'))].AddChild(mounted[next - 1]));
+            }
 
             var container = DependencyInjection.Container;
             container.Resolve<IRuntime>().Mode = RuntimeMode.Play;
-            for (int i = 0; i < keys.Length; i++)
+            for (int i = 0; i < words.Length; i++)
             {
                 object context;
-                if (mounted[i] == null || !container.TryResolveKeyed(keys[i], typeof(IPlayRuntimeContext), out context)) continue;
+                if (mounted[i] == null || !container.TryResolveKeyed(words[i].Substring(words[i].LastIndexOf('/') + 1), typeof(IPlayRuntimeContext), out context)) continue;
                 var play = (IPlayRuntimeContext)context;
                 play.Target = mounted[i];
                 play.gameObject = mounted[i].gameObject;
@@ -71,14 +86,34 @@ namespace Examples
             }
             var go = control.gameObject;
             go.transform.SetParent(canvas, false);
-            control.Name = key;
+            var name = key;
+            for (var n = 1; _controls.ContainsKey(name); n++) name = key + " (" + n + ")";
+            control.Name = name;
+            _controls[name] = control;
+            ((DesignerSceneManager)DependencyInjection.Container.Resolve<ISceneManager>()).Add(go);
             object suite;
             if (DependencyInjection.Container.TryResolveKeyed(control.GetType(), typeof(SkinSuiteBase), out suite))
                 ((SkinSuiteBase)suite).ApplyNewSkin(go);
             go.AddComponent<ShowInInspector>().Show = () => _inspector.Show(new object[] { control });
             Debug.Log(key + " mounted: " + control.GetType().FullName);
-            PrintEvents(key, control);
+            PrintEvents(name, control);
             return control;
+        }
+
+        /// <summary>NAME.Method(ARG,...): the first method of that name and argument count, arguments converted to its parameters.</summary>
+        private void Call(string call)
+        {
+            var open = call.IndexOf('(');
+            var dot = call.LastIndexOf('.', open);
+            var control = _controls[call.Remove(dot)];
+            var name = call.Substring(dot + 1, open - dot - 1);
+            var args = call.Substring(open + 1, call.LastIndexOf(')') - open - 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            var method = control.GetType().GetMethods().First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            var values = method.GetParameters().Select((p, i) => _controls.ContainsKey(args[i]) ? _controls[args[i]]
+                : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
+                : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            var result = method.Invoke(control, values);
+            Debug.Log(call + (method.ReturnType == typeof(void) ? "" : " = " + result));
         }
 
         /// <summary>Listens to each public UnityEvent member (none or one argument) of the control, as a host would.</summary>

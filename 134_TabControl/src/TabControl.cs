@@ -45,7 +45,7 @@ namespace TabControl
         }
 
         [InspectorLabel("选项类型")]
-        [HideInInspector]
+        [Inspector.UI.HideIn_Inspector]
         public OptionSizeType OptionSizeType
         {
             get => this.UiTabcontrol.OptionSizeType;
@@ -53,7 +53,7 @@ namespace TabControl
         }
 
         [InspectorLabel("选项尺寸")]
-        [HideInInspector]
+        [Inspector.UI.HideIn_Inspector]
         public Vector2 OptionSize
         {
             get => this.UiTabcontrol.OptionSize;
@@ -131,7 +131,7 @@ namespace TabControl
         }
 
         [InspectorLabel("自动调整控件尺寸")]
-        [HideInInspector]
+        [Inspector.UI.HideIn_Inspector]
         public bool AutoExpandTabcontrolSize
         {
             get => this.UiTabcontrol.AutoExpandTabcontrolSize;

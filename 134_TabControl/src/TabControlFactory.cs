@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityImage;
 using UnityButton;
 using UICommon._3dpControl;
-using IControlFactory = Common.IControlFactory;
+using IControlFactory = Common._3dpControl.IControlFactory;
 
 namespace TabControl
 {
@@ -27,7 +27,7 @@ namespace TabControl
         /// </summary>
         public Common._3dpControl.IControl Create()
         {
-            this._controlFactory = DependencyInjection.Container.Resolve<IControlFactory>();
+            this._controlFactory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("ContainerControl");
             // Resolve throws when nothing is registered, so this check is a second guard.
             if (this._controlFactory == null)
             {
