@@ -16,8 +16,9 @@ namespace MeldeLor.UI
     /// <summary>
     /// Tabs over pages: an "OptionContainer" scroll view whose "Viewport/Option" (an image, the strip's background)
     /// holds one toggle per page, and "Containers" holding one container (093's ContainerCreator) per page. The selected
-    /// option's container shows. It starts with no page; AddTabPage adds one at the end (the first added is selected),
-    /// RemoveTabPage removes the selected one; OnTabPageAdded, OnTabPageWillRemove and OnValueChanged tell of it.
+    /// option's container shows. It starts with no page (index 0 selected); AddTabPage adds one at the end (the first
+    /// shows at once), RemoveTabPage removes the selected one; OnTabPageAdded, OnTabPageWillRemove and OnValueChanged
+    /// tell of it.
     /// </summary>
     public class TabControl : MonoBehaviour
     {
@@ -34,7 +35,7 @@ namespace MeldeLor.UI
         private OptionSizeType _optionSizeType = OptionSizeType.Auto;
         private Vector2 _optionSize = TabControlDefine.OptionSize;
         private float _optionSpacing;
-        private int _currentSelectedIndex = -1;
+        private int _currentSelectedIndex;
         private int _created;
 
         public TabPageEvent OnTabPageAdded = new TabPageEvent();
@@ -147,9 +148,8 @@ namespace MeldeLor.UI
             optionContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(TabControlDefine.TabControlSize.x, TabControlDefine.OptionSize.y);
             var element = optionContainer.AddComponent<LayoutElement>();
             element.minHeight = TabControlDefine.OptionSize.y;
-            var scrollExtend = optionContainer.GetComponent<ScrollViewExtend>();
-            scrollExtend.HorizontalVisibleType = HorizontalVisibleType.Hide;
-            scrollExtend.VerticalVisibleType = VerticalVisibleType.Hide;
+            // The horizontal bar stays (hidden while not needed): the navigation buttons scroll through it.
+            optionContainer.GetComponent<ScrollViewExtend>().VerticalVisibleType = VerticalVisibleType.Hide;
 
             _optionRoot = optionContainer.transform.Find("Viewport/Content").gameObject;
             _optionRoot.name = "Option";
@@ -187,14 +187,14 @@ namespace MeldeLor.UI
             _pages.Add(container);
 
             OnTabPageAdded.Invoke(new TabPage(toggle, container));
-            if (_currentSelectedIndex < 0) CurrentSelectedIndex = _options.Count - 1;
+            if (_options.Count == 1) CurrentSelectedIndex = 0;
         }
 
-        /// <summary>Removes the selected page; the page after it (else the one before) is selected.</summary>
+        /// <summary>Removes the selected page; the page after it (else the one before; a shown one) is selected.</summary>
         public void RemoveTabPage()
         {
             var index = _currentSelectedIndex;
-            if (index < 0) return;
+            if (index >= _options.Count) return;
             OnTabPageWillRemove.Invoke(index);
             var option = _options[index];
             option.group = null;
@@ -203,17 +203,15 @@ namespace MeldeLor.UI
             _options.RemoveAt(index);
             _pages.RemoveAt(index);
             _currentSelectedIndex = -1;
-            CurrentSelectedIndex = Mathf.Min(index, _options.Count - 1);
+            SelectShown(Mathf.Min(index, _options.Count - 1));
         }
 
-        /// <summary>Hides the page's option; a selected page gives the selection to the first option still shown.</summary>
+        /// <summary>Hides the page's option; a selected page gives the selection to the first page still shown.</summary>
         public void HideTabPage(int index)
         {
             if (index < 0 || index >= _options.Count) return;
             _options[index].gameObject.SetActive(false);
-            if (index != _currentSelectedIndex) return;
-            var shown = _options.FindIndex(o => o.gameObject.activeSelf);
-            if (shown >= 0) CurrentSelectedIndex = shown;
+            if (index == _currentSelectedIndex) SelectShown(index);
         }
 
         /// <summary>Shows the page's option again.</summary>
@@ -221,6 +219,13 @@ namespace MeldeLor.UI
         {
             if (index < 0 || index >= _options.Count) return;
             _options[index].gameObject.SetActive(true);
+        }
+
+        /// <summary>Selects the page if its option shows, else the first page whose option shows (if any).</summary>
+        private void SelectShown(int index)
+        {
+            var shown = index >= 0 && _options[index].gameObject.activeSelf ? index : _options.FindIndex(o => o.gameObject.activeSelf);
+            CurrentSelectedIndex = shown >= 0 ? shown : index;
         }
 
         /// <summary>Sizes an option for the strip's direction: to OptionSize when Custom, else growing with its text.</summary>
