@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Autofac;
@@ -24,10 +25,15 @@ namespace Examples
     // click on a control shows it in the inspector, and the panels of its own editors ([ControlEditor] IEditors) at
     // "Canvas/RESPATH". The control's events (its UnityEvent members) print when raised. "KEY=a,b,c" hands the control
     // its data list: the values go to each settable List<string> member (the shell's list editing).
+    // The host's other part, after the first frame and in the order given: PARENT/KEY hands the control mounted for it to
+    // the control named PARENT (AddChild, as when a control is dropped on a container); NAME.Method(ARG,...) calls a
+    // method of the control named NAME (an argument is a value or a control's name) and prints what it returns. A name
+    // already taken gets " (n)" added.
     public class ExampleDesigner : MonoBehaviour
     {
         private IUIInspector _inspector;
         private readonly List<Common.IEditor> _editors = new List<Common.IEditor>();
+        private readonly Dictionary<string, IControl> _controls = new Dictionary<string, IControl>();
 
         private IEnumerator Start()
         {
@@ -46,9 +52,17 @@ namespace Examples
             inspectorRect.sizeDelta = new Vector2(350, 0);
             _inspector = inspector.GetComponent<IUIInspector>();
 
-            var mounted = keys.Select(key => Mount(key, canvas.transform)).ToArray();
-            keys = keys.Select(key => key.Split('=')[0]).ToArray();
+            var words = keys.Where(w => !w.Contains("(")).ToArray();
+            var mounted = words.Select(w => Mount(w.Substring(w.LastIndexOf('/') + 1), canvas.transform)).ToArray();
+            keys = words.Select(w => w.Substring(w.LastIndexOf('/') + 1).Split('=')[0]).ToArray();
             yield return null;
+            var next = 0;
+            foreach (var word in Environment.GetCommandLineArgs().SkipWhile(w => !w.EndsWith("ExampleDesigner")).Skip(1))
+            {
+                if (word.Contains("(")) Call(word);
+                else if (mounted[next++] != null && word.Contains("/"))
+                    Debug.Log(word + ": " + _controls[word.Remove(word.LastIndexOf('/'))].AddChild(mounted[next - 1]));
+            }
 
             var container = DependencyInjection.Container;
             container.Resolve<IRuntime>().Mode = RuntimeMode.Play;
@@ -79,7 +93,11 @@ namespace Examples
             }
             var go = control.gameObject;
             go.transform.SetParent(canvas, false);
-            control.Name = key;
+            var name = key;
+            for (var n = 1; _controls.ContainsKey(name); n++) name = key + " (" + n + ")";
+            control.Name = name;
+            _controls[name] = control;
+            ((DesignerSceneManager)DependencyInjection.Container.Resolve<ISceneManager>()).Add(go);
             object suite;
             if (DependencyInjection.Container.TryResolveKeyed(control.GetType(), typeof(SkinSuiteBase), out suite))
                 ((SkinSuiteBase)suite).ApplyNewSkin(go);
@@ -89,10 +107,26 @@ namespace Examples
                 foreach (var list in control.GetType().GetProperties().Where(p => p.PropertyType == typeof(List<string>) && p.CanWrite && p.GetSetMethod() != null))
                 {
                     list.SetValue(control, new List<string>(data), null);
-                    Debug.Log(key + "." + list.Name + " = " + string.Join(",", data));
+                    Debug.Log(name + "." + list.Name + " = " + string.Join(",", data));
                 }
-            PrintEvents(key, control);
+            PrintEvents(name, control);
             return control;
+        }
+
+        /// <summary>NAME.Method(ARG,...): the first method of that name and argument count, arguments converted to its parameters.</summary>
+        private void Call(string call)
+        {
+            var open = call.IndexOf('(');
+            var dot = call.LastIndexOf('.', open);
+            var control = _controls[call.Remove(dot)];
+            var name = call.Substring(dot + 1, open - dot - 1);
+            var args = call.Substring(open + 1, call.LastIndexOf(')') - open - 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            var method = control.GetType().GetMethods().First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            var values = method.GetParameters().Select((p, i) => _controls.ContainsKey(args[i]) ? _controls[args[i]]
+                : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
+                : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            var result = method.Invoke(control, values);
+            Debug.Log(call + (method.ReturnType == typeof(void) ? "" : " = " + result));
         }
 
         private void Show(IControl control, Transform canvas)

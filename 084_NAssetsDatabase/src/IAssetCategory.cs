@@ -22,8 +22,8 @@ namespace NAssetsDatabase
         Images = AssetBundle,
         Sprite = AssetBundle,
 
-        // The skin suites of 114, 120 and 122 name a skin pack's bundle so too.
-        UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle
+        // The skin suites of 114, 120 and 122 name a skin pack's bundle so too, and 105's radio group its skin sprite.
+        UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle, Embedded = AssetBundle
     }
 
     /// <summary>
