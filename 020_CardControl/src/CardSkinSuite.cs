@@ -1,6 +1,7 @@
 using Autofac;
 using MeldeLor.UI;
 using MeldeLor.UI.Card;
+using MeldeLor.UI.Skin.Core;
 using UICommon._3dpControl;
 using UnityEngine;
 
