@@ -7,7 +7,7 @@ namespace MeldeLor.UI{
         /// Does nothing when parent is null; otherwise reparents keeping local values and copies
         /// the parent's layer onto the child and all its descendants.
         /// </summary>
-        public static void SetParentAndAlign(GameObject child,GameObject parent){
+        public static void SetParentAndAlign(this GameObject child,GameObject parent){
             if(parent == null) return ;
             child.transform.SetParent(parent.transform,false);
             SetLayerRecursively(child,parent.layer);
