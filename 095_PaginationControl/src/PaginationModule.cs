@@ -1,5 +1,4 @@
 using Tomato.Modularity;
-using Tomato.TomatoManagements;
 using UICommon._3dpControl;
 using UnityEngine;
 

@@ -30,6 +30,15 @@ namespace MeldeLor.UI
             Proxy = proxy;
         }
 
+        /// <summary>
+        /// Shows the page of the given index on the toggle.
+        /// </summary>
+        public void Refresh(Toggle toggle, int index)
+        {
+            UpdateToggleIndex(toggle, index);
+            UpdateToggle(toggle);
+        }
+
         protected virtual void UpdateToggleIndex(Toggle toggle, int index)
         {
             toggle.GetComponentInChildren<Text>().text = (index + 1).ToString();
