@@ -111,6 +111,7 @@ namespace Examples
             public void OnPointerClick(PointerEventData eventData)
             {
                 Show();
+                DesignerEditors.Show(eventData.pointerCurrentRaycast.gameObject ?? gameObject);
             }
         }
     }

@@ -399,7 +399,7 @@ namespace ContextMenuStrip
         public override void OnReset()
         {
             base.OnReset();
-            TextControl.TextControl textControl = Button.GetComponentInChildren<TextControl.TextControl>();
+            TextControl.TextControl textControl = Button.GetComponentInChildren<TextControl.TextControl>(true);
 
             var buttonColor = Button.GetComponent<TextControlTransitionColor>();
 

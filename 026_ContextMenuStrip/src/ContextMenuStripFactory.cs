@@ -93,6 +93,8 @@ namespace ContextMenuStrip
         {
             GameObject container = _itemCreator.CreateItemTemplate(parent);
             _btnFactory.Mount(container.transform.Find("Button").gameObject);
+            _textFactory.Mount(container.transform.Find("Button/TextControl").gameObject);
+            container.transform.Find("Button").gameObject.AddComponent<TextControl.ButtonTextColor>();
 
             _textFactory.Mount(container.transform.Find("TextControl").gameObject);
             _imageFactory.Mount(container.transform.Find("Icon").gameObject);

@@ -40,6 +40,12 @@ namespace ContextMenuStrip
             this.LoadSync(path, "UITriangle", (Sprite sprite) => _dicts.Add("UITriangle", sprite));
         }
 
+        public T Get<T>(string asset) where T : Object
+        {
+            Object obj;
+            return _dicts.TryGetValue(asset, out obj) ? obj as T : null;
+        }
+
         /// <summary>
         /// 读取资源
         /// </summary>

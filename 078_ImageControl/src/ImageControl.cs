@@ -227,6 +227,20 @@ namespace ImageControl
             }
         }
 
+        /// <summary>
+        /// The image's sprite by the identifier of its pack (ImageSource's); empty clears the sprite.
+        /// </summary>
+        [JsonIgnore]
+        public string SourceImage
+        {
+            get { return _imageSource?.PackIdentifier ?? string.Empty; }
+            set
+            {
+                if (string.IsNullOrEmpty(value)) StaticImg = null;
+                ImageSource = string.IsNullOrEmpty(value) ? null : new AssetSprite { PackIdentifier = value, Category = Category.Images };
+            }
+        }
+
         private AssetGif _gifSource;
         public AssetGif GifSource
         {

@@ -32,7 +32,7 @@ namespace Common._3dpControl
         private ControlLifeCycle _lifeCycle = ControlLifeCycle.None;
 
         [HideIn_Inspector]
-        public bool UseStageEditor { get; set; } = true;
+        public virtual bool UseStageEditor { get; set; } = true;
 
         [HideIn_Inspector]
         public bool Is3dpControl { get; set; }
