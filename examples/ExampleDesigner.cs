@@ -19,7 +19,8 @@ namespace Examples
     // control named by its IControlFactory key (Control.Create: the keyed factory mounts it through 139's
     // GameObjectExtension), names it "Canvas/KEY", dresses it with its default skin (the SkinSuiteBase registered for its
     // type), then enters run mode (IRuntime.Mode = Play, and each IPlayRuntimeContext registered under a key runs). A
-    // click on a control shows it in the inspector. The control's events (its UnityEvent members) print when raised.
+    // click on a control shows it in the inspector (and its editor panel, ExampleDesignerEditors.cs). The control's events
+    // (its UnityEvent members) print when raised, and so do the actions controls fire (the script host's part).
     public class ExampleDesigner : MonoBehaviour
     {
         private IUIInspector _inspector;
@@ -46,6 +47,7 @@ namespace Examples
 
             var container = DependencyInjection.Container;
             container.Resolve<IRuntime>().Mode = RuntimeMode.Play;
+            container.Resolve<Tomato.Events.IEventAggregator>().GetEvent<Common.Events.ActionTriggerFiredEvent>().Subscribe(t => Debug.Log("action " + t.Method));
             for (int i = 0; i < keys.Length; i++)
             {
                 object context;

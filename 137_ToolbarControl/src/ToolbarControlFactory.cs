@@ -5,7 +5,6 @@ using ButtonControl;
 using Newtonsoft.Json.Linq;
 using MeldeLor.UI;
 using Tomato.Exceptions;
-using UICore;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -58,7 +57,7 @@ namespace ToolbarControl
                 throw new ArgumentNullException("controlTemplate");
             }
 
-            var textControl = controlTemplate.GetComponentInChildren<TextControl>();
+            var textControl = controlTemplate.GetComponentInChildren<MeldeLor.UI.TextCtrl.UIText>();
             // Resolved again from the container rather than taken from the cached text factory
             // field.
             var textControlFactory =
@@ -72,7 +71,7 @@ namespace ToolbarControl
             // Throws if the template has no TextControl in its children, because textControl is
             // then null.
             textControlFactory.Mount(textControl.gameObject);
-            var menuControl = controlTemplate.AddComponent<ButtonControl.ButtonControl>();
+            var menuControl = _btnFactory.Mount(controlTemplate);
             return menuControl;
         }
 

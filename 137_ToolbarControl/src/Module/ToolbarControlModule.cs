@@ -2,7 +2,6 @@ using Autofac;
 using Common;
 using Tomato.Exceptions;
 using Tomato.Modularity;
-using UICore;
 using UnityEngine;
 using MeldeLor.UI;
 using Control = Common._3dpControl.Control;

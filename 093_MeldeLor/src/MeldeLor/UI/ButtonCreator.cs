@@ -6,7 +6,7 @@ namespace MeldeLor.UI
     /// <summary>
     /// A button creator
     /// </summary>
-    public class ButtonCreator : ControlCreator
+    public partial class ButtonCreator : ControlCreator
     {
         /// <summary>
         /// Create a default button and uGUI controll object
@@ -19,6 +19,8 @@ namespace MeldeLor.UI
             Create(button);
             return button;
         }
+
+        partial void CreateDesignerParts(GameObject buttonRoot);
 
         /// <summary>
         /// Create the text child of the button
@@ -103,6 +105,7 @@ namespace MeldeLor.UI
             var buttonExtensionComponent = buttonRoot.AddComponent<ButtonExtension>();
             buttonExtensionComponent.RegisterComponent();
             buttonExtensionComponent.TextSelectableColor = textSelectableColor;
+            CreateDesignerParts(buttonRoot);
 
            
             return buttonRoot;

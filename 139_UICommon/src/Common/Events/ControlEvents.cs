@@ -13,3 +13,11 @@ namespace Common.Events
     {
     }
 }
+
+namespace Common.Events
+{
+    /// <summary>Published when a control's action fires, with its trigger (whose Method the script host calls).</summary>
+    public class ActionTriggerFiredEvent : PubSubEvent<IActionTrigger>
+    {
+    }
+}
