@@ -22,8 +22,9 @@ namespace Examples
     // control named by its IControlFactory key (Control.Create: the keyed factory mounts it through 139's
     // GameObjectExtension), names it "Canvas/KEY", dresses it with its default skin (the SkinSuiteBase registered for its
     // type), then enters run mode (IRuntime.Mode = Play, and each IPlayRuntimeContext registered under a key runs). A
-    // click on a control shows it in the inspector, and the panels of its own editors ([ControlEditor] IEditors) at
-    // "Canvas/RESPATH". The control's events (its UnityEvent members) print when raised. "KEY=a,b,c" hands the control
+    // click on a control shows it in the inspector, and the panels of the editors of the nearest control up from the
+    // clicked object (ExampleDesignerEditors.cs). The control's events (its UnityEvent members) print when raised, and so
+    // do the actions controls fire (the script host's part). "KEY=a,b,c" hands the control
     // its data list: the values go to each settable List<string> member (the shell's list editing).
     // The host's other part, after the first frame and in the order given: PARENT/KEY hands the control mounted for it to
     // the control named PARENT (AddChild, as when a control is dropped on a container); NAME.Method(ARG,...) calls a
@@ -32,7 +33,6 @@ namespace Examples
     public class ExampleDesigner : MonoBehaviour
     {
         private IUIInspector _inspector;
-        private readonly List<Common.IEditor> _editors = new List<Common.IEditor>();
         private readonly Dictionary<string, IControl> _controls = new Dictionary<string, IControl>();
 
         private IEnumerator Start()
@@ -66,6 +66,7 @@ namespace Examples
 
             var container = DependencyInjection.Container;
             container.Resolve<IRuntime>().Mode = RuntimeMode.Play;
+            container.Resolve<Tomato.Events.IEventAggregator>().GetEvent<Common.Events.ActionTriggerFiredEvent>().Subscribe(t => Debug.Log("action " + t.Method));
             for (int i = 0; i < keys.Length; i++)
             {
                 object context;
@@ -101,7 +102,7 @@ namespace Examples
             object suite;
             if (DependencyInjection.Container.TryResolveKeyed(control.GetType(), typeof(SkinSuiteBase), out suite))
                 ((SkinSuiteBase)suite).ApplyNewSkin(go);
-            go.AddComponent<ShowInInspector>().Show = () => Show(control, canvas);
+            go.AddComponent<ShowInInspector>().Show = () => Show(control);
             Debug.Log(key + " mounted: " + control.GetType().FullName);
             if (data != null)
                 foreach (var list in control.GetType().GetProperties().Where(p => p.PropertyType == typeof(List<string>) && p.CanWrite && p.GetSetMethod() != null))
@@ -129,16 +130,9 @@ namespace Examples
             Debug.Log(call + (method.ReturnType == typeof(void) ? "" : " = " + result));
         }
 
-        private void Show(IControl control, Transform canvas)
+        private void Show(IControl control)
         {
             _inspector.Show(new object[] { control });
-            foreach (var editor in _editors) editor.Destroy();
-            _editors.Clear();
-            foreach (var editor in control.GetEditors())
-            {
-                editor.CreateInspectorGui().transform.SetParent(canvas, false);
-                _editors.Add(editor);
-            }
         }
 
         /// <summary>Listens to each public UnityEvent member (none or one argument) of the control, as a host would.</summary>
@@ -181,6 +175,7 @@ namespace Examples
             public void OnPointerClick(PointerEventData eventData)
             {
                 Show();
+                DesignerEditors.Show(eventData.pointerCurrentRaycast.gameObject ?? gameObject);
             }
         }
     }
@@ -220,34 +215,6 @@ namespace Examples
                         return r.Key == null ? DependencyInjection.Container.Resolve<Common.IEditor>() : DependencyInjection.Container.ResolveKeyed<Common.IEditor>(r.Key);
             }
             return null;
-        }
-    }
-
-    /// <summary>
-    /// The shell's asset browser: OpenAssets shows "Canvas/AssetBrowser", an input field where the user enters the
-    /// identifier of the asset to bind (PACK, or PACK/ASSET in a bundle); ending the edit binds it and closes the browser.
-    /// </summary>
-    [Register(ServiceType = typeof(INAssetBrowser), Singleton = true)]
-    internal class DesignerAssetBrowser : INAssetBrowser
-    {
-        public Action<string, int, int> OnAssetBindEvent { get; set; }
-
-        public Action<string> OnAssetFileSelectedEvent { get; set; }
-
-        public void OpenAssets()
-        {
-            var panel = new MeldeLor.UI.UguiInputFieldCreator().Create();
-            panel.name = "AssetBrowser";
-            panel.transform.SetParent(GameObject.Find("Canvas").transform, false);
-            panel.GetComponent<InputField>().onEndEdit.AddListener(identifier =>
-            {
-                UnityEngine.Object.Destroy(panel);
-                OnAssetBindEvent?.Invoke(identifier, 1, 0);
-            });
-        }
-
-        public void OpenAssetFilePicker(NAssetsDatabase.IAssetDescription description)
-        {
         }
     }
 }

@@ -1,49 +1,53 @@
-using System.IO;
+using Common._3dpControl;
 using UnityEngine;
 
 namespace Common
 {
     /// <summary>
-    /// Base of a control's own inspector panel (an IEditor found by its [ControlEditor] type): CreateInspectorGui makes
-    /// the panel (InspectorGameObject, named ResPath) from the prefab in Resources at ResPath and runs OnInspectorGui,
-    /// where the editor binds the panel's rows to Target (the control; _3DpControl is the control on its object);
-    /// Destroy removes the panel.
+    /// Base of a control's editor panel in the designer ([ControlEditor] names the control type): the panel is the
+    /// prefab ResPath in Resources, made on the first OnInspectorGui (InspectorGameObject); a subclass binds its rows
+    /// to Target there, after calling the base.
     /// </summary>
-    public abstract class Editor : IEditor
+    public class Editor : IEditor
     {
-        /// <summary>The Resources path of the panel's prefab.</summary>
-        public abstract string ResPath { get; }
+        public virtual string BarIcon => null;
 
-        public abstract string BarTitle { get; }
-
-        public virtual string BarIcon => string.Empty;
+        public virtual string BarTitle => string.Empty;
 
         public string BarTitleGroup { get; set; }
 
-        public _3dpControl.IControl _3DpControl { get; set; }
+        /// <summary>The prefab of the panel, a path in Resources.</summary>
+        public virtual string ResPath => string.Empty;
+
+        public IControl _3DpControl { get; set; }
 
         public object Target { get; set; }
 
+        /// <summary>The panel; null until OnInspectorGui has run.</summary>
         public GameObject InspectorGameObject { get; private set; }
 
         public GameObject CreateInspectorGui()
         {
-            var prefab = UnityEngine.Resources.Load<GameObject>(ResPath);
-            if (prefab == null) throw new FileNotFoundException("no inspector panel in Resources at " + ResPath);
-            InspectorGameObject = Object.Instantiate(prefab);
-            InspectorGameObject.name = ResPath;
             OnInspectorGui();
             return InspectorGameObject;
         }
 
-        /// <summary>Binds the panel's rows to Target; InspectorGameObject is made by then.</summary>
+        /// <summary>
+        /// Makes the panel when there is none (an empty object if ResPath names no prefab) and takes the edited
+        /// control from Target.
+        /// </summary>
         public virtual void OnInspectorGui()
         {
+            if (_3DpControl == null) _3DpControl = Target as IControl;
+            if (InspectorGameObject != null) return;
+            var prefab = UnityEngine.Resources.Load<GameObject>(ResPath);
+            InspectorGameObject = prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject(ResPath, typeof(RectTransform));
+            InspectorGameObject.name = ResPath;
         }
 
-        public void Destroy()
+        public virtual void Destroy()
         {
-            if (InspectorGameObject != null) Object.Destroy(InspectorGameObject);
+            if (InspectorGameObject != null) UnityEngine.Object.Destroy(InspectorGameObject);
             InspectorGameObject = null;
         }
     }

@@ -33,7 +33,7 @@ namespace Common._3dpControl
         private ControlLayout _layout;
 
         [HideIn_Inspector]
-        public bool UseStageEditor { get; set; } = true;
+        public virtual bool UseStageEditor { get; set; } = true;
 
         [HideIn_Inspector]
         public bool Is3dpControl { get; set; }
