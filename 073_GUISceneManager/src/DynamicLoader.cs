@@ -1,6 +1,7 @@
 using GUIEngine.Core.GUIObj;
 using GUIEngine.Core.GUIUnit;
 using GUIEngine.Core.GUIUtility;
+using AssemblyManager; // AssemblyMgr: the company AssemblyManager library (074, 017 and 036 import it there)
 using System;
 using System.Collections.Generic;
 using UnityEngine;

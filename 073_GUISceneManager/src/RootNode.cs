@@ -72,7 +72,7 @@ namespace GUISceneManager
             // If existed, then regenerate.
             if (IsContainSceneNode(guid))
             {
-                sceneNode.Guid = Guid.NewGuid().ToString();
+                sceneNode.Guid = System.Guid.NewGuid().ToString();
 
 
                 Logger.LogWarning("Guid of SceneNode Duplicated! Regenerated!");

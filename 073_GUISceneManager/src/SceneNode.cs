@@ -6,9 +6,7 @@ namespace GUISceneManager
   using UnityEngine.Events;
 
   internal delegate void InternalSceneNodeEvent(SceneNode node);
-  internal delegate void InternalProgressEvent(SceneNode node);
-  internal delegate void InternalLoadSaveEvent(SceneNode node, bool isSuccess);
-  internal delegate void InternalChildEvent(SceneNode parent, SceneNode child);
+  // InternalProgressEvent, InternalLoadSaveEvent and InternalChildEvent: one copy each, in GUISceneManager.2.cs.
 
   /// <summary>
   /// 场景节点的基类

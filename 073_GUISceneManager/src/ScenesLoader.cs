@@ -1,4 +1,5 @@
 using GarreLor;
+using Welrazo.MessageHelper;
 
 using UnityEngine;
 
@@ -228,7 +229,8 @@ namespace GUISceneManager
         /// <param name="root"></param>
         private void SetSceneRootParent(RootNode root)
         {
-            var iter = root.Infos.GetEnumerator();
+            // Key and Value are read through the non-generic enumerator.
+            System.Collections.IDictionaryEnumerator iter = root.Infos.GetEnumerator();
             while (iter.MoveNext())
             {
                 // Only "parent/<childSceneGuid>" keys have two segments. The value has the form

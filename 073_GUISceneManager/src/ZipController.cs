@@ -2,8 +2,7 @@ using UnityEngine;
 
 namespace GUISceneManager
 {
-    public delegate void UnZipFinishEvent(bool success);
-    public delegate void CompressFinishEvent(bool success);
+    // UnZipFinishEvent and CompressFinishEvent: one copy each, in EventDelegate.cs and GUISceneManager.2.cs.
     /// <summary>
     /// Zip jobs report back through flags polled in Update, so the finish events run on Unity's
     /// main thread.

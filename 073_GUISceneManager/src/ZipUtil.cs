@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum; // the served SharpZipLib (1.x) names it Checksum
 using ICSharpCode.SharpZipLib.Zip;
 
 using UnityEngine;
@@ -72,8 +72,8 @@ namespace GUISceneManager
                 FileData fileData = (FileData)obj;
 
                 string targetFilePath = fileData.fileName;//压缩后文件路径
-                // Forward slashes are used so the path can be trimmed, but CreateZipFile strips
-                // the prefix with a backslash separator.
+                // Forward slashes are used so CreateZipFile can trim the folder prefix from each
+                // file path.
                 string sourceDir = fileData.FileDir.Replace("\\", "/");//将\路径转换成/路径,压缩文件处理
                 if (sourceDir.EndsWith("/"))//去掉最后的‘/’
                 {
@@ -205,9 +205,9 @@ namespace GUISceneManager
                 string fileFoler = zipfolername;
                 if (fileFoler.Length > 0)
                 {
-                    // Turns the absolute path into an entry name relative to the folder. This only
-                    // matches when the path uses "\" right after the prefix.
-                    OriginalFileName = OriginalFileName.Replace(zipfolername + "\\", "");
+                    // Turns the absolute path into an entry name relative to the folder, whichever
+                    // separator follows the prefix ("\\" on Windows, "/" on Mono).
+                    OriginalFileName = OriginalFileName.Replace("\\", "/").Replace(zipfolername + "/", "");
                 }
 
                 var entry = new ZipEntry(OriginalFileName);

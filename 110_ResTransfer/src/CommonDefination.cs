@@ -60,6 +60,7 @@ namespace ResTransfer{
         WEB = 4,
         PSVR = 5,
         CROSS = 6, //支持跨平台
+        UITYPE = 7, // 073's scene (.ui) files
     }
     /// <summary>
     /// 预览图尺寸

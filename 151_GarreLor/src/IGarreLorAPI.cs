@@ -28,7 +28,9 @@ namespace GarreLor
         LOD0,
         LOD1,
         LOD2,
-        NONE
+        NONE,
+        // 073's scene packer caches its scene files at the original (highest) level.
+        Origin = LOD0
     };
 
     //返回文件类型

@@ -29,6 +29,9 @@ namespace GarreLor
         // The names 066's and 070's sequence tracks load clips by.
         RES_ANIMATION = Animation,
         Audio_Extend = AudioClip,
+        // The names 073's scene nodes load their objects by (an asset bundle's GameObject, a prefab).
+        ASSETBUNDLE = GameObject,
+        PREFAB = Prefab,
     }
 
     /// <summary>

@@ -99,7 +99,7 @@ namespace GarreLor.VLResManagement
         /// Copies each file or folder into the cache (local/ID/NAME) as a new resource of a new GUID ID; finish gets
         /// ID -> source path.
         /// </summary>
-        public void AddLocalResToCache(string taskID, List<string> listPath, AddLocalResourcesFinish finish)
+        public void AddLocalResToCache(string taskID, List<string> listPath, AddLocalResourcesFinish finish, LODValue lod = LODValue.LOD0, string category = null)
         {
             var items = listPath.Select(p => new CopyItem
             {
@@ -118,7 +118,7 @@ namespace GarreLor.VLResManagement
                 foreach (var item in items)
                 {
                     MoveIntoCache(taskID, item);
-                    _cacheMgr._fileCacheClient.AddFileCache(item.ResId, item.ResId, LODValue.LOD0, LanbeTecCategory.NONE.ToString(),
+                    _cacheMgr._fileCacheClient.AddFileCache(item.ResId, item.ResId, lod, string.IsNullOrEmpty(category) ? LanbeTecCategory.NONE.ToString() : category,
                         Platform.WINDOWS.ToString(), item.FilePath, "", item.Md5, true, false);
                     result[item.ResId] = item.Source;
                 }

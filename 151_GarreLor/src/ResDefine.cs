@@ -1,9 +1,10 @@
 namespace GarreLor
 {
-    /// <summary>Art style of the file asked for (044 asks for the source style).</summary>
+    /// <summary>Art style of the file asked for (044 asks for the source style; 073 caches its scene files by bytes type).</summary>
     public enum ResStyle
     {
-        Source
+        Source,
+        ByBytesType
     }
 
     /// <summary>Kind of file asked for (044 asks for an asset bundle, 070 for media).</summary>

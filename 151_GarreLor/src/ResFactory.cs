@@ -856,6 +856,34 @@ namespace GarreLor {
         /// <param name="listResID"></param>
         /// <param name="destPath"></param>
         /// <param name="finish"></param>
+        /// <summary>
+        /// Copies a local file into the cache as a new local resource kept at the model's level and
+        /// category; finish gets the new resource id with its model (or an error).
+        /// </summary>
+        public void SaveLocalResourceToCacheByModel(BasicModel model, AddLocalResourcesByModelFinish finish, Action<float> progressAction) {
+            var checkMsg = _localFileCacheMgr.CheckResPath(model.LocalPath);
+            if (!string.IsNullOrEmpty(checkMsg)) {
+                finish(null, checkMsg);
+                return;
+            }
+            var taskID = Guid.NewGuid().ToString();
+            if (progressAction != null) {
+                copyProgressDic.Add(taskID, progressAction);
+            }
+            _localFileCacheMgr.AddLocalResToCache(taskID, new List<string> { model.LocalPath }, (files, errMsg) => {
+                finish(files == null ? null : files.ToDictionary(f => f.Key, f => model), errMsg);
+            }, model.Lod, model.LanbeTecCategory);
+        }
+
+        /// <summary>The folder of the cache that path names, with a trailing separator; created when missing.</summary>
+        public string GetCachePath(CachePath path) {
+            string folder = path == CachePath.TEMPORARY ? mCachePath + "temp/" : mCachePath;
+            if (!Directory.Exists(folder)) {
+                Directory.CreateDirectory(folder);
+            }
+            return folder;
+        }
+
         public void ExportResFromCache(List<string> listResID, string destPath, ExportCacheFinish finish, Action<float> progressAction) {
             if (listResID == null || listResID.Count == 0) {
                 finish(listResID, "ID列表不能为空");
