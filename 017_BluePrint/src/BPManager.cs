@@ -381,22 +381,22 @@ namespace BluePrint
         {
             // With no default scene yet, it waits for a scene to be created. Removing the handler
             // before adding it keeps a single subscription when Init runs again.
-            if (SceneMgr.SceneManager.Instance.DefaultScene == null)
+            if (GUISceneManager.SceneManager.Instance.DefaultScene == null)
             {
                 //监听场景添加消息
-                SceneMgr.SceneManager.Instance.SceneCreatedEvent -= OnSceneCreatedEvent;
-                SceneMgr.SceneManager.Instance.SceneCreatedEvent += OnSceneCreatedEvent;
+                GUISceneManager.SceneManager.Instance.SceneCreatedEvent -= OnSceneCreatedEvent;
+                GUISceneManager.SceneManager.Instance.SceneCreatedEvent += OnSceneCreatedEvent;
             }
             else
             {
-                SceneMgr.SceneManager.Instance.DefaultScene.LoadSceneFinishedEvent -= OnLoadSceneFinishedEvent;
-                SceneMgr.SceneManager.Instance.DefaultScene.LoadSceneFinishedEvent += OnLoadSceneFinishedEvent;
+                GUISceneManager.SceneManager.Instance.DefaultScene.LoadSceneFinishedEvent -= OnLoadSceneFinishedEvent;
+                GUISceneManager.SceneManager.Instance.DefaultScene.LoadSceneFinishedEvent += OnLoadSceneFinishedEvent;
             }
         }
 
         private void OnSceneCreatedEvent(string guid)
         {
-            SceneMgr.Scene scene = SceneMgr.SceneManager.Instance.GetScene(guid);
+            GUISceneManager.Scene scene = GUISceneManager.SceneManager.Instance.GetScene(guid);
             // An unknown scene guid is ignored.
             if (scene == null)
                 return;
@@ -404,7 +404,7 @@ namespace BluePrint
                 scene.LoadSceneFinishedEvent += OnLoadSceneFinishedEvent;
         }
 
-        private void OnLoadSceneFinishedEvent(SceneMgr.Scene scene,bool isSuccess)
+        private void OnLoadSceneFinishedEvent(GUISceneManager.Scene scene,bool isSuccess)
         {
             // Every finished load reloads the graph. For non-default managers, Deserialization
             // does nothing.

@@ -8,7 +8,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using AssemblyManager;
 using InteractComponents;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using UnityEngine;
 using BluePrintSaver;
 using Debug = UnityEngine.Debug;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Reflection;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using System.Text.RegularExpressions;
 
 namespace BluePrint

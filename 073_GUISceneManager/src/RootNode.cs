@@ -335,8 +335,9 @@ namespace GUISceneManager
             var path = ResFactory.Instance.GetCachePath(CachePath.TEMPORARY) + Guid + POSTFIX;
             SaveToLocalFile(path);
 
+            // Uploaded as the resource's config file: a scene is fetched by its id as "CONFIG_FILE" (ProtectedLoad).
             FileInfoData uploadFileInfo = new FileInfoData(
-                path, ResPlatform.UITYPE, ResFileType.SOURCE
+                path, ResPlatform.UITYPE, ResFileType.CONFIG
             );
 
             ResTransferCompontent.Instance.CreateResource(uploadFileInfo, resData.PreviewFile, resData, (resInfo) =>
@@ -377,8 +378,9 @@ namespace GUISceneManager
 
             List<FileInfoData> fileInfoDatas = new List<FileInfoData>();
 
+            // Uploaded as the resource's config file: a scene is fetched by its id as "CONFIG_FILE" (ProtectedLoad).
             FileInfoData uploadFileInfo = new FileInfoData(
-                path, ResPlatform.UITYPE, ResFileType.SOURCE
+                path, ResPlatform.UITYPE, ResFileType.CONFIG
             );
 
             fileInfoDatas.Add(uploadFileInfo);

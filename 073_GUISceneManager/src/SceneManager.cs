@@ -53,6 +53,35 @@ namespace GUISceneManager
 
         public PackageCreated PackageCreatedEvent;
 
+        /// <summary>Raised when a package's default scene changes; DefaultScene already holds the new one.</summary>
+        public event DefaultSceneEvent DefaultSceneChangedEvent;
+        /// <summary>Raised when a package creates a scene (CreateScene), with its id.</summary>
+        public event CreateDeleteSceneEvent SceneCreatedEvent;
+        /// <summary>Raised when a package deletes or unloads a scene, with its id.</summary>
+        public event CreateDeleteSceneEvent SceneDeletedEvent;
+
+        /// <summary>Every scene of every package.</summary>
+        public List<Scene> Scenes
+        {
+            get
+            {
+                var scenes = new List<Scene>();
+                foreach (var package in PackageInsts) scenes.AddRange(package.Scenes);
+                return scenes;
+            }
+        }
+
+        /// <summary>The scene of this id in any package, or null.</summary>
+        public Scene GetScene(string sceneID)
+        {
+            foreach (var package in PackageInsts)
+            {
+                var scene = package.GetScene(sceneID);
+                if (scene != null) return scene;
+            }
+            return null;
+        }
+
         /// <summary>
         /// 默认Scene
         /// </summary>
@@ -86,6 +115,11 @@ namespace GUISceneManager
             // The handler is never detached, so DefaultScene follows whichever registered package
             // last changed its default scene.
             packageInstance.DefaultSceneChangedEvent += ()=> { DefaultScene = packageInstance.DefaultScene; };
+            // The package's scene events reach the manager's listeners (118, 017), after DefaultScene
+            // has followed the package.
+            packageInstance.DefaultSceneChangedEvent += () => { DefaultSceneChangedEvent?.Invoke(); };
+            packageInstance.SceneCreatedEvent += (guid) => { SceneCreatedEvent?.Invoke(guid); };
+            packageInstance.SceneDeletedEvent += (guid) => { SceneDeletedEvent?.Invoke(guid); };
             return packageID;
         }
 

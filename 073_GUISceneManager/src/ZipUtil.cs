@@ -92,9 +92,9 @@ namespace GUISceneManager
                     {
                         if (sourceDir != string.Empty)
                         {
-                            // Only top-level files are added, because recursive defaults to false,
-                            // so subfolders under temp are not packed.
-                            CompressFolder(sourceDir, outs, sourceDir);
+                            // Subfolders are packed too: the resources exported from the cache sit in
+                            // folders under temp (local/<id>/...), beside index.ui.
+                            CompressFolder(sourceDir, outs, sourceDir, true);
                         }
                         outs.Finish();
                         outs.Close();

@@ -1,6 +1,6 @@
 using EBookConvertPlugin.Scripts.BookFormat;
 using ResFactory;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using Tomato.Modularity;
 using UnityEngine;
 using GarreLor;

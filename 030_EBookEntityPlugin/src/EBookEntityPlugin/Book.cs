@@ -4,7 +4,7 @@ using EBookEntityPlugin.Strategy;
 using EBookViewPlugin;
 using EpubFactory;
 using ResFactory;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using System;
 using System.Collections.Generic;
 using System.IO;

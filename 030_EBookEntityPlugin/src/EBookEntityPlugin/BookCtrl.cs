@@ -2,7 +2,7 @@ using BookCurl;
 using EBookConvertPlugin.Scripts.BookFormat;
 using System;
 using System.Collections.Generic;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using UnityEngine;
 using EBookViewPlugin;
 

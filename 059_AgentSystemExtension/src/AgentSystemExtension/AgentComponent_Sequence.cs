@@ -1,6 +1,6 @@
 using AgentAttributeInCSharp;
 using NS_Sequence;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using SequenceMasterMain;
 using SequencePlayer;
 using UnityEngine;

@@ -8,7 +8,7 @@ using System.IO;
 using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using RF;
 using NS_CustomLogicEditBlockEntity;
 using Object = UnityEngine.Object;

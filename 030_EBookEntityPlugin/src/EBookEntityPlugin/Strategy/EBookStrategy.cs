@@ -1,7 +1,7 @@
 using EBookConvertPlugin.Scripts.BookFormat;
 using EBookViewPlugin;
 using ResFactory;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using System.Collections.Generic;
 using UnityEngine;
 using GarreLor;

@@ -99,7 +99,7 @@ namespace EBookConvertPlugin.Scripts.BookChapter
             if (go == null)
                 return null;
 
-            var sceneNode = SceneMgr.SceneManager.Instance.FindSceneNode(go);
+            var sceneNode = GUISceneManager.SceneManager.Instance.FindSceneNode(go);
             if (sceneNode == null)
                 return null;
 
@@ -128,7 +128,7 @@ namespace EBookConvertPlugin.Scripts.BookChapter
 
         private GameObject GetGameObjectBy3dpModule(string guid)
         {
-            var scene = SceneMgr.SceneManager.Instance.DefaultScene;
+            var scene = GUISceneManager.SceneManager.Instance.DefaultScene;
             if (scene == null)
                 return null;
 

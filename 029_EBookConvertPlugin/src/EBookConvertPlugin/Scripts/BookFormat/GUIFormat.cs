@@ -58,7 +58,7 @@ namespace EBookConvertPlugin.Scripts.BookFormat
         {
             HideUIStageCamera();
             // The single chapter is keyed by the default scene's resource id.
-            IChapter chapter = new Chapter_GUI(SceneMgr.SceneManager.Instance.DefaultScene.ResID);
+            IChapter chapter = new Chapter_GUI(GUISceneManager.SceneManager.Instance.DefaultScene.ResID);
             chapterList.Add(chapter);
             GUIGCPool = new GameObject("GUIGCPool");
         }
@@ -238,7 +238,7 @@ namespace EBookConvertPlugin.Scripts.BookFormat
                 return null;
             }
 
-            var node = SceneMgr.SceneManager.Instance.FindSceneNode(go);
+            var node = GUISceneManager.SceneManager.Instance.FindSceneNode(go);
             if (node == null)
             {
                 return null;
@@ -285,7 +285,7 @@ namespace EBookConvertPlugin.Scripts.BookFormat
 
         private GameObject GetGameObjectBy3dpModule(string guid)
         {
-            var scene = SceneMgr.SceneManager.Instance.DefaultScene;
+            var scene = GUISceneManager.SceneManager.Instance.DefaultScene;
             if (scene == null)
             {
                 return null;

@@ -1,6 +1,6 @@
 using PlayerShellCommon.EventDispatcher;
 using PlayerShellPlugin.Scripts.Widget;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using System;
 using System.Collections;
 using System.IO;

@@ -4,7 +4,7 @@ using PlayerShellPlugin.Scripts.Widget;
 using Player3DPPlugin.Scripts.InitFactory;
 using PlayerShellPlugin.Common.Log;
 using ResTransfer;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using System.Collections;
 using UnityEngine;
 

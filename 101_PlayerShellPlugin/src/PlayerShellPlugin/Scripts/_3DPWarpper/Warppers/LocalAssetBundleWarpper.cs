@@ -1,9 +1,9 @@
 using PlayerShellCommon.EventDispatcher;
 using PlayerShellPlugin.Scripts.Widget;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using System.Collections;
 using UnityEngine;
-using Scene = SceneMgr.Scene;
+using Scene = GUISceneManager.Scene;
 
 namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
 {

@@ -14,7 +14,7 @@ using PlayerShellPlugin.Scripts.Widget;
 using PlayerShellPlugin.Scripts.Widget.Tips;
 using PlayerShellPlugin.Scripts._3DPWarpper.Warppers;
 using Scene;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using Tomato;
 using PlayerShellCommon;
 

@@ -8,7 +8,7 @@ using PlayerShellPlugin.Common.Log;
 using PlayerShellPlugin.Scripts;
 using PlayerShellPlugin.Scripts.Widget;
 using PlayerShellPlugin.Scripts.Widget.Tips;
-using SceneMgr;
+using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using Newtonsoft.Json.Linq;
 using PlayerShellCommon.WebSocket;
 
