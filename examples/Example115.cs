@@ -18,7 +18,7 @@ namespace Examples
     // an object, default object Cube) with the tracks and keys given, writes it to XML and loads it back (as 118
     // loads a scene's sequences), then plays it through 119's player (MODE: mgr [default], sequence=OBJ,
     // section=NAME, scene), printing each object per sequence frame; pause and stop act at those frames, resume N
-    // engine frames after the pause.
+    // engine frames after the pause (in scene mode through 118's SceneSequencePlayerAdapter, the host's controls).
     // Then it records the first object moving by dx,dy,dz a frame (turning to the second step halfway; keys
     // merged within 0.01), undoes that from the byte
     // snapshot, and saves the scene to streamingAssets/Save/<scene>.xml and reads it back.
@@ -198,7 +198,9 @@ namespace Examples
             else if (mode == "scene")
             {
                 player.PlaySceneSequence(scene);
-                pause = player.PauseAll; stop = player.StopAll; frame = () => player.GetRunFrame(mgr) - 1;
+                // The host's player controls over the scene's sequences: 118's adapter (an IPlayable, as 074 plays it).
+                var host = new SequenceMasterMain.SceneSequencePlayerAdapter();
+                pause = p => { if (p) host.Pause(); else host.Resume(); }; stop = host.Stop; frame = () => player.GetRunFrame(mgr) - 1;
             }
             else
             {
