@@ -239,10 +239,12 @@ namespace Tests.GUISceneManagerTests
             var lamp = Node(second, SceneNodeType.Camera, "Lamp", new Vector3(0, 4, 0));
             // The second scene hangs under the first scene's table.
             second.Root.RealObject.transform.SetParent(table.RealObject.transform, true);
+            // Descriptors hold their nodes weakly: the ids are kept for after the package is deleted.
+            string tableId = table.Guid, lampId = lamp.Guid;
             string zip = Path.Combine(Folder, "package.zip");
             bool? packed = null;
             Package.SavePackage(zip, ok => packed = ok, p => { });
-            Assert.True(Frames(() => packed != null));
+            Assert.True(Frames(() => packed != null), "not packed");
             Assert.True(packed);
             using (var archive = new ZipFile(zip))
             {
@@ -261,7 +263,7 @@ namespace Tests.GUISceneManagerTests
             try
             {
                 loaded.LoadPackage(zip, ok => unpacked = ok, p => { });
-                Assert.True(Frames(() => unpacked != null));
+                Assert.True(Frames(() => unpacked != null), "not unpacked");
             }
             finally
             {
@@ -273,9 +275,9 @@ namespace Tests.GUISceneManagerTests
             var first2 = loaded.GetScene(first.SceneID);
             var second2 = loaded.GetScene(second.SceneID);
             Assert.Equal("First", first2.Name);
-            Assert.Equal(new[] { table.Guid }, first2.Root.SceneNodes.Select(n => n.Guid));
-            Assert.Equal(new[] { lamp.Guid }, second2.Root.SceneNodes.Select(n => n.Guid));
-            Assert.Same(first2.Root.GetSceneNode(table.Guid).RealObject.transform, second2.Root.RealObject.transform.parent);
+            Assert.Equal(new[] { tableId }, first2.Root.SceneNodes.Select(n => n.Guid));
+            Assert.Equal(new[] { lampId }, second2.Root.SceneNodes.Select(n => n.Guid));
+            Assert.Same(first2.Root.GetSceneNode(tableId).RealObject.transform, second2.Root.RealObject.transform.parent);
             Assert.Same(loaded.Root.transform, first2.Root.RealObject.transform.parent);
             Assert.Equal(new[] { first.SceneID, second.SceneID }.OrderBy(s => s), finished.OrderBy(s => s));
             Assert.False(Directory.Exists(loaded.Directory));
@@ -336,7 +338,7 @@ namespace Tests.GUISceneManagerTests
         public void SavedSceneIsUploadedThenLoadedByItsIdAndSaveUpdatesIt()
         {
             var scene = SceneManager.Instance.CreateScene(true);
-            var table = Node(scene, SceneNodeType.Empty, "Table", new Vector3(1, 0, 2));
+            string table = Node(scene, SceneNodeType.Empty, "Table", new Vector3(1, 0, 2)).Guid;
             bool? saved = null;
             scene.SaveAs(Info("Lab scene"), (s, ok) => saved = ok);
             Assert.True(Frames(() => saved != null));
@@ -346,11 +348,11 @@ namespace Tests.GUISceneManagerTests
 
             OpenCache("second");
             var loaded = Load(id);
-            Assert.Equal(new[] { table.Guid }, loaded.Root.SceneNodes.Select(n => n.Guid));
-            Near(new Vector3(1, 0, 2), loaded.Root.GetSceneNode(table.Guid).RealObject.transform.position);
+            Assert.Equal(new[] { table }, loaded.Root.SceneNodes.Select(n => n.Guid));
+            Near(new Vector3(1, 0, 2), loaded.Root.GetSceneNode(table).RealObject.transform.position);
             Assert.Equal(id, loaded.ResID);
 
-            var cup = Node(loaded, SceneNodeType.Camera, "Cup", new Vector3(0, 1, 0));
+            string cup = Node(loaded, SceneNodeType.Camera, "Cup", new Vector3(0, 1, 0)).Guid;
             saved = null;
             loaded.Save((s, ok) => saved = ok);
             Assert.True(Frames(() => saved != null));
@@ -358,7 +360,7 @@ namespace Tests.GUISceneManagerTests
 
             OpenCache("third");
             var again = Load(id);
-            Assert.Equal(new[] { table.Guid, cup.Guid }.OrderBy(g => g), again.Root.SceneNodes.Select(n => n.Guid).OrderBy(g => g));
+            Assert.Equal(new[] { table, cup }.OrderBy(g => g), again.Root.SceneNodes.Select(n => n.Guid).OrderBy(g => g));
 
             // The editor lists the GUI scenes of its category.
             ResListInfoData list = null;
