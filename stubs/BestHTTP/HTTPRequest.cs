@@ -98,7 +98,9 @@ namespace BestHTTP
             if (_state != HTTPRequestStates.Initial) return this;
             HTTPManager.Setup();
             _state = HTTPRequestStates.Queued;
-            ThreadPool.QueueUserWorkItem(_ => Run());
+            // A thread of its own: a request blocked on a slow server must not hold a pool thread that the sockets'
+            // own completions need.
+            new Thread(Run) { IsBackground = true, Name = "HTTPRequest" }.Start();
             return this;
         }
 

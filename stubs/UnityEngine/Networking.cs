@@ -88,7 +88,9 @@ namespace UnityEngine.Networking
 
         public void Start(Action finished)
         {
-            ThreadPool.QueueUserWorkItem(_ => { Run(); if (finished != null) finished(); });
+            // A thread of its own, as Unity's transfers run on native threads: a request blocked on a slow server must
+            // not hold a pool thread that the sockets' own completions need.
+            new Thread(() => { Run(); if (finished != null) finished(); }) { IsBackground = true, Name = "UnityWebRequest" }.Start();
         }
     }
 
