@@ -2,7 +2,6 @@ using System;
 using Common;
 using Common._3dpControl;
 using UICommon._3dpControl;
-using UICommon.ExternalExtension;
 using UnityEngine;
 using Autofac;
 using Tomato.Exceptions;

@@ -20,7 +20,12 @@ namespace NAssetsDatabase
         SkinSuite = AssetBundle,
 
         Images = AssetBundle,
-        Sprite = AssetBundle
+        Sprite = AssetBundle,
+
+        // 133's and 120's skins name Common, 068's Texture: sprites of the skin pack too.
+        Common = AssetBundle,
+
+        Texture = AssetBundle
     }
 
     /// <summary>

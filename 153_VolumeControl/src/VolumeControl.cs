@@ -1,6 +1,5 @@
 using Autofac;
 using Common._3dpControl;
-using Common._3dpControl.Serialized;
 using Newtonsoft.Json;
 using MeldeLor.UI;
 using UnityEngine;

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     public sealed partial class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed partial class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed partial class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed partial class SerializeReference : Attribute { }
 
     public enum RuntimeInitializeLoadType { AfterSceneLoad = 0, BeforeSceneLoad = 1, AfterAssembliesLoaded = 2, BeforeSplashScreen = 3, SubsystemRegistration = 4 }

@@ -59,7 +59,24 @@ namespace MeldeLor.UI
             {
                 _cacheValue = Mathf.Clamp(value, MinValue, MaxValue);
                 UpdateCache();
+                CheckCache();
             }
+        }
+
+        /// <summary>
+        /// Raised with the played value whenever it is set (or dragged) past the buffered value, or the buffered
+        /// value is set below it.
+        /// </summary>
+        public CacheEvent OnRapidCacheRequired { get; set; } = new CacheEvent();
+
+        private void Awake()
+        {
+            Slider.onValueChanged.AddListener(value => CheckCache());
+        }
+
+        private void CheckCache()
+        {
+            if (_cacheValue < Value && OnRapidCacheRequired != null) OnRapidCacheRequired.Invoke(Value);
         }
 
         private void UpdateCache()

@@ -30,6 +30,35 @@ namespace MeldeLor.UI
             set { _slider = value; }
         }
 
+        public float MinValue
+        {
+            get { return Slider.minValue; }
+            set { Slider.minValue = value; }
+        }
+
+        public float MaxValue
+        {
+            get { return Slider.maxValue; }
+            set { Slider.maxValue = value; }
+        }
+
+        /// <summary>
+        /// Clamped to the range by the slider.
+        /// </summary>
+        public float Value
+        {
+            get { return Slider.value; }
+            set { Slider.value = value; }
+        }
+
+        /// <summary>
+        /// The slider's value event: raised with each new value.
+        /// </summary>
+        public Slider.SliderEvent OnProgressValueChanged
+        {
+            get { return Slider.onValueChanged; }
+        }
+
         public StyleMode StyleMode
         {
             get { return _styleMode; }
