@@ -5,11 +5,8 @@ namespace NullStatusControl
     using Common._3dpControl;
     using Newtonsoft.Json;
     using MeldeLor.UI;
-    using UnityButton;
     using UnityEngine;
     using UnityEngine.Events;
-    using UnityText;
-    using ImageControl;
     using UICommon;
     using UICommon._3dpControl;
 
