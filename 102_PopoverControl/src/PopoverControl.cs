@@ -1,5 +1,4 @@
 using Common._3dpControl;
-using Common._3dpRuntimeSkinFramework;
 using Autofac;
 using UnityImage;
 using UnityButton;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Autofac;
 using Common;
-using Common._3dpRuntimeSkinFramework;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using MeldeLor.UI;

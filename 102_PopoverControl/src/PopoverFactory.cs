@@ -1,4 +1,3 @@
-using Common._3dpRuntimeSkinFramework;
 using Common._3dpControl;
 using Autofac;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Autofac;
-using Common._3dpRuntimeSkinFramework;
 using MeldeLor.UI;
 using UICommon._3dpControl;
 using UnityButton;

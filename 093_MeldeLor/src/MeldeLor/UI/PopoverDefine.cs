@@ -9,7 +9,7 @@ namespace MeldeLor.UI
     public enum PopoverStyle
     {
         Default = 0,
-        Confirm = 1,
+        Modal = 1,
     }
 
     /// <summary>
