@@ -1,0 +1,69 @@
+using Autofac;
+using Common._3dpControl;
+using MeldeLor.UI;
+using UnityEngine.EventSystems;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.VolumeControlTests
+{
+    [Collection("Designer")]
+    public class VolumeControlTests
+    {
+        private class HostResources : IResources
+        {
+        }
+
+        public VolumeControlTests()
+        {
+            PlayerLoopRunner.ClearScene();
+            var part = typeof(global::VolumeControl.VolumeControl);
+            DependencyInjection.Build(b => b.RegisterInstance<IResources>(new HostResources()));
+        }
+
+        [Fact]
+        public void VolumeMountsToggleAndSliderAndKeepsItsValueInTheRange()
+        {
+            var control = (global::VolumeControl.VolumeControl)Control.Create("VolumeControl");
+            Assert.Equal(new[] { "Icon", "Progressbar" }, new[] { control.Icon.name, control.UnitySlider.name });
+            Assert.True(control.Icon.Label.IsInternalControl);
+
+            control.MaxValue = 10;
+            control.Value = 25;
+            Assert.Equal(new[] { 10f, 10f }, new[] { control.Value, control.UnitySlider.Value });
+
+            // The icon mutes and brings the volume back.
+            EventSystem.SimulateClick(control.Icon.gameObject);
+            Assert.Equal(0f, control.Value);
+            EventSystem.SimulateClick(control.Icon.gameObject);
+            Assert.Equal(10f, control.Value);
+            control.MinValue = 20;
+            Assert.Equal(10f, control.MinValue);
+
+#pragma warning disable 618
+            control.IsInteractable = false;
+            Assert.True(control.IsInteractable);
+#pragma warning restore 618
+            PlayerLoopRunner.RunFrame();
+            Assert.Contains("Value", control.UnitySlider.HiddenInspectorProperties);
+            Assert.Contains("ControlSelectable/Interactable", control.Icon.HiddenInspectorProperties);
+        }
+
+        [Fact]
+        public void SkinDressesTrackFillHandleAndTheMuteAndPlayIcons()
+        {
+            var control = (global::VolumeControl.VolumeControl)Control.Create("VolumeControl");
+            var skin = new global::VolumeControl.VolumeControlSkin();
+            skin.ApplyNewSkin(control.gameObject);
+
+            var define = skin.VolumeSkinDefine;
+            var slider = control.UnitySlider;
+            Assert.Equal(new[] { define.BackgroundNormal, define.FillNormal, define.HandleNormal, define.MuteNormal, define.PlayNormal, define.HandleDisabled }, new[]
+            {
+                slider.Background.ImageSource.Asset, slider.Fill.ImageSource.Asset, slider.Handle.ImageSource.Asset,
+                control.Icon.BackgroundImageControl.ImageSource.Asset, control.Icon.CheckmarkImageControl.ImageSource.Asset,
+                slider.ControlSelectable.AssetSpriteBlock.AssetDisableSprite.Asset
+            });
+        }
+    }
+}
