@@ -13,7 +13,8 @@ namespace Tests.NullStatusControlTests
         public NullStatusControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var part = typeof(global::NullStatusControl.NullStatusControl);
+            // The part and the parts it mounts by key, loaded for the container.
+            var parts = new[] { typeof(global::NullStatusControl.NullStatusControl), typeof(global::ImageControl.ImageControl), typeof(global::UnityButton.UnityButton), typeof(global::UnityImage.UnityImage), typeof(global::UnityText.UnityText) };
             DependencyInjection.Build(null);
         }
 

@@ -17,7 +17,8 @@ namespace Tests.PlayProgressControlTests
         public PlayProgressControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var part = typeof(global::PlayProgressControl.PlayProgressControl);
+            // The part and the parts it mounts by key, loaded for the container.
+            var parts = new[] { typeof(global::PlayProgressControl.PlayProgressControl), typeof(global::UnitySlider.UnitySlider), typeof(global::UnityImage.UnityImage) };
             DependencyInjection.Build(b => b.RegisterInstance<IResources>(new HostResources()));
         }
 

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Autofac;
 using Common._3dpControl;
-using UnityEngine.UI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.ProgressBarControlTests
@@ -13,7 +13,8 @@ namespace Tests.ProgressBarControlTests
         public ProgressBarControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var part = typeof(global::ProgressBarControl.ProgressBarControl);
+            // The part and the parts it mounts by key, loaded for the container.
+            var parts = new[] { typeof(global::ProgressBarControl.ProgressBarControl), typeof(global::UnitySlider.UnitySlider), typeof(global::UnityImage.UnityImage), typeof(global::UnityText.UnityText) };
             DependencyInjection.Build(null);
         }
 

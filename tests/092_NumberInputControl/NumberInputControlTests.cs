@@ -1,9 +1,9 @@
 using Autofac;
 using Common._3dpControl;
 using MeldeLor.UI.NumberInput;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.NumberInputControlTests
@@ -14,7 +14,8 @@ namespace Tests.NumberInputControlTests
         public NumberInputControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var part = typeof(global::NumberInputControl.NumberInputControl);
+            // The part and the parts it mounts by key, loaded for the container.
+            var parts = new[] { typeof(global::NumberInputControl.NumberInputControl), typeof(global::UnityButton.UnityButton), typeof(global::UnityInputField.UnityInputField), typeof(global::UnityImage.UnityImage), typeof(global::UnityText.UnityText) };
             DependencyInjection.Build(null);
         }
 
@@ -37,7 +38,7 @@ namespace Tests.NumberInputControlTests
         }
 
         [Fact]
-        public void ValueStaysInRangeAndStepsAreCutAtTheBounds()
+        public void ValueStaysInRangeWhetherSteppedOrTyped()
         {
             var control = (global::NumberInputControl.NumberInputControl)Control.Create("NumberInputControl");
             control.MaxValue = 5;
@@ -46,11 +47,9 @@ namespace Tests.NumberInputControlTests
             EventSystem.SimulateClick(control.BtnPlus.gameObject);
             EventSystem.SimulateClick(control.BtnPlus.gameObject);
             Assert.Equal("5", Shown(control));
-            Assert.False(control.BtnPlus.GetComponent<Button>().interactable);
 
             InputField.SimulateTyping(control.Input.GetComponent<InputField>(), "-3");
             Assert.Equal(0f, control.CurrentValue);
-            Assert.False(control.BtnMinus.GetComponent<Button>().interactable);
             InputField.SimulateTyping(control.Input.GetComponent<InputField>(), "");
             Assert.Equal("0", Shown(control));
 

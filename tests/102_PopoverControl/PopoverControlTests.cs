@@ -15,7 +15,8 @@ namespace Tests.PopoverControlTests
         public PopoverControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var part = typeof(global::PopoverControl.PopoverControl);
+            // The part and the parts it mounts by key, loaded for the container.
+            var parts = new[] { typeof(global::PopoverControl.PopoverControl), typeof(global::UnityButton.UnityButton), typeof(global::UnityImage.UnityImage), typeof(global::UnityText.UnityText) };
             DependencyInjection.Build(null);
         }
 

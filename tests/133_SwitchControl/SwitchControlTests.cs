@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using Autofac;
 using Common._3dpControl;
 using MeldeLor.UI;
-using UnityEngine.EventSystems;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests.SwitchControlTests
@@ -14,7 +14,8 @@ namespace Tests.SwitchControlTests
         public SwitchControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var part = typeof(global::SwitchControl.SwitchControl);
+            // The part and the parts it mounts by key, loaded for the container.
+            var parts = new[] { typeof(global::SwitchControl.SwitchControl), typeof(global::UnityToggle.UnityToggle), typeof(global::UnityImage.UnityImage), typeof(global::UnityText.UnityText) };
             DependencyInjection.Build(null);
         }
 

@@ -1,8 +1,8 @@
 using Autofac;
 using Common._3dpControl;
 using MeldeLor.UI;
-using UnityEngine.EventSystems;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests.VolumeControlTests
@@ -17,7 +17,8 @@ namespace Tests.VolumeControlTests
         public VolumeControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var part = typeof(global::VolumeControl.VolumeControl);
+            // The part and the parts it mounts by key, loaded for the container.
+            var parts = new[] { typeof(global::VolumeControl.VolumeControl), typeof(global::UnitySlider.UnitySlider), typeof(global::UnityToggle.UnityToggle), typeof(global::UnityImage.UnityImage), typeof(global::UnityText.UnityText) };
             DependencyInjection.Build(b => b.RegisterInstance<IResources>(new HostResources()));
         }
 
