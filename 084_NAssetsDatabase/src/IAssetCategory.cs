@@ -22,8 +22,9 @@ namespace NAssetsDatabase
         Images = AssetBundle,
         Sprite = AssetBundle,
 
-        // The skin suites of 114, 120 and 122 name a skin pack's bundle so too, and 105's radio group its skin sprite.
-        UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle, Embedded = AssetBundle
+        // The skin suites of 114, 120, 122 and 133 name a skin pack's bundle so too, 105's radio group its skin sprite,
+        // and 068 its Texture.
+        UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle, Embedded = AssetBundle, Texture = AssetBundle
     }
 
     /// <summary>

@@ -23,6 +23,8 @@ namespace Tests.UnitySliderTests
             PlayerLoopRunner.ClearScene();
             var parts = new[] { typeof(global::UnitySlider.UnitySlider), typeof(global::UnityImage.UnityImage) };
             DependencyInjection.Build(null);
+            // Assets cached from another test point into its removed server folder.
+            global::NAssetsDatabase.Common.NAssetDependencyInjection.Resove<global::NAssetsDatabase.Common.IAssetDatabase>().Reset();
         }
 
         [Fact]

@@ -36,6 +36,8 @@ namespace Tests.HorizontalScrollBarTests
             PlayerLoopRunner.ClearScene();
             var part = typeof(Bar.HorizontalScrollBarControl);
             DependencyInjection.Build(b => b.RegisterInstance(_browser).As<INAssetBrowser>());
+            // Assets cached from another test point into its removed server folder.
+            global::NAssetsDatabase.Common.NAssetDependencyInjection.Resove<global::NAssetsDatabase.Common.IAssetDatabase>().Reset();
         }
 
         private Bar.HorizontalScrollBarControl Create()

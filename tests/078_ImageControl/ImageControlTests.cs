@@ -39,6 +39,8 @@ namespace Tests.ImageControlTests
             PlayerLoopRunner.ClearScene();
             var part = typeof(global::ImageControl.ImageControl);
             DependencyInjection.Build(b => b.RegisterInstance(_runtime).As<IRuntime>());
+            // Assets cached from another test point into its removed server folder.
+            global::NAssetsDatabase.Common.NAssetDependencyInjection.Resove<global::NAssetsDatabase.Common.IAssetDatabase>().Reset();
         }
 
         private static global::ImageControl.ImageControl Create()

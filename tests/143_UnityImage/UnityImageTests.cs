@@ -24,6 +24,8 @@ namespace Tests.UnityImageTests
             PlayerLoopRunner.ClearScene();
             var part = typeof(global::UnityImage.UnityImage);
             DependencyInjection.Build(null);
+            // Assets cached from another test point into its removed server folder.
+            global::NAssetsDatabase.Common.NAssetDependencyInjection.Resove<global::NAssetsDatabase.Common.IAssetDatabase>().Reset();
             NAssetDependencyInjection.Resove<IAssetDatabase>().Reset();
         }
 
