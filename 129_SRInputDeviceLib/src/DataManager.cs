@@ -14,6 +14,7 @@ namespace SRInputDeviceLib
 	{
 		CSV = 1,
 		Json = 0,
+		JSON = Json, // the config attributes name the format JSON, the loader checks Json
 		SQLite = 2
 	}
 #if UNITY_EDITOR

@@ -9,6 +9,7 @@ namespace SRInputDeviceLib
         Began,
         Moved,
         Stationary,
-        Ended
+        Ended,
+        Cancelled
     }
 }

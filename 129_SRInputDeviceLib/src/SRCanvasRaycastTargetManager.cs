@@ -1,4 +1,5 @@
 using System;
+using Autofac;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,6 +1,3 @@
-using Common;
-using SRInputDeviceLib.Common;
-using SRInputDeviceLib.Input;
 using System.Collections.Generic;
 using UnityEngine;
 using SRInputDeviceLib;

@@ -3,7 +3,6 @@ using System.Runtime.ConstrainedExecution;
 using Autofac;
 using UnityEngine;
 using UnityEngine.XR;
-using UnityEngine.Internal;
 using System.Collections.Generic;
 
 namespace SRInputDeviceLib

@@ -111,7 +111,7 @@ namespace SRInputDeviceLib
 				// serialized values stay.
 				enabled = canvas.enabled;
 				m_IgnoreReversedGraphics = component.ignoreReversedGraphics;
-				blockingObjects = component.blockingObjects;
+				blockingObjects = (BlockingObjects)component.blockingObjects;
 			}
 		}
 	}

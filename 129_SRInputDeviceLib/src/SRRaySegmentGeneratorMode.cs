@@ -9,6 +9,7 @@ namespace SRInputDeviceLib
     {
         StraightLine,
         ProjectionLine,
-        ProjectileLine
+        ProjectileLine,
+        SingleSegment = StraightLine // the name the guide line compares a straight ray with
     }
 }

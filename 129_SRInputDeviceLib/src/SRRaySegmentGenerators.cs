@@ -93,4 +93,32 @@ namespace SRInputDeviceLib
             return true;
         }
     }
+    /// <summary>A thrown arc: from the forward at the raycaster's velocity, bent by its gravity, in fixed time steps.</summary>
+    internal class SRProjectileGenerator : SRBaseRaySegmentGenerator
+    {
+        private const int SegmentCount = 20;
+        private const float TimeStep = 0.1f;
+        private int m_index;
+        private Vector3 m_speed;
+
+        public override SRRaySegmentGeneratorMode mode { get { return SRRaySegmentGeneratorMode.ProjectileLine; } }
+
+        public override void ResetSegments()
+        {
+            m_index = 0;
+        }
+
+        public override bool NextSegment(out Vector3 direction, out float distance)
+        {
+            if (m_index == 0)
+                m_speed = m_raysegmentObject.transform.forward * m_velocity;
+            Vector3 step = m_speed * TimeStep + 0.5f * TimeStep * TimeStep * m_gravity;
+            m_speed += m_gravity * TimeStep;
+            m_index++;
+            direction = step.normalized;
+            // The last segment goes on along its direction, so the arc always ends somewhere.
+            distance = m_index >= SegmentCount ? Mathf.Infinity : step.magnitude;
+            return true;
+        }
+    }
 }

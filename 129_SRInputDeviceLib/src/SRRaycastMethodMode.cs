@@ -15,5 +15,12 @@ namespace SRInputDeviceLib
         RangeSpace,
         Collider,
         FariyGUI,
+
+        // The names the device plug-ins add methods under; SRRaycastMethodContainer runs each as one of the targets above.
+        NONE_PHYSICS, _3D_NORMAL, _2D_SCREENPOS,
+        CENTER, GRAPHIC, SURRUND,
+        UGUI, _3DGeometry, Scene2D, Multiple,
+        OnButtonUp,
+        RAYCASTMETHOD_UI, RAYCASTMETHOD_COLLIDER3D, RAYCASTMETHOD_CHANNEL, SRParabola
     }   
 }

@@ -15,12 +15,31 @@ namespace SRInputDeviceLib
 			switch (rayType)
 			{
 			case SRRaycastMode.Raycaster3D:
+			case SRRaycastMode.MODE3D_RAY:
+			case SRRaycastMode.COLLIDER:
+			case SRRaycastMode.UGUI:
+			case SRRaycastMode.Single:
+			case SRRaycastMode.Normal:
+			case SRRaycastMode.Laser:
+			case SRRaycastMode.SRRaycastMode_UI:
+			case SRRaycastMode.SRRaycastMode_Game3D:
+			case SRRaycastMode.RAYCAST_POINT:
+			case SRRaycastMode.RAYCAST_CONTROLLER:
+			case SRRaycastMode.SRNormal:
+			case SRRaycastMode.SRParabolaRaycaster:
+			case SRRaycastMode.Pointer:
+			case SRRaycastMode.AfterInput:
+			case SRRaycastMode.Manual:
 				sRRaycaster = obj.AddComponent<SRPointer3DRaycaster>();
 				break;
 			case SRRaycastMode.RaycasterScreen:
+			case SRRaycastMode.MODE3D:
+			case SRRaycastMode.MODE2D_SCREENPOS:
+			case SRRaycastMode.Doublestrike2D:
 				sRRaycaster = obj.AddComponent<SRPointerScreenRaycaster>();
 				break;
 			case SRRaycastMode.RaycasterRange:
+			case SRRaycastMode.VisionRange:
 				sRRaycaster = obj.AddComponent<SRPointRangeSpaceRaycaster>();
 				break;
 			case SRRaycastMode.RaycasterCollider:

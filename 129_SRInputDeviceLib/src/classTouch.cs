@@ -25,14 +25,14 @@ public static class classTouchExtension
         _Touch.deltaTime = touch.deltaTime;
         _Touch.fingerId = touch.fingerId;
         _Touch.maximumPossiblePressure = touch.maximumPossiblePressure;
-        _Touch.phase = touch.phase;
+        _Touch.phase = (SRTouchPhase)touch.phase;
         _Touch.position = touch.position;
         _Touch.pressure = touch.pressure;
         _Touch.radius = touch.radius;
         _Touch.radiusVariance = touch.radiusVariance;
         _Touch.rawPosition = touch.rawPosition;
         _Touch.tapCount = touch.tapCount;
-        _Touch.type = touch.type;
+        _Touch.type = (SRTouchType)touch.type;
         return _Touch;
     }
 }

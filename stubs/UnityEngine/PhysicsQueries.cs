@@ -1,0 +1,37 @@
+// Part of the Unity engine stand-in (stubs/UnityEngine): the ray queries 129's laser pointer and canvas raycaster ask
+// (Physics.Raycast overloads, Physics2D.Raycast). There is no physics world here, so a ray hits nothing.
+namespace UnityEngine
+{
+    public partial class Physics
+    {
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, float.PositiveInfinity);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return Raycast(ray, out hitInfo, maxDistance);
+        }
+    }
+
+    public partial class Collider2D : Behaviour
+    {
+    }
+
+    public partial struct RaycastHit2D
+    {
+        public Collider2D collider { get; set; }
+        public Vector2 point { get; set; }
+        public float distance { get; set; }
+        public float fraction { get; set; }
+    }
+
+    public partial class Physics2D
+    {
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            return new RaycastHit2D();
+        }
+    }
+}
