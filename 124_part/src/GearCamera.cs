@@ -645,4 +645,21 @@ public class GearCamera : IMinoLixMainInput
         }
         dicraycast[SRRaycastMode.UGUI].enabled = enable;
     }
+
+    #region Members of the main-input contract this camera did not have yet (no stereo settings of its own, no tracker)
+    public bool Is3DRenderingSupport { get { return false; } }
+    public bool StereoEnabled { get { return m_culCamera != null && m_culCamera.stereoEnabled; } }
+    public Camera.MonoOrStereoscopicEye stereoActiveEye
+    {
+        get { return m_culCamera == null ? Camera.MonoOrStereoscopicEye.Mono : m_culCamera.stereoActiveEye; }
+    }
+    public StereoTargetEyeMask GetStereoTargetEye() { return m_culCamera == null ? StereoTargetEyeMask.None : m_culCamera.stereoTargetEye; }
+    public float GetStereoSeparation() { return m_culCamera == null ? 0 : m_culCamera.stereoSeparation; }
+    public float GetStereoConvergence() { return m_culCamera == null ? 0 : m_culCamera.stereoConvergence; }
+    public void SetStereoSeparation(float data) { if (m_culCamera != null) m_culCamera.stereoSeparation = data; }
+    public void SetStereoConvergence(float data) { if (m_culCamera != null) m_culCamera.stereoConvergence = data; }
+    public void SetStereoTargetEye(StereoTargetEyeMask eyeMask) { if (m_culCamera != null) m_culCamera.stereoTargetEye = eyeMask; }
+    public void SetTrakerGameObject(GameObject obj) { }
+    public void Update() { }
+    #endregion
 }

@@ -94,7 +94,7 @@ public class MinoLixOculusInput : MinoLixInputBase
         base.Update();
         // Runs once per frame before the pads; the loop below processes every gamepad in the
         // active manager, not only the two added here.
-        MinoLixOculus.Instance.Update();
+        MinoLixOculus.MinoLixOculus.Instance.Update();
 
         var allparts = SRVLInputManager.GetActiveDevicePartManager()?.GetDevicePartsByType<IMinoLixGamePad>();
         foreach (var part in allparts)
@@ -108,11 +108,11 @@ public class MinoLixOculusInput : MinoLixInputBase
     /// </summary>
     public override int GetControllerIndex(Transform target)
     {
-        if (target == MinoLixOculusCamera.LeftHandAnchor.transform)
+        if (target == MinoLixOculus.MinoLixOculusCamera.LeftHandAnchor.transform)
         {
             return 1;
         }
-        if (target == MinoLixOculusCamera.RightHandAnchor.transform)
+        if (target == MinoLixOculus.MinoLixOculusCamera.RightHandAnchor.transform)
         {
             return 2;
         }

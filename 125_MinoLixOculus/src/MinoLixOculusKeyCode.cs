@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using SRInputDeviceLib;
 using Autofac;
 
+namespace MinoLixOculus // the poller and the camera these files name are this namespace's
+{
 [Register(typeof(IMinoLixKeyCode), "MinoLixOculusInput")]
 public class MinoLixOculusKeyCode : IMinoLixKeyCode
 {
@@ -111,4 +113,5 @@ public class MinoLixOculusKeyCode : IMinoLixKeyCode
         // Returns a fresh array, so changing it leaves keyCodes untouched.
         return keyCodes.ToArray();
     }
+}
 }

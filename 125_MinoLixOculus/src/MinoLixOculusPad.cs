@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
 
+namespace MinoLixOculus // the poller and the camera these files name are this namespace's
+{
 /// <summary>
 /// Same key as the input class, so InitDefault's keyed resolve of IMinoLixGamePad yields this
 /// type.
@@ -300,4 +302,5 @@ public class MinoLixOculusPad : IMinoLixGamePad, IMinoLixPart
         ray.Init();
         return ray;
     }
+}
 }

@@ -1031,6 +1031,20 @@ public class MinoLixPicoGoblinInput : IMinoLixInputBase
     {
 
     }
+
+    /// <summary>Without a part layout the device starts the same way: its own parts are all it has.</summary>
+    public void InitDefault()
+    {
+        Init();
+    }
+
+    public bool Is3DRenderingSupport
+    {
+        get
+        {
+            return false;
+        }
+    }
     private Dictionary<int, IMinoLixGamePad> _dicGamePads { get; set; } = new Dictionary<int, IMinoLixGamePad>();
     private List<VLKeyCode> keyCodes = new List<VLKeyCode>();
     private IMinoLixMainInput m_vrDeviceCamera = null;

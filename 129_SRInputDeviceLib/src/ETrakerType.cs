@@ -9,6 +9,9 @@ namespace SRInputDeviceLib
         None,     //不限制不跟踪
         Position, //限制位置不限制旋转
         Rotation, //限制旋转不限制位置
-        Both      //位置和旋转都限制
+        Both,     //位置和旋转都限制
+
+        // The names the NOLO tracker (128) reads the same choices under.
+        NOTHING = None, FOLLOWPOS = Position, FOLLOWROTATION = Rotation, FOLLOWPOSROT = Both
     }
 }

@@ -12,6 +12,9 @@ namespace SRInputDeviceLib
         /// </summary>
         void AddDevicePart<T>(IMinoLixPart part) where T : IMinoLixPart;
 
+        /// <summary>The same, with T taken from the part's own type (AddDevicePart(pad)).</summary>
+        void AddDevicePart<T>(T part) where T : IMinoLixPart;
+
         /// <summary>
         /// 添加设备部件
         /// </summary>

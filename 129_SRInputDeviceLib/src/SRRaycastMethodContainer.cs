@@ -69,7 +69,6 @@ namespace SRInputDeviceLib
                 case SRRaycastMethodMode.NONE_PHYSICS:
                 case SRRaycastMethodMode.UGUI:
                 case SRRaycastMethodMode.GRAPHIC:
-                case SRRaycastMethodMode.CENTER:
                 case SRRaycastMethodMode.RAYCASTMETHOD_UI:
                     return new SRGraphicRaycastMethod(mode);
                 case SRRaycastMethodMode.Pointer2DGraphic:
@@ -78,6 +77,7 @@ namespace SRInputDeviceLib
                 case SRRaycastMethodMode.Physics:
                 case SRRaycastMethodMode._3D_NORMAL:
                 case SRRaycastMethodMode._3DGeometry:
+                case SRRaycastMethodMode.CENTER:
                 case SRRaycastMethodMode.Multiple:
                 case SRRaycastMethodMode.OnButtonUp:
                 case SRRaycastMethodMode.RAYCASTMETHOD_COLLIDER3D:

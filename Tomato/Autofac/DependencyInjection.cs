@@ -30,6 +30,8 @@ namespace Autofac
         {
             var builder = new ContainerBuilder();
             RegisterAll(builder, AppDomain.CurrentDomain.GetAssemblies());
+            // Parts take the container itself in their constructors (the input layer's key-code parts).
+            builder.Register(c => Container).As<IContainer>().ExternallyOwned();
             if (extra != null)
             {
                 extra(builder);

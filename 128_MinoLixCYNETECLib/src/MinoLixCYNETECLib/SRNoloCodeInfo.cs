@@ -1,6 +1,4 @@
-using CameraView.Wrapper;
 using SRInputDeviceLib;
-using Tomato.Probuffer.ZXCommunication;
 
 namespace MinoLixCYNETECLib
 {
