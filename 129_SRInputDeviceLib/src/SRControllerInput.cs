@@ -189,10 +189,13 @@ namespace SRInputDeviceLib
 
                 //卸载相应资源
                 m_activeDeviceActor.DeviceBase.UInit();
+                // The device is no longer active when its main input is destroyed: a main input that
+                // removes its own device from Destroy (Gear, Oculus) would otherwise come back here.
                 // Destroy(true) here differs from Destroy(false) in RemoveDevice; the flag is
                 // passed through to the device's main input.
-                m_activeDeviceActor.DeviceBase.deviceMainInput?.Destroy(true);
+                var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
                 m_activeDeviceActor = null;
+                mainInput?.Destroy(true);
 
                 // Runs after the field is cleared, so the null check inside OnDisactiveDeviceInput
                 // always fails here.
@@ -327,8 +330,11 @@ namespace SRInputDeviceLib
             if (m_activeDeviceActor.DeviceName == strDeviceName)
             {
                 m_activeDeviceActor.DeviceBase.UInit();
-                m_activeDeviceActor.DeviceBase.deviceMainInput?.Destroy(false);
+                // Inactive first, as in SetDeviceActive, so a main input removing its device from
+                // Destroy finds nothing active.
+                var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
                 m_activeDeviceActor = null;
+                mainInput?.Destroy(false);
             }
 
             // Removing an inactive device is allowed only while some other device is active.

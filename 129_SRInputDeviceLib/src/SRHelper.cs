@@ -19,6 +19,12 @@ public static class SRHelper
 		return true;
 	}
 
+	/// <summary>The distance between two points (the gaze and cross-hair components' limit).</summary>
+	public static float GeDistance(Vector3 from, Vector3 to)
+	{
+		return Vector3.Distance(from, to);
+	}
+
 	/// <summary>
 	/// Reuses an existing T, so repeated calls never stack duplicate components.
 	/// </summary>

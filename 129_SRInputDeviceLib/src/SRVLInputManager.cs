@@ -59,6 +59,35 @@ namespace SRInputDeviceLib
         public static void Update()
         {
             s_iInputController.Update();
+            s_controllerAxis?.Update();
+        }
+
+        /// <summary>
+        /// The named axes of the axis config (axisinfo.json under ResdicPath), loaded on first use and updated with
+        /// the device in Update.
+        /// </summary>
+        private static ISRControllerAxis s_controllerAxis;
+        private static ISRControllerAxis ControllerAxis
+        {
+            get
+            {
+                if (s_controllerAxis == null)
+                {
+                    s_controllerAxis = new SRControllerAxis();
+                    s_controllerAxis.InitFromConfig("");
+                }
+                return s_controllerAxis;
+            }
+        }
+
+        public static float GetAxis(string name, int responChainID = -1)
+        {
+            return ControllerAxis.GetAxis(name, responChainID);
+        }
+
+        public static System.Collections.Generic.List<SRAxisInput> GetAllAxesConfigs()
+        {
+            return ControllerAxis.GetAllAxesConfigs();
         }
 
         /// <summary>
