@@ -18,14 +18,11 @@ namespace SRInputDeviceLib
 
         public List<ISRRaycastMethod> raycastMethod { get { return m_methods; } }
 
-        /// <summary>Null (with a warning) when the mode is already there or has no method here.</summary>
+        /// <summary>Null when the mode is already there (callers add theirs again each frame), or has no method here (with a warning).</summary>
         public ISRRaycastMethod Add(SRRaycastMethodMode mode)
         {
             if (Contains(mode))
-            {
-                Debug.LogWarning("Raycast method is already exist.");
                 return null;
-            }
             BaseRaycastMethod method = Create(mode);
             if (method == null)
             {

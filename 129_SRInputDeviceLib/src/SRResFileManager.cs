@@ -63,38 +63,57 @@ namespace SRInputDeviceLib
         }
 
         /// <summary>
-        /// Loads the assemblies beside this one that are not loaded yet, and registers the [Register] classes of
-        /// those that use the input layer into the container, so a device plug-in is found by its key.
+        /// Injects the device assemblies: every assembly beside this one (out/) that uses the input layer, loaded now
+        /// if it is not yet, whose devices the container does not know, has its [Register] classes registered, so the
+        /// device is found by its key.
         /// </summary>
         public void RInjectAssemblyByPath()
         {
-            string folder = Path.GetDirectoryName(typeof(SRResFileManager).Assembly.Location);
-            var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name), StringComparer.OrdinalIgnoreCase);
             string self = typeof(SRResFileManager).Assembly.GetName().Name;
-            var injected = new List<Assembly>();
+            var candidates = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.ReflectionOnly && UsesInputLayer(a, self)).ToList();
+            var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name), StringComparer.OrdinalIgnoreCase);
+            string folder = Path.GetDirectoryName(typeof(SRResFileManager).Assembly.Location);
             foreach (string file in Directory.GetFiles(folder, "*.dll"))
             {
-                string name = Path.GetFileNameWithoutExtension(file);
-                if (loaded.Contains(name))
+                if (loaded.Contains(Path.GetFileNameWithoutExtension(file)))
                     continue;
                 try
                 {
-                    if (!AssemblyName.GetAssemblyName(file).Name.Equals(name, StringComparison.OrdinalIgnoreCase))
-                        continue;
-                    Assembly assembly = Assembly.LoadFrom(file);
-                    if (assembly.GetReferencedAssemblies().Any(r => r.Name == self))
-                        injected.Add(assembly);
+                    // Looked at without running it first, so unrelated assemblies are not loaded.
+                    if (UsesInputLayer(Assembly.ReflectionOnlyLoadFrom(file), self))
+                        candidates.Add(Assembly.LoadFrom(file));
                 }
                 catch (Exception)
                 {
                     // not a managed assembly (native plug-in, resource file)
                 }
             }
+            var injected = candidates.Where(HasUnknownDevice).ToList();
             if (injected.Count == 0)
                 return;
             var builder = new ContainerBuilder();
             DependencyInjection.RegisterAll(builder, injected);
             builder.Update(DependencyInjection.Container);
+        }
+
+        private static bool UsesInputLayer(Assembly assembly, string self)
+        {
+            return assembly.GetReferencedAssemblies().Any(r => r.Name == self);
+        }
+
+        /// <summary>Whether the assembly registers a device (IMinoLixInputBase) under a key the container does not know.</summary>
+        private static bool HasUnknownDevice(Assembly assembly)
+        {
+            foreach (Type type in DependencyInjection.LoadableTypes(assembly))
+            {
+                foreach (RegisterAttribute attribute in type.GetCustomAttributes(typeof(RegisterAttribute), false))
+                {
+                    if (attribute.ServiceType == typeof(IMinoLixInputBase) && attribute.Key != null
+                        && !DependencyInjection.Container.IsRegisteredWithKey<IMinoLixInputBase>(attribute.Key))
+                        return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>Fetches each package through ResFactory and unzips it into depressPath; reports whether all did.</summary>
