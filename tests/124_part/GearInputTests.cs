@@ -17,7 +17,6 @@ namespace Tests.GearInputTests
         public void ActivationLoadsTheRigFromItsBundle()
         {
             InputKit.Activate("GearInput");
-            InputKit.Until(() => SRVLInputManager.deviceMainInput.CameraComponent != null);
             var rig = SRVLInputManager.deviceMainInput;
 
             Assert.Equal("[SRCameraRoot]", rig.Root.name);

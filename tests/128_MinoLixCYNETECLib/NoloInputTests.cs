@@ -32,7 +32,6 @@ namespace Tests.NoloInputTests
         public void RigGetsTheTrackingComponents()
         {
             InputKit.Activate("MinoLixCYNETECInput", 2);
-            InputKit.Until(() => SRVLInputManager.deviceMainInput.CameraGameObject != null);
             var root = SRVLInputManager.deviceMainInput.Root;
 
             Assert.Equal(TurnAroundButtonType.Menu, root.GetComponent<NoloVR_Manager>().turnAroundButtonType);
@@ -64,7 +63,6 @@ namespace Tests.NoloInputTests
         public void CameraFollowsTheTrackedObject()
         {
             InputKit.Activate("MinoLixCYNETECInput", 2);
-            InputKit.Until(() => SRVLInputManager.deviceMainInput.CameraGameObject != null);
             var target = new GameObject("Target");
             target.transform.position = new Vector3(2, 1.5f, -1);
             SRVLInputManager.deviceMainInput.SetTrakerGameObject(target);

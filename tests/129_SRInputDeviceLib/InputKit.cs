@@ -39,8 +39,9 @@ namespace Tests.SRInputDeviceLibTests
             SRVLInputManager.AddDevice(device);
             SRVLInputManager.SetDeviceActive(device);
             Assert.Equal(device, SRVLInputManager.GetActiveDeviceName());
-            Assert.True(Until(() => SRVLInputManager.deviceMainInput != null && SRVLInputManager.deviceMainInput.IsInitFinish
-                && (pads == 0 || SRVLInputManager.GetGamePad(pads) != null)), device + " did not start");
+            // A rig loaded from a bundle arrives on a later frame (then the SDK and pads start in the same step).
+            Assert.True(Until(() => SRVLInputManager.deviceMainInput != null && SRVLInputManager.deviceMainInput.Root != null
+                && SRVLInputManager.deviceMainInput.CameraGameObject != null && (pads == 0 || SRVLInputManager.GetGamePad(pads) != null)), device + " did not start");
         }
 
         /// <summary>One frame, with the input layer updated in it as its caller's Update does.</summary>
