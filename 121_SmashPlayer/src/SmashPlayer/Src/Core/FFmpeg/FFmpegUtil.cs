@@ -61,6 +61,14 @@ namespace SmashPlayer.Src.Core.FFmpeg
         }
 
         /// <summary>
+        ///     Close the input opened by OpenInput and free its context.
+        /// </summary>
+        public static unsafe void CloseInput(AVFormatContext* formatContext)
+        {
+            ffmpeg.avformat_close_input(&formatContext);
+        }
+
+        /// <summary>
         ///     Retrieve the media stream configuration information.
         /// </summary>
         /// <param name="formatContext">the input context.</param>
