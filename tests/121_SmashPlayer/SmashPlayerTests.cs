@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using SmashPlayer;
+using SmashPlayer.Src.UnityComponent;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.SmashPlayer
+{
+    /// <summary>Media files made for the players: an MP4 whose moov holds a video track and a mono audio track.</summary>
+    internal static class MediaFiles
+    {
+        public static string Mp4(string dir, string name, double seconds, int frames, int width, int height, int rate = 8000)
+        {
+            var path = Path.Combine(dir, name);
+            var ms = (int)(seconds * 1000);
+            var mvhd = Box("mvhd", Be(0, 0, 0, 1000, ms), new byte[80]);
+            var video = Box("trak", Box("tkhd", new byte[76], Be(width << 16, height << 16)),
+                Box("mdia", Box("mdhd", Be(0, 0, 0, 1000, ms, 0)), Box("hdlr", Be(0, 0), Encoding.ASCII.GetBytes("vide"), new byte[13]),
+                    Box("minf", Box("stbl", Box("stts", Be(0, 1, frames, 40))))));
+            var audioEntry = Box("mp4a", new byte[6], new byte[] { 0, 1 }, new byte[8], new byte[] { 0, 1, 0, 16 }, new byte[4], Be(rate << 16));
+            var audio = Box("trak", Box("tkhd", new byte[84]),
+                Box("mdia", Box("mdhd", Be(0, 0, 0, rate, (int)(seconds * rate), 0)), Box("hdlr", Be(0, 0), Encoding.ASCII.GetBytes("soun"), new byte[13]),
+                    Box("minf", Box("stbl", Box("stsd", Be(0, 1), audioEntry)))));
+            File.WriteAllBytes(path, Box("ftyp", Encoding.ASCII.GetBytes("isom"), Be(1)).Concat(Box("moov", mvhd, video, audio)).ToArray());
+            return path;
+        }
+
+        private static byte[] Box(string type, params byte[][] parts)
+        {
+            var body = new MemoryStream();
+            foreach (var p in parts) body.Write(p, 0, p.Length);
+            var size = Be(8 + (int)body.Length);
+            return size.Concat(Encoding.ASCII.GetBytes(type)).Concat(body.ToArray()).ToArray();
+        }
+
+        private static byte[] Be(params int[] values)
+        {
+            var b = new byte[values.Length * 4];
+            for (var i = 0; i < values.Length; i++)
+                for (var j = 0; j < 4; j++) b[i * 4 + j] = (byte)(values[i] >> (24 - 8 * j));
+            return b;
+        }
+
+        /// <summary>Runs frames, each after a little real time so the decoding threads keep up, until done() or max frames.</summary>
+        public static int FramesUntil(Func<bool> done, int max)
+        {
+            for (var i = 0; i < max; i++)
+            {
+                if (done()) return i;
+                Thread.Sleep(4);
+                PlayerLoopRunner.RunFrame();
+            }
+            return done() ? max : -1;
+        }
+
+        public static void Frames(int n) => FramesUntil(() => false, n);
+    }
+
+    [Collection("EngineFrames")]
+    public class SmashPlayerTests : IDisposable
+    {
+        private readonly List<GameObject> _roots = new List<GameObject>();
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "121-" + Guid.NewGuid().ToString("N"));
+
+        public SmashPlayerTests()
+        {
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            foreach (var go in _roots) if (go) UnityEngine.Object.DestroyImmediate(go);
+            Directory.Delete(_dir, true);
+        }
+
+        /// <summary>A controller with its audio master and video slave showing on a RawImage, as 145's VideoPlayer sets it up.</summary>
+        private SmashPlayController NewController(List<string> events, RawImage screen = null)
+        {
+            var go = new GameObject("Player");
+            _roots.Add(go);
+            go.SetActive(false);
+            var controller = go.AddComponent<SmashPlayController>();
+            controller.master = go.AddComponent<SmashAudioPlayer>();
+            controller.slave = go.AddComponent<SmashVideoPlayer>();
+            if (screen != null) controller.slave.renderUGUIs.Add(screen);
+            controller.onInitialized.AddListener(() => events.Add("initialized"));
+            controller.onInitializeFailed.AddListener(() => events.Add("failed: " + controller.exceptionInitializeFailed.Message));
+            controller.onPlayEnd.AddListener(() => events.Add("end"));
+            go.SetActive(true);
+            return controller;
+        }
+
+        // ---- job 1: play a media file ----
+
+        [Fact]
+        public void ControllerLoadsPlaysPausesSeeksAndEndsAFile()
+        {
+            var events = new List<string>();
+            var screen = new GameObject("Screen", typeof(RectTransform)).AddComponent<RawImage>();
+            _roots.Add(screen.gameObject);
+            var controller = NewController(events, screen);
+
+            controller.Load(MediaFiles.Mp4(_dir, "clip.mp4", 2.0, 50, 64, 48));
+            Assert.True(MediaFiles.FramesUntil(() => controller.Initialized, 200) >= 0);
+            Assert.Equal(new[] { "initialized" }, events);
+            Assert.Equal(2.0f, controller.player.mediaInfo.durationS, 3);
+            Assert.Equal(64, screen.texture.width);
+            Assert.Equal(48, screen.texture.height);
+            Assert.Equal(0f, controller.player.playTimeS);
+
+            controller.Play();
+            MediaFiles.Frames(30);
+            var t = controller.player.playTimeS;
+            Assert.InRange(t, 0.3f, 0.55f);
+
+            controller.Pause();
+            MediaFiles.Frames(20);
+            Assert.Equal(t, controller.player.playTimeS, 3);
+
+            controller.Seek(1500);
+            MediaFiles.Frames(5);
+            Assert.InRange(controller.player.playTimeS, 1.45f, 1.55f);
+
+            controller.Play();
+            Assert.True(MediaFiles.FramesUntil(() => events.Contains("end"), 200) >= 0);
+            Assert.Equal(new[] { "initialized", "end" }, events);
+            Assert.Equal(2.0f, controller.player.playTimeS, 2);
+        }
+    }
+}
