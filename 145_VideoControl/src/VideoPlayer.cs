@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using SmashPlayer;
 using SmashPlayer.Src.UnityComponent;
 
 namespace VideoControl
