@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using SmashPlayer;
+using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.UnityComponent;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -29,6 +30,22 @@ namespace Tests.SmashPlayer
                 Box("mdia", Box("mdhd", Be(0, 0, 0, rate, (int)(seconds * rate), 0)), Box("hdlr", Be(0, 0), Encoding.ASCII.GetBytes("soun"), new byte[13]),
                     Box("minf", Box("stbl", Box("stsd", Be(0, 1), audioEntry)))));
             File.WriteAllBytes(path, Box("ftyp", Encoding.ASCII.GetBytes("isom"), Be(1)).Concat(Box("moov", mvhd, video, audio)).ToArray());
+            return path;
+        }
+
+        /// <summary>A video-only AVI: RIFF, LIST hdrl, avih (microseconds a frame, frames, width, height).</summary>
+        public static string Avi(string dir, string name, int frames, int usPerFrame, int width, int height)
+        {
+            var path = Path.Combine(dir, name);
+            var avih = new byte[56];
+            BitConverter.GetBytes(usPerFrame).CopyTo(avih, 0);
+            BitConverter.GetBytes(frames).CopyTo(avih, 16);
+            BitConverter.GetBytes(1).CopyTo(avih, 24);
+            BitConverter.GetBytes(width).CopyTo(avih, 32);
+            BitConverter.GetBytes(height).CopyTo(avih, 36);
+            var hdrl = Encoding.ASCII.GetBytes("hdrlavih").Concat(BitConverter.GetBytes(56)).Concat(avih).ToArray();
+            var list = Encoding.ASCII.GetBytes("LIST").Concat(BitConverter.GetBytes(hdrl.Length)).Concat(hdrl).ToArray();
+            File.WriteAllBytes(path, Encoding.ASCII.GetBytes("RIFF").Concat(BitConverter.GetBytes(4 + list.Length)).Concat(Encoding.ASCII.GetBytes("AVI ")).Concat(list).ToArray());
             return path;
         }
 
@@ -132,6 +149,109 @@ namespace Tests.SmashPlayer
             Assert.True(MediaFiles.FramesUntil(() => events.Contains("end"), 200) >= 0);
             Assert.Equal(new[] { "initialized", "end" }, events);
             Assert.Equal(2.0f, controller.player.playTimeS, 2);
+        }
+
+        // ---- rules: the group player, loads, the progress bar ----
+
+        [Fact]
+        public void GroupPlaysAVideoWithoutSoundWhenOnlyItsAudioFails()
+        {
+            var events = new List<string>();
+            var controller = NewController(events);
+            controller.playOnLoaded = true;
+            controller.Load(MediaFiles.Avi(_dir, "silent.avi", 25, 40000, 32, 24));
+            Assert.True(MediaFiles.FramesUntil(() => events.Count > 0, 200) >= 0);
+            Assert.Equal(new[] { "initialized" }, events);
+            Assert.False(controller.master.Initialized);
+            Assert.True(controller.slave.Initialized);
+            Assert.Equal(PlayState.Play, controller.player.playState);
+            Assert.True(MediaFiles.FramesUntil(() => events.Contains("end"), 200) >= 0);
+            Assert.Equal(1.0f, controller.player.playTimeS, 2);
+        }
+
+        [Fact]
+        public void ALaterLoadReplacesTheOneStillLoading()
+        {
+            var events = new List<string>();
+            var controller = NewController(events);
+            controller.Load(MediaFiles.Mp4(_dir, "long.mp4", 3.0, 75, 64, 48));
+            controller.Load(MediaFiles.Mp4(_dir, "short.mp4", 1.0, 25, 32, 16));
+            Assert.True(MediaFiles.FramesUntil(() => controller.Initialized, 200) >= 0);
+            MediaFiles.Frames(10);
+            Assert.Equal(new[] { "initialized" }, events);
+            Assert.Equal(1.0f, controller.player.mediaInfo.durationS, 3);
+            Assert.Equal(32, controller.slave.texture.width);
+        }
+
+        [Fact]
+        public void StopClosesTheMediaSoPlayNeedsANewLoad()
+        {
+            var events = new List<string>();
+            var controller = NewController(events);
+            controller.Load(MediaFiles.Mp4(_dir, "clip.mp4", 1.0, 25, 64, 48));
+            MediaFiles.FramesUntil(() => controller.Initialized, 200);
+            controller.Play();
+            MediaFiles.Frames(10);
+            controller.Stop();
+            Assert.False(controller.Initialized);
+            controller.Play();
+            MediaFiles.Frames(10);
+            Assert.Equal(0f, controller.player.playTimeS);
+            Assert.NotEqual(PlayState.Play, controller.player.playState);
+        }
+
+        [Fact]
+        public void SpeedIsKeptWithinZeroToTwo()
+        {
+            var controller = NewController(new List<string>());
+            controller.playbackSpeed = 3f;
+            Assert.Equal(2f, controller.playbackSpeed);
+            Assert.Equal(2f, controller.master.audioSource.pitch);
+            controller.playbackSpeed = -1f;
+            Assert.Equal(0f, controller.playbackSpeed);
+        }
+
+        [Fact]
+        public void ProgressBarFollowsPlaybackAndSeeksWhereItIsPressed()
+        {
+            var events = new List<string>();
+            var controller = NewController(events);
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
+            _roots.Add(canvas);
+            var slider = DefaultSlider(canvas.transform);
+            var bar = slider.gameObject.AddComponent<SmashPlayerProgressBar>();
+            bar.player = controller;
+
+            controller.Load(MediaFiles.Mp4(_dir, "clip.mp4", 2.0, 50, 64, 48));
+            MediaFiles.FramesUntil(() => controller.Initialized, 200);
+            controller.Play();
+            MediaFiles.Frames(60);
+            var ratio = controller.player.playTimeS / 2.0f;
+            Assert.InRange(slider.value, ratio - 0.05f, ratio + 0.01f);
+
+            controller.Pause();
+            EventSystem.SimulateClick(slider.gameObject);
+            MediaFiles.Frames(5);
+            Assert.Equal(slider.value * 2.0f, controller.player.playTimeS, 1);
+        }
+
+        private static Slider DefaultSlider(Transform parent)
+        {
+            var go = new GameObject("Slider", typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(200, 20);
+            var fillArea = new GameObject("Fill Area", typeof(RectTransform));
+            fillArea.transform.SetParent(go.transform, false);
+            var fill = new GameObject("Fill", typeof(RectTransform), typeof(Image));
+            fill.transform.SetParent(fillArea.transform, false);
+            var handleArea = new GameObject("Handle Slide Area", typeof(RectTransform));
+            handleArea.transform.SetParent(go.transform, false);
+            var handle = new GameObject("Handle", typeof(RectTransform), typeof(Image));
+            handle.transform.SetParent(handleArea.transform, false);
+            var slider = go.AddComponent<Slider>();
+            slider.fillRect = (RectTransform)fill.transform;
+            slider.handleRect = (RectTransform)handle.transform;
+            return slider;
         }
     }
 }
