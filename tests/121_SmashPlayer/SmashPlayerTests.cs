@@ -153,17 +153,19 @@ namespace Tests.SmashPlayer
 
         // ---- rules: the group player, loads, the progress bar ----
 
-        [Fact]
-        public void GroupPlaysAVideoWithoutSoundWhenOnlyItsAudioFails()
+        [Theory]
+        [InlineData("video")]
+        [InlineData("audio")]
+        public void GroupPlaysAFileOfOneStreamWhenTheOtherPlayerFails(string stream)
         {
             var events = new List<string>();
             var controller = NewController(events);
             controller.playOnLoaded = true;
-            controller.Load(MediaFiles.Avi(_dir, "silent.avi", 25, 40000, 32, 24));
+            controller.Load(stream == "video" ? MediaFiles.Avi(_dir, "silent.avi", 25, 40000, 32, 24) : MediaFiles.Mp4(_dir, "sound.mp4", 1.0, 0, 0, 0));
             Assert.True(MediaFiles.FramesUntil(() => events.Count > 0, 200) >= 0);
             Assert.Equal(new[] { "initialized" }, events);
-            Assert.False(controller.master.Initialized);
-            Assert.True(controller.slave.Initialized);
+            Assert.Equal(stream == "audio", controller.master.Initialized);
+            Assert.Equal(stream == "video", controller.slave.Initialized);
             Assert.Equal(PlayState.Play, controller.player.playState);
             Assert.True(MediaFiles.FramesUntil(() => events.Contains("end"), 200) >= 0);
             Assert.Equal(1.0f, controller.player.playTimeS, 2);
