@@ -78,6 +78,13 @@ namespace Tests.SmashPlayer
         }
 
         public static void Frames(int n) => FramesUntil(() => false, n);
+
+        /// <summary>After Play: runs frames until the clock has started (the first samples decoded), then n more.</summary>
+        public static void PlayFrames(Func<float> time, int n)
+        {
+            FramesUntil(() => time() > 0, 300);
+            Frames(n);
+        }
     }
 
     [Collection("EngineFrames")]
@@ -133,9 +140,9 @@ namespace Tests.SmashPlayer
             Assert.Equal(0f, controller.player.playTimeS);
 
             controller.Play();
-            MediaFiles.Frames(30);
+            MediaFiles.PlayFrames(() => controller.player.playTimeS, 30);
             var t = controller.player.playTimeS;
-            Assert.InRange(t, 0.3f, 0.55f);
+            Assert.InRange(t, 0.45f, 0.6f);
 
             controller.Pause();
             MediaFiles.Frames(20);
@@ -149,6 +156,27 @@ namespace Tests.SmashPlayer
             Assert.True(MediaFiles.FramesUntil(() => events.Contains("end"), 200) >= 0);
             Assert.Equal(new[] { "initialized", "end" }, events);
             Assert.Equal(2.0f, controller.player.playTimeS, 2);
+        }
+
+        // ---- job 2: players attached to a group play in step ----
+
+        [Fact]
+        public void AttachedVideoFollowsTheAudioClockAndLeavesTheGroupWhenDetached()
+        {
+            var events = new List<string>();
+            var controller = NewController(events);
+            controller.Load(MediaFiles.Mp4(_dir, "clip.mp4", 2.0, 50, 64, 48));
+            MediaFiles.FramesUntil(() => controller.Initialized, 200);
+            controller.Play();
+            MediaFiles.PlayFrames(() => controller.slave.player.playTimeS, 40);
+            Assert.True(controller.master.player.playIndependently);
+            Assert.False(controller.slave.player.playIndependently);
+            Assert.InRange(controller.slave.player.playTimeS, controller.master.player.playTimeS - 0.2f, controller.master.player.playTimeS);
+            Assert.InRange(controller.slave.player.playTimeS, 0.5f, 0.8f);
+
+            controller.slave.Detach();
+            Assert.Equal(new[] { controller.master.player }, controller.player.childrenPlayers);
+            Assert.Null(controller.slave.player.playerAttached);
         }
 
         // ---- rules: the group player, loads, the progress bar ----
@@ -227,7 +255,7 @@ namespace Tests.SmashPlayer
             controller.Load(MediaFiles.Mp4(_dir, "clip.mp4", 2.0, 50, 64, 48));
             MediaFiles.FramesUntil(() => controller.Initialized, 200);
             controller.Play();
-            MediaFiles.Frames(60);
+            MediaFiles.PlayFrames(() => controller.player.playTimeS, 60);
             var ratio = controller.player.playTimeS / 2.0f;
             Assert.InRange(slider.value, ratio - 0.05f, ratio + 0.01f);
 

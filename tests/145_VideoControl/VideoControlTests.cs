@@ -77,9 +77,9 @@ namespace Tests.VideoControlTests
 
             EventSystem.SimulateClick(Bar(control, "Button"));
             Assert.True(Playing(control));
-            MediaFiles.Frames(30);
-            Assert.InRange(control.PlayTimeS, 0.3f, 0.55f);
-            Assert.InRange(slider.value, 0.15f, 0.28f);
+            MediaFiles.PlayFrames(() => control.PlayTimeS, 30);
+            Assert.InRange(control.PlayTimeS, 0.45f, 0.6f);
+            Assert.InRange(slider.value, 0.2f, 0.3f);
 
             EventSystem.SimulateClick(Bar(control, "Button"));
             Assert.False(Playing(control));
@@ -163,8 +163,8 @@ namespace Tests.VideoControlTests
             control.Load(Clip());
             MediaFiles.FramesUntil(() => control.Initialized, 200);
             Assert.Equal(2f, control.GetComponent<AudioSource>().pitch);
-            MediaFiles.Frames(30);
-            Assert.InRange(control.PlayTimeS, 0.8f, 1.05f);
+            MediaFiles.PlayFrames(() => control.PlayTimeS, 30);
+            Assert.InRange(control.PlayTimeS, 0.95f, 1.1f);
         }
 
         [Fact]

@@ -15,11 +15,11 @@ namespace SmashPlayer
     {
         private UnityAudioPlayer unityAudioPlayer;
 
-        /// <summary>The AudioSource's volume (0 to 1).</summary>
+        /// <summary>The AudioSource's volume.</summary>
         public float volume
         {
             get { return unityAudioPlayer.audioSource.volume; }
-            set { unityAudioPlayer.audioSource.volume = Mathf.Clamp01(value); }
+            set { unityAudioPlayer.audioSource.volume = value; }
         }
 
         public AudioSource audioSource { get { return unityAudioPlayer.audioSource; } }
