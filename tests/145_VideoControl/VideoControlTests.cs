@@ -5,6 +5,7 @@ using System.Linq;
 using Autofac;
 using Common;
 using Common._3dpControl;
+using Com.SydeVia.NDR.Client.DL.Domain;
 using SmashPlayer;
 using SmashPlayer.Src.Core.Base;
 using Tests.SmashPlayer;
@@ -26,6 +27,8 @@ namespace Tests.VideoControlTests
             PlayerLoopRunner.ClearScene();
             var part = typeof(global::VideoControl.VideoControl);
             DependencyInjection.Build(b => { });
+            // Assets cached from another test point into its removed server folder.
+            global::NAssetsDatabase.Common.NAssetDependencyInjection.Resove<global::NAssetsDatabase.Common.IAssetDatabase>().Reset();
             Directory.CreateDirectory(_dir);
             EventSystem.EnsureCurrent();
             _canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
@@ -99,6 +102,30 @@ namespace Tests.VideoControlTests
             Assert.Equal(new[] { "initialized", "end" }, events);
             Assert.False(Playing(control));
             Assert.Equal(0f, control.PlayTimeS, 2);
+        }
+
+        // ---- job 1: a video bound by its asset path (the NDR stand-in serves the published file) ----
+
+        [Fact]
+        public void VideoPathLoadsThePublishedFile()
+        {
+            using (var server = new LocalServerProcess())
+            {
+                var pack = Path.Combine(server.Data, "ndr", "video-pack");
+                Directory.CreateDirectory(pack);
+                MediaFiles.Mp4(pack, "lesson.mp4", 1.0, 25, 32, 16);
+                NdrResourceClient.Host = server.Url + "ndr/";
+                NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
+
+                var events = new List<string>();
+                var control = Create(events);
+                control.VideoPath = "video-pack";
+                Assert.True(MediaFiles.FramesUntil(() => control.Initialized, 1500) >= 0);
+                Assert.Equal("video-pack", control.VideoPath);
+                Assert.Equal("lesson.mp4", Path.GetFileName(control.Url));
+                Assert.Equal(1.0f, control.PlayDurationS, 3);
+                Assert.Equal(new[] { "initialized" }, events);
+            }
         }
 
         // ---- rules ----
