@@ -124,6 +124,7 @@ namespace UnityEngine
         Object Load(string key, Type type)
         {
             if (Path.GetExtension(key).ToLowerInvariant() == ".prefab") return LoadPrefab(key, type);
+            if (Path.GetExtension(key).ToLowerInvariant() == ".asset" || Path.GetExtension(key).ToLowerInvariant() == ".mixer") return LoadDataAsset(key, type);
             if (AnimationAssets.TypeOf(key) != null) return AnimationAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
             if (!ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
             bool sprite = type == typeof(Sprite);
@@ -138,6 +139,31 @@ namespace UnityEngine
             o.name = tex.name;
             m_Loaded[cacheKey] = o;
             return o;
+        }
+
+        /// <summary>A ScriptableObject (.asset, the prefab text's "ScriptableObject: Type" form; its asset fields may name
+        /// other assets of this bundle) or an audio mixer (.mixer, see AudioMixer.cs).</summary>
+        Object LoadDataAsset(string key, Type type)
+        {
+            Object o;
+            if (!m_Loaded.TryGetValue(key, out o) || !o)
+            {
+                string[] lines = System.Text.Encoding.UTF8.GetString(m_Entries[key]).Split('\n');
+                if (Path.GetExtension(key).ToLowerInvariant() == ".mixer") o = Audio.AudioMixer.FromText(Path.GetFileNameWithoutExtension(key), lines);
+                else
+                {
+                    var outer = PrefabLoader.LoadingBundle;
+                    PrefabLoader.LoadingBundle = this;
+                    try { o = PrefabLoader.LoadScriptableObject(lines, name + "/" + key); }
+                    finally { PrefabLoader.LoadingBundle = outer; }
+                }
+                if (o == null) return null;
+                o.name = Path.GetFileNameWithoutExtension(key);
+                m_Loaded[key] = o;
+            }
+            var mixer = o as Audio.AudioMixer;
+            if (mixer != null) return mixer.As(type);
+            return type.IsInstanceOfType(o) ? o : null;
         }
     }
 }

@@ -17,6 +17,9 @@ namespace UnityEngine
 {
     internal static class PrefabLoader
     {
+        /// <summary>The bundle whose asset is being read: its asset fields name that bundle's assets first.</summary>
+        [ThreadStatic] internal static AssetBundle LoadingBundle;
+
         class Node
         {
             public int Indent;
@@ -296,7 +299,7 @@ namespace UnityEngine
         static object Reference(string s, Type type, GameObject root)
         {
             if (s.Length == 0 || s == "null") return null;
-            if (!s.StartsWith("@")) return Resources.Load(s, type);
+            if (!s.StartsWith("@")) return (LoadingBundle != null ? LoadingBundle.LoadAsset(s, type) : null) ?? Resources.Load(s, type);
             if (root == null) return null;
             string path = s.Substring(1), typeName = null;
             int colon = path.IndexOf(':');
