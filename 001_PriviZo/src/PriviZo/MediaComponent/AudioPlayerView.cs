@@ -472,12 +472,13 @@ namespace PriviZo.MediaComponent
         }
 
         /// <summary>
-        /// Writes the new value into the clip's data and applies it to playback.
+        /// Writes the new value into the clip's data and applies it to playback (SetMediaVolume takes the host's 0-10
+        /// scale, the slider is 0-1).
         /// </summary>
         private void OnVolumeChanged(float value)
         {
             Volume = value;
-            currentItemAudio.SetMediaVolume(value);
+            currentItemAudio.SetMediaVolume(value * 10f);
         }
 
         /// <summary>

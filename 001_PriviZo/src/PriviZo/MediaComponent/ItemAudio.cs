@@ -1,5 +1,6 @@
 using PriviZo.Common;
 using PriviZo.DataProvider.BaseData;
+using PriviZo.DataProvider.DataConvert;
 using ND.PPT.MediaPlayer;
 using RenderHeads.Media.AVProVideo;
 using System.Collections;

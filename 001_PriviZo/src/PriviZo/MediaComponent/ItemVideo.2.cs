@@ -1,6 +1,7 @@
 using PriviZo.Common;
 using PriviZo.DataProvider;
 using PriviZo.DataProvider.BaseData;
+using PriviZo.DataProvider.DataConvert;
 using UnityEngine;
 
 namespace PriviZo.MediaComponent

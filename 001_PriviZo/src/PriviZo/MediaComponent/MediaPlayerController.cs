@@ -10,6 +10,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using PriviZo;
 using PriviZo.MediaComponent;
+using PriviZo.Common;
 using System;
 
 namespace PriviZo.MediaComponent
@@ -605,7 +606,7 @@ namespace PriviZo.MediaComponent
             // A clip counts as valid only if the player reports no error and the file has a video
             // or an audio track. Once false, play, pause, stop and progress updates are skipped
             // for this controller.
-            _isValidVideo = !_newMediaPlayer.IsError(ref strError) && (_newMediaPlayer.mediaInfo.hasVideo || _newMediaPlayer.mediaInfo.hasAudio);
+            _isValidVideo = !_newMediaPlayer.IsError(out strError) && (_newMediaPlayer.mediaInfo.hasVideo || _newMediaPlayer.mediaInfo.hasAudio);
             if (!_isValidVideo) _Log.Error(this, "无效视频或音频文件，错误信息：" + strError);
             _mediaplayerview.PlayerPanel.SetVisible(true);
             _infoReady = true;
@@ -1104,7 +1105,7 @@ namespace PriviZo.MediaComponent
         {
             switch (_mediaCtrlInfo.StartSetting)
             {
-                case PLAYING_SETTING.MANUAL:
+                case PLAYING_SETTING.CLICK_TO_PLAY:
                     break;
                 case PLAYING_SETTING.AUTO_PLAY:
                     DoMediaControl(ND.PPT.MediaPlayer.MediaPlayStates.Play);
@@ -1116,7 +1117,7 @@ namespace PriviZo.MediaComponent
         {
             switch (_endsetting)
             {
-                case PLAYING_SETTING.END_HOLD:
+                case PLAYING_SETTING.CLICK_TO_END:
                     break;
                 case PLAYING_SETTING.END_STOP:
                     {
@@ -1163,14 +1164,14 @@ namespace PriviZo.MediaComponent
         {
             switch (_mediaCtrlInfo.mediaMode)
             {
-                case MEDIA_MODE.DEFAULT:
+                case MEDIA_MODE.STOP_FIRSTFRAME:
                     _mediaplayerview.SetBlurPlay(false);
                     break;
                 case MEDIA_MODE.PLAY_WITHOUTAUDIO:
                     _mediaplayerview.SetBlurPlay(false);
                     _mediaplayerview.SetVol(0);
                     break;
-                case MEDIA_MODE.PLAY_WITHMOSAIC:
+                case MEDIA_MODE.STOP_ENDFRAME:
                     _mediaplayerview.SetBlurPlay(true);
                     break;
             }

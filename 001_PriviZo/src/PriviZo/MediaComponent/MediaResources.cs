@@ -1,3 +1,4 @@
+using PriviZo.Common;
 using PriviZo.DataProvider.BaseData;
 using SmashPlayer;
 
