@@ -47,10 +47,11 @@ namespace VoiceComponent
         {
             UInt32 handle = 0;
             // Encoding.Default is the system code page, so characters outside it are lost before
-            // the UTF-16 conversion in StartProcess.
-            byte[] bPath = Encoding.Default.GetBytes(path);
-            byte[] bName = Encoding.Default.GetBytes(name);
-            byte[] bArgs = Encoding.Default.GetBytes(args);
+            // the UTF-16 conversion in StartProcess. The native side takes no lengths: each string
+            // ends with a zero.
+            byte[] bPath = Encoding.Default.GetBytes(path + "\0");
+            byte[] bName = Encoding.Default.GetBytes(name + "\0");
+            byte[] bArgs = Encoding.Default.GetBytes(args + "\0");
 
             // Returns 0 when the plugin function is unavailable, so callers should treat 0 as
             // failure.
@@ -72,7 +73,7 @@ namespace VoiceComponent
             if (func != null)
             {
                 // Strings arrive in the system ANSI code page and are re-encoded to UTF-16, which
-                // the native side receives as raw bytes; no terminating zero is appended here.
+                // the native side receives as raw bytes, ending with the zero CreateProcess added.
                 path = Encoding.Convert(Encoding.Default,Encoding.Unicode,path);
                 name = Encoding.Convert(Encoding.Default,Encoding.Unicode,name);
                 args = Encoding.Convert(Encoding.Default,Encoding.Unicode,args);

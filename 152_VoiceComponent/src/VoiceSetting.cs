@@ -9,6 +9,15 @@ namespace VoiceComponent
 
         public bool volSenderEnable;
 
+        // The signed-in user's session and the app, as 072's AISetting fills them.
+        public string accessToken;
+        public string appid;
+        public string loginName;
+        public string mackey;
+        public string serverTime;
+        public string strEnv;
+        public string loginTime;
+
         public VoiceSetting()
         {
             microPhoneEnable = true;
