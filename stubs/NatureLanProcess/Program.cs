@@ -5,8 +5,8 @@
 //   - opens its window (a local UDP port, the stand-in window system's window) and announces it as "HWND N";
 //   - takes the commands sent to its window: 1000/1001 microphone off/on, 1002 number of devices (answered as
 //     {"Header":"DeviceNum","Value":"1"}), 1003/1004 volume messages on/off;
-//   - hears, while the microphone is on, each WAV file that appears in its microphone folder ("microphone" in
-//     NatureLanProcess.json beside it, relative to it; files there at start are not heard): sends its peak
+//   - hears each WAV file that appears in its microphone folder ("microphone" in NatureLanProcess.json beside it,
+//     relative to it) while the microphone is on (files there at start or put there while it is off are not): sends its peak
 //     ({"Header":"Volume","Value":"0.5"}) when volume messages are on, posts it to the speech service of its -env
 //     ("servers" in NatureLanProcess.json) as POST recognize?name=FILE, and sends the caller's window the recognised
 //     text ({"Header":"Voice","Value":TEXT}) and the semantics ({"Header":"Message","Value":ANSWER});
@@ -60,9 +60,10 @@ namespace NatureLanProcess
             for (;;)
             {
                 Thread.Sleep(100);
-                if (!s_Microphone) continue;
                 foreach (string file in Directory.GetFiles(microphone, "*.wav").OrderBy(f => f, StringComparer.Ordinal))
                 {
+                    // What arrives while the microphone is off is never heard.
+                    if (!s_Microphone) heard.Add(file);
                     // A file still being written is heard once it has stayed unchanged for a moment.
                     if (heard.Contains(file) || DateTime.UtcNow - File.GetLastWriteTimeUtc(file) < TimeSpan.FromMilliseconds(300)) continue;
                     heard.Add(file);

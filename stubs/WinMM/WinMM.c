@@ -2,8 +2,8 @@
    136_Text2Audio. One device (number 0) takes the buffers written to it and "plays" them in real time:
    a thread sleeps each buffer's duration, then marks it done and calls the callback function given to
    waveOutOpen (WOM_DONE), as the driver does. Nothing is heard; the playback is reported instead: each
-   open, pause, restart, reset and close, and the frames, seconds and peak played whenever the device
-   runs out of buffers, are printed to standard output and appended to the file the environment
+   open, pause, restart, reset and close, and the frames, seconds and peak played since the last such report
+   whenever the device runs out of buffers (or is reset or closed), are printed to standard output and appended to the file the environment
    variable WINMM_STANDIN_LOG names, if set. Built with gcc by WinMM.csproj into Data/Plugins;
    NAudio.dll.config maps winmm.dll to it. Only callback functions are served (no window callbacks). */
 #include <math.h>
@@ -90,11 +90,12 @@ static float peak_of(const DEVICE *d, const WAVEHDR *h)
 
 static void report_played(DEVICE *d)
 {
-    uint64_t frames = d->fmt.nBlockAlign ? d->bytes_played / d->fmt.nBlockAlign : 0;
-    if (frames == d->frames_reported) return;
-    d->frames_reported = frames;
+    uint64_t all = d->fmt.nBlockAlign ? d->bytes_played / d->fmt.nBlockAlign : 0, frames = all - d->frames_reported;
+    if (frames == 0) return;
+    d->frames_reported = all;
     report("played %llu frames (%.3f s), peak %.3f", (unsigned long long)frames,
            d->fmt.nSamplesPerSec ? (double)frames / d->fmt.nSamplesPerSec : 0.0, d->peak);
+    d->peak = 0;
 }
 
 static void *play(void *arg)
