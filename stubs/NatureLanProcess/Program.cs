@@ -48,6 +48,7 @@ namespace NatureLanProcess
             s_Volume = Option("volSenderEnable") == "1003";
             int caller;
             if (int.TryParse(Option("hwnd"), out caller) && caller > 0) s_Caller = new IPEndPoint(IPAddress.Loopback, caller);
+            var heard = new HashSet<string>(Directory.GetFiles(microphone));
             s_Window = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
             Console.WriteLine("HWND " + ((IPEndPoint)s_Window.Client.LocalEndPoint).Port);
             Console.WriteLine("[NatureLanProcess] env " + Option("env") + ", user " + Option("loginName") + ", speech service " + server + ", microphone " + microphone);
@@ -56,7 +57,6 @@ namespace NatureLanProcess
             new Thread(() => { while (Console.In.ReadLine() != null) { } Environment.Exit(0); }) { IsBackground = true }.Start();
             new Thread(Commands) { IsBackground = true }.Start();
 
-            var heard = new HashSet<string>(Directory.GetFiles(microphone));
             for (;;)
             {
                 Thread.Sleep(100);

@@ -126,6 +126,7 @@ uint32_t StartProcess(const uint16_t *path16, const uint16_t *name16, const uint
     if (pid == 0) {
         dup2(in[0], 0);
         dup2(out[1], 1);
+        closefrom(3); /* the program gets none of our sockets and files */
         execvp(argv[0], argv);
         _exit(127);
     }

@@ -105,7 +105,6 @@ namespace Tests.VoiceComponentTests
         {
             using (var window = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
-                window.Client.ReceiveTimeout = 3000;
                 int port = ((IPEndPoint)window.Client.LocalEndPoint).Port;
                 ExternalExePlugin.Init();
                 var shell = new SpeechShell();
@@ -127,7 +126,7 @@ namespace Tests.VoiceComponentTests
 
                     shell.SetMicroPhoneEnable(false);
                     _setup.Speak("too late.wav");
-                    Assert.Throws<SocketException>(() => Receive(window));
+                    Assert.Null(Receive(window));
                 }
                 finally
                 {
@@ -143,8 +142,10 @@ namespace Tests.VoiceComponentTests
             Assert.Equal(" -microPhoneEnable 1000 -volSenderEnable 1004", new VoiceSetting { microPhoneEnable = false, volSenderEnable = false }.GetCmdArgs());
         }
 
+        /// <summary>The next message at the window, or null after 3 s without one.</summary>
         private static string Receive(UdpClient window)
         {
+            if (!window.Client.Poll(3000000, SelectMode.SelectRead)) return null;
             var from = new IPEndPoint(IPAddress.Any, 0);
             return Encoding.UTF8.GetString(window.Receive(ref from));
         }
