@@ -6,6 +6,14 @@ namespace AgentAttributeInCSharp
     {
         NormalInCSharp = 0,
         LuaCanAccess = 1,
+        // The names other versions of the program give LuaCanAccess (011, 012, 059, 138 use them).
+        ENABLE = LuaCanAccess,
+        READWRITE = LuaCanAccess,
+        LUAREADABLE = LuaCanAccess,
+        Access = LuaCanAccess,
+        Allow = LuaCanAccess,
+        Public = LuaCanAccess,
+        cs = LuaCanAccess,
     }
 
     [AttributeUsage(AttributeTargets.All)]
@@ -26,5 +34,15 @@ namespace AgentAttributeInCSharp
         ReliableRunOnServer =4,
         ReliableRunOnClient=5,
         ReliableBroadcast =6,
+        // The names other versions of the program give these modes (011, 012, 059, 138 use them):
+        // a call run where it is made, and a client's call told to the server, or shared by all.
+        None = Normal,
+        NONE = Normal,
+        Local = Normal,
+        NOT = Normal,
+        no = Normal,
+        DISABLE = Normal,
+        CL_TellServer = ReliableRunOnServer,
+        NETABLE = ReliableBroadcast,
     }
 }

@@ -36,6 +36,12 @@ namespace AgentSystem
             CloseByKickOut();
         }
 
+        // The company's websocket-sharp build closed a kicked session itself; the package closes it through the sessions.
+        void CloseByKickOut()
+        {
+            Sessions.CloseSession(ID);
+        }
+
         string GetIp()
         {
             return Context.UserEndPoint.Address.ToString();
