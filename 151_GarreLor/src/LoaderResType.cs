@@ -32,6 +32,9 @@ namespace GarreLor
         // The names 073's scene nodes load their objects by (an asset bundle's GameObject, a prefab).
         ASSETBUNDLE = GameObject,
         PREFAB = Prefab,
+        // The names 118's sequence adapter loads clips by.
+        LOAD_ANIMATION = Animation,
+        LOAD_AUDIOCLIP = AudioClip,
     }
 
     /// <summary>

@@ -7,10 +7,11 @@ namespace GarreLor
         ByBytesType
     }
 
-    /// <summary>Kind of file asked for (044 asks for an asset bundle, 070 for media).</summary>
+    /// <summary>Kind of file asked for (044 asks for an asset bundle, 070 for media, 118 for animation).</summary>
     public enum FileCategory
     {
         AssetBundle,
-        Media
+        Media,
+        Animation
     }
 }
