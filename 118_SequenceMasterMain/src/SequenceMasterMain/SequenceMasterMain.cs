@@ -67,7 +67,8 @@ namespace SequenceMasterMain
         private List<Assembly> GetTrackExtensions()
         {
             Assembly[] assemblys = AppDomain.CurrentDomain.GetAssemblies();
-            return assemblys.Where(x => x.FullName.Contains("SequenceExtension")).ToList();
+            // 059's tracks (namespace SequenceExtension) are built into the agent-system extension's assembly.
+            return assemblys.Where(x => x.FullName.Contains("SequenceExtension") || x.FullName.Contains("AgentSystemExtension")).ToList();
         }
 
         private List<Assembly> GetRecordControllerExtensions()

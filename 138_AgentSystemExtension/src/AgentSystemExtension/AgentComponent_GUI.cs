@@ -3,14 +3,16 @@ using System.Collections.Generic;
 using AgentSystem;
 using NLua;
 using MeldeLor.UI;
+#if LAYER_MANAGER // 140's layer namespace is not built yet (README)
 using UIEditor.Control.Layer;
+#endif
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using AgentAttributeInCSharp;
 using Common._3dpControl;
-using ValueType = MeldeLor.UI.ValueType;
+using ValueType = MeldeLor.UI.NumberInput.ValueType;
 using InputType = UnityEngine.UI.InputField.InputType;
 using LineType = UnityEngine.UI.InputField.LineType;
 using ContentType = UnityEngine.UI.InputField.ContentType;
@@ -24,6 +26,7 @@ namespace AgentSystemExtension
 {
     public partial class AgentComponent_GUI : AgentComponentBase
     {
+#if BANNER_CONTROL // 015 BannerControl is not built yet: these methods stay out (README)
         #region bannner
 
         ///   <summary>
@@ -136,6 +139,7 @@ namespace AgentSystemExtension
             ui.JumpToPage(index);
         }
         #endregion
+#endif
 
         ///  <summary>
         /// 添加一个事件的监听
@@ -292,6 +296,7 @@ namespace AgentSystemExtension
 
 
 
+#if VIDEO_PLAYER_CONTROL // 146 VideoPlayerControl is not built yet: these methods stay out (README)
         #region VideoPlayer
 
         /// <summary>
@@ -419,6 +424,7 @@ namespace AgentSystemExtension
         }
 
         #endregion
+#endif
 
         #region SelectList
 
@@ -655,6 +661,7 @@ namespace AgentSystemExtension
                 details.TemplateControl.TemplateItem.FontSize = fontSize;
         }
 
+#if SELECTLIST_COLORS // 093's SelectItem has no NormaColor/HighlightedColor/PressedColor/DisabledColor, nor Color a Check(): these methods stay out (README)
         ///  <summary>
         /// 列表/图片下拉列表设置文本在常态时的颜色
         /// 
@@ -708,6 +715,7 @@ namespace AgentSystemExtension
             if (details != null)
                 details.TemplateControl.TemplateItem.DisabledColor = new Color(r, g, b, a).Check();
         }
+#endif
 
         /// <summary>
         /// Wraps FindControl&lt;T&gt;, which throws on a missing or mistyped control, so the
@@ -719,6 +727,7 @@ namespace AgentSystemExtension
         }
         #endregion SelectList
 
+#if AUDIO_PLAYER_CONTROL // 014 AudioPlayerControl is not built yet: these methods stay out (README)
         #region AudioPlayerControl
         /// <summary>
         /// 开始播放
@@ -940,8 +949,10 @@ namespace AgentSystemExtension
         }
 
         #endregion //AudioPlayerControl
+#endif
 
         #region NumberInputControl
+#if NUMBERINPUT_STYLE // 093 has no MeldeLor.UI.Style: these methods stay out (README)
         ///  <summary>
         /// 设置样式
         /// 
@@ -955,6 +966,7 @@ namespace AgentSystemExtension
             // No null check here; FindControl<T> throws when the guid or type does not match.
             this.FindControl<NumberInputControl.NumberInputControl>(guid).Style = (MeldeLor.UI.Style)style;
         }
+#endif
 
         ///  <summary>
         /// 获取样式
@@ -1369,6 +1381,7 @@ namespace AgentSystemExtension
             // The option is appended; duplicates are not filtered.
             ui.DropDownStringList.Add(normalOption);
         }
+#if IMAGE_CATEGORY_PIC // 084's Category has no Pic: these methods stay out (README)
         /// <summary>
         /// 添加图片类型项，图片类型只支持一个资源中含有多张图片
         /// </summary>
@@ -1388,6 +1401,7 @@ namespace AgentSystemExtension
 
             ui.DropDownListSprites.Apply(assetguid, string.Empty, Category.Pic, (ResStyle)style, (LODLevel)lod);
         }
+#endif
         /// <summary>
         /// 添加输入下拉框项
         /// </summary>
@@ -1752,6 +1766,7 @@ namespace AgentSystemExtension
             return control == null ? -1 : control.LayerIndex;
         }
 
+#if LAYER_MANAGER // 140 LayerManager (UIEditor.Control.Layer.ILayerManager) is not built yet: these methods stay out (README)
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.cs, FuncNetPro = FUNCNETPRO.NOT)]
         public void ControlLayerSetIndex(string guid, int newLayerIndex)
         {
@@ -1809,7 +1824,9 @@ namespace AgentSystemExtension
                 manager.SetTopestLevel(control);
             }
         }
+#endif
 
+#if LIST_CONTROL // the ListControl module is not in the tree: these methods stay out (README)
         #region List
 
         /// <summary>
@@ -1870,7 +1887,9 @@ namespace AgentSystemExtension
         }
 
         #endregion
+#endif
 
+#if MENU_CONTROL // the MenuControl module is not in the tree: these methods stay out (README)
         #region Menu
 
         /// <summary>
@@ -1942,6 +1961,7 @@ namespace AgentSystemExtension
             ui.GetMenuChildList();
         }
         #endregion
+#endif
 
         #region Radio
 
@@ -2137,6 +2157,7 @@ namespace AgentSystemExtension
         }
         #endregion
 
+#if SCROLLVIEW_CONTROL // the ScrollviewControl module is not in the tree: these methods stay out (README)
         #region Scrollview
 
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.cs, FuncNetPro = FUNCNETPRO.NOT)]
@@ -2179,6 +2200,7 @@ namespace AgentSystemExtension
             ui.CurFixedHeigh = heigh;
         }
         #endregion //Scrollview
+#endif
 
         #region Slider
 
@@ -2475,6 +2497,7 @@ namespace AgentSystemExtension
             if (control != null)
                 control.StyleEnum = (MeldeLor.UI.SliderStyle)styleEnum;
         }
+#if NODE_SLIDER_STYLE // 093's NodeSliderStyle has no NodeSegment/NodeNormalColor/NodeDisableColor: these methods stay out (README)
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.cs, FuncNetPro = FUNCNETPRO.NOT)]
         public int SliderGetNodeSegment(string guid)
         {
@@ -2506,6 +2529,7 @@ namespace AgentSystemExtension
             if (control != null && control.NodeStyle != null)
                 control.NodeStyle.NodeDisableColor = new Color(r, g, b, a).Check();
         }
+#endif
 
 
         /// <summary>
@@ -2546,6 +2570,7 @@ namespace AgentSystemExtension
 
         #region Card
 
+#if CARD_STYLE // 093 has no MeldeLor.UI.Card.Style: these methods stay out (README)
         /// <summary>
         /// 设置样式
         /// </summary>
@@ -2568,6 +2593,7 @@ namespace AgentSystemExtension
             var ctrl = (CardControl.CardControl)control;
             ctrl.Style = (MeldeLor.UI.Card.Style)style;
         }
+#endif
         
         /// <summary>
         /// 获取样式
@@ -2761,6 +2787,7 @@ namespace AgentSystemExtension
             return this.FindControl<UnityText.UnityText>(guid).font;
         }
 
+#if COLOR_CHECK // Color has no Check() in the tree: these methods stay out (README)
         /// <summary>
         /// 设置文本颜色
         /// </summary>
@@ -2772,6 +2799,7 @@ namespace AgentSystemExtension
             // Check() is applied to the built color; a is 1 by default.
             this.FindControl<UnityText.UnityText>(guid).color = new Color(r, g, b, a).Check();
         }
+#endif
 
         /// <summary>
         /// 设置文本字体大小
@@ -2919,6 +2947,7 @@ namespace AgentSystemExtension
         }
         #endregion
 
+#if TEXTBOX_CONTROL // the TextBoxControl module is not in the tree: these methods stay out (README)
         #region TextBoxControl
         /// <summary>
         /// 设置文本文件文本信息
@@ -3090,6 +3119,7 @@ namespace AgentSystemExtension
             .FindControl<TextBoxControl.TextBoxControl>(guid).ReadOnly;
         }
         #endregion
+#endif
 
         #region Button
 
