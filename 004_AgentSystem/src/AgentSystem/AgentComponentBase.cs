@@ -42,14 +42,21 @@ namespace AgentSystem
             return type.Name.StartsWith(prefix) ? type.Name.Substring(prefix.Length) : type.Name;
         }
 
-        /// <summary>The methods Lua may call on a component type: the public instance methods marked [AgentAttriInFunction].</summary>
-        public static Dictionary<string, MethodInfo> LuaMethods(Type type)
+        /// <summary>
+        /// The methods Lua may call on a component type, by name (overloads together): the public instance methods
+        /// marked [AgentAttriInFunction].
+        /// </summary>
+        public static Dictionary<string, List<MethodInfo>> LuaMethods(Type type)
         {
-            var methods = new Dictionary<string, MethodInfo>();
+            var methods = new Dictionary<string, List<MethodInfo>>();
             foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (AgentAttriInFunction.GetCustom(method) != null && !methods.ContainsKey(method.Name))
-                    methods.Add(method.Name, method);
+                if (AgentAttriInFunction.GetCustom(method) == null)
+                    continue;
+                List<MethodInfo> overloads;
+                if (!methods.TryGetValue(method.Name, out overloads))
+                    methods.Add(method.Name, overloads = new List<MethodInfo>());
+                overloads.Add(method);
             }
             return methods;
         }

@@ -249,6 +249,9 @@ namespace AgentSystem
 
         public bool IsClient { get { return link != null && !bServer; } }
 
+        /// <summary>The clients connected to this server.</summary>
+        public int ClientCount { get { return clients.Count; } }
+
         /// <summary>Listens at ws://*:port/Connect for clients; this program becomes the server.</summary>
         public void StartServer(int port)
         {

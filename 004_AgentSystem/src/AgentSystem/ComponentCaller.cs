@@ -16,9 +16,9 @@ namespace AgentSystem
     public class ComponentCaller
     {
         readonly AgentComponentBase component;
-        readonly Dictionary<string, MethodInfo> methods;
+        readonly Dictionary<string, List<MethodInfo>> methods;
 
-        internal ComponentCaller(AgentComponentBase component, Dictionary<string, MethodInfo> methods)
+        internal ComponentCaller(AgentComponentBase component, Dictionary<string, List<MethodInfo>> methods)
         {
             this.component = component;
             this.methods = methods;
@@ -40,9 +40,13 @@ namespace AgentSystem
         /// </summary>
         internal object Call(string name, object[] values, bool fromLink)
         {
-            MethodInfo method;
-            if (!methods.TryGetValue(name, out method))
+            List<MethodInfo> overloads;
+            if (!methods.TryGetValue(name, out overloads))
                 throw new MissingMethodException(component.GetType().Name, name);
+            // The first overload that takes these values (in number and type).
+            var method = overloads.FirstOrDefault(m => Takes(m.GetParameters(), values));
+            if (method == null)
+                throw new ArgumentException(component.GetType().Name + "." + name + " takes no such arguments");
             var attribute = AgentAttriInFunction.GetCustom(method);
             if (!AgentSystem.singleton.RunsHere(component, method.Name, attribute.FuncNetPro, values, fromLink))
                 return null;
@@ -65,6 +69,36 @@ namespace AgentSystem
             {
                 throw e.InnerException;
             }
+        }
+
+        static bool Takes(ParameterInfo[] parameters, object[] values)
+        {
+            if (values.Length > parameters.Length)
+                return false;
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                if (i >= values.Length)
+                {
+                    if (!parameters[i].HasDefaultValue)
+                        return false;
+                }
+                else if (values[i] != null && !CanConvert(values[i], parameters[i].ParameterType))
+                    return false;
+            }
+            return true;
+        }
+
+        static bool CanConvert(object value, Type type)
+        {
+            if (type.IsInstanceOfType(value))
+                return true;
+            if (value is string)
+                return type == typeof(string);
+            if (value is LuaFunction)
+                return typeof(Delegate).IsAssignableFrom(type);
+            if (value is bool)
+                return type == typeof(bool);
+            return value is IConvertible && (type.IsEnum || (type.IsPrimitive && type != typeof(bool)));
         }
 
         internal static object Convert(object value, Type type)

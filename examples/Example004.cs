@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autofac;
+using Common._3dpControl;
+using GUISceneManager;
+using NS_Sequence;
+using UnityEngine;
+
+namespace Examples
+{
+    // The agent system (004) running a scene's Lua agent scripts, with 059's sequence and 138's GUI components:
+    //   mono out/Examples.exe 004 make SCENE.ui     the editor's part: a scene of a "Door" node (script door.lua), a
+    //       "Panel" node (panel.lua), a number box and a button (GUI nodes), and the scene's sequence "Intro" (118 keeps it in
+    //       the scene's root info): a Lua-string key at frame 5 and an "Open" event key at frame 10 on the door.
+    //   mono out/Examples.exe 004 SCENE.ui [frames=N] [server=PORT | client=HOST:PORT]
+    //       the player's part: the scene loaded and played (074 switches its scripts on), the agent system makes the
+    //       agents (scripts looked up beside the scene file), runs N frames (60) and prints what the scripts and
+    //       components report and the controls' state. server= listens for a second process of the program, client=
+    //       connects to one: component calls then run where their FuncNetPro says.
+    public static class Example004
+    {
+        // The designer's GUI-node factory (140 registers its own): the build parameter is the control's factory key.
+        class ControlNodeFactory : ISceneNodeFactory
+        {
+            public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
+            {
+                var control = Control.Create(buildParam);
+                loadProgress(1f);
+                loadFinished(control != null, control == null ? null : control.gameObject);
+            }
+
+            public string GetBuildParam(GameObject go) { return ControlUtility.Get3DpControl<IControl>(go).GetType().Name; }
+
+            public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
+        }
+
+        public static int Run(string[] args)
+        {
+            if (args.Length < 1) return Usage();
+            // As the player does: every assembly of the folder loaded (the controls, the agent-system extensions).
+            foreach (var dll in Directory.GetFiles(Path.GetDirectoryName(typeof(Example004).Assembly.Location), "*.dll"))
+            {
+                try { System.Reflection.Assembly.LoadFrom(dll); } catch (Exception) { }
+            }
+            DependencyInjection.Build(b => b.RegisterType<ControlNodeFactory>().As<ISceneNodeFactory>());
+            SceneManager.Instance.CreatePackage();
+            var scene = SceneManager.Instance.CreateScene(true);
+            SequenceMasterMain.SequenceMasterMain.singleton.Init();
+            if (args[0] == "make" && args.Length > 1) return Make(scene, Path.GetFullPath(args[1]));
+
+            var opt = args.Skip(1).Where(a => a.Contains("=")).ToDictionary(a => a.Split('=')[0], a => a.Substring(a.IndexOf('=') + 1));
+            var file = Path.GetFullPath(args[0]);
+            scene.LoadFromLocalFile(file);
+            var system = AgentSystem.AgentSystem.singleton;
+            system.ScriptFolders.Insert(0, Path.GetDirectoryName(file));
+            // The editor names the controls a script drives by their guids.
+            var number = scene.Root.SceneNodes.First(n => n.BuildParam == "NumberInputControl");
+            var button = scene.Root.SceneNodes.First(n => n.BuildParam == "ButtonControl");
+            system._lua["NUMBER"] = number.Guid;
+            system._lua["BUTTON"] = button.Guid;
+            Console.WriteLine("components: " + string.Join(", ", system.ComponentTypes.Select(AgentSystem.AgentComponentBase.LuaName)));
+            string link;
+            if (opt.TryGetValue("server", out link)) system.StartServer(int.Parse(link));
+            if (opt.TryGetValue("client", out link)) system.ConnectToServer(link.Split(':')[0], int.Parse(link.Split(':')[1]));
+            if (system.bServer || system.IsClient) WaitForPeer(opt.ContainsKey("server"));
+
+            ScenePlayer.Instance.Play();
+            int frames = opt.ContainsKey("frames") ? int.Parse(opt["frames"]) : 60;
+            for (int i = 0; i < frames; i++)
+            {
+                // The user clicks the button (at frame 20).
+                if (i == 20 && !system.IsClient) UnityEngine.EventSystems.EventSystem.SimulateClick(button.RealObject);
+                PlayerLoopRunner.RunFrame();
+                if (system.bServer || system.IsClient) System.Threading.Thread.Sleep(20);
+            }
+            var box = (NumberInputControl.NumberInputControl)ControlUtility.Get3DpControl<IControl>(number.RealObject);
+            var text = button.RealObject.GetComponentInChildren<UnityEngine.UI.Text>();
+            Console.WriteLine("number box: value " + box.CurrentValue + ", max " + box.MaxValue + ", active " + number.RealObject.activeSelf + "; button text " + (text == null ? "-" : text.text));
+            foreach (var agent in system.manager.Agents)
+                Console.WriteLine("agent " + agent.id + " " + agent.className + " on " + agent.agentObj.name + ": " + agent.roleType + ", functions " + string.Join(" ", agent.GetAllFuncs().OrderBy(f => f)));
+            ScenePlayer.Instance.Stop();
+            PlayerLoopRunner.RunFrame();
+            Console.WriteLine("agents after stop: " + system.manager.Agents.Count());
+            system.CloseLink();
+            return 0;
+        }
+
+        // A server waits (up to 30 s) for its client to connect, a client for the server's player id.
+        static void WaitForPeer(bool server)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (watch.Elapsed.TotalSeconds < 30 && (server ? AgentSystem.AgentSystem.singleton.ClientCount == 0 : AgentSystem.AgentSystem.ConnectionPlayerID == 0))
+            {
+                PlayerLoopRunner.RunFrame();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        static int Make(Scene scene, string file)
+        {
+            var door = scene.CreateSceneNode("", SceneNodeType.Empty).RealObject;
+            door.name = "Door";
+            ActionSystemShell.AgentScriptBinder.AddBinder(door, "door.lua");
+            var panel = scene.CreateSceneNode("", SceneNodeType.Empty).RealObject;
+            panel.name = "Panel";
+            ActionSystemShell.AgentScriptBinder.AddBinder(panel, "panel.lua");
+            scene.CreateSceneNode("NumberInputControl", SceneNodeType.GUI);
+            scene.CreateSceneNode("ButtonControl", SceneNodeType.GUI);
+
+            string doorGuid = SceneManager.Instance.FindSceneNode(door).Guid;
+            var sequences = SequenceControl.singleton.curEditScene;
+            var mgr = new SequenceMgr { name = "Intro", maxFrame = 20 };
+            sequences.RefreshOneSequenceMgr(mgr);
+            sequences.curMgr = mgr;
+            var seq = mgr.CreateNewSequence();
+            seq.name = seq.guid = doorGuid;
+            mgr.Load();
+            bool isNew = true;
+            var lua = seq.CreateTrack("SequenceTrack_DoLuaString", ref isNew);
+            var luaKey = (SequenceExtension.Track_KeyFrame_ACString)lua.CreateKeyFrame();
+            luaKey.keyframe = 5;
+            luaKey.data = "print('door: key frame runs Lua on ' .. self.gameObject.name)";
+            lua.AddKeyFrame(luaKey);
+            isNew = true;
+            var evt = seq.CreateTrack("SequenceTrack_Event", ref isNew);
+            var evtKey = (SequenceExtension.Track_KeyFrame_Event)evt.CreateKeyFrame();
+            evtKey.keyframe = 10;
+            evtKey.eventName = "Open";
+            evtKey.param = "wide";
+            evt.AddKeyFrame(evtKey);
+            SequenceMasterMain.SequenceMasterMain.singleton.SaveSequenceData(scene);
+            scene.SaveToLocalFile(file);
+            Console.WriteLine("saved " + file + ": Door (door.lua), Panel (panel.lua), NumberInputControl, ButtonControl, sequence Intro on " + doorGuid);
+            return 0;
+        }
+
+        static int Usage()
+        {
+            Console.WriteLine("usage: mono out/Examples.exe 004 make SCENE.ui | SCENE.ui [frames=N] [server=PORT | client=HOST:PORT]");
+            return 2;
+        }
+    }
+}
