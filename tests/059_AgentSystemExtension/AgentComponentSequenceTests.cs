@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using ActionSystemShell;
 using Autofac;
 using GUISceneManager;
@@ -26,6 +27,16 @@ namespace Tests.AgentComponentSequenceTests
 
         public void Dispose()
         {
+            // The master's Init hooks the scene manager's events for good (in the program it lives as long); this
+            // master ends with the test, so its handlers are taken off for the tests after it.
+            var master = SequenceMasterMain.SequenceMasterMain.singleton;
+            var manager = SceneManager.Instance;
+            foreach (var hook in new[] { "DefaultSceneChangedEvent:SwitchScene", "SceneCreatedEvent:CreateNewScene", "SceneDeletedEvent:ClearSceneSequenceData" })
+            {
+                var ev = typeof(SceneManager).GetEvent(hook.Split(':')[0]);
+                var method = master.GetType().GetMethod(hook.Split(':')[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                ev.RemoveEventHandler(manager, Delegate.CreateDelegate(ev.EventHandlerType, master, method));
+            }
             SceneManager.Instance.ClearAllScenePackages();
             DependencyInjection.Container = container;
             PlayerLoopRunner.ClearScene();

@@ -106,8 +106,10 @@ namespace AgentSystem
                 {
                     assemblyCount = assemblies.Length;
                     string self = typeof(AgentSystem).Assembly.GetName().Name;
+                    // An assembly loaded twice (once more from another path) counts once: its first load.
                     componentTypes = assemblies
                         .Where(a => a == typeof(AgentSystem).Assembly || a.GetReferencedAssemblies().Any(r => r.Name == self))
+                        .GroupBy(a => a.FullName).Select(g => g.First())
                         .SelectMany(LoadableTypes)
                         .Where(t => t.IsClass && !t.IsAbstract && t.IsSubclassOf(typeof(AgentComponentBase)) && AgentComponentBase.LuaMethods(t).Count > 0)
                         .OrderBy(t => t.FullName)
