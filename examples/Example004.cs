@@ -11,14 +11,17 @@ using UnityEngine;
 namespace Examples
 {
     // The agent system (004) running a scene's Lua agent scripts, with 059's sequence and 138's GUI components:
-    //   mono out/Examples.exe 004 make SCENE.ui     the editor's part: a scene of a "Door" node (script door.lua), a
-    //       "Panel" node (panel.lua), a number box and a button (GUI nodes), and the scene's sequence "Intro" (118 keeps it in
-    //       the scene's root info): a Lua-string key at frame 5 and an "Open" event key at frame 10 on the door.
+    //   mono out/Examples.exe 004 make SCENE.ui     the editor's part: a scene of a "Door" node (script door.lua),
+    //       a "Panel" node (panel.lua), a number box and a button (GUI nodes), and the scene's sequence "Intro" (118
+    //       keeps it in the scene's root info): a Lua-string key at frame 5 and an "Open" event key at frame 10 on
+    //       the door.
     //   mono out/Examples.exe 004 SCENE.ui [frames=N] [server=PORT | client=HOST:PORT]
     //       the player's part: the scene loaded and played (074 switches its scripts on), the agent system makes the
     //       agents (scripts looked up beside the scene file), runs N frames (60) and prints what the scripts and
-    //       components report and the controls' state. server= listens for a second process of the program, client=
-    //       connects to one: component calls then run where their FuncNetPro says.
+    //       components report and the controls' state; the player's own agent (player.lua, PlayerControl) is made for
+    //       the connection's player before, and after the frames the door's Lua function Wave runs as an async action.
+    //       server= listens for a second process of the program, client= connects to one: component calls then run
+    //       where their FuncNetPro says.
     public static class Example004
     {
         // The designer's GUI-node factory (140 registers its own): the build parameter is the control's factory key.
@@ -66,6 +69,10 @@ namespace Examples
             if (opt.TryGetValue("client", out link)) system.ConnectToServer(link.Split(':')[0], int.Parse(link.Split(':')[1]));
             if (system.bServer || system.IsClient) WaitForPeer(opt.ContainsKey("server"));
 
+            // The player's own agent, for the connection's player (1 on the server, the id it gave on a client).
+            AgentSystem.AgentSystem.AddAddtiveAgentClass(new List<string> { Path.Combine(Path.GetDirectoryName(file), "player.lua") }, true);
+            var player = (AgentSystem.PlayerControl)system.manager.InstanceOneAgent("player", system.IsClient ? AgentSystem.AgentSystem.ConnectionPlayerID : 1, null, system.bServer || system.IsClient);
+            player.agentObj = new GameObject("Player");
             ScenePlayer.Instance.Play();
             int frames = opt.ContainsKey("frames") ? int.Parse(opt["frames"]) : 60;
             for (int i = 0; i < frames; i++)
@@ -75,6 +82,17 @@ namespace Examples
                 PlayerLoopRunner.RunFrame();
                 if (system.bServer || system.IsClient) System.Threading.Thread.Sleep(20);
             }
+            // The host runs the door's Lua function Wave as an async action and waits for it.
+            var door = system.manager.Agents.First(a => a.className == "door");
+            var wave = new AgentSystemAction.LuaFunctionAction();
+            wave.GetParam<AgentSystemAction.LuaFunctionAction.Param>().luaFunction = door.insTable["Wave"] as NLua.LuaFunction;
+            wave.GetParam<AgentSystemAction.LuaFunctionAction.Param>().luaParams = new object[] { door.insTable, 3 };
+            bool waved = false;
+            wave.Play().ThenDo(() => waved = true);
+            for (int i = 0; i < 10 && !waved; i++) PlayerLoopRunner.RunFrame();
+            Console.WriteLine("action: Wave " + wave.Status + (waved ? ", then done" : ""));
+            foreach (var agent in system.manager.Agents.Where(a => a != player))
+                Console.WriteLine("player " + player.ownerID + " (" + player.roleType + ") relevant for " + agent.className + ": " + player.IsNetRelevantFor(agent));
             var box = (NumberInputControl.NumberInputControl)ControlUtility.Get3DpControl<IControl>(number.RealObject);
             var text = button.RealObject.GetComponentInChildren<UnityEngine.UI.Text>();
             Console.WriteLine("number box: value " + box.CurrentValue + ", max " + box.MaxValue + ", active " + number.RealObject.activeSelf + "; button text " + (text == null ? "-" : text.text));

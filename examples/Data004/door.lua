@@ -14,4 +14,12 @@ function Door:SeqEvt_Open(track, param)
     self.opened = true
 end
 
+-- Run as an async action (004's LuaFunctionAction): waves once a frame.
+function Door:Wave(times)
+    for i = 1, times do
+        print("door: wave " .. i)
+        coroutine.yield()
+    end
+end
+
 return Door
