@@ -90,7 +90,7 @@ public class MySequenceAdapter : SequenceAdapter
     {
         // Wraps the script body in a function taking self so it can be run against the agent's
         // instance table.
-        string regString = "return function(self)" + luaStr + "end";
+        string regString = "return function(self) " + luaStr + " end";
 
         // Compiled on the shared AgentSystem Lua state, not the agent's own state.
         object[] doRet = AgentSystem.AgentSystem.singleton._lua.DoString(regString, "chunk");

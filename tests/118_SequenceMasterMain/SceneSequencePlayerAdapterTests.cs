@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using NS_Sequence;
 using SequenceMasterMain;
 using SequencePlayer;
@@ -34,6 +38,47 @@ namespace Tests.SequenceMasterMainTests
             {
                 player.StopAll();
             }
+        }
+    }
+
+    public class MySequenceAdapterTests : IDisposable
+    {
+        readonly string folder = Path.Combine(Path.GetTempPath(), "adapter-agents-" + Guid.NewGuid().ToString("N"));
+
+        public MySequenceAdapterTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.ClearScene();
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TheLogicEditorBindsAnAgentClassToAnObjectAndReachesItsLua()
+        {
+            Init();
+            string file = Path.Combine(folder, "lamp.lua");
+            File.WriteAllText(file, "local Lamp = {} function Lamp:SeqEvt_On(track, p) self.on = p end function Lamp:SeqEvt_Off() end return Lamp");
+            AgentSystem.AgentSystem.AddAddtiveAgentClass(new List<string> { file }, true);
+            var go = new GameObject("lamp-guid");
+            var adapter = new MySequenceAdapter();
+
+            Assert.True(adapter.BindAgentWithObject(go, "lamp-guid", "lamp"));
+            Assert.Equal("lamp", SequenceControl.singleton.curEditScene.reflectDic["lamp-guid"]);
+            var agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(go);
+            Assert.Same(agent, go.GetComponent<AgentSystem.AgentTagComponent>().agent);
+            Assert.Equal(new[] { "Off", "On" }, adapter.GetAgentEvents(go).OrderBy(e => e));
+            adapter.CallLuaFunc(go, "SeqEvt_On", new List<object> { null, "bright" });
+            Assert.Equal("bright", agent.insTable["on"]);
+            adapter.DoLuaString(go, "if self then self.lit = self.on end");
+            Assert.Equal("bright", agent.insTable["lit"]);
+            Assert.False(adapter.BindAgentWithObject(go, "lamp-guid", "missing"));
+
+            Assert.True(adapter.RemoveObjectBindAgent(go, "lamp-guid"));
+            Assert.Null(AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(go));
         }
     }
 }
