@@ -125,6 +125,7 @@ namespace UnityEngine
         {
             if (Path.GetExtension(key).ToLowerInvariant() == ".prefab") return LoadPrefab(key, type);
             if (AnimationAssets.TypeOf(key) != null) return AnimationAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
+            if (SkyAssets.TypeOf(key) != null) return SkyAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
             if (!ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
             bool sprite = type == typeof(Sprite);
             if (!sprite && !type.IsAssignableFrom(typeof(Texture2D))) return null;

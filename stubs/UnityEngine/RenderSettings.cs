@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
 
-    public sealed class RenderSettings : Object
+    public sealed partial class RenderSettings : Object
     {
         public static Material skybox { get; set; }
         public static float ambientIntensity { get; set; }
