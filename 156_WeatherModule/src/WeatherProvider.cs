@@ -289,7 +289,7 @@ namespace WeatherModule
         /// </summary>
         private WeatherProvider()
         {
-            var assetManager = new AssetCacheManager(new NdrAssetLoader(), null);
+            var assetManager = new AssetCacheManager(new QuanonexAssetLoader(), null);
             _ndrTenkokuBuilder = WeatherManager.instance.CreateBuilder<TenkokuBuilder>(assetManager);
             _ndrStaticSkyboxBuilder = WeatherManager.instance.CreateBuilder<StaticSkyboxBuilder>(assetManager);
         }
