@@ -43,8 +43,20 @@ namespace GUISceneManager
         /// </summary>
         public CustomTypeNode (SceneNodeType type) : base(type)
         {
-            // The container must have an ISceneNodeFactory registered or Resolve throws.
-            factory = DependencyInjection.Container.Resolve<ISceneNodeFactory>();
+            // A plug-in's custom-type factory named for this type in FactoryConfig.xml builds the node;
+            // else the container must have an ISceneNodeFactory registered or Resolve throws.
+            var custom = CustomTypeLoader.FindFactory<CustomTypeInterface.ICustomTypeFactory>(type);
+            factory = custom != null ? new PluginFactory(custom) : DependencyInjection.Container.Resolve<ISceneNodeFactory>();
+        }
+
+        /// <summary>A plug-in's ICustomTypeFactory in the place of the editor's factory (the same members).</summary>
+        class PluginFactory : ISceneNodeFactory
+        {
+            readonly CustomTypeInterface.ICustomTypeFactory custom;
+            public PluginFactory(CustomTypeInterface.ICustomTypeFactory custom) { this.custom = custom; }
+            public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null) { custom.Load(buildParam, loadFinished, loadProgress, data); }
+            public string GetBuildParam(GameObject controlObject) { return custom.GetBuildParam(controlObject); }
+            public List<string> GetDependResourceIDs(GameObject go) { return custom.GetDependResourceIDs(go); }
         }
 
         public override List<string> GetDependResourceIDs()
