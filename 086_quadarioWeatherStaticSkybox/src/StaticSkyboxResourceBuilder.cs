@@ -104,9 +104,7 @@ namespace quadario.Weather.StaticSkybox
                 {
                     cup.Add(cb => {
                         LoadAsset(ResType.STATIC_SKY_EFFECT, effect.guid, obj => {
-                            // This checks only the result object for null, not IsSuccess, so a
-                            // failed result with a null Object reaches the Instantiate call.
-                            if (obj == null)
+                            if (obj == null || !obj.IsSuccess)
                             {
                                 cb?.Invoke(AsyncResult.GetFailed("静态天空特效加载失败！"));
                                 return;

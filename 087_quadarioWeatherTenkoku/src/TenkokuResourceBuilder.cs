@@ -165,13 +165,13 @@ namespace quadario.Weather.Tenkoku
         /// </summary>
         void AddLoadAction<T>(string resId, ResType resType, Action<T> setter) where T : class
         {
-            // A null result fails the queue with the resource id; a non-null result whose object
+            // A null or failed result fails the queue with the resource id; a loaded object that
             // is not of type T still counts as success and hands the setter null.
             AddAction(resId, (Action<AsyncResult> cb) =>
             {
                 LoadAsset(resType, resId, (AsyncResult<object> result) =>
                 {
-                    if (result == null)
+                    if (result == null || !result.IsSuccess)
                     {
                         cb?.Invoke(AsyncResult.GetFailed(resId + "加载失败！"));
                         return;
