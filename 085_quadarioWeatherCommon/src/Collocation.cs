@@ -70,8 +70,8 @@ namespace quadario.Weather.Common
                 {
                     // Records the component's enabled flag, not the GameObject's active state.
                     _dicLight.Add(lightArr[i], lightArr[i].enabled);
+                    lightArr[i].enabled = false;
                 }
-                lightArr[i].enabled = false;
             }
 
             //记录场景中已经开启的反射探针
