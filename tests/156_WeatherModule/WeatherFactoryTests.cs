@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GarreLor;
 using GUISceneManager;
 using quadario.Weather.Common;
@@ -131,7 +130,9 @@ namespace Tests.WeatherModuleTests
             Assert.False(ok1 || ok2);
         }
 
-        // The scene: a custom-type node whose type FactoryConfig.xml gives to the plug-in's assembly is built by it.
+        // The scene: a custom-type node whose type FactoryConfig.xml gives to the plug-in's assembly is built by it. 073
+        // loads that assembly from its bytes, a second copy beside the one loaded here, so this runs in an application
+        // domain of its own (the copy's [Module] would else stand twice in a later start's module catalogue).
         [Fact]
         public void ASceneWeatherNodeLoadsThroughThePlugin()
         {
@@ -147,27 +148,31 @@ namespace Tests.WeatherModuleTests
             string original = File.ReadAllText(config);
             File.WriteAllText(config, "<FactoryConfig><Assemblies><AssemblyInfo><Type>GUI</Type><ModuleName>WeatherModule</ModuleName>"
                 + "<RuntimePath>156_WeatherModule.dll</RuntimePath></AssemblyInfo></Assemblies></FactoryConfig>");
-            var factories = typeof(SceneManager).Assembly.GetType("GUISceneManager.CustomTypeLoader").GetField("factories", BindingFlags.NonPublic | BindingFlags.Static);
-            factories.SetValue(null, null);
+            var domain = AppDomain.CreateDomain("weather-scene", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                SceneManager.Instance.ClearAllScenePackages();
-                SceneManager.Instance.CreatePackage();
-                var scene = SceneManager.Instance.CreateScene(true);
-                scene.LoadFromLocalFile(ui);
-
-                Assert.True(ResFactoryTests.Frames(() => scene.Root.Children.Count == 1 && scene.Root.Children[0].RealObject.name.StartsWith("DynamicWeather_")));
-                var node = scene.Root.Children[0];
-                Assert.Equal("DynamicWeather_" + ids.weather, node.RealObject.name);
-                Assert.Equal(18, node.RealObject.GetComponentInChildren<TenkokuModule>().currentHour);
-                Assert.Equal(ids.weather, node.BuildParam);
+                domain.SetData("args", new[] { _platform.CsHost, _platform.ResHost, Path.Combine(_cache, "domain") + "/", ui });
+                domain.DoCallBack(LoadScene);
+                Assert.Equal("DynamicWeather_" + ids.weather + " 18 " + ids.weather, domain.GetData("result"));
             }
             finally
             {
+                AppDomain.Unload(domain);
                 File.WriteAllText(config, original);
-                factories.SetValue(null, null);
-                SceneManager.Instance.ClearAllScenePackages();
             }
+        }
+
+        private static void LoadScene()
+        {
+            var args = (string[])AppDomain.CurrentDomain.GetData("args");
+            ResFactory.Instance.Init(args[0], args[1], args[2], false, "tests");
+            SceneManager.Instance.CreatePackage();
+            var scene = SceneManager.Instance.CreateScene(true);
+            scene.LoadFromLocalFile(args[3]);
+            ResFactoryTests.Frames(() => scene.Root.Children.Count == 1 && scene.Root.Children[0].RealObject.name.StartsWith("DynamicWeather_"));
+            var node = scene.Root.Children[0];
+            var module = node.RealObject.GetComponentInChildren<TenkokuModule>();
+            AppDomain.CurrentDomain.SetData("result", node.RealObject.name + " " + (module == null ? -1 : module.currentHour) + " " + node.BuildParam);
         }
     }
 }
