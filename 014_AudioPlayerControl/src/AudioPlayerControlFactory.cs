@@ -4,7 +4,6 @@ using Common._3dpControl;
 using NAssetsDatabase;
 using PlayProgressControl;
 using Tomato.Exceptions;
-using Tomato.Serialization;
 using UICommon._3dpControl;
 using UnityButton;
 using UnityEngine;

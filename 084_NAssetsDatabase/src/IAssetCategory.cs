@@ -24,7 +24,10 @@ namespace NAssetsDatabase
 
         // The skin suites of 114, 120, 122 and 133 name a skin pack's bundle so too, 105's radio group its skin sprite,
         // and 068 its Texture.
-        UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle, Embedded = AssetBundle, Texture = AssetBundle
+        UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle, Embedded = AssetBundle, Texture = AssetBundle,
+
+        // 146's loading animation: the frames of a pack's bundle.
+        GIF = AssetBundle
     }
 
     /// <summary>

@@ -12,6 +12,10 @@ namespace MeldeLor.UI
         Loading,
         Ready,
         Error,
-        Null
+        Null,
+        // The controls' asset states (014: the audio asset loads or fails; 146: the video asset is unloaded).
+        LoadingResource,
+        LoadResourceFailed,
+        Unload
     }
 }

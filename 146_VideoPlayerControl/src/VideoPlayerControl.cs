@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Device;
 
 using UICommon.Editor;
 using Tomato;

@@ -132,6 +132,13 @@ namespace Common._3dpControl
             if (!_hiddenInspectorProperties.Contains(propertyPath)) _hiddenInspectorProperties.Add(propertyPath);
         }
 
+        /// <summary>Leaves every member of this control out of the inspector's rows (146 hides its sub-controls so).</summary>
+        public void HideInspector()
+        {
+            foreach (var member in GetType().GetMembers(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+                if (member is System.Reflection.PropertyInfo || member is System.Reflection.FieldInfo) HideInspectorProperty(member.Name);
+        }
+
         public virtual void OnSerialize()
         {
         }

@@ -18,6 +18,9 @@ namespace UICommon._3dpControl
         //默认标示
         public abstract string DefaultIdentifier { get; set; }
 
+        /// <summary>A message the suite keeps from its last apply (146's suite clears it as it starts).</summary>
+        protected string messageString = string.Empty;
+
         /// <summary>
         /// Called by UpdateData after the mode is stored, so the mode holds for the whole pass.
         /// </summary>
