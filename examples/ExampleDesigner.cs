@@ -29,7 +29,7 @@ namespace Examples
     // The host's other part, after the first frame and in the order given: PARENT/KEY hands the control mounted for it to
     // the control named PARENT (AddChild, as when a control is dropped on a container); NAME.Method(ARG,...) calls a
     // method of the control named NAME (an argument is a value or a control's name) and prints what it returns. A name
-    // already taken gets " (n)" added.
+    // already taken gets " (n)" added. "mic=FILE" is the sound reaching the microphone (ExampleDesignerMicrophone.cs).
     public class ExampleDesigner : MonoBehaviour
     {
         private IUIInspector _inspector;
@@ -37,7 +37,8 @@ namespace Examples
 
         private IEnumerator Start()
         {
-            var keys = Environment.GetCommandLineArgs().SkipWhile(w => !w.EndsWith("ExampleDesigner")).Skip(1).ToArray();
+            var keys = Environment.GetCommandLineArgs().SkipWhile(w => !w.EndsWith("ExampleDesigner")).Skip(1).Where(w => !w.StartsWith("mic=")).ToArray();
+            DesignerMicrophone.Feed(Environment.GetCommandLineArgs().Where(w => w.StartsWith("mic=")).Select(w => w.Substring(4)).FirstOrDefault());
             EventSystem.EnsureCurrent();
             var canvas = new GameObject("Canvas");
             canvas.AddComponent<Canvas>();
@@ -54,10 +55,11 @@ namespace Examples
 
             var words = keys.Where(w => !w.Contains("(")).ToArray();
             var mounted = words.Select(w => Mount(w.Substring(w.LastIndexOf('/') + 1), canvas.transform)).ToArray();
+            var order = keys;
             keys = words.Select(w => w.Substring(w.LastIndexOf('/') + 1).Split('=')[0]).ToArray();
             yield return null;
             var next = 0;
-            foreach (var word in Environment.GetCommandLineArgs().SkipWhile(w => !w.EndsWith("ExampleDesigner")).Skip(1))
+            foreach (var word in order)
             {
                 if (word.Contains("(")) Call(word);
                 else if (mounted[next++] != null && word.Contains("/"))

@@ -1,15 +1,11 @@
 using Autofac;
 using Common;
 using Common._3dpControl;
-using Common.Extensions;
 using NAssetsDatabase;
 using Newtonsoft.Json;
 using MeldeLor.UI;
 using System;
-using Tomato.Extensions;
 using UICommon._3dpControl;
-using UICommon.Controls.BodyContainer;
-using UICommon.Extensions.ContainerSkinExtension;
 using UnityButton;
 using UnityEngine;
 using UnityImage;

@@ -1,6 +1,5 @@
 using Autofac;
 using Common._3dpControl;
-using Common.Extensions;
 using MeldeLor.UI;
 using System;
 using Tomato.Exceptions;

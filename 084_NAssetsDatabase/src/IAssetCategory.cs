@@ -27,7 +27,10 @@ namespace NAssetsDatabase
         UISoutce = AssetBundle, Embeded = AssetBundle, Common = AssetBundle, Embedded = AssetBundle, Texture = AssetBundle,
 
         // 146's loading animation: the frames of a pack's bundle.
-        GIF = AssetBundle
+        GIF = AssetBundle,
+
+        // 040's skin names its toggle's sprites so.
+        Presentation = AssetBundle
     }
 
     /// <summary>

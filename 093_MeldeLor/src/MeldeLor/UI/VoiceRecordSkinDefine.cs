@@ -11,6 +11,8 @@ namespace MeldeLor.UI
         public string Cancel_Disable = "语音输入_按钮_删除_disabled";
         public string Play_Normal = "语音输入_按钮_播放_normal";
         public string Play_Press = "语音输入_按钮_暂停_normal";
+        public string Play_Hightlighted = "语音输入_按钮_播放_highlighted";
+        public string Play_Disable = "语音输入_按钮_播放_disabled";
         public string Record_Normal = "语音输入_按钮_录音_normal";
         public string Record_Hightlighted = "语音输入_按钮_录音_highlighted";
         public string Record_Press = "语音输入_按钮_录音_pressed";

@@ -24,7 +24,7 @@ namespace Common._3dpControl
         /// <summary>
         ///     是否是内部控件，即无法从工具箱创建和可见，刚生成时的node请设为True，5144版本改变
         /// </summary>
-        bool IsInternalControl { get; }
+        bool IsInternalControl { get; set; }
 
         /// <summary>
         ///     层级索引

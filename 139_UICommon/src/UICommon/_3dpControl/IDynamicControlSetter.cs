@@ -8,7 +8,7 @@ namespace UICommon._3dpControl
     public interface IDynamicControlSetter
     {
         /// <summary>
-        /// Takes the GameObject rather than an IControl, whose IsInternalControl has no setter.
+        /// Takes the GameObject rather than an IControl.
         /// </summary>
         void SetInternal(GameObject objControl, bool iinternal);
     }
