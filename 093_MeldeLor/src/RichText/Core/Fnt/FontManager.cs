@@ -14,13 +14,31 @@ namespace RichText.Core.Fnt
 
         public string[] GetAllFont()
         {
-            return _fonts.Keys.ToArray();
+            return _fonts.Keys.Union(_natives.Keys).ToArray();
+        }
+
+        private readonly Dictionary<string, Solution.Native.NativeFont> _natives = new Dictionary<string, Solution.Native.NativeFont>();
+
+        /// <summary>Names a font whose loader gives it when a text first needs it (111's designer fonts).</summary>
+        public void Add(string name, Solution.Native.NativeFont font)
+        {
+            _natives[name] = font;
+            _fonts.Remove(name);
+        }
+
+        public void Clear()
+        {
+            _natives.Clear();
+            _fonts.Clear();
         }
 
         public UnityEngine.Font GetFont(string name)
         {
             if (string.IsNullOrEmpty(name)) name = "Arial";
             UnityEngine.Font font;
+            Solution.Native.NativeFont native;
+            if (!_fonts.TryGetValue(name, out font) && _natives.TryGetValue(name, out native) && native.Fnt != null)
+                _fonts[name] = native.Fnt;
             if (!_fonts.TryGetValue(name, out font) || font == null)
                 _fonts[name] = font = UnityEngine.Font.CreateDynamicFontFromOSFont(name, DynamicFontSize);
             return font;

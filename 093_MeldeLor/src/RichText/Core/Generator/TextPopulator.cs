@@ -134,16 +134,8 @@ namespace RichText.Core.Generator
         public int GetCharacterIndexFromPosition(Vector2 localPos)
         {
             if (_lines.Count == 0) return 0;
+            var line = GetCharacterLineFromPosition(localPos);
             var p = localPos * _scale;
-            var line = _lines.Count - 1;
-            for (var i = 0; i < _lines.Count; i++)
-            {
-                if (p.y >= _lines[i].topY - _lines[i].height)
-                {
-                    line = i;
-                    break;
-                }
-            }
             var end = GetLineEndPosition(line);
             for (var i = _lines[line].startCharIdx; i < end; i++)
             {
@@ -151,6 +143,15 @@ namespace RichText.Core.Generator
                 if (p.x < c.cursorPos.x + c.charWidth * 0.5f) return i;
             }
             return end;
+        }
+
+        /// <summary>The line nearest a point (local units): the first whose bottom is below it, else the last.</summary>
+        public int GetCharacterLineFromPosition(Vector2 localPos)
+        {
+            var p = localPos * _scale;
+            for (var i = 0; i < _lines.Count; i++)
+                if (p.y >= _lines[i].topY - _lines[i].height) return i;
+            return Mathf.Max(0, _lines.Count - 1);
         }
 
         private bool IsNewline(int i)
