@@ -7,8 +7,9 @@ namespace MeldeLor.UI
 {
     /// <summary>
     /// Records the default microphone (mono, Frequency samples a second, at most MaxLength seconds), keeps the
-    /// samples of the last recording and writes them as a 16-bit PCM WAV. Style shows the parts of the layout it
-    /// names under "Bottom" and "VisualView".
+    /// samples of the last recording and writes them as a 16-bit PCM WAV. Style shows the microphone level panel
+    /// ("Bottom/PureModeMic", "Bottom/PureModeTime") only with PURE_VOICE, and the ruler ("VisualView") only with
+    /// ALL and BASE.
     /// </summary>
     public class VoiceRecorder : MonoBehaviour
     {
@@ -35,12 +36,8 @@ namespace MeldeLor.UI
                 _style = value;
                 var pure = value == RecordStyle.PURE_VOICE;
                 SetActive("VisualView", !pure && value != RecordStyle.WITHOUT_RULER);
-                SetActive("Bottom/BottomTime", !pure);
-                SetActive("Bottom/BottomTips", !pure);
                 SetActive("Bottom/PureModeTime", pure);
                 SetActive("Bottom/PureModeMic", pure);
-                SetActive("Bottom/BottomOperate/Delete", value != RecordStyle.BASE);
-                SetActive("Bottom/BottomOperate/Save", value != RecordStyle.BASE);
             }
         }
 

@@ -1,0 +1,69 @@
+using Autofac;
+using Common._3dpControl;
+using UnityEngine;
+using Xunit;
+using Rich = RichTextControl.RichTextControl;
+
+namespace Tests.RichTextControlTests
+{
+    [Collection("Designer")]
+    public class RichTextControlTests
+    {
+        public RichTextControlTests()
+        {
+            PlayerLoopRunner.ClearScene();
+            var part = typeof(Rich);
+            DependencyInjection.Build(null);
+        }
+
+        private static Rich Create(string text)
+        {
+            var control = (Rich)Control.Create("RichTextControl");
+            PlayerLoopRunner.RunFrame();
+            control.text = text;
+            return control;
+        }
+
+        [Fact]
+        public void RangesGetStylesAndTheTextShowsThemAsTags()
+        {
+            var control = Create("Hello world");
+            control.SetBold(0, 4);
+            control.SetSize(6, 10, 20);
+            Assert.Equal("<b>Hello</b> <size value=20>world</size>", control.text);
+            Assert.Equal("Hello world", control.PlainText);
+            PlayerLoopRunner.RunFrame();
+            Assert.True(control.GetBold(1, 3));
+            Assert.Equal(20, control.GetSize(6, 10));
+        }
+
+        [Fact]
+        public void UnStylingPartOfARangeKeepsTheRest()
+        {
+            var control = Create("<i>abcdef</i>");
+            control.UnItalic(2, 3);
+            Assert.Equal("<i>ab</i>cd<i>ef</i>", control.text);
+            Assert.False(control.GetItalic(2, 3));
+            Assert.True(control.GetItalic(0, 1));
+            control.SetUnderline(0, 5);
+            control.UnUnderline(0, 5);
+            Assert.False(control.GetUnderline(0, 5));
+        }
+
+        [Fact]
+        public void AHyperlinkIsSetReadAndRemovedAndTheUrlTriggerFollowsItsFlag()
+        {
+            var control = Create("see here");
+            control.SetHyperlink(4, 7, "http://example.org");
+            Assert.Equal("http://example.org", control.GetHyperlink(4, 7));
+            control.UnHyperlink(4, 7);
+            Assert.True(string.IsNullOrEmpty(control.GetHyperlink(4, 7)));
+
+            control.UrlTrigger = true;
+            control.UrlTrigger = true;
+            Assert.Single(control.GetComponents<global::RichTextControl.RichTextUrlTrigger>());
+            control.UrlTrigger = false;
+            Assert.False(control.UrlTrigger);
+        }
+    }
+}
