@@ -18,6 +18,9 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using RangeAttribute = Inspector.UI.RangeAttribute;
 
+// 080's map of this control fills the parts saved through its non-public [JsonProperty] members.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("080_JsonMap")]
+
 namespace CardListControl
 {
 	[Register(typeof(IControl), nameof(CardListControl))]
@@ -37,8 +40,8 @@ namespace CardListControl
 		private GridLayoutGroup _gridLayoutGroup;
 		private ToggleGroup _toggleGroup;
 
-		[JsonProperty] int _row = 1;
-		[JsonProperty] int _col = 3;
+		[JsonProperty] internal int _row = 1;
+		[JsonProperty] internal int _col = 3;
 
 		/// <summary>
 		/// -1 means no card is selected; GetSelectedIndex returns it when no card is on.

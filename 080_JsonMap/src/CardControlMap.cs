@@ -44,7 +44,7 @@ namespace JsonMap
             JSONObject jO = (JSONObject)jsonNode;
             // Style is the first key read, so an unknown Style name throws ArgumentException
             // before any other card key is applied.
-            if (jO.HasKey(Style)) cardControl.Style = (MeldeLor.UI.Card.Style)Enum.Parse(typeof(MeldeLor.UI.Card.Style), jO[Style].Value);
+            if (jO.HasKey(Style)) cardControl.Style = (MeldeLor.UI.Card.Card.Style)Enum.Parse(typeof(MeldeLor.UI.Card.Card.Style), jO[Style].Value);
             if (jO.HasKey(IsSelected)) cardControl.IsSelected = jO[IsSelected].AsBool;
             // Border widths are read as floats, and a missing key keeps the current value.
             if (jO.HasKey(LeftBorder)) cardControl.LeftBorder = jO[LeftBorder].AsFloat;

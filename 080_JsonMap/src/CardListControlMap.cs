@@ -55,7 +55,7 @@ namespace JsonMap
             if (jsonTarget.HasKey(_row)) cardList._row = jsonTarget[_row].AsInt;
             if (jsonTarget.HasKey(_col)) cardList._col = jsonTarget[_col].AsInt;
             // Enum.Parse throws on a name that is not a Style member; the match is case-sensitive.
-            if (jsonTarget.HasKey(CardStyle)) cardList.CardStyle = (MeldeLor.UI.Card.Style)Enum.Parse(typeof(MeldeLor.UI.Card.Style), jsonTarget[CardStyle].Value);
+            if (jsonTarget.HasKey(CardStyle)) cardList.CardStyle = (MeldeLor.UI.Card.Card.Style)Enum.Parse(typeof(MeldeLor.UI.Card.Card.Style), jsonTarget[CardStyle].Value);
             if (jsonTarget.HasKey(RowSpacing)) cardList.RowSpacing = jsonTarget[RowSpacing].AsFloat;
             if (jsonTarget.HasKey(ColSpacing)) cardList.ColSpacing = jsonTarget[ColSpacing].AsFloat;
             if (jsonTarget.HasKey(LeftPadding)) cardList.LeftPadding = jsonTarget[LeftPadding].AsInt;

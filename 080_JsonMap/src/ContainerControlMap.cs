@@ -40,7 +40,7 @@ namespace JsonMap
 
                 for (int i = 0; i < nJsonArray.Count; ++i)
                 {
-                    nChildInfoArray[i] = new ContainerControl.ContainerControl.ContainerChildInfo();
+                    nChildInfoArray[i] = new ContainerControl.ContainerControl.ContainerChildInfo(null, null);
                     new ContainerChildInfoMap().PopulateObject(nChildInfoArray[i], nJsonArray[i]);
                 }
                 // The whole Child list is replaced, not merged; an empty array leaves the

@@ -4,6 +4,7 @@ using SimpleJSON;
 using Autofac;
 using UnityEngine;
 using UICommon._3dpControl;
+using MeldeLor.UI;
 
 namespace JsonMap
 {

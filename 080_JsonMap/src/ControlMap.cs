@@ -52,7 +52,7 @@ namespace JsonMap
 	        if (json.HasKey(Data)) self.Data = json[Data].Value;
 			// The layout is always rebuilt from null, replacing any existing layout object instead
 			// of merging into it.
-			if (json.HasKey(ControlLayout)) self.ControlLayout = (UICommon._3dpControl.ControlLayout)new ControlLayoutMap().PopulateObject(null, json[ControlLayout]);
+			if (json.HasKey(ControlLayout)) self.ControlLayout = (MeldeLor.UI.ControlLayout)new ControlLayoutMap().PopulateObject(null, json[ControlLayout]);
 			return obj;
 
 

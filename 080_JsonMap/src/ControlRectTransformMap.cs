@@ -8,7 +8,7 @@ namespace JsonMap
     /// <summary>
     /// ControlRectTransform的映射类
     /// </summary>
-    [Register(typeof(IMap), typeof(UICommon._3dpControl.ControlRectTransform))]
+    [Register(typeof(IMap), typeof(MeldeLor.UI.ControlRectTransform))]
     public class ControlRectTransformMap : IMap
     {
         #region 属性名
@@ -38,7 +38,7 @@ namespace JsonMap
             // unchanged.
             if (jsonNode.Tag != JSONNodeType.Object ||obj == null) return obj;
 
-            UICommon._3dpControl.ControlRectTransform self = obj as UICommon._3dpControl.ControlRectTransform;
+            MeldeLor.UI.ControlRectTransform self = obj as MeldeLor.UI.ControlRectTransform;
 
             JSONObject json = (JSONObject)jsonNode;
 

@@ -6,7 +6,7 @@ using Autofac;
 using SimpleJSON;
 using NullStatusControl;
 using MeldeLor.UI;
-using MeldeLor.UI.NullStatus;
+using static MeldeLor.UI.NullStatus;
 
 namespace JsonMap
 {

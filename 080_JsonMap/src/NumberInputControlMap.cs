@@ -6,7 +6,7 @@ using Autofac;
 using SimpleJSON;
 using NumberInputControl;
 using MeldeLor.UI;
-using ValueType = MeldeLor.UI.ValueType;
+using ValueType = MeldeLor.UI.NumberInput.ValueType;
 
 namespace JsonMap
 {
@@ -106,9 +106,9 @@ namespace JsonMap
             if (j.HasKey(Input))
                 new UnityInputFieldMap().PopulateObject(info.Input, j[Input]);
             if (j.HasKey(Style))
-                info.Style = (MeldeLor.UI.Style)System.Enum.Parse(typeof(MeldeLor.UI.Style), j[Style].Value);
+                info.Style = (MeldeLor.UI.NumberInput.Style)System.Enum.Parse(typeof(MeldeLor.UI.NumberInput.Style), j[Style].Value);
             if (j.HasKey(ValueType))
-                info.ValueType = (MeldeLor.UI.ValueType)System.Enum.Parse(typeof(MeldeLor.UI.ValueType), j[ValueType].Value);
+                info.ValueType = (MeldeLor.UI.NumberInput.ValueType)System.Enum.Parse(typeof(MeldeLor.UI.NumberInput.ValueType), j[ValueType].Value);
             if (j.HasKey(Interactable))
                 info.Interactable = j[Interactable].AsBool;
             // MinValue, MaxValue, StepValue and CurrentValue are assigned in this order with no

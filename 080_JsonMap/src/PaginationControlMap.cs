@@ -5,7 +5,7 @@ using UnityEngine;
 using Autofac;
 using SimpleJSON;
 using PaginationControl;
-using MeldeLor.UI.Pagination;
+using static MeldeLor.UI.Pagination;
 
 namespace JsonMap
 {

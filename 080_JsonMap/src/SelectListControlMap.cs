@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Autofac;
 using MeldeLor.UI;
-using MeldeLor.UI.SelectList;
+using static MeldeLor.UI.SelectList;
 
 namespace JsonMap
 {

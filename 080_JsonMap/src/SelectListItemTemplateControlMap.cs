@@ -1,7 +1,7 @@
 using UnityEngine;
 using Autofac;
 using MeldeLor.UI;
-using MeldeLor.UI.SelectList;
+using static MeldeLor.UI.SelectList;
 
 namespace JsonMap
 {

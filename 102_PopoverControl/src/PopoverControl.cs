@@ -7,6 +7,9 @@ using Tomato.Exceptions;
 using MeldeLor.UI;
 using Newtonsoft.Json;
 
+// 080's map of this control fills the parts saved through its non-public [JsonProperty] members.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("080_JsonMap")]
+
 namespace PopoverControl
 {
     /// <summary>
@@ -39,19 +42,19 @@ namespace PopoverControl
         /// the popover.
         /// </summary>
         [JsonProperty]
-        private UnityImage.UnityImage Background { get; set; }
+        internal UnityImage.UnityImage Background { get; set; }
         [JsonProperty]
-        private ContainerControl Container { get; set; }
+        internal ContainerControl Container { get; set; }
         [JsonProperty]
-        private UnityImage.UnityImage Arrow {get;set;}
+        internal UnityImage.UnityImage Arrow {get;set;}
         [JsonProperty]
-        private UnityText.UnityText Context { get;set; }
+        internal UnityText.UnityText Context { get;set; }
         [JsonProperty]
-        private UnityText.UnityText Title { get; set; }
+        internal UnityText.UnityText Title { get; set; }
         [JsonProperty]
-        private UnityImage.UnityImage Icon { get; set; }
+        internal UnityImage.UnityImage Icon { get; set; }
         [JsonProperty]
-        private UnityButton.UnityButton OkButton { get;set;}
+        internal UnityButton.UnityButton OkButton { get;set;}
 
         #region Context
         public string ContextText { get => Popover.Context; set => Popover.Context = value; }

@@ -9,6 +9,9 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
+// 080's map of this control fills the parts saved through its non-public [JsonProperty] members.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("080_JsonMap")]
+
 namespace ScrollBarControl
 {
     /// <summary>
@@ -40,17 +43,17 @@ namespace ScrollBarControl
             set { _extend.StyleType = value; CheckStyle(); }
         }
         [JsonProperty]
-        private UnityButton.UnityButton  UpButtonControl { get; set; }
+        internal UnityButton.UnityButton  UpButtonControl { get; set; }
         [JsonProperty]
-        private UnityButton.UnityButton  DownButtonControl { get; set; }
+        internal UnityButton.UnityButton  DownButtonControl { get; set; }
         [JsonProperty]
-        private UnityImage.UnityImage HandleImageControl { get; set; }
+        internal UnityImage.UnityImage HandleImageControl { get; set; }
         [JsonProperty]
-        private UnityImage.UnityImage BgImageControl { get; set; }
+        internal UnityImage.UnityImage BgImageControl { get; set; }
         [JsonProperty]
-        private UnityImage.UnityImage LeftImageControl { get; set; }
+        internal UnityImage.UnityImage LeftImageControl { get; set; }
         [JsonProperty]
-        private UnityImage.UnityImage RightImageControl { get; set; }
+        internal UnityImage.UnityImage RightImageControl { get; set; }
         /// <summary>
         /// 检测显示样式
         /// </summary>

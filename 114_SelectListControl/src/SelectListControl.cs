@@ -9,6 +9,9 @@ using System.Collections.Generic;
 using UnityImage;
 using UnityToggle;
 
+// 080's map of this control fills the parts saved through its non-public [JsonProperty] members.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("080_JsonMap")]
+
 namespace SelectListControl
 {
     /// <summary>
@@ -63,7 +66,7 @@ namespace SelectListControl
         /// OnDeserialized.
         /// </summary>
         [JsonProperty]
-        private List<string> Labels { get; set; }
+        internal List<string> Labels { get; set; }
 
         [JsonIgnore]
         public List<SelectItem> SelectItems => _selectList.ItemList;

@@ -2,6 +2,9 @@ using Common._3dpControl;
 using Newtonsoft.Json;
 using MeldeLor.UI;
 
+// 080's map of this control fills the parts saved through its non-public [JsonProperty] members.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("080_JsonMap")]
+
 namespace SliderControl
 {
     /// <summary>
@@ -106,17 +109,17 @@ namespace SliderControl
         /// slider.
         /// </summary>
         [JsonProperty]
-        private UnityImageExtend Background { get; set; }
+        internal UnityImageExtend Background { get; set; }
         [JsonProperty]
-        private UnityImageExtend Fill { get; set; }
+        internal UnityImageExtend Fill { get; set; }
         [JsonProperty]
-        private UnityImageExtend Handle { get; set; }
+        internal UnityImageExtend Handle { get; set; }
         [JsonProperty]
-        private UnityInputField.UnityInputField InputField { get; set; }
+        internal UnityInputField.UnityInputField InputField { get; set; }
         [JsonProperty]
-        private UnityImage.UnityImage Popover { get; set; }
+        internal UnityImage.UnityImage Popover { get; set; }
         [JsonProperty]
-        private UnityText.UnityText Label { get; set; }
+        internal UnityText.UnityText Label { get; set; }
 
         #region UnityBehaviour method.
 

@@ -14,7 +14,7 @@ namespace SliderControl
     /// Image that also carries an asset sprite block, so the Normal, Highlight, Pressed and
     /// Disabled sprites can each come from an asset pack.
     /// </summary>
-    class UnityImageExtend : UnityImage.UnityImage
+    public class UnityImageExtend : UnityImage.UnityImage
     {
         public AssetSpriteBlock AssetSpriteBlock;
 

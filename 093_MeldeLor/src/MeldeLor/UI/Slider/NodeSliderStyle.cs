@@ -27,7 +27,41 @@ namespace MeldeLor.UI
             }
         }
 
-        private int Segment { get { return Mathf.Max(2, SliderDefine.NodeSegment); } }
+        private int _nodeSegment = SliderDefine.NodeSegment;
+        private Color _nodeNormalColor = Color.white;
+        private Color _nodeDisableColor = Color.white;
+
+        /// <summary>The number of segments (SliderDefine.NodeSegment at first); a change rebuilds loaded nodes.</summary>
+        public int NodeSegment
+        {
+            get { return _nodeSegment; }
+            set
+            {
+                if (_nodeSegment == value) return;
+                _nodeSegment = value;
+                if (_target != null && _nodes.Count > 0)
+                {
+                    UnloadStyle();
+                    LoadStyle();
+                }
+            }
+        }
+
+        /// <summary>The tint of the nodes while the slider is enabled.</summary>
+        public Color NodeNormalColor
+        {
+            get { return _nodeNormalColor; }
+            set { _nodeNormalColor = value; UpdateNodeIcon(); }
+        }
+
+        /// <summary>The tint of the nodes while the slider is disabled.</summary>
+        public Color NodeDisableColor
+        {
+            get { return _nodeDisableColor; }
+            set { _nodeDisableColor = value; UpdateNodeIcon(); }
+        }
+
+        private int Segment { get { return Mathf.Max(2, _nodeSegment); } }
 
         public void SetTarget(SliderExtension sliderExtension)
         {
@@ -73,11 +107,14 @@ namespace MeldeLor.UI
         }
 
         /// <summary>
-        /// Nodes show the normal or disabled sprite of their shape from the slider's NodeIcon.
+        /// Nodes show the normal or disabled sprite of their shape from the slider's NodeIcon, tinted with the
+        /// normal or disabled node colour.
         /// </summary>
         public void UpdateNodeIcon()
         {
-            if (_target == null || _target.NodeIcon == null) return;
+            if (_target == null) return;
+            foreach (var node in _nodes) node.GetComponent<Image>().color = _disabled ? _nodeDisableColor : _nodeNormalColor;
+            if (_target.NodeIcon == null) return;
             var icon = _target.NodeIcon;
             Sprite sprite;
             if (_nodeTypeEnum == NodeTypeEnum.Circle)
