@@ -21,7 +21,7 @@ namespace UIEditor
 
         public override bool CanConvert(Type objectType)
         {
-            return objectType.IsSubclassOf(typeof(Control));
+            return objectType.IsSubclassOf(typeof(Common._3dpControl.Control));
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
@@ -54,7 +54,7 @@ namespace UIEditor
             // only after this control's own fields are filled.
             serializer.Populate(root.CreateReader(), existingValue);
 
-            var control = (Control)existingValue;
+            var control = (Common._3dpControl.Control)existingValue;
             control.OnDeserialized();
 
             return existingValue;

@@ -13,5 +13,11 @@ namespace UIEditor
         {
             get { return false; }
         }
+
+        /// <summary>Never called, as CanWrite is false.</summary>
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

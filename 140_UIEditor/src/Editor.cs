@@ -76,6 +76,12 @@ namespace UIEditor
             runtime.Mode = RuntimeMode.Editor;
         }
 
+        /// <summary>Editing a window starts edit mode, as StartEdit() does.</summary>
+        public virtual void StartEdit(string resourceId)
+        {
+            StartEdit();
+        }
+
         public virtual void Unload()
         {
         }

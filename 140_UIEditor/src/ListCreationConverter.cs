@@ -25,7 +25,7 @@ namespace UIEditor
         /// </summary>
         public override bool CanConvert(Type objectType)
         {
-            return typeof(IList).IsAssignableFrom(objectType) && objectType.IsGenericType && objectType.GetGenericArguments()[0].IsSubclassOf(typeof(Control));
+            return typeof(IList).IsAssignableFrom(objectType) && objectType.IsGenericType && objectType.GetGenericArguments()[0].IsSubclassOf(typeof(Common._3dpControl.Control));
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)

@@ -23,6 +23,7 @@ namespace UIEditor
         /// </summary>
         private const string Version = "1.0.0";
         private readonly ISerializer _serializer;
+        private readonly IStorage _storage;
         private readonly IControlListHandlerManager _controlListHandlerManager;
         /// <summary>
         /// One buffer shared by every recursion level. This works because each level finishes its
@@ -50,8 +51,8 @@ namespace UIEditor
 
 
         /// <summary>
-        /// storage and container are only null-checked. The handler manager comes from the global
-        /// container.
+        /// container is only null-checked; storage reads and writes the files of Serialize(url) and Deserialize(url).
+        /// The handler manager comes from the global container.
         /// </summary>
         public SerializeCenter(ISerializer serializer, IStorage storage, IContainer container)
         {
@@ -65,6 +66,7 @@ namespace UIEditor
                 throw new ArgumentNullException("container");
 
             _serializer = serializer;
+            _storage = storage;
             _controlListHandlerManager = DependencyInjection.Container.Resolve<IControlListHandlerManager>();
         }
 
@@ -90,6 +92,55 @@ namespace UIEditor
 
             var json = _serializer.Serialize(dump);
             return json;
+        }
+
+        /// <summary>
+        /// Saves a sketchpad to url through the storage: a UIDump whose UiData.Sketchpad is the sketchpad's control
+        /// dump and whose UiData.Widgets is a JSON array of the dumps of the controls directly under it, in sibling
+        /// order. successCallback gets url; an error goes to failedCallback with its message.
+        /// </summary>
+        public void Serialize(string url, ISketchpad sketchpad, Action<string> successCallback, Action<string> failedCallback)
+        {
+            try
+            {
+                var root = (IControl)sketchpad;
+                var widgets = new List<string>();
+                for (int i = 0; i < sketchpad.Transform.childCount; i++)
+                {
+                    var child = sketchpad.Transform.GetChild(i).GetComponent<IControl>();
+                    if (child != null)
+                        widgets.Add(SerializeControl(child));
+                }
+                var dump = new UIDump {Version = Version};
+                dump.UiData.Sketchpad = SerializeControl(root);
+                dump.UiData.Widgets = JsonConvert.SerializeObject(widgets);
+                _storage.Save(url, _serializer.Serialize(dump));
+                successCallback.IfNotNull(_ => _.Invoke(url));
+            }
+            catch (Exception e)
+            {
+                failedCallback.IfNotNull(_ => _.Invoke(e.Message));
+            }
+        }
+
+        /// <summary>
+        /// Loads what Serialize(url) saved: a new sketchpad (made by the factory of its saved type) with its widgets
+        /// made and placed under it, in their order. Null when the storage reads nothing.
+        /// </summary>
+        public ISketchpad Deserialize(string url)
+        {
+            var text = _storage.Read(url);
+            if (string.IsNullOrEmpty(text))
+                return null;
+            var root = JSON.Parse(text);
+            var sketchpad = (ISketchpad)DeserializeControl(root["UiData"]["Sketchpad"].Value, null);
+            var widgets = JSON.Parse(root["UiData"]["Widgets"].Value);
+            foreach (var widget in widgets.Children)
+            {
+                var control = DeserializeControl(widget.Value, null);
+                control.gameObject.transform.SetParent(sketchpad.Transform, false);
+            }
+            return sketchpad;
         }
 
         /// <summary>
@@ -127,13 +178,13 @@ namespace UIEditor
         public IControl DeserializeControl(string text, Action<IControl> callback)
         {
             UIControlDump dump = ParseUIControlDump(text);
-            var control = (Control)Control.Create(dump.Type);
+            var control = (Common._3dpControl.Control)Common._3dpControl.Control.Create(dump.Type);
             control.Is3dpControl = true;
             DeserializeControl(control, dump, callback);
             return control;
         }
 
-        public IControl DeserializeControl(Control control, string text, Action<IControl> callback)
+        public IControl DeserializeControl(Common._3dpControl.Control control, string text, Action<IControl> callback)
         {
             control.Is3dpControl = true;
             UIControlDump dump = ParseUIControlDump(text);
@@ -159,7 +210,7 @@ namespace UIEditor
         /// Empty Info means there is no saved data, so the skin suite keyed to the control's type,
         /// if one exists, applies defaults instead.
         /// </summary>
-        private void Deserialize(Control control, string value)
+        private void Deserialize(Common._3dpControl.Control control, string value)
         {
             if (!string.IsNullOrEmpty(value))
             {
@@ -182,7 +233,7 @@ namespace UIEditor
             control.OnDeserialized();
         }
 
-        private IControl DeserializeControl(Control control, UIControlDump dump, Action<IControl> callback)
+        private IControl DeserializeControl(Common._3dpControl.Control control, UIControlDump dump, Action<IControl> callback)
         {
             Deserialize(control, dump.Control.Info);
             callback.IfNotNull(_ => _.Invoke(control));
@@ -193,7 +244,7 @@ namespace UIEditor
         /// A keyed IMap for the exact runtime type takes precedence over Json.NET. Base types are
         /// not looked up.
         /// </summary>
-        private void PopulateObject(Control control, string value)
+        private void PopulateObject(Common._3dpControl.Control control, string value)
         {
             Type controlType = control.GetType();
             if (DependencyInjection.Container.IsRegisteredWithKey<IMap>(controlType))

@@ -113,7 +113,7 @@ namespace UIEditor
         public void Create(string name, int width, int height, GameObject objCanvas, Action<ISketchpad> handler)
         {
             var container = DependencyInjection.Container;
-            var controlFactory = container.Resolve<IControlFactory>();
+            var controlFactory = container.Resolve<Common.IControlFactory>();
 
             controlFactory.CreateControl("Sketchpad", (objskpad, id2) =>
             {

@@ -14,6 +14,9 @@ namespace Common
         AfterConfig, // 146: the run mode's configuration is done
         // 028's drop-down names the edit and run modes so.
         Inspector = Edit,
-        Runtime = Play
+        Runtime = Play,
+        // 140's editor names them so.
+        Editor = Edit,
+        Game = Play
     }
 }

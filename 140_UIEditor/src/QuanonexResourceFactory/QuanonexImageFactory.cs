@@ -38,7 +38,7 @@ namespace UIEditor.QuanonexResourceFactory
             var go = control.gameObject;
 
 			// The image loads asynchronously; the control is returned before its sprite is set.
-			TaskManager.Task.CreateTask(LocalFileLoader.LoadFile(filePath, (www) =>
+			Common.Task.CreateTask(LocalFileLoader.LoadFile(filePath, (www) =>
 			{
 				// The pivot is the bottom-left corner of the whole texture.
 				var sprite = Sprite.Create(www.texture,

@@ -22,7 +22,7 @@ namespace Common._3dpControl
         }
 
         /// <summary>Every control on the object and below it, inactive ones too, in hierarchy order.</summary>
-        public static List<IControl> GetAllControls(GameObject go)
+        public static List<IControl> GetAllControls(this GameObject go)
         {
             return go.GetComponentsInChildren<Control>(true).Cast<IControl>().ToList();
         }

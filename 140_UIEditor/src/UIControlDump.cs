@@ -1,0 +1,22 @@
+namespace UIEditor
+{
+    /// <summary>
+    /// One saved control as SerializeCenter writes it: the dump's version, the control's registered type key (the key
+    /// its IControlFactory is found by when it is loaded) and the control's own JSON, kept as a string in Control.Info.
+    /// </summary>
+    public class UIControlDump
+    {
+        public string Version { get; set; }
+
+        public string Type { get; set; }
+
+        /// <summary>Initialized so that a dump being read can be filled at once.</summary>
+        public UIControlData Control { get; set; } = new UIControlData();
+    }
+
+    public class UIControlData
+    {
+        /// <summary>The control serialized to JSON text.</summary>
+        public string Info { get; set; }
+    }
+}
