@@ -52,14 +52,18 @@ namespace Examples
             inspectorRect.sizeDelta = new Vector2(350, 0);
             _inspector = inspector.GetComponent<IUIInspector>();
 
-            var words = keys.Where(w => !w.Contains("(")).ToArray();
-            var mounted = words.Select(w => Mount(w.Substring(w.LastIndexOf('/') + 1), canvas.transform)).ToArray();
+            var words = keys.Where(w => !w.Contains("(") && !DesignerSketchpads.IsWord(w)).ToArray();
+            var mounted = new List<IControl>();
+            foreach (var word in keys)
+                if (DesignerSketchpads.IsWord(word)) DesignerSketchpads.Prepare(word, canvas);
+                else if (!word.Contains("(")) mounted.Add(Mount(word.Substring(word.LastIndexOf('/') + 1), canvas.transform));
             keys = words.Select(w => w.Substring(w.LastIndexOf('/') + 1).Split('=')[0]).ToArray();
             yield return null;
             var next = 0;
             foreach (var word in Environment.GetCommandLineArgs().SkipWhile(w => !w.EndsWith("ExampleDesigner")).Skip(1))
             {
-                if (word.Contains("(")) Call(word);
+                if (DesignerSketchpads.IsWord(word)) DesignerSketchpads.Run(word, _controls);
+                else if (word.Contains("(")) Call(word);
                 else if (mounted[next++] != null && word.Contains("/"))
                     Debug.Log(word + ": " + _controls[word.Remove(word.LastIndexOf('/'))].AddChild(mounted[next - 1]));
             }
@@ -94,6 +98,7 @@ namespace Examples
             }
             var go = control.gameObject;
             go.transform.SetParent(canvas, false);
+            DesignerSketchpads.Place(control);
             var name = key;
             for (var n = 1; _controls.ContainsKey(name); n++) name = key + " (" + n + ")";
             control.Name = name;
@@ -102,7 +107,11 @@ namespace Examples
             object suite;
             if (DependencyInjection.Container.TryResolveKeyed(control.GetType(), typeof(SkinSuiteBase), out suite))
                 ((SkinSuiteBase)suite).ApplyNewSkin(go);
-            go.AddComponent<ShowInInspector>().Show = () => Show(control);
+            go.AddComponent<ShowInInspector>().Show = () =>
+            {
+                Show(control);
+                DesignerSketchpads.Select(control);
+            };
             Debug.Log(key + " mounted: " + control.GetType().FullName);
             if (data != null)
                 foreach (var list in control.GetType().GetProperties().Where(p => p.PropertyType == typeof(List<string>) && p.CanWrite && p.GetSetMethod() != null))

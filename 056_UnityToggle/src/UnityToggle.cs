@@ -102,6 +102,8 @@ namespace UnityToggle
 
         private Toggle _toggle;
 
+        // A toggle starts on, so that is the value a save leaves out (its serializer skips default values).
+        [System.ComponentModel.DefaultValue(true)]
         public bool IsOn
         {
             // _toggle is only set in OnAwake, so reading or writing IsOn before then throws.

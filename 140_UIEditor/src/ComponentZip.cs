@@ -97,8 +97,21 @@ namespace UIEditor
             System.IO.File.WriteAllText(destFile, BindId);
         }
 
+        /// <summary>
+        /// The BindId that Zip wrote into the archive: the name of its marker entry without the prefix. An archive
+        /// without a marker is not an editor file.
+        /// </summary>
         public string GetBindData(string zipFileName)
         {
+            using (var zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(zipFileName))
+            {
+                foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry entry in zip)
+                {
+                    var name = Path.GetFileName(entry.Name);
+                    if (entry.IsFile && name.StartsWith(BindPrefix, StringComparison.Ordinal))
+                        return name.Substring(BindPrefix.Length);
+                }
+            }
             throw new ArgumentException("zipFileName is not editor file.");
         }
     }

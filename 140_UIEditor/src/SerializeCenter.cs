@@ -107,7 +107,7 @@ namespace UIEditor
                 var widgets = new List<string>();
                 for (int i = 0; i < sketchpad.Transform.childCount; i++)
                 {
-                    var child = sketchpad.Transform.GetChild(i).GetComponent<IControl>();
+                    var child = sketchpad.Transform.GetChild(i).gameObject.Get3DpControl<IControl>();
                     if (child != null)
                         widgets.Add(SerializeControl(child));
                 }

@@ -5,7 +5,7 @@ namespace UIEditor.QuanonexResourceFactory
     /// <summary>
     /// 为结点的网络协议处理工厂
     /// </summary>
-    interface IQuanonexResourceFactory
+    public interface IQuanonexResourceFactory
     {
         /// <summary>
         /// 是否一个合法的结点

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace UIEditor.QuanonexResourceFactory
 {
+    [Register(ServiceType = typeof(IQuanonexResourceFactory))]
     class QuanonexUIFactory : IQuanonexResourceFactory
     {
         public bool CanHandle(string extension)

@@ -15,10 +15,17 @@ namespace Common._3dpControl
             return go.GetComponent<T>();
         }
 
-        /// <summary>The control on the object itself, as T, or null when it has none.</summary>
+        /// <summary>
+        /// The scene node's control on the object itself (the one marked Is3dpControl, where a control is made of
+        /// several, e.g. 140's sketchpad over its image control), else its first control, as T; null when it has none.
+        /// </summary>
         public static T Get3DpControl<T>(this GameObject go) where T : IControl
         {
-            return GetControl<T>(go);
+            if (go == null) return default(T);
+            var controls = go.GetComponents<T>();
+            foreach (var control in controls)
+                if (control.Is3dpControl) return control;
+            return controls.Length > 0 ? controls[0] : default(T);
         }
 
         /// <summary>Every control on the object and below it, inactive ones too, in hierarchy order.</summary>
