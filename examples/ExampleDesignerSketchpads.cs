@@ -188,7 +188,7 @@ namespace Examples
                 Debug.LogError("file not turned into a control: " + file);
                 return;
             }
-            var control = go.GetComponent<IControl>();
+            var control = go.Get3DpControl<IControl>();
             if (control != null)
             {
                 control.Name = Path.GetFileName(file);
@@ -210,22 +210,8 @@ namespace Examples
         private static void PrintLayers(Transform parent)
         {
             Debug.Log("layers of " + parent.name + ": " + string.Join(", ", Enumerable.Range(0, parent.childCount)
-                .Select(i => parent.GetChild(i).GetComponent<IControl>()).Where(c => c != null)
+                .Select(i => parent.GetChild(i).gameObject.Get3DpControl<IControl>()).Where(c => c != null)
                 .Select(c => c.Name + "=" + c.LayerIndex)));
-        }
-    }
-
-    /// <summary>
-    /// The shell's control maker that 140's SketchpadManager resolves: the control is made as a GUI node of 073's default
-    /// scene (by the shell's node factory), handed over with the node's GUID.
-    /// </summary>
-    [Register(ServiceType = typeof(Common.IControlFactory), Singleton = true)]
-    internal class DesignerControlFactory : Common.IControlFactory
-    {
-        public void CreateControl(string controlType, Action<GameObject, string> createCallback)
-        {
-            var node = SceneManager.Instance.DefaultScene.CreateSceneNode(controlType, SceneNodeType.GUI);
-            createCallback?.Invoke(node.RealObject, node.Guid);
         }
     }
 

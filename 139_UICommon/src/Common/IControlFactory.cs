@@ -5,7 +5,7 @@ namespace Common
     /// <summary>
     ///     组件创建接口
     /// </summary>
-    public interface IControlFactory
+    internal interface IControlFactory
     {
         /// <summary>
         ///     创建组件

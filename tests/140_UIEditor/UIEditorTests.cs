@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autofac;
+using Common;
+using Common._3dpControl;
+using Common.Sketchpads;
+using GUISceneManager;
+using Newtonsoft.Json.Linq;
+using UIEditor;
+using UIEditor.Control.Layer;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.UIEditorTests
+{
+    /// <summary>The shell's GUI node factory that 073 asks (through 140's SceneControlFactory): a control by its key.</summary>
+    public class ShellNodeFactory : ISceneNodeFactory
+    {
+        public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
+        {
+            loadFinished(true, Control.Create(buildParam).gameObject);
+        }
+
+        public string GetBuildParam(GameObject controlObject) { return controlObject.name; }
+
+        public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
+    }
+
+    /// <summary>The shell's scene nodes as 140's layer manager reorders them.</summary>
+    public class ShellSceneManager : Tests.ContainerControlTests.ShellSceneManager, ISceneManager
+    {
+        void ISceneManager.SetGameObjectOrder(GameObject go, int index)
+        {
+            go.transform.SetSiblingIndex(index);
+        }
+    }
+
+    [Collection("Designer")]
+    public class UIEditorTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "uieditor-" + Guid.NewGuid().ToString("N"));
+        private readonly List<string> _events = new List<string>();
+        private readonly GameObject _canvas;
+
+        public UIEditorTests()
+        {
+            PlayerLoopRunner.ClearScene();
+            GUISceneManager.SceneManager.Instance.ClearAllScenePackages();
+            Directory.CreateDirectory(_dir);
+            var shell = new ShellNodeFactory();
+            DependencyInjection.Build(b =>
+            {
+                b.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
+                b.RegisterInstance(new ShellSceneManager()).As<ISceneManager>();
+                b.RegisterInstance(shell).As<ISceneNodeFactory>();
+            });
+            _canvas = new GameObject("Canvas", typeof(RectTransform));
+            _canvas.AddComponent<CanvasControl.CanvasControl>();
+            var manager = Manager;
+            manager.NewSketchpadEvent += s => _events.Add("new " + s.Transform.name);
+            manager.ActiveSketchpadEvent += s => _events.Add("active " + s.Transform.name);
+            manager.DeactiveSketchpadEvent += s => _events.Add("deactive " + s.Transform.name);
+            manager.RemoveSketchpadEvent += s => _events.Add("removed " + s.Transform.name);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        private static ISketchpadManager Manager
+        {
+            get { return DependencyInjection.Container.Resolve<ISketchpadManager>(); }
+        }
+
+        /// <summary>What the shell does for a new sketchpad: a scene of its own, the sketchpad made in it on the canvas.</summary>
+        private ISketchpad CreateSketchpad(string name)
+        {
+            var scenes = GUISceneManager.SceneManager.Instance;
+            if (scenes.PackageInsts.Count == 0) scenes.CreatePackage();
+            scenes.DefaultScene = scenes.CreateScene(true, LoadMode.Default, name);
+            ISketchpad made = null;
+            Manager.Create(name, 400, 300, _canvas, pad => made = pad);
+            return made;
+        }
+
+        private static IControl Mount(ISketchpad pad, string key)
+        {
+            var control = (Control)Control.Create(key);
+            control.Is3dpControl = true;
+            control.Name = key;
+            control.transform.SetParent(pad.Transform, false);
+            DependencyInjection.Container.Resolve<ILayerManager>().SetNewControlLayer(control);
+            return control;
+        }
+
+        [Fact]
+        public void SketchpadsAreCreatedSwitchedAndRemovedWithTheirEvents()
+        {
+            var a = CreateSketchpad("A");
+            var b = CreateSketchpad("B");
+            Assert.Same(_canvas.transform, a.Transform.parent);
+            Assert.Equal(new Vector2(400, 300), ((RectTransform)a.Transform).sizeDelta);
+            PlayerLoopRunner.RunFrame();
+            Assert.Equal(new[] { "new A", "new B" }, _events);
+            Assert.Equal(new[] { a, b }, Manager.Sketchpads);
+
+            Manager.SetActive(a);
+            Manager.SetActive(b);
+            Manager.SetActive(b);
+            Assert.Equal(new[] { "new A", "new B", "active A", "deactive A", "active B" }, _events);
+            // The default scene follows the active sketchpad.
+            Assert.Same(GUISceneManager.SceneManager.Instance.FindSceneNode(b.Transform.gameObject).Scene, GUISceneManager.SceneManager.Instance.DefaultScene);
+
+            var text = Mount(b, "UnityText");
+            Assert.Same(b, Manager.Find(text.gameObject));
+            b.Destroy();
+            Assert.Equal("removed B", _events.Last());
+            Assert.Null(Manager.ActiveSketchpad);
+            Assert.Equal(new[] { a }, Manager.Sketchpads);
+        }
+
+        [Fact]
+        public void SavedControlIsItsTypeKeyAndItsOwnJsonAsText()
+        {
+            var pad = CreateSketchpad("A");
+            PlayerLoopRunner.RunFrame();
+            var text = (UnityText.UnityText)Mount(pad, "UnityText");
+            text.text = "Hello";
+            var json = JObject.Parse(DependencyInjection.Container.Resolve<ISerializeCenter>().SerializeControl(text));
+            Assert.Equal("1.0.0", (string)json["Version"]);
+            Assert.Equal("UnityText", (string)json["Type"]);
+            var info = JObject.Parse((string)json["Control"]["Info"]);
+            Assert.Equal("Hello", (string)info["text"]);
+            // Engine members of the component are not written.
+            Assert.Null(info["gameObject"]);
+            Assert.Null(info["transform"]);
+        }
+
+        [Fact]
+        public void SketchpadRoundTripsThroughJsonAndZipWithItsControlsAndValues()
+        {
+            var pad = CreateSketchpad("A");
+            PlayerLoopRunner.RunFrame();
+            var text = (UnityText.UnityText)Mount(pad, "UnityText");
+            var toggle = (UnityToggle.UnityToggle)Mount(pad, "UnityToggle");
+            var slider = (UnitySlider.UnitySlider)Mount(pad, "UnitySlider");
+            text.text = "Hello";
+            text.fontSize = 20;
+            toggle.IsOn = false;
+            slider.Value = 0.75f;
+            PlayerLoopRunner.RunFrame();
+
+            var container = DependencyInjection.Container;
+            string saved = null, failed = null;
+            container.Resolve<ISerializeCenter>().Serialize(Path.Combine(_dir, "pad.json"), pad, u => saved = u, e => failed = e);
+            Assert.Null(failed);
+            var zipped = new List<string>();
+            var zipCenter = new SerializeCenter(container.Resolve<ISerializer>(),
+                new ZipStorage(container.Resolve<IZip>(), container.Resolve<IStorage>(), zipped.Add, e => failed = e), container);
+            var folder = Path.Combine(_dir, "pad");
+            Directory.CreateDirectory(folder);
+            zipCenter.Serialize(folder, pad, null, null);
+            Assert.Null(failed);
+            Assert.Equal(new[] { folder + ".ui" }, zipped);
+            Directory.Delete(folder, true);
+
+            foreach (var loaded in new[] { container.Resolve<ISerializeCenter>().Deserialize(saved), zipCenter.Deserialize(folder + ".ui") })
+            {
+                loaded.Transform.SetParent(_canvas.transform, false);
+                PlayerLoopRunner.RunFrame();
+                Assert.NotSame(pad, loaded);
+                var controls = Enumerable.Range(0, loaded.Transform.childCount).Select(i => loaded.Transform.GetChild(i).gameObject.Get3DpControl<IControl>()).ToList();
+                Assert.Equal(new[] { "UnityText", "UnityToggle", "UnitySlider" }, controls.Select(c => c.Name));
+                var t = (UnityText.UnityText)controls[0];
+                Assert.Equal("Hello", t.text);
+                Assert.Equal(20, t.fontSize);
+                Assert.False(((UnityToggle.UnityToggle)controls[1]).IsOn);
+                Assert.Equal(0.75f, ((UnitySlider.UnitySlider)controls[2]).Value);
+                Assert.Equal(new[] { 1, 2, 3 }, controls.Select(c => c.LayerIndex));
+                Assert.Contains(loaded, Manager.Sketchpads);
+            }
+        }
+
+        [Fact]
+        public void ZipStorageKeepsTheContentInUiDatAndReportsAMissingFolder()
+        {
+            var zip = DependencyInjection.Container.Resolve<IZip>();
+            var failures = new List<string>();
+            var storage = new ZipStorage(zip, new TextStorage(null), null, failures.Add);
+            var folder = Path.Combine(_dir, "home");
+            Directory.CreateDirectory(folder);
+            storage.Save(folder, "{\"a\":1}");
+            Directory.Delete(folder, true);
+            Assert.Equal("{\"a\":1}", storage.Read(folder + ".ui"));
+            Assert.True(System.IO.File.Exists(Path.Combine(folder, "ui.dat")));
+
+            storage.Save(Path.Combine(_dir, "missing"), "x");
+            Assert.Null(storage.Read(Path.Combine(_dir, "missing.ui")));
+            Assert.Equal(2, failures.Count);
+
+            // ComponentZip names its zip after the bind id it marks the folder with, and unzips into that name.
+            var source = Path.Combine(_dir, "src");
+            Directory.CreateDirectory(source);
+            System.IO.File.WriteAllText(Path.Combine(source, "a.txt"), "A");
+            var component = new ComponentZip(zip) { BindId = "id7" };
+            component.Zip(source);
+            var zipFile = Path.Combine(_dir, "id7.zip");
+            Assert.Equal("id7", component.GetBindData(zipFile));
+            component.UnZip(zipFile);
+            Assert.Equal("A", System.IO.File.ReadAllText(Path.Combine(_dir, "id7", "a.txt")));
+            Assert.False(System.IO.File.Exists(Path.Combine(_dir, "id7", "temp_id7")));
+        }
+
+        [Fact]
+        public void LayersMoveUpAndToTheBottomInSiblingOrder()
+        {
+            var pad = CreateSketchpad("A");
+            PlayerLoopRunner.RunFrame();
+            var a = Mount(pad, "UnityText");
+            var b = Mount(pad, "UnityImage");
+            var c = Mount(pad, "UnityText");
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { a, b, c }.Select(x => x.LayerIndex));
+            var layers = DependencyInjection.Container.Resolve<ILayerManager>();
+            var moved = new List<string>();
+            layers.GameObjectOrderChangedEvent += (go, i) => moved.Add(go.name + "@" + i);
+            Func<IEnumerable<IControl>> order = () => Enumerable.Range(0, pad.Transform.childCount).Select(i => pad.Transform.GetChild(i).gameObject.Get3DpControl<IControl>());
+
+            layers.SetToperLevel(a);
+            Assert.Equal(new[] { b, a, c }, order());
+            Assert.Equal(3, a.LayerIndex);
+
+            layers.SetLowestLevel(c);
+            Assert.Equal(new[] { c, b, a }, order());
+            Assert.Equal(1, c.LayerIndex);
+
+            layers.SetTopestLevel(b);
+            Assert.Equal(new[] { c, a, b }, order());
+            layers.SetLowerLevel(b);
+            Assert.Equal(new[] { c, b, a }, order());
+            Assert.Equal(4, moved.Count);
+
+            // Pure rules: a move to the front takes one under the first layer, never below 0; one to the back ties the last.
+            var helper = new LayerHelper();
+            Assert.Equal("0,0", helper.SetSiblingIndex(new List<int> { 0, 2, 5 }, 2, 0).ToString());
+            Assert.Equal("1,0", helper.SetSiblingIndex(new List<int> { 2, 3, 5 }, 2, 0).ToString());
+            Assert.Equal("5,2", helper.SetSiblingIndex(new List<int> { 1, 3, 5 }, 0, 2).ToString());
+            Assert.Equal("6,3", helper.GetNewControlLayer(new List<int> { 1, 3, 5 }).ToString());
+            Assert.Null(helper.SetSiblingIndex(new List<int> { 1 }, 0, 3));
+        }
+    }
+}
