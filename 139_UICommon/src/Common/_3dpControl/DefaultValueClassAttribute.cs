@@ -2,8 +2,12 @@ using System;
 
 namespace Common._3dpControl
 {
-    /// <summary>Marks a class whose properties carry [UIDefaultValue] (111's rich text control, 140's sketchpad).</summary>
-    [AttributeUsage(AttributeTargets.Class)]
+    /// <summary>
+    /// Marks a control class whose members carry System.ComponentModel [DefaultValue]s (140's Sketchpad, 111's
+    /// RichTextControl): values equal to them are left out when the control is saved (the saving serializer ignores
+    /// default values), so a loaded control keeps its own.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public class DefaultValueClassAttribute : Attribute
     {
     }
