@@ -225,7 +225,7 @@ namespace Tests.AudioFactory
             Click(button);
             Assert.True(player.IsPlaying);
             player.Time = 125f;
-            Frames(1);
+            Frames(2);  // the display follows the fixed updates: two frames hold at least one
             Assert.Equal("02:05", Find<Text>(player, "InfoPanel/Time").text);
             Click(button);
             Assert.Equal(PlayStatus.Stop, player.Proxy.PlayStatus);

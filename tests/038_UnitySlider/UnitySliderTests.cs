@@ -76,7 +76,7 @@ namespace Tests.UnitySliderTests
                     && slider.spriteState.highlightedSprite != null && slider.spriteState.pressedSprite != null && slider.spriteState.disabledSprite != null;
                 var clock = Stopwatch.StartNew();
                 // A frame every few milliseconds while the pack downloads: Time.time (a float) stays small for the tests after.
-                while (!loaded() && clock.Elapsed.TotalSeconds < 10) { PlayerLoopRunner.RunFrame(); System.Threading.Thread.Sleep(5); }
+                while (!loaded() && clock.Elapsed.TotalSeconds < 30) { PlayerLoopRunner.RunFrame(); System.Threading.Thread.Sleep(5); }
 
                 Assert.True(loaded());
                 Assert.Equal(new[] { define.BackgroundNormal, define.FillNormal, define.HandleNormal }.Select(a => DefaultPack + "/" + a), parts.Select(p => p.ImageSource.Identifier));

@@ -44,7 +44,8 @@ namespace Tests.ResManagerTests
 
         public void Dispose()
         {
-            Directory.Delete(_dir, true);
+            // The factory's transfer threads may still be writing their cache files into the folder.
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
         }
 
         private string Server => _platform.ResHost.Substring(0, _platform.ResHost.Length - 3);

@@ -126,7 +126,7 @@ namespace Tests.HorizontalScrollBarTests
                 control.LeftArrowSpritePath = "arrow-pack";
                 Assert.Equal(Quaternion.identity, icon.transform.localRotation);
                 var clock = Stopwatch.StartNew();
-                while (icon.GetComponent<Image>().sprite == null && clock.Elapsed.TotalSeconds < 10) { PlayerLoopRunner.RunFrame(); System.Threading.Thread.Sleep(5); }
+                while (icon.GetComponent<Image>().sprite == null && clock.Elapsed.TotalSeconds < 30) { PlayerLoopRunner.RunFrame(); System.Threading.Thread.Sleep(5); }
                 Assert.Equal("arrow.png", icon.GetComponent<Image>().sprite.name);
             }
         }

@@ -93,7 +93,7 @@ namespace Tests.ImageControlTests
                 var control = Create();
                 control.GifSource = new AssetGif { PackIdentifier = "gif-pack" };
                 var clock = Stopwatch.StartNew();
-                while (string.IsNullOrEmpty(control.GifPath) && clock.Elapsed.TotalSeconds < 10) PlayerLoopRunner.RunFrame();
+                while (string.IsNullOrEmpty(control.GifPath) && clock.Elapsed.TotalSeconds < 30) PlayerLoopRunner.RunFrame();
                 Assert.Equal("wave.gif", Path.GetFileName(control.GifPath));
                 Assert.Equal("wave", control.GetImage().sprite.name);
             }

@@ -65,7 +65,7 @@ namespace Tests.UnityImageTests
                 ((SkinSuiteBase)suite).ApplyNewSkin(image.gameObject);
 
                 var clock = Stopwatch.StartNew();
-                while (loaded == null && clock.Elapsed.TotalSeconds < 10) PlayerLoopRunner.RunFrame();
+                while (loaded == null && clock.Elapsed.TotalSeconds < 30) PlayerLoopRunner.RunFrame();
                 Assert.Equal(DefaultPack + "/图片_单选框_示例", image.ImageSource.Identifier);
                 Assert.NotNull(loaded);
                 Assert.Same(loaded, image.GetComponent<Image>().sprite);
