@@ -8,6 +8,10 @@ namespace SRInputEventSystemLib
         Gaze = 8,
         Touch = 16,
         /// <summary>
+        /// The object takes a press (a touch going down makes its response chain active).
+        /// </summary>
+        OnDown = 32,
+        /// <summary>
         /// Combined bits: Touch 16 + Mouse 4 + Trigger 2 = 22. All sets bits 1 through 16, so 31.
         /// </summary>
         TriggerSolution = 22,

@@ -19,7 +19,7 @@ namespace MinoLix.InputModule
 		public SingleFingerFilter(SRTouch finger)
         {
             this.finger = finger;
-			fingerList.Add(finger);
+			fingerList.AddTouch(finger);
         }
 
 		public ISRFingerList Apply(ISRFingerList touches)

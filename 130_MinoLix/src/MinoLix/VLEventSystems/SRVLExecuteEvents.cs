@@ -574,7 +574,7 @@ namespace MinoLix.VLEventSystems
 		/// Same walk as GetEventObject, but returns the registered event object rather than its
 		/// GameObject.
 		/// </summary>
-		public static ISREventObject GetSrEventObject(GameObject responeOb)
+		public static ISREventObject GetSrEventObject(this GameObject responeOb)
 		{
 			if (responeOb == null)
 			{
