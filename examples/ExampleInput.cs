@@ -1,23 +1,33 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MinoLix.InputModule;
+using MinoLix.VLEventSystems;
 using SRInputDeviceLib;
+using SRInputEventSystemLib;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Examples
 {
     // mono out/UnityPlayer.exe --start Examples.ExampleInput KEY   (SRUnityInput, BraribexViveInput, GearInput,
     // MinoLixOculusInput, MinoLixPicoGoblinInput, SRThreeGlassesInput, MinoLixCYNETECInput)
-    // Does the caller's part for the input layer (129): adds the device plug-in named KEY to SRVLInputManager,
-    // activates it once added, updates the input layer every frame and prints the device's start-up steps, then each
-    // frame's key events (down, held, up) by key code and the pointer's moves. The player's `key` presses a key for one
-    // frame (a controller button is a joystick key: see the SDK stand-ins in stubs/), `click PATH` moves the mouse there
-    // and presses Mouse0.
+    // Does the caller's part for the input layer (129) and the event system (130): starts the input system with the
+    // device plug-in named KEY (130's SREventFacade.PlaybackInputModule adds it to SRVLInputManager, activates it and
+    // hosts the input modules, which update the input layer every frame), prints the device's start-up steps, then each
+    // frame's key events (down, held, up) by key code and the pointer's moves. It builds a small scene: a canvas with a
+    // Panel (its own response chain) holding a Button; both are event objects whose components print each event they
+    // get (the Button passes its events up to the Panel), and the common event object prints global events (keys, clicks
+    // on blank, gestures on blank). The player's `key` presses a key for one frame (a controller button is a joystick key:
+    // see the SDK stand-ins in stubs/), `click PATH` moves the mouse there and presses Mouse0. As the touch screen's
+    // stand-in, `key P` pinches two fingers apart over the Panel and `key D` drags two fingers over blank screen.
     public class ExampleInput : MonoBehaviour
     {
         string m_device;
         bool m_active;
         Vector3? m_pointer;
+        int m_chain;
+        readonly List<Touch[]> m_touchScript = new List<Touch[]>();
 
         void Start()
         {
@@ -25,24 +35,57 @@ namespace Examples
             MinoLixInputListener.OnCreate3DInputModelFinish += () => Debug.Log("main input created: " + Describe(SRVLInputManager.deviceMainInput));
             MinoLixInputListener.OnDeviceInitFinish += () => Debug.Log("device initialised");
             MinoLixInputListener.OnAfterCreateGamePadFinish += id => Debug.Log("gamepad " + id + ": " + Describe(SRVLInputManager.GetGamePad(id)));
-            SRVLInputManager.AddDevice(m_device);
+            Input.SimulateTouchScreen(true);
+            SREventFacade.PlaybackInputModule.StartSystem(m_device);
+            BuildScene();
+        }
+
+        // A canvas with a Panel (a response chain of its own) and a Button in it, both printing what they get, and a
+        // printer on the common event object for global events.
+        void BuildScene()
+        {
+            var canvas = new GameObject("Canvas").AddComponent<Canvas>();
+            canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+            SRRaycastFacade.AddTarget(canvas);
+            GameObject panel = Box("Panel", canvas.transform, new Vector2(800, 600));
+            GameObject button = Box("Button", panel.transform, new Vector2(200, 80));
+            Bind(panel, false);
+            Bind(button, true);
+            SREventFacade.responChainManager.SetResponChainObject(panel);
+            SREventFacade.eventObjManager.GetCommonEventObj().AddEventComponent(new GlobalPrinter());
+        }
+
+        static GameObject Box(string name, Transform parent, Vector2 size)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            ((RectTransform)go.transform).sizeDelta = size;
+            go.AddComponent<Image>();
+            return go;
+        }
+
+        static void Bind(GameObject go, bool upcast)
+        {
+            ISREventObject eventObject;
+            SREventFacade.eventObjManager.BindEventObject(go, out eventObject);
+            eventObject.AllowUpcast = upcast;
+            eventObject.AddEventComponent(new EventPrinter());
         }
 
         void Update()
         {
             if (!m_active)
             {
-                // A device whose packages are downloaded first is added when they are in.
-                if (SRVLInputManager.GetDevicePartsManager(m_device) == null)
+                // A device whose packages are downloaded first is activated when they are in.
+                if (SRVLInputManager.GetActiveDeviceName() != m_device)
                     return;
-                SRVLInputManager.SetDeviceActive(m_device);
                 m_active = true;
                 Debug.Log("active: " + SRVLInputManager.GetActiveDeviceName() + " (SDK " + SRVLInputManager.VRSdkName(m_device) + "), "
                     + SRVLInputManager.GetVLKeyCode().Length + " key codes, parts: "
-                    + string.Join(", ", SRVLInputManager.GetActiveDevicePartManager().GetAllDeviceParts().Select(p => p.GetType().Name)));
+                    + string.Join(", ", SRVLInputManager.GetActiveDevicePartManager().GetAllDeviceParts().Select(p => p.GetType().Name))
+                    + "; input modules: " + string.Join(", ", SRVLStandaloneInputModule.instance.InputModuleList.Keys));
                 return;
             }
-            SRVLInputManager.Update();
             var events = new List<string>();
             foreach (VLKeyCode key in SRVLInputManager.GetVLKeyCode())
             {
@@ -56,6 +99,55 @@ namespace Examples
             if (pointer != m_pointer)
                 Debug.Log("frame " + Time.frameCount + ": pointer " + pointer);
             m_pointer = pointer;
+            int chain = SRVLInputManager.GetActiveResponID();
+            if (chain != m_chain)
+                Debug.Log("frame " + Time.frameCount + ": response chain " + chain + (chain == 0 ? " (default)" : " (" + Named(chain) + ")"));
+            m_chain = chain;
+            Touches();
+        }
+
+        static string Named(int chain)
+        {
+            var go = GameObject.Find("Canvas/Panel");
+            return go != null && go.GetInstanceID() == chain ? "Panel" : "?";
+        }
+
+        // The touch screen's stand-in: P and D start a two-finger pinch or drag, fed one step a frame.
+        void Touches()
+        {
+            if (m_touchScript.Count == 0)
+            {
+                if (Input.GetKeyDown(KeyCode.P))
+                    Script(new Vector2(960, 540), 1, 0);
+                else if (Input.GetKeyDown(KeyCode.D))
+                    Script(new Vector2(200, 900), 0, 1);
+                else
+                    return;
+            }
+            Input.SimulateTouches(m_touchScript[0]);
+            m_touchScript.RemoveAt(0);
+        }
+
+        // Two fingers 100 px apart around centre, moved 20 px a step for 5 steps: apart (spread 1) or together sideways
+        // (shift 1); then lifted.
+        void Script(Vector2 centre, int spread, int shift)
+        {
+            Vector2 a = centre - new Vector2(50, 0), b = centre + new Vector2(50, 0);
+            m_touchScript.Add(new[] { Finger(0, a, Vector2.zero, TouchPhase.Began), Finger(1, b, Vector2.zero, TouchPhase.Began) });
+            for (int i = 0; i < 5; i++)
+            {
+                Vector2 da = new Vector2(-20 * spread + 20 * shift, 0), db = new Vector2(20 * spread + 20 * shift, 0);
+                a += da;
+                b += db;
+                m_touchScript.Add(new[] { Finger(0, a, da, TouchPhase.Moved), Finger(1, b, db, TouchPhase.Moved) });
+            }
+            m_touchScript.Add(new[] { Finger(0, a, Vector2.zero, TouchPhase.Ended), Finger(1, b, Vector2.zero, TouchPhase.Ended) });
+            m_touchScript.Add(new Touch[0]);
+        }
+
+        static Touch Finger(int id, Vector2 position, Vector2 delta, TouchPhase phase)
+        {
+            return new Touch { fingerId = id, position = position, deltaPosition = delta, phase = phase };
         }
 
         static string Describe(IMinoLixMainInput main)
@@ -67,5 +159,48 @@ namespace Examples
         {
             return pad == null ? "none" : pad.GetType().Name + " on " + (pad.gameobject == null ? "no object yet" : PlayerLoopRunner.PathOf(pad.gameobject));
         }
+    }
+
+    // Prints each event its object gets: pointer (PC and VR ray), touch, gesture and global ones.
+    class EventPrinter : SREventComponent, ISRVLPointerEnterHandler, ISRVLPointerExitHandler, ISRVLPointerDownHandler, ISRVLPointerUpHandler,
+        ISRVLPointerClickHandler, ISRVLPointerClickBlankHandler, ISRVLBeginDragHandler, ISRVLDragHandler, ISRVLEndDragHandler,
+        ISRVRPointerDownHandler, ISRVRPointerUpHandler, ISRVRPointerClickHandler,
+        ISRTouchDownHandler, ISRTouchUpHandler, ISRTouchClickHandler,
+        ISRTwoFingerPinchBegin, ISRTwoFingerPinchMove, ISRTwoFingerPinchEnd, ISRTwoFingerDragBegin, ISRTwoFingerDragMove, ISRTwoFingerDragEnd
+    {
+        protected void Print(string what, SRVLCustomEventData data, string detail = "")
+        {
+            Debug.Log("frame " + Time.frameCount + ": " + gameobject.name + " " + what + detail
+                + (data.pointerCurrentRaycast.gameObject != null ? " (hit " + data.pointerCurrentRaycast.gameObject.name + ")" : ""));
+        }
+
+        public void OnPointerEnter(SRVLCustomEventData e) { Print("pointer enter", e); }
+        public void OnPointerExit(SRVLCustomEventData e) { Print("pointer exit", e); }
+        public void OnPointerDown(SRVLCustomEventData e) { Print("pointer down", e); }
+        public void OnPointerUp(SRVLCustomEventData e) { Print("pointer up", e); }
+        public void OnPointerClick(SRVLCustomEventData e) { Print("click", e, " x" + e.clickCount); }
+        public void OnPointerClickBlank(SRVLCustomEventData e) { Print("click on blank", e); }
+        public void OnBeginDrag(SRVLCustomEventData e) { Print("begin drag", e); }
+        public void OnDrag(SRVLCustomEventData e) { Print("drag", e, " " + e.delta); }
+        public void OnEndDrag(SRVLCustomEventData e) { Print("end drag", e); }
+        public void OnVRPointerDown(SRVLCustomEventData e) { Print("VR pointer down", e, " hand " + e.handle); }
+        public void OnVRPointerUp(SRVLCustomEventData e) { Print("VR pointer up", e, " hand " + e.handle); }
+        public void OnVRPointerClick(SRVLCustomEventData e) { Print("VR click", e, " hand " + e.handle); }
+        public void OnTouchDown(SRVLCustomEventData e) { Print("touch down", e, " finger " + e.pointerId); }
+        public void OnTouchUp(SRVLCustomEventData e) { Print("touch up", e, " finger " + e.pointerId); }
+        public void OnTouchClick(SRVLCustomEventData e) { Print("touch click", e, " finger " + e.pointerId); }
+        public void OnTwoFingerPinchBegin(SRVLCustomEventData e) { Print("pinch begin", e, " " + e.fdelta); }
+        public void OnTwoFingerPinchMove(SRVLCustomEventData e) { Print("pinch move", e, " " + e.fdelta); }
+        public void OnTwoFingerPinchEnd(SRVLCustomEventData e) { Print("pinch end", e); }
+        public void OnTwoFingerDragBegin(SRVLCustomEventData e) { Print("two-finger drag begin", e); }
+        public void OnTwoFingerDragMove(SRVLCustomEventData e) { Print("two-finger drag move", e, " " + e.delta); }
+        public void OnTwoFingerDragEnd(SRVLCustomEventData e) { Print("two-finger drag end", e); }
+    }
+
+    // The common event object's printer: also the global key events.
+    class GlobalPrinter : EventPrinter, ISRVLKeyDownHandler, ISRVLKeyUpHandler
+    {
+        public void OnKeyDown(SRVLCustomEventData e) { Print("key down", e, " " + e.keyCode); }
+        public void OnKeyUp(SRVLCustomEventData e) { Print("key up", e, " " + e.keyCode); }
     }
 }

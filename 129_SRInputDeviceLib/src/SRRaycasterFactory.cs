@@ -28,7 +28,6 @@ namespace SRInputDeviceLib
 			case SRRaycastMode.SRNormal:
 			case SRRaycastMode.SRParabolaRaycaster:
 			case SRRaycastMode.Pointer:
-			case SRRaycastMode.AfterInput:
 			case SRRaycastMode.Manual:
 				sRRaycaster = obj.AddComponent<SRPointer3DRaycaster>();
 				break;
@@ -36,6 +35,7 @@ namespace SRInputDeviceLib
 			case SRRaycastMode.MODE3D:
 			case SRRaycastMode.MODE2D_SCREENPOS:
 			case SRRaycastMode.Doublestrike2D:
+			case SRRaycastMode.AfterInput: // 130's touch fingers: a ray through each finger's screen point
 				sRRaycaster = obj.AddComponent<SRPointerScreenRaycaster>();
 				break;
 			case SRRaycastMode.RaycasterRange:

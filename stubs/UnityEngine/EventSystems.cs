@@ -245,11 +245,15 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject() { return IsPointerOverGameObject(PointerInputModule.kMouseLeftId); }
         public bool IsPointerOverGameObject(int pointerId) { return s_Hovered != null && s_Hovered.activeInHierarchy; }
 
-        /// <summary>Per frame: sends OnUpdateSelected to the selected object (InputField uses it), as Unity's input module does.</summary>
+        /// <summary>Per frame: sends OnUpdateSelected to the selected object (InputField uses it), as Unity's input module does, then lets the input module process.</summary>
         protected virtual void Update()
         {
-            if (current != this || m_CurrentSelected == null) return;
-            ExecuteEvents.Execute(m_CurrentSelected, new BaseEventData(this), ExecuteEvents.updateSelectedHandler);
+            if (current != this) return;
+            if (m_CurrentSelected != null)
+                ExecuteEvents.Execute(m_CurrentSelected, new BaseEventData(this), ExecuteEvents.updateSelectedHandler);
+            // As Unity's EventSystem does: the current input module processes the frame's input.
+            var module = currentInputModule;
+            if (module != null && module.ShouldActivateModule()) module.Process();
         }
 
         // ---- stand-in side: what a mouse click on an object does ----

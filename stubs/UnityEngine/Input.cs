@@ -89,6 +89,7 @@ namespace UnityEngine
         static string s_InputString = "";
         static string s_QueuedString = "";
         static readonly Gyroscope s_Gyro = new Gyroscope();
+        static bool s_TouchScreen;
 
         // ---- stand-in side: simulated devices ----
         /// <summary>Presses a key for one frame: GetKeyDown/GetKey are true during the next frame, GetKeyUp the frame after.</summary>
@@ -98,6 +99,8 @@ namespace UnityEngine
         public static void SimulateText(string text) { s_QueuedString += text; }
         public static void SimulateAxis(string axisName, float value) { s_Axes[axisName] = value; }
         public static void SimulateTouches(params Touch[] touches) { s_Touches.Clear(); s_Touches.AddRange(touches); }
+        /// <summary>Attaches (true) or removes a touch screen: Input.touchSupported.</summary>
+        public static void SimulateTouchScreen(bool present) { s_TouchScreen = present; }
         public static void SimulateMousePosition(Vector3 position) { mousePosition = position; }
 
         internal static void BeginFrame()
@@ -163,7 +166,8 @@ namespace UnityEngine
         public static int touchCount { get { return s_Touches.Count; } }
         public static Touch GetTouch(int index) { return s_Touches[index]; }
         public static Touch[] touches { get { return s_Touches.ToArray(); } }
-        public static bool touchSupported { get { return false; } }
+        /// <summary>A touch screen is there only once the stand-in is told so (SimulateTouchScreen).</summary>
+        public static bool touchSupported { get { return s_TouchScreen; } }
         public static bool multiTouchEnabled { get; set; }
         public static bool simulateMouseWithTouches { get; set; }
 

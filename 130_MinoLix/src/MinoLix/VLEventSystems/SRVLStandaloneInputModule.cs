@@ -185,6 +185,26 @@ namespace MinoLix.VLEventSystems
                 : new[] { InputModuleType.PC, InputModuleType.Touch, InputModuleType.Common };
             foreach (var type in types)
                 host.AddInputModule(type);
+            AddTouchRaycasters(SRVLInputManager.GetGamePad((int)SRPlayerNo.One));
+        }
+
+        /// <summary>
+        /// The first pad's raycasters the touch module asks for: the pointer it is switched by and, after the
+        /// input, one through each finger's screen point (canvases there and along the camera's ray).
+        /// </summary>
+        private static void AddTouchRaycasters(IMinoLixGamePad pad)
+        {
+            if (pad == null)
+                return;
+            foreach (SRRaycastMode mode in new[] { SRRaycastMode.Pointer, SRRaycastMode.AfterInput })
+            {
+                ISRRaycaster raycaster = pad.Raycaster(mode) ?? pad.AddRaycaster(mode);
+                if (raycaster == null || raycaster.raycastMethodContainer != null)
+                    continue;
+                raycaster.Init();
+                raycaster.raycastMethodContainer.Add(SRRaycastMethodMode._2D_SCREENPOS);
+                raycaster.raycastMethodContainer.Add(SRRaycastMethodMode.NONE_PHYSICS);
+            }
         }
     }
 }
