@@ -139,7 +139,7 @@ namespace MinoLix.InputModule {
             Position[0] = finger0.position;
             Position[1] = finger1.position;
 
-            var gap = ComputeGapDelta(finger0, finger1, finger0.PreviousPosition, finger1.PreviousPosition);
+            var gap = ComputeGapDelta(finger0, finger1, finger0.StartPosition, finger1.StartPosition);
             // The threshold is removed in the gap's direction, so the first delta leaves out the
             // distance spent crossing it. With threshold 10, a gap of 12 gives 2 and -12 gives -2.
             // Mathf.Sign(0) is 1, so a zero gap gives -10.
