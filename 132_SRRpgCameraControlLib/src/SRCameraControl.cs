@@ -226,7 +226,7 @@ namespace SRRpgCameraControlLib
 
         public override void Destroy()
         {
-            for (var i = 0, length = _cameraActions.Count; i < length; i++)
+            for (int i = 0, length = _cameraActions.Count; i < length; i++)
             {
                 _cameraActions[i] = null;
             }

@@ -412,7 +412,7 @@ namespace SRRpgCameraControlLib
 
                 // First-person layout: root at centre plus offset, slider zeroed, and the view
                 // turned along the centre's forward direction.
-                if (_cameraType == SRECameraType.FirePerson)
+                if (_cameraType == SRECameraType.FirstPerson)
                 {
                     var sliderPos = new Vector3(0, 0, 0);
                     var thoPos = Vector3.zero;
@@ -519,7 +519,7 @@ namespace SRRpgCameraControlLib
         /// </summary>
         public void Tranlate(Vector3 direct, float zoomValue)
         {
-            if (_cameraType == SRECameraType.FirePerson)
+            if (_cameraType == SRECameraType.FirstPerson)
             {
                 return;
             }
@@ -645,7 +645,7 @@ namespace SRRpgCameraControlLib
         /// </summary>
         public void Move(Vector3 motion)
         {
-            if (_cameraType == SRECameraType.FirePerson && curCharacterController != null)
+            if (_cameraType == SRECameraType.FirstPerson && curCharacterController != null)
             {
                 curCharacterController.Move(motion);
             }

@@ -14,6 +14,12 @@ namespace Autofac
         {
         }
 
+        /// <summary>Registered as serviceType, under the Key set by name if one is.</summary>
+        public RegisterAttribute(Type serviceType)
+        {
+            ServiceType = serviceType;
+        }
+
         public RegisterAttribute(Type serviceType, object key)
         {
             ServiceType = serviceType;

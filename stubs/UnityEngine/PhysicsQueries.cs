@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): the ray queries 129's laser pointer and canvas raycaster ask
-// (Physics.Raycast overloads, Physics2D.Raycast). There is no physics world here, so a ray hits nothing.
+// (Physics.Raycast overloads, RaycastAll, Physics2D.Raycast). There is no physics world here, so a ray hits nothing.
 namespace UnityEngine
 {
     public partial class Physics
@@ -12,6 +12,12 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return Raycast(ray, out hitInfo, maxDistance);
+        }
+
+        /// <summary>Every hit along the ray (132's camera focus): none, as there is no physics world.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
+        {
+            return new RaycastHit[0];
         }
     }
 
