@@ -5,6 +5,7 @@ using MinoLix.InputModule;
 using MinoLix.VLEventSystems;
 using SRInputDeviceLib;
 using SRInputEventSystemLib;
+using SRRpgCameraControlLib;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,7 +21,10 @@ namespace Examples
     // get (the Button passes its events up to the Panel), and the common event object prints global events (keys, clicks
     // on blank, gestures on blank). The player's `key` presses a key for one frame (a controller button is a joystick key:
     // see the SDK stand-ins in stubs/), `click PATH` moves the mouse there and presses Mouse0. As the touch screen's
-    // stand-in, `key P` pinches two fingers apart over the Panel and `key D` drags two fingers over blank screen.
+    // stand-in, `key P` pinches two fingers apart over the Panel and `key G` drags two fingers over blank screen.
+    // With 132 a camera rig follows a Player (moved by its character controller on the axes Horizontal/Vertical, keys
+    // A/D and S/W) and orbits it on the axes Orbit X/Orbit Y (arrow keys; the pitch is kept within -10..40 degrees) and
+    // zooms on Zoom (Minus/Equals; 2 to 12 away), the axes read from 130's SRAxisConfig.json; each change is printed.
     public class ExampleInput : MonoBehaviour
     {
         string m_device;
@@ -28,6 +32,10 @@ namespace Examples
         Vector3? m_pointer;
         int m_chain;
         readonly List<Touch[]> m_touchScript = new List<Touch[]>();
+        GameObject m_player;
+        ISRCharacterController m_body;
+        ISRCameraRig m_rig;
+        string m_pose;
 
         void Start()
         {
@@ -84,6 +92,7 @@ namespace Examples
                     + SRVLInputManager.GetVLKeyCode().Length + " key codes, parts: "
                     + string.Join(", ", SRVLInputManager.GetActiveDevicePartManager().GetAllDeviceParts().Select(p => p.GetType().Name))
                     + "; input modules: " + string.Join(", ", SRVLStandaloneInputModule.instance.InputModuleList.Keys));
+                BuildCameraRig();
                 return;
             }
             var events = new List<string>();
@@ -104,6 +113,61 @@ namespace Examples
                 Debug.Log("frame " + Time.frameCount + ": response chain " + chain + (chain == 0 ? " (default)" : " (" + Named(chain) + ")"));
             m_chain = chain;
             Touches();
+            MovePlayer();
+        }
+
+        // 132: a default camera control on the default rig, centred on a Player that a character controller moves; the
+        // rig follows the Player, orbits and zooms as the axes say.
+        void BuildCameraRig()
+        {
+            SREventFacade.axisManager.InitConfig("SRAxisConfig.json");
+            m_player = new GameObject("Player");
+            m_body = SRCameraModuleFacade.characterControllerFactory.CreateCharacterController<ISRU3DCharacterController>();
+            m_body.SetControlObject(m_player);
+            m_body.enabled = true;
+
+            SRCameraModuleFacade.Init();
+            ISRCameraControl control = SRCameraModuleFacade.cameraControlManager.Create("Default");
+            m_rig = SRCameraModuleFacade.cameraRigFactory.Create("SRDefaultCameraRig");
+            control.SetCameraRig(m_rig);
+            m_rig.centerGameObject = m_player;
+            m_rig.cameraType = SRECameraType.ThirdPerson;
+            m_rig.theoryPosition = new Vector3(0, 0, -6);
+            int? id;
+            var target = new SRTargetObject();
+            target.SetTarget(m_player);
+            var follow = control.AddCameraAction<ISRCameraFollowPosition>("Default", out id);
+            follow.SetFollowTarget(target);
+            var rotate = control.AddCameraAction<ISRCameraRotate>("Default", out id);
+            rotate.SetRightAxisName("Orbit X", "Mouse X");
+            rotate.SetUpAxisName("Orbit Y", "Mouse Y");
+            rotate.rightAxisSpeed = rotate.upAxisSpeed = 900;
+            rotate.limiteView = true;
+            rotate.SetAngleRange(-10, 40);
+            var zoom = control.AddCameraAction<ISRCameraZoom>("Default", out id);
+            zoom.SetZoomAxis("Zoom", "Mouse ScrollWheel");
+            zoom.speed = 60;
+            zoom.rub = 300;
+            zoom.limiteDistance = true;
+            zoom.SetZoomRange(2, 12);
+            follow.enable = rotate.enable = zoom.enable = true;
+            control.Active();
+            Debug.Log("camera rig: " + m_rig.GetType().Name + " on " + PlayerLoopRunner.PathOf(m_rig.gameObject) + ", following Player");
+        }
+
+        void MovePlayer()
+        {
+            if (m_rig == null)
+                return;
+            var axes = SREventFacade.axisManager;
+            var motion = new Vector3(axes.GetAxis("Horizontal"), 0, axes.GetAxis("Vertical"));
+            if (motion != Vector3.zero)
+                m_body.Move(motion);
+            string pose = "player " + m_player.transform.position + ", rig at " + m_rig.rootPosition + " turned " + m_rig.rotaterLocalEulerAngles
+                + ", camera at " + m_rig.camera.transform.position + " (" + m_rig.sliderLocalPostion.z + " from the rig)";
+            if (pose != m_pose)
+                Debug.Log("frame " + Time.frameCount + ": " + pose);
+            m_pose = pose;
         }
 
         static string Named(int chain)
@@ -112,14 +176,14 @@ namespace Examples
             return go != null && go.GetInstanceID() == chain ? "Panel" : "?";
         }
 
-        // The touch screen's stand-in: P and D start a two-finger pinch or drag, fed one step a frame.
+        // The touch screen's stand-in: P and G start a two-finger pinch or drag, fed one step a frame.
         void Touches()
         {
             if (m_touchScript.Count == 0)
             {
                 if (Input.GetKeyDown(KeyCode.P))
                     Script(new Vector2(960, 540), 1, 0);
-                else if (Input.GetKeyDown(KeyCode.D))
+                else if (Input.GetKeyDown(KeyCode.G))
                     Script(new Vector2(200, 900), 0, 1);
                 else
                     return;

@@ -2,7 +2,7 @@ namespace SRInputEventSystemLib
 {
     using LitJson;
 
-    public interface ISRAxisComponentBase
+    public interface ISRAxisComponentBase : ISREventUpdateHandler
     {
         /// <summary>
         /// responChainID defaults to -1 when the caller passes none. The same default applies to
