@@ -147,7 +147,7 @@ namespace Examples
             var zoom = control.AddCameraAction<ISRCameraZoom>("Default", out id);
             zoom.SetZoomAxis("Zoom", "Mouse ScrollWheel");
             zoom.speed = 60;
-            zoom.rub = 300;
+            zoom.rub = 60;
             zoom.limiteDistance = true;
             zoom.SetZoomRange(2, 12);
             follow.enable = rotate.enable = zoom.enable = true;

@@ -18,7 +18,10 @@ namespace Tests.MinoLixTests
 
         public MinoLixTests()
         {
+            // The facade's managers come from the container, which each test builds anew.
             SREventFacade.eventObjManager.CleanAllEventObjects();
+            SREventFacade.axisManager = null;
+            SREventFacade.GestureMgr = null;
             InputKit.Reset();
             Input.SimulateTouchScreen(true);
             Input.SimulateTouches();
