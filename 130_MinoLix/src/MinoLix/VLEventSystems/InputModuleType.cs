@@ -10,6 +10,11 @@ namespace MinoLix.VLEventSystems
         VRCollider,
         VRRay,
         Common,
-        Touch
+        Touch,
+        /// <summary>
+        /// The VR ray only while it points at UI; 131's controller model switches it per hand through
+        /// SRVLStandaloneInputModule.SetModouleActive.
+        /// </summary>
+        VRRayOnly
     }
 }
