@@ -48,7 +48,7 @@ namespace Examples
             BuildScene();
         }
 
-        // A canvas with a Panel (a response chain of its own) and a Button in it, both printing what they get, and a
+        // A canvas with a Panel (a response chain of its own) and a Button in it, both printing what they get, a Blank, and a
         // printer on the common event object for global events.
         void BuildScene()
         {
@@ -59,6 +59,10 @@ namespace Examples
             GameObject button = Box("Button", panel.transform, new Vector2(200, 80));
             Bind(panel, false);
             Bind(button, true);
+            // A place on the canvas with nothing to hit, for a click on blank.
+            var blank = new GameObject("Blank", typeof(RectTransform));
+            blank.transform.SetParent(canvas.transform, false);
+            blank.transform.localPosition = new Vector3(-800, 450, 0);
             SREventFacade.responChainManager.SetResponChainObject(panel);
             SREventFacade.eventObjManager.GetCommonEventObj().AddEventComponent(new GlobalPrinter());
         }
