@@ -24,6 +24,13 @@ namespace Tests.ScenePlayerTests
     {
         private readonly GameObject _view;
 
+        // The player also plays the input system's playable (130's PlayAble), which resolves the input layer (129) from
+        // the container the base builds out of the loaded assemblies: 129 is loaded before that.
+        static ScenePlayerTests()
+        {
+            Assert.NotNull(typeof(SRInputDeviceLib.SRVLInputManager).Assembly);
+        }
+
         public ScenePlayerTests()
         {
             _view = new GameObject("Main Camera");
