@@ -76,6 +76,12 @@ namespace UnityEngine
             request.Complete();
             return request;
         }
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
+        {
+            var request = new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) };
+            request.Complete();
+            return request;
+        }
 
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type)
