@@ -35,6 +35,8 @@ namespace GarreLor
         // The names 118's sequence adapter loads clips by.
         LOAD_ANIMATION = Animation,
         LOAD_AUDIOCLIP = AudioClip,
+        // The name 098's PDF object loads its file's bytes by.
+        LOADER_RESTYPE_PDF = Buffer,
     }
 
     /// <summary>
