@@ -29,5 +29,22 @@ namespace AnimalEditor.Common
         FormationConfig,
         AnimalAudioClip,
         Other = 31,
+        // The names the avatar (006) and the plug-in (009) load by: the same kinds as above,
+        // and those only they load.
+        AnimalConfig = AnmialConfig,
+        Config = AnimalResourceConfig,
+        DMap = Dmap,
+        AudioClip = AnimalAudioClip,
+        Material = Shader,
+        ModelSkin = Skin,
+        ModelSkinMaterial = MaterialConfig,
+        Texture = Texture2D,
+        BodyDMap = 32,
+        HeadDMap,
+        TextureFront,
+        TextureSide,
+        ToolShader,
+        ModelConfig,
+        ModelRollback,
     }
 }
