@@ -19,6 +19,10 @@ namespace AnimalEditor.Common
     {
         None,
         Assetbundle,
-        Dmap
+        Dmap,
+        // The kinds the avatar (006) loads D-maps by: the body's, the head's and an expression's.
+        BodyType,
+        HeadType,
+        ExpressionType
     }
 }

@@ -5,6 +5,10 @@ namespace AnimalEditor.Common
         None,
         Normal,
         Assetbundle,
+        // The views the avatar (006) loads textures by: the front, the side, and the default (Normal).
+        Front,
+        Side,
+        Default = Normal,
     }
     public interface IPreviewMaker
     {

@@ -86,7 +86,7 @@ namespace UnityEngine.Playables
     /// <summary>A graph playing a clip on an Animator; copies share their graph, as Unity's handles do.</summary>
     public partial struct PlayableGraph
     {
-        internal class State
+        internal partial class State
         {
             public bool valid = true, playing = true;
             public Animator animator;

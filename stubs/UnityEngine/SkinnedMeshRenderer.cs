@@ -3,7 +3,7 @@
 // AvatarIKGoal names the four limbs an IK goal is set for (007's IK config).
 namespace UnityEngine
 {
-    public class SkinnedMeshRenderer : Renderer
+    public partial class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];

@@ -26,11 +26,14 @@ namespace AnimalEditor.Bone
             // Clearing runs before the new bones are added, so the components added below are
             // never caught by this clear.
             ClearDynamicBone(go, partIndex);
+            var recorded = go.GetComponent<DynamicBoneChart>()[partIndex];
+            recorded.Clear();
             List<Transform> bones = new List<Transform>();
             go.GetComponentsInChildren<Transform>(bones);
             foreach (DynamicBoneData data in config.DynamicBoneDatas)
             {
                 DynamicBone dynamicBone = go.AddComponent<DynamicBone>();
+                recorded.Add(dynamicBone);
                 // A root name with no matching transform leaves m_Root null; the component is
                 // still added.
                 dynamicBone.m_Root = bones.Find(bone => bone.name == data.Root);
