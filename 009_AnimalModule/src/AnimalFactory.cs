@@ -83,11 +83,11 @@ namespace AnimalModule
                 throw new ArgumentNullException("resId is null!");
             }
 
-            // The AnimalConfig asset arrives as a local XML path. A null or empty result is
+            // The AnimalConfig asset arrives as its XML text. A null or empty result is
             // treated as a download failure.
             _assetManager.Load(AnimalAssetType.AnimalConfig, resID, obj =>
             {
-                string configPath = obj as string;
+                string configPath = (obj as LoadAssetInfo)?.Asset as string;
                 if (!string.IsNullOrEmpty(configPath))
                 {
                     AnimalConfig config = null;
@@ -118,7 +118,7 @@ namespace AnimalModule
                             if (animal.IKManager != null)
                             {
                                 var controllers =
-                                    animal.IKManager.GetIKControllersByType(IKControllerType.AnimalGrounder);
+                                    animal.IKManager.GetIKControllersByType(IKControllerType.QuarGrounder);
                                 // The cast assumes every AnimalGrounder controller is an
                                 // IKQuarGrounderController. Any other implementation throws
                                 // InvalidCastException here.
@@ -128,7 +128,7 @@ namespace AnimalModule
                                 }
                                 
                                 var controllers2 =
-                                    animal.IKManager.GetIKControllersByType(IKControllerType.Limb);
+                                    animal.IKManager.GetIKControllersByType(IKControllerType.LimbIK);
                                 // Likewise, every Limb controller must be an IKLimbController.
                                 for (int i = 0; i < controllers2.Count; i++)
                                 {

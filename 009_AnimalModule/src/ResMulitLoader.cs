@@ -49,6 +49,11 @@ namespace AnimalModule
         /// T selects the route. LodAssetInfo goes through the multi-texture loader, and any other
         /// type downloads a binary bundle and loads T from it.
         /// </summary>
+        public void ClearLoadCache(string resId, AnimalAssetType type)
+        {
+            loader.ClearLoadCache(resId, type);
+        }
+
         public void LoadAssetBundle<T>(string resId, Action<T> completeCb, Action<float> progressCb = null) where T : class
         {
             Debug.LogFormat("{0} 's Type: {1}", resId, typeof(T));
@@ -56,7 +61,7 @@ namespace AnimalModule
             var startTime = Time.realtimeSinceStartup;
             if(typeof(T) == typeof(LodAssetInfo))
             {
-                MultisimLoader.MultiTextureLoad(resId, LODValue.LOW, (progress)=> {
+                MultisimLoader.MultiTextureLoad(resId, LODValue.LOD2, (progress)=> {
                     progressCb?.Invoke(progress);
                 }, 
                 (data)=> {
@@ -82,7 +87,7 @@ namespace AnimalModule
             }
             else
             {
-                var downloadModel = new DownloadModel(resId, LODValue.LOW, ResStyle.T1, FileCategory.BINARY);
+                var downloadModel = new DownloadModel(resId, LODValue.LOD2, ResStyle.Source, FileCategory.AssetBundle, true);
                 ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData res) =>
                 {
                     if (string.IsNullOrEmpty(res.Error))
@@ -100,7 +105,7 @@ namespace AnimalModule
                 {
                     // The store passes progress as a function, so it is evaluated on each report
                     // before being forwarded.
-                    progressCb?.Invoke(progress.Invoke());
+                    progressCb?.Invoke((float)progress.Invoke());
                 });
             }
         }
@@ -110,7 +115,7 @@ namespace AnimalModule
         /// </summary>
         public void LoadBytes(string resId, Action<byte[]> completeCb, Action<float> progressCb = null)
         {
-            var downloadModel = new DownloadModel(resId, LODValue.LOW, ResStyle.T1, FileCategory.AUDIO);
+            var downloadModel = new DownloadModel(resId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true);
             ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData res) =>
             {
                 if (string.IsNullOrEmpty(res.Error))
@@ -126,13 +131,13 @@ namespace AnimalModule
             },
             (progress) =>
             {
-                progressCb?.Invoke(progress.Invoke());
+                progressCb?.Invoke((float)progress.Invoke());
             });
         }
 
         public void LoadText(string resId, Action<string> completeCb, Action<float> progressCb = null)
         {
-            var downloadModel = new DownloadModel(resId, LODValue.LOW, ResStyle.T1, FileCategory.JSON);
+            var downloadModel = new DownloadModel(resId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true);
             ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData res) =>
             {
                 if (string.IsNullOrEmpty(res.Error))
@@ -148,7 +153,7 @@ namespace AnimalModule
             },
             (progress) =>
             {
-                progressCb?.Invoke(progress.Invoke());
+                progressCb?.Invoke((float)progress.Invoke());
             });
         }
 
@@ -165,7 +170,7 @@ namespace AnimalModule
             }
 
             // Textures are downloaded under the AUDIO category as well.
-            var downloadModel = new DownloadModel(resId, LODValue.LOW, ResStyle.T1, FileCategory.AUDIO);
+            var downloadModel = new DownloadModel(resId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true);
             ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData res) =>
             {
                 if (string.IsNullOrEmpty(res.Error))
@@ -181,7 +186,7 @@ namespace AnimalModule
             },
             (progress) =>
             {
-                progressCb?.Invoke(progress.Invoke());
+                progressCb?.Invoke((float)progress.Invoke());
             });
         }
 
@@ -278,7 +283,7 @@ namespace AnimalModule
 
         public void LoadAudioClip(string resId, Action<AudioClip> completeCb, Action<float> progressCb = null)
         {
-            var downloadModel = new DownloadModel(resId, LODValue.LOW, ResStyle.T1, FileCategory.AUDIO);
+            var downloadModel = new DownloadModel(resId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true);
             ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData res) =>
             {
                 if (string.IsNullOrEmpty(res.Error))
@@ -294,7 +299,7 @@ namespace AnimalModule
             },
             (progress) =>
             {
-                progressCb?.Invoke(progress.Invoke());
+                progressCb?.Invoke((float)progress.Invoke());
             });
         }
 
@@ -347,7 +352,7 @@ namespace AnimalModule
                     var shaderResConfigId = www.text;
 
                     //下载文件
-                    var downloadModel = new DownloadModel(shaderResConfigId, LODValue.LOW, ResStyle.T1, FileCategory.JSON);
+                    var downloadModel = new DownloadModel(shaderResConfigId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true);
                     ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData result) =>
                     {
                         if (string.IsNullOrEmpty(result.Error))
