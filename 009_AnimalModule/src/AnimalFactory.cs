@@ -113,8 +113,10 @@ namespace AnimalModule
                             animal.SetCollider(ColliderType);
                             var go = animal.gameObject;
 
-                            // The created avatar's grounder and limb IK components are switched on
-                            // here. An avatar without an IKManager is returned without IK.
+                            // The IK manager is made from the skeleton's IK config, and its grounder and
+                            // limb IK components are switched on here. A skeleton without IK config
+                            // gives an avatar without IK.
+                            GenerateIk(animal);
                             if (animal.IKManager != null)
                             {
                                 var controllers =

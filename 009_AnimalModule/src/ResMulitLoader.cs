@@ -137,7 +137,7 @@ namespace AnimalModule
 
         public void LoadText(string resId, Action<string> completeCb, Action<float> progressCb = null)
         {
-            var downloadModel = new DownloadModel(resId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true);
+            var downloadModel = new DownloadModel(resId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true) { LanbeTecCategory = "CONFIG_FILE" };
             ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData res) =>
             {
                 if (string.IsNullOrEmpty(res.Error))
@@ -352,7 +352,7 @@ namespace AnimalModule
                     var shaderResConfigId = www.text;
 
                     //下载文件
-                    var downloadModel = new DownloadModel(shaderResConfigId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true);
+                    var downloadModel = new DownloadModel(shaderResConfigId, LODValue.LOD2, ResStyle.Source, FileCategory.Media, true) { LanbeTecCategory = "CONFIG_FILE" };
                     ResFactory.Instance.GetAssetFile(downloadModel, (DownloadData result) =>
                     {
                         if (string.IsNullOrEmpty(result.Error))
