@@ -10,7 +10,7 @@ namespace AnimalModule
     /// it is stored (configs as text, models, clips and D-maps from bundles, textures, shaders,
     /// sounds, raw bytes) and kept by type and id, so a second load of one asset hands back the same
     /// object (with ReferenceIsNew false) until its cache entry is released. Loads of an asset still on
-    /// its way wait for it. A failed load hands back null and keeps nothing.
+    /// its way wait for it. A failed load hands back a load info without asset and keeps nothing.
     /// </summary>
     public class AssetCacheManager : IAssetManager
     {
@@ -37,7 +37,7 @@ namespace AnimalModule
         {
             if (string.IsNullOrEmpty(guid))
             {
-                completeCb?.Invoke(null);
+                completeCb?.Invoke(new LoadAssetInfo { ResId = guid });
                 return;
             }
             var key = Key(resType, guid);
@@ -51,7 +51,7 @@ namespace AnimalModule
             List<Action<object>> waiting;
             if (_pending.TryGetValue(key, out waiting))
             {
-                waiting.Add(asset => completeCb?.Invoke(asset == null ? null : new LoadAssetInfo { Asset = asset, ResId = guid, ReferenceIsNew = false }));
+                waiting.Add(asset => completeCb?.Invoke(new LoadAssetInfo { Asset = asset, ResId = guid, ReferenceIsNew = false }));
                 return;
             }
             _pending.Add(key, new List<Action<object>>());
@@ -61,7 +61,7 @@ namespace AnimalModule
                 _pending.Remove(key);
                 if (asset != null) _cache[key] = asset;
                 else Debug.LogError(string.Format("Load {0} {1} failed", resType, guid));
-                completeCb?.Invoke(asset == null ? null : new LoadAssetInfo { Asset = asset, ResId = guid, ReferenceIsNew = true });
+                completeCb?.Invoke(new LoadAssetInfo { Asset = asset, ResId = guid, ReferenceIsNew = asset != null });
                 foreach (var other in others) other(asset);
             }, progressCb);
         }

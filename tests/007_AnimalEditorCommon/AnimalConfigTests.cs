@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using AnimalEditor.Common;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.AnimalEditor
+{
+    /// <summary>007's configs and loaders: a species turned into an animal's default config, a saved config over it, files read.</summary>
+    public class AnimalConfigTests : IDisposable
+    {
+        public AnimalConfigTests()
+        {
+            PlayerLoopRunner.ClearScene();
+        }
+
+        public void Dispose()
+        {
+            PlayerLoopRunner.ClearScene();
+        }
+
+        static AnimalConfig Defaults(MemoryAssets assets)
+        {
+            AnimalConfig defaults = null;
+            AsyncResult result = null;
+            AnimalResourceConfig.LoadXml(AnimalSamples.SpeciesXml()).ToAnimalConfig(assets, (c, r) => { defaults = c; result = r; });
+            Assert.True(result.IsSuccess, result.ErrorMsg);
+            return defaults;
+        }
+
+        // Job 1: the species read from XML gives the default animal (each part's options, the first chosen,
+        // every body-shape part at 0.5); the saved config read from XML lies over it: its choices and values win,
+        // the options stay the species'; written out and read back, the combination is the same.
+        [Fact]
+        public void ASavedAnimalLiesOverItsSpeciesDefaults()
+        {
+            var defaults = Defaults(AnimalSamples.Assets());
+            Assert.Equal("Red", defaults.SkinPartList.Single().Current.Name);
+            Assert.Equal(new[] { "NeckLength:0.5", "TailSize:0.5" }, defaults.AdjustDataList.Select(a => a.AdjustName + ":" + a.Rate));
+
+            var animal = AnimalConfig.LoadFromXml(AnimalSamples.AnimalXml()).Combine(defaults);
+            Assert.Equal("Grey", animal.SkinPartList.Single().Current.Name);
+            Assert.Equal(new[] { "Red", "Grey" }, animal.SkinPartList.Single().Options.Select(o => o.Name));
+            Assert.Equal(new[] { "NeckLength:0.8", "TailSize:0.5" }, animal.AdjustDataList.Select(a => a.AdjustName + ":" + a.Rate));
+            Assert.Equal(AnimalSamples.Skeleton, animal.SkeletonGuid);
+            Assert.Equal("idle", animal.AnimationConfig.DefaultState);
+
+            var again = AnimalConfig.LoadFromXml(animal.ToXml());
+            Assert.Equal(animal.ToXml(), again.ToXml());
+            Assert.False(animal.CompareSkin(again));
+            again.SkinPartList[0].CurrentIndex = 0;
+            Assert.True(animal.CompareSkin(again));
+        }
+
+        // The species' loads fail cleanly: no skeleton config, or a part without skins, gives no config and the reason.
+        [Fact]
+        public void ASpeciesWithoutSkeletonConfigOrSkinsGivesNoConfig()
+        {
+            var assets = new MemoryAssets();
+            AnimalConfig config = new AnimalConfig();
+            AsyncResult result = null;
+            AnimalResourceConfig.LoadXml(AnimalSamples.SpeciesXml()).ToAnimalConfig(assets, (c, r) => { config = c; result = r; });
+            Assert.Null(config);
+            Assert.Contains(AnimalSamples.Skeleton, result.ErrorMsg);
+
+            assets.Add(AnimalAssetType.SkeletonConfig, AnimalSamples.Skeleton, AnimalSamples.SkeletonXml);
+            var species = AnimalResourceConfig.LoadXml(AnimalSamples.SpeciesXml());
+            species.skinPartResList[0].SkinOptionList = null;
+            species.ToAnimalConfig(assets, (c, r) => { config = c; result = r; });
+            Assert.Null(config);
+            Assert.False(result.IsSuccess);
+            Assert.Throws<Exception>(() => AnimalResourceConfig.LoadXml(AnimalSamples.SpeciesXml().Replace("0.11.0.0", "1.2.0.0")));
+        }
+
+        // Job 2: the loader reads a bundle's object and a text file over WWW.
+        [Fact]
+        public void TheLoaderReadsBundlesAndTextFromFiles()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "animal-loader-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllBytes(Path.Combine(dir, "skin.assetbundle"), AnimalSamples.Bundle("Skin.prefab", AnimalSamples.SkinPrefab("Skin")));
+            File.WriteAllText(Path.Combine(dir, "skeleton.xml"), AnimalSamples.SkeletonXml);
+            var loader = new BaseLoader();
+            GameObject skin = null;
+            string text = null;
+            loader.LoadAssetBundle<GameObject>("file://" + Path.Combine(dir, "skin.assetbundle"), go => skin = go);
+            loader.LoadText("file://" + Path.Combine(dir, "skeleton.xml"), t => text = t);
+            for (int i = 0; i < 10 && (skin == null || text == null); i++) PlayerLoopRunner.RunFrame();
+
+            Assert.NotNull(skin.GetComponentInChildren<SkinnedMeshRenderer>());
+            Assert.Equal("NeckLength", SkeletonConfig.LoadFormXml(text).animalPartCfg.BoneParts[0].PartName);
+            Directory.Delete(dir, true);
+        }
+    }
+}
