@@ -83,11 +83,11 @@ namespace AnimalModule
                 throw new ArgumentNullException("resId is null!");
             }
 
-            // The AnimalConfig asset arrives as a local XML path. A null or empty result is
+            // The AnimalConfig asset arrives as its XML text. A null or empty result is
             // treated as a download failure.
             _assetManager.Load(AnimalAssetType.AnimalConfig, resID, obj =>
             {
-                string configPath = obj as string;
+                string configPath = (obj as LoadAssetInfo)?.Asset as string;
                 if (!string.IsNullOrEmpty(configPath))
                 {
                     AnimalConfig config = null;
@@ -113,12 +113,14 @@ namespace AnimalModule
                             animal.SetCollider(ColliderType);
                             var go = animal.gameObject;
 
-                            // The created avatar's grounder and limb IK components are switched on
-                            // here. An avatar without an IKManager is returned without IK.
+                            // The IK manager is made from the skeleton's IK config, and its grounder and
+                            // limb IK components are switched on here. A skeleton without IK config
+                            // gives an avatar without IK.
+                            GenerateIk(animal);
                             if (animal.IKManager != null)
                             {
                                 var controllers =
-                                    animal.IKManager.GetIKControllersByType(IKControllerType.AnimalGrounder);
+                                    animal.IKManager.GetIKControllersByType(IKControllerType.QuarGrounder);
                                 // The cast assumes every AnimalGrounder controller is an
                                 // IKQuarGrounderController. Any other implementation throws
                                 // InvalidCastException here.
@@ -128,7 +130,7 @@ namespace AnimalModule
                                 }
                                 
                                 var controllers2 =
-                                    animal.IKManager.GetIKControllersByType(IKControllerType.Limb);
+                                    animal.IKManager.GetIKControllersByType(IKControllerType.LimbIK);
                                 // Likewise, every Limb controller must be an IKLimbController.
                                 for (int i = 0; i < controllers2.Count; i++)
                                 {
