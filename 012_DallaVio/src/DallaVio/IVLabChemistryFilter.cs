@@ -32,6 +32,7 @@ namespace DallaVio
         bool TransDrug(string channelName, string toOwnerID, string toOwnerChannelName, string artID, double amount);
     }
 
+#if DALLAVIO_FILTER_SECOND_COPY // a second copy of IBaseEventFilter: VLabEventFilter.cs's (on ISimulation.IEventFilter) is built
     /// <summary>
     /// Every filter receives container parameters through SetContainerPara, presumably before
     /// filtering.
@@ -40,6 +41,7 @@ namespace DallaVio
     {
         void SetContainerPara(ContainerPara para);
     }
+#endif
 
     public interface IPhenomenonEventFilter : IBaseEventFilter
     {
