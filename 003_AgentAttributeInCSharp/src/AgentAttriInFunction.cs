@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace AgentAttributeInCSharp
@@ -24,7 +25,9 @@ namespace AgentAttributeInCSharp
                 MethodInfo minfo = tp.GetMethod(st[1]);
                 if (minfo == null)
                     return mymethodAttribute;
-                AgentAttriInFunction mam = Attribute.GetCustomAttribute(minfo, typeof(AgentAttriInFunction)) as AgentAttriInFunction;
+                // Mono lists the attribute of a method inherited from a base class twice when inherit is true, so
+                // Attribute.GetCustomAttribute throws there; the first (the most derived) is the method's own.
+                AgentAttriInFunction mam = minfo.GetCustomAttributes(typeof(AgentAttriInFunction), true).FirstOrDefault() as AgentAttriInFunction;
                 if (mam == null)
                     return mymethodAttribute;
                 return mam.FuncNetPro;
@@ -45,8 +48,9 @@ namespace AgentAttributeInCSharp
             if (method2Attri.TryGetValue(method, out attr))
                 return attr;
 
-            var CustomAttributes = Attribute.GetCustomAttribute(method,
-            typeof(AgentAttriInFunction)) as AgentAttriInFunction;
+            // As in GetAttributeValue: the first of the (on Mono, repeated) attributes.
+            var CustomAttributes = method.GetCustomAttributes(
+            typeof(AgentAttriInFunction), true).FirstOrDefault() as AgentAttriInFunction;
             method2Attri.Add(method, CustomAttributes);
             return CustomAttributes;
         }
