@@ -16,7 +16,7 @@ namespace Tests.RalvoRo.ChemistryContainer
     [Collection("ChemistryEngine")]   // one engine per process: its users run one at a time
     public class ChemistryContainerTests
     {
-        private static readonly Lazy<ChemistryContainerMgr> mgr = new Lazy<ChemistryContainerMgr>(() =>
+        internal static readonly Lazy<ChemistryContainerMgr> mgr = new Lazy<ChemistryContainerMgr>(() =>
         {
             EngineTests.Engine();
             var m = ChemistryContainerMgr.GetInstance();
