@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Xml.Serialization;
-using SRDebugger;
 using SRInputDeviceLib;
 using SRInputPerformanceLib;
 using SRPerformance.Core;

@@ -1,6 +1,5 @@
 using Autofac;
 using UnityEngine;
-using VLDataStatistics;
 using SRInputDeviceLib;
 using SRInputDeviceLib.SRVLInputEventData;
 using SRInputEventSystemLib;

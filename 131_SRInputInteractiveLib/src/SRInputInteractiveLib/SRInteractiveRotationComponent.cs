@@ -2,7 +2,6 @@ using SRInputPerformanceLib;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using SRDebugger;
 using SRInputDeviceLib;
 using SRPerformance.Core;
 using MinoLix.Core;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Autofac;
-using SRDebugger.Services;
 using MinoLix.VLEventSystems;
 using SRInputDeviceLib;
 using SRInputEventSystemLib;

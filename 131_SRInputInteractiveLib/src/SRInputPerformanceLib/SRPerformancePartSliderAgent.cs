@@ -3,7 +3,6 @@ using SRInputInteractiveLib;
 using System.Collections.Generic;
 using UnityEngine;
 using MinoLix.VLEventSystems;
-using SRDebugger.Services;
 using VL.VLUnity;
 using VL.VL3D.Interactive;
 using BallEventDataVL = VL.VL3D.Interactive.BallEventDataVL;

@@ -1,7 +1,6 @@
 using SRInputDeviceLib;
 using SRInputPerformanceLib;
 using UnityEngine;
-using SRDebugger;
 using System.Timers;
 using SRPerformance.Core;
 using MinoLix.Manager;
