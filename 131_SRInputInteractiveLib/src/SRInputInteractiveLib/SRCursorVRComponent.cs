@@ -313,7 +313,7 @@ namespace SRInputInteractiveLib
         /// Maps each cursor state to a cursor name registered through Set; states with no entry
         /// leave the active cursor unchanged.
         /// </summary>
-        Dictionary<MinoLix.VLEventSystems.CursorType, string> dics = new Dictionary<MinoLix.VLEventSystems.CursorType, string>();
+        Dictionary<CursorType, string> dics = new Dictionary<CursorType, string>();
 
         public int GetHandIndex()
         {

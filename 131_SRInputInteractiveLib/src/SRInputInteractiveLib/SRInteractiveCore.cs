@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Autofac;
 using MinoLix.VLEventSystems;
+using SRInputDeviceLib;
 using SRInputEventSystemLib;
 using SRInputPerformanceLib;
 using UnityEngine;

@@ -1,11 +1,11 @@
 using SRInputDeviceLib;
+using Autofac;
 using SRInputInteractiveLib;
 using System.Collections.Generic;
 using UnityEngine;
 using MinoLix.VLEventSystems;
 using VL.VLUnity;
 using VL.VL3D.Interactive;
-using BallEventDataVL = VL.VL3D.Interactive.BallEventDataVL;
 
 
 namespace SRInputPerformanceLib
