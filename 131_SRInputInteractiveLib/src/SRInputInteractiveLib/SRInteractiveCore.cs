@@ -15,7 +15,7 @@ namespace SRInputInteractiveLib
     /// Base of every interactive component: keyed callbacks, ignore list, device support and enable state,
     /// attached to an event object of 130's event system.
     /// </summary>
-    public class SRInteractiveComponent : SREventComponent, ISRPerformance
+    public class SRInteractiveComponent : SREventComponent, ISRPerformance, ISRDataMigrationBase
     {
         public SRInteractiveData m_cCallBackInfo = new SRInteractiveData();
         public Dictionary<string, Action<SRInteractiveData>> _dicInteractiveInfo = new Dictionary<string, Action<SRInteractiveData>>();
@@ -51,6 +51,30 @@ namespace SRInputInteractiveLib
             {
                 action?.Invoke(data);
             }
+        }
+
+        /// <summary>The settings a replacing component takes over (shared by reference).</summary>
+        public virtual SRPerformanceMigrateDataBase GetDataToBeMigrate()
+        {
+            SRPerformanceMigrateDataBase data = new SRPerformanceMigrateDataBase();
+            data.ignoreObjectList = ignoreObjectList;
+            data.EnableCtrl = EnableCtrl;
+            data.AutoReleaseCom = AutoReleaseCom;
+            data._dicInteractiveInfo = _dicInteractiveInfo;
+            data.m_InteractiveAction = m_InteractiveAction;
+            data.support = support;
+            return data;
+        }
+
+        public virtual void MigrateData(SRPerformanceMigrateDataBase data)
+        {
+            if (data == null) return;
+            ignoreObjectList = data.ignoreObjectList ?? new List<GameObject>();
+            EnableCtrl = data.EnableCtrl;
+            AutoReleaseCom = data.AutoReleaseCom;
+            _dicInteractiveInfo = data._dicInteractiveInfo ?? new Dictionary<string, Action<SRInteractiveData>>();
+            m_InteractiveAction = data.m_InteractiveAction;
+            support = data.support;
         }
 
         public virtual void AddIgnoreObject(GameObject target)

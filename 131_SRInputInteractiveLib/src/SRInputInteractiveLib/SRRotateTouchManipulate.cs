@@ -317,6 +317,11 @@ namespace SRInputInteractiveLib
 
         }
 
+        // The agent hands every manipulate the release; this one ends its rotation on the drag's end.
+        public void OnUp(SRVLCustomEventData eventData)
+        {
+        }
+
         public void OnDown(SRVLCustomEventData eventData, bool isTrigger = false)
         {
             Agent.isTrigger = false;
