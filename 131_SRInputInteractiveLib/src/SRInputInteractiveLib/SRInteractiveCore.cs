@@ -23,7 +23,7 @@ namespace SRInputInteractiveLib
         public List<GameObject> ignoreObjectList = new List<GameObject>();
         public SupportDevice support = SupportDevice.ALL;
         public bool EnableCtrl = true;
-        public bool AutoReleaseCom;
+        public bool _autoReleaseCom;
         public bool isSupportMutilHandleControl;
 
         public ISREventObject IObject
@@ -59,7 +59,7 @@ namespace SRInputInteractiveLib
             SRPerformanceMigrateDataBase data = new SRPerformanceMigrateDataBase();
             data.ignoreObjectList = ignoreObjectList;
             data.EnableCtrl = EnableCtrl;
-            data.AutoReleaseCom = AutoReleaseCom;
+            data.AutoReleaseCom = _autoReleaseCom;
             data._dicInteractiveInfo = _dicInteractiveInfo;
             data.m_InteractiveAction = m_InteractiveAction;
             data.support = support;
@@ -71,10 +71,16 @@ namespace SRInputInteractiveLib
             if (data == null) return;
             ignoreObjectList = data.ignoreObjectList ?? new List<GameObject>();
             EnableCtrl = data.EnableCtrl;
-            AutoReleaseCom = data.AutoReleaseCom;
+            _autoReleaseCom = data.AutoReleaseCom;
             _dicInteractiveInfo = data._dicInteractiveInfo ?? new Dictionary<string, Action<SRInteractiveData>>();
             m_InteractiveAction = data.m_InteractiveAction;
             support = data.support;
+        }
+
+        /// <summary>True when the handle holds no object (another handle has this one), so it must not drive the drag.</summary>
+        public bool CheckObjectMutilDrag(int handelIndex = -1)
+        {
+            return !SRDragObjectInfoCenter.IsHandleHoldObject(handelIndex);
         }
 
         public virtual void AddIgnoreObject(GameObject target)
@@ -139,7 +145,7 @@ namespace SRInputInteractiveLib
 
         public virtual void SetAutoReleaseComponent(bool stauts)
         {
-            AutoReleaseCom = stauts;
+            _autoReleaseCom = stauts;
         }
 
         public virtual void SetEventTriggerType(int type)

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// Helpers the part's manipulates call and the tree lacks: plane and ray maths, collider bounds, the object
+// check of focus, and the rotate callbacks' type names. Written from their callers.
+namespace SRInputInteractiveLib
+{
+    /// <summary>The m_strType names of a rotation's callbacks (011 reads them by these names).</summary>
+    public static class RotateStrType
+    {
+        public const string BeginRotate = "BeginRotate";
+        public const string Rotate = "Rotate";
+        public const string EndRotate = "EndRotate";
+    }
+
+    public static class SRInteractiveUtils
+    {
+        /// <summary>Whether obj is target or one of its children.</summary>
+        public static bool checkBoxObject(this GameObject obj, GameObject target)
+        {
+            if (obj == null || target == null) return false;
+            for (Transform t = obj.transform; t != null; t = t.parent)
+            {
+                if (t == target.transform) return true;
+            }
+            return false;
+        }
+
+        /// <summary>The bounds of the object's colliders (and its children's), as CalculateUtility gives them.</summary>
+        public static Bounds GetColliderBounds(this Transform transform)
+        {
+            return CalculateUtility.GetColliderBounds(transform);
+        }
+    }
+
+    public static class CalculateUtility
+    {
+        /// <summary>Where the line through point along direction meets the plane with the normal through planePoint
+        /// (the point itself when the line runs along the plane).</summary>
+        public static Vector3 CalculateIntersectionOfLineAndPlane(Vector3 point, Vector3 direction, Vector3 planeNormal, Vector3 planePoint)
+        {
+            float d = Vector3.Dot(direction, planeNormal);
+            if (Mathf.Abs(d) < 1e-6f) return point;
+            float t = Vector3.Dot(planePoint - point, planeNormal) / d;
+            return point + direction * t;
+        }
+
+        /// <summary>The unit normal of the plane through three points.</summary>
+        public static Vector3 Calculate3PointsPlaneNormal(Vector3 p0, Vector3 p1, Vector3 p2)
+        {
+            return Vector3.Cross(p1 - p0, p2 - p0).normalized;
+        }
+
+        /// <summary>The world bounds of the box colliders under transform, leaving out the ignored objects;
+        /// an object without colliders gives its position with no size.</summary>
+        public static Bounds GetColliderBounds(Transform transform, List<Transform> ignore = null, List<Collider> ignoreColliders = null)
+        {
+            Bounds bounds = new Bounds(transform.position, Vector3.zero);
+            bool any = false;
+            foreach (BoxCollider box in transform.GetComponentsInChildren<BoxCollider>())
+            {
+                if ((ignore != null && ignore.Contains(box.transform)) || (ignoreColliders != null && ignoreColliders.Contains(box))) continue;
+                Vector3 size = Vector3.Scale(box.size, box.transform.lossyScale);
+                Bounds b = new Bounds(box.transform.TransformPoint(box.center), new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z)));
+                if (any) bounds.Encapsulate(b); else bounds = b;
+                any = true;
+            }
+            return bounds;
+        }
+    }
+}
