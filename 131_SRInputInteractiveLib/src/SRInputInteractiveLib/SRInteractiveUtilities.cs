@@ -13,6 +13,20 @@ namespace SRInputInteractiveLib
         public const string EndRotate = "EndRotate";
     }
 
+    /// <summary>The cursor states the cursor manipulates set on the view model (its int CursorType), numbered as
+    /// the view reads them back (ViewModelCursorType).</summary>
+    public static class SRCursorType
+    {
+        public const int BeginDrag = (int)ViewModelCursorType.BeginDrag;
+        public const int Drag = (int)ViewModelCursorType.Draging;
+        public const int EndDrag = (int)ViewModelCursorType.ExitDrag;
+        public const int Click = (int)ViewModelCursorType.PointerClick;
+        public const int Enter = (int)ViewModelCursorType.PointerEnter;
+        public const int Exit = (int)ViewModelCursorType.PointerExit;
+        public const int Down = (int)ViewModelCursorType.PointerDown;
+        public const int Up = (int)ViewModelCursorType.PointerUp;
+    }
+
     public static class SRInteractiveUtils
     {
         /// <summary>Whether obj is target or one of its children.</summary>
