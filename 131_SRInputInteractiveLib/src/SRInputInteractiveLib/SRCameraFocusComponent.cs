@@ -280,11 +280,11 @@ namespace SRInputInteractiveLib
 
             if (FocusMode.Object == focusMode)
             {
-                // In Object mode the target is the pivot of this object. In Mouse mode it is the
+                // In Object mode the target is the pivot of this object. In HitPoint mode it is the
                 // world hit point of the pointer.
                 SetTargetPoint(gameobject.transform.position);
             }
-            else if (FocusMode.Mouse == focusMode)
+            else if (FocusMode.HitPoint == focusMode)
             {
                 SetTargetPoint(eventData.pointerCurrentRaycast.worldPosition);
             }

@@ -23,7 +23,7 @@ namespace SRInputInteractiveLib
         Vector2 m_GridSize;
         int GridNumX;
         int GridNumY;
-        DragMoveType m_nMoveType =  DragMoveType.Drag;
+        DragMoveType m_nMoveType =  DragMoveType.DragMove;
         bool m_bGridDrag =false;
         public bool BeginDrag
         {
@@ -161,7 +161,7 @@ namespace SRInputInteractiveLib
         {
             // Only the primary control in Drag mode may start a drag. Every early exit clears
             // m_BeginDrag, so a later drag or end event is ignored.
-            if (eventData == null || eventData.customButton != "mastercontrol0" || m_nMoveType != DragMoveType.Drag)
+            if (eventData == null || eventData.customButton != "mastercontrol0" || m_nMoveType != DragMoveType.DragMove)
             {
                 m_BeginDrag = false;
                 return;
@@ -208,7 +208,7 @@ namespace SRInputInteractiveLib
         public void OnPointerClick(SRVLCustomEventData eventData)
         {
             // Clicking toggles follow mode, but only when the move type is not Drag.
-            if (!EnableEventCtrl || eventData.customButton != "mastercontrol0" || m_nMoveType == DragMoveType.Drag)
+            if (!EnableEventCtrl || eventData.customButton != "mastercontrol0" || m_nMoveType == DragMoveType.DragMove)
             {
                 return;
             }
@@ -231,7 +231,7 @@ namespace SRInputInteractiveLib
 
         public void OnTouchBeginDrag(SRVLCustomEventData eventData)
         {
-            if (eventData == null || eventData.customButton != "mastercontrol0" || m_nMoveType != DragMoveType.Drag)
+            if (eventData == null || eventData.customButton != "mastercontrol0" || m_nMoveType != DragMoveType.DragMove)
             {
                 m_BeginDrag = false;
                 return;
@@ -292,7 +292,7 @@ namespace SRInputInteractiveLib
 
         private void OnDragBeginHandler(SRVLCustomEventData eventData)
         {
-            if (eventData == null || eventData.customButton != "mastercontrol0" || m_nMoveType != DragMoveType.Drag)
+            if (eventData == null || eventData.customButton != "mastercontrol0" || m_nMoveType != DragMoveType.DragMove)
             {
                 m_BeginDrag = false;
                 return;
@@ -342,7 +342,7 @@ namespace SRInputInteractiveLib
         /// <param name="eventData"></param>
         private void OnDragMoveHandler(SRVLCustomEventData eventData)
         {
-            if (!EnableEventCtrl || m_nMoveType != DragMoveType.Drag || !m_BeginDrag)
+            if (!EnableEventCtrl || m_nMoveType != DragMoveType.DragMove || !m_BeginDrag)
             {
                 return;
             }
@@ -356,7 +356,7 @@ namespace SRInputInteractiveLib
         /// <param name="eventData"></param>
         private void OnDragEndHandler(SRVLCustomEventData eventData)
         {
-            if (!EnableEventCtrl || m_nMoveType != DragMoveType.Drag || !m_BeginDrag)
+            if (!EnableEventCtrl || m_nMoveType != DragMoveType.DragMove || !m_BeginDrag)
             {
                 return;
             }
@@ -914,7 +914,7 @@ namespace SRInputInteractiveLib
             m_cCallBackInfo.m_v3WorldPosition = position;
             // In follow mode there is no pressed button, so listeners registered under "Always"
             // receive the move events.
-            customButton = m_nMoveType == DragMoveType.Drag ? eventButton : "Always";
+            customButton = m_nMoveType == DragMoveType.DragMove ? eventButton : "Always";
             m_cCallBackInfo.m_strType = InteractiveType.DragMove;
             m_cCallBackInfo.m_v2ScreenPosition = screenPos;
             CallBackInvoke(customButton, m_cCallBackInfo);

@@ -10,6 +10,8 @@ namespace SRInputInteractiveLib
         PC,
         VR,
         ALL,
+        // No device: the VR manipulates then do nothing.
+        None,
     }
 
     /// <summary>
