@@ -441,7 +441,7 @@ namespace RichText.InputField
 		/// <summary>
 		/// _lineType and lineType read the same field.
 		/// </summary>
-		public bool MultiLine => _lineType == LineType.MultiLineNewline || lineType == LineType.MultiLineSubmit;
+		public bool MultiLine => _lineType == LineType.MultiLineNewline || lineType == LineType.MultiLineSubmit || _lineType == LineType.MultiLineNewlineForAll;
 
 		/// <summary>
 		/// Every fixed type except Standard and Autocorrected forces a single line. Custom leaves
@@ -1139,9 +1139,9 @@ namespace RichText.InputField
 				case KeyCode.Return:
 				case KeyCode.KeypadEnter:
 				{
-					// Return ends editing unless the line type is MultiLineNewline, where it falls
-					// through and inserts a newline.
-					if (lineType != LineType.MultiLineNewline)
+					// Return ends editing unless the line type is MultiLineNewline (or
+					// MultiLineNewlineForAll), where it falls through and inserts a newline.
+					if (lineType != LineType.MultiLineNewline && lineType != LineType.MultiLineNewlineForAll)
 					{
 						return EditState.Finish;
 					}
@@ -2812,7 +2812,9 @@ namespace RichText.InputField
 		{
 			SingleLine,
 			MultiLineSubmit,
-			MultiLineNewline
+			MultiLineNewline,
+			// A multi-line field in which Return always inserts a newline (111's editor panel).
+			MultiLineNewlineForAll
 		}
 
 		public delegate char OnValidateInput(string text, int charIndex, char addedChar);

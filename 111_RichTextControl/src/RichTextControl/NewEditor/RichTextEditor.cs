@@ -9,7 +9,7 @@ namespace RichTextControl.NewEditor
     /// Character formatting from the editor toolbar is applied to the input field over the current
     /// selection. The control's text is then updated from it through the value-changed handler.
     /// </summary>
-    public class RichTextEditor : IRichText
+    public partial class RichTextEditor : IRichText
     {
         private readonly IRichTextControl _richText;
         private readonly IRichInputField _inputField;

@@ -9,5 +9,9 @@ namespace RichText.Core.Fnt
         string[] GetAllFont();
         /// <summary>The font of that name; an unknown name is loaded from the system's fonts and kept.</summary>
         UnityEngine.Font GetFont(string name);
+        /// <summary>Names a font whose loader gives it when a text first needs it.</summary>
+        void Add(string name, Solution.Native.NativeFont font);
+        /// <summary>Forgets every font.</summary>
+        void Clear();
     }
 }

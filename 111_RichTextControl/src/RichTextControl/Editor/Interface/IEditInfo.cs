@@ -10,7 +10,7 @@ namespace RichTextControl.Editor.Interface
     {
         IRichTextControl RichText { get; set; }
         IRichInputField InputField { get; set; }
-        TextSelector TextSelector { get; set; }
+        global::RichTextControl.TextSelector TextSelector { get; set; }
         OnClickHyperlink OnClickHyperlink { get; set; }
     }
 }
