@@ -25,6 +25,7 @@ namespace Examples
 
         public static void Show(GameObject clicked)
         {
+            if (DesignerRichTextEditor.Show(clicked)) return;
             for (var t = clicked.transform; t != null; t = t.parent)
             {
                 var control = t.GetComponent<Control>();

@@ -6,7 +6,8 @@ namespace RichTextControl
 {
     /// <summary>
     /// The characters selected in an editor's rich input field, as the first and last character index the range
-    /// operations take (the anchor may lie after the caret when selecting backwards).
+    /// operations take (the anchor may lie after the caret when selecting backwards). A click on a toolbar button ends
+    /// the field's edit, which resets its caret: the selection it had then (LastSelection*) is the one meant.
     /// </summary>
     public class TextSelector
     {
@@ -21,6 +22,11 @@ namespace RichTextControl
         {
             var anchor = _inputField.SelectionAnchorPosition;
             var focus = _inputField.SelectionFocusPosition;
+            if( anchor == focus && !_inputField.IsFocused )
+            {
+                anchor = _inputField.LastSelectionAnchorPosition;
+                focus = _inputField.LastSelectionFocusPosition;
+            }
             return new CharIdx
             {
                 StartCharIdx = System.Math.Min( anchor , focus ) ,
