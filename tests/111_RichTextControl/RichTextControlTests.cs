@@ -1,6 +1,9 @@
 using Autofac;
 using Common._3dpControl;
+using MeldeLor.UI;
+using RichTextControl.NewEditor;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Rich = RichTextControl.RichTextControl;
 
@@ -64,6 +67,33 @@ namespace Tests.RichTextControlTests
             Assert.Single(control.GetComponents<global::RichTextControl.RichTextUrlTrigger>());
             control.UrlTrigger = false;
             Assert.False(control.UrlTrigger);
+        }
+
+        [Fact]
+        public void TheEditorPanelsToolbarStylesTheSelectedCharactersOfTheControl()
+        {
+            var control = Create("Hello world");
+            var window = new GameObject("Window", typeof(RectTransform));
+            var field = UICreator.CreateUIObject("InputField", UICreator.CreateUIObject("Horizontal", UICreator.CreateUIObject("Text", window)));
+            UICreator.CreateUIObject("Text", field);
+            UICreator.CreateUIObject("Placeholder", field).AddComponent<Text>();
+            UICreator.CreateUIObject("Scrollbar", field).AddComponent<Scrollbar>();
+            var panel = new RichTextEditorInspector(control, window);
+            panel.SetUp();
+            PlayerLoopRunner.RunFrame();
+            Assert.Equal("Hello world", panel.InputField.Text);
+
+            panel.InputField.SelectionAnchorPosition = 0;
+            panel.InputField.SelectionFocusPosition = 5;
+            window.transform.Find("TextEditor/Top/Group/Bold/Button").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("<b>Hello</b> world", control.text);
+
+            panel.InputField.SelectionAnchorPosition = 11;
+            panel.InputField.SelectionFocusPosition = 6;
+            panel.Update();
+            window.transform.Find("TextEditor/Top/FontSize").GetComponent<Dropdown>().value = 7;
+            Assert.Equal("<b>Hello</b> <size value=20>world</size>", control.text);
+            Assert.False(window.transform.Find("TextEditor/Buttom/SupMark").gameObject.activeSelf);
         }
     }
 }
