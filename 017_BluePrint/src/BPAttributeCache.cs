@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using MessageHelper;
+using Welrazo.MessageHelper;
 
 
 namespace BluePrint

@@ -68,6 +68,11 @@ namespace BluePrint
         Client = 0,
         Server = 1,
         BothSides = 2,
+        // The names 018's nodes give the contexts; math and plain nodes run on the client.
+        ClientType = Client,
+        ServerType = Server,
+        CT_Normal = Client,
+        CT_Math = Client,
     }
     /// <summary>
     /// 蓝图数据类型

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MessageHelper;
+using Welrazo.MessageHelper;
 using System;
 
 namespace BluePrint

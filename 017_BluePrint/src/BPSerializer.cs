@@ -19,7 +19,8 @@ namespace BluePrint
     /// Callback that may rewrite or filter the client node data list just before it is turned into
     /// JSON. It receives the manager name and the live list.
     /// </summary>
-    public delegate void ModifyBPNodeDatasDelegate(string mngName, List<BPNodeData> serializerList);
+    // second copy of BPDefine.cs's ModifyBPNodeDatasDelegate (built there)
+    // public delegate void ModifyBPNodeDatasDelegate(string mngName, List<BPNodeData> serializerList);
 
     /// <summary>
     /// Converts between live blueprint nodes and their flat BPNodeData form, and between that data

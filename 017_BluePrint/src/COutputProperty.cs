@@ -2,7 +2,8 @@ using UnityEngine;
 
 namespace BluePrint
 {
-    public delegate void GetValueChangeEventHandler(object nodeId);
+    // second copy of BPDefine.cs's GetValueChangeEventHandler (built there)
+    // public delegate void GetValueChangeEventHandler(object nodeId);
 
     /// <summary>
     /// Output pin that notifies listeners each time a value is set.

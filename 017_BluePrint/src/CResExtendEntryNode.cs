@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using GameLogic.Game.GameGlobalName;
 using System.Reflection;
 using UnityEngine;

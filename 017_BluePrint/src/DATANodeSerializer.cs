@@ -90,7 +90,7 @@ namespace BluePrint
                         GameObject gameObject = new GameObject();
                         arrayobjst.Add(gameObject);
                         // Placeholders are recorded in the manager's GarbageCollection list.
-                        manager.GarbageCollection.Add(gameObject);
+                        bpManager.GarbageCollection.Add(gameObject);
                     }
                     else
                     {
@@ -111,7 +111,7 @@ namespace BluePrint
                 {
                     GameObject go = new GameObject();
                     dataNode.Data.ObjectProperty = go;
-                    manager.GarbageCollection.Add(go);
+                    bpManager.GarbageCollection.Add(go);
                 }
                 else
                 {

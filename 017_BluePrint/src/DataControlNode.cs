@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using MessageHelper;
+using Welrazo.MessageHelper;
 using UnityEngine;
 
 namespace BluePrint
@@ -92,7 +92,7 @@ namespace BluePrint
             else
             {
                 string warn = "DataControl node can not to process.";
-                MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warn);
+                MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warn);
             }
             if (value != null)
             {
@@ -134,7 +134,7 @@ namespace BluePrint
                         paramInfos[i].ParameterType == null)
                     {
                         string warnv = "Improper parameter(action node).";
-                        MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warnv);
+                        MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warnv);
                         return false;
                     }
                 }
@@ -142,7 +142,7 @@ namespace BluePrint
             else
             {
                 string warn = "Improper parameter(action node).";
-                MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warn);
+                MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warn);
 
                 return false;
             }

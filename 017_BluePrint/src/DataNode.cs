@@ -1,5 +1,5 @@
 using System;
-using MessageHelper;
+using Welrazo.MessageHelper;
 using UnityEngine;
 
 namespace BluePrint

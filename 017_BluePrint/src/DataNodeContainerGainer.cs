@@ -2,11 +2,12 @@ using System.Collections;
 
 namespace BluePrint
 {
-    public enum DataContainerType
-    {
-        ArrayList,
-        Dictionary,
-    }
+    // second copy of BPDefine.cs's DataContainerType (built there; no file uses its values)
+    // public enum DataContainerType
+    // {
+    //     ArrayList,
+    //     Dictionary,
+    // }
 
     /// <summary>
     /// Process only does the base behaviour. Data returns whatever was last assigned.

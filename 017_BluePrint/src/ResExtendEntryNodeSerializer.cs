@@ -54,7 +54,7 @@ namespace BluePrint
                     var newInput = inputs[i];
                     if (i == 0)
                     {
-                        CBaseBluePrintNode brCriticdBPNode = this.manager.Serializer.BPnodes.Find(x => x.NodeId == entryNode.NodeId);
+                        CBaseBluePrintNode brCriticdBPNode = this.bpManager.Serializer.BPnodes.Find(x => x.NodeId == entryNode.NodeId);
                         if (brCriticdBPNode != null)
                             entryNode.InputParameters[0] = brCriticdBPNode.InputParameters[0];
                     }

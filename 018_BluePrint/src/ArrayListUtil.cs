@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using BluePrint;
-using MessageHelper;
+using Welrazo.MessageHelper;
 
 /// <summary>
 /// ArrayList工具类
@@ -23,7 +23,7 @@ public class ArrayListUtil : IBluePrintCom
         if (target == null || target.Count == 0 || value == null)
         {
             string log = "List or param is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
 
@@ -38,7 +38,7 @@ public class ArrayListUtil : IBluePrintCom
         else
         {
             string log = "The param type is not fit";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
         }
     }
 
@@ -53,7 +53,7 @@ public class ArrayListUtil : IBluePrintCom
         if (target == null || target.Count == 0 || value == null)
         {
             string log = "List or param is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console",log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console",log);
             return;
         }
 
@@ -70,13 +70,13 @@ public class ArrayListUtil : IBluePrintCom
             else
             {
                 string log = "The index is out of bound";
-                MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+                MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             }
         }
         else
         {
             string log = "The param type is not fit";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
         }
     }
 
@@ -89,7 +89,7 @@ public class ArrayListUtil : IBluePrintCom
         if (target == null || target.Count == 0 || value == null)
         {
             string log = "List or param is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
 
@@ -101,7 +101,7 @@ public class ArrayListUtil : IBluePrintCom
             // duplicates.
             if(!target.Contains(value))
             {
-                MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", "target do not contain this value");
+                MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", "target do not contain this value");
             }
             else
                 target.Remove(value);
@@ -109,7 +109,7 @@ public class ArrayListUtil : IBluePrintCom
         else
         {
             string log = "The param type is not fit";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
         }
     }
 
@@ -123,7 +123,7 @@ public class ArrayListUtil : IBluePrintCom
         if (target == null || target.Count == 0 )
         {
             string log = "List is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
 
@@ -138,7 +138,7 @@ public class ArrayListUtil : IBluePrintCom
         if (target == null || target.Count == 0)
         {
             string log = "List is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return null;
         }
 
@@ -146,7 +146,7 @@ public class ArrayListUtil : IBluePrintCom
         if (index >= target.Count || index < 0)
         {
             string log = "The index is out of bound";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return null;
         }
 
@@ -162,7 +162,7 @@ public class ArrayListUtil : IBluePrintCom
         if (target == null || target.Count == 0)
         {
             string log = "List is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return false;
         }
 
@@ -177,7 +177,7 @@ public class ArrayListUtil : IBluePrintCom
         else
         {
             string log = "The param type is not fit";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return false;
         }
     }
@@ -191,7 +191,7 @@ public class ArrayListUtil : IBluePrintCom
         if (target == null || target.Count == 0)
         {
             string log = "List is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return 0;
         }
 

@@ -1,7 +1,7 @@
 using BluePrint;
 using UnityEngine;
 using UnityEngine.UI;
-using MessageHelper;
+using Welrazo.MessageHelper;
 
 public class BPAddButtonClickListener : IBluePrintCom
 {
@@ -27,6 +27,6 @@ public class BPAddButtonClickListener : IBluePrintCom
 
     void BroadcastMsg()
     {
-        MessageHelper.MessageHelper.BroadcastMsg(messsage);
+        MessageHelper.BroadcastMsg(messsage);
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BluePrint;
 using System.Collections;
 using UnityEngine;
-using MessageHelper;
+using Welrazo.MessageHelper;
 
 public class BPAsynCreateGameObject : IBluePrintAsyn
 {
@@ -31,7 +31,7 @@ public class BPAsynCreateGameObject : IBluePrintAsyn
     IEnumerator Progress(string name, float time)
     {
         yield return new WaitForSeconds(time);
-        MessageHelper.MessageHelper.BroadcastMsg("Debug_Print2Screen", "这是一个异步模板范例");
+        MessageHelper.BroadcastMsg("Debug_Print2Screen", "这是一个异步模板范例");
 
         FinishedDelegate(new List<object>() { "这是一个异步模板范例" });
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using BluePrint;
-using MessageHelper;
+using Welrazo.MessageHelper;
 
 /// <summary>
 /// HashTable工具类
@@ -22,7 +22,7 @@ public class HashTableUtil :IBluePrintCom
         if (target == null || key == null || value == null)
         {
             string log = "The param is null.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
 
@@ -31,7 +31,7 @@ public class HashTableUtil :IBluePrintCom
         if (target.Contains(key))
         {
             string log = "Add duplicate key.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
         target.Add(key, value);
@@ -46,7 +46,7 @@ public class HashTableUtil :IBluePrintCom
         if (target == null || key == null)
         {
             string log = "The param is null";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
 
@@ -58,7 +58,7 @@ public class HashTableUtil :IBluePrintCom
         else
         {
             string log = "Do not contain the key.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
 
@@ -74,7 +74,7 @@ public class HashTableUtil :IBluePrintCom
         if (target == null || target.Count == 0)
         {
             string log = "The param is null";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return;
         }
 
@@ -89,7 +89,7 @@ public class HashTableUtil :IBluePrintCom
         if (target == null || key == null)
         {
             string log = "The param is null";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return null;
         }
 
@@ -101,7 +101,7 @@ public class HashTableUtil :IBluePrintCom
         else
         {
             string log = "Do not contain the key.";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return null;
         }
     }
@@ -115,7 +115,7 @@ public class HashTableUtil :IBluePrintCom
         if (target == null || key == null)
         {
             string log = "The param is null";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return false;
         }
 
@@ -131,7 +131,7 @@ public class HashTableUtil :IBluePrintCom
         if (target == null || value == null)
         {
             string log = "The param is null";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return false;
         }
 
@@ -147,7 +147,7 @@ public class HashTableUtil :IBluePrintCom
         if (target == null)
         {
             string log = "The param is null";
-            MessageHelper.MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
+            MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return 0;
         }
 

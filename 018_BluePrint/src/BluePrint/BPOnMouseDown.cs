@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using BluePrint;
 using SRF;
 using SRInput;

@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using BluePrint;
 using UnityEngine;
 

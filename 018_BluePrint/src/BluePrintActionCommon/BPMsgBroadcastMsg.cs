@@ -1,7 +1,7 @@
 using System;
 using BluePrint;
 using UnityEngine;
-using MessageHelper; //消息广播类，请重新导入
+using Welrazo.MessageHelper; //消息广播类，请重新导入
 
 namespace BluePrintActionCommon
 {
@@ -16,19 +16,19 @@ namespace BluePrintActionCommon
         public void MsgBroadcastWithStr(string data, string path)
         {
             // Parameter order is the reverse of MsgBroadcast: data comes first and path second.
-            MessageHelper.MessageHelper.BroadcastMsg(path, data);
+            MessageHelper.BroadcastMsg(path, data);
         }
 
         [BluePrintAttribute("MsgBroadcast", "MsgBroadcast", CodeComments = "广播，emsgType是路径，data是数据")]
         public void MsgBroadcast(string emsgType, string data)
         {
-            MessageHelper.MessageHelper.BroadcastMsg(emsgType, data);
+            MessageHelper.BroadcastMsg(emsgType, data);
         }
 
         [BluePrintAttribute("MsgBroadcast_NoParam", "MsgBroadcast_NoParam", CodeComments = "广播，emsgType是路径")]
         public void MsgBroadcast(string emsgType)
         {
-            MessageHelper.MessageHelper.BroadcastMsg(emsgType);
+            MessageHelper.BroadcastMsg(emsgType);
         }
 
         [BluePrintAttribute("MsgBroadcastWithDictionary", "MsgBroadcastWithDictionary", CodeComments = "多广播，key是路径, value是数据")]
@@ -38,7 +38,7 @@ namespace BluePrintActionCommon
             // throws on ToString.
             foreach (var key in hash.Keys)
             {
-                MessageHelper.MessageHelper.BroadcastMsg(key.ToString(), hash[key].ToString());
+                MessageHelper.BroadcastMsg(key.ToString(), hash[key].ToString());
             }
         }
     }

@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using System.Collections.Generic;
 using UnityEngine;
 using BluePrint;
