@@ -16,9 +16,9 @@ namespace BluePrint
         public CBaseBluePrintNode nextNode { get; set; }
        
         /// <summary>
-        /// Play, Pause and Stop dereference this field, so it must be assigned before they run.
+        /// The bound template object, whose finished delegate Play, Pause and Stop set.
         /// </summary>
-        private IBluePrintAsyn async;
+        private IBluePrintAsyn async { get { return BindObject as IBluePrintAsyn; } }
 
         private MethodInfo method;
         public MethodInfo Method

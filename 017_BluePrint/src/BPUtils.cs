@@ -38,13 +38,16 @@ namespace BluePrint
         public static string FindGuiByGo(GameObject go)
         {
             string guid = string.Empty;
-            if (SceneManager.Instance.FindSceneNode(go) == null)
+            SceneNodeDescriptor node = null;
+            // 073's FindSceneNode throws for an object that is no scene node (the manager's own object).
+            try { node = SceneManager.Instance.FindSceneNode(go); } catch (Exception) { }
+            if (node == null)
             {
                 guid = go.name + GameObjectTag;
             }
             else
             {
-                guid = SceneManager.Instance.FindSceneNode(go).Guid;
+                guid = node.Guid;
             }
             return guid;
         }

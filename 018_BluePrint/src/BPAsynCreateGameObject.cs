@@ -5,7 +5,7 @@ using System.Collections;
 using UnityEngine;
 using Welrazo.MessageHelper;
 
-public class BPAsynCreateGameObject : IBluePrintAsyn
+public class BPAsynCreateGameObject : IBluePrintAsyn, IBluePrintCom
 {
     public CustomFinished FinishedDelegate { get; set; }
     public string bpMngGuid { get; set; }
