@@ -61,7 +61,7 @@ namespace Examples
             }
             for (int i = 0; i < frames; i++) PlayerLoopRunner.RunFrame();
             Console.WriteLine("-- outputs");
-            foreach (var node in manager.BPNodes.ToList()) Console.WriteLine(node.NodeId + " = " + Format(Output(node)));
+            foreach (var node in manager.BPNodes.ToList()) Console.WriteLine(node.NodeId + " = " + Output(node));
             if (args.Contains("save"))
             {
                 pool.Serilization();
@@ -80,17 +80,12 @@ namespace Examples
             return node.NodeId + ":" + node.type + (method != null ? "(" + method.Name + ")" : "");
         }
 
-        static object Output(CBaseBluePrintNode node)
+        static string Output(CBaseBluePrintNode node)
         {
             var data = node as IBluePrintData;
-            if (data != null) return data.Data?.ObjectProperty;
-            return node.OutputParameters != null && node.OutputParameters.Count > 0 ? node.OutputParameters[0].ObjectProperty : "-";
-        }
-
-        static string Format(object value)
-        {
-            if (value == null) return "null";
-            if (value.GetType() == typeof(object)) return "(none)";
+            if (data == null) return "-"; // entries and control nodes give no value
+            var value = data.Data?.ObjectProperty;
+            if (value == null || value.GetType() == typeof(object)) return "(none)";
             return value + " (" + value.GetType().Name + ")";
         }
     }
