@@ -125,12 +125,15 @@ namespace BluePrint {
             defaultBpManager.Stop();
         }
 
+        // The scene player (074) pauses and resumes every IPlayable with the scenes; they reach the default manager.
         public void Pause() {
-            throw new NotSupportedException();
+            if (defaultBpManager == null) return;
+            defaultBpManager.Pause();
         }
 
         public void Resume() {
-            throw new NotSupportedException();
+            if (defaultBpManager == null) return;
+            defaultBpManager.Resume();
         }
 
         /// <summary>

@@ -188,6 +188,21 @@ namespace Tests.BluePrintTests
         }
 
         [Fact]
+        public void PausedPoolRunsNoChainsUntilPlayedAgain()
+        {
+            manager.DeserializationByJson(Graph(
+                "{\"nodeID\":\"on_msg\",\"type\":1,\"mehtodID\":\"onmessagereceiver\",\"inputParams\":[null,\"hello\"],\"nextNodeID\":\"m\"}", Print("m", "message")));
+            pool.Play();
+            pool.Pause();
+            pool.Resume();
+            MessageHelper.BroadcastMsg("hello");
+            Assert.Empty(printed);
+            pool.Play();
+            MessageHelper.BroadcastMsg("hello");
+            Assert.Equal(new[] { "message" }, printed);
+        }
+
+        [Fact]
         public void AsyncNodeContinuesWhenItsWorkFinishes()
         {
             manager.DeserializationByJson(Graph(Start,
