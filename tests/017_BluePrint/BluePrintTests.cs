@@ -38,6 +38,9 @@ namespace Tests.BluePrintTests
             scene = SceneManager.Instance.CreateScene(true);
             TestServerPart.IsServer = false;
             GC.KeepAlive(typeof(BPMath));
+            // AssemblyMgr scans only the assemblies added to it once any are (073's DynamicLoader adds plug-ins):
+            // the host adds the loaded ones, as 036's ResLoader does, so 018's nodes and this host's parts are found.
+            AssemblyManager.AssemblyMgr.Instance.AddAssembly(AppDomain.CurrentDomain.GetAssemblies().ToList());
             // The pool keeps its first default manager for good; each test starts with a new one.
             typeof(BluePrintManagerPool).GetField("_defaultBpManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pool, null);
             pool.Init();
