@@ -114,7 +114,7 @@ namespace BannerControl
             _banner = this.GetComponent<MeldeLor.UI.Banner>();
         }
 
-        public AssetGroupSprite Sprites
+        public AssetGroupSprite ListSprites
         {
             get { return _sprites; }
             set

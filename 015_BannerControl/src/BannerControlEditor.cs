@@ -31,7 +31,7 @@ namespace BannerControl
             _pageType = inspectorObject.FindProperty("BannerMultilPageType");
             _axisType = inspectorObject.FindProperty("AxisType");
             _loop = inspectorObject.FindProperty("LoopBanner");
-            _sprites = inspectorObject.FindProperty("Sprites");
+            _sprites = inspectorObject.FindProperty("ListSprites");
         }
 
         public override void OnInspectorGUI()

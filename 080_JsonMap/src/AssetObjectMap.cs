@@ -43,4 +43,10 @@ namespace JsonMap
     public class AssetGroupSpriteMap : AssetObjectMap
     {
     }
+
+    /// <summary>The map of an audio player control's sound (014's Audio).</summary>
+    [Register(typeof(IMap), typeof(AssetAudio))]
+    public class AssetAudioMap : AssetObjectMap
+    {
+    }
 }

@@ -3,7 +3,7 @@ using SimpleJSON;
 using System;
 using Autofac;
 using BannerControl;
-using MeldeLor.UI.Banner;
+using static MeldeLor.UI.Banner;
 
 namespace JsonMap
 {

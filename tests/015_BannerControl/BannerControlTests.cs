@@ -120,7 +120,7 @@ namespace Tests.BannerControlTests
                 NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
 
                 var control = Create(0);
-                control.Sprites = new AssetGroupSprite { PackIdentifier = "photo-pack" };
+                control.ListSprites = new AssetGroupSprite { PackIdentifier = "photo-pack" };
                 var clock = Stopwatch.StartNew();
                 while (control.SpritesData.Count == 0 && clock.Elapsed.TotalSeconds < 10) PlayerLoopRunner.RunFrame();
                 Assert.Equal(new[] { "a" }, Shown(control));

@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace UIEditor.QuanonexResourceFactory
 {
+    [Register(ServiceType = typeof(IQuanonexResourceFactory))]
     class QuanonexAudioFactory : QuanonexControlFactory
     {
         /// <summary>

@@ -5,6 +5,7 @@ using VideoPlayerControl;
 
 namespace UIEditor.QuanonexResourceFactory
 {
+    [Register(ServiceType = typeof(IQuanonexResourceFactory))]
     class QuanonexVideoFactory : QuanonexControlFactory
     {
         private static readonly List<string> extensions;

@@ -118,6 +118,16 @@ namespace Common._3dpControl
             return DependencyInjection.Container.ResolveKeyed<IControlFactory>(type).Create();
         }
 
+        /// <summary>The control named by a factory key, dressed with the skin suite registered for its type (if any).</summary>
+        public static IControl CreateWithSkin(string type)
+        {
+            var control = Create(type);
+            object suite;
+            if (DependencyInjection.Container.TryResolveKeyed(control.GetType(), typeof(UICommon._3dpControl.SkinSuiteBase), out suite))
+                ((UICommon._3dpControl.SkinSuiteBase)suite).ApplyNewSkin(control.gameObject);
+            return control;
+        }
+
         public void Initialize()
         {
             if (_lifeCycle != ControlLifeCycle.None) return;
