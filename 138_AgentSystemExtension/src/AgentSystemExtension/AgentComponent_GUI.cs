@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using AgentSystem;
 using NLua;
 using MeldeLor.UI;
-#if LAYER_MANAGER // 140's layer namespace is not built yet (README)
 using UIEditor.Control.Layer;
-#endif
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -26,7 +24,6 @@ namespace AgentSystemExtension
 {
     public partial class AgentComponent_GUI : AgentComponentBase
     {
-#if BANNER_CONTROL // 015 BannerControl is not built yet: these methods stay out (README)
         #region bannner
 
         ///   <summary>
@@ -102,6 +99,7 @@ namespace AgentSystemExtension
             ui.LoopBanner = loop;
         }
 
+#if IMAGE_CATEGORY_PIC // 084's Category has no Pic: this method stays out (README)
         ///   <summary>
         ///  设置轮播图图片组
         /// 
@@ -120,6 +118,7 @@ namespace AgentSystemExtension
             // only the style and LOD come from the caller as raw casts.
             ui.ListSprites.Apply(assetguid, string.Empty, Category.Pic, (ResStyle)style, (LODLevel)lod);
         }
+#endif
 
         ///   <summary>
         ///  切换到对应索引的窗口
@@ -139,7 +138,6 @@ namespace AgentSystemExtension
             ui.JumpToPage(index);
         }
         #endregion
-#endif
 
         ///  <summary>
         /// 添加一个事件的监听
@@ -296,7 +294,6 @@ namespace AgentSystemExtension
 
 
 
-#if VIDEO_PLAYER_CONTROL // 146 VideoPlayerControl is not built yet: these methods stay out (README)
         #region VideoPlayer
 
         /// <summary>
@@ -424,7 +421,6 @@ namespace AgentSystemExtension
         }
 
         #endregion
-#endif
 
         #region SelectList
 
@@ -727,7 +723,6 @@ namespace AgentSystemExtension
         }
         #endregion SelectList
 
-#if AUDIO_PLAYER_CONTROL // 014 AudioPlayerControl is not built yet: these methods stay out (README)
         #region AudioPlayerControl
         /// <summary>
         /// 开始播放
@@ -763,6 +758,7 @@ namespace AgentSystemExtension
             control?.Stop();
         }
 
+#if AUDIO_ASSET_NAMES // 084 has no Category.Sound, ResStyle.Normal, LODLevel.Original: this method stays out (README)
         /// <summary>
         /// 设置音频源
         /// </summary>
@@ -780,6 +776,7 @@ namespace AgentSystemExtension
             // check.
             control.Audio.Apply(assetGuid, string.Empty, Category.Sound, ResStyle.Normal, LODLevel.Original);
         }
+#endif
 
         /// <summary>
         /// 获取音频播放样式
@@ -949,7 +946,6 @@ namespace AgentSystemExtension
         }
 
         #endregion //AudioPlayerControl
-#endif
 
         #region NumberInputControl
 #if NUMBERINPUT_STYLE // 093 has no MeldeLor.UI.Style: these methods stay out (README)
@@ -1766,7 +1762,6 @@ namespace AgentSystemExtension
             return control == null ? -1 : control.LayerIndex;
         }
 
-#if LAYER_MANAGER // 140 LayerManager (UIEditor.Control.Layer.ILayerManager) is not built yet: these methods stay out (README)
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.cs, FuncNetPro = FUNCNETPRO.NOT)]
         public void ControlLayerSetIndex(string guid, int newLayerIndex)
         {
@@ -1824,7 +1819,6 @@ namespace AgentSystemExtension
                 manager.SetTopestLevel(control);
             }
         }
-#endif
 
 #if LIST_CONTROL // the ListControl module is not in the tree: these methods stay out (README)
         #region List

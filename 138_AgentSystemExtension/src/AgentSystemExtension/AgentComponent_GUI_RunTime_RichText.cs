@@ -61,6 +61,7 @@ namespace AgentSystemExtension
             return this.FindControl<RichTextControl.RichTextControl>(guid).font;
         }
 
+#if COLOR_CHECK // Color has no Check() in the tree: this method stays out (README)
         /// <summary>
         /// 设置文本颜色
         /// </summary>
@@ -76,6 +77,7 @@ namespace AgentSystemExtension
             // Check() is applied to the color before it is stored; a is 1 when omitted.
             this.FindControl<RichTextControl.RichTextControl>(guid).color = new Color(r, g, b, a).Check();
         }
+#endif
 
         /// <summary>
         /// 设置文本字体大小
