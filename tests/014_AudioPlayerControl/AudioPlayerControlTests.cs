@@ -37,7 +37,7 @@ namespace Tests.AudioPlayerControlTests
         }
 
         /// <summary>A 16-bit mono 8 kHz WAV of the given length.</summary>
-        private string Wave(string folder, string name, float seconds)
+        internal static string Wave(string folder, string name, float seconds)
         {
             var path = Path.Combine(folder, name);
             var samples = (int)(seconds * 8000);

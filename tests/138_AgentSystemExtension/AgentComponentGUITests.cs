@@ -33,7 +33,13 @@ namespace Tests.AgentComponentGUITests
             PlayerLoopRunner.ClearScene();
             SceneManager.Instance.ClearAllScenePackages();
             new[] { typeof(NumberInputControl.NumberInputControl), typeof(ButtonControl.ButtonControl), typeof(AgentSystemExtension.AgentComponent_GUI) }.GetHashCode();
-            DependencyInjection.Build(b => b.RegisterType<ControlNodeFactory>().As<ISceneNodeFactory>());
+            new[] { typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton), typeof(UnityText.UnityText), typeof(UnityImage.UnityImage) }.GetHashCode();
+            DependencyInjection.Build(b =>
+            {
+                b.RegisterType<ControlNodeFactory>().As<ISceneNodeFactory>();
+                b.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<Common.IRuntime>();
+                b.RegisterInstance(new Tests.UIEditorTests.ShellSceneManager()).As<Common.ISceneManager>();
+            });
             Directory.CreateDirectory(folder);
             AgentSystem.AgentSystem.singleton.ScriptFolders.Insert(0, folder);
         }
@@ -76,6 +82,74 @@ namespace Tests.AgentComponentGUITests
             ((ButtonControl.ButtonControl)ControlUtility.Get3DpControl<IControl>(button.RealObject)).OnClick.Invoke();
             var agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(panel);
             Assert.Equal(10.0, Convert.ToDouble(agent.insTable["clicked"]));
+        }
+
+        private static T Of<T>(SceneNodeDescriptor node) where T : class, IControl
+        {
+            return (T)ControlUtility.Get3DpControl<IControl>(node.RealObject);
+        }
+
+        private static GameObject Run(string script)
+        {
+            var panel = new GameObject("Panel");
+            AgentScriptBinder.AddBinder(panel, script);
+            panel.GetComponent<AgentScriptBinder>().ActiveScript();
+            PlayerLoopRunner.RunFrame();
+            return panel;
+        }
+
+        [Fact]
+        public void AScriptSetsAVideoControlsFileAndPlaysIt()
+        {
+            SceneManager.Instance.CreatePackage();
+            var node = SceneManager.Instance.CreateScene(true).CreateSceneNode("VideoPlayerControl", SceneNodeType.GUI);
+            var lua = AgentSystem.AgentSystem.singleton._lua;
+            lua["VIDEO"] = node.Guid;
+            lua["PATH"] = Tests.VideoPlayerControlTests.VideoPlayerControlTests.Mp4(folder, "clip.mp4", 2000);
+            File.WriteAllText(Path.Combine(folder, "player.lua"), @"
+                local Player = {}
+                function Player:Start() self.GUI:SetVideoPath(VIDEO, PATH) end
+                function Player:Update(dt) if PLAY then PLAY = false; self.GUI:PlayVideo(VIDEO) end end
+                return Player");
+            Run("player.lua");
+
+            var video = Of<VideoPlayerControl.VideoPlayerControl>(node);
+            Assert.Equal((string)lua["PATH"], video.Path);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (video.UiVideoPlayer.PlayStaus != global::MeldeLor.UI.PlayStaus.Ready && clock.Elapsed.TotalSeconds < 10) PlayerLoopRunner.RunFrame();
+            lua["PLAY"] = true;
+            PlayerLoopRunner.RunFrames(2);
+            Assert.Equal(global::MeldeLor.UI.PlayStaus.Playing, video.UiVideoPlayer.PlayStaus);
+        }
+
+        [Fact]
+        public void AScriptRaisesAControlsLayerAmongItsSiblings()
+        {
+            SceneManager.Instance.CreatePackage();
+            var scene = SceneManager.Instance.CreateScene(true);
+            var group = scene.CreateSceneNode("Sketchpad", SceneNodeType.GUI);
+            var first = scene.CreateSceneNode("UnityText", SceneNodeType.GUI);
+            var second = scene.CreateSceneNode("UnityText", SceneNodeType.GUI);
+            var layers = DependencyInjection.Container.Resolve<UIEditor.Control.Layer.ILayerManager>();
+            foreach (var node in new[] { first, second })
+            {
+                node.RealObject.transform.SetParent(group.RealObject.transform, false);
+                layers.SetNewControlLayer(Of<IControl>(node));
+            }
+            var lua = AgentSystem.AgentSystem.singleton._lua;
+            lua["FIRST"] = first.Guid;
+            File.WriteAllText(Path.Combine(folder, "layers.lua"), @"
+                local Layers = {}
+                function Layers:Start()
+                    self.GUI:ControlLayerSetToper(FIRST)
+                    self.layer = self.GUI:ControlLayerGetIndex(FIRST)
+                end
+                return Layers");
+            var panel = Run("layers.lua");
+
+            Assert.Equal(new[] { second.RealObject, first.RealObject }, new[] { group.RealObject.transform.GetChild(0).gameObject, group.RealObject.transform.GetChild(1).gameObject });
+            var agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(panel);
+            Assert.Equal(Of<IControl>(first).LayerIndex, Convert.ToInt32(agent.insTable["layer"]));
         }
     }
 }

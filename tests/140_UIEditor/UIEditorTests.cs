@@ -10,6 +10,7 @@ using GUISceneManager;
 using Newtonsoft.Json.Linq;
 using UIEditor;
 using UIEditor.Control.Layer;
+using UIEditor.QuanonexResourceFactory;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +51,7 @@ namespace Tests.UIEditorTests
             GUISceneManager.SceneManager.Instance.ClearAllScenePackages();
             Directory.CreateDirectory(_dir);
             var shell = new ShellNodeFactory();
+            var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton) };
             DependencyInjection.Build(b =>
             {
                 b.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
@@ -182,6 +184,60 @@ namespace Tests.UIEditorTests
                 Assert.Equal(new[] { 1, 2, 3 }, controls.Select(c => c.LayerIndex));
                 Assert.Contains(loaded, Manager.Sketchpads);
             }
+        }
+
+        [Fact]
+        public void SketchpadWithAnAudioAndAVideoControlRoundTripsWithTheirValues()
+        {
+            var pad = CreateSketchpad("A");
+            PlayerLoopRunner.RunFrame();
+            var audio = (AudioPlayerControl.AudioPlayerControl)Mount(pad, "AudioPlayerControl");
+            var video = (VideoPlayerControl.VideoPlayerControl)Mount(pad, "VideoPlayerControl");
+            PlayerLoopRunner.RunFrame();
+            audio.IsLoop = true;
+            audio.Volume = 40;
+            audio.AudioPlayerStyleMode = global::MeldeLor.UI.AudioPlayerStyleMode.Lite;
+            audio.TitleControl.text = "Song";
+            video.Alpha = 0.5f;
+
+            var center = DependencyInjection.Container.Resolve<ISerializeCenter>();
+            string saved = null, failed = null;
+            center.Serialize(Path.Combine(_dir, "media.json"), pad, u => saved = u, e => failed = e);
+            Assert.Null(failed);
+            var loaded = center.Deserialize(saved);
+            loaded.Transform.SetParent(_canvas.transform, false);
+            PlayerLoopRunner.RunFrame();
+
+            // The audio control is filled by 080's AudioPlayerControlMap, the video control (its map left out) by Json.NET.
+            Assert.IsType<JsonMap.AudioPlayerControlMap>(DependencyInjection.Container.ResolveKeyed<JsonMap.IMap>(typeof(AudioPlayerControl.AudioPlayerControl)));
+            var a = (AudioPlayerControl.AudioPlayerControl)loaded.Transform.GetChild(0).gameObject.Get3DpControl<IControl>();
+            var v = (VideoPlayerControl.VideoPlayerControl)loaded.Transform.GetChild(1).gameObject.Get3DpControl<IControl>();
+            Assert.True(a.IsLoop);
+            Assert.Equal(40, a.Volume);
+            Assert.Equal(global::MeldeLor.UI.AudioPlayerStyleMode.Lite, a.AudioPlayerStyleMode);
+            Assert.Equal("Song", a.TitleControl.text);
+            Assert.Equal(0.5f, v.Alpha);
+            Assert.Equal(new[] { 1, 2 }, new IControl[] { a, v }.Select(c => c.LayerIndex));
+        }
+
+        [Fact]
+        public void AWaveAndAnMp4FileBecomeTheirPlayerControls()
+        {
+            var wav = Tests.AudioPlayerControlTests.AudioPlayerControlTests.Wave(_dir, "song.wav", 1f);
+            var mp4 = Tests.VideoPlayerControlTests.VideoPlayerControlTests.Mp4(_dir, "clip.mp4", 1000);
+            var made = new List<GameObject>();
+            foreach (var file in new[] { wav, mp4 })
+                DependencyInjection.Container.Resolve<IEnumerable<IQuanonexResourceFactory>>().First(f => f.CanHandle(Path.GetExtension(file)))
+                    .Handle(file, (ok, go) => made.Add(ok ? go : null));
+            PlayerLoopRunner.RunFrames(3);
+
+            var audio = (AudioPlayerControl.AudioPlayerControl)made[0].Get3DpControl<IControl>();
+            Assert.Equal(wav, audio.FilePath);
+            Assert.Equal(1f, audio.Length, 2);
+            var video = (VideoPlayerControl.VideoPlayerControl)made[1].Get3DpControl<IControl>();
+            Assert.Equal(mp4, video.Path);
+            // Each is a control on a world-space canvas of its own.
+            Assert.Equal(RenderMode.WorldSpace, made[1].GetComponent<Canvas>().renderMode);
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace Tests.VideoPlayerControlTests
         private static byte[] Be(params int[] values) => values.SelectMany(v => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }).ToArray();
 
         /// <summary>An MP4 whose moov holds the movie length (mvhd) and a video track of frames.</summary>
-        private static string Mp4(string folder, string name, int milliseconds)
+        internal static string Mp4(string folder, string name, int milliseconds)
         {
             var path = Path.Combine(folder, name);
             var mvhd = Box("mvhd", Be(0, 0, 0, 1000, milliseconds), new byte[80]);
