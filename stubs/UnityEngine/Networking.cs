@@ -11,7 +11,7 @@ using System.Threading;
 namespace UnityEngine.Networking
 {
     /// <summary>One HTTP or file transfer.</summary>
-    internal sealed class Transfer
+    internal sealed partial class Transfer
     {
         public string Method = "GET", Url;
         public Dictionary<string, string> RequestHeaders = new Dictionary<string, string>();
@@ -53,6 +53,7 @@ namespace UnityEngine.Networking
                     else Data = File.ReadAllBytes(local);
                     return;
                 }
+                if (Url.StartsWith("http://", StringComparison.OrdinalIgnoreCase)) { RunHttp(new Uri(Url), Method, Body, 10); return; }
                 var req = (HttpWebRequest)WebRequest.Create(Url);
                 req.Method = Method;
                 // A connection a request: parts of one pack fetched at once queue on a host's two connections, and a
@@ -85,6 +86,8 @@ namespace UnityEngine.Networking
                 }
             }
             catch (WebException e) { Error = e.Status == WebExceptionStatus.Timeout ? "Request timeout" : "Cannot connect to destination host"; NetworkError = true; Data = Data ?? new byte[0]; }
+            catch (IOException e) when (e.InnerException is System.Net.Sockets.SocketException) { Error = ((System.Net.Sockets.SocketException)e.InnerException).SocketErrorCode == System.Net.Sockets.SocketError.TimedOut ? "Request timeout" : "Cannot connect to destination host"; NetworkError = true; Data = Data ?? new byte[0]; }
+            catch (System.Net.Sockets.SocketException) { Error = "Cannot connect to destination host"; NetworkError = true; Data = Data ?? new byte[0]; }
             catch (Exception e) { Error = e.Message; NetworkError = true; Data = Data ?? new byte[0]; }
             finally { Progress = 1f; Done = true; }
         }
