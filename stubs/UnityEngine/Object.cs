@@ -81,7 +81,15 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
         public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) { return FindAll(type, includeInactive).ToArray(); }
+        // The array is of the asked type, as the engine makes it, so "FindObjectsOfType(typeof(T)) as T[]" works.
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+        {
+            var found = FindAll(type, includeInactive).ToArray();
+            if (!typeof(Object).IsAssignableFrom(type)) return found;
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T), false).Cast<T>().ToArray(); }
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return FindAll(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
