@@ -373,6 +373,12 @@ namespace ChatBubbleCompl
             {
                 baseHeight = 12;
             }
+            if (_imgWave != null)
+            {
+                Vector2 size = _imgWave.rectTransform.sizeDelta;
+                size.y = baseHeight;
+                _imgWave.rectTransform.sizeDelta = size;
+            }
         } 
         #endregion
 
