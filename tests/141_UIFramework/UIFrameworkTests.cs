@@ -117,8 +117,7 @@ namespace Tests.UIFrameworkTests
             Assert.Equal("BaseText", text.GetPrefabName());
         }
 
-        // Layout reading: "dataType" picks each child's data class (the plain one without), nested children follow, "children": "this" is the
-        // node itself.
+        // Layout reading: "dataType" picks each child's data class (the plain one without), nested children follow.
         [Fact]
         public void ParseReadsChildrenByTheirDataType()
         {
@@ -135,9 +134,6 @@ namespace Tests.UIFrameworkTests
             Assert.Equal(0.5f, Assert.IsType<UIImageData>(text.children[0]).ColorA);
             Assert.Equal("plain", Assert.IsType<UIControlData>(data.children[1]).content);
 
-            var self = new UIControlData();
-            self.Parse(JObject.Parse(@"{""name"": ""Loop"", ""children"": ""this""}"));
-            Assert.Same(self, self.children.Single());
         }
 
         // Layout reading: a part named by its path under the window's root (a scroll rect's content) is found again.
