@@ -8,8 +8,8 @@ using UnityEngine.UI;
 namespace UIFramework
 {
     /// <summary>
-    /// A uGUI Text whose text may hold links written as &lt;a href=URL&gt;label&lt;/a&gt;: the links show as their
-    /// label in hrefColor, and a click on the text raises onHrefClick with a link's URL.
+    /// A uGUI Text whose text may hold links written as &lt;a href=URL&gt;label&lt;/a&gt;: hrefColor is the links'
+    /// colour, and a click on the text raises onHrefClick with a link's URL.
     /// </summary>
     public class HrefText : Text, IPointerClickHandler
     {
@@ -30,17 +30,6 @@ namespace UIFramework
                 foreach (Match mc in s_HrefRegex.Matches(text ?? string.Empty))
                     hrefs.Add(mc.Groups[1].Value.Trim('"', '\''));
                 return hrefs;
-            }
-        }
-
-        /// <summary>The text as shown: each link replaced by its label coloured with hrefColor.</summary>
-        public string OutputText
-        {
-            get
-            {
-                Color32 c = hrefColor;
-                string color = string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
-                return s_HrefRegex.Replace(text ?? string.Empty, mc => "<color=#" + color + ">" + mc.Groups[2].Value + "</color>");
             }
         }
 
