@@ -118,7 +118,7 @@ namespace RalvoRo
                 }
                 else
                 {
-                    jsonData.Add(key, value);
+                    jsonData[key] = value;
                 }
             }
 
@@ -144,7 +144,7 @@ namespace RalvoRo
                 else
                 {
                     luaData = new JsonData();
-                    jsonData.Add(CKeyLuaData, luaData);
+                    jsonData[CKeyLuaData] = luaData;
                 }
 				
                 setValue(luaData, CKeyCompositeId, groupID);

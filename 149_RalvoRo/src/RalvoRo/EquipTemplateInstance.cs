@@ -1,5 +1,5 @@
 using LabModel_2_0_0;
-using AppData;
+
 using LitJson;
 
 namespace RalvoRo
@@ -26,7 +26,7 @@ namespace RalvoRo
             get
             {
                 // Empty string when no unit is registered for this lab object type.
-                var labObjUnit = LabObjUnitManager.FindObjUnit(equipInstance.data.itemData.labObjType);
+                var labObjUnit = AppData.LabObjUnitManager.FindObjUnit(equipInstance.data.itemData.labObjType);
                 if (labObjUnit != null)
                 {
                     return labObjUnit.ResourceName;

@@ -227,12 +227,20 @@ namespace RalvoRo
             return dictionary.Where<KeyValuePair<string, PropertyMetadata>>(x => x.Value.Attribute != null).ToDictionary<KeyValuePair<string, PropertyMetadata>, string, PropertyMetadata>(k => k.Key, v => v.Value);
         }
 
+        /// <summary>
+        /// The JSON of an object as LitJson writes it (an array of strings becomes a JSON array).
+        /// </summary>
+        public static JsonData ToJsonByClass(object obj)
+        {
+            return JsonMapper.ToObject(JsonMapper.ToJson(obj));
+        }
+
         public static void ToObjFromJson(JsonData jsonData, object obj)
         {
             Type type = obj.GetType();
             Dictionary<string, PropertyMetadata> customAttribute = GetCustomAttribute(obj.GetType());
             // Walks the JSON keys, so members with no matching key keep their current values.
-            foreach (string str in jsonData.Inst_object.Keys)
+            foreach (string str in jsonData.Keys)
             {
                 if (customAttribute.ContainsKey(str))
                 {
