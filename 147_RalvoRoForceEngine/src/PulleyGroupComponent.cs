@@ -95,7 +95,7 @@ namespace RalvoRo.ForceEngine
                 return false;
             }
             dynamicPulleyGroup.MoveTransform = t;
-            dynamicPulleyGroup.MoveAxis = Parse(moveAxis, Tomato.MoveOrRotateAxis.Y_Axis);
+            dynamicPulleyGroup.MoveAxis = Parse(moveAxis, MoveOrRotateAxis.Y_Axis);
             return true;
         }
 
@@ -109,7 +109,7 @@ namespace RalvoRo.ForceEngine
             }
             handle.HandleTransform = t;
             handle.MoveTransform = t;
-            handle.MoveAxis = Parse(moveAxis, Tomato.MoveOrRotateAxis.Y_Axis);
+            handle.MoveAxis = Parse(moveAxis, MoveOrRotateAxis.Y_Axis);
             return true;
         }
 
@@ -134,7 +134,7 @@ namespace RalvoRo.ForceEngine
                 }
                 pulley.PulleyTransform = t2;
                 // Parse only uses its fallback on an exception, which a plain cast does not raise.
-                pulley.RotateAxis = Parse(rotateAxis, Tomato.MoveOrRotateAxis.Z_Axis);
+                pulley.RotateAxis = Parse(rotateAxis, MoveOrRotateAxis.Z_Axis);
                 return true;
             }
             Transform t = ThisTransform?.Find(transformPath);
@@ -143,7 +143,7 @@ namespace RalvoRo.ForceEngine
                 Debug.LogError($"BindPulleyTransform ERROR : 无法找到指定路径的对象 path = {transformPath}");
                 return false;
             }
-            pulley = new Pulley(pulleyId, t, Parse(rotateAxis, Tomato.MoveOrRotateAxis.Y_Axis));
+            pulley = new Pulley(pulleyId, t, Parse(rotateAxis, MoveOrRotateAxis.Y_Axis));
             pulleiesDict.Add(pulleyId, pulley);
 
             return true;
@@ -159,7 +159,7 @@ namespace RalvoRo.ForceEngine
             }
             tray.MoveTransform = t;
             tray.HandleTransform = t;
-            tray.MoveAxis = Parse(moveAxis, Tomato.MoveOrRotateAxis.Y_Axis);
+            tray.MoveAxis = Parse(moveAxis, MoveOrRotateAxis.Y_Axis);
             return true;
         }
 
@@ -184,7 +184,7 @@ namespace RalvoRo.ForceEngine
                 Debug.LogError($"CreatePulley ERROR : 无法找到指定路径的对象 path = {transformPath}");
                 return false;
             }
-            pulley = new Pulley(pulleyId, t, Parse(rotateAxis, Tomato.MoveOrRotateAxis.Y_Axis));
+            pulley = new Pulley(pulleyId, t, Parse(rotateAxis, MoveOrRotateAxis.Y_Axis));
             pulleiesDict.Add(pulleyId, pulley);
             return true;
         }

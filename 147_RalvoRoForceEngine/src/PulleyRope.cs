@@ -56,7 +56,7 @@ namespace RalvoRo.ForceEngine
         {
             if (null != pulleyTrans)
             {
-                if (_RopeType != RopeLineType.None)
+                if (_RopeType != RopeLineType.StraightLine)
                 {
                     Collider _pulleycollider = pulleyTrans.gameObject.GetComponent<Collider>();
                     if (_pulleycollider is CapsuleCollider)
@@ -79,7 +79,7 @@ namespace RalvoRo.ForceEngine
 
         public void ReCaculatePoint(Vector3[] JointPositions)
         {
-            if (_RopeType == RopeLineType.None)
+            if (_RopeType == RopeLineType.StraightLine)
             {
                 // With two joint positions, 3 / 2 is 1 in integer division, so one sample is taken
                 // per input point and two points come back. The first sample is taken after t = 0,

@@ -42,12 +42,8 @@ namespace UnityEngine
         public float maximumForce;
     }
 
-    public partial class ConfigurableJoint : Component
+    public partial class ConfigurableJoint : Joint
     {
-        public bool autoConfigureConnectedAnchor = true;
-        public Vector3 anchor;
-        public Vector3 connectedAnchor;
-        public Rigidbody connectedBody;
         public ConfigurableJointMotion xMotion, yMotion, zMotion;
         public ConfigurableJointMotion angularXMotion, angularYMotion, angularZMotion;
         public JointDrive xDrive, yDrive, zDrive;

@@ -25,3 +25,9 @@ namespace LabFramework
     /// <summary>Marks the namespace; nothing in the tree calls into it.</summary>
     public static class NamespaceMarker { }
 }
+
+namespace RalvoRo.LabSystem
+{
+    /// <summary>Marks the namespace; 147's files import it and use none of its types.</summary>
+    public static class NamespaceMarker { }
+}
