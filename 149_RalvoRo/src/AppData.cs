@@ -10,7 +10,7 @@ public class AppData
     }
 
     /// <summary>
-    /// The call has an empty body, so no items are loaded here; the registry fills only through
+    /// Loads the units listed in StreamingAssets/LabObjUnit.xml; further units come through
     /// AddObjUnit.
     /// </summary>
     public static void LoadLabObjData()

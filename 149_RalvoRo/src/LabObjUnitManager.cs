@@ -39,7 +39,20 @@ public class LabObjUnitManager
     }
     public void InitObjDataDictionary()
     {
-
+        // The units listed in LabObjUnit.xml (an ArrayOfLabObjUnit); their names and agents come later from each
+        // unit's JSON (LoadUnitConfig). Without the file the registry fills only through AddObjUnit.
+        if (!System.IO.File.Exists(LabUnitCfgPath))
+        {
+            return;
+        }
+        var serializer = new System.Xml.Serialization.XmlSerializer(typeof(List<LabObjUnit>));
+        using (var stream = System.IO.File.OpenRead(LabUnitCfgPath))
+        {
+            foreach (var unit in (List<LabObjUnit>)serializer.Deserialize(stream))
+            {
+                AddObjUnit(unit);
+            }
+        }
     }
     /// <summary>
     /// 通过实验物品类型查找实验物体的组件配置

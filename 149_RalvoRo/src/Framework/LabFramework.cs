@@ -17,7 +17,7 @@ namespace RalvoRo.LabFramework
         public const string PublishStandalone = "_PC";
         /// <summary>The main file of an unpacked lab: LabDataName + LabConfigSuffix.</summary>
         public const string LabDataName = "LabData";
-        public const string LabConfigSuffix = ".json";
+        public const string LabConfigSuffix = ".raldedor";
         /// <summary>The folder beside the main file that holds the lab's own resources.</summary>
         public const string EleResourceName = "Resource";
         /// <summary>The lab folder under the system temp path used while no lab is open.</summary>

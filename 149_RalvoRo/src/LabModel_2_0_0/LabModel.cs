@@ -15,15 +15,14 @@ namespace LabModel_2_0_0
         public SettingModel settingModel = new SettingModel();
     }
 
+    /// <summary>The lab's resources (the lab keeps them in its Resource folder).</summary>
     public class ResModel
     {
-        public List<string> listRes = new List<string>();
     }
 
     public class SceneModel
     {
         public int ID;
-        public string name = "";
         public string induceData = "";
         public CameraModel cameraModel = new CameraModel();
         public StepsDataModel stepsDataModel = new StepsDataModel();
@@ -32,10 +31,9 @@ namespace LabModel_2_0_0
         public EquipObjectModel equipObjectModel = new EquipObjectModel();
     }
 
+    /// <summary>The scene's camera.</summary>
     public class CameraModel
     {
-        public double posX, posY, posZ;
-        public double rotateX, rotateY, rotateZ, rotateW = 1;
     }
 
     public class StepsDataModel
@@ -45,14 +43,12 @@ namespace LabModel_2_0_0
 
     public class StepData
     {
-        public int ID;
         public string title = "";
     }
 
+    /// <summary>The scene's teaching notes.</summary>
     public class TeachInfoModel
     {
-        public string title = "";
-        public string content = "";
     }
 
     public class EquipmentTemplateModel
@@ -86,7 +82,7 @@ namespace LabModel_2_0_0
         public string GUID = "";
         public ItemData itemData = new ItemData();
         public TransformInfoData transformInfo = new TransformInfoData();
-        public GroupData groupData;
+        public GroupData groupData = new GroupData();
     }
 
     public class ItemData

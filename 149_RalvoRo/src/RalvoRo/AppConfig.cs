@@ -77,7 +77,7 @@ namespace RalvoRo
         }
         public string GetLabEleRequestURL()
         {
-            return "http://materials-service.example/v0.1/materials/versions/latest";
+            return eleRequestURL;
         }
 
         public string GetVModuleVersion()

@@ -1,0 +1,5 @@
+local BeakerAgent = {}
+function BeakerAgent:Start()
+    print("beaker agent started")
+end
+return BeakerAgent
