@@ -816,15 +816,15 @@ namespace RalvoRo
 
         public bool XianShiZhiLiang
         {
-            get => data.chemistrySettingData.PlayerXianShiZhiLiang;
+            get => data.chemistrySettingData.XianShiZhiLiang;
             set
             {
-                if (data.chemistrySettingData.PlayerXianShiZhiLiang == value)
+                if (data.chemistrySettingData.XianShiZhiLiang == value)
                 {
                     return;
                 }
 
-                data.chemistrySettingData.PlayerXianShiZhiLiang = value;
+                data.chemistrySettingData.XianShiZhiLiang = value;
                 NotifyChangeEvent("XianShiZhiLiang");
             }
         }
