@@ -1,9 +1,10 @@
 // Stand-in for the third-party rope script UltimateRope (Ultimate Rope Editor), with the members 147's
-// UltimateRopeLinkComponent calls, written from those calls. A procedural rope runs from RopeStart to the end
-// node: Regenerate makes its links (nNumLinks children with capsule colliders, placed along the line; they do not move
-// with the rope here, so their colliders are triggers and push nothing) and ties the end node's body to the start's with a ConfigurableJoint whose linear limit is the rope's length, so the engine's
-// physics step keeps the two ends no further apart than the rope is long (a slack rope pulls nothing, a taut one
-// pulls both ends together). A frozen rope holds its end node still (kinematic); DeleteRope removes links and tie.
+// UltimateRopeLinkComponent calls, written from those calls. A procedural rope runs from RopeStart to the end node:
+// Regenerate makes its links (nNumLinks children with capsule colliders, placed along the line; they do not move with
+// the rope here, so their colliders are triggers and push nothing) and ties the end node's body to the start's with a
+// ConfigurableJoint whose linear limit is the rope's length, so the engine's physics step keeps the two ends no
+// further apart than the rope is long (a slack rope pulls nothing, a taut one pulls both ends together). A frozen
+// rope holds its end node still (kinematic); DeleteRope removes links and tie.
 using System.Collections.Generic;
 using UnityEngine;
 
