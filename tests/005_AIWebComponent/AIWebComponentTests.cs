@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using AIWebComponent;
+using PriviZo.Network;
+using Xunit;
+
+namespace Tests.AIWebComponent
+{
+    /// <summary>005's AI client against the local AI and user-centre stand-ins.</summary>
+    public class AIWebComponentTests : IDisposable
+    {
+        private readonly LocalServerProcess _server = new LocalServerProcess();
+
+        public AIWebComponentTests()
+        {
+            foreach (var host in new[] { "uc.prod.example", "control.prod.example", "command.prod.example" })
+                NetworkModule.Instance.Hosts[host] = _server.Url + (host.StartsWith("uc") ? "uc" : "ai");
+            Directory.CreateDirectory(Path.Combine(_server.Data, "ai", "skills"));
+            File.WriteAllText(Path.Combine(_server.Data, "ai", "skills", "app1.json"),
+                "[{\"match\":\"lights\",\"reply\":\"turning on: {0}\",\"intent\":\"switch\"},{\"match\":\"\",\"reply\":\"you asked: {0}\"}]");
+        }
+
+        public void Dispose() { _server.Dispose(); }
+
+        [Fact]
+        public void InitializeLogsInToTheUserCentre()
+        {
+            bool? ok = null;
+            AIWebModule.Instance.Initialize(new AIWebParam { userName = "carol" }, b => ok = b);
+            Assert.True(ObservableWait.Frames(() => ok != null));
+            Assert.True(ok.Value);
+            var param = AIWebModule.Instance.Param;
+            Assert.False(param.NeedLogin());
+            Assert.Equal("100001", param.userId);
+        }
+
+        [Fact]
+        public void ChatAnswersTheQuestionFromTheSkillsPhrases()
+        {
+            var param = new AIWebParam { appid = "app1" };
+            param.SetLoginData("100001", "TOKEN", "KEY");
+            AIWebModule.Instance.Initialize(param);
+
+            string question = null, answer = null;
+            AIWebModule.Instance.RequestAIWebServer("what time is it", (q, a) => { question = q; answer = a; });
+            Assert.True(ObservableWait.Frames(() => answer != null));
+            Assert.Equal("what time is it", question);
+            Assert.Contains("\"answer\":\"you asked: what time is it\"", answer);
+
+            // an answer with an intent ("NDAI") goes on to the intent server
+            answer = null;
+            AIWebModule.Instance.RequestAIWebServer("lights please", (q, a) => answer = a);
+            Assert.True(ObservableWait.Frames(() => answer != null));
+            Assert.Contains("\"event_identity\":\"switch\"", answer);
+            Assert.Contains("\"app_id\":\"app1\"", answer);
+        }
+    }
+}
