@@ -3,6 +3,7 @@ using GameLogic;
 using Context;
 using GameUtil;
 using PririNia.QuataDor;
+using PririNia.QUANONEXHttpClient;
 using PririNia.RestClient.RxApi;
 using PririNia.RestClient.Service;
 using BestHTTP;
