@@ -7,7 +7,9 @@ using UnityEngine.UI;
 /// <summary>
 /// The word-search grid of the game scene (scene 3): the level's words (Level_Info.findList) are laid in a square grid
 /// of letters, each on a straight line across, down or diagonally down (forwards), and the cells left empty take the
-/// level's filler letters (Level_Info.GR, in turn; random capitals when there are none). A word is found by naming it.
+/// level's filler letters (Level_Info.GR, in turn; random capitals when there are none). A word is found by naming it
+/// (typed in Answer): it goes into the chosen theme's word dictionary (GetMsg.AllDics[Level_Info.oDname]), and the
+/// dictionaries are saved for the player (Post.SaveMsg: "Name:word,word;Name:word;" under the game and user ids).
 /// cur is the index of the last level reached: finishing the level at ConstInfo.index moves it on.
 /// </summary>
 public class GM : MonoBehaviour
@@ -17,6 +19,8 @@ public class GM : MonoBehaviour
 
     public Text GridText;
     public Text WordsText;
+    public InputField Answer;
+    public Button Back;
     public int Size = 10;
 
     /// <summary>The grid, row by row; '\0' never stays after Build.</summary>
@@ -44,6 +48,8 @@ public class GM : MonoBehaviour
         if (Level_Info.findList.Count > 0) ChangeWords(Level_Info.findList);
         Build(Level_Info.GR, new System.Random());
         Show();
+        if (Answer != null) Answer.onEndEdit.AddListener(text => { Find(text); Answer.text = ""; });
+        if (Back != null) Back.onClick.AddListener(() => UnityEngine.SceneManagement.SceneManager.LoadScene(2));
     }
 
     /// <summary>Lays the words (upper-cased) and fills the rest; a word too long for the grid widens it.</summary>
@@ -110,9 +116,29 @@ public class GM : MonoBehaviour
             Found.Add(w);
             if (Found.Count == Words.Count && ConstInfo.index >= cur) cur = ConstInfo.index + 1;
             Show();
+            Keep(w);
             return true;
         }
         return false;
+    }
+
+    /// <summary>The found word joins the theme's dictionary, and all dictionaries are saved.</summary>
+    private void Keep(string word)
+    {
+        List<string> dictionary;
+        if (Level_Info.oDname == null || !GetMsg.AllDics.TryGetValue(Level_Info.oDname, out dictionary)) return;
+        if (!dictionary.Contains(word)) dictionary.Add(word);
+        var args = quadalia.Main.EbGameSdk.Instance.GetEbArgs();
+        Post.SaveMsg(args.GameId, args.EbUserId, StoreValue(GetMsg.AllDics), (ok, text, status) =>
+            Debug.Log("word dictionaries saved: " + status + " " + text));
+    }
+
+    /// <summary>"Name:word,word;Name:word;": the form GetMsg reads back.</summary>
+    public static string StoreValue(Dictionary<string, List<string>> dictionaries)
+    {
+        var sb = new StringBuilder();
+        foreach (var pair in dictionaries) sb.Append(pair.Key).Append(':').Append(string.Join(",", pair.Value.ToArray())).Append(';');
+        return sb.ToString();
     }
 
     private void Show()
