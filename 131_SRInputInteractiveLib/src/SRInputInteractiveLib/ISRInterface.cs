@@ -281,6 +281,10 @@ namespace SRInputInteractiveLib
         /// </summary>
         void RefreshBounds();
         /// <summary>
+        /// Takes the bounds and the offset of their centre from the object that the mover has just measured.
+        /// </summary>
+        void RefreshBounds(Bounds bounds, Vector3 offset);
+        /// <summary>
         /// Sets the box used for limiting, as a center and a size.
         /// </summary>
         void SetBounds(Vector3 center, Vector3 size);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -34,6 +35,10 @@ namespace SRInputInteractiveLib
         /// </summary>
         void Move(Vector3 pSpeed);
         /// <summary>
+        /// A move (drag) starts.
+        /// </summary>
+        void BeginMove();
+        /// <summary>
         /// Stops.
         /// </summary>
         void StopMove();
@@ -65,6 +70,10 @@ namespace SRInputInteractiveLib
         /// Clears the ignore list.
         /// </summary>
         void ClearIgnoreList();
+        /// <summary>
+        /// The objects ignored for climbing.
+        /// </summary>
+        List<ISREventObject> GetIgnoreList();
 
         /// <summary>
         /// Extra height on tables.

@@ -482,6 +482,12 @@ namespace SRInputInteractiveLib
             boundsOffset = BoundsOffset;
         }
 
+        public void RefreshBounds(Bounds bounds, Vector3 offset)
+        {
+            detectBounds = bounds;
+            boundsOffset = offset;
+        }
+
         #endregion
         
     }

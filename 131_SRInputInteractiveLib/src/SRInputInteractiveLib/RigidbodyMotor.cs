@@ -26,6 +26,18 @@ namespace SRInputInteractiveLib
             }
         }
 
+        /// <summary>
+        /// Takes the body's gravity and constraints as they are when the move starts, for StopMove to put back.
+        /// </summary>
+        public void BeginMove()
+        {
+            if (rigidbody != null)
+            {
+                originalRigidbodyConstraints = rigidbody.constraints;
+                originalIsUseGravity = rigidbody.useGravity;
+            }
+        }
+
         public void Move(Vector3 pSpeed)
         {
             if (rigidbody != null)

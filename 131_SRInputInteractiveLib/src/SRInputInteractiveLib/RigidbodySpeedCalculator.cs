@@ -28,6 +28,10 @@ namespace SRInputInteractiveLib
         {
         }
 
+        public void RefreshBounds(Bounds bounds, Vector3 offset)
+        {
+        }
+
         public void SetBounds(Vector3 center, Vector3 size)
         {
         }

@@ -226,7 +226,7 @@ namespace SRInputInteractiveLib
             base.Destroy();
             // Unbinds the view before clearing bindings so the view stops observing this model.
             guideLineView.RemoveViewModel();
-            DataBinding.RemoveAllBindings();
+            (guideLineView as SRGuideLineView)?.DataBinding.RemoveAllBindings();
         }
 
         public void OnUpdate()

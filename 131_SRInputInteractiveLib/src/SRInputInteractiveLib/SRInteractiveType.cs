@@ -35,7 +35,9 @@ namespace SRInputInteractiveLib
     {
         X,
         Y,
-        Z
+        Z,
+        // The name the part slider agent starts from: index 0 of the sliders' direction tables ("0：XZ").
+        XZ = X
     }
 
     /// <summary>

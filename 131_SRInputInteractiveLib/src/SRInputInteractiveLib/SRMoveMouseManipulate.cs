@@ -202,7 +202,7 @@ namespace SRInputInteractiveLib
 
             SRDragObjectInfoCenter.isMoveComActive = true;
 
-            SetMoveComRayActive(Agent.IObject.eventTriggerType == SREventTriggerType.DragOrTouch);
+            SetMoveComRayActive(Agent.IObject.eventTriggerType == (int)SREventTriggerType.DragOrTouch);
 
             // 得到移动后的物体位置
             Vector3 v3Drag = GetWorldPointInPlane(Agent.planeType, Agent.MoveTran.position, eventData.position, Agent.tableOffset) - Agent.gameobject.transform.position;

@@ -164,7 +164,7 @@ namespace SRInputInteractiveLib
                 m_cCallBackInfo.m_v3Offset = Vector3.zero;
                 m_cCallBackInfo.m_v3WorldPosition = gameobject.transform.position;
                 m_cCallBackInfo.m_strType = MoveType.BeginMove;
-                m_cCallBackInfo.m_nVrHandIndex = (ulong)eventData.handle;
+                m_cCallBackInfo.m_nVrHandIndex = eventData.handle;
 
                 CallBackInvoke(eventData.customButton, m_cCallBackInfo);
                 _speedCom.Clear();
@@ -202,7 +202,7 @@ namespace SRInputInteractiveLib
                 m_cCallBackInfo.m_v3Offset = Vector3.zero;
                 m_cCallBackInfo.m_v3WorldPosition = gameobject.transform.position;
                 m_cCallBackInfo.m_strType = MoveType.Moving;
-                m_cCallBackInfo.m_nVrHandIndex = (ulong)eventData.handle;
+                m_cCallBackInfo.m_nVrHandIndex = eventData.handle;
 
                 m_cCallBackInfo.MoveSpeed = _speedCom.GetSpeed();
                 m_cCallBackInfo.MoveDirect = _speedCom.GetDirect();

@@ -27,6 +27,10 @@ namespace SRInputInteractiveLib
             }
         }
 
+        public void BeginMove()
+        {
+        }
+
         public void StopMove()
         {
             
