@@ -5,6 +5,8 @@ using MinoLix.InputModule;
 using MinoLix.VLEventSystems;
 using SRInputDeviceLib;
 using SRInputEventSystemLib;
+using SRInputInteractiveLib;
+using SRInputPerformanceLib;
 using SRRpgCameraControlLib;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,6 +27,11 @@ namespace Examples
     // With 132 a camera rig follows a Player (moved by its character controller on the axes Horizontal/Vertical, keys
     // A/D and S/W) and orbits it on the axes Orbit X/Orbit Y (arrow keys; the pitch is kept within -10..40 degrees) and
     // zooms on Zoom (Minus/Equals; 2 to 12 away), the axes read from 130's SRAxisConfig.json; each change is printed.
+    // With 131 a world-space canvas Stage in front of the device camera holds a Crate with a drag performance (moved in
+    // its plane, stopped by a wall, a limit area, on its right), a Dial with a rotate performance (turned about its
+    // forward axis, within -60..60 degrees) and a Lamp with a click performance (SRPerformanceFacade.CreatePerformance);
+    // each performance result is printed. `click Stage/Lamp` clicks the Lamp; `key M` drags the Crate 100 px to the right
+    // and `key R` drags up over the Dial's right edge, each as a mouse drag (Mouse0 held) fed one step a frame.
     public class ExampleInput : MonoBehaviour
     {
         string m_device;
@@ -36,6 +43,7 @@ namespace Examples
         ISRCharacterController m_body;
         ISRCameraRig m_rig;
         string m_pose;
+        readonly List<KeyValuePair<Vector2, bool>> m_mouseScript = new List<KeyValuePair<Vector2, bool>>();
 
         void Start()
         {
@@ -97,6 +105,7 @@ namespace Examples
                     + string.Join(", ", SRVLInputManager.GetActiveDevicePartManager().GetAllDeviceParts().Select(p => p.GetType().Name))
                     + "; input modules: " + string.Join(", ", SRVLStandaloneInputModule.instance.InputModuleList.Keys));
                 BuildCameraRig();
+                BuildPerformances();
                 return;
             }
             var events = new List<string>();
@@ -117,6 +126,7 @@ namespace Examples
                 Debug.Log("frame " + Time.frameCount + ": response chain " + chain + (chain == 0 ? " (default)" : " (" + Named(chain) + ")"));
             m_chain = chain;
             Touches();
+            MouseDrags();
             MovePlayer();
         }
 
@@ -131,7 +141,7 @@ namespace Examples
             m_body.enabled = true;
 
             SRCameraModuleFacade.Init();
-            ISRCameraControl control = SRCameraModuleFacade.cameraControlManager.Create("Default");
+            SRRpgCameraControlLib.ISRCameraControl control = SRCameraModuleFacade.cameraControlManager.Create("Default");
             m_rig = SRCameraModuleFacade.cameraRigFactory.Create("SRDefaultCameraRig");
             control.SetCameraRig(m_rig);
             m_rig.centerGameObject = m_player;
@@ -157,6 +167,76 @@ namespace Examples
             follow.enable = rotate.enable = zoom.enable = true;
             control.Active();
             Debug.Log("camera rig: " + m_rig.GetType().Name + " on " + PlayerLoopRunner.PathOf(m_rig.gameObject) + ", following Player");
+        }
+
+        // 131: a world-space canvas 6 units before the device camera, holding a Crate to drag, a Dial to turn and a Lamp
+        // to click, each with its performance; every result the performances give is printed.
+        void BuildPerformances()
+        {
+            Camera cam = SRVLInputManager.deviceMainInput.CameraComponent;
+            var stage = new GameObject("Stage").AddComponent<Canvas>();
+            stage.renderMode = RenderMode.WorldSpace;
+            stage.worldCamera = cam;
+            stage.transform.position = cam.transform.position + cam.transform.forward * 6;
+            stage.transform.rotation = cam.transform.rotation;
+            stage.transform.localScale = Vector3.one * 0.01f;
+            SRRaycastFacade.AddTarget(stage);
+            GameObject crate = Box("Crate", stage.transform, new Vector2(100, 100));
+            GameObject dial = Box("Dial", stage.transform, new Vector2(100, 100));
+            GameObject lamp = Box("Lamp", stage.transform, new Vector2(100, 100));
+            // In a row below the Panel (which would take the pointer first).
+            crate.transform.localPosition = new Vector3(-700, -450, 0);
+            dial.transform.localPosition = new Vector3(0, -450, 0);
+            lamp.transform.localPosition = new Vector3(700, -450, 0);
+
+            int id;
+            var move = SRPerformanceFacade.CreatePerformance<ISRMoveComponent>(crate, "", out id);
+            move.SetMovePlane(PlaneType.PLANEXY, crate.transform.position);
+            move.SetIsKeepOriginalOffset(false);
+            // A wall the Crate may not enter, 6.5 to 5 world units left of the Stage's centre (on the limit calculator's
+            // plane, XZ, as the move agent sets it up).
+            move.AddLimitArea(PlaneType.PLANEXZ, new Vector2(-6.5f, -1), new Vector2(-5, 1));
+            move.SetCallBack("mastercontrol0", d => Debug.Log("frame " + Time.frameCount + ": Crate " + d.m_strType + " at " + Local(crate) + (d.m_strType == MoveType.Moving ? ", offset " + d.m_v3Offset : "")));
+
+            var rotate = SRPerformanceFacade.CreatePerformance<ISRRotateComponent>(dial, "", out id);
+            rotate.SetRotateAxies(RotateType.XY);
+            rotate.SetAngleRange(RotateType.XY, -60, 60);
+            rotate.SetCallBack("mastercontrol0", d => Debug.Log("frame " + Time.frameCount + ": Dial " + d.m_strType + " euler " + dial.transform.localEulerAngles
+                + (d.m_strType == RotateStrType.EndRotate ? " (" + Mathf.RoundToInt(d.m_fProcess * 100) + "% of its range)" : "")));
+
+            var click = SRPerformanceFacade.CreatePerformance<ISRClickComponent>(lamp, "", out id);
+            click.SetCallBack("mastercontrol0", d => Debug.Log("frame " + Time.frameCount + ": Lamp " + d.m_strInteractiveType + " at " + d.m_v2ScreenPosition));
+            Debug.Log("performances on the " + SRPerformanceFacade.PerformanceFactoryMgr.CurrentPlatForm + " platform: Stage/Crate (move), Stage/Dial (rotate), Stage/Lamp (click)");
+        }
+
+        static string Local(GameObject go)
+        {
+            Vector3 p = go.transform.localPosition;
+            return "(" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.y) + ")";
+        }
+
+        // M and R start a mouse drag: on the Crate, from its centre to the right; on the Dial, from its right edge upwards (turning it
+        // anticlockwise); pressed, held, moved 20 px a frame 5 times, released.
+        void MouseDrags()
+        {
+            if (m_mouseScript.Count == 0)
+            {
+                GameObject target = Input.GetKeyDown(KeyCode.M) ? GameObject.Find("Stage/Crate") : Input.GetKeyDown(KeyCode.R) ? GameObject.Find("Stage/Dial") : null;
+                if (target == null)
+                    return;
+                bool dial = target.name == "Dial";
+                Vector2 start = UnityEngine.EventSystems.EventSystem.ScreenPointOf(target) + (dial ? new Vector2(30, 0) : Vector2.zero);
+                Vector2 move = dial ? new Vector2(0, 20) : new Vector2(20, 0);
+                m_mouseScript.Add(new KeyValuePair<Vector2, bool>(start, true));
+                for (int i = 0; i <= 5; i++)
+                    m_mouseScript.Add(new KeyValuePair<Vector2, bool>(start + move * i, true));
+                m_mouseScript.Add(new KeyValuePair<Vector2, bool>(start + move * 5, false));
+            }
+            KeyValuePair<Vector2, bool> step = m_mouseScript[0];
+            m_mouseScript.RemoveAt(0);
+            Input.SimulateMousePosition(step.Key);
+            if (step.Value != Input.GetKey(KeyCode.Mouse0))
+                Input.SimulateKey(KeyCode.Mouse0, step.Value);
         }
 
         void MovePlayer()

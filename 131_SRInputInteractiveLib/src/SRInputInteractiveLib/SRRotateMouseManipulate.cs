@@ -15,7 +15,7 @@ using UnityEngine.EventSystems;
 namespace SRInputInteractiveLib
 {
     [RegisterAttribute(typeof(ISRRotateManipulate), (object) "Mouse")]
-    internal class SRRotateMouseManipulate : ISRRotateManipulate
+    internal class SRRotateMouseManipulate : ISRRotateManipulate, ISRVLBeginDragHandler, ISRVLDragHandler, ISRVLEndDragHandler
     {
         /// <summary>
         /// 设备支持情况

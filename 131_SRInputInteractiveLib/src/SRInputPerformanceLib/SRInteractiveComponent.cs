@@ -51,7 +51,11 @@ namespace SRInputPerformanceLib
     #region SRPerformanceRotateAgent
 
     [Register(typeof(ISRRotateComponent), "Agent")]
-    public class SRPerformanceRotateAgent : BaseComponentAgent<ISRRotateManipulate>,ISRRotateComponent
+    public class SRPerformanceRotateAgent : BaseComponentAgent<ISRRotateManipulate>,ISRRotateComponent,
+        ISRVLBeginDragHandler, ISRVLDragHandler, ISRVLEndDragHandler, ISRVLPointerDownHandler,
+        ISRTouchBeginDragHandler, ISRTouchDragHandler, ISRTouchEndDragHandler, ISRTouchDownHandler, ISREventUpdateHandler,
+        ISRVRTriggerPointerDownHandler, ISRVRTriggerPointerUpHandler, ISRVRTriggerBeginDragHandler, ISRVRTriggerDragHandler, ISRVRTriggerEndDragHandler,
+        ISRVRBeginDragHandler, ISRVRDragHandler, ISRVREndDragHandler, ISRVRPointerDownHandler, ISRVRPointerUpHandler
     {
       public GameObject currentDragCollider;
       public SRVLCustomEventData data;
@@ -780,11 +784,14 @@ namespace SRInputPerformanceLib
     [Register(Singleton = true)]
     internal class SRPerformanceFactoryMgr: ISRPerformanceFactoryMgr
     {
-        string _platform;
+        string _platform = "Mouse";
         public bool GlobalEnableClimb { get; set; }
         //Key：平台名称 Value：器件相关功能
-        protected Dictionary<string, List<string>> platformToManipulate;
-        private List<ISRPerformanceAgent> comDict;
+        protected Dictionary<string, List<string>> platformToManipulate = new Dictionary<string, List<string>>
+        {
+            { "Mouse", new List<string> { "Mouse" } }, { "Touch", new List<string> { "Touch", "Gesture" } }, { "VR", new List<string> { "VRRay", "VRTrigger" } }
+        };
+        private List<ISRPerformanceAgent> comDict = new List<ISRPerformanceAgent>();
 
         /// <summary>
         ///更新或添加某个平台可使用的器械功能
@@ -879,8 +886,7 @@ namespace SRInputPerformanceLib
             }
             else
             {
-                // Requires a current platform present in platformToManipulate; if
-                // TransformPlatform has not selected one, this lookup throws.
+                // The current platform's manipulates (Mouse until TransformPlatform picks another).
                 interactive.SetSupportPlatform(platformToManipulate[_platform]);
                 targetPerform = interactive as ISRPerformance;
             }

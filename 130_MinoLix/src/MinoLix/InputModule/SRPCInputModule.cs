@@ -71,6 +71,7 @@ namespace MinoLix.InputModule
             data.eventFrameCount = eventFrameCount;
             data.scrollDelta = Input.mouseScrollDelta;
             data.button = PointerEventData.InputButton.Left;
+            data.customButton = "mastercontrol0"; // the left button's name that 131's components key their callbacks by
             data.pointerCurrentRaycast = Raycast(main, position);
 
             ProcessPress(data);
