@@ -10,7 +10,7 @@ namespace Tests.SRRpgCameraControlLibTests
     public class SRRpgCameraControlLibTests
     {
         private readonly GameObject _player;
-        private readonly ISRCameraControl _control;
+        private readonly SRRpgCameraControlLib.ISRCameraControl _control; // 131 holds an ISRCameraControl of its own in the global namespace
         private readonly ISRCameraRig _rig;
 
         /// <summary>

@@ -1,0 +1,271 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autofac;
+using MinoLix.VLEventSystems;
+using SRInputDeviceLib;
+using SRInputEventSystemLib;
+using SRInputInteractiveLib;
+using SRInputPerformanceLib;
+using Tests.SRInputDeviceLibTests;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.SRInputInteractiveLibTests
+{
+    public class SRInputInteractiveLibTests
+    {
+        private readonly List<string> _log = new List<string>();
+
+        public SRInputInteractiveLibTests()
+        {
+            SREventFacade.eventObjManager.CleanAllEventObjects();
+            SREventFacade.axisManager = null;
+            InputKit.Reset();
+            Input.SimulateTouchScreen(false);
+            SREventFacade.PlaybackInputModule.StartSystem("SRUnityInput");
+            Assert.True(InputKit.Until(() => SRVLInputManager.GetActiveDeviceName() == "SRUnityInput" && SRVLInputManager.deviceMainInput.CameraComponent != null));
+            // The factory (its platform and the agents it switches) comes from the container each test builds anew.
+            SRPerformanceFacade.PerformanceFactoryMgr = null;
+            SRPerformanceFacade.PerformanceFactoryMgr.GlobalEnableClimb = false;
+        }
+
+        /// <summary>A world-space canvas 6 units before the device camera with an object at the given canvas point.</summary>
+        private static GameObject Stage(string name, Vector2 local)
+        {
+            Camera cam = SRVLInputManager.deviceMainInput.CameraComponent;
+            var stage = new GameObject("Stage").AddComponent<Canvas>();
+            stage.renderMode = RenderMode.WorldSpace;
+            stage.worldCamera = cam;
+            stage.transform.position = cam.transform.position + cam.transform.forward * 6;
+            stage.transform.rotation = cam.transform.rotation;
+            stage.transform.localScale = Vector3.one * 0.01f;
+            SRRaycastFacade.AddTarget(stage);
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(stage.transform, false);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(100, 100);
+            go.AddComponent<Image>();
+            go.transform.localPosition = local;
+            return go;
+        }
+
+        /// <summary>A mouse drag: pressed at from, held, moved by step a frame the given times, released.</summary>
+        private static void Drag(Vector2 from, Vector2 step, int steps)
+        {
+            Input.SimulateMousePosition(from);
+            Input.SimulateKey(KeyCode.Mouse0, true);
+            Frames(2);
+            for (int i = 1; i <= steps; i++)
+            {
+                Input.SimulateMousePosition(from + step * i);
+                Frames(1);
+            }
+            Input.SimulateKey(KeyCode.Mouse0, false);
+            Frames(2);
+        }
+
+        private static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+                PlayerLoopRunner.RunFrame();
+        }
+
+        private ISRMoveComponent Crate(out GameObject crate)
+        {
+            crate = Stage("Crate", new Vector2(-150, -100));
+            int id;
+            var move = SRPerformanceFacade.CreatePerformance<ISRMoveComponent>(crate, "", out id);
+            Assert.NotEqual(0, id);
+            move.SetMovePlane(PlaneType.PLANEXY, crate.transform.position);
+            move.SetIsKeepOriginalOffset(false);
+            move.SetCallBack("mastercontrol0", d => _log.Add(d.m_strType));
+            return move;
+        }
+
+        // Job 1 (drag): a mouse drag over an object with a move performance moves it with the pointer in its plane (X and Y;
+        // Z stays), reporting begin, moving and end.
+        [Fact]
+        public void DragPerformanceMovesTheObjectInItsPlane()
+        {
+            GameObject crate;
+            Crate(out crate);
+            Vector3 start = crate.transform.position;
+            Drag(EventSystem.ScreenPointOf(crate), new Vector2(20, 10), 5);
+
+            Assert.Equal(MoveType.BeginMove, _log.First());
+            Assert.Equal(MoveType.EndMove, _log.Last());
+            Assert.Contains(MoveType.Moving, _log);
+            Vector3 moved = crate.transform.position - start;
+            Assert.True(moved.x > 0.5f && moved.y > 0.25f, "moved " + moved);
+            Assert.Equal(0f, moved.z, 3);
+            // The object follows the pointer: it ends under it.
+            Assert.True((EventSystem.ScreenPointOf(crate) - (Vector2)Input.mousePosition).magnitude < 2, "off the pointer by " + (EventSystem.ScreenPointOf(crate) - (Vector2)Input.mousePosition));
+        }
+
+        // Rule (drag clamp): a limit area is a wall the dragged object stops at, on the edge, however far the pointer goes.
+        [Fact]
+        public void DragStopsAtALimitArea()
+        {
+            GameObject crate;
+            ISRMoveComponent move = Crate(out crate);
+            // The move agent's limit calculator works on the XZ plane (its default); the wall's corners are relative to the
+            // parent: from 0.3 right of the Crate on.
+            move.AddLimitArea(PlaneType.PLANEXZ, new Vector2(-1.2f, -1), new Vector2(0, 1));
+            Vector3 parent = crate.transform.parent.position;
+            Drag(EventSystem.ScreenPointOf(crate), new Vector2(40, 0), 5);
+
+            Assert.Equal(parent.x - 1.2f, crate.transform.position.x, 3);
+            Assert.Contains(MoveType.EndMove, _log);
+        }
+
+        // Job 1 (rotate) and rule (angle range): a drag on a dial with a rotate performance on XY turns it about its Z axis
+        // only, and never past the range set.
+        [Fact]
+        public void RotatePerformanceTurnsAboutItsAxisWithinItsRange()
+        {
+            GameObject dial = Stage("Dial", new Vector2(0, 0));
+            int id;
+            var rotate = SRPerformanceFacade.CreatePerformance<ISRRotateComponent>(dial, "", out id);
+            rotate.SetRotateAxies(RotateType.XY);
+            rotate.SetAngleRange(RotateType.XY, -20, 20);
+            rotate.SetCallBack("mastercontrol0", d => _log.Add(d.m_strType));
+            Drag(EventSystem.ScreenPointOf(dial) + new Vector2(30, 0), new Vector2(0, 25), 6);
+
+            Assert.Equal(new[] { RotateStrType.BeginRotate, RotateStrType.Rotate, RotateStrType.EndRotate }, _log.Distinct());
+            Vector3 euler = dial.transform.localEulerAngles;
+            float z = euler.z > 180 ? euler.z - 360 : euler.z;
+            Assert.NotEqual(0f, z, 1);
+            Assert.InRange(z, -20.01f, 20.01f);
+            Assert.Equal(0f, euler.x, 3);
+            Assert.Equal(0f, euler.y, 3);
+        }
+
+        // Rule (angle range and axes, the rotate performance's own offsets): the running angle is clamped to the range before
+        // each step and written to the axis the rotation type names; an inverted range is refused.
+        [Fact]
+        public void RotateOffsetsAreClampedAndWrittenToTheirAxis()
+        {
+            GameObject dial = Stage("Dial", Vector2.zero);
+            int id;
+            var rotate = (SRPerformanceRotateAgent)SRPerformanceFacade.CreatePerformance<ISRRotateComponent>(dial, "", out id);
+            rotate.SetRotateAxies(RotateType.XZ);
+            rotate.SetAngleRange(RotateType.XZ, -30, 60);
+            rotate.SetAngleRange(RotateType.XZ, 10, 5);
+            rotate.SetRotateOffset(50);
+            rotate.SetRotateOffset(25);
+            Assert.Equal(60f, rotate.LocalEularAngle.y, 3);
+            rotate.SetRotateOffset(-10);
+            Assert.Equal(50f, rotate.LocalEularAngle.y, 3);
+            Assert.Equal(0f, rotate.LocalEularAngle.z, 3);
+
+            rotate.SetRotateAxies(RotateType.YZ);
+            rotate.SetRotateOffset(15);
+            Assert.Equal(15f, rotate.LocalEularAngle.x, 3);
+        }
+
+        // Job 1 (click): a click on an object with a click performance reports a click with the pointer's place.
+        [Fact]
+        public void ClickPerformanceReportsTheClick()
+        {
+            GameObject lamp = Stage("Lamp", new Vector2(150, 100));
+            int id;
+            SRPerformanceFacade.CreatePerformance<ISRClickComponent>(lamp, "", out id)
+                .SetCallBack("mastercontrol0", d => _log.Add(d.m_strInteractiveType + " " + d.m_v2ScreenPosition));
+            Vector2 at = EventSystem.ScreenPointOf(lamp);
+            Input.SimulateMousePosition(at);
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            Frames(3);
+
+            Assert.Equal(new[] { InteractiveType.Click + " " + at }, _log);
+        }
+
+        // Job 2: agents take the current platform's manipulates (Mouse first); switching the platform swaps them on the
+        // agents made before; an unknown platform changes nothing.
+        [Fact]
+        public void PlatformSwitchSwapsTheAgentsManipulates()
+        {
+            GameObject crate;
+            var agent = (SRPerformanceMoveAgent)Crate(out crate);
+            Assert.Equal("Mouse", SRPerformanceFacade.PerformanceFactoryMgr.CurrentPlatForm);
+            Assert.Equal(new[] { "Mouse" }, agent.manipulates.Keys);
+
+            SRPerformanceFacade.TransformPlatform("VR");
+            Assert.Equal(new[] { "VRRay", "VRTrigger" }, agent.manipulates.Keys.OrderBy(k => k));
+            SRPerformanceFacade.TransformPlatform("NoSuchPlatform");
+            Assert.Equal("VR", SRPerformanceFacade.PerformanceFactoryMgr.CurrentPlatForm);
+            Assert.Equal(new[] { "VRRay", "VRTrigger" }, agent.manipulates.Keys.OrderBy(k => k));
+        }
+
+        // Job 5: a global key callback is told when its key goes down and up; a click on nothing reaches the blank-click callback.
+        [Fact]
+        public void GlobalKeyAndBlankClickCallbacks()
+        {
+            SRPerformanceFacade.AddKeysClick(new HashSet<VLKeyCode> { VLKeyCode.Space }, d => _log.Add(d.m_strType));
+            SRPerformanceFacade.AddClickBlank("mastercontrol0", d => _log.Add("blank"));
+            Frames(1);
+            Input.SimulateKeyPress(KeyCode.Space);
+            Frames(3);
+            Assert.Equal(new[] { "KeysDown", "KeysUp" }, _log);
+
+            Input.SimulateMousePosition(new Vector2(10, 10));
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            // A single click is told once the time for a second one has passed.
+            Frames(60);
+            Assert.Equal(new[] { "KeysDown", "KeysUp", "blank" }, _log);
+        }
+
+        // Rule (climbing): with climbing on for all, an object moved over a box collider is lifted to stand on it, and never
+        // sinks below the table height; an ignored object, or climbing off, leaves the move as it is.
+        [Fact]
+        public void ClimbingLiftsOntoBoxesUnlessOffOrIgnored()
+        {
+            var box = new GameObject("Table");
+            box.transform.position = new Vector3(2, 0.5f, 0);
+            box.AddComponent<BoxCollider>().size = Vector3.one;
+            var cup = new GameObject("Cup");
+            cup.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+            cup.transform.position = new Vector3(0, 0.1f, 0);
+            var climb = DependencyInjection.Container.Resolve<IClimbSpeedCalculator>();
+            climb.Init(new ClimbInitData { gameObject = cup, offsetY = 0, detectBounds = new Bounds(cup.transform.position, cup.GetComponent<BoxCollider>().size) });
+
+            SRPerformanceFacade.PerformanceFactoryMgr.GlobalEnableClimb = true;
+            Assert.Equal(new Vector3(2, 1, 0), climb.Calculate(new Vector3(2, 0, 0)));
+            Assert.Equal(new Vector3(-1, 0, 0), climb.Calculate(new Vector3(-1, -0.5f, 0)));
+
+            ISREventObject table;
+            SREventFacade.eventObjManager.BindEventObject(box, out table);
+            climb.AddIgnoreObject(table);
+            Assert.Equal(new Vector3(2, 0, 0), climb.Calculate(new Vector3(2, 0, 0)));
+            climb.ClearIgnoreList();
+            climb.SetClimbEnable(false);
+            Assert.Equal(new Vector3(2, 0, 0), climb.Calculate(new Vector3(2, 0, 0)));
+            climb.SetClimbEnable(true);
+            SRPerformanceFacade.PerformanceFactoryMgr.GlobalEnableClimb = false;
+            Assert.Equal(new Vector3(2, 0, 0), climb.Calculate(new Vector3(2, 0, 0)));
+        }
+
+        // Rule (key speeds): a property's speed starts at its move speed and grows by its added speed while it has a
+        // direction; with none, it drops back and nothing moves.
+        [Fact]
+        public void KeyMoveSpeedAcceleratesWhileHeld()
+        {
+            var speed = new SRKeyMoveSpeed();
+            speed.SpeedInit();
+            speed.SetMoveSpeed(new Vector3(1, 0, 0), new Vector3(2, 0, 0), "Positon");
+            speed.SetMoveDirection(Vector3.right, "Positon");
+            speed.SpeedProcess(0.5f);
+            Assert.Equal(0.5f, speed.GetSpeedChangedOffset("Positon").x, 3);
+            speed.SpeedProcess(0.5f);
+            Assert.Equal(1f, speed.GetSpeedChangedOffset("Positon").x, 3);
+            Assert.Equal(new Vector3(1, 0, 0) * 1f + new Vector3(2, 0, 0) * 0.5f, speed.GetTransformOffsetByTime("Positon", 1));
+
+            speed.SetMoveDirection(Vector3.zero, "Positon");
+            speed.SpeedProcess(0.5f);
+            Assert.Equal(Vector3.zero, speed.GetSpeedChangedOffset("Positon"));
+            speed.SetMoveDirection(Vector3.left, "Positon");
+            speed.SpeedProcess(0.5f);
+            Assert.Equal(-0.5f, speed.GetSpeedChangedOffset("Positon").x, 3);
+        }
+    }
+}
