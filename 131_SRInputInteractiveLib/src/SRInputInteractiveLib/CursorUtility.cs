@@ -24,6 +24,40 @@ namespace SRInputInteractiveLib
             _cursors[name] = info;
         }
 
+        /// <summary>
+        /// Adds the cursors of a JSON file: a list of { "name", "level", "pcInfo": { "texPath", "hotspot": [x, y] },
+        /// "vrInfo": { "leftModel", "rightModel", "offset": [x, y, z] } } (the field names of CursorInfo); a cursor already
+        /// known by its name is replaced. A missing file adds nothing.
+        /// </summary>
+        public void InitData(string configPath)
+        {
+            if (string.IsNullOrEmpty(configPath) || !System.IO.File.Exists(configPath))
+                return;
+            LitJson.JsonData list = LitJson.JsonMapper.ToObject(System.IO.File.ReadAllText(configPath));
+            for (int i = 0; i < list.Count; i++)
+            {
+                LitJson.JsonData c = list[i];
+                PCInfo pc = null;
+                VRInfo vr = null;
+                if (c.Keys.Contains("pcInfo"))
+                    pc = new PCInfo((string)c["pcInfo"]["texPath"], Vec(c["pcInfo"], "hotspot"));
+                if (c.Keys.Contains("vrInfo"))
+                    vr = new VRInfo((string)c["vrInfo"]["leftModel"], (string)c["vrInfo"]["rightModel"], Vec(c["vrInfo"], "offset"));
+                AddCursor((string)c["name"], new CursorInfo(vr, pc, c.Keys.Contains("level") ? (uint)(int)c["level"] : 0));
+            }
+        }
+
+        static UnityEngine.Vector3 Vec(LitJson.JsonData parent, string key)
+        {
+            if (!parent.Keys.Contains(key))
+                return UnityEngine.Vector3.zero;
+            LitJson.JsonData v = parent[key];
+            float[] f = new float[3];
+            for (int i = 0; i < v.Count && i < 3; i++)
+                f[i] = v[i].IsInt ? (int)v[i] : (float)(double)v[i];
+            return new UnityEngine.Vector3(f[0], f[1], f[2]);
+        }
+
         public void RemoveCursor(string name, int type = 0)
         {
             DisactiveCursor(name, type);

@@ -281,6 +281,22 @@ namespace SRInputInteractiveLib
             m_cureentSelectUI = null;
             m_selectUIChilds.Clear();
         }
+
+        // A field of this data read by its name (011's scripts read the last event's fields so); the type's default when
+        // there is no such field or it holds another type.
+        T GetParam<T>(string name)
+        {
+            System.Reflection.FieldInfo field = name == null ? null : GetType().GetField(name);
+            object value = field != null ? field.GetValue(this) : null;
+            return value is T ? (T)value : default(T);
+        }
+
+        public string GetStringParam(string name) { return GetParam<string>(name) ?? string.Empty; }
+        public bool GetBoolParam(string name) { return GetParam<bool>(name); }
+        public float GetFloatParam(string name) { return GetParam<float>(name); }
+        public int GetIntParam(string name) { return GetParam<int>(name); }
+        public Vector3 GetVector3Param(string name) { return GetParam<Vector3>(name); }
+        public Vector2 GetVector2Param(string name) { return GetParam<Vector2>(name); }
     }
     /// <summary>
     /// The interaction kinds a callback's data names (SRInteractiveData.m_strInteractiveType).

@@ -49,6 +49,12 @@ namespace SRInputInteractiveLib
         XZ,
         YZ,
         None,
+        // The names 011 gives the rotation types: about X (the YZ plane), Y (XZ) and Z (XY); Camera turns freely
+        // about the camera's axes (no axis limit, as None).
+        Rotate_X = YZ,
+        Rotate_Y = XZ,
+        Rotate_Z = XY,
+        Camera = None,
     }
 
     public enum RotateMode

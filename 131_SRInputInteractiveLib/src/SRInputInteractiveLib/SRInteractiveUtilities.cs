@@ -40,6 +40,43 @@ namespace SRInputInteractiveLib
             return false;
         }
 
+        /// <summary>The world point the pointer is over: where the device camera's ray through it hits a collider.</summary>
+        public static bool GetMousePointWorldPosition(out Vector3 worldPosition)
+        {
+            worldPosition = Vector3.zero;
+            Ray ray;
+            RaycastHit hit;
+            if (!PointerRay(out ray) || !Physics.Raycast(ray, out hit, float.PositiveInfinity))
+                return false;
+            worldPosition = hit.point;
+            return true;
+        }
+
+        /// <summary>Where the pointer's ray meets the plane through three points (false when it runs along it or away).</summary>
+        public static bool GetMousePointWorldPosition(Vector3 point1, Vector3 point2, Vector3 point3, out Vector3 worldPosition)
+        {
+            worldPosition = Vector3.zero;
+            Ray ray;
+            if (!PointerRay(out ray))
+                return false;
+            float enter;
+            if (!new Plane(point1, point2, point3).Raycast(ray, out enter))
+                return false;
+            worldPosition = ray.GetPoint(enter);
+            return true;
+        }
+
+        static bool PointerRay(out Ray ray)
+        {
+            ray = new Ray();
+            Camera cam = SRInputDeviceLib.SRVLInputManager.deviceMainInput != null ? SRInputDeviceLib.SRVLInputManager.deviceMainInput.CameraComponent : Camera.main;
+            Vector3? pointer = SRInputDeviceLib.SRVLInputManager.mousePosition;
+            if (cam == null || pointer == null)
+                return false;
+            ray = cam.ScreenPointToRay(pointer.Value);
+            return true;
+        }
+
         /// <summary>The bounds of the object's colliders (and its children's), as CalculateUtility gives them.</summary>
         public static Bounds GetColliderBounds(this Transform transform)
         {
