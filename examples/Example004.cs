@@ -21,7 +21,9 @@ namespace Examples
     //       components report and the controls' state; the player's own agent (player.lua, PlayerControl) is made for
     //       the connection's player before, and after the frames the door's Lua function Wave runs as an async action.
     //       server= listens for a second process of the program, client= connects to one: component calls then run
-    //       where their FuncNetPro says.
+    //       where their FuncNetPro says. With 011 the desktop input device runs (129/130) and the Door is a clickable
+    //       board before the camera: the user clicks it (frame 25) and presses O (frame 30), which door.lua handles
+    //       through 011's Event (OnClickFunc) and Input (BindKeyDown) components.
     public static class Example004
     {
         // The designer's GUI-node factory (140 registers its own): the build parameter is the control's factory key.
@@ -73,12 +75,20 @@ namespace Examples
             AgentSystem.AgentSystem.AddAddtiveAgentClass(new List<string> { Path.Combine(Path.GetDirectoryName(file), "player.lua") }, true);
             var player = (AgentSystem.PlayerControl)system.manager.InstanceOneAgent("player", system.IsClient ? AgentSystem.AgentSystem.ConnectionPlayerID : 1, null, system.bServer || system.IsClient);
             player.agentObj = new GameObject("Player");
+            GameObject doorObject = StartInput();
             ScenePlayer.Instance.Play();
             int frames = opt.ContainsKey("frames") ? int.Parse(opt["frames"]) : 60;
             for (int i = 0; i < frames; i++)
             {
                 // The user clicks the button (at frame 20).
                 if (i == 20 && !system.IsClient) UnityEngine.EventSystems.EventSystem.SimulateClick(button.RealObject);
+                // The user clicks the door (at frame 25) and presses O (at frame 30).
+                if (i == 25 && doorObject != null)
+                {
+                    Input.SimulateMousePosition(UnityEngine.EventSystems.EventSystem.ScreenPointOf(doorObject));
+                    Input.SimulateKeyPress(KeyCode.Mouse0);
+                }
+                if (i == 30) Input.SimulateKeyPress(KeyCode.O);
                 PlayerLoopRunner.RunFrame();
                 if (system.bServer || system.IsClient) System.Threading.Thread.Sleep(20);
             }
@@ -103,6 +113,32 @@ namespace Examples
             Console.WriteLine("agents after stop: " + system.manager.Agents.Count());
             system.CloseLink();
             return 0;
+        }
+
+        // 011's click and key components take their input from the input system: the desktop device started as a
+        // program does (130's event system over 129's device), and the Door given a board (a world-space canvas with an
+        // image) 6 units before the device's camera, 4 to the right, for the pointer to hit.
+        static GameObject StartInput()
+        {
+            SRInputEventSystemLib.SREventFacade.PlaybackInputModule.StartSystem("SRUnityInput");
+            for (int i = 0; i < 600 && (SRInputDeviceLib.SRVLInputManager.GetActiveDeviceName() != "SRUnityInput" || SRInputDeviceLib.SRVLInputManager.deviceMainInput.CameraComponent == null); i++)
+                PlayerLoopRunner.RunFrame();
+            var binder = UnityEngine.Object.FindObjectsOfType<ActionSystemShell.AgentScriptBinder>().FirstOrDefault(b => b.luaScript == "door.lua");
+            Camera cam = SRInputDeviceLib.SRVLInputManager.deviceMainInput.CameraComponent;
+            if (binder == null || cam == null)
+                return null;
+            GameObject door = binder.gameObject;
+            var canvas = door.AddComponent<Canvas>();
+            canvas.renderMode = RenderMode.WorldSpace;
+            canvas.worldCamera = cam;
+            door.transform.position = cam.transform.position + cam.transform.forward * 6 + cam.transform.right * 4;
+            door.transform.rotation = cam.transform.rotation;
+            door.transform.localScale = Vector3.one * 0.01f;
+            if (door.GetComponent<RectTransform>() == null) door.AddComponent<RectTransform>();
+            ((RectTransform)door.transform).sizeDelta = new Vector2(100, 200);
+            door.AddComponent<UnityEngine.UI.Image>();
+            SRInputDeviceLib.SRRaycastFacade.AddTarget(canvas);
+            return door;
         }
 
         // A server waits (up to 30 s) for its client to connect, a client for the server's player id.

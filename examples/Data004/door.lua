@@ -1,9 +1,17 @@
 -- Agent class "door": bound on the scene's Door node. Plays the scene's sequence "Intro" through 059's sequence
--- component; the sequence's event track calls SeqEvt_Open, its Lua-string track runs a line with self bound.
+-- component; the sequence's event track calls SeqEvt_Open, its Lua-string track runs a line with self bound. A click
+-- on the door and the O key reach it through 011's Event and Input components.
 local Door = {}
 
 function Door:Start()
     print("door: agent " .. self.id .. " on " .. self.gameObject.name)
+    -- 011: a click on the door and the O key, through the Event and Input components.
+    self.Event:OnClickFunc("knock", function(door)
+        print("door: clicked (Event component), opened " .. tostring(door.opened))
+    end)
+    self.Input:BindKeyDown(function(key)
+        print("door: key " .. tostring(key) .. " down (Input component)")
+    end, "O")
     self.Sequence:PlaySequence("Intro", function(mgr, frame)
         print("door: sequence " .. mgr.name .. " over at frame " .. frame)
     end)
