@@ -44,13 +44,14 @@ namespace AgentSystem
             if (!methods.TryGetValue(name, out overloads))
                 throw new MissingMethodException(component.GetType().Name, name);
             // The first overload that takes these values (in number and type).
-            var method = overloads.FirstOrDefault(m => Takes(m.GetParameters(), values));
+            var method = overloads.FirstOrDefault(m => Takes(m.GetParameters(), Packed(m.GetParameters(), values)));
             if (method == null)
                 throw new ArgumentException(component.GetType().Name + "." + name + " takes no such arguments");
             var attribute = AgentAttriInFunction.GetCustom(method);
             if (!AgentSystem.singleton.RunsHere(component, method.Name, attribute.FuncNetPro, values, fromLink))
                 return null;
             var parameters = method.GetParameters();
+            values = Packed(parameters, values);
             var converted = new object[parameters.Length];
             for (int i = 0; i < parameters.Length; i++)
             {
@@ -69,6 +70,23 @@ namespace AgentSystem
             {
                 throw e.InnerException;
             }
+        }
+
+        /// <summary>A params parameter (011's Event.OnClick(name, params args)) takes the values from its place on as one array.</summary>
+        static object[] Packed(ParameterInfo[] parameters, object[] values)
+        {
+            int last = parameters.Length - 1;
+            if (last < 0 || !parameters[last].IsDefined(typeof(ParamArrayAttribute), false)
+                || (values.Length == parameters.Length && parameters[last].ParameterType.IsInstanceOfType(values[last])))
+                return values;
+            Type element = parameters[last].ParameterType.GetElementType();
+            var rest = Array.CreateInstance(element, Math.Max(0, values.Length - last));
+            for (int i = last; i < values.Length; i++)
+                rest.SetValue(values[i] == null ? null : Convert(values[i], element), i - last);
+            var packed = new object[parameters.Length];
+            Array.Copy(values, packed, Math.Min(last, values.Length));
+            packed[last] = rest;
+            return packed;
         }
 
         static bool Takes(ParameterInfo[] parameters, object[] values)

@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using ActionSystemShell;
+using SRInputDeviceLib;
+using SRInputEventSystemLib;
+using SRInputPerformanceLib;
+using Tests.SRInputDeviceLibTests;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.AgentSystemExtensionTests
+{
+    public class AgentSystemExtensionTests : IDisposable
+    {
+        readonly string folder = Path.Combine(Path.GetTempPath(), "ase-agents-" + Guid.NewGuid().ToString("N"));
+
+        public AgentSystemExtensionTests()
+        {
+            // 011 loaded before the container is built, so that its registrations are in it.
+            Assert.NotNull(typeof(ASEInteractive.ILuaInteractiveInfo).Assembly);
+            SREventFacade.eventObjManager.CleanAllEventObjects();
+            SREventFacade.axisManager = null;
+            InputKit.Reset();
+            Input.SimulateTouchScreen(false);
+            SREventFacade.PlaybackInputModule.StartSystem("SRUnityInput");
+            Assert.True(InputKit.Until(() => SRVLInputManager.GetActiveDeviceName() == "SRUnityInput" && SRVLInputManager.deviceMainInput.CameraComponent != null));
+            SRPerformanceFacade.PerformanceFactoryMgr = null;
+            Directory.CreateDirectory(folder);
+            AgentSystem.AgentSystem.singleton.ScriptFolders.Insert(0, folder);
+        }
+
+        public void Dispose()
+        {
+            AgentSystem.AgentSystem.singleton.ScriptFolders.Remove(folder);
+            PlayerLoopRunner.ClearScene();
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>A board before the device camera (a world-space canvas with an image) whose agent runs the Lua class.</summary>
+        AgentSystem.Agent Board(string lua, out GameObject board)
+        {
+            File.WriteAllText(Path.Combine(folder, "board.lua"), lua);
+            Camera cam = SRVLInputManager.deviceMainInput.CameraComponent;
+            board = new GameObject("Board", typeof(RectTransform));
+            var canvas = board.AddComponent<Canvas>();
+            canvas.renderMode = RenderMode.WorldSpace;
+            canvas.worldCamera = cam;
+            board.transform.position = cam.transform.position + cam.transform.forward * 6;
+            board.transform.rotation = cam.transform.rotation;
+            board.transform.localScale = Vector3.one * 0.01f;
+            ((RectTransform)board.transform).sizeDelta = new Vector2(100, 100);
+            board.AddComponent<Image>();
+            SRRaycastFacade.AddTarget(canvas);
+            AgentScriptBinder.AddBinder(board, "board.lua");
+            board.GetComponent<AgentScriptBinder>().ActiveScript();
+            AgentSystem.Agent agent = null;
+            GameObject go = board;
+            Assert.True(InputKit.Until(() => (agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(go)) != null && agent.insTable["started"] != null));
+            return agent;
+        }
+
+        static void Click(GameObject go)
+        {
+            Input.SimulateMousePosition(EventSystem.ScreenPointOf(go));
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            for (int i = 0; i < 3; i++)
+                PlayerLoopRunner.RunFrame();
+        }
+
+        // Job 1: a script makes its object clickable (InteractiveClickEx.AddClickComponent) and binds a Lua function to the
+        // button's clicks; a click calls it with the agent, the path and the parameter the script gave.
+        [Fact]
+        public void ClickComponentAddedFromLuaCallsTheLuaFunction()
+        {
+            GameObject board;
+            var agent = Board(@"
+                local B = {}
+                function B:Start()
+                    self.clickId = self.InteractiveClickEx:AddClickComponent(self.id, '', 'lamp')
+                    self.InteractiveClickEx:OnClick(self.clickId, 'mastercontrol0', function(me, path, eventType, screen, world, param)
+                        me.clicked = (me.clicked or 0) + 1
+                        me.param = param
+                    end)
+                    self.started = true
+                end
+                return B", out board);
+            Assert.True(Convert.ToInt32(agent.insTable["clickId"]) > 0);
+            Assert.Null(agent.insTable["clicked"]);
+
+            Click(board);
+            Assert.Equal(1, Convert.ToInt32(agent.insTable["clicked"]));
+            Assert.Equal("lamp", agent.insTable["param"]);
+        }
+
+        // Job 2 and rule (key filter): key-down and key-up bindings by VLKeyCode name get their own key only, down on the
+        // press and up on the release, with the key.
+        [Fact]
+        public void KeyBindingsGetTheirKeyDownAndUp()
+        {
+            GameObject board;
+            var agent = Board(@"
+                local B = {}
+                function B:Start()
+                    self.keys = ''
+                    self.Input:BindKeyDown(function(key) self.keys = self.keys .. 'down ' .. tostring(key) .. ';' end, 'O')
+                    self.Input:BindKeyUp(function(key) self.keys = self.keys .. 'up ' .. tostring(key) .. ';' end, 'O')
+                    self.started = true
+                end
+                return B", out board);
+            Input.SimulateKeyPress(KeyCode.P);
+            for (int i = 0; i < 3; i++) PlayerLoopRunner.RunFrame();
+            Assert.Equal("", agent.insTable["keys"]);
+
+            Input.SimulateKeyPress(KeyCode.O);
+            for (int i = 0; i < 3; i++) PlayerLoopRunner.RunFrame();
+            Assert.Equal("down O: 111;up O: 111;", agent.insTable["keys"]);
+        }
+
+        // Job 3 and rules (Lua calls with their arguments, one-time and disabled click functions): a click calls the
+        // script's function named by Event.OnClick with the arguments given there, a function bound with OnceClickFunc
+        // on the first click only, and a disabled name no more.
+        [Fact]
+        public void ClickEventsCallFunctionsByNameWithTheirArguments()
+        {
+            GameObject board;
+            var agent = Board(@"
+                local B = {}
+                function B:Start()
+                    self.Event:OnClick('Knock', 3, 'times')
+                    self.Event:OnceClickFunc(function(me) me.once = (me.once or 0) + 1 end)
+                    self.started = true
+                end
+                function B:Knock(n, what)
+                    self.knocks = (self.knocks or 0) + 1
+                    self.said = tostring(n) .. ' ' .. what
+                end
+                return B", out board);
+            Click(board);
+            Assert.Equal("3 times", agent.insTable["said"]);
+            Assert.Equal(1, Convert.ToInt32(agent.insTable["once"]));
+
+            Click(board);
+            Assert.Equal(2, Convert.ToInt32(agent.insTable["knocks"]));
+            Assert.Equal(1, Convert.ToInt32(agent.insTable["once"]));
+
+            ((NLua.LuaFunction)AgentSystem.AgentSystem.singleton._lua.DoString("return function(a) a.Event:DisableClick('Knock') end", "off")[0]).Call(agent.insTable);
+            Click(board);
+            Assert.Equal(2, Convert.ToInt32(agent.insTable["knocks"]));
+        }
+    }
+}
