@@ -35,7 +35,9 @@ namespace SRInputInteractiveLib
     {
         X,
         Y,
-        Z
+        Z,
+        // The name the part slider agent starts from: index 0 of the sliders' direction tables ("0：XZ").
+        XZ = X
     }
 
     /// <summary>
@@ -47,6 +49,12 @@ namespace SRInputInteractiveLib
         XZ,
         YZ,
         None,
+        // The names 011 gives the rotation types: about X (the YZ plane), Y (XZ) and Z (XY); Camera turns freely
+        // about the camera's axes (no axis limit, as None).
+        Rotate_X = YZ,
+        Rotate_Y = XZ,
+        Rotate_Z = XY,
+        Camera = None,
     }
 
     public enum RotateMode
