@@ -1,4 +1,4 @@
-using System;
+// System is not imported: its IObservable would clash with UniRx's own.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

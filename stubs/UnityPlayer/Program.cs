@@ -34,6 +34,7 @@ namespace UnityPlayer
             for (int i = 0; i < args.Length - 1; i++)
                 if (args[i] == "--start") start = args[i + 1];
 
+            PlayerWindow.Open(args);
             LoadAssemblies();
             var inits = InitMethods();
             foreach (var m in inits.Where(p => p.Key != RuntimeInitializeLoadType.AfterSceneLoad)) Call(m.Value);

@@ -1,0 +1,373 @@
+/* Stand-in for the host-window messaging of 061 and 088: the native UnityWnd.dll (hooks the player's window:
+   Init, release, RegisterRecieveMsg, RecieveMsg, RecieveMsgLength, GetDWData, RegisterEscHandle,
+   RegisterMixSizeHandle, RegisterRestoreHandle, RegisterWinProcHandle) and the user32 window functions they call
+   (CreateWindowEx, DestroyWindow, FindWindow, FindWindowEx, EnumWindows, EnumChildWindows,
+   GetWindowThreadProcessId, GetWindowTextLength, GetWindowText (UTF-16), SendMessage).
+   The stand-in window system, shared by the processes of this machine (as stubs/ProcessPlugin's): a window is a
+   local UDP port (its handle is the port), listed while it lives as a file named by its handle in the folder
+   $UNITYWND_DIR (default /tmp/unitywnd): "pid parent\nclass\ntitle\n". A window whose process has ended is not
+   found. A message is one datagram: a head (magic "UWND", message, wParam, and dwData for WM_COPYDATA or lParam
+   for others) and, for WM_COPYDATA, the data; a datagram without the head (152's Sender) is copy data with
+   dwData 0. Init(hwnd) hooks a window of this process: a thread takes its messages and calls the registered
+   callbacks in turn (the window procedure's role; on Windows they run on the window's thread, here on this one).
+   RecieveMsg gives the message's text: the data of a packet of the IPC protocol 061 sends (head: version 1, packet
+   size, main and sub command, 2 bytes each), else the whole data. Built with gcc by UnityWnd.csproj into
+   Data/Plugins/libUnityWnd.so; the parts' dll.config maps "UnityWnd" and "user32.dll" to it. */
+#define _GNU_SOURCE
+#include <arpa/inet.h>
+#include <dirent.h>
+#include <errno.h>
+#include <netinet/in.h>
+#include <pthread.h>
+#include <signal.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <sys/socket.h>
+#include <sys/stat.h>
+#include <unistd.h>
+
+#define WM_SIZE 0x0005
+#define WM_KEYDOWN 0x0100
+#define WM_COPYDATA 0x004A
+#define VK_ESCAPE 0x1B
+#define MAX_OWN 16
+#define MAX_WND 256
+#define MAX_DGRAM 65536
+
+typedef struct { intptr_t dwData; int32_t cbData; void *lpData; } COPYDATASTRUCT;
+typedef struct { char magic[4]; uint32_t msg; int64_t wParam; int64_t lParam; } HEAD;
+typedef struct { intptr_t hwnd, parent; int pid; char cls[256], title[512]; } WND;
+typedef int (*Callback)(void);
+typedef int (*WndProcCallback)(uint32_t msg, intptr_t wParam, intptr_t lParam);
+typedef int (*EnumProc)(intptr_t hwnd, intptr_t lParam);
+
+static pthread_mutex_t g_mu = PTHREAD_MUTEX_INITIALIZER;
+static struct { intptr_t hwnd; int fd; } g_own[MAX_OWN]; /* the windows this process made */
+static int g_owns;
+static intptr_t g_hooked;            /* the window Init hooked */
+static volatile int g_hook_alive;
+static Callback g_on_copydata, g_on_esc, g_on_minsize, g_on_restore;
+static WndProcCallback g_on_wndproc;
+static char *g_msg;                  /* the message being handled */
+static int g_msg_len;
+static intptr_t g_dwdata;
+
+static const char *dir(void)
+{
+    const char *d = getenv("UNITYWND_DIR");
+    return d && *d ? d : "/tmp/unitywnd";
+}
+
+static int alive(int pid) { return kill(pid, 0) == 0 || errno == EPERM; }
+
+static int read_wnd(intptr_t hwnd, WND *w)
+{
+    char path[1024], line[1024];
+    snprintf(path, sizeof path, "%s/%ld", dir(), (long)hwnd);
+    FILE *f = fopen(path, "r");
+    if (!f) return 0;
+    memset(w, 0, sizeof *w);
+    w->hwnd = hwnd;
+    long parent = 0;
+    int ok = fgets(line, sizeof line, f) && sscanf(line, "%d %ld", &w->pid, &parent) == 2;
+    w->parent = parent;
+    if (ok && fgets(w->cls, sizeof w->cls, f)) w->cls[strcspn(w->cls, "\n")] = 0;
+    if (ok && fgets(w->title, sizeof w->title, f)) w->title[strcspn(w->title, "\n")] = 0;
+    fclose(f);
+    if (ok && !alive(w->pid)) { unlink(path); ok = 0; }
+    return ok;
+}
+
+static int cmp_wnd(const void *a, const void *b)
+{
+    intptr_t x = ((const WND *)a)->hwnd, y = ((const WND *)b)->hwnd;
+    return x < y ? -1 : x > y;
+}
+
+/* The live windows, ordered by handle. */
+static int list_wnds(WND *out, int max)
+{
+    int n = 0;
+    DIR *d = opendir(dir());
+    struct dirent *e;
+    while (d && (e = readdir(d)) && n < max) {
+        char *end;
+        long h = strtol(e->d_name, &end, 10);
+        if (*end || h <= 0) continue;
+        if (read_wnd(h, &out[n])) n++;
+    }
+    if (d) closedir(d);
+    qsort(out, n, sizeof *out, cmp_wnd);
+    return n;
+}
+
+static int match(const WND *w, const char *cls, const char *title)
+{
+    return (!cls || !*cls || strcmp(w->cls, cls) == 0) && (!title || strcmp(w->title, title) == 0);
+}
+
+static void remove_own(void)
+{
+    char path[1024];
+    for (int i = 0; i < g_owns; i++) {
+        snprintf(path, sizeof path, "%s/%ld", dir(), (long)g_own[i].hwnd);
+        unlink(path);
+    }
+}
+
+intptr_t CreateWindowEx(uint32_t exStyle, const char *cls, const char *title, uint32_t style, int x, int y, int w, int h,
+                        intptr_t parent, intptr_t menu, intptr_t instance, intptr_t param)
+{
+    static int at_exit;
+    int fd = socket(AF_INET, SOCK_DGRAM | SOCK_CLOEXEC, 0);
+    struct sockaddr_in a = { .sin_family = AF_INET, .sin_addr.s_addr = htonl(INADDR_LOOPBACK) };
+    socklen_t len = sizeof a;
+    if (fd < 0 || bind(fd, (struct sockaddr *)&a, sizeof a) != 0 || getsockname(fd, (struct sockaddr *)&a, &len) != 0) {
+        if (fd >= 0) close(fd);
+        return 0;
+    }
+    intptr_t hwnd = ntohs(a.sin_port);
+    char path[1024];
+    mkdir(dir(), 0777);
+    chmod(dir(), 0777);
+    snprintf(path, sizeof path, "%s/%ld", dir(), (long)hwnd);
+    FILE *f = fopen(path, "w");
+    if (!f) { close(fd); return 0; }
+    fprintf(f, "%d %ld\n%s\n%s\n", (int)getpid(), (long)parent, cls ? cls : "", title ? title : "");
+    fclose(f);
+    pthread_mutex_lock(&g_mu);
+    if (g_owns < MAX_OWN) { g_own[g_owns].hwnd = hwnd; g_own[g_owns].fd = fd; g_owns++; }
+    if (!at_exit) { at_exit = 1; atexit(remove_own); }
+    pthread_mutex_unlock(&g_mu);
+    return hwnd;
+}
+
+int DestroyWindow(intptr_t hwnd)
+{
+    char path[1024];
+    int found = 0;
+    pthread_mutex_lock(&g_mu);
+    for (int i = 0; i < g_owns; i++) {
+        if (g_own[i].hwnd != hwnd) continue;
+        snprintf(path, sizeof path, "%s/%ld", dir(), (long)hwnd);
+        unlink(path);
+        shutdown(g_own[i].fd, SHUT_RDWR);
+        close(g_own[i].fd);
+        g_own[i] = g_own[--g_owns];
+        found = 1;
+        break;
+    }
+    pthread_mutex_unlock(&g_mu);
+    return found;
+}
+
+intptr_t FindWindowEx(intptr_t parent, intptr_t after, const char *cls, const char *title)
+{
+    static WND w[MAX_WND];
+    pthread_mutex_lock(&g_mu);
+    int n = list_wnds(w, MAX_WND), passed = after == 0;
+    intptr_t found = 0;
+    for (int i = 0; i < n && !found; i++) {
+        if (w[i].parent != parent) continue;
+        if (!passed) { passed = w[i].hwnd == after; continue; }
+        if (match(&w[i], cls, title)) found = w[i].hwnd;
+    }
+    pthread_mutex_unlock(&g_mu);
+    return found;
+}
+
+intptr_t FindWindow(const char *cls, const char *title)
+{
+    return FindWindowEx(0, 0, cls, title);
+}
+
+/* Calls proc with each window under parent (0: the top-level ones), and with their children when recurse. */
+static int enum_under(intptr_t parent, EnumProc proc, intptr_t lParam, int recurse)
+{
+    WND *w = malloc(sizeof(WND) * MAX_WND);
+    pthread_mutex_lock(&g_mu);
+    int n = list_wnds(w, MAX_WND);
+    pthread_mutex_unlock(&g_mu);
+    int go_on = 1;
+    for (int i = 0; i < n && go_on; i++) {
+        if (w[i].parent != parent) continue;
+        go_on = proc(w[i].hwnd, lParam);
+        if (go_on && recurse) go_on = enum_under(w[i].hwnd, proc, lParam, 1);
+    }
+    free(w);
+    return go_on;
+}
+
+int EnumWindows(EnumProc proc, intptr_t lParam)
+{
+    enum_under(0, proc, lParam, 0);
+    return 1;
+}
+
+int EnumChildWindows(intptr_t parent, EnumProc proc, intptr_t lParam)
+{
+    enum_under(parent, proc, lParam, 1);
+    return 1;
+}
+
+uint32_t GetWindowThreadProcessId(intptr_t hwnd, uint32_t *pid)
+{
+    WND w;
+    pthread_mutex_lock(&g_mu);
+    int ok = read_wnd(hwnd, &w);
+    pthread_mutex_unlock(&g_mu);
+    if (pid) *pid = ok ? (uint32_t)w.pid : 0;
+    return ok ? (uint32_t)w.pid : 0;
+}
+
+/* The title in UTF-16 units; out (size units, zero-ended) may be NULL. */
+static int title16(intptr_t hwnd, uint16_t *out, int size)
+{
+    WND w;
+    pthread_mutex_lock(&g_mu);
+    int ok = read_wnd(hwnd, &w);
+    pthread_mutex_unlock(&g_mu);
+    if (!ok) { if (out && size > 0) out[0] = 0; return 0; }
+    int n = 0;
+    for (const unsigned char *s = (const unsigned char *)w.title; *s;) {
+        unsigned c = *s++;
+        if (c >= 0xF0) { c = (c & 7) << 18; c |= (*s++ & 0x3F) << 12; c |= (*s++ & 0x3F) << 6; c |= *s++ & 0x3F; }
+        else if (c >= 0xE0) { c = (c & 0xF) << 12; c |= (*s++ & 0x3F) << 6; c |= *s++ & 0x3F; }
+        else if (c >= 0xC0) { c = (c & 0x1F) << 6; c |= *s++ & 0x3F; }
+        int units = c >= 0x10000 ? 2 : 1;
+        if (out && n + units >= size) break;
+        if (out && units == 2) { c -= 0x10000; out[n] = 0xD800 + (c >> 10); out[n + 1] = 0xDC00 + (c & 0x3FF); }
+        else if (out) out[n] = c;
+        n += units;
+    }
+    if (out && size > 0) out[n] = 0;
+    return n;
+}
+
+int GetWindowTextLength(intptr_t hwnd) { return title16(hwnd, NULL, 0); }
+
+int GetWindowText(intptr_t hwnd, uint16_t *text, int size) { return size > 0 ? title16(hwnd, text, size) : 0; }
+
+/* Sends the message to the window's port; WM_COPYDATA carries the data of the COPYDATASTRUCT at lParam.
+   1 when it was sent, 0 when there is no such window. */
+intptr_t SendMessage(intptr_t hwnd, uint32_t msg, intptr_t wParam, intptr_t lParam)
+{
+    WND w;
+    pthread_mutex_lock(&g_mu);
+    int ok = hwnd > 0 && hwnd < 65536 && read_wnd(hwnd, &w);
+    pthread_mutex_unlock(&g_mu);
+    if (!ok) return 0;
+    const COPYDATASTRUCT *cds = msg == WM_COPYDATA ? (const COPYDATASTRUCT *)lParam : NULL;
+    int data = cds && cds->cbData > 0 ? cds->cbData : 0;
+    if (data > MAX_DGRAM - (int)sizeof(HEAD) - 64) return 0;
+    char *buf = malloc(sizeof(HEAD) + data);
+    HEAD h = { { 'U', 'W', 'N', 'D' }, msg, wParam, cds ? cds->dwData : lParam };
+    memcpy(buf, &h, sizeof h);
+    if (data) memcpy(buf + sizeof h, cds->lpData, data);
+    int fd = socket(AF_INET, SOCK_DGRAM | SOCK_CLOEXEC, 0);
+    struct sockaddr_in a = { .sin_family = AF_INET, .sin_port = htons((uint16_t)hwnd), .sin_addr.s_addr = htonl(INADDR_LOOPBACK) };
+    ssize_t sent = fd >= 0 ? sendto(fd, buf, sizeof h + data, 0, (struct sockaddr *)&a, sizeof a) : -1;
+    if (fd >= 0) close(fd);
+    free(buf);
+    return sent == (ssize_t)(sizeof h + data);
+}
+
+/* The window procedure of the hooked window: each message to the callbacks. */
+static void handle(const char *buf, int n)
+{
+    HEAD h = { { 0 }, WM_COPYDATA, 0, 0 };
+    const char *data = buf;
+    if (n >= (int)sizeof h && memcmp(buf, "UWND", 4) == 0) {
+        memcpy(&h, buf, sizeof h);
+        data = buf + sizeof h;
+        n -= sizeof h;
+    }
+    pthread_mutex_lock(&g_mu);
+    Callback on_copydata = g_on_copydata, on_esc = g_on_esc, on_minsize = g_on_minsize, on_restore = g_on_restore;
+    WndProcCallback on_wndproc = g_on_wndproc;
+    pthread_mutex_unlock(&g_mu);
+    COPYDATASTRUCT cds = { (intptr_t)h.lParam, n, (void *)data };
+    if (on_wndproc) on_wndproc(h.msg, (intptr_t)h.wParam, h.msg == WM_COPYDATA ? (intptr_t)&cds : (intptr_t)h.lParam);
+    if (h.msg == WM_COPYDATA) {
+        const unsigned char *p = (const unsigned char *)data;
+        int ipc = n >= 8 && (p[0] | p[1] << 8) == 1 && (p[2] | p[3] << 8) == n;
+        g_msg = (char *)data + (ipc ? 8 : 0);
+        g_msg_len = n - (ipc ? 8 : 0);
+        g_dwdata = (intptr_t)h.lParam;
+        if (on_copydata) on_copydata();
+        g_msg = NULL;
+        g_msg_len = 0;
+    }
+    else if (h.msg == WM_KEYDOWN && h.wParam == VK_ESCAPE && on_esc) on_esc();
+    else if (h.msg == WM_SIZE && h.wParam == 1 && on_minsize) on_minsize();
+    else if (h.msg == WM_SIZE && h.wParam == 0 && on_restore) on_restore();
+}
+
+static void *hook_thread(void *arg)
+{
+    int fd = (int)(intptr_t)arg;
+    char *buf = malloc(MAX_DGRAM);
+    for (;;) {
+        ssize_t n = recv(fd, buf, MAX_DGRAM, 0);
+        if (n < 0 && errno == EINTR) continue;
+        if (n < 0 || !g_hook_alive) break;
+        handle(buf, (int)n);
+    }
+    free(buf);
+    return NULL;
+}
+
+/* Hooks hWnd, a window of this process; false for any other. */
+int Init(intptr_t hWnd)
+{
+    int fd = -1;
+    pthread_mutex_lock(&g_mu);
+    for (int i = 0; i < g_owns; i++)
+        if (g_own[i].hwnd == hWnd) fd = g_own[i].fd;
+    int start = fd >= 0 && g_hooked != hWnd;
+    if (start) { g_hooked = hWnd; g_hook_alive = 1; }
+    pthread_mutex_unlock(&g_mu);
+    if (start) {
+        pthread_t t;
+        pthread_create(&t, NULL, hook_thread, (void *)(intptr_t)fd);
+        pthread_detach(t);
+    }
+    return fd >= 0;
+}
+
+/* Unhooks: the callbacks are dropped and the window's messages go unhandled. */
+void release(void)
+{
+    pthread_mutex_lock(&g_mu);
+    g_on_copydata = g_on_esc = g_on_minsize = g_on_restore = NULL;
+    g_on_wndproc = NULL;
+    pthread_mutex_unlock(&g_mu);
+}
+
+static int set(Callback *slot, Callback cb)
+{
+    pthread_mutex_lock(&g_mu);
+    *slot = cb;
+    pthread_mutex_unlock(&g_mu);
+    return 1;
+}
+
+int RegisterRecieveMsg(Callback cb) { return set(&g_on_copydata, cb); }
+int RegisterEscHandle(Callback cb) { return set(&g_on_esc, cb); }
+int RegisterMixSizeHandle(Callback cb) { return set(&g_on_minsize, cb); }
+int RegisterRestoreHandle(Callback cb) { return set(&g_on_restore, cb); }
+
+int RegisterWinProcHandle(WndProcCallback cb)
+{
+    pthread_mutex_lock(&g_mu);
+    g_on_wndproc = cb;
+    pthread_mutex_unlock(&g_mu);
+    return 1;
+}
+
+/* The text of the message being handled (valid during the callback). */
+const char *RecieveMsg(void) { return g_msg; }
+int RecieveMsgLength(void) { return g_msg_len; }
+intptr_t GetDWData(void) { return g_dwdata; }
