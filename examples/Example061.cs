@@ -12,10 +12,11 @@ namespace Examples
     // 061's messages between two processes of the program, over the stand-in window system (stubs/UnityWnd):
     //   mono out/Examples.exe 061 host TEXT...   a host program (window class "101PPT") that embeds the player: starts
     //       `UnityPlayer.exe --start Examples.Example061 -parentHWND HOST`, finds the player's window under its own
-    //       (FindWndEx "UnityWndClass" titled with the product name), sends each TEXT to it as a command wrapper
-    //       {"msg":{"name":"say","param":{"text":TEXT}}} and prints the player's replies, which reach its own window.
+    //       (FindWndEx "UnityWndClass" titled with the product name), waits for the player's "ready", sends each TEXT
+    //       to it as a command wrapper {"msg":{"name":"say","param":{"text":TEXT}}} and prints the player's messages,
+    //       which reach its own window.
     //   The player side (Example061 started by the player): hooks its window under -parentHWND through UniReciever,
-    //   prints each message it receives ("received: ...") and sends "echo: ..." back to the parent window.
+    //   sends "ready" to the parent window, prints each message it receives ("received: ...") and sends "echo: ..." back.
     //   mono out/Examples.exe 061 send HWND TEXT [TYPE]   sends TEXT to window HWND (message type TYPE, default 2000)
     public class Example061 : MonoBehaviour
     {
@@ -52,23 +53,23 @@ namespace Examples
             });
             try
             {
-                IntPtr window = IntPtr.Zero;
-                for (int i = 0; i < 200 && window == IntPtr.Zero; i++)
+                // The player says "ready" once it listens (a message before that would reach no one).
+                for (int i = 0; i < 400 && Count(replies) == 0; i++)
                 {
                     process.StandardInput.WriteLine("frames 1");
                     Thread.Sleep(50);
-                    window = UniCore.FindWndEx(host, IntPtr.Zero, "UnityWndClass", Application.productName);
                 }
+                IntPtr window = UniCore.FindWndEx(host, IntPtr.Zero, "UnityWndClass", Application.productName);
                 if (window == IntPtr.Zero) return 1;
                 for (int i = 1; i < args.Length; i++)
                     UniSender.Instance.SendAIData(UniCore.ParseUniWrapper("say", new Dictionary<string, object> { { "text", args[i] } }), window);
-                for (int i = 0; i < 200 && Count(replies) < args.Length - 1; i++)
+                for (int i = 0; i < 200 && Count(replies) < args.Length; i++)
                 {
                     process.StandardInput.WriteLine("frames 1");
                     Thread.Sleep(50);
                 }
                 lock (replies) foreach (var reply in replies) Console.WriteLine("host received: " + reply);
-                return Count(replies) == args.Length - 1 ? 0 : 1;
+                return Count(replies) == args.Length ? 0 : 1;
             }
             finally
             {
@@ -97,6 +98,8 @@ namespace Examples
             UniReciever.Instance.SetMainWindowHandle(_parent);
             UniSender.Instance.SetMsgHwnd(_parent);
             Console.WriteLine("player window " + UniReciever.Instance.MainWindowHandle);
+            if (_parent != IntPtr.Zero)
+                UniSender.Instance.SendAIData("ready", IntPtr.Zero);
         }
 
         void Update()

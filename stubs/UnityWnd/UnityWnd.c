@@ -46,8 +46,7 @@ typedef int (*EnumProc)(intptr_t hwnd, intptr_t lParam);
 static pthread_mutex_t g_mu = PTHREAD_MUTEX_INITIALIZER;
 static struct { intptr_t hwnd; int fd; } g_own[MAX_OWN]; /* the windows this process made */
 static int g_owns;
-static intptr_t g_hooked;            /* the window Init hooked */
-static volatile int g_hook_alive;
+static volatile intptr_t g_hooked;   /* the window Init hooked */
 static Callback g_on_copydata, g_on_esc, g_on_minsize, g_on_restore;
 static WndProcCallback g_on_wndproc;
 static char *g_msg;                  /* the message being handled */
@@ -307,12 +306,18 @@ static void handle(const char *buf, int n)
 
 static void *hook_thread(void *arg)
 {
-    int fd = (int)(intptr_t)arg;
+    int fd = -1;
+    intptr_t hooked = (intptr_t)arg;
+    pthread_mutex_lock(&g_mu);
+    for (int i = 0; i < g_owns; i++)
+        if (g_own[i].hwnd == hooked) fd = g_own[i].fd;
+    pthread_mutex_unlock(&g_mu);
+    if (fd < 0) return NULL;
     char *buf = malloc(MAX_DGRAM);
     for (;;) {
         ssize_t n = recv(fd, buf, MAX_DGRAM, 0);
         if (n < 0 && errno == EINTR) continue;
-        if (n < 0 || !g_hook_alive) break;
+        if (n < 0 || g_hooked != hooked) break;
         handle(buf, (int)n);
     }
     free(buf);
@@ -327,23 +332,26 @@ int Init(intptr_t hWnd)
     for (int i = 0; i < g_owns; i++)
         if (g_own[i].hwnd == hWnd) fd = g_own[i].fd;
     int start = fd >= 0 && g_hooked != hWnd;
-    if (start) { g_hooked = hWnd; g_hook_alive = 1; }
+    if (start) g_hooked = hWnd;
     pthread_mutex_unlock(&g_mu);
     if (start) {
         pthread_t t;
-        pthread_create(&t, NULL, hook_thread, (void *)(intptr_t)fd);
+        pthread_create(&t, NULL, hook_thread, (void *)hWnd);
         pthread_detach(t);
     }
     return fd >= 0;
 }
 
-/* Unhooks: the callbacks are dropped and the window's messages go unhandled. */
+/* Unhooks: the callbacks are dropped, the hook's thread ends and the window's messages go unhandled. */
 void release(void)
 {
     pthread_mutex_lock(&g_mu);
     g_on_copydata = g_on_esc = g_on_minsize = g_on_restore = NULL;
     g_on_wndproc = NULL;
+    intptr_t hooked = g_hooked;
+    g_hooked = 0;
     pthread_mutex_unlock(&g_mu);
+    if (hooked) SendMessage(hooked, 0, 0, 0); /* wakes the thread, which sees it is unhooked */
 }
 
 static int set(Callback *slot, Callback cb)
