@@ -119,11 +119,12 @@ namespace MessageCommandFrame
                 _curMsgCmd.OnCommandComplete += OnCommandEnd;
                 _curMsgCmd.OnCommandCancel += OnCommandCancel;
                 Debug.LogFormat("消息执行 CommandEnqueue ActionCount {0}", _curMsgCmd.ActionCount);
+                // Taken off the list before it is queued: a command can complete (and run the next) before
+                // CommandEnqueue returns.
+                _messageCommand.RemoveAt(0);
                 // If the queue drops the command, neither completion nor cancel fires, and the
                 // list does not advance.
                 MessageCommandInvoker.Instance.CommandEnqueue(_curMsgCmd);
-                
-                _messageCommand.RemoveAt(0);
             }
         }
 
