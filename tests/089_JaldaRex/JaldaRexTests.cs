@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BestHTTP;
+using JaldaRex;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.JaldaRexTests
+{
+    public class JaldaRexTests
+    {
+        static void RunFramesUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 1000 && !done(); i++)
+            {
+                PlayerLoopRunner.RunFrame();
+                Thread.Sleep(5);
+            }
+        }
+
+        [Fact]
+        public void SignedRequestAnswersAndBigFileDownloadsWithProgress()
+        {
+            using (var server = new LocalServerProcess())
+            {
+                string host = server.Url.Substring("http://".Length).TrimEnd('/');
+                byte[] content = Enumerable.Range(0, 20000).Select(i => (byte)(i * 7)).ToArray();
+                Directory.CreateDirectory(Path.Combine(server.Data, "cs", "files"));
+                File.WriteAllBytes(Path.Combine(server.Data, "cs", "files", "big.bin"), content);
+
+                string answer = null;
+                LoginModule.Instance.isLogin = true;
+                var request = new NetworkRequest(host, "/cs/v0.1/hosts", (response, args) => answer = response.DataAsText, HTTPMethods.Get);
+                request.AddLoginHeader();
+                Assert.StartsWith("MAC id=\"", request.Headers["Authorization"]);
+                request.Connect();
+                RunFramesUntil(() => answer != null);
+                LoginModule.Instance.isLogin = false;
+                Assert.Contains("\"hosts\"", answer);
+
+                string saved = Path.Combine(server.Data, "download", "big.bin");
+                int completed = -1, last = 0, total = 0;
+                NetworkModule.Instance.CDownloadBigFile(server.Url + "cs/v0.1/static/big.bin", "", saved,
+                    index => completed = index, (index, done, length) => { last = done; total = length; }, 0, 3);
+                RunFramesUntil(() => completed >= 0);
+
+                Assert.Equal(3, completed);
+                Assert.Equal(new[] { content.Length, content.Length }, new[] { last, total });
+                Assert.Equal(content, File.ReadAllBytes(saved));
+            }
+        }
+    }
+}
