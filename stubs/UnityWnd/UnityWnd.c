@@ -9,7 +9,8 @@
    found. A message is one datagram: a head (magic "UWND", message, wParam, and dwData for WM_COPYDATA or lParam
    for others) and, for WM_COPYDATA, the data; a datagram without the head (152's Sender) is copy data with
    dwData 0. Init(hwnd) hooks a window of this process: a thread takes its messages and calls the registered
-   callbacks in turn (the window procedure's role; on Windows they run on the window's thread, here on this one).
+   callbacks in turn (the window procedure's role; on Windows they run on the window's thread, here on a thread
+   of the hook's, one a message).
    RecieveMsg gives the message's text: the data of a packet of the IPC protocol 061 sends (head: version 1, packet
    size, main and sub command, 2 bytes each), else the whole data. Built with gcc by UnityWnd.csproj into
    Data/Plugins/libUnityWnd.so; the parts' dll.config maps "UnityWnd" and "user32.dll" to it. */
@@ -304,6 +305,15 @@ static void handle(const char *buf, int n)
     else if (h.msg == WM_SIZE && h.wParam == 0 && on_restore) on_restore();
 }
 
+typedef struct { const char *buf; int n; } DGRAM;
+
+static void *deliver(void *arg)
+{
+    DGRAM *d = arg;
+    handle(d->buf, d->n);
+    return NULL;
+}
+
 static void *hook_thread(void *arg)
 {
     int fd = -1;
@@ -318,7 +328,11 @@ static void *hook_thread(void *arg)
         ssize_t n = recv(fd, buf, MAX_DGRAM, 0);
         if (n < 0 && errno == EINTR) continue;
         if (n < 0 || g_hooked != hooked) break;
-        handle(buf, (int)n);
+        /* Each message is handled on a thread of its own that ends with it: a thread that has called into a
+           managed runtime stays attached to it while it lives, and one waiting here would hold up the program's exit. */
+        DGRAM d = { buf, (int)n };
+        pthread_t t;
+        if (pthread_create(&t, NULL, deliver, &d) == 0) pthread_join(t, NULL);
     }
     free(buf);
     return NULL;
