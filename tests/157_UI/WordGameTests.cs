@@ -13,7 +13,7 @@ namespace Tests.WordSearch
     /// <summary>
     /// 157's word game as the platform starts it: `UnityPlayer.exe --start Launcher LannerexArgs:...` in a process of
     /// its own (the game's statics and the SDK's cached arguments stay out of the test process), over a copy of out/
-    /// made of links whose StreamingAssets/Config points at the test's local server.
+    /// made of copies and links whose StreamingAssets/Config points at the test's local server.
     /// </summary>
     [Collection("GarreLor")]
     public class WordGameTests : IClassFixture<ResPlatformFixture>, IDisposable
@@ -90,7 +90,9 @@ namespace Tests.WordSearch
             foreach (var entry in Directory.GetFileSystemEntries(from))
             {
                 if (except.Contains(Path.GetFileName(entry))) continue;
-                Process.Start("ln", "-s \"" + entry + "\" \"" + Path.Combine(to, Path.GetFileName(entry)) + "\"").WaitForExit();
+                // Files are copied: Mono loads an assembly from a link's target, whose folder would then be the engine's.
+                if (File.Exists(entry)) File.Copy(entry, Path.Combine(to, Path.GetFileName(entry)));
+                else Process.Start("ln", "-s \"" + entry + "\" \"" + Path.Combine(to, Path.GetFileName(entry)) + "\"").WaitForExit();
             }
         }
 
