@@ -15,6 +15,20 @@ namespace MultiLoader.Data
         public bool bError;
         public string errorMsg;
     }
+
+    /// <summary>A model load's end: the loader's data (its object, or errorMsg).</summary>
+    public delegate void LoadComplete(ResLoaderData resLoaderData);
+
+    /// <summary>A model's textures brought to a level: bError and errorMsg when that failed.</summary>
+    public class TextureUpdateResult
+    {
+        public string resourceId;
+        public LODValue lod;
+        public bool bError;
+        public string errorMsg;
+    }
+
+    public delegate void TextureUpdateComplete(TextureUpdateResult result);
 }
 
 namespace MultisimLoad
@@ -46,6 +60,19 @@ namespace MultisimLoad
                     else { result.bError = true; result.errorMsg = "not an image: " + data.LocalPath; }
                 }
                 done?.Invoke(result);
+            }, p => progress?.Invoke((float)p.Invoke()));
+        }
+
+        /// <summary>
+        /// Loads the model resource (a GameObject) at lod through 151's ResFactory and hands loaded its loader
+        /// data; the model's textures come with it, so textureUpdated reports that level done.
+        /// </summary>
+        public static void MultiModelLoad(string resourceId, LODValue lod, Action<float> progress, LoadComplete loaded, TextureUpdateComplete textureUpdated)
+        {
+            ResFactory.Instance.LoadRes(LoaderResType.GameObject, resourceId, data =>
+            {
+                loaded?.Invoke(data);
+                textureUpdated?.Invoke(new TextureUpdateResult { resourceId = resourceId, lod = lod, bError = !string.IsNullOrEmpty(data.errorMsg), errorMsg = data.errorMsg });
             }, p => progress?.Invoke((float)p.Invoke()));
         }
     }

@@ -48,6 +48,7 @@ namespace ResTransfer{
         UNITY_PACKAGE = 2,//Unity包      平台 Unity 包  unitypackage
         CONFIG = 3,       //配置文件      资源的配置文件
         SOURCE = 4,       //源文件        资源的源文件  大文件
+        RES_FILE_TYPE_SOURCE = SOURCE, // 154's name
     }
 
     /// <summary>
@@ -61,6 +62,10 @@ namespace ResTransfer{
         PSVR = 5,
         CROSS = 6, //支持跨平台
         UITYPE = 7, // 073's scene (.ui) files
+        // 154's names
+        RES_PLATFORM_PC = PC,
+        RES_PLATFORM_ANDROID = ANDROID,
+        RES_PLATFORM_IOS = IOS,
     }
     /// <summary>
     /// 预览图尺寸
@@ -103,6 +108,7 @@ namespace ResTransfer{
         RealisticLOD0,//照片级真实模型lod0
         NewTwiceElement, //new 2.5次元
         NewPixar,//new 皮克斯
+        RES_STYLE_NONE = NONE, // 154's name
     }
 
     /// <summary>
@@ -142,6 +148,7 @@ namespace ResTransfer{
         LOD4 = 4,
         LOD5 = 5,
         LOD6 = 6,
+        RES_LOD_NONE = NONE, // 154's name
     }
 
     /// <summary>
@@ -294,6 +301,8 @@ namespace ResTransfer{
         OFFLINE,
         AUDIT_REJECT,
         REMOVED,
+        // 154's name for resources released to the cloud coverage (online).
+        RESOURCE_STATUS_RELEASE_TO_CLOUD_COVERAGE = ONLINE,
     }
 
     public delegate void GetCoverageFinished(List<CoverageInfoBody> listcoverageinfobody);

@@ -196,6 +196,12 @@ namespace ResTransfer
             });
         }
 
+        /// <summary>154's form: the same download; progress and important are not reported by the queue.</summary>
+        public void GetResourceFile(DownloadInfoData info, GetResFileFinished finished, Action<float> progress, bool important)
+        {
+            GetResourceFile(info, finished);
+        }
+
         /// <summary>Uploads the files to the CS with a session of coverage, without a resource record (the dentries come back).</summary>
         public void UploadFileToCS(List<FileInfoData> files, UploadFileFinished finished, string coverage)
         {

@@ -18,7 +18,9 @@ namespace GarreLor
         Size640,
         Size960,
         Size1080,
-        Size1200
+        Size1200,
+        // 154's logos ask for the biggest preview.
+        BigSize = Size1200
     }
 
     /// <summary>
@@ -30,7 +32,9 @@ namespace GarreLor
         LOD2,
         NONE,
         // 073's scene packer caches its scene files at the original (highest) level.
-        Origin = LOD0
+        Origin = LOD0,
+        // 154's terrain textures start at the first level.
+        LV_0 = LOD0
     };
 
     //返回文件类型

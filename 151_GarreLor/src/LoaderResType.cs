@@ -37,6 +37,11 @@ namespace GarreLor
         LOAD_AUDIOCLIP = AudioClip,
         // The name 098's PDF object loads its file's bytes by.
         LOADER_RESTYPE_PDF = Buffer,
+        // The names 154's terrain loads by: a config file as text, a model, a terrain file, a texture.
+        UnknownFile = Text,
+        MVModel = GameObject,
+        Stream = Buffer,
+        Texture = Texture2D,
     }
 
     /// <summary>

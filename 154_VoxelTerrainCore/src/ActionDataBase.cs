@@ -187,7 +187,7 @@ namespace VoxelTerrainCore
             // still hit.
             Ray ray = new Ray(new Vector3(pos.x, pos.y + 1, pos.z), Vector3.down);
             RaycastHit rayHit;
-            if (Physics.Raycast(ray, out rayHit, nDistant, LayerManager.Instance.GetMask(TerrainLayer.Terrain)))
+            if (Physics.Raycast(ray, out rayHit, nDistant, LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Map)))
             {
                 return rayHit.point;
             }
@@ -380,7 +380,7 @@ namespace VoxelTerrainCore
                 Quaternion vecRotate = Quaternion.identity;
                 //射线检测到则按照地形的方向设置, 否则按照材质设置
 
-                if (Physics.Raycast((Vector3)arrayList[j], Vector3.down, out RaycastHit hit, 1000, LayerManager.Instance.GetMask(TerrainLayer.Terrain)))
+                if (Physics.Raycast((Vector3)arrayList[j], Vector3.down, out RaycastHit hit, 1000, LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Map)))
                     vecRotate = CalcuRotation(hit, rPlaceInfos.dir);
                 else
                     vecRotate = CalcuRotation(m_firstRaycastHit, rPlaceInfos.dir);
@@ -431,7 +431,7 @@ namespace VoxelTerrainCore
 
             Quaternion vecRotate = Quaternion.identity;
             //射线检测到则按照地形的方向设置, 否则按照材质设置
-            if (Physics.Raycast(m_hitPos, Vector3.down, out RaycastHit hit, 1000, LayerManager.Instance.GetMask(TerrainLayer.Terrain)))
+            if (Physics.Raycast(m_hitPos, Vector3.down, out RaycastHit hit, 1000, LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Map)))
                 vecRotate = CalcuRotation(hit, rPlaceInfos.dir);
             else
                 vecRotate = CalcuRotation(m_firstRaycastHit, rPlaceInfos.dir);

@@ -99,7 +99,7 @@ namespace VoxelTerrainCore {
             // Reset here because only an overflow inside the search sets this flag.
             exceedMaxArea = false;
 
-            if (terrain.terrainType == TerrainMap.TerrainType.VOXEL)
+            if (terrain.terrainType == TerrainType.Voxel_Terrain)
             {
                 SearchingAreaVoxel((VoxelTerrain)terrain, blockPos, maxAreaPercent);
             }

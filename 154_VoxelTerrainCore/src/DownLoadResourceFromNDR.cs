@@ -4,6 +4,7 @@ using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
 using ResTransfer;
+using ResStyle = ResTransfer.ResStyle; // both GarreLor and ResTransfer name a ResStyle; the download asks ResTransfer
 using MultisimLoad;
 using GarreLor;
 

@@ -11,15 +11,11 @@ namespace VoxelTerrainCore
         [ProtoMember(2)]
         public string strName; // 贴图名称
 	
-        /// <summary>
-        /// Shares tag 3 with uBaseTextureID; protobuf-net rejects duplicate tags when it builds the
-        /// model.
-        /// </summary>
         [ProtoMember(3)]
         public string strJsonGuid;// json 的guid, new struct 只有guid
 
     
-        [ProtoMember(3)]
+        [ProtoMember(9)]
         public uint uBaseTextureID; // 基于贴图id
 
         [ProtoMember(4)]

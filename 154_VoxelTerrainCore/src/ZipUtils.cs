@@ -176,7 +176,7 @@ namespace VoxelTerrainCore
             byte[] outPutBytes = null;
             // This sets the library's default code page to UTF-8 for the whole process, so
             // non-ASCII entry names decode the same way in every later zip call.
-            ZipConstants.DefaultCodePage = System.Text.Encoding.UTF8.CodePage;
+            ZipStrings.CodePage = System.Text.Encoding.UTF8.CodePage;
 
             using (ZipInputStream zis = new ZipInputStream(stream))
             {
@@ -265,7 +265,7 @@ namespace VoxelTerrainCore
 
             try
             {
-                ZipConstants.DefaultCodePage = System.Text.Encoding.UTF8.CodePage;
+                ZipStrings.CodePage = System.Text.Encoding.UTF8.CodePage;
                 zis = new ZipInputStream(stream);
                 while ((entry = zis.GetNextEntry()) != null)
                 {
@@ -313,7 +313,7 @@ namespace VoxelTerrainCore
         public static Dictionary<string, byte[]> ExtractZipOutBytes(Stream stream, HashSet<string> entryName)
         {
             Dictionary<string, byte[]> output = new Dictionary<string, byte[]>();
-            ZipConstants.DefaultCodePage = System.Text.Encoding.UTF8.CodePage;
+            ZipStrings.CodePage = System.Text.Encoding.UTF8.CodePage;
 
             using (ZipInputStream zis = new ZipInputStream(stream))
             {
@@ -402,7 +402,7 @@ namespace VoxelTerrainCore
         public static byte[] ExtractZipOutBytes(string zipFile, string entryName)
         {
             byte[] outPutBytes = null;
-            ZipConstants.DefaultCodePage = System.Text.Encoding.UTF8.CodePage;
+            ZipStrings.CodePage = System.Text.Encoding.UTF8.CodePage;
             using (ZipInputStream zipInput = new ZipInputStream(File.OpenRead(zipFile)))
             {
                 ZipEntry entry = null;

@@ -79,7 +79,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
             // Only an exact match of "terrainVersion" with TerrainVersion picks the new parser. A
             // missing key, any other version string, or null jsonData all go to InitOld. That is
             // how files written before versioning keep loading.
-            var terrainVersion = jsonData != null && jsonData.ContainsKey("terrainVersion") ? jsonData["terrainVersion"].AsString : null;
+            var terrainVersion = jsonData != null && jsonData.ContainsKey("terrainVersion") ? jsonData["terrainVersion"].AsString() : null;
             if (terrainVersion == TerrainVersion)
             {
                 InitNew(jsonData);
@@ -119,7 +119,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                     var biomeJsonData = biomeJsonArray[i];
 
                     // "biomeName" is required. It becomes the name that HasBiome matches against.
-                    var biome = new Biome(biomeJsonData["biomeName"].AsString);
+                    var biome = new Biome(biomeJsonData["biomeName"].AsString());
 
                     if (biomeJsonData.ContainsKey("regionList"))
                     {
@@ -127,10 +127,10 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         for (var regionIndex = 0; regionIndex < regionListJsonData.Count; regionIndex++)
                         {
                             var regionJsonData = regionListJsonData[regionIndex];
-                            var minLongitude = regionJsonData["minLongitude"].AsFloat;
-                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat;
-                            var minLatitude = regionJsonData["minLatitude"].AsFloat;
-                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat;
+                            var minLongitude = regionJsonData["minLongitude"].AsFloat();
+                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat();
+                            var minLatitude = regionJsonData["minLatitude"].AsFloat();
+                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat();
 
                             var region = new Region(minLongitude, maxLongitude, minLatitude, maxLatitude);
                             biome.RegionList.Add(region);
@@ -146,14 +146,14 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var terrainFeaturesIndex = 0; terrainFeaturesIndex < terrainFeaturesListJsonData.Count; terrainFeaturesIndex++)
                             {
                                 var terrainFeaturesJsonData = terrainFeaturesListJsonData[terrainFeaturesIndex];
-                                var featureName = terrainFeaturesJsonData["name"].AsString;
+                                var featureName = terrainFeaturesJsonData["name"].AsString();
 
-                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat;
-                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat;
-                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat;
-                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat;
-                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat;
-                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat;
+                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat();
+                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat();
+                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat();
+                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat();
+                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat();
+                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat();
 
                                 var terrainFeatures = new TerrainFeatures(featureName, minElevation, maxElevation, minRatio1, maxRatio1,
                                     minRatio2, maxRatio2, null, 0.5f, 1, TextureRenderType.RenderFullCover);
@@ -171,15 +171,15 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var textureParamsIndex = 0; textureParamsIndex < textureParamsListJsonData.Count; textureParamsIndex++)
                             {
                                 var textureParamsJsonData = textureParamsListJsonData[textureParamsIndex];
-                                var textureName = textureParamsJsonData["textureName"].AsString;
-                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString;
+                                var textureName = textureParamsJsonData["textureName"].AsString();
+                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString();
                                 var tilling = new Vector2(1, 1);
                                 // Both tiling components must be present. If only one is stored,
                                 // it is ignored and (1, 1) is kept.
                                 if (textureParamsJsonData.ContainsKey("tillingX") && textureParamsJsonData.ContainsKey("tillingY"))
                                 {
-                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat;
-                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat;
+                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat();
+                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat();
                                 }
 
                                 var offset = new Vector2(0, 0);
@@ -187,14 +187,14 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 // 0) as the default.
                                 if (textureParamsJsonData.ContainsKey("offsetX") && textureParamsJsonData.ContainsKey("offsetY"))
                                 {
-                                    offset.x = textureParamsJsonData["offsetX"].AsFloat;
-                                    offset.y = textureParamsJsonData["offsetY"].AsFloat;
+                                    offset.x = textureParamsJsonData["offsetX"].AsFloat();
+                                    offset.y = textureParamsJsonData["offsetY"].AsFloat();
                                 }
 
                                 var rotation = 0.0f;
                                 if (textureParamsJsonData.ContainsKey("rotation"))
                                 {
-                                    rotation = textureParamsJsonData["rotation"].AsFloat;
+                                    rotation = textureParamsJsonData["rotation"].AsFloat();
                                 }
 
                                 // Only when all three channels are present is the colour read.
@@ -203,9 +203,9 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var color = Color.white;
                                 if (textureParamsJsonData.ContainsKey("colorR") && textureParamsJsonData.ContainsKey("colorG") && textureParamsJsonData.ContainsKey("colorB"))
                                 {
-                                    var colorR = textureParamsJsonData["colorR"].AsFloat;
-                                    var colorG = textureParamsJsonData["colorG"].AsFloat;
-                                    var colorB = textureParamsJsonData["colorB"].AsFloat;
+                                    var colorR = textureParamsJsonData["colorR"].AsFloat();
+                                    var colorG = textureParamsJsonData["colorG"].AsFloat();
+                                    var colorB = textureParamsJsonData["colorB"].AsFloat();
                                     color = new Color(colorR, colorG, colorB);
                                 }
 
@@ -214,7 +214,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 {
                                     // Enum.Parse expects a BindToward member name, which is what
                                     // ToString() wrote. Any other text throws and stops the load.
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString);
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString());
                                 }
 
                                 var textureParams = new TextureParams(textureJsonGuid, textureName, tilling, offset, rotation, color, toward);
@@ -227,7 +227,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var terrainFeaturesIndexIndex = 0; terrainFeaturesIndexIndex < terrainFeaturesIndexes.Count; terrainFeaturesIndexIndex++)
                                         {
-                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt;
+                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt();
                                             if (terrainFeaturesIndex >= 0 && terrainFeaturesIndex < biome.TerrainFeaturesList.Count)
                                             {
                                                 // In the old layout a texture lists the features it
@@ -254,25 +254,25 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var decorationParamsIndex = 0; decorationParamsIndex < decorationParamsListJsonData.Count; decorationParamsIndex++)
                             {
                                 var decorationParamsJsonData = decorationParamsListJsonData[decorationParamsIndex];
-                                var decorationName = decorationParamsJsonData["decorationName"].AsString;
-                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString;
-                                var minScale = decorationParamsJsonData["minScale"].AsFloat;
-                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat;
-                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool;
-                                var density = decorationParamsJsonData["density"].AsFloat;
-                                var threshold = decorationParamsJsonData["threshold"].AsFloat;
-                                var seed = decorationParamsJsonData["seed"].AsInt;
+                                var decorationName = decorationParamsJsonData["decorationName"].AsString();
+                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString();
+                                var minScale = decorationParamsJsonData["minScale"].AsFloat();
+                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat();
+                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool();
+                                var density = decorationParamsJsonData["density"].AsFloat();
+                                var threshold = decorationParamsJsonData["threshold"].AsFloat();
+                                var seed = decorationParamsJsonData["seed"].AsInt();
                                 // Older files may lack these noise keys. The defaults are octaves
                                 // 1, persistence 0.5, lacunarity 2, and no GPU.
-                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt : 1;
-                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat : 0.5f;
-                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat : 2;
-                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool : false;
+                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt() : 1;
+                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat() : 0.5f;
+                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat() : 2;
+                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool() : false;
 
                                 var toward = BindToward.NoLimit;
                                 if (decorationParamsJsonData.ContainsKey("toward"))
                                 {
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString);
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString());
                                 }
 
                                 var decorationParams = new DecorationParams(decorationName, jsonGuid, minScale, maxScale,
@@ -286,7 +286,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var terrainFeaturesIndexIndex = 0; terrainFeaturesIndexIndex < terrainFeaturesIndexes.Count; terrainFeaturesIndexIndex++)
                                         {
-                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt;
+                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt();
                                             if (terrainFeaturesIndex >= 0 && terrainFeaturesIndex < biome.TerrainFeaturesList.Count)
                                             {
                                                 // The same inversion as for textures, applied to
@@ -311,23 +311,23 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         if (generatorsJsonData.ContainsKey("curve"))
                         {
                             var curveJsonData = generatorsJsonData["curve"];
-                            var curveType = curveJsonData["type"].AsString;
+                            var curveType = curveJsonData["type"].AsString();
                             if (curveType == "animationCurve")
                             {
                                 var keyFrames = curveJsonData["keyframes"];
                                 List<Keyframe> frames = new List<Keyframe>();
                                 for (int j = 0; j < keyFrames.Count; j++)
                                 {
-                                    float time = keyFrames[j]["time"].AsFloat;
-                                    float value = keyFrames[j]["value"].AsFloat;
+                                    float time = keyFrames[j]["time"].AsFloat();
+                                    float value = keyFrames[j]["value"].AsFloat();
                                     Keyframe frame = new Keyframe(time, value);
                                     if (keyFrames[j].ContainsKey("inTangent"))
                                     {
-                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat;
+                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat();
                                     }
                                     if (keyFrames[j].ContainsKey("outTangent"))
                                     {
-                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat;
+                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat();
                                     }
                                     frames.Add(frame);
                                 }
@@ -339,8 +339,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveLinePointsJsonData[j]["x"].AsFloat;
-                                    var y = curveLinePointsJsonData[j]["y"].AsFloat;
+                                    var x = curveLinePointsJsonData[j]["x"].AsFloat();
+                                    var y = curveLinePointsJsonData[j]["y"].AsFloat();
                                     curveLinePoints.Add(new Vector2(x, y));
                                 }
 
@@ -349,8 +349,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveControlLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveControlLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat;
-                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat;
+                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat();
+                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat();
                                     curveControlLinePoints.Add(new Vector2(x, y));
                                 }
 
@@ -367,7 +367,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             {
                                 if (generatorsJsonData.ContainsKey("curveActive"))
                                 {
-                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool;
+                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool();
                                 }
                             }
                         }
@@ -376,17 +376,17 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var noiseJsonData = generatorsJsonData["noise"];
                             var noise = new NoiseParam();
-                            noise.Bias = noiseJsonData["bias"].AsFloat;
-                            noise.Seed = noiseJsonData["seed"].AsInt;
-                            noise.Size = noiseJsonData["size"].AsFloat;
-                            noise.Detail = noiseJsonData["detail"].AsFloat;
-                            noise.Intensity = noiseJsonData["intensity"].AsFloat;
+                            noise.Bias = noiseJsonData["bias"].AsFloat();
+                            noise.Seed = noiseJsonData["seed"].AsInt();
+                            noise.Size = noiseJsonData["size"].AsFloat();
+                            noise.Detail = noiseJsonData["detail"].AsFloat();
+                            noise.Intensity = noiseJsonData["intensity"].AsFloat();
 
                             biome.NoiseParam = noise;
 
                             if (generatorsJsonData.ContainsKey("noiseActive"))
                             {
-                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool;
+                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool();
                             }
                         }
 
@@ -394,19 +394,19 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var erosionJsonData = generatorsJsonData["erosion"];
                             var erosion = new ErosionParam();
-                            erosion.Iterations = erosionJsonData["iterations"].AsInt;
-                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat;
-                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat;
-                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat;
-                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt;
-                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat;
-                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat;
-                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat;
+                            erosion.Iterations = erosionJsonData["iterations"].AsInt();
+                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat();
+                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat();
+                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat();
+                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt();
+                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat();
+                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat();
+                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat();
                             biome.ErosionParam = erosion;
 
                             if (generatorsJsonData.ContainsKey("erosionActive"))
                             {
-                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool;
+                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool();
                             }
                         }
 
@@ -414,18 +414,18 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var shoreJsonData = generatorsJsonData["shore"];
                             var shore = new ShoreParam();
-                            shore.Intensity = shoreJsonData["intensity"].AsFloat;
-                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat;
-                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat;
-                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat;
-                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat;
-                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat;
+                            shore.Intensity = shoreJsonData["intensity"].AsFloat();
+                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat();
+                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat();
+                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat();
+                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat();
+                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat();
 
                             biome.ShoreParam = shore;
 
                             if (generatorsJsonData.ContainsKey("shoreActive"))
                             {
-                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool;
+                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool();
                             }
 
                         }
@@ -457,14 +457,14 @@ namespace TerrainEditPlugin.AutoCreateTerrain
             if (autoCreateTerrainParamsJsonData != null)
             {
                 var terrainVersion = autoCreateTerrainParamsJsonData.ContainsKey("terrainVersion")
-                    ? autoCreateTerrainParamsJsonData["terrainVersion"].AsString
+                    ? autoCreateTerrainParamsJsonData["terrainVersion"].AsString()
                     : null;
                 var biomeJsonArray = autoCreateTerrainParamsJsonData["biomeList"];
                 for (var i = 0; i < biomeJsonArray.Count; i++)
                 {
                     var biomeJsonData = biomeJsonArray[i];
 
-                    var biome = new Biome(biomeJsonData["biomeName"].AsString);
+                    var biome = new Biome(biomeJsonData["biomeName"].AsString());
 
                     if (biomeJsonData.ContainsKey("regionList"))
                     {
@@ -472,10 +472,10 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         for (var regionIndex = 0; regionIndex < regionListJsonData.Count; regionIndex++)
                         {
                             var regionJsonData = regionListJsonData[regionIndex];
-                            var minLongitude = regionJsonData["minLongitude"].AsFloat;
-                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat;
-                            var minLatitude = regionJsonData["minLatitude"].AsFloat;
-                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat;
+                            var minLongitude = regionJsonData["minLongitude"].AsFloat();
+                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat();
+                            var minLatitude = regionJsonData["minLatitude"].AsFloat();
+                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat();
 
                             var region = new Region(minLongitude, maxLongitude, minLatitude, maxLatitude);
                             biome.RegionList.Add(region);
@@ -491,15 +491,15 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var terrainFeaturesIndex = 0; terrainFeaturesIndex < terrainFeaturesListJsonData.Count; terrainFeaturesIndex++)
                             {
                                 var terrainFeaturesJsonData = terrainFeaturesListJsonData[terrainFeaturesIndex];
-                                var featureName = terrainFeaturesJsonData["name"].AsString;
+                                var featureName = terrainFeaturesJsonData["name"].AsString();
 
-                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat;
-                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat;
-                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat;
-                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat;
-                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat;
-                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat;
-                                var noiseName = terrainFeaturesJsonData["currentNoiseName"].AsString;
+                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat();
+                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat();
+                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat();
+                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat();
+                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat();
+                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat();
+                                var noiseName = terrainFeaturesJsonData["currentNoiseName"].AsString();
                                 // The writer stores a null noise name as the literal text "null",
                                 // because of how it writes it below. This turns it back into null,
                                 // so a real noise named "null" cannot round-trip.
@@ -507,13 +507,13 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 {
                                     noiseName = null;
                                 }
-                                var persistence = terrainFeaturesJsonData["persistence"].AsFloat;
-                                var octave = terrainFeaturesJsonData["octave"].AsInt;
+                                var persistence = terrainFeaturesJsonData["persistence"].AsFloat();
+                                var octave = terrainFeaturesJsonData["octave"].AsInt();
                                 // Only 0 means full cover. Every other stored number becomes
                                 // proportional cover. The writer stores the enum's int value, so
                                 // this mapping has to stay in step with the TextureRenderType
                                 // numbering.
-                                var terrainFeatType = terrainFeaturesJsonData["terrainFeatType"].AsInt == 0 ? TextureRenderType.RenderFullCover : TextureRenderType.RenderCoverByProportion;
+                                var terrainFeatType = terrainFeaturesJsonData["terrainFeatType"].AsInt() == 0 ? TextureRenderType.RenderFullCover : TextureRenderType.RenderCoverByProportion;
 
                                 var terrainFeatures = new TerrainFeatures
                                      (featureName, minElevation, maxElevation, minRatio1, maxRatio1,
@@ -529,7 +529,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var textureParamsIndexIndex = 0; textureParamsIndexIndex < textureParamsIndexes.Count; textureParamsIndexIndex++)
                                         {
-                                            var textureParamsIndex = textureParamsIndexes[textureParamsIndexIndex].AsInt;
+                                            var textureParamsIndex = textureParamsIndexes[textureParamsIndexIndex].AsInt();
 
                                             terrainFeatures.TextureParamsIndexList.Add(textureParamsIndex);
                                         }
@@ -545,7 +545,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var textureProportionValueIndex = 0; textureProportionValueIndex < textureProportionValueList.Count; textureProportionValueIndex++)
                                         {
-                                            var textureProportionValue = textureProportionValueList[textureProportionValueIndex].AsFloat;
+                                            var textureProportionValue = textureProportionValueList[textureProportionValueIndex].AsFloat();
 
                                             terrainFeatures.TextureProportionValueList.Add(textureProportionValue);
                                         }
@@ -559,7 +559,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var decorationParamsIndexIndex = 0; decorationParamsIndexIndex < decorationParamsIndexes.Count; decorationParamsIndexIndex++)
                                         {
-                                            var decorationParamsIndex = decorationParamsIndexes[decorationParamsIndexIndex].AsInt;
+                                            var decorationParamsIndex = decorationParamsIndexes[decorationParamsIndexIndex].AsInt();
 
 
                                             terrainFeatures.DecorationParamsIndexList.Add(decorationParamsIndex);
@@ -580,41 +580,41 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var textureParamsIndex = 0; textureParamsIndex < textureParamsListJsonData.Count; textureParamsIndex++)
                             {
                                 var textureParamsJsonData = textureParamsListJsonData[textureParamsIndex];
-                                var textureName = textureParamsJsonData["textureName"].AsString;
-                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString;
+                                var textureName = textureParamsJsonData["textureName"].AsString();
+                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString();
                                 var tilling = new Vector2(1, 1);
                                 if (textureParamsJsonData.ContainsKey("tillingX") && textureParamsJsonData.ContainsKey("tillingY"))
                                 {
-                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat;
-                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat;
+                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat();
+                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat();
                                 }
 
                                 var offset = new Vector2(0, 0);
                                 if (textureParamsJsonData.ContainsKey("offsetX") && textureParamsJsonData.ContainsKey("offsetY"))
                                 {
-                                    offset.x = textureParamsJsonData["offsetX"].AsFloat;
-                                    offset.y = textureParamsJsonData["offsetY"].AsFloat;
+                                    offset.x = textureParamsJsonData["offsetX"].AsFloat();
+                                    offset.y = textureParamsJsonData["offsetY"].AsFloat();
                                 }
 
                                 var rotation = 0.0f;
                                 if (textureParamsJsonData.ContainsKey("rotation"))
                                 {
-                                    rotation = textureParamsJsonData["rotation"].AsFloat;
+                                    rotation = textureParamsJsonData["rotation"].AsFloat();
                                 }
 
                                 var color = Color.white;
                                 if (textureParamsJsonData.ContainsKey("colorR") && textureParamsJsonData.ContainsKey("colorG") && textureParamsJsonData.ContainsKey("colorB"))
                                 {
-                                    var colorR = textureParamsJsonData["colorR"].AsFloat;
-                                    var colorG = textureParamsJsonData["colorG"].AsFloat;
-                                    var colorB = textureParamsJsonData["colorB"].AsFloat;
+                                    var colorR = textureParamsJsonData["colorR"].AsFloat();
+                                    var colorG = textureParamsJsonData["colorG"].AsFloat();
+                                    var colorB = textureParamsJsonData["colorB"].AsFloat();
                                     color = new Color(colorR, colorG, colorB);
                                 }
 
                                 var toward = BindToward.NoLimit;
                                 if (textureParamsJsonData.ContainsKey("toward"))
                                 {
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString);
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString());
                                 }
 
                                 var textureParams = new TextureParams(textureJsonGuid, textureName, tilling, offset, rotation, color, toward);
@@ -632,23 +632,23 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var decorationParamsIndex = 0; decorationParamsIndex < decorationParamsListJsonData.Count; decorationParamsIndex++)
                             {
                                 var decorationParamsJsonData = decorationParamsListJsonData[decorationParamsIndex];
-                                var decorationName = decorationParamsJsonData["decorationName"].AsString;
-                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString;
-                                var minScale = decorationParamsJsonData["minScale"].AsFloat;
-                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat;
-                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool;
-                                var density = decorationParamsJsonData["density"].AsFloat;
-                                var threshold = decorationParamsJsonData["threshold"].AsFloat;
-                                var seed = decorationParamsJsonData["seed"].AsInt;
-                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt : 1;
-                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat : 0.5f;
-                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat : 2;
-                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool : false;
+                                var decorationName = decorationParamsJsonData["decorationName"].AsString();
+                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString();
+                                var minScale = decorationParamsJsonData["minScale"].AsFloat();
+                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat();
+                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool();
+                                var density = decorationParamsJsonData["density"].AsFloat();
+                                var threshold = decorationParamsJsonData["threshold"].AsFloat();
+                                var seed = decorationParamsJsonData["seed"].AsInt();
+                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt() : 1;
+                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat() : 0.5f;
+                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat() : 2;
+                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool() : false;
 
                                 var toward = BindToward.NoLimit;
                                 if (decorationParamsJsonData.ContainsKey("toward"))
                                 {
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString);
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString());
                                 }
 
                                 var decorationParams = new DecorationParams(decorationName, jsonGuid, minScale, maxScale,
@@ -669,23 +669,23 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         if (generatorsJsonData.ContainsKey("curve"))
                         {
                             var curveJsonData = generatorsJsonData["curve"];
-                            var curveType = curveJsonData["type"].AsString;
+                            var curveType = curveJsonData["type"].AsString();
                             if (curveType == "animationCurve")
                             {
                                 var keyFrames = curveJsonData["keyframes"];
                                 List<Keyframe> frames = new List<Keyframe>();
                                 for (int j = 0; j < keyFrames.Count; j++)
                                 {
-                                    float time = keyFrames[j]["time"].AsFloat;
-                                    float value = keyFrames[j]["value"].AsFloat;
+                                    float time = keyFrames[j]["time"].AsFloat();
+                                    float value = keyFrames[j]["value"].AsFloat();
                                     Keyframe frame = new Keyframe(time, value);
                                     if (keyFrames[j].ContainsKey("inTangent"))
                                     {
-                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat;
+                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat();
                                     }
                                     if (keyFrames[j].ContainsKey("outTangent"))
                                     {
-                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat;
+                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat();
                                     }
                                     frames.Add(frame);
                                 }
@@ -697,8 +697,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveLinePointsJsonData[j]["x"].AsFloat;
-                                    var y = curveLinePointsJsonData[j]["y"].AsFloat;
+                                    var x = curveLinePointsJsonData[j]["x"].AsFloat();
+                                    var y = curveLinePointsJsonData[j]["y"].AsFloat();
                                     curveLinePoints.Add(new Vector2(x, y));
                                 }
 
@@ -707,8 +707,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveControlLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveControlLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat;
-                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat;
+                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat();
+                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat();
                                     curveControlLinePoints.Add(new Vector2(x, y));
                                 }
                                 var bezierCurve = new BezierCurve();
@@ -719,7 +719,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             {
                                 if (generatorsJsonData.ContainsKey("curveActive"))
                                 {
-                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool;
+                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool();
                                 }
                             }
                         }
@@ -728,17 +728,17 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var noiseJsonData = generatorsJsonData["noise"];
                             var noise = new NoiseParam();
-                            noise.Bias = noiseJsonData["bias"].AsFloat;
-                            noise.Seed = noiseJsonData["seed"].AsInt;
-                            noise.Size = noiseJsonData["size"].AsFloat;
-                            noise.Detail = noiseJsonData["detail"].AsFloat;
-                            noise.Intensity = noiseJsonData["intensity"].AsFloat;
+                            noise.Bias = noiseJsonData["bias"].AsFloat();
+                            noise.Seed = noiseJsonData["seed"].AsInt();
+                            noise.Size = noiseJsonData["size"].AsFloat();
+                            noise.Detail = noiseJsonData["detail"].AsFloat();
+                            noise.Intensity = noiseJsonData["intensity"].AsFloat();
 
                             biome.NoiseParam = noise;
 
                             if (generatorsJsonData.ContainsKey("noiseActive"))
                             {
-                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool;
+                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool();
                             }
                         }
 
@@ -746,19 +746,19 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var erosionJsonData = generatorsJsonData["erosion"];
                             var erosion = new ErosionParam();
-                            erosion.Iterations = erosionJsonData["iterations"].AsInt;
-                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat;
-                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat;
-                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat;
-                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt;
-                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat;
-                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat;
-                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat;
+                            erosion.Iterations = erosionJsonData["iterations"].AsInt();
+                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat();
+                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat();
+                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat();
+                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt();
+                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat();
+                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat();
+                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat();
                             biome.ErosionParam = erosion;
 
                             if (generatorsJsonData.ContainsKey("erosionActive"))
                             {
-                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool;
+                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool();
                             }
                         }
 
@@ -766,18 +766,18 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var shoreJsonData = generatorsJsonData["shore"];
                             var shore = new ShoreParam();
-                            shore.Intensity = shoreJsonData["intensity"].AsFloat;
-                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat;
-                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat;
-                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat;
-                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat;
-                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat;
+                            shore.Intensity = shoreJsonData["intensity"].AsFloat();
+                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat();
+                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat();
+                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat();
+                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat();
+                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat();
 
                             biome.ShoreParam = shore;
 
                             if (generatorsJsonData.ContainsKey("shoreActive"))
                             {
-                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool;
+                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool();
                             }
                         }
                     }
