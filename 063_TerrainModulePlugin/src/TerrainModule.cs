@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using CustomTypeInterface;
+using Welrazo.MessageHelper;
 
 namespace TerrainModulePlugin
 {

@@ -2,18 +2,26 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using GarreLor;
+using ResTransfer;
+using ResTransfer.UserCenter;
+using Tests.GarreLorTests;
 using VoxelTerrainCore;
 using Xunit;
 
 namespace Tests.VoxelTerrainCoreTests
 {
     /// <summary>154's voxel terrain: made by TerrainMgr, edited by ActionDataVoxel, meshed chunk by chunk from the voxels.</summary>
+    [Collection("ResTransfer")]
     public class VoxelTerrainTests : IDisposable
     {
         private readonly VoxelTerrain _terrain;
+        private readonly ResPlatformFixture _platform;
+        private readonly string _cache = Path.Combine(Path.GetTempPath(), "terrain-tests-" + Guid.NewGuid().ToString("N")) + "/";
 
-        public VoxelTerrainTests()
+        public VoxelTerrainTests(ResPlatformFixture platform)
         {
+            _platform = platform;
             PlayerLoopRunner.ClearScene();
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
             TerrainMgr.Instance.Init();
@@ -50,6 +58,54 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.True(Iso(_terrain, top) < 0);
             Assert.Equal(0, _terrain.DirtyChunkCount);
             Assert.NotEqual(before, Vertices(_terrain));
+        }
+    
+        /// <summary>Saves the terrain as a map file beside the program (the config keeps the map's path relative to it) and returns its bytes.</summary>
+        internal static byte[] SaveMap(string name)
+        {
+            string root = Path.GetDirectoryName(Application.dataPath);
+            string folder = Path.Combine(root, "terrain-tests-" + Guid.NewGuid().ToString("N")) + "/";
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string map = null;
+                TerrainMgr.Instance.SaveToFile(folder, folder, name, files => map = files[0]);
+                return File.ReadAllBytes(map);
+            }
+            finally { Directory.Delete(folder, true); }
+        }
+
+        /// <summary>Points 110's and 151's clients at the platform's stand-in, as the host does.</summary>
+        internal static void UsePlatform(ResPlatformFixture platform, string cache)
+        {
+            string server = platform.ResHost.Substring(0, platform.ResHost.Length - 3);
+            ResTransferCompontent.Instance.Init(platform.ResHost, server + "cs", server + "uc", "", "", cache, null);
+            ResTransferCompontent.Instance.SetMacToken(new UcMacToken("tests-token", DateTime.Now, "tests-key", "tester"));
+            ResFactory.Instance.Init(platform.CsHost, platform.ResHost, cache, false, "tests");
+        }
+
+        // Jobs 2 and 1: a saved map, published as a resource, loads back by its id with the same voxels and meshes.
+        [Fact]
+        public void ASavedMapLoadsBackByItsResourceId()
+        {
+            var top = new Vector3i(16, 8, 16);
+            new ActionDataVoxel(new DummyActionRecorder(), top, Vector3.one * 4, 0, ActionDataType.Build, BrushShape.Sphere).Do(_terrain);
+            byte[] map = SaveMap("bump");
+            string id = Guid.NewGuid().ToString();
+            _platform.Publish(id, "bump.NewVoxelTerra", map);
+            PlayerLoopRunner.ClearScene();
+            UsePlatform(_platform, _cache);
+
+            bool? ok = null;
+            GameObject loaded = null;
+            TerrainMgr.Instance.LoadPlayModeTerrain(id, null, null, (success, go) => { ok = success; loaded = go; });
+            Assert.True(ResFactoryTests.Frames(() => ok != null));
+            Assert.True(ok);
+            var terrain = loaded.GetComponent<VoxelTerrain>();
+            Assert.Equal(RuntimeMode.Play, terrain.GetMapRunTimeMode());
+            Assert.True(Iso(terrain, top) < 0);
+            Assert.True(Iso(terrain, new Vector3i(2, 8, 2)) > 0);
+            Assert.True(Vertices(terrain) > 0);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using VoxelTerrainCore.Utils;
 
@@ -19,7 +20,7 @@ namespace VoxelTerrainCore
         {
             SerialiableMap map;
             try { map = new MapSerializer().Parse(stream); }
-            catch (Exception e) { Debug.LogError("LoadMapFile: " + e.Message); return false; }
+            catch (Exception e) { Debug.LogError("LoadMapFile: " + e); return false; }
             finally { stream.Dispose(); }
             if (map == null) return false;
             LoadProgress?.Invoke(0.4f);
@@ -67,6 +68,13 @@ namespace VoxelTerrainCore
             map.MapInfo.MapSizeX = _mapSize.x; map.MapInfo.MapSizeY = _mapSize.y; map.MapInfo.MapSizeZ = _mapSize.z;
             map.MapInfo.BlockSizeX = map.MapInfo.BlockSizeY = map.MapInfo.BlockSizeZ = VoxelMap.BlockSize;
             map.MapInfo.BlockXNumPerChunk = map.MapInfo.BlockYNumPerChunk = map.MapInfo.BlockZNumPerChunk = VoxelMap.BlockNumPerAxisInAChunk;
+            // The textures the blocks use, by index (a map file always names at least one).
+            map.Materials.dicIndexTextureInfo = new Dictionary<byte, SerialiableTextureInfo>();
+            foreach (int index in GetAllTexList().DefaultIfEmpty(0))
+            {
+                var info = MaterialMgr.Instance == null ? null : MaterialMgr.Instance.GetTextureInfoByIndex(index);
+                map.Materials.dicIndexTextureInfo[(byte)index] = new SerialiableTextureInfo { textureIndex = (byte)index, textureID = info == null ? "0" : info.uTextureID.ToString() };
+            }
             foreach (var chunk in voxelMap.Chunks)
             {
                 var blocks = new List<SerialiableBlockData>();

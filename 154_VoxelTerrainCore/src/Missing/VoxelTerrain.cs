@@ -28,7 +28,7 @@ namespace VoxelTerrainCore
         }
 
         public override Vector3? GetFireTarget_ByDecorationPos(Vector3 pos) { return null; }
-        public override int GetCountAllTexId() { return 0; }
+        public override int GetCountAllTexId() { return GetAllTexList().Count; }
         internal override bool LoadMapFile(Stream stream, string extension, RuntimeMode mode, Action<Action> onMeshCreated = null,
             OceanConfig oceanConfig = null, List<AreaWaterConfig> listAreaConfig = null)
         {
@@ -40,7 +40,18 @@ namespace VoxelTerrainCore
             SaveVoxelMap(strMapFileName, strConfigFileName, strRootPath);
         }
         public override int GetMaxCY() { return MaxCY; }
-        public override List<int> GetAllTexList() { return new List<int>(); }
+        /// <summary>The texture indices the map's blocks use, in increasing order.</summary>
+        public override List<int> GetAllTexList()
+        {
+            var set = new SortedSet<int>();
+            const int n = VoxelMap.BlockNumPerAxisInAChunk;
+            foreach (var chunk in voxelMap.Chunks)
+                for (int x = 0; x < n; x++)
+                    for (int y = 0; y < n; y++)
+                        for (int z = 0; z < n; z++)
+                            set.Add(chunk.chunkData.GetTextureIndex(new Vector3i(x, y, z)));
+            return new List<int>(set);
+        }
         public override float GetBlendUpperLimit() { return Block.BlendUpperLimit; }
         public override void SetBlendUpperLimit(float upperLimit) { Block.BlendUpperLimit = upperLimit; }
         public override void SetConfigFileMapFileGuid(string strConfigFile, string strMapFileGuid, string strRootPath) { }
