@@ -60,6 +60,52 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.NotEqual(before, Vertices(_terrain));
         }
     
+        // The mesh rule: the ground's top is one flat surface where the iso values cross zero (between blocks 7 and 8,
+        // of 0.5 units: y = 3.75), across all four chunks; the map's sides and bottom close the solid below it.
+        [Fact]
+        public void FlatGroundMeshesAtTheGroundLevelInEveryChunk()
+        {
+            var top = _terrain.voxelMap.Chunks.Where(c => c.renderObject != null)
+                .SelectMany(c => c.renderObject.GetComponent<MeshFilter>().sharedMesh.vertices.Select(v => v + c.ChunkWorldPosition))
+                .Where(v => v.x > 1 && v.x < 15 && v.z > 1 && v.z < 15 && v.y > 0).ToList();
+            Assert.True(top.Count > 400);
+            Assert.All(top, v => Assert.InRange(v.y, 3.7f, 3.8f));
+            Assert.Equal(4, top.Select(v => VoxelMap.BlockPosToChunkPos(VoxelMap.WorldPosToBlockPosFloor(v))).Distinct().Count());
+        }
+
+        // The rebuild rule: an edit on a chunk's face changes what the neighbour's mesh reads across it, so the neighbour
+        // is rebuilt too; a chunk away from the edit keeps its mesh.
+        [Fact]
+        public void AnEditOnAChunkFaceRebuildsTheNeighbourToo()
+        {
+            Func<Vector3i, Mesh> meshOf = pos => _terrain.GetChunkEx(pos).renderObject.GetComponent<MeshFilter>().sharedMesh;
+            var left = meshOf(new Vector3i(0, 0, 0));
+            var right = meshOf(new Vector3i(1, 0, 0));
+            var far = meshOf(new Vector3i(0, 0, 1));
+
+            var edge = new Vector3i(16, 8, 4); // the first block of chunk (1,0,0), on its face to chunk (0,0,0)
+            _terrain.SetBlockIsoValue(VoxelMap.BlockPosToChunkPos(edge), VoxelMap.BlockPosToLocalBlockPos(edge), -1, 0);
+            Assert.Equal(2, _terrain.DirtyChunkCount); // (1,0,0) and (0,0,0)
+            _terrain.UpdateVoxelMap(false, false);
+
+            Assert.NotSame(right, meshOf(new Vector3i(1, 0, 0)));
+            Assert.NotSame(left, meshOf(new Vector3i(0, 0, 0)));
+            Assert.Same(far, meshOf(new Vector3i(0, 0, 1)));
+            Assert.True(meshOf(new Vector3i(0, 0, 0)).vertices.Any(v => v.y > 4f));
+        }
+
+        // Dig is the build's reverse: the blocks in the brush turn to air and the ground is lower there.
+        [Fact]
+        public void ADigBrushTakesGroundAway()
+        {
+            var below = new Vector3i(10, 6, 10);
+            Assert.True(Iso(_terrain, below) < 0);
+            new ActionDataVoxel(new DummyActionRecorder(), new Vector3i(10, 7, 10), Vector3.one * 4, 0, ActionDataType.Dig, BrushShape.Sphere).Do(_terrain);
+            Assert.True(Iso(_terrain, below) > 0);
+            var chunk = _terrain.GetChunkEx(new Vector3i(0, 0, 0));
+            Assert.True(chunk.renderObject.GetComponent<MeshFilter>().sharedMesh.vertices.Any(v => v.y < 3.5f));
+        }
+
         /// <summary>Saves the terrain as a map file beside the program (the config keeps the map's path relative to it) and returns its bytes.</summary>
         internal static byte[] SaveMap(string name)
         {
