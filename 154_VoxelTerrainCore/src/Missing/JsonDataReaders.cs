@@ -18,10 +18,12 @@ namespace LitJson
             return json;
         }
 
-        /// <summary>Sets a member of an object record (the build's Add(key, value)).</summary>
+        /// <summary>Sets a member of an object record (the build's Add(key, value)); a record nothing was put in is written as {}.</summary>
         public static void Add(this JsonData json, string key, object value)
         {
-            json[key] = value as JsonData ?? new JsonData(value);
+            var record = value as JsonData ?? new JsonData(value);
+            if (record.GetJsonType() == JsonType.None) record.SetJsonType(JsonType.Object);
+            json[key] = record;
         }
 
         /// <summary>True for no record, an empty object or array, or an empty string.</summary>
