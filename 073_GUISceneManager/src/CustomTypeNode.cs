@@ -44,9 +44,10 @@ namespace GUISceneManager
         public CustomTypeNode (SceneNodeType type) : base(type)
         {
             // A plug-in's custom-type factory named for this type in FactoryConfig.xml builds the node;
-            // else the container must have an ISceneNodeFactory registered or Resolve throws.
+            // else a GUI node's is the container's ISceneNodeFactory (Resolve throws without one); another type has none
+            // and fails to load.
             var custom = CustomTypeLoader.FindFactory<CustomTypeInterface.ICustomTypeFactory>(type);
-            factory = custom != null ? new PluginFactory(custom) : DependencyInjection.Container.Resolve<ISceneNodeFactory>();
+            factory = custom != null ? new PluginFactory(custom) : type == SceneNodeType.GUI ? DependencyInjection.Container.Resolve<ISceneNodeFactory>() : null;
         }
 
         /// <summary>A plug-in's ICustomTypeFactory in the place of the editor's factory (the same members).</summary>

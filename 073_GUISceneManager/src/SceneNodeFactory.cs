@@ -16,7 +16,14 @@ namespace GUISceneManager
                     node = new CameraNode(type);
                     break;
                 case SceneNodeType.GUI:
+                case SceneNodeType.AVATAR3D_ONLINE:
+                case SceneNodeType.ROOT_3DGEOMETRY_EARTH_SURFACE:
+                case SceneNodeType.ROOT_3DGEOMETRY_HDP_PANORAMA:
                     node = new CustomTypeNode(type);
+                    break;
+                case SceneNodeType.ASSET_BUNDLE:
+                case SceneNodeType.PLAIN_ASSET_BUNDLE:
+                    node = new DefaultNode(type);
                     break;
                 case SceneNodeType.Link3DP:
                 case SceneNodeType.Copy3DP:

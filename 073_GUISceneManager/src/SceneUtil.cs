@@ -29,7 +29,9 @@ namespace GUISceneManager
                 case "COPY3DP":
                     return SceneNodeType.Copy3DP;
                 default:
-                    return SceneNodeType.Unknown;
+                    // The 3DP framework's node types (ASSET_BUNDLE...) by their names.
+                    SceneNodeType named;
+                    return Enum.TryParse(resType, out named) && named > SceneNodeType.GUI ? named : SceneNodeType.Unknown;
             }
         }
 
@@ -48,7 +50,7 @@ namespace GUISceneManager
                 case SceneNodeType.Empty:
                     return "EMPTY";
                 default:
-                    return "UNKNOWN";
+                    return type > SceneNodeType.GUI ? type.ToString() : "UNKNOWN";
             }
         }
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 using CustomTypeInterface;
 using UnityEngine;
-using ResFactory.Utils;
+// using ResFactory.Utils; -- a namespace nothing in the tree holds and nothing here uses; a marker of it would hide 151's ResFactory class from every part that references 097
 using Debug = UnityEngine.Debug;
 using Graphics = System.Drawing.Graphics;
 using Rectangle = System.Drawing.Rectangle;
