@@ -11,5 +11,7 @@ namespace GUISceneManager
         Default,//资源默认释放
         Memory,//定制内存卸载
         NotLoad,//始终不加载
+        // The 3DP framework's name (101's 3DP wrapper) for a scene loaded on its own: the default release.
+        Single = Default,
     }
 }

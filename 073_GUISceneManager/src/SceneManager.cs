@@ -405,6 +405,12 @@ namespace GUISceneManager
             }
         }
 
+        /// <summary>Deletes the scene (101's wrappers delete their own scene so).</summary>
+        public void DeleteScene(Scene scene)
+        {
+            DeleteScene(scene.SceneID);
+        }
+
         public void DeleteScene(string sceneID)
         {
             if (string.IsNullOrEmpty(sceneID)) throw new System.ArgumentNullException("sceneID");

@@ -19,6 +19,7 @@ namespace GUISceneManager
                 case SceneNodeType.AVATAR3D_ONLINE:
                 case SceneNodeType.ROOT_3DGEOMETRY_EARTH_SURFACE:
                 case SceneNodeType.ROOT_3DGEOMETRY_HDP_PANORAMA:
+                case SceneNodeType.ANIMAL:
                     node = new CustomTypeNode(type);
                     break;
                 case SceneNodeType.ASSET_BUNDLE:

@@ -12,11 +12,12 @@ namespace GUISceneManager
         Copy3DP,//拷贝3DP
         GUI,//GUI3DP
         // The 3DP framework's node types that 101's player shell creates: asset bundles (a scene bundle, a model
-        // bundle) are DefaultNodes; the others are custom types built by the factory FactoryConfig.xml names for them.
+        // bundle) are DefaultNodes; the others (avatars, terrain, panoramas, animals) are custom types built by the factory FactoryConfig.xml names for them.
         ASSET_BUNDLE,
         PLAIN_ASSET_BUNDLE,
         AVATAR3D_ONLINE,
         ROOT_3DGEOMETRY_EARTH_SURFACE,
         ROOT_3DGEOMETRY_HDP_PANORAMA,
+        ANIMAL,
     }
 }

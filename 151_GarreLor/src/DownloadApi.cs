@@ -163,5 +163,7 @@ namespace GarreLor
         }
         private ApiService apiService;
         private string ServerHost;
+
+        internal void ResetServerHost(string serverHost) { ServerHost = serverHost; }
     }
 }

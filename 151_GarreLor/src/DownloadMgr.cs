@@ -39,6 +39,11 @@ namespace GarreLor
             CsHost = csHost;
         }
 
+        public void ResetServerHost(string serverHost)
+        {
+            _downloadApi.ResetServerHost(serverHost);
+        }
+
         public void Update()
         {
             _downloadClinet.Update();

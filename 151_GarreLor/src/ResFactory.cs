@@ -1279,5 +1279,26 @@ namespace GarreLor {
             }
             return isOk;
         }
+    
+        /// <summary>
+        /// The player shell's (101) cache below the host's cloud folder: the factory is initialized there (with the
+        /// hosts of its config) unless it already is.
+        /// </summary>
+        public void ResetCachePath(string cachePath)
+        {
+            if (!isInit) Init(cachePath);
+        }
+
+        /// <summary>The content service of another area (101's hosts by area).</summary>
+        public void SetCsHost(string csHost)
+        {
+            if (isInit) _fileMgr.ResetCsHost(csHost);
+        }
+
+        /// <summary>The resource service of another area (101's hosts by area).</summary>
+        public void SetNDRHost(string ndrHost)
+        {
+            if (isInit) _fileMgr.ResetServerHost(ndrHost);
+        }
     }
 }

@@ -44,6 +44,10 @@ namespace GarreLor
             _downloadMgr.ResetCsHost(csHost);
         }
 
+        public void ResetServerHost(string serverHost) {
+            _downloadMgr.ResetServerHost(serverHost);
+        }
+
 
         public void Update()
         {

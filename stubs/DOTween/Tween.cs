@@ -29,7 +29,7 @@ namespace DG.Tweening
         internal static float OutQuad(float t) { return -t * (t - 2f); }
 
         /// <summary>Advances by dt seconds; true when it has reached its end.</summary>
-        internal bool Step(float dt)
+        internal virtual bool Step(float dt)
         {
             if (!Started) { Begin(); Started = true; }
             if (!Playing) return false;
@@ -96,6 +96,9 @@ namespace DG.Tweening
             }
             s_Tweens.Add(t);
         }
+
+        /// <summary>A new sequence, started by its Play.</summary>
+        public static Sequence Sequence() { return new Sequence(); }
 
         /// <summary>Completes every tween of the target (jumps them to their end); the number completed.</summary>
         public static int Complete(object target)

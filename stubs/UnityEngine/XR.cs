@@ -19,5 +19,11 @@ namespace UnityEngine.XR
     public static class XRSettings
     {
         public static string loadedDeviceName { get; set; } = "";
+        // The player shell's (101) headset start: the devices a player is built with, loading one by name (it is
+        // the loaded device from then on), the eye-texture scale and whether XR renders, kept as data.
+        public static string[] supportedDevices { get; set; } = { "None", "OpenVR" };
+        public static void LoadDeviceByName(string deviceName) { if (System.Array.IndexOf(supportedDevices, deviceName) >= 0) loadedDeviceName = deviceName; }
+        public static float eyeTextureResolutionScale { get; set; } = 1f;
+        public static bool enabled { get; set; }
     }
 }

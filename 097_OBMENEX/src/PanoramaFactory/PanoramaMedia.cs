@@ -27,6 +27,10 @@ namespace PanoramaFactory
 
         LANBETEC = 80,
         KTV = 90,
+
+        // The names 101's panorama controls compare the pipe's media type with.
+        VIDEO_PANO = VIDEO,
+        SKYBOX = PICTURE,
     }
 
     // 媒体播放模式

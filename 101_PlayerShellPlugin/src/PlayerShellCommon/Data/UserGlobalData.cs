@@ -89,6 +89,8 @@ namespace PlayerShellCommon.Data
     {
         //一体机
         Normal,
+        // The name 101's panorama controls give the normal (PC) display.
+        PC = Normal,
 
         //3D—EYES 裸眼3眼 
         ThreeGlasses,
@@ -110,7 +112,10 @@ namespace PlayerShellCommon.Data
         FullScreen,
 
         //嵌入窗口
-        InsetWindow
+        InsetWindow,
+
+        //启动后全屏窗口 (Launcher closes the player when one is closed)
+        FullWindowAfterStart
     }
 
     public enum PLAY_MODE

@@ -8,7 +8,7 @@ namespace PlayerShellPlugin.Win32DllImport
     /// <summary>
     /// 调取DLL
     /// </summary>
-    public class WindowDll
+    public class WindowDll : Win32Fields
     {
 
         #region 对话框

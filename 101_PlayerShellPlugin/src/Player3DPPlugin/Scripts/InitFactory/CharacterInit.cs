@@ -1,4 +1,5 @@
 using HDAvatarEditer;
+using Welrazo.MessageHelper;
 using NDPluginsKit.TomatoModule;
 using System.Collections;
 using System.Collections.Generic;

@@ -28,6 +28,11 @@ namespace PlayerShellPlugin.Scripts.Widget
             NamePath = name;
             PackageName = packageName;
         }
+
+        /// <summary>The one-argument form Tips, TitleBar and WarningBarControl use: a component of any engine type.</summary>
+        public TransformSearchAttribute(string name) : this(name, "UnityEngine")
+        {
+        }
     }
 
 }

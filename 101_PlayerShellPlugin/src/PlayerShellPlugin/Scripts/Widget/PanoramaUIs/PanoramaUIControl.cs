@@ -5,6 +5,8 @@ using PlayerShellCommon.EventDispatcher;
 using PlayerShellPlugin.Common;
 using PlayerShellPlugin.Common.Log;
 using PanoramaFactory;
+using MEDIA_TYPE = PanoramaFactory.MEDIA_TYPE; // the pipe's media type is 097's
+using DEVICE = PlayerShellCommon.Data.VR_DEVICE;
 using System.Collections.Generic;
 using PlayerShellCommon.EasyTouchBundle;
 using UnityEngine.EventSystems;

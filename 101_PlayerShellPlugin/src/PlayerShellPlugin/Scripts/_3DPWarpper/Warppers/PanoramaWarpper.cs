@@ -13,7 +13,7 @@ using PlayerShellPlugin.Scripts;
 using PlayerShellPlugin.Scripts.Widget;
 using PlayerShellPlugin.Scripts.Widget.Tips;
 using PlayerShellPlugin.Scripts._3DPWarpper.Warppers;
-using Scene;
+// using Scene; -- the 3DP framework's namespace, whose scene 073's GUISceneManager.Scene stands in for; a namespace Scene would hide that class
 using GUISceneManager; // SceneMgr (112): its scene manager stands in 073
 using Tomato;
 using PlayerShellCommon;

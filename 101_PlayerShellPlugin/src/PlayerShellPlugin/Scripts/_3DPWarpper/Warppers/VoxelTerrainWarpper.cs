@@ -1,7 +1,7 @@
 using System.Collections;
 using System;
 using Player3DPPlugin.Scripts.InitFactory;
-using Scene;
+// using Scene; -- the 3DP framework's namespace, whose scene 073's GUISceneManager.Scene stands in for; a namespace Scene would hide that class
 using UnityEngine;
 using PlayerShellCommon.EventDispatcher;
 using PlayerShellPlugin.Common.Log;
