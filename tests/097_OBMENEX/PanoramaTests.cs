@@ -111,7 +111,7 @@ namespace Tests.PanoramaTests
         {
             var player = Load(Param(10, 19, Path.Combine(Data, "pano.png")), out bool ok);
             Assert.True(ok);
-            var plane = player.transform.Find("playeruiroot(Clone)/UIProjectee").GetComponent<RawImage>();
+            var plane = player.transform.Find("PlayerUIRoot(Clone)/UIProjectee").GetComponent<RawImage>();
             Assert.True(plane.gameObject.activeSelf);
             var texture = (Texture2D)plane.texture;
             Assert.Equal(64, texture.width);

@@ -45,6 +45,8 @@ public class LanguageConfigMgr : obtaro.Singleton<LanguageConfigMgr>
     ///获取显示的值
     public string GetLanguageValue(string key)
     {
+        // Nothing else reads the config: the first lookup does.
+        if (_dictionary == null) Init();
         LanguageConfig config = null;
         _dictionary.TryGetValue(key, out config);
         // An unknown key falls back to the key itself, so a missing entry shows its raw key on

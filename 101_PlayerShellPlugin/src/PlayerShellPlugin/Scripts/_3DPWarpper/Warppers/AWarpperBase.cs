@@ -30,7 +30,9 @@ namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
 
         public virtual IEnumerator Init()
         {
-            // Each wrapper owns one scene, created here, which Stop deletes and then sets to null.
+            // Each wrapper owns one scene, created here, which Stop deletes and then sets to null. 073's scene
+            // manager keeps scenes in a package: the player's one package is made first.
+            if (SceneManager.Instance.PackageInsts.Count == 0) SceneManager.Instance.CreatePackage();
             CurrentScene = SceneManager.Instance.CreateScene(true);
             yield break;
         }
