@@ -26,6 +26,9 @@ namespace Examples
             string key = args.Length > 3 ? args[3] : "";
             string param = "{\"media_type\": " + type + ",\"media_layout_type\": " + layout + ",\"path\": \"" + Path.GetFullPath(args[0])
                 + "\",\"name\": \"" + Path.GetFileName(args[0]) + "\",\"vlclib\": \"\",\"key\": \"" + key + "\"}";
+            // The host holds the plug-in's assembly, as the player does (it loads every assembly of out/), so the
+            // factory 073 finds is that one (with its dll.config, which maps DevIL).
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PanoramaFactory.PanoramaFactory).TypeHandle);
             SceneManager.Instance.CreatePackage();
             var scene = SceneManager.Instance.CreateScene(true);
             bool? ok = null;

@@ -129,6 +129,18 @@ namespace GUISceneManager
         /// </summary>
         public System.Reflection.Assembly LoadAssemblyByPath(string strAssemblypath)
         {
+            // An assembly the program has already loaded from this very file is used as it is (the player loads every
+            // assembly of its folder at start): a second copy from the bytes would hold second copies of its types,
+            // which a part that references the plug-in (101 references 097) could not use.
+            string fullPath = System.IO.Path.GetFullPath(strAssemblypath);
+            foreach (var loaded in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (!(loaded is System.Reflection.Emit.AssemblyBuilder) && !string.IsNullOrEmpty(loaded.Location)
+                    && string.Equals(System.IO.Path.GetFullPath(loaded.Location), fullPath, StringComparison.Ordinal))
+                {
+                    return loaded;
+                }
+            }
             byte[] readdata = null;
             try
             {
