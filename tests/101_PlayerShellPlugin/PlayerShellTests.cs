@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using PlayerShellCommon.Data;
+using PlayerShellPlugin;
+using Tests.GarreLorTests;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.PlayerShellTests
+{
+    /// <summary>
+    /// 101's player shell (`--load PlayerShellPlugin`) in the host's scene (the main canvas, camera, light and event
+    /// system of the player-shell program), started on the media the host passes in, and remote-controlled by the
+    /// host's WM_COPYDATA JSON through the window hook (stubs/User32: datagrams to the player's window port; what the
+    /// player sends the host comes to the host's port). Panorama nodes are 097's (FactoryConfig.xml names it).
+    /// </summary>
+    public class PlayerShellTests : IDisposable
+    {
+        static readonly int WindowPort = FreePort();
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "player-shell-tests-" + Guid.NewGuid().ToString("N"));
+        readonly string _config = Path.Combine(Application.streamingAssetsPath, "GUISceneManager/FactoryConfig.xml");
+        readonly string _originalConfig;
+        readonly UdpClient _host;
+        readonly List<string> _hostGot = new List<string>();
+
+        static int FreePort()
+        {
+            var l = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            int port = ((IPEndPoint)l.Client.LocalEndPoint).Port;
+            l.Close();
+            return port;
+        }
+
+        public PlayerShellTests()
+        {
+            PlayerLoopRunner.ClearScene();
+            Directory.CreateDirectory(_folder);
+            _originalConfig = File.ReadAllText(_config);
+            File.WriteAllText(_config, "<FactoryConfig><Assemblies><AssemblyInfo><Type>ROOT_3DGEOMETRY_HDP_PANORAMA</Type><ModuleName>PanoramaFactory</ModuleName>"
+                + "<RuntimePath>097_OBMENEX.dll</RuntimePath></AssemblyInfo></Assemblies></FactoryConfig>");
+            ResetFactories();
+            _host = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            Environment.SetEnvironmentVariable("PLAYER_WINDOW_PORT", WindowPort.ToString());
+            Environment.SetEnvironmentVariable("PLAYER_HOST_PORT", ((IPEndPoint)_host.Client.LocalEndPoint).Port.ToString());
+            // The player-shell program's scene.
+            var canvas = new GameObject("MainCanvas") { tag = "MainCanvas" };
+            canvas.AddComponent<Canvas>();
+            canvas.AddComponent<CanvasScaler>();
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            new GameObject("BaseLight").AddComponent<Light>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+        }
+
+        public void Dispose()
+        {
+            _host.Close();
+            File.WriteAllText(_config, _originalConfig);
+            ResetFactories();
+            PlayerLoopRunner.ClearScene();
+            Directory.Delete(_folder, true);
+        }
+
+        /// <summary>073 reads FactoryConfig.xml once a process: it reads it again after the test's config is in (and out).</summary>
+        static void ResetFactories()
+        {
+            typeof(GUISceneManager.SceneManager).Assembly.GetType("GUISceneManager.CustomTypeLoader")
+                .GetField("factories", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        }
+
+        string ModelBundle()
+        {
+            string path = Path.Combine(_folder, "teapot.assetbundle");
+            using (var zip = new ZipArchive(File.Create(path), ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry("Teapot.prefab").Open()))
+                w.Write("GameObject: Teapot\n  Component: UnityEngine.MeshRenderer\n");
+            return path;
+        }
+
+        MediaInfo Media(MEDIA_TYPE type, string format, string path)
+        {
+            return new MediaInfo { mediatype = type, format = format, path = path, title = "T", ndcloud = _folder, ext = new MediaExtInfo { module_lib_dir = "" } };
+        }
+
+        static string Video { get { return Path.Combine(Path.GetDirectoryName(typeof(PlayerShellTests).Assembly.Location), "097_OBMENEX", "Data", "song.mp4"); } }
+
+        Launcher Start(MediaInfo media)
+        {
+            GlobalValues.CurrentMediaInfo = media;
+            GlobalValues.CurrentWindowInfo = new WindowInfo();
+            var launcher = new Launcher();
+            launcher.Initialize(null);
+            return launcher;
+        }
+
+        void Send(string json)
+        {
+            using (var c = new UdpClient())
+            {
+                var bytes = Encoding.UTF8.GetBytes(json);
+                c.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, WindowPort));
+            }
+        }
+
+        /// <summary>The codes of what the player has sent the host so far.</summary>
+        List<int> HostCodes()
+        {
+            while (_host.Available > 0)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                _hostGot.Add(Encoding.UTF8.GetString(_host.Receive(ref from)));
+            }
+            return _hostGot.Select(m => JsonUtility.FromJson<CopyDataTransit>(m)).Select(t => (int)t.code).ToList();
+        }
+
+        static GameObject Node(string name)
+        {
+            var root = GameObject.Find("GUIRoot");
+            var t = root == null ? null : root.transform.Find(name);
+            return t == null ? null : t.gameObject;
+        }
+
+        static MonoBehaviour PanoramaVideo()
+        {
+            var player = Node("PanoramaPlayer");
+            return player == null ? null : player.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == "VideoPlayer");
+        }
+
+        static string State(MonoBehaviour video) { return video.GetType().GetProperty("PlayerState").GetValue(video, null).ToString(); }
+
+        // Job 1: the model bundle the host passes in plays in the model scene, and the host hears the player is ready.
+        [Fact]
+        public void AModelBundleHandedInPlays()
+        {
+            Start(Media(MEDIA_TYPE._3DP, "MODEL", ModelBundle()));
+            Assert.True(ResFactoryTests.Frames(() => Node("Teapot") != null, 20));
+            Assert.NotNull(Node("ModelScene"));
+            Assert.True(ResFactoryTests.Frames(() => HostCodes().Contains((int)CopyDataCode.PlayerOk), 5));
+        }
+
+        // Job 2: the host's commands: Change to a 360° video (the panorama node built by 097), Pause and Play through the
+        // panorama's controls (each told back to the host), ChangeValue seeks, Close ends the play (the host is told).
+        [Fact]
+        public void TheHostsCommandsChangePausePlayAndClose()
+        {
+            Start(Media(MEDIA_TYPE._3DP, "MODEL", ModelBundle()));
+            Assert.True(ResFactoryTests.Frames(() => Node("Teapot") != null, 20));
+            var pano = new MediaInfo { mediatype = MEDIA_TYPE.VIDEO, medialayouttype = MEDIA_LAYOUT_TYPE.NORMAL, path = Video, title = "V", ndcloud = _folder, ext = new MediaExtInfo { module_lib_dir = "" } };
+            Send("{\"code\":2,\"mediainfo\":" + Quote(JsonUtility.ToJson(pano)) + ",\"windowinfo\":" + Quote("{\"playerWindowState\":1}") + "}");
+            Assert.True(ResFactoryTests.Frames(() => PanoramaVideo() != null && State(PanoramaVideo()) == "Play", 20));
+            Assert.Null(Node("Teapot"));
+
+            Send("{\"code\":42,\"data\":\"true\"}");
+            Assert.True(ResFactoryTests.Frames(() => State(PanoramaVideo()) == "Pause", 5));
+            Send("{\"code\":41,\"data\":\"true\"}");
+            Assert.True(ResFactoryTests.Frames(() => State(PanoramaVideo()) == "Play", 5));
+            Send("{\"code\":1}");
+            Assert.True(ResFactoryTests.Frames(() => Node("PanoramaPlayer") == null, 5));
+            Assert.True(ResFactoryTests.Frames(() => HostCodes().Contains((int)CopyDataCode.Close), 5));
+            var codes = HostCodes();
+            Assert.True(codes.IndexOf((int)CopyDataCode.Pause) < codes.IndexOf((int)CopyDataCode.Play));
+        }
+
+        // The media-type routing: bundles of the model formats go to the model scene, the panorama formats to the
+        // panorama scene, and an unknown format is refused: nothing is loaded and the loading panel is hidden.
+        [Theory]
+        [InlineData("EFFECT", "ModelScene")]
+        [InlineData("MOVIE_360", "SceneRoot")]
+        [InlineData("NO_SUCH_FORMAT", null)]
+        public void FormatsAreRoutedByType(string format, string scene)
+        {
+            string path = format == "MOVIE_360" ? Video : ModelBundle();
+            Start(Media(MEDIA_TYPE._3DP, format, path));
+            if (scene != null)
+            {
+                Assert.True(ResFactoryTests.Frames(() => Node(scene) != null, 20), format);
+                Assert.Null(Node(scene == "SceneRoot" ? "ModelScene" : "SceneRoot"));
+            }
+            else
+            {
+                // (The tip's copy of the hidden item finds no text in the engine stand-in, which finds components
+                // of active objects only, so the tip itself is not looked at.)
+                ResFactoryTests.Frames(() => false, 0.2);
+                Assert.Null(GameObject.Find("GUIRoot"));
+                Assert.Null(GameObject.Find("UIRoot/loadingpanel"));
+            }
+        }
+
+        static string Quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""; }
+    }
+}
