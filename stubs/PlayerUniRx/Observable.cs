@@ -1,6 +1,6 @@
 // Stand-in for UniRx as the player shell embeds it (namespace Player.UniRx): the frame streams 101 subscribes to
 // (EveryUpdate, EveryFixedUpdate with the frame count, OnceApplicationQuit, Timer) on a hidden runner object, and
-// Subscribe with an action; disposing the subscription stops it. Compiled into 101.
+// Subscribe with an action; disposing the subscription stops it, and all end with the runner. Compiled into 101.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -112,6 +112,14 @@ namespace Player.UniRx
             void Update() { Run(Updates, _frames++); }
             void FixedUpdate() { Run(FixedUpdates, _frames); }
             void OnApplicationQuit() { Run(Quits, _frames); }
+
+            /// <summary>The streams end with their runner (the program's end, or a scene cleared of everything).</summary>
+            void OnDestroy()
+            {
+                Updates.Clear();
+                FixedUpdates.Clear();
+                Quits.Clear();
+            }
         }
     }
 }

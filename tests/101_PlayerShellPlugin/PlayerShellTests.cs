@@ -161,6 +161,9 @@ namespace Tests.PlayerShellTests
             Assert.True(ResFactoryTests.Frames(() => State(PanoramaVideo()) == "Pause", 5));
             Send("{\"code\":41,\"data\":\"true\"}");
             Assert.True(ResFactoryTests.Frames(() => State(PanoramaVideo()) == "Play", 5));
+            // The play has finished loading (the loading panel is hidden): only then does the player take Close as the
+            // end of the play; before, Close ends the player's process.
+            Assert.True(ResFactoryTests.Frames(() => GameObject.Find("UIRoot/loadingpanel") == null, 5), "the panorama's load has not finished");
             Send("{\"code\":1}");
             Assert.True(ResFactoryTests.Frames(() => Node("PanoramaPlayer") == null, 5));
             Assert.True(ResFactoryTests.Frames(() => HostCodes().Contains((int)CopyDataCode.Close), 5));

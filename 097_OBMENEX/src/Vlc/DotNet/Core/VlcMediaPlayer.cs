@@ -37,7 +37,9 @@ namespace Vlc.DotNet.Core
 
         public VlcMediaPlayer(DirectoryInfo vlcLibDirectory)
         {
-            Manager = new VlcManager(vlcLibDirectory, new[] { "--no-video-title-show", "--no-xlib", "--quiet" });
+            // No Lua extensions (nothing here uses VLC's playlist scripts): Debian's VLC Lua plugin would bind to another
+            // Lua loaded in the process (KeraLua's, 004's) and abort.
+            Manager = new VlcManager(vlcLibDirectory, new[] { "--no-video-title-show", "--no-xlib", "--quiet", "--no-lua" });
             VlcMediaPlayerInstance = new VlcMediaPlayerInstance(Manager.Get<CreateMediaPlayer>()(Manager.Instance));
             eventCallback = OnEvent;
             eventManager = Manager.Get<GetMediaPlayerEventManager>()(Player);
