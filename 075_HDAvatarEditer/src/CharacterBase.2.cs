@@ -8,7 +8,7 @@ using HDAvartarModule;
 using CommonUtility;
 using System.Xml.Serialization;
 using MultiLoader;
-using UnityRx;
+using UniRx;
 using UnityEngine.UI;
 using HDAvatarUtility;
 using DevelopMentMode;
@@ -449,7 +449,7 @@ namespace HDAvatarEditer
         /// </summary>
         void DownLoadClothChangeColor(List<string> PartNames, Action<string> finished)
         {
-            List<UnityRx.IObservable<string>> tasks = new List<UnityRx.IObservable<string>>();
+            List<UniRx.IObservable<string>> tasks = new List<UniRx.IObservable<string>>();
             PartNames.ForEach(pname => tasks.Add(DownLoadColorMaskTexByPartName(pname)));
             // Errors from all parts are joined into one string. A null or empty result means every
             // download succeeded, and the recolor only proceeds in that case.
@@ -467,7 +467,7 @@ namespace HDAvatarEditer
 
         public void GetClothChangeColor(List<string> PartNames, Action<List<PartColorMaskInfo>> finished)
         {
-            List<UnityRx.IObservable<string>> tasks = new List<UnityRx.IObservable<string>>();
+            List<UniRx.IObservable<string>> tasks = new List<UniRx.IObservable<string>>();
             PartNames.ForEach(pname => tasks.Add(DownLoadColorMaskTexByPartName(pname)));
             // Download errors are ignored here. IDs are read from whatever color data is present
             // once all downloads finish.
@@ -524,7 +524,7 @@ namespace HDAvatarEditer
         /// <summary>
         /// 下载部件的遮罩贴图并进一步解析相关遮罩图的内容
         /// </summary>
-        UnityRx.IObservable<string> DownLoadColorMaskTexByPartName(string PartName)
+        UniRx.IObservable<string> DownLoadColorMaskTexByPartName(string PartName)
         {
             List<ResId> ColorMaskid = new List<ResId>();
             return Observable.CreateSafe<string>(observer =>

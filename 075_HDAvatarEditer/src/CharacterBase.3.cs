@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using UnityRx;
+using UniRx;
 using CommonUtility;
 using System.Xml.Serialization;
 using HDAvartarModule;

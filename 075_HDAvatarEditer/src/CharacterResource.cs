@@ -6,7 +6,7 @@ using CommonUtility;
 using Render.Arm;
 using GSharpXml;
 using XmlHelper;
-using UnityRx;
+using UniRx;
 
 namespace HDAvatarEditer
 {

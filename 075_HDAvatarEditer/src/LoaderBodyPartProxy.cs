@@ -4,7 +4,7 @@ using UnityEngine;
 using System.Linq;
 using CommonUtility;
 using System.IO;
-using UnityRx;
+using UniRx;
 namespace HDAvatarEditer
 {
     public class LoaderBodyPartProxy : LoaderProxyBase<ModifierDataBodyPart, LoadBodyPartResult>, ILoaderProxy
@@ -23,7 +23,7 @@ namespace HDAvatarEditer
         /// </summary>
         public void LoadBodypartInfo(Action<string> Finished)
         {
-            var loaders = new List<IObservable<string>>();
+            var loaders = new List<UniRx.IObservable<string>>();
             var styleconfig = HDAvartarModule.HDModuleHandle.ResMgr.GetRoleStyleConfig(Owner.CharacterStyle);
             if (styleconfig == null)
             {
@@ -83,7 +83,7 @@ namespace HDAvatarEditer
         /// Loads the bone-weight text file named by RelativePartInfoFilePath into
         /// Owner.CacheData.BpartReletiveBWinfos, unless an entry with that id is already cached.
         /// </summary>
-        private IObservable<string> LoadRelativeBWInfo(string RelativePartInfoFilePath)
+        private UniRx.IObservable<string> LoadRelativeBWInfo(string RelativePartInfoFilePath)
         {
             return Observable.CreateSafe<string>(ob =>
             {

@@ -9,13 +9,13 @@ using System.IO;
 
 namespace HDAvatarEditer
 {
-    public class LoaderDMapProxy : LoaderProxyBase<ModifierDataDMap, DMapLoadResult>, ILoaderProxy
+    public class LoaderDmapProxy : LoaderProxyBase<ModifierDataDmap, DMapLoadResult>, ILoaderProxy
     {
-        public LoaderDMapProxy(CharacterBase InOwner, ModifierDataDMap inputData, System.Action OnLoadFinish) : base(InOwner, inputData, OnLoadFinish)
+        public LoaderDmapProxy(CharacterBase InOwner, ModifierDataDmap inputData, System.Action OnLoadFinish) : base(InOwner, inputData, OnLoadFinish)
         {
         }
 
-        public LoaderDMapProxy() { }
+        public LoaderDmapProxy() { }
 
         /// <summary>
         /// Returns null when the resource has no local path. Callers treat null the same as an

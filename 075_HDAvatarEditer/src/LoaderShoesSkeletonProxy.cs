@@ -27,7 +27,7 @@ namespace HDAvatarEditer
         /// cached, otherwise whatever the skeleton loader reports back, where a non-empty string is
         /// an error.
         /// </summary>
-        IObservable<string>  LoadRelativeSkeletonInfo()
+        UniRx.IObservable<string>  LoadRelativeSkeletonInfo()
         {
            return Observable.CreateSafe<string>((ob) =>
            { 
