@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using UnityEngine;
-using MyLitJson;
+using LitJson;
 
 namespace HDAvatarEditer
 {

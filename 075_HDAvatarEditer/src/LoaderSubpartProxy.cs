@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using MultiLoader.Data;
-using MyLitJson;
+using LitJson;
 using CommonUtility;
 
 

@@ -1,4 +1,4 @@
-using MyLitJson;
+using LitJson;
 using Mono.Data.Sqlite;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using MyLitJson;
+using LitJson;
 
 namespace HDAvatarEditer
 { 

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using MyLitJson;
+using LitJson;
 using UnityEngine;
 using ResMgrPackage;
 

@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in: ComputeShader (an asset that keeps its name; nothing is dispatched).
 namespace UnityEngine
 {
-    public class ComputeShader : Object
+    public partial class ComputeShader : Object
     {
     }
 }

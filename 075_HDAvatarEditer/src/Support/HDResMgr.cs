@@ -4,6 +4,15 @@ using System.IO;
 using GarreLor;
 using HDAvatarEditer;
 
+namespace HDAvatarEditer
+{
+    /// <summary>Several fetched resources, in the order asked (each 151 DownloadData: LocalPath, Error).</summary>
+    public struct RequestCharacterInfo
+    {
+        public List<DownloadData> downLoadList;
+    }
+}
+
 namespace HDAvartarModule
 {
     /// <summary>A fetched resource of a role: its cached file, or the error.</summary>
@@ -15,20 +24,16 @@ namespace HDAvartarModule
         public string ResName;
     }
 
-    /// <summary>Several fetched resources, in the order asked (each 151 DownloadData: LocalPath, Error).</summary>
-    public struct DownLoadResultListData
-    {
-        public List<DownloadData> downLoadList;
-    }
-
     /// <summary>
     /// The resource manager of the HD avatar (HDModuleHandle.ResMgr): one RoleStyle a style name (its local folder
     /// LocRes_PLATFORM/STYLE/ and its config), and role resources fetched by id: a local name found in the style's
-    /// folder is used from there, a net id is fetched through 151's ResFactory into its cache.
+    /// folder (or a path) is used from there, a net id is fetched through 151's ResFactory into its cache (and found
+    /// there afterwards).
     /// </summary>
     public class HDResMgr
     {
         readonly Dictionary<string, RoleStyle> m_Styles = new Dictionary<string, RoleStyle>();
+        readonly Dictionary<string, string> m_Fetched = new Dictionary<string, string>();
 
         /// <summary>The environment whose common resources the styles read (StreamingAssets/HDAvatarEditer/ENV_STYLE_CommonRes.json).</summary>
         public NDREnv Env;
@@ -59,6 +64,9 @@ namespace HDAvartarModule
         /// <summary>The local file of a resource: its local name under the style's folder, else null.</summary>
         public string GetResLocalPath(ResId id, string style, int lod)
         {
+            string fetched;
+            if (!string.IsNullOrEmpty(id.Netguid) && m_Fetched.TryGetValue(id.Netguid, out fetched) && File.Exists(fetched))
+                return fetched;
             if (string.IsNullOrEmpty(id.LocalResName))
                 return null;
             if (File.Exists(id.LocalResName))
@@ -81,17 +89,22 @@ namespace HDAvartarModule
                 });
                 return;
             }
-            ResFactory.Instance.GetAssetFile(id.Netguid, data => finished(new DownLoadResultData
+            ResFactory.Instance.GetAssetFile(id.Netguid, data =>
+            {
+                if (string.IsNullOrEmpty(data.Error) && !string.IsNullOrEmpty(data.LocalPath))
+                    m_Fetched[id.Netguid] = data.LocalPath;
+                finished(new DownLoadResultData
             {
                 CachePath = data.LocalPath,
                 Netguid = id.Netguid,
                 ResName = string.IsNullOrEmpty(id.LocalResName) ? Path.GetFileNameWithoutExtension(data.LocalPath ?? "") : id.LocalResName,
                 error = data.Error
-            }));
+            });
+            });
         }
 
         /// <summary>Fetches each resource in turn; the list holds one DownloadData a resource, in order.</summary>
-        public void LoadResByGuidList(List<ResId> ids, string style, int lod, Action<DownLoadResultListData> finished)
+        public void LoadResByGuidList(List<ResId> ids, string style, int lod, Action<RequestCharacterInfo> finished)
         {
             var list = new List<DownloadData>();
             Action<int> next = null;
@@ -99,7 +112,7 @@ namespace HDAvartarModule
             {
                 if (i >= ids.Count)
                 {
-                    finished(new DownLoadResultListData { downLoadList = list });
+                    finished(new RequestCharacterInfo { downLoadList = list });
                     return;
                 }
                 LoadResByGuid(ids[i], style, lod, r =>

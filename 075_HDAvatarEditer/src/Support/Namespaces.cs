@@ -121,18 +121,8 @@ namespace MultiLoadHelper
     internal static class NamespaceMarker { }
 }
 
-namespace MyLitJson
-{
-    /// <summary>Marks the namespace.</summary>
-    internal static class NamespaceMarker { }
-}
 
 
-namespace CommonUtility
-{
-    /// <summary>Marks the namespace.</summary>
-    internal static class NamespaceMarker { }
-}
 
 
 namespace ResTransferCompontent

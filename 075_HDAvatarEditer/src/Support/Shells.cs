@@ -36,13 +36,7 @@ namespace HDAvatarEditer
     {
     }
 
-    public struct RolePartInfo
-    {
-    }
 
-    public struct RoleMatColorInfo
-    {
-    }
 
     public struct AreaMaskInfo
     {
@@ -100,9 +94,6 @@ namespace HDAvatarEditer
     {
     }
 
-    public struct AreaIDColorInfo
-    {
-    }
 
     public class ColorRangeInfo
     {
@@ -126,9 +117,6 @@ namespace HDAvatarEditer
     {
     }
 
-    public enum PHYSIQUE_TYPE
-    {
-    }
 
     public enum CONFIGTYPE
     {
@@ -148,21 +136,18 @@ namespace HDAvatarEditer
 
 
 
-    public class CharacterInfo
+
+
+
+
+    public interface IApply
     {
+        ApplyType Type { get; }
+        void Apply(Action callback);
+        void RemoveApply();
     }
 
-    public class Character : CharacterBase
-    {
-    }
-
-    public class Progress
-    {
-    }
-
-    public delegate void OnCreateCharacterFinished(bool isSuccess, CharacterBase role, List<string> errorMsg);
-
-    public abstract class ApplyBase
+    public abstract class ApplyBase : IApply
     {
         public CharacterBase Owner;
         public ApplyBase(CharacterBase C) { Owner = C; }
@@ -183,4 +168,107 @@ namespace HDAvatarEditer
     {
     }
 
+    public struct LoadedMorphData
+    {
+    }
+
+    public struct LoadSkeletonResult
+    {
+    }
+
+    public struct RolePartDescriptor
+    {
+    }
+
+    public struct RoleMatsInfo
+    {
+    }
+
+    public struct SkinMatInfo
+    {
+    }
+
+    public struct DefaultPartInfo
+    {
+    }
+
+    public struct MatResultInfo
+    {
+    }
+
+    public struct BpartReletiveBWInfo
+    {
+    }
+
+    public struct BpartReletiveSkeletonInfo
+    {
+    }
+
+    public class AreaPaint
+    {
+    }
+
+    public class NormalSolver
+    {
+    }
+
+    public class VertexProcessHelper
+    {
+    }
+
+    public class UCombineSkinnedMgr
+    {
+    }
+
+    public class MatLoaderWorker
+    {
+    }
+
+    public class LoaderModifierSkeletonInfo
+    {
+    }
+
+    public class LoaderBpartRealtiveBWinfo
+    {
+    }
+
+    public class TexMaskLoadRequest
+    {
+    }
+
+    public class MultiLoaderComponent
+    {
+    }
+
+    public class BetterStreamingAssets
+    {
+    }
+
+    public class RetargetAvatar : MonoBehaviour
+    {
+    }
+
+    public class AttachDoubleMesh : MonoBehaviour
+    {
+    }
+
+    public enum MODIFYBONETYPE
+    {
+    }
+
+    public enum Ajust_Type
+    {
+    }
+
+    public enum EMMagageDIctType
+    {
+    }
+
+    public struct ModifierDataMorph
+    {
+    }
+
+    public static class ShaderIDs
+    {
+    }
 }
