@@ -22,6 +22,9 @@ namespace HDAvatarEditer
             Avatar = 1 << 5,
             BoneWeight = 1 << 6,
             Morph = 1 << 7,
+            ADJUST_BONE_MODIFY = 1 << 8,
+            MESH_DELTA = 1 << 9,
+            ALLMODTYPES = (1 << 10) - 1,
 
         }
 

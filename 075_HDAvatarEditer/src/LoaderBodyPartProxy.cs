@@ -565,7 +565,7 @@ namespace HDAvatarEditer
                         continue;
                     }
 
-                    var matinfo0 = skinMats.Find(mi => mi.SkinMat.Equals(mat.name, StringComparison.OrdinalIgnoreCase));
+                    var matinfo0 = skinMats.Exists(mi => mi.SkinMat.Equals(mat.name, StringComparison.OrdinalIgnoreCase)) ? skinMats.Find(mi => mi.SkinMat.Equals(mat.name, StringComparison.OrdinalIgnoreCase)) : (SkinMatInfo?)null;
                     // Edited material data stored on the character is looked up by file name
                     // without extension, compared case-insensitively with the material's name.
                     var matinfoInRelative = Owner.CharacterSerializedata.SkinMatRelatives == null ? default(MatRelativeTex?) : Owner.CharacterSerializedata.SkinMatRelatives.Find(m => (Path.GetFileNameWithoutExtension(m.Value.Matname)).Equals(mat.name, StringComparison.OrdinalIgnoreCase));

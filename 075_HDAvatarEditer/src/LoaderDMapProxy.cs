@@ -228,8 +228,7 @@ namespace HDAvatarEditer
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
             DMapLoadResult dmapresult = new DMapLoadResult(InputData.DmapId, InputData.value, "");
             
-            // int.Parse throws FormatException when DmapId is not an integer string.
-            DmapInfo Dmapinfo = InputData.GetDmapInfoByID(int.Parse(InputData.DmapId), Owner.RolePhysique.ToString());
+            DmapInfo Dmapinfo = InputData.GetDmapInfoByID(Owner.CharacterStyle, Owner.RolePhysique.ToString());
 
             DMapTexInfo? texinfo = InputData.GetDmapTexInfoByID(Dmapinfo);
             /*备案日志时的任务名*/
@@ -244,7 +243,7 @@ namespace HDAvatarEditer
 
             int index = texinfo.Value.index;
             int normalIndex = texinfo.Value.normalIndex;
-            List<ResId> Resguids = InputData.CollectResources(Owner.CharacterSerializedata);
+            List<ResId> Resguids = InputData.CollectResources(Owner.CharacterStyle, Owner.CharacterSerializedata);
 
             /*下载dmap资源*/
             Promise<object> downloadPromise = new Promise<object>((p, data) =>

@@ -27,6 +27,8 @@ namespace HDAvatarEditer
         /// 区域信息
         /// </summary>
         public AreaMaskInfo MaskAreaInfo;
+        /// <summary>The bundle the mask came from (its use is counted while the role holds the mask).</summary>
+        public AssetBundle AssetBundleInstance;
 
         /// <summary>
         /// The loader named here is this worker type's full name, so the cache can route the result

@@ -103,6 +103,7 @@ namespace ResTransfer{
         RealisticLOD0,//照片级真实模型lod0
         NewTwiceElement, //new 2.5次元
         NewPixar,//new 皮克斯
+        Male, // the style 075 asks for a role template's parts in (CharacterFactory.GetRolePartsIds)
     }
 
     /// <summary>

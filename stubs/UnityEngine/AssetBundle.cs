@@ -133,6 +133,7 @@ namespace UnityEngine
             if (Path.GetExtension(key).ToLowerInvariant() == ".asset" || Path.GetExtension(key).ToLowerInvariant() == ".mixer") return LoadDataAsset(key, type);
             if (AnimationAssets.TypeOf(key) != null) return AnimationAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
             if (SkyAssets.TypeOf(key) != null) return SkyAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
+            if (TextAssetExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return LoadText(key, type);
             if (!ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
             bool sprite = type == typeof(Sprite);
             if (!sprite && !type.IsAssignableFrom(typeof(Texture2D))) return null;

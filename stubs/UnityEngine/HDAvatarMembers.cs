@@ -1,7 +1,8 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): members 075's HD avatar calls. Meshes give their vertices,
 // normals and tangents into lists and drop their blend shapes; a skinned renderer keeps a weight per blend shape;
-// an animator keeps applyRootMotion; a projector keeps its size; a compute buffer keeps the data set on it and gives
-// it back (no kernel runs: Dispatch does nothing, the code's CPU path is the one that computes here).
+// an animator keeps applyRootMotion and its avatar; a projector keeps its size; a compute buffer keeps the data set on
+// it and gives it back (no kernel runs: Dispatch does nothing, the code's CPU path is the one that computes here);
+// a bundle gives its .txt, .bytes, .json and .xml entries as TextAssets.
 using System;
 using System.Collections.Generic;
 
@@ -43,7 +44,7 @@ namespace UnityEngine
         public Material material { get; set; }
     }
 
-    public class ComputeBuffer : IDisposable
+    public partial class ComputeBuffer : IDisposable
     {
         Array m_Data;
 
@@ -82,5 +83,48 @@ namespace UnityEngine
         public void SetBuffer(int kernelIndex, string name, ComputeBuffer buffer) { }
         public void SetInt(string name, int value) { }
         public void Dispatch(int kernelIndex, int threadGroupsX, int threadGroupsY, int threadGroupsZ) { }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>A skeleton description an animator uses; here it keeps its name.</summary>
+    public class Avatar : Object
+    {
+        public bool isValid { get { return true; } }
+        public bool isHuman { get { return true; } }
+    }
+
+    public partial class Animator
+    {
+        public Avatar avatar { get; set; }
+    }
+}
+
+namespace UnityEngine
+{
+    public partial class AssetBundle
+    {
+        /// <summary>Entries a bundle gives as TextAssets (named by file name without extension), as Unity does.</summary>
+        static readonly string[] TextAssetExtensions = { ".txt", ".bytes", ".json", ".xml" };
+
+        Object LoadText(string key, System.Type type)
+        {
+            if (!type.IsAssignableFrom(typeof(TextAsset)))
+                return null;
+            Object o;
+            if (m_Loaded.TryGetValue(key, out o) && o) return o;
+            o = new TextAsset(m_Entries[key]) { name = System.IO.Path.GetFileNameWithoutExtension(key) };
+            m_Loaded[key] = o;
+            return o;
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public partial class ComputeBuffer
+    {
+        public void SetData<T>(List<T> data) { SetData(data.ToArray()); }
     }
 }

@@ -88,7 +88,7 @@ namespace HDAvatarEditer
             CharacterLodLevel = lod;
             IsSupportEdit = isSupportEdit;
             if (AvatarRole == null)
-                AvatarRole = RetargetAvatar.CreateNewAvatar(this);
+                AvatarRole = RetargetAvatar.Create(this);
             Data.ClearGroupData();
 
             var errors = progress.Errors;

@@ -10,6 +10,12 @@ namespace HDAvatarEditer
     {
         public string MaterialName;
         public Material MatIns;
+
+        public MatInstInfo(string materialName, Material mat)
+        {
+            MaterialName = materialName;
+            MatIns = mat;
+        }
     }
 
     /// <summary>Called when a role is built (the role, or null with the errors).</summary>
@@ -102,7 +108,7 @@ namespace HDAvatarEditer
             if (data.HasValue)
             {
                 var d = data.Value;
-                d.Weight = weight;
+                d.Value = weight;
                 Data.DMapDatas.UpdateData(d);
             }
             if (finished != null)
@@ -110,9 +116,9 @@ namespace HDAvatarEditer
         }
 
         /// <summary>Sets a morph's weight.</summary>
-        public void DownLoadMorph(string id, Action finished, float weight)
+        public void DownLoadMorph(ResId id, Action finished, float weight)
         {
-            var data = Data.MorphDatas.GetData(id);
+            var data = Data.MorphDatas.GetData(id.GetLocalOrNetGuid());
             if (data.HasValue)
             {
                 var d = data.Value;
@@ -162,6 +168,8 @@ namespace HDAvatarEditer
         /// </summary>
         protected void CombineResinfos(Action finished, List<string> errors = null)
         {
+            if (CacheData.SkeletonRes.SkeletonInst != null)
+                Data.Skeleton = new LoadSkeletonResult { Skeleton = CacheData.SkeletonRes.SkeletonInst };
             var datas = CharacterSerializedata.Modifierdatalist.ToList();
             int left = datas.Count + 1;
             Action one = () =>
@@ -174,8 +182,7 @@ namespace HDAvatarEditer
                 var proxy = ModifierFactory.CreateLoaderProxy(data.Type, data, this, one);
                 if (proxy == null)
                 {
-                    if (errors != null)
-                        errors.Add("create LoaderProxy failed: " + data.Type);
+                    // A data no proxy loads (e.g. a morph's weight) is used as it is.
                     one();
                     continue;
                 }
@@ -221,6 +228,30 @@ namespace HDAvatarEditer
                     result.Add(part);
             }
             return result.ToArray();
+        }
+
+        /// <summary>Drops the modifier data (of its type and name) from the description.</summary>
+        protected void RemoveModifierData(IModifierData data)
+        {
+            CharacterSerializedata.Modifierdatalist.RemoveAll(m => m.Type == data.Type && m.Name == data.Name);
+        }
+
+        /// <summary>Whether the part has cloth colour masks to load.</summary>
+        bool IsExitClothChangeColor(LoadBodyPartResult? part)
+        {
+            return part.HasValue && part.Value.colorInfos != null && part.Value.colorInfos.Count > 0;
+        }
+
+        /// <summary>The part's colour masks are loaded: the part's cloth colours are painted again.</summary>
+        void CompleteDownload(RolePartObj part, Action<string> finished)
+        {
+            var colors = GetRolePartColorInfos(part.PartName);
+            if (colors != null)
+                foreach (var mat in colors)
+                    foreach (var area in mat.Value)
+                        ChangeClothAreaColor(part.PartName, area.ID, area.AreaColor, err => { }, mat.Key);
+            if (finished != null)
+                finished(null);
         }
 
         /// <summary>Drops the shoe modifiers (shoe info, shoe skeleton, shoe mesh delta) from the description.</summary>

@@ -12,17 +12,17 @@ namespace HDAvatarEditer
     /// </summary>
     public class LoadedCharacterData
     {
-        public DataGroup<LoadBodyPartResult> BodyPartDatas = new DataGroup<LoadBodyPartResult>(d => d.Name);
-        public DataGroup<CacheMeshInfo> CombineBodyPartDatas = new DataGroup<CacheMeshInfo>(d => d.Name);
-        public DataGroup<LoadSubpartResult> Subparts = new DataGroup<LoadSubpartResult>(d => d.Name);
-        public DataGroup<DMapLoadResult> DMapDatas = new DataGroup<DMapLoadResult>(d => d.Name);
-        public DataGroup<DMapLoadResult> CombineDmapDatas = new DataGroup<DMapLoadResult>(d => d.Name);
-        public DataGroup<LoadedMorphData> MorphDatas = new DataGroup<LoadedMorphData>(d => d.Name);
-        public DataGroup<LoadedMorphData> CombineMorphdatas = new DataGroup<LoadedMorphData>(d => d.Name);
-        public DataGroup<ShoesBoneLoadResult> ShoesBoneDatas = new DataGroup<ShoesBoneLoadResult>(d => d.Name);
-        public DataGroup<ModifierDataSubpartColor> SubpartColordatas = new DataGroup<ModifierDataSubpartColor>(d => d.Name);
-        public DataGroup<LoadPluginResult> PluginDatas = new DataGroup<LoadPluginResult>(d => d.Name);
-        public DataGroup<ModifierDataAdjustBone> AdjustBones = new DataGroup<ModifierDataAdjustBone>(d => d.BoneName);
+        public CharactorDataGroup<LoadBodyPartResult> BodyPartDatas = new CharactorDataGroup<LoadBodyPartResult>(d => d.Name);
+        public CharactorDataGroup<CacheMeshInfo> CombineBodyPartDatas = new CharactorDataGroup<CacheMeshInfo>(d => d.Name);
+        public CharactorDataGroup<LoadSubpartResult> Subparts = new CharactorDataGroup<LoadSubpartResult>(d => d.Name);
+        public CharactorDataGroup<DMapLoadResult> DMapDatas = new CharactorDataGroup<DMapLoadResult>(d => d.Name);
+        public CharactorDataGroup<DMapLoadResult> CombineDmapDatas = new CharactorDataGroup<DMapLoadResult>(d => d.Name);
+        public CharactorDataGroup<LoadedMorphData> MorphDatas = new CharactorDataGroup<LoadedMorphData>(d => d.Name);
+        public CharactorDataGroup<LoadedMorphData> CombineMorphdatas = new CharactorDataGroup<LoadedMorphData>(d => d.Name);
+        public CharactorDataGroup<ShoesBoneLoadResult> ShoesBoneDatas = new CharactorDataGroup<ShoesBoneLoadResult>(d => d.Name);
+        public CharactorDataGroup<ModifierDataSubpartColor> SubpartColordatas = new CharactorDataGroup<ModifierDataSubpartColor>(d => d.Name);
+        public CharactorDataGroup<LoadPluginResult> PluginDatas = new CharactorDataGroup<LoadPluginResult>(d => d.Name);
+        public CharactorDataGroup<ModifierDataAdjustBone> AdjustBones = new CharactorDataGroup<ModifierDataAdjustBone>(d => d.BoneName);
         public LoadSkeletonResult? Skeleton;
         public ShoesSkeletonResult? ShoeSkeleton;
         public SkinColorLoadResult? SkinColor;
@@ -60,6 +60,31 @@ namespace HDAvatarEditer
             return result;
         }
 
+        /// <summary>Forgets the loaded datas of a modifier type (all of them when name is empty, else the one of that name).</summary>
+        public void ClearGroupData(MODIFIER_TYPE type, string name)
+        {
+            switch (type)
+            {
+                case MODIFIER_TYPE.BodyPart: Clear(BodyPartDatas, name); break;
+                case MODIFIER_TYPE.Subpart: case MODIFIER_TYPE.Hair: Clear(Subparts, name); break;
+                case MODIFIER_TYPE.Dmap: Clear(DMapDatas, name); break;
+                case MODIFIER_TYPE.Morph: Clear(MorphDatas, name); break;
+                case MODIFIER_TYPE.ShoesInfo: case MODIFIER_TYPE.ShoesMeshDelta: Clear(ShoesBoneDatas, name); break;
+                case MODIFIER_TYPE.ShoesSkeleton: ShoeSkeleton = null; break;
+                case MODIFIER_TYPE.SkinColor: SkinColor = null; break;
+                case MODIFIER_TYPE.SubpartColor: Clear(SubpartColordatas, name); break;
+                case MODIFIER_TYPE.Plugin: Clear(PluginDatas, name); break;
+            }
+        }
+
+        static void Clear<T>(CharactorDataGroup<T> group, string name) where T : struct
+        {
+            if (string.IsNullOrEmpty(name))
+                group.Clear();
+            else
+                group.RemoveData(name);
+        }
+
         /// <summary>Forgets every loaded data (before a role is built again).</summary>
         public void ClearGroupData()
         {
@@ -87,16 +112,30 @@ namespace HDAvatarEditer
     {
         static string Key(IResCache r) { return r.Resid.GetLocalOrNetGuid(); }
 
-        public DataGroup<BodyPartResult> PartModelReses = new DataGroup<BodyPartResult>(d => Key(d));
-        public DataGroup<SubpartResult> SubpartReses = new DataGroup<SubpartResult>(d => Key(d));
-        public DataGroup<TexLoadResult> TexReses = new DataGroup<TexLoadResult>(d => Key(d));
-        public DataGroup<TexMaskLoadResult> TexMaskReses = new DataGroup<TexMaskLoadResult>(d => Key(d));
-        public DataGroup<MatResultInfo> MatsReses = new DataGroup<MatResultInfo>(d => Key(d));
-        public DataGroup<SkinColorResult> SkinColorInfos = new DataGroup<SkinColorResult>(d => Key(d));
-        public DataGroup<ShoesBoneResult> ShoesLiftBoneDatas = new DataGroup<ShoesBoneResult>(d => Key(d));
-        public DataGroup<BpartReletiveBWInfo> BpartReletiveBWinfos = new DataGroup<BpartReletiveBWInfo>(d => Key(d));
-        public DataGroup<BpartReletiveSkeletonInfo> BpartReletiveSkeletonInfos = new DataGroup<BpartReletiveSkeletonInfo>(d => Key(d));
+        public CharactorDataGroup<BodyPartResult> PartModelReses = new CharactorDataGroup<BodyPartResult>(d => Key(d));
+        public CharactorDataGroup<SubpartResult> SubpartReses = new CharactorDataGroup<SubpartResult>(d => Key(d));
+        public CharactorDataGroup<TexLoadResult> TexReses = new CharactorDataGroup<TexLoadResult>(d => Key(d));
+        public CharactorDataGroup<TexMaskLoadResult> TexMaskReses = new CharactorDataGroup<TexMaskLoadResult>(d => Key(d));
+        public CharactorDataGroup<MatResultInfo> MatsReses = new CharactorDataGroup<MatResultInfo>(d => Key(d));
+        public CharactorDataGroup<SkinColorResult> SkinColorInfos = new CharactorDataGroup<SkinColorResult>(d => Key(d));
+        public CharactorDataGroup<ShoesBoneResult> ShoesLiftBoneDatas = new CharactorDataGroup<ShoesBoneResult>(d => Key(d));
+        public CharactorDataGroup<BpartReletiveBWInfo> BpartReletiveBWinfos = new CharactorDataGroup<BpartReletiveBWInfo>(d => Key(d));
+        public CharactorDataGroup<BpartReletiveSkeletonInfo> BpartReletiveSkeletonInfos = new CharactorDataGroup<BpartReletiveSkeletonInfo>(d => Key(d));
         public SkeletonResult SkeletonRes;
+    }
+
+    /// <summary>A resource a role refers to by GUID, and from where (the referring folder); it stands for its id.</summary>
+    public class ResReference
+    {
+        public ResId Id;
+
+        public string Referer { get { return Id.Referer; } set { Id.Referer = value; } }
+        public bool InExport { get { return Id.InExport; } set { Id.InExport = value; } }
+
+        public static implicit operator ResId(ResReference reference)
+        {
+            return reference.Id;
+        }
     }
 
     /// <summary>Which resource (id) a GUID a role refers to stands for.</summary>
@@ -109,11 +148,11 @@ namespace HDAvatarEditer
             m_References[guid ?? ""] = id;
         }
 
-        public ResId? GetGUIDResReference(string guid)
+        public ResReference GetGUIDResReference(string guid)
         {
             ResId id;
             if (guid != null && m_References.TryGetValue(guid, out id))
-                return id;
+                return new ResReference { Id = id };
             return null;
         }
     }

@@ -106,6 +106,31 @@ namespace HDAvatarEditer
                 MatColorInfos.Add(info);
         }
 
+        public void ClearColorData()
+        {
+            MatColorInfos = new List<RoleMatColorInfo>();
+        }
+
+        public static bool operator ==(RolePartInfo a, RolePartInfo b)
+        {
+            return a.type == b.type && a.RolepartPath == b.RolepartPath && a.layer == b.layer && a.SubPartName == b.SubPartName;
+        }
+
+        public static bool operator !=(RolePartInfo a, RolePartInfo b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is RolePartInfo && this == (RolePartInfo)obj;
+        }
+
+        public override int GetHashCode()
+        {
+            return (type ?? "").GetHashCode() ^ (RolepartPath ?? "").GetHashCode() ^ layer;
+        }
+
         /// <summary>Drops the colour entries that hold no area colour.</summary>
         public void SyncColorData()
         {
@@ -121,6 +146,16 @@ namespace HDAvatarEditer
             var name = modelName.Replace("(Clone)", "");
             var last = name.Split('_').Last();
             return VariableConvert.StringToPhysiqueType(last);
+        }
+    }
+
+    /// <summary>The resources of a role's description (Find gives the first matching one, or null).</summary>
+    public class ResInfoCollection : List<ResToLoaderInfo>
+    {
+        public new ResToLoaderInfo? Find(Predicate<ResToLoaderInfo> match)
+        {
+            int index = FindIndex(match);
+            return index < 0 ? (ResToLoaderInfo?)null : this[index];
         }
     }
 
@@ -146,13 +181,18 @@ namespace HDAvatarEditer
         public List<RolePartInfo> RoleParts = new List<RolePartInfo>();
         public List<ResToLoaderInfo> ResInfoList = new List<ResToLoaderInfo>();
         public List<IModifierData> Modifierdatalist = new List<IModifierData>();
-        public List<MatRelativeTex> SkinMatRelatives = new List<MatRelativeTex>();
-        public List<MatRelativeTex> ClothMatRelatives = new List<MatRelativeTex>();
-        public List<MatRelativeTex> SlotsMatRelatives = new List<MatRelativeTex>();
+        public List<MatRelativeTex?> SkinMatRelatives = new List<MatRelativeTex?>();
+        public List<MatRelativeTex?> ClothMatRelatives = new List<MatRelativeTex?>();
+        public List<MatRelativeTex?> SlotsMatRelatives = new List<MatRelativeTex?>();
 
-        public List<ResToLoaderInfo> GetResInfoList()
+        /// <summary>The resources of the description (a copy), or null when it has none.</summary>
+        public ResInfoCollection GetResInfoList()
         {
-            return ResInfoList;
+            if (ResInfoList == null)
+                return null;
+            var result = new ResInfoCollection();
+            result.AddRange(ResInfoList);
+            return result;
         }
 
         /// <summary>The first resource of the role the condition holds for.</summary>
@@ -164,6 +204,13 @@ namespace HDAvatarEditer
                 if (match(info.resid))
                     return info.resid;
             return null;
+        }
+
+        /// <summary>The model resource of the part of that type.</summary>
+        public string GetRolePartName(string partName)
+        {
+            int index = RoleParts.FindIndex(p => p.type == partName || p.PartName == partName);
+            return index < 0 ? null : System.IO.Path.GetFileNameWithoutExtension(RoleParts[index].RolepartPath);
         }
 
         /// <summary>The colour masks of the part's materials.</summary>
@@ -186,9 +233,9 @@ namespace HDAvatarEditer
         }
 
         /// <summary>Name of the colour mask texture of a part model: MODEL_ColorMask_REFERER.</summary>
-        public static string GetColorMaskTextureName(string modelName, string referer)
+        public static string GetColorMaskTextureName(string modelName, object matIndex)
         {
-            return string.Format("{0}_ColorMask_{1}", modelName, referer);
+            return string.Format("{0}_ColorMask_{1}", modelName, matIndex);
         }
 
         /// <summary>Reads a role XML file into info; the error text, or null.</summary>

@@ -25,6 +25,13 @@ namespace CommonUtility
             return string.IsNullOrEmpty(text);
         }
 
+        /// <summary>Adds the pair unless the dictionary holds the key already.</summary>
+        public static void AddIfNotExsit<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key, TValue value)
+        {
+            if (!dict.ContainsKey(key))
+                dict.Add(key, value);
+        }
+
         /// <summary>Adds the item unless the list holds it already.</summary>
         public static void AddIfNotExsit<T>(this List<T> list, T item)
         {

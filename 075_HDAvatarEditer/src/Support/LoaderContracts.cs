@@ -19,6 +19,7 @@ namespace HDAvatarEditer
         SkinColor,
         Subpart,
         SubpartColor,
+        Morph,
         max,
     }
 
@@ -149,12 +150,12 @@ namespace HDAvatarEditer
     /// <summary>
     /// A group of a role's loaded data or cached assets, each kept once under its key (its Name, or its resource id).
     /// </summary>
-    public class DataGroup<T> where T : struct
+    public class CharactorDataGroup<T> where T : struct
     {
         private readonly Func<T, string> m_Key;
         public T?[] Datas = new T?[0];
 
-        public DataGroup(Func<T, string> key)
+        public CharactorDataGroup(Func<T, string> key)
         {
             m_Key = key;
         }
@@ -162,6 +163,16 @@ namespace HDAvatarEditer
         public T? GetData(string name)
         {
             return Datas.FirstOrDefault(d => d.HasValue && m_Key(d.Value) == name);
+        }
+
+        public T? GetData(Predicate<T?> match)
+        {
+            return FindData(match);
+        }
+
+        public T? GetData(ResId id)
+        {
+            return Datas.FirstOrDefault(d => d.HasValue && d.Value is IResCache && ((IResCache)d.Value).Resid.Equal(id));
         }
 
         public T? FindData(Predicate<T?> match)

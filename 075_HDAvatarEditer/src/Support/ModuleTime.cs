@@ -26,6 +26,7 @@ namespace HDAvatarEditer
         public long TotalTime;
         public List<CommonTime> DownloadTime = new List<CommonTime>();
         public List<CommonTime> LoadTime = new List<CommonTime>();
+        public List<LoadDmapTime> LoadDmaps = new List<LoadDmapTime>();
     }
 
     /// <summary>The stopwatches role timing shares: GlobalSW times a whole role, startSW the tasks inside it.</summary>

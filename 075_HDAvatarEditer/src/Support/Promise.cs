@@ -37,6 +37,11 @@ namespace HDAvatarEditer
                 m_Executor(this, data);
         }
 
+        public void Start()
+        {
+            Start(null);
+        }
+
         /// <summary>Resolves with the value; later calls are ignored.</summary>
         public void Resolve(object value)
         {

@@ -19,6 +19,8 @@ namespace HDAvatarEditer
     public abstract class RealtimeModifierBase<TCached, TModified> : IRealtimeModifier
     {
         public RealtimeModifierManager OwnerManager;
+        /// <summary>What Cache kept.</summary>
+        protected TCached CachedData;
         public CharacterBase Owner { get { return OwnerManager == null ? null : OwnerManager.Owner; } }
         public abstract void Cache();
         public abstract void Apply();

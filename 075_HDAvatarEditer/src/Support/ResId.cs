@@ -21,12 +21,18 @@ namespace HDAvatarEditer
         public string Netguid;
         public string LocalResName;
         public string ResType;
+        /// <summary>Where the resource was referred from (e.g. the folder of the part that names it).</summary>
+        public string Referer;
+        /// <summary>Whether the resource goes with the role when it is exported.</summary>
+        public bool InExport;
 
         public ResId(string netguid, string localResName, string resType)
         {
             Netguid = netguid ?? "";
             LocalResName = localResName ?? "";
             ResType = resType ?? "";
+            Referer = "";
+            InExport = true;
         }
 
         public bool isEmpty()
