@@ -1,4 +1,4 @@
-using ResTransferCompontent;
+using ResTransfer;
 using Authority.Utility;
 using System.Collections.Generic;
 using System;

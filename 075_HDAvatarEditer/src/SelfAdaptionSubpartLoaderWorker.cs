@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using ResTransferCompontent;
+using ResTransfer;
 
 namespace HDAvatarEditer
 {

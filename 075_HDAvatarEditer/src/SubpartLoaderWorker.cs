@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
-using ResTransferCompontent;
+using ResTransfer;
 namespace HDAvatarEditer
 {
     /// <summary>

@@ -61,7 +61,7 @@ namespace UnityEngine
 
     public partial class Renderer
     {
-        Material[] m_Materials;
+        [SerializeField] Material[] m_Materials;
 
         public Material[] sharedMaterials
         {

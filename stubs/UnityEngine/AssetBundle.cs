@@ -134,6 +134,7 @@ namespace UnityEngine
             if (AnimationAssets.TypeOf(key) != null) return AnimationAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
             if (SkyAssets.TypeOf(key) != null) return SkyAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
             if (TextAssetExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return LoadText(key, type);
+            if (MeshMaterialAssets.TypeOf(key) != null) return MeshMaterialAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
             if (!ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
             bool sprite = type == typeof(Sprite);
             if (!sprite && !type.IsAssignableFrom(typeof(Texture2D))) return null;

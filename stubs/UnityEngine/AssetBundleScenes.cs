@@ -56,7 +56,11 @@ namespace UnityEngine
             if (!(type == typeof(Object) || type == typeof(GameObject))) return null;
             Object o;
             if (m_Loaded.TryGetValue(key, out o) && o) return o;
-            var go = PrefabLoader.LoadRoots(Encoding.UTF8.GetString(m_Entries[key]).Split('\n'), name + "/" + key).FirstOrDefault();
+            var outer = PrefabLoader.LoadingBundle;
+            PrefabLoader.LoadingBundle = this;
+            GameObject go;
+            try { go = PrefabLoader.LoadRoots(Encoding.UTF8.GetString(m_Entries[key]).Split('\n'), name + "/" + key).FirstOrDefault(); }
+            finally { PrefabLoader.LoadingBundle = outer; }
             if (go == null) return null;
             go.name = Path.GetFileNameWithoutExtension(key);
             m_Loaded[key] = go;

@@ -5,9 +5,13 @@ namespace UnityEngine
 {
     public partial class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
+        // Serialized, so that Instantiate copies the mesh and the bones as Unity does.
+        [SerializeField] Mesh m_SharedMesh;
+        [SerializeField] Transform[] m_Bones = new Transform[0];
+        [SerializeField] Transform m_RootBone;
+        public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
+        public Transform[] bones { get { return m_Bones; } set { m_Bones = value; } }
+        public Transform rootBone { get { return m_RootBone; } set { m_RootBone = value; } }
     }
 
     public enum AvatarIKGoal

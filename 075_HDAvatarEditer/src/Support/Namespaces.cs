@@ -125,8 +125,3 @@ namespace MultiLoadHelper
 
 
 
-namespace ResTransferCompontent
-{
-    /// <summary>Marks the namespace.</summary>
-    internal static class NamespaceMarker { }
-}
