@@ -37,6 +37,9 @@ namespace GarreLor
         LOAD_AUDIOCLIP = AudioClip,
         // The name 098's PDF object loads its file's bytes by.
         LOADER_RESTYPE_PDF = Buffer,
+        // The names 117's sequence tracks load a character's clips and voice by.
+        AnimationClip = Animation,
+        Audio = AudioClip,
     }
 
     /// <summary>

@@ -50,6 +50,9 @@ namespace HDAvatarEditer
         {
             var avatar = owner.gameObject.GetComponent<RetargetAvatar>() ?? owner.gameObject.AddComponent<RetargetAvatar>();
             avatar.StyleConfig = HDModuleHandle.ResMgr.GetRoleStyleConfig(owner.CharacterStyle) ?? new RoleStyleConfig();
+            // The role is animated through the avatar's animator (117's body and face tracks).
+            if (owner.gameObject.GetComponent<Animator>() == null)
+                owner.gameObject.AddComponent<Animator>();
             return avatar;
         }
 
@@ -147,7 +150,7 @@ namespace HDAvatarEditer
         }
 
         /// <summary>The models of the parts whose descriptor the condition holds for.</summary>
-        public List<GameObject> QueryParts(Func<RolePartDescriptor, bool> match)
+        public GameObject[] QueryParts(Func<RolePartDescriptor, bool> match)
         {
             var result = new List<GameObject>();
             foreach (var m in ModelsInBody)
@@ -156,7 +159,7 @@ namespace HDAvatarEditer
                 if (desc.HasValue && match(desc.Value) && m.model != null)
                     result.Add(m.model);
             }
-            return result;
+            return result.ToArray();
         }
 
         /// <summary>Binds a part's renderer to the role's bones of the same names.</summary>
