@@ -71,13 +71,13 @@ namespace Tests.HDAvatar
             return "<Res Loader='" + loader + "' Netguid='" + id + "' LocalResName='" + name + "' ResType='assetbundle'/>";
         }
 
-        class Sample
+        internal class Sample
         {
             public string Role, Boots, Missing;
         }
 
         /// <summary>A role (skeleton; body, head with an eyebrow material, sneakers) and a boots description, published under fresh ids.</summary>
-        Sample PublishSample()
+        internal static Sample PublishSample(ResPlatformFixture _platform)
         {
             string N() => Guid.NewGuid().ToString();
             string role = N(), skeleton = N(), body = N(), head = N(), sneaker = N(), boots = N(), boot = N();
@@ -107,7 +107,7 @@ namespace Tests.HDAvatar
             return ok.Value ? role : null;
         }
 
-        static CharacterBase Load(Sample sample)
+        internal static CharacterBase Load(Sample sample)
         {
             List<string> errors;
             var role = Load(new ResId(sample.Role, "", RESTYPE.XmlFile.ToString()), out errors);
@@ -133,7 +133,7 @@ namespace Tests.HDAvatar
         [Fact]
         public void ARoleLoadsFromItsDescription()
         {
-            var role = Load(PublishSample());
+            var role = Load(PublishSample(_platform));
 
             Assert.IsType<Character>(role);
             Assert.Equal("Default", role.CharacterStyle);
@@ -158,7 +158,7 @@ namespace Tests.HDAvatar
         [Fact]
         public void ASubpartColourChanges()
         {
-            var role = Load(PublishSample());
+            var role = Load(PublishSample(_platform));
 
             Assert.True(role.ChangeCombineSubPartDiffuseColorByPartname("Eyebrow", Color.red));
 
@@ -175,7 +175,7 @@ namespace Tests.HDAvatar
         [Fact]
         public void ShoesAreSwapped()
         {
-            var sample = PublishSample();
+            var sample = PublishSample(_platform);
             var role = Load(sample);
             var sneaker = role.AvatarRole.GetSkinModelByType("Shoe", 0);
             var body = role.AvatarRole.GetSkinModelByType("Body", 0);
@@ -195,7 +195,7 @@ namespace Tests.HDAvatar
         [Fact]
         public void MissingShoesLeaveTheRole()
         {
-            var sample = PublishSample();
+            var sample = PublishSample(_platform);
             var role = Load(sample);
 
             Assert.NotNull(Shoes(role, sample.Missing));
@@ -207,7 +207,7 @@ namespace Tests.HDAvatar
         [Fact]
         public void ABoneIsAdjustedLive()
         {
-            var role = Load(PublishSample());
+            var role = Load(PublishSample(_platform));
             var spine = role.AvatarRole.FindBone("Spine");
             var start = spine.localPosition;
             var manager = new RealtimeModifierManager(role);
@@ -230,7 +230,7 @@ namespace Tests.HDAvatar
         [Fact]
         public void ADescriptionListsItsPartIds()
         {
-            var sample = PublishSample();
+            var sample = PublishSample(_platform);
             string path = null;
             ResFactory.Instance.GetAssetFile(sample.Role, d => path = d.LocalPath);
             Assert.True(ResFactoryTests.Frames(() => path != null));
