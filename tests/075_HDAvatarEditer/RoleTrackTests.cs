@@ -71,5 +71,31 @@ namespace Tests.HDAvatar
             Assert.Equal((frame - 2) * Time.fixedDeltaTime / 0.5f, animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
             Assert.False(animator.enabled);
         }
+
+        // 117 job 3: the role's voice by resource id: played through the lip sync of the part that accepts one (the
+        // head) on the role's voice source; the end callback comes when it has played out.
+        [Fact]
+        public void ARoleVoicePlaysToItsEnd()
+        {
+            var role = HDAvatarTests.Load(HDAvatarTests.PublishSample(_platform));
+            string hello = Guid.NewGuid().ToString();
+            _platform.Publish(hello, "hello.wav", Wav(0.25f));
+
+            var mgr = Init();
+            var seq = Add(mgr, "role", Vector3.zero);
+            Adapter.objects["role"] = role.gameObject;
+            mgr.Load();
+            var track = (SequenceTrack_PlayRoleAudio)Track(seq, "SequenceTrack_PlayRoleAudio");
+            bool ended = false;
+            track.PlayAudio(hello, false, () => ended = true);
+
+            var voice = role.GetComponent<AudioSource>();
+            Assert.True(Wait(() => voice.isPlaying));
+            Assert.Equal(0.25f, voice.clip.length, 2);
+            Assert.Same(voice, role.AvatarRole.GetSkinModelByType("Head", 0).GetComponent<LipSynInterface>().Source);
+            Assert.False(ended);
+            Assert.True(Wait(() => { track.OnUpdate(Time.deltaTime); return ended; }));
+            Assert.False(voice.isPlaying);
+        }
     }
 }

@@ -14,16 +14,24 @@ namespace HDAvatarEditer
         public List<string> Errors = new List<string>();
     }
 
-    /// <summary>Plays a voice on a head part and moves its mouth (the lip-sync plug-in of a part that accepts it).</summary>
+    /// <summary>
+    /// The lip sync of a part that accepts one (the head): plays the role's voice on the role's voice source and moves
+    /// the mouth with it (the stand-in has no mouth shapes to move).
+    /// </summary>
     public class LipSynInterface : MonoBehaviour
     {
         public AudioSource Source;
 
+        /// <summary>Plays the clip from its start (null: stops the voice).</summary>
         public void ChanghAudioSource(AudioClip clip)
         {
             if (Source == null)
                 Source = gameObject.GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
             Source.clip = clip;
+            if (clip != null)
+                Source.Play();
+            else
+                Source.Stop();
         }
     }
 
@@ -124,17 +132,17 @@ namespace HDAvatarEditer
                 callback(false, null, progress.Errors);
         }
 
-        /// <summary>Hands the voice to the lip-sync of the parts that accept one (layer 0: the head's).</summary>
+        /// <summary>Hands the voice to the lip sync of the parts that accept one; they play it on the role's voice source.</summary>
         public void AddLipSyc(int layer, AudioClip clip)
         {
             if (m_Voice == null)
                 m_Voice = gameObject.GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
-            m_Voice.clip = clip;
             if (AvatarRole == null)
                 return;
             foreach (var part in AvatarRole.QueryParts(d => d.isAcceptLipSync))
             {
                 var lipsync = part.GetComponentInChildren<LipSynInterface>() ?? part.AddComponent<LipSynInterface>();
+                lipsync.Source = m_Voice;
                 lipsync.ChanghAudioSource(clip);
             }
         }
