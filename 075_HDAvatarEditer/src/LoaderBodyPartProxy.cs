@@ -4,7 +4,7 @@ using UnityEngine;
 using System.Linq;
 using CommonUtility;
 using System.IO;
-using UnityRx;
+using UniRx;
 namespace HDAvatarEditer
 {
     public class LoaderBodyPartProxy : LoaderProxyBase<ModifierDataBodyPart, LoadBodyPartResult>, ILoaderProxy
@@ -23,7 +23,7 @@ namespace HDAvatarEditer
         /// </summary>
         public void LoadBodypartInfo(Action<string> Finished)
         {
-            var loaders = new List<IObservable<string>>();
+            var loaders = new List<UniRx.IObservable<string>>();
             var styleconfig = HDAvartarModule.HDModuleHandle.ResMgr.GetRoleStyleConfig(Owner.CharacterStyle);
             if (styleconfig == null)
             {
@@ -83,7 +83,7 @@ namespace HDAvatarEditer
         /// Loads the bone-weight text file named by RelativePartInfoFilePath into
         /// Owner.CacheData.BpartReletiveBWinfos, unless an entry with that id is already cached.
         /// </summary>
-        private IObservable<string> LoadRelativeBWInfo(string RelativePartInfoFilePath)
+        private UniRx.IObservable<string> LoadRelativeBWInfo(string RelativePartInfoFilePath)
         {
             return Observable.CreateSafe<string>(ob =>
             {
@@ -565,7 +565,7 @@ namespace HDAvatarEditer
                         continue;
                     }
 
-                    var matinfo0 = skinMats.Find(mi => mi.SkinMat.Equals(mat.name, StringComparison.OrdinalIgnoreCase));
+                    var matinfo0 = skinMats.Exists(mi => mi.SkinMat.Equals(mat.name, StringComparison.OrdinalIgnoreCase)) ? skinMats.Find(mi => mi.SkinMat.Equals(mat.name, StringComparison.OrdinalIgnoreCase)) : (SkinMatInfo?)null;
                     // Edited material data stored on the character is looked up by file name
                     // without extension, compared case-insensitively with the material's name.
                     var matinfoInRelative = Owner.CharacterSerializedata.SkinMatRelatives == null ? default(MatRelativeTex?) : Owner.CharacterSerializedata.SkinMatRelatives.Find(m => (Path.GetFileNameWithoutExtension(m.Value.Matname)).Equals(mat.name, StringComparison.OrdinalIgnoreCase));

@@ -109,6 +109,7 @@ namespace ResTransfer{
         NewTwiceElement, //new 2.5次元
         NewPixar,//new 皮克斯
         RES_STYLE_NONE = NONE, // 154's name
+        Male, // the style 075 asks for a role template's parts in (CharacterFactory.GetRolePartsIds)
     }
 
     /// <summary>

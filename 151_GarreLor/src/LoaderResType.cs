@@ -42,6 +42,9 @@ namespace GarreLor
         MVModel = GameObject,
         Stream = Buffer,
         Texture = Texture2D,
+        // The names 117's sequence tracks load a character's clips and voice by.
+        AnimationClip = Animation,
+        Audio = AudioClip,
     }
 
     /// <summary>

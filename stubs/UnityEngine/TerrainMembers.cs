@@ -1,5 +1,5 @@
-// Part of the Unity engine stand-in (stubs/UnityEngine): the members the voxel terrain (154) calls: a mesh's normals
-// from a list, a block of 32-bit pixels, the camera's depth texture mode, and what the device supports (no compute
+// Part of the Unity engine stand-in (stubs/UnityEngine): the members the voxel terrain (154) calls: a mesh's triangles
+// from an array (its normals from a list are in HDAvatarMembers.cs), a block of 32-bit pixels, the camera's depth texture mode, and what the device supports (no compute
 // shaders here, so the terrain takes its CPU paths). Gizmos draw nothing.
 using System.Collections.Generic;
 
@@ -10,7 +10,6 @@ namespace UnityEngine
 
     public sealed partial class Mesh
     {
-        public void SetNormals(List<Vector3> inNormals) { normals = inNormals.ToArray(); }
         public void SetTriangles(int[] inTriangles, int submesh) { triangles = (int[])inTriangles.Clone(); }
     }
 
