@@ -17,7 +17,7 @@ namespace LocalServer.Handlers
 
         public void Handle(HttpListenerContext context, string[] path, string folder)
         {
-            var call = new JsonCall(context, path.Skip(1).ToArray(), folder);
+            var call = new JsonCall(context, path, folder);
             new JsonRoutes()
                 .Add("POST", "api/v1.0/annos/actions/query", (c, m) => Query(c))
                 .Add("POST", "api/v1.0/annos", (c, m) => Add(c))
