@@ -62,7 +62,7 @@ public class UnderlineSignMgr : MonoBehaviour
                 {
                     continue;
                 }
-                if (underlineTarget.type == UnderlineType.single)
+                if (underlineTarget.type == UnderlineType.fullline)
                 {
                     // The fourth argument is false here, while note underlines pass true.
                     ObjectDataMgr.GetInstance().SetUnderLine(mObj, underlineTarget.begin, underlineTarget.end, false, underlineTarget.color);

@@ -321,7 +321,7 @@ namespace annotation {
             if (curAnno != null && curAnno.listTarget.Count > 0) {
                 int index = ObjectDataMgr.GetInstance().GetIndexByScreenPoint(mBookCamera, go, pos);
                 Vector3 menuPos = CalcMenuPosition(go, index);
-                MenuMgr.Instance.OpenMenu(curAnno, menuPos);
+                MenuMgr.Instance.OpenMenu(curAnno, menuPos, true, false);
                 return true;
             }
             return false;
