@@ -90,9 +90,10 @@ namespace Tests.PanoramaTests
             Assert.Equal(pausedAt, center.Video.Time);
             center.State = MediaCenter.PIPE_PLAY;
             Assert.True(ResFactoryTests.Frames(() => center.Video.PlayerState == VideoPlayer.VLCSTATE.Stop, 10));
-            // (The end comes as stopped: libVLC's Stopped follows its EndReached before a frame hands the end on, and the
-            // player keeps only the latest state.)
-            Assert.Equal(new[] { MediaCenter.PIPE_PAUSE, MediaCenter.PIPE_PLAY, MediaCenter.PIPE_STOP }, pipe.States);
+            // (The end comes as stopped: libVLC's Stopped follows its EndReached, and the player keeps only the latest
+            // state, so the end state reaches the pipe only when a frame falls between the two.)
+            Assert.Equal(new[] { MediaCenter.PIPE_PAUSE, MediaCenter.PIPE_PLAY }, pipe.States.Take(2));
+            Assert.Equal(MediaCenter.PIPE_STOP, pipe.States.Last());
             Assert.InRange(pipe.MediaLength, 1900, 2100);
         }
 
