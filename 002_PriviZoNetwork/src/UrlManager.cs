@@ -12,6 +12,8 @@ namespace PriviZo.Network
             ChangePassword,
             MobileResetPassword,
             EmailSendResetPwdCode,
+            Smses,
+            IdentifyCode,
         }
 
         public enum ThirdPlatUrl
@@ -32,6 +34,8 @@ namespace PriviZo.Network
                 case UriType.ChangePassword: return "/users/{0}/password";
                 case UriType.MobileResetPassword: return "/users/password/actions/reset";
                 case UriType.EmailSendResetPwdCode: return "/users/password/actions/send_email_code?lang={0}";
+                case UriType.Smses: return "/smses";
+                case UriType.IdentifyCode: return "/session/{0}/identify_code";
             }
             return "";
         }

@@ -5,8 +5,18 @@
 //   POST session {session_type, device_id}                   -> {session_id, session_key}
 //   PUT  users/{id}/password {old_password, new_password}    -> the user's new token; needs the Authorization header
 //                                                               "MAC id=TOKEN,..." of a token of that user, else 401
-//   PUT  users/password/actions/reset {mobile, ...}          -> {mobile}
-//   PUT  users/password/actions/send_email_code?lang=L {session_id, email, ...} -> {email}; 400 for an unknown session
+//   POST smses?lang=L {mobile, opType, country_code, org_name[, session_id, identify_code]} -> {mobile}: a 6-digit code
+//                                                               "sent" (kept in smses.json, the phone); a mobile's first
+//                                                               send needs no picture code, later ones 400
+//                                                               UC/IDENTIFY_CODE_REQUIRED without one, UC/IDENTIFY_CODE_INVALID
+//                                                               when it is not the last drawn for session_id
+//   GET  session/{id}/identify_code                          -> a PNG of a new 4-digit picture code (kept with the session)
+//   PUT  users/password/actions/reset {mobile, mobile_code, new_password, org_name} -> {mobile}; 400 UC/SMS_CODE_INVALID
+//                                                               unless mobile_code is the last code sent to mobile;
+//                                                               kept in resets.json
+//   PUT  users/password/actions/send_email_code?lang=L {session_id, email, ...} -> {email}; 400 for an unknown session;
+//                                                               the mail (email, user_id, auth_id deciphered with the
+//                                                               session's key, lang, reset_uri, org_name) kept in mails.json
 // A user's id is kept by name (DATA/uc/users.json), tokens and sessions in tokens.json and sessions.json.
 // Errors: {"code":"UC/...","message":...}.
 using System;
@@ -58,15 +68,125 @@ namespace LocalServer.Handlers
                 call.Reply(NewToken(call, (string)token["login_name"]));
             }
             else if (call.Method == "PUT" && p == "users/password/actions/reset")
-                call.Reply(new JObject { ["mobile"] = call.Body["mobile"] });
+            {
+                var body = call.Body;
+                var sms = call.Find(call.Load("smses"), "mobile", (string)body["mobile"]);
+                if (sms == null || (string)sms["code"] != (string)body["mobile_code"])
+                {
+                    Error(call, 400, "UC/SMS_CODE_INVALID", "wrong text-message code");
+                    return;
+                }
+                var resets = call.Load("resets");
+                resets.Add(body);
+                call.Save("resets", resets);
+                call.Reply(new JObject { ["mobile"] = body["mobile"] });
+            }
+            else if (call.Method == "POST" && p == "smses")
+                SendSms(call);
+            else if (call.Method == "GET" && Regex.IsMatch(p, "^session/[^/]+/identify_code$"))
+            {
+                var sessions = call.Load("sessions");
+                var session = call.Find(sessions, "session_id", path[2]);
+                if (session == null)
+                {
+                    Error(call, 404, "UC/SESSION_NOT_FOUND", "unknown session");
+                    return;
+                }
+                string code = new Random().Next(10000).ToString("D4");
+                session["identify_code"] = code;
+                call.Save("sessions", sessions);
+                Server.Send(call.Context, 200, "image/png", Picture(code));
+            }
             else if (call.Method == "PUT" && p == "users/password/actions/send_email_code")
             {
                 var body = call.Body;
-                if (call.Find(call.Load("sessions"), "session_id", (string)body["session_id"]) == null)
+                var session = call.Find(call.Load("sessions"), "session_id", (string)body["session_id"]);
+                if (session == null)
+                {
                     Error(call, 400, "UC/SESSION_NOT_FOUND", "unknown session");
-                else call.Reply(new JObject { ["email"] = body["email"] });
+                    return;
+                }
+                string key = (string)session["session_key"];
+                var mails = call.Load("mails");
+                mails.Add(new JObject
+                {
+                    ["email"] = Decrypt((string)body["email"], key), ["user_id"] = Decrypt((string)body["user_id"], key),
+                    ["auth_id"] = Decrypt((string)body["auth_id"], key), ["lang"] = call.Query("lang"),
+                    ["reset_uri"] = body["reset_uri"], ["org_name"] = body["org_name"],
+                });
+                call.Save("mails", mails);
+                call.Reply(new JObject { ["email"] = body["email"] });
             }
             else Error(call, 404, "UC/NOT_FOUND", call.Method + " " + p);
+        }
+
+        private static void SendSms(JsonCall call)
+        {
+            var body = call.Body;
+            string mobile = (string)body["mobile"];
+            var smses = call.Load("smses");
+            var sms = call.Find(smses, "mobile", mobile);
+            if (sms != null)
+            {
+                // a repeated send: only with the picture code last drawn for the session named
+                string typed = (string)body["identify_code"];
+                if (string.IsNullOrEmpty(typed))
+                {
+                    Error(call, 400, "UC/IDENTIFY_CODE_REQUIRED", "picture code needed");
+                    return;
+                }
+                var session = call.Find(call.Load("sessions"), "session_id", (string)body["session_id"]);
+                if (session == null || (string)session["identify_code"] != typed)
+                {
+                    Error(call, 400, "UC/IDENTIFY_CODE_INVALID", "wrong picture code");
+                    return;
+                }
+                smses.Remove(sms);
+            }
+            sms = (JObject)body.DeepClone();
+            sms["code"] = new Random().Next(1000000).ToString("D6");
+            sms["lang"] = call.Query("lang");
+            smses.Add(sms);
+            call.Save("smses", smses);
+            call.Reply(new JObject { ["mobile"] = mobile });
+        }
+
+        // 7-segment digits: bits a b c d e f g (top, top right, bottom right, bottom, bottom left, top left, middle)
+        private static readonly int[] Segments = { 0x7E, 0x30, 0x6D, 0x79, 0x33, 0x5B, 0x5F, 0x70, 0x7F, 0x7B };
+
+        private static byte[] Picture(string code)
+        {
+            using (var bmp = new System.Drawing.Bitmap(16 * code.Length + 4, 24))
+            using (var g = System.Drawing.Graphics.FromImage(bmp))
+            using (var ms = new System.IO.MemoryStream())
+            {
+                g.Clear(System.Drawing.Color.White);
+                for (int i = 0; i < code.Length; i++)
+                {
+                    int bits = Segments[code[i] - '0'], x = 4 + 16 * i;
+                    int[][] rects = { new[] { x, 2, 10, 2 }, new[] { x + 10, 2, 2, 10 }, new[] { x + 10, 12, 2, 10 }, new[] { x, 20, 10, 2 },
+                                      new[] { x, 12, 2, 10 }, new[] { x, 2, 2, 10 }, new[] { x, 11, 10, 2 } };
+                    for (int s = 0; s < 7; s++)
+                        if ((bits & (0x40 >> s)) != 0) g.FillRectangle(System.Drawing.Brushes.Black, rects[s][0], rects[s][1], rects[s][2], rects[s][3]);
+                }
+                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                return ms.ToArray();
+            }
+        }
+
+        // 002's MathMethods.EncryptDES undone: DES (CBC, PKCS7), key and IV the key's first 8 UTF-8 bytes, Base64
+        private static string Decrypt(string cipher, string key)
+        {
+            if (string.IsNullOrEmpty(cipher)) return cipher;
+            var k = new byte[8];
+            var kb = System.Text.Encoding.UTF8.GetBytes(key ?? "");
+            Array.Copy(kb, k, Math.Min(8, kb.Length));
+            using (var des = System.Security.Cryptography.DES.Create())
+            using (var dec = des.CreateDecryptor(k, k))
+            {
+                var data = Convert.FromBase64String(cipher);
+                return System.Text.Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length));
+            }
         }
 
         private static JObject NewToken(JsonCall call, string name)
