@@ -11,6 +11,8 @@ namespace RallaTor.UnityWnd
     public class UnityIPC
         {
             private IntPtr _mainWindowHandle;
+            // the hook's callback, kept while the native side calls it (see WinMsgHandler.OnWindProcDelegate)
+            private WinMsgHandler.OnWindProcDelegate _winProc;
             public IntPtr MainWindowHandle
             {
                 get
@@ -44,6 +46,7 @@ namespace RallaTor.UnityWnd
                 WinMsgHandler.Init(hwnd);
 
                 var CB = new WinMsgHandler.OnWindProcDelegate(WndProcController.OnWinProc);
+                _winProc = CB;
                 WinMsgHandler.RegisterWinProcHandle(CB);
 
             }
