@@ -16,6 +16,9 @@ namespace MeldeLor.UI
         // The controls' asset states (014: the audio asset loads or fails; 146: the video asset is unloaded).
         LoadingResource,
         LoadResourceFailed,
-        Unload
+        Unload,
+        // The state 036's audio and video elements start their players with.
+        Play = Playing,
+        Start = Playing
     }
 }

@@ -37,6 +37,9 @@ namespace GarreLor
         LOAD_AUDIOCLIP = AudioClip,
         // The name 098's PDF object loads its file's bytes by.
         LOADER_RESTYPE_PDF = Buffer,
+        // The names 036's e-book builders load models and videos by.
+        Scene = UnityScene,
+        Video = Movie,
     }
 
     /// <summary>

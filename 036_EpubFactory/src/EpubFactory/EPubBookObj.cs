@@ -9,6 +9,7 @@ using ElementObjectManager;
 using EPubParserMgr;
 using GarreLor;
 using CustomTypeInterface;
+using Welrazo.MessageHelper;
 
 namespace EpubFactory
 {
@@ -247,7 +248,7 @@ namespace EpubFactory
             {
                 return null;
             }
-            IHtmlParser iHtml = HtmlParserMgr.GetInstance().ReadHtml(epubChapter.content);
+            IHtmlParser iHtml = HtmlParserManager.HtmlParserMgr.GetInstance().ReadHtml(epubChapter.content);
             epubChapter.InitChapter(iHtml.Body, mSytle);
             // Recorded only after a successful parse and layout.
             mStrCurHref = strHref;
@@ -313,7 +314,7 @@ namespace EpubFactory
             {
                 return null;
             }
-            IHtmlParser iHtml = HtmlParserMgr.GetInstance().ReadHtml(epubChapter.content);
+            IHtmlParser iHtml = HtmlParserManager.HtmlParserMgr.GetInstance().ReadHtml(epubChapter.content);
             epubChapter.InitChapter(iHtml.Body, mSytle);
             mStrCurHref = href;
             return epubChapter;

@@ -123,7 +123,7 @@ namespace EpubFactory
             }
 
             //解析epub压缩包文件
-            EPubParser ep = EpubParserMgr.GetInstance().ReadEPubByPath(path);
+            EPubParser ep = EpubParser.EpubParserMgr.GetInstance().ReadEPubByPath(path);
             if (ep == null)
             {
                 return null;
