@@ -86,9 +86,7 @@ namespace EpubFactory
             rect.offsetMax = new Vector2(0, 0);
             rect.offsetMin = new Vector2(0, 0);
 
-            // This bound check can never be true with &&, so out-of-range pages fall through and
-            // return an empty root.
-            if (page < 0 && page >= GetAmountPage())
+            if (page < 0 || page >= GetAmountPage())
             {
                 return null;
             }
