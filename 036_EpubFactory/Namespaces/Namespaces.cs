@@ -1,4 +1,4 @@
-// Namespaces GuiControlCreator and ElementBase import and use nothing of; one empty marker each.
+// Namespaces 036 imports (GuiControlCreator, ElementBase, the resource builders) and uses nothing of; one empty marker each.
 namespace EpubParserMgr { internal class NamespaceMarker { } }
 namespace HtmlParserMgr { internal class NamespaceMarker { } }
 namespace QCustom { internal class NamespaceMarker { } }
