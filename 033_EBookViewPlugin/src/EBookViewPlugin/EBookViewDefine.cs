@@ -12,7 +12,10 @@ namespace EBookViewPlugin
         /// <summary>
         /// Book size follows the canvas in proportion to a 1920x1080 default screen.
         /// </summary>
-        ExpandWidthHeight//按百分比绘制widht、height到屏幕上，但不超过屏幕大小
+        ExpandWidthHeight,//按百分比绘制widht、height到屏幕上，但不超过屏幕大小
+        // The names the reader (031) sets: its default book size (the size given), full screen.
+        DefaultSize = StardardScale,
+        FullScreen = ExpandWithScreen
     }
     /// <summary>
     /// Whether a view shows one page or a spread of two.
@@ -21,6 +24,27 @@ namespace EBookViewPlugin
     {
         NONE,
         SinglePaper,//单页书
-        DoublePaper//双页书
+        DoublePaper,//双页书
+        // The one-page view without paper flipping: an EPUB's pages as a horizontal strip (mobile);
+        // EPUB chapters report no page count in it.
+        HORIZONTAL,
+        // The views shown full screen (031 animates them when the book closes).
+        FullScreen,
+        // The names 030 and 031 give the views: one page (030's BookView_1Page) or a spread of two
+        // (BookView_2Page, the desktop's page view); EPUB page counts are rounded up to even in the
+        // two-page views.
+        View_1Page = SinglePaper,
+        VERTICAL = SinglePaper,
+        Left = SinglePaper,
+        AllAdaptive = SinglePaper,
+        SingleTwoDimensions = SinglePaper,
+        View_2Pages = DoublePaper,
+        Page = DoublePaper,
+        DOUBLE = DoublePaper,
+        Right = DoublePaper,
+        AllAdaptiveDouble = DoublePaper,
+        DoubleTwoDimensions = DoublePaper,
+        HorizontalScroll = HORIZONTAL,
+        Single = HORIZONTAL
     }
 }
