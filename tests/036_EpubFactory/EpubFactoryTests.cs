@@ -73,7 +73,7 @@ namespace Tests.EpubFactoryTests
             string path = Path.Combine(mDir, Guid.NewGuid().ToString("N") + ".epub");
             using (var zip = new ZipArchive(File.Create(path), ZipArchiveMode.Create))
                 foreach (var kv in f)
-                    using (var w = new StreamWriter(zip.CreateEntry(kv.Key).Open(), new UTF8Encoding(false)))
+                    using (var w = new StreamWriter(zip.CreateEntry(kv.Key).Open(), kv.Key.EndsWith(".png") ? Encoding.GetEncoding("ISO-8859-1") : new UTF8Encoding(false)))
                         w.Write(kv.Value);
             return path;
         }
@@ -166,6 +166,22 @@ namespace Tests.EpubFactoryTests
             {
                 book.ChangeFontSize(0);
             }
+        }
+
+        [Fact]
+        public void PageImageLoadsFromTheBookRelativeToItsChapter()
+        {
+            var png = new MemoryStream();
+            png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 40, 0, 0, 0, 20, 8, 6, 0, 0, 0, 0, 0, 0, 0 }, 0, 33);
+            string path = MakeBook(new Dictionary<string, string>
+            {
+                { "OPS/Text/c3.xhtml", "<html><body><h1>Three</h1><div><img src=\"../Images/a.png\"/></div></body></html>" },
+                { "OPS/Images/a.png", Encoding.GetEncoding("ISO-8859-1").GetString(png.ToArray()) },
+            });
+            EPubChapterObj chapter = Load(path).ReadChapterByIndex(2);
+            Image image = chapter.GetGameObjectByPage(0).GetComponentInChildren<Element_Img>().GetComponent<Image>();
+            Assert.NotNull(image.sprite);
+            Assert.Equal(new Vector2(40, 20), image.rectTransform.sizeDelta);
         }
 
         [Fact]

@@ -42,11 +42,12 @@ namespace ElementObjectManager
             {
                 return;
             }
-            ResLoader.GetInstance().GetRes<Sprite>(GetSource(), ResLoader.ResType.IMAGE, sprite =>
+            ResLoader.GetInstance().GetImage(GetSource(), texture =>
             {
-                if (this != null && sprite != null)
+                if (this != null && texture != null)
                 {
-                    image.sprite = sprite;
+                    image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                    Resize(image.sprite);
                 }
             });
         }

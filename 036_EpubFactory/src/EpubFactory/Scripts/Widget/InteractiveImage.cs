@@ -55,11 +55,11 @@ namespace EpubFactory.Scripts.Widget
                 {
                     mSources[i] = src;
                     Image target = image;
-                    ResLoader.ResLoader.GetInstance().GetRes<Sprite>(src, ResLoader.ResLoader.ResType.IMAGE, sprite =>
+                    ResLoader.ResLoader.GetInstance().GetImage(src, texture =>
                     {
-                        if (target != null)
+                        if (target != null && texture != null)
                         {
-                            target.sprite = sprite;
+                            target.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                         }
                     });
                 }
