@@ -45,6 +45,9 @@ namespace GarreLor
         // The names 117's sequence tracks load a character's clips and voice by.
         AnimationClip = Animation,
         Audio = AudioClip,
+        // The names 036's e-book builders load models and videos by.
+        Scene = UnityScene,
+        Video = Movie,
     }
 
     /// <summary>
