@@ -24,5 +24,40 @@ namespace NDPluginsKit.UISystem
         {
             gameObject.SetActive(show);
         }
+
+        /// <summary>Whether a screen point is over the dialog (its whole object); dialogs narrow it to a panel.</summary>
+        public virtual bool IsPointerOverDlg(Vector2 screenPos, Camera camera)
+        {
+            return IsPointerOverUINode(transform, screenPos, camera, true, true);
+        }
+
+        /// <summary>
+        /// Whether a screen point is in node's rect, or with includeChildren in the rect of one of its
+        /// active children; with activeOnly an inactive node is never under the point.
+        /// </summary>
+        public static bool IsPointerOverUINode(Transform node, Vector2 screenPos, Camera camera, bool includeChildren, bool activeOnly)
+        {
+            if (node == null || (activeOnly && !node.gameObject.activeInHierarchy))
+            {
+                return false;
+            }
+            RectTransform rect = node as RectTransform;
+            if (rect != null && RectTransformUtility.RectangleContainsScreenPoint(rect, screenPos, camera))
+            {
+                return true;
+            }
+            if (includeChildren)
+            {
+                for (int i = 0; i < node.childCount; i++)
+                {
+                    Transform child = node.GetChild(i);
+                    if (child.gameObject.activeInHierarchy && IsPointerOverUINode(child, screenPos, camera, true, activeOnly))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
     }
 }
