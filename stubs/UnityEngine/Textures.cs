@@ -66,12 +66,12 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Pixels == null || m_Pixels.Length != m_Width * m_Height) m_Pixels = new Color[Math.Max(0, m_Width * m_Height)];
+                if (m_Pixels == null || m_Pixels.Length != m_Width * m_Height) m_Pixels = PngDecoder.Decode(m_Encoded, m_Width, m_Height) ?? new Color[Math.Max(0, m_Width * m_Height)];
                 return m_Pixels;
             }
         }
 
-        /// <summary>Keeps the encoded image and takes its size from the PNG (or JPEG) header; pixels are not decoded.</summary>
+        /// <summary>Keeps the encoded image and takes its size from the PNG (or JPEG) header; a PNG's pixels are read when first asked for.</summary>
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
         public bool LoadImage(byte[] data, bool markNonReadable)
         {
