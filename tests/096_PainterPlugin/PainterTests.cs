@@ -22,6 +22,7 @@ namespace Tests.PainterPlugin
             PlayerLoopRunner.RunFrames(2);
             FrameworkUIManager.GetInstance().CloseAllWnd();
             VLSurfacePaintMgr.Instance.Clear();
+            PlayerLoopRunner.RunFrame();
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
 
@@ -49,6 +50,13 @@ namespace Tests.PainterPlugin
             PlayerLoopRunner.RunFrames(2);
         }
 
+        // A click presses the mouse for a frame and releases it the next.
+        private static void Click(GameObject go)
+        {
+            EventSystem.SimulateClick(go);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
         private static Color32 At(int x, int y) { return VLSurfacePaintMgr.Instance.GetSurfaceTexture().GetPixel(x, y); }
 
         private static Texture2D Saved(string dir)
@@ -71,7 +79,7 @@ namespace Tests.PainterPlugin
             Assert.Equal(0, At(200, 104).a);
             Assert.Equal(0, At(200, 150).a);
 
-            EventSystem.SimulateClick(pw.transform.Find("PainterWindow/ClosePainterButton").gameObject);
+            Click(pw.transform.Find("PainterWindow/ClosePainterButton").gameObject);
             Assert.True(closed);
             Assert.Null(VLSurfacePaintMgr.Instance.GetDrawingBoardGameObject());
             Assert.False(pw.gameObject.activeSelf);
@@ -88,8 +96,8 @@ namespace Tests.PainterPlugin
         public void ColourAndWidthTogglesChangeTheToolAndTheToolWindowDoesNotPaint()
         {
             var pw = Open<DlgPainterWindow>(dir);
-            EventSystem.SimulateClick(pw.transform.Find("PainterWindow/ColorGroup/Blue").gameObject);
-            EventSystem.SimulateClick(pw.transform.Find("PainterWindow/SizeGroup/Big").gameObject);
+            Click(pw.transform.Find("PainterWindow/ColorGroup/Blue").gameObject);
+            Click(pw.transform.Find("PainterWindow/SizeGroup/Big").gameObject);
             Assert.Equal(new Vector3(1.1f, 1.1f, 1f), pw.transform.Find("PainterWindow/ColorGroup/Blue").localScale);
             Assert.Equal(Vector3.one, pw.transform.Find("PainterWindow/ColorGroup/Red").localScale);
             Drag(new Vector2(100, 500), new Vector2(200, 500));
@@ -107,16 +115,16 @@ namespace Tests.PainterPlugin
         public void CollapsingKeepsPaintingWithoutSavingAndTheIconRestoresOrCloses()
         {
             var pw = Open<DlgPainterWindow>(dir);
-            EventSystem.SimulateClick(pw.transform.Find("PainterWindow/ToSmallButton").gameObject);
+            Click(pw.transform.Find("PainterWindow/ToSmallButton").gameObject);
             Assert.False(pw.transform.Find("PainterWindow").gameObject.activeSelf);
             Assert.True(pw.transform.Find("SmallIcon").gameObject.activeSelf);
             Assert.True(pw.onPaint);
             Assert.False(File.Exists(Path.Combine(dir, "SurfacePaint.png")));
 
-            EventSystem.SimulateClick(pw.transform.Find("SmallIcon/ToWindowButton").gameObject);
+            Click(pw.transform.Find("SmallIcon/ToWindowButton").gameObject);
             Assert.True(pw.GetPainterWindowStatus());
-            EventSystem.SimulateClick(pw.transform.Find("PainterWindow/ToSmallButton").gameObject);
-            EventSystem.SimulateClick(pw.transform.Find("SmallIcon/SmallIconClose").gameObject);
+            Click(pw.transform.Find("PainterWindow/ToSmallButton").gameObject);
+            Click(pw.transform.Find("SmallIcon/SmallIconClose").gameObject);
             Assert.False(pw.onPaint);
             Assert.True(File.Exists(Path.Combine(dir, "SurfacePaint.png")));
         }
@@ -127,11 +135,11 @@ namespace Tests.PainterPlugin
             var pw = Open<DlgPainterWindow>(dir);
             Drag(new Vector2(100, 300), new Vector2(400, 300));
             Drag(new Vector2(100, 600), new Vector2(400, 600));
-            pw.ExitPaint();
+            Click(pw.transform.Find("PainterWindow/ClosePainterButton").gameObject);
 
             var er = Open<DlgEarserWindow>(dir);
             Assert.Equal(Red, At(250, 300));
-            EventSystem.SimulateClick(er.transform.Find("EarsePanel/SizeGroup/Big").gameObject);
+            Click(er.transform.Find("EarsePanel/SizeGroup/Big").gameObject);
             Drag(new Vector2(150, 300), new Vector2(250, 300));
             for (int x = 150; x <= 250; x += 10) Assert.Equal(0, At(x, 300).a);
             Assert.Equal(Red, At(350, 300));
@@ -139,13 +147,13 @@ namespace Tests.PainterPlugin
 
             bool closed = false;
             er.ClosePaintAction = () => closed = true;
-            EventSystem.SimulateClick(er.transform.Find("EarsePanel/Close").gameObject);
+            Click(er.transform.Find("EarsePanel/Close").gameObject);
             Assert.True(closed);
             Assert.Equal(0, ((Color32)Saved(dir).GetPixel(200, 300)).a);
             Assert.Equal(Red, (Color32)Saved(dir).GetPixel(350, 300));
 
             er = Open<DlgEarserWindow>(dir);
-            EventSystem.SimulateClick(er.transform.Find("EarsePanel/ClearAll").gameObject);
+            Click(er.transform.Find("EarsePanel/ClearAll").gameObject);
             er.ExitEarser();
             Assert.Equal(0, ((Color32)Saved(dir).GetPixel(350, 300)).a);
             Assert.Equal(0, ((Color32)Saved(dir).GetPixel(250, 600)).a);
@@ -155,7 +163,7 @@ namespace Tests.PainterPlugin
         public void TheIconIsDraggedByThePointer()
         {
             var pw = Open<DlgPainterWindow>(dir);
-            EventSystem.SimulateClick(pw.transform.Find("PainterWindow/ToSmallButton").gameObject);
+            Click(pw.transform.Find("PainterWindow/ToSmallButton").gameObject);
             var icon = pw.transform.Find("SmallIcon");
             Vector3 start = icon.localPosition;
             EventSystem.SimulateDrag(icon.gameObject, new Vector2(-100, -50), 5);
