@@ -20,6 +20,9 @@ namespace CEF
         UrlPopup,
         UpdateLoadingState,
         Invoke,
+        // reported by the pages 081 opens (a popup's data, a page's JS event)
+        popup,
+        JSEvent,
     }
     public enum NotifyMsg
     {
@@ -69,6 +72,7 @@ namespace CEF
     public enum ContentType
     {
         Unknown = 0,
+        None = Unknown, // SymeVanContent's name for no content yet
         CustomUrl,
         Swf,
         WordCard,

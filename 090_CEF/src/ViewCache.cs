@@ -22,14 +22,14 @@ namespace CEF
             for (int i = 0; i < idleViews.Count; i++)
             {
                 WebView view = idleViews[i];
-                view.Release();
+                view.Release(true);
                 GameObject.DestroyImmediate(view.gameObject);
             }
 
             var enumerator = attachedViews.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                enumerator.Current.Value.Release();
+                enumerator.Current.Value.Release(true);
                 GameObject.DestroyImmediate(enumerator.Current.Value.gameObject);
             }
 

@@ -24,7 +24,7 @@ namespace BestHTTP
         public string Message { get; private set; }
         /// <summary>2xx, or 304 Not Modified.</summary>
         public bool IsSuccess { get { return (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304; } }
-        internal byte[] Data;
+        public byte[] Data;
 
         /// <summary>The body as UTF-8 text (a leading byte-order mark is dropped).</summary>
         public string DataAsText

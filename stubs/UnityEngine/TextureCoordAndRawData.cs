@@ -1,0 +1,33 @@
+// Part of the Unity engine stand-in: RaycastHit.textureCoord (the hit's UV: for a box collider, where the point lies on
+// the face it hit, else 0,0) and Texture2D.LoadRawTextureData from unmanaged memory (the bytes copied in).
+using System;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public partial struct RaycastHit
+    {
+        public Vector2 textureCoord
+        {
+            get
+            {
+                var box = collider as BoxCollider;
+                if (box == null) return Vector2.zero;
+                Vector3 local = box.transform.InverseTransformPoint(point) - box.center;
+                Vector3 size = box.size;
+                float u = size.x == 0 ? 0 : local.x / size.x + 0.5f, v = size.y == 0 ? 0 : local.y / size.y + 0.5f;
+                return new Vector2(Mathf.Clamp01(u), Mathf.Clamp01(v));
+            }
+        }
+    }
+
+    public partial class Texture2D
+    {
+        public void LoadRawTextureData(IntPtr data, int size)
+        {
+            var bytes = new byte[size];
+            Marshal.Copy(data, bytes, 0, size);
+            LoadRawTextureData(bytes);
+        }
+    }
+}
