@@ -53,7 +53,7 @@ namespace LoginModule
         /// Returns an empty string when the request succeeded, otherwise a message that is also
         /// logged; callers can test the result with IsNullOrEmpty.
         /// </summary>
-        protected string HttpError(HTTPRequest request)
+        protected static string HttpError(HTTPRequest request)
         {
             var error = string.Empty;
             // A null response means the request never completed, so the exception (if any) is the

@@ -1,5 +1,6 @@
 using LoginModule;
 using Newtonsoft.Json;
+using Welrazo.MessageHelper;
 using NDPluginsKit.UISystem;
 using System.Collections.Generic;
 using UnityEngine;

@@ -5,6 +5,7 @@ using NDPluginsKit.FrameworkAttribute;
 using NDPluginsKit.UISystem;
 using Localization.Loc;
 using Newtonsoft.Json;
+using Welrazo.MessageHelper;
 
 namespace LoginModulePlugin
 {

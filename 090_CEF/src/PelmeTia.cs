@@ -73,7 +73,7 @@ namespace CEF
         /// <param name="height">渲染高度</param>
         /// <param name="type">类型</param>
         /// <returns></returns>
-        virtual public bool OpenUrl(string url, int width, int height, UrlType type)
+        virtual public bool OpenUrl(string url, int width, int height, UrlType type = UrlType.Custom)
         {
             if (!WebPluginMgr.IsInitialize || !IsSizeValid(width, height)) return false;
             RegisterEvent();

@@ -35,7 +35,7 @@ namespace CEF
         /// <param name="packageDir">兼容旧包的路径， 一般不需要</param>
         /// <param name="defaultStartPackageNode">是否启动公共包的多播道具服务</param>
         public static bool Init(IntPtr hAppWnd, string webkitDir,
-            string cefKitDir, string packageDir, bool defaultStartPackageNode = false)
+            string cefKitDir, string packageDir = "", bool defaultStartPackageNode = false)
         {
             // All failures, including the argument checks, are caught, and the method returns
             // false instead of throwing.

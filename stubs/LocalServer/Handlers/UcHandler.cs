@@ -7,6 +7,10 @@
 //                                                               "MAC id=TOKEN,..." of a token of that user, else 401
 //   PUT  users/password/actions/reset {mobile, ...}          -> {mobile}
 //   PUT  users/password/actions/send_email_code?lang=L {session_id, email, ...} -> {email}; 400 for an unknown session
+//   GET  users/{id}                                          -> {user_id, user_name, nick_name} (081); needs the Authorization header
+//                                                               "MAC id=TOKEN,nonce=N,mac=M" of a token of that user with M its valid
+//                                                               HMAC (VLAuthorization's), else 401
+//   GET  tokens/{access_token}                               -> {user_id, access_token, ...} of a known token, else 404 (081's remembered login)
 // A user's id is kept by name (DATA/uc/users.json), tokens and sessions in tokens.json and sessions.json.
 // Errors: {"code":"UC/...","message":...}.
 using System;
@@ -66,6 +70,23 @@ namespace LocalServer.Handlers
                     Error(call, 400, "UC/SESSION_NOT_FOUND", "unknown session");
                 else call.Reply(new JObject { ["email"] = body["email"] });
             }
+            else if (call.Method == "GET" && Regex.IsMatch(p, "^users/[^/]+$"))
+            {
+                var token = call.Find(call.Load("tokens"), "access_token", call.User);
+                if (token == null || (string)token["user_id"] != path[2] || !MacValid(context, (string)token["mac_key"]))
+                {
+                    Error(call, 401, "UC/AUTH_INVALID_TOKEN", "no valid signature of user " + path[2]);
+                    return;
+                }
+                string name = (string)token["login_name"];
+                call.Reply(new JObject { ["user_id"] = token["user_id"], ["user_name"] = name, ["nick_name"] = name });
+            }
+            else if (call.Method == "GET" && Regex.IsMatch(p, "^tokens/[^/]+$"))
+            {
+                var token = call.Find(call.Load("tokens"), "access_token", path[2]);
+                if (token == null) Error(call, 404, "UC/AUTH_TOKEN_NOT_FOUND", "unknown token");
+                else call.Reply(new JObject { ["user_id"] = token["user_id"], ["access_token"] = token["access_token"], ["mac_key"] = token["mac_key"] });
+            }
             else Error(call, 404, "UC/NOT_FOUND", call.Method + " " + p);
         }
 
@@ -97,6 +118,17 @@ namespace LocalServer.Handlers
             tokens.Add(kept);
             call.Save("tokens", tokens);
             return token;
+        }
+
+        /// <summary>Whether the request's MAC header holds Base64(HMAC-SHA256(key, nonce\nMETHOD\npath?query\nhost\n)).</summary>
+        private static bool MacValid(HttpListenerContext context, string macKey)
+        {
+            var m = Regex.Match(context.Request.Headers["Authorization"] ?? "", "nonce=\"([^\"]*)\",\\s*mac=\"([^\"]*)\"");
+            if (!m.Success) return false;
+            var url = context.Request.Url;
+            string text = m.Groups[1].Value + "\n" + context.Request.HttpMethod.ToUpperInvariant() + "\n" + url.PathAndQuery + "\n" + url.Host + "\n";
+            using (var hmac = new System.Security.Cryptography.HMACSHA256(System.Text.Encoding.UTF8.GetBytes(macKey ?? "")))
+                return Convert.ToBase64String(hmac.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text))) == m.Groups[2].Value;
         }
 
         private static void Error(JsonCall call, int status, string code, string message)
