@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+
+using LoginModule;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.LoginModuleTests
+{
+    /// <summary>081's sign-in panel driven as a user does (type, click) against the user centre's stand-in.</summary>
+    public class LoginModuleTests : IDisposable
+    {
+        private readonly LocalServerProcess _server = new LocalServerProcess();
+        private readonly string _client = Path.Combine(Path.GetTempPath(), "login-client-" + Guid.NewGuid().ToString("N"));
+        private readonly string _user = Path.Combine(Path.GetTempPath(), "login-user-" + Guid.NewGuid().ToString("N"));
+        private GameObject _canvas;
+
+        public LoginModuleTests()
+        {
+            // the shipped configs, with the hosts pointing at this test's server
+            string shipped = Path.Combine(Application.streamingAssetsPath, "LoginModule");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(_client, file.Substring(shipped.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            File.WriteAllText(Path.Combine(_client, "HostConfig.json"),
+                File.ReadAllText(Path.Combine(shipped, "HostConfig.json")).Replace("http://localhost:8081/", _server.Url));
+        }
+
+        public void Dispose()
+        {
+            if (_canvas != null) UnityEngine.Object.DestroyImmediate(_canvas);
+            _server.Dispose();
+            Directory.Delete(_client, true);
+            if (Directory.Exists(_user)) Directory.Delete(_user, true);
+        }
+
+        private LoginModule.LoginBehaviour Open(Action<LoginData> done)
+        {
+            _canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            var login = new Login("zh-CN", "LoginModule/Prefabs/DlgLoginPanel", _client, _user);
+            var behaviour = login.Init((ok, error) => Assert.True(ok, error), done, _canvas.transform);
+            Assert.NotNull(behaviour);
+            PlayerLoopRunner.RunFrames(2);
+            return behaviour;
+        }
+
+        private GameObject Find(string name)
+        {
+            return _canvas.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+        }
+
+        [Fact]
+        public void AccountLoginHandsTheSignedInUserToTheCaller()
+        {
+            LoginData data = null;
+            Open(d => data = d);
+            InputField.SimulateTyping(Find("L_UsernameInputField").GetComponent<InputField>(), "alice");
+            InputField.SimulateTyping(Find("L_PasswordInputField").GetComponent<InputField>(), "secret");
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_LoginBtn"));
+            Assert.True(ObservableWait.Frames(() => data != null));
+
+            Assert.Equal("alice", data.UserInfo.UserName);
+            Assert.False(string.IsNullOrEmpty(data.UserInfo.AccessToken));
+            Assert.False(string.IsNullOrEmpty(data.UserInfo.MacKey));
+            Assert.Equal(UcManager.Instance.GetMacToken().UserId, data.UserInfo.UserId);
+            Assert.Equal("zh-CN", data.LanguageType);
+            // remembered for the next start
+            Assert.Contains("alice", File.ReadAllText(Path.Combine(_user, "RememberSetting.json")));
+        }
+
+        [Fact]
+        public void EmptyAccountOrPasswordIsRefusedBeforeAnyRequest()
+        {
+            LoginData data = null;
+            Open(d => data = d);
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_LoginBtn"));
+            Assert.True(Find("L_LoginErrorGroup").activeSelf);
+
+            InputField.SimulateTyping(Find("L_UsernameInputField").GetComponent<InputField>(), "alice");
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_LoginBtn"));
+            Assert.True(Find("L_PasswordErrorGroup").activeSelf);
+            PlayerLoopRunner.RunFrames(5);
+            Assert.Null(data);
+            Assert.False(File.Exists(Path.Combine(_server.Data, "uc", "tokens.json")));
+        }
+
+        [Fact]
+        public void UserRequestsAreSignedWithTheTokensMacKey()
+        {
+            UcManager.Instance.SetUcHost(_server.Url + "uc/v0.93");
+            UcUser user = null;
+            string error = null;
+            bool done = false;
+            UcManager.Instance.Login("bob", "secret", "", false, (u, e) => { user = u; error = e; done = true; });
+            Assert.True(ObservableWait.Frames(() => done));
+            Assert.Null(error);
+            Assert.Equal("bob", user.UserName);
+
+            // the same token with a wrong MAC key: the user centre refuses the signature
+            var token = UcManager.Instance.GetMacToken();
+            UcManager.Instance.SetUcMacToken(new UcMacToken { UserId = token.UserId, AccessToken = token.AccessToken, MacKey = "wrong", ServerTime = token.ServerTime });
+            done = false;
+            UcManager.Instance.GetUser((u, e) => { user = u; error = e; done = true; });
+            Assert.True(ObservableWait.Frames(() => done));
+            Assert.Null(user);
+            Assert.Equal("UC/AUTH_INVALID_TOKEN", error);
+        }
+
+        [Fact]
+        public void PasswordsGoOutAsMd5()
+        {
+            Assert.Equal("5ebe2294ecd0e0f08eab7690d2a6ee69", UcManager.EncryptPassword("secret"));
+        }
+    }
+}
