@@ -10,6 +10,9 @@ using Xunit;
 
 namespace Tests.PriviZoNetwork
 {
+    // 081 adds a namespace LoginModule; the class meant here is 002's
+    using LoginModule = global::PriviZo.Network.Login.LoginModule;
+
     /// <summary>002's sign-in layer against the user centre's stand-in, its hosts sent there by NetworkModule's table.</summary>
     public class PriviZoNetworkTests : IDisposable
     {

@@ -10,6 +10,9 @@ using Xunit;
 
 namespace Tests.JaldaRexTests
 {
+    // 081 adds a namespace LoginModule; the class meant here is 089's
+    using LoginModule = JaldaRex.LoginModule;
+
     public class JaldaRexTests
     {
         static void RunFramesUntil(Func<bool> done)
