@@ -18,6 +18,8 @@ using Xunit;
 
 namespace Tests.RallaTor
 {
+    using LoginModule = global::PriviZo.Network.Login.LoginModule;
+
     /// <summary>088's password resets against the user centre's stand-in (002's hosts sent there).</summary>
     public class RallaTorTests : System.IDisposable
     {
