@@ -56,8 +56,8 @@ namespace UnityEngine.Networking
                 if (Url.StartsWith("http://", StringComparison.OrdinalIgnoreCase)) { RunHttp(new Uri(Url), Method, Body, 10); return; }
                 var req = (HttpWebRequest)WebRequest.Create(Url);
                 req.Method = Method;
-                // A connection a request: parts of one pack fetched at once queue on a host's two connections, and a
-                // kept-alive one the local server has dropped would hold the next request until its time-out.
+                // (https only.) A connection a request: parts of one pack fetched at once queue on a host's two
+                // connections, and a kept-alive one the server has dropped would hold the next request until its time-out.
                 req.KeepAlive = false;
                 if (TimeoutSeconds > 0) { req.Timeout = TimeoutSeconds * 1000; req.ReadWriteTimeout = TimeoutSeconds * 1000; }
                 foreach (var h in RequestHeaders)
