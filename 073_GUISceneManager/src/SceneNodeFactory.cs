@@ -20,10 +20,13 @@ namespace GUISceneManager
                 case SceneNodeType.ROOT_3DGEOMETRY_EARTH_SURFACE:
                 case SceneNodeType.ROOT_3DGEOMETRY_HDP_PANORAMA:
                 case SceneNodeType.ANIMAL:
+                case SceneNodeType.BookEpub:
+                case SceneNodeType.PDFDocument:
                     node = new CustomTypeNode(type);
                     break;
                 case SceneNodeType.ASSET_BUNDLE:
                 case SceneNodeType.PLAIN_ASSET_BUNDLE:
+                case SceneNodeType.Model:
                     node = new DefaultNode(type);
                     break;
                 case SceneNodeType.Link3DP:

@@ -19,5 +19,10 @@ namespace GUISceneManager
         ROOT_3DGEOMETRY_EARTH_SURFACE,
         ROOT_3DGEOMETRY_HDP_PANORAMA,
         ANIMAL,
+        // The e-book's node types (030 loads each book into a scene of its own): an EPUB book and a PDF document are
+        // custom types (036's EpubFactory, 098's PDFFactory, as FactoryConfig.xml names them); a model is a bundle's, a DefaultNode.
+        BookEpub,
+        PDFDocument,
+        Model,
     }
 }

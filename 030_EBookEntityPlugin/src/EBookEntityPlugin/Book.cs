@@ -341,7 +341,7 @@ namespace EBookEntityPlugin
         protected void LoadBook(string resId, LoadSaveSceneEvent delegateLoadFinish, EBookFormat format)
         {
             // Each loaded book gets its own scene, overwriting any earlier one.
-            mCurt3dpScene = SceneManager.Instance.CreateScene();
+            mCurt3dpScene = CreateBookScene();
             if (mCurt3dpScene == null)
             {
                 return;
@@ -365,10 +365,23 @@ namespace EBookEntityPlugin
         }
         #endregion
 
+        /// <summary>
+        /// The book's own scene. 073's scene manager keeps scenes in its one package, made first as 101's
+        /// player does; the book's scene is the default one, which GUIFormat reads its pages from.
+        /// </summary>
+        private static Scene CreateBookScene()
+        {
+            if (SceneManager.Instance.PackageInsts.Count == 0)
+            {
+                SceneManager.Instance.CreatePackage();
+            }
+            return SceneManager.Instance.CreateScene(true);
+        }
+
         #region Load 3DP
         private void Load3DP(string resID, LoadSaveSceneEvent delegateLoadFinish = null)
         {
-            mCurt3dpScene = SceneManager.Instance.CreateScene();
+            mCurt3dpScene = CreateBookScene();
             if (mCurt3dpScene == null)
             {
                 return;
