@@ -13,6 +13,11 @@ namespace EBookConvertPlugin.Scripts.BookFormat
         GUI,
         EPUB,
         IMAGE,
+        // The names 030 and 031 use: Null and Image stand for NONE and IMAGE; HTML and NDZ are the reader's other books.
+        Null = NONE,
+        Image = IMAGE,
+        HTML,
+        NDZ,
     }
 
     public interface IBookFormat
