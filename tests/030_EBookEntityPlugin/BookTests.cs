@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using EBookConvertPlugin.Scripts.BookFormat;
+using EBookEntityPlugin;
+using EBookViewPlugin;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.EBookEntityPlugin
+{
+    public class BookTests : IDisposable
+    {
+        private readonly string mFolder = Path.Combine(Path.GetTempPath(), "book030_" + Guid.NewGuid().ToString("N"));
+
+        public BookTests()
+        {
+            Directory.CreateDirectory(mFolder);
+        }
+
+        public void Dispose()
+        {
+            BookMgr.GetInstance().DelBook(mFolder);
+            foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<ImageAtlasLoader>().Select(l => l.gameObject).ToList())
+                UnityEngine.Object.DestroyImmediate(go);
+            Directory.Delete(mFolder, true);
+        }
+
+        // A folder of pages, as the reader's image-folder menu opens one, through BookMgr as the reader calls it.
+        private Book Open(int pages, EBookViewType viewType, List<float> progress = null)
+        {
+            for (int i = 0; i < pages; i++)
+            {
+                var texture = new Texture2D(4, 4);
+                texture.SetPixels(Enumerable.Repeat(new Color(i / 10f, 0, 0), 16).ToArray());
+                File.WriteAllBytes(Path.Combine(mFolder, "page" + i + ".png"), texture.EncodeToPNG());
+            }
+            bool? created = null;
+            Assert.True(BookMgr.GetInstance().CreateBookByGuid(mFolder, p => { if (progress != null) progress.Add(p); }, ok => created = ok, viewType));
+            var watch = Stopwatch.StartNew();
+            while (created == null && watch.Elapsed.TotalSeconds < 20)
+            {
+                PlayerLoopRunner.RunFrame();
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(created, "the book did not open");
+            return BookMgr.GetInstance().GetBook(mFolder);
+        }
+
+        // The page numbers (from 0) the view shows, -1 for a blank side.
+        private static int[] Shown(Book book)
+        {
+            IBookFormat format = book.GetBookFormat();
+            return book.GetBookView().GetCurViewRoot().Select(face =>
+            {
+                RawImage image = face == null ? null : face.GetComponentInChildren<RawImage>();
+                return Enumerable.Range(0, format.GetPageAmount(0)).Where(i => image != null && format.GetPageData<Texture2D>(i) == image.texture).DefaultIfEmpty(-1).First();
+            }).ToArray();
+        }
+
+        // Job 1: an image folder opens as an image book in the view asked for, page 0 shown, progress and success
+        // reported; the book is kept under its id, its view root carries a BookCtrl.
+        [Fact]
+        public void AFolderOpensAsAnImageBookAtItsFirstPage()
+        {
+            var progress = new List<float>();
+            Book book = Open(5, EBookViewType.View_2Pages, progress);
+
+            Assert.Equal(new[] { 1f }, progress);
+            Assert.Equal(EBookFormat.Image, book.GetBookType());
+            Assert.Equal(5, book.GetBookFormat().GetPageAmount(0));
+            Assert.Equal(EBookViewType.View_2Pages, book.GetBookView().GetBookViewType());
+            Assert.Equal(new[] { 0, 1 }, Shown(book));
+            Assert.NotNull(book.GetBookView().GetBookViwRoot().GetComponent<BookCtrl>());
+        }
+
+        // Job 2: GotoPage shows that page's spread and raises OnGotoPageFinish; a switched view shows a single page.
+        [Fact]
+        public void GotoPageShowsThePageAndASwitchedViewShowsOnePage()
+        {
+            Book book = Open(6, EBookViewType.View_2Pages);
+            int finished = 0;
+            book.OnGotoPageFinish += () => finished++;
+
+            Assert.True(book.GotoPage(4));
+            Assert.Equal(new[] { 4, 5 }, Shown(book));
+            Assert.Equal(1, finished);
+
+            book.GetBookView().Destroy();
+            book.SwitchBookView(EBookViewType.View_1Page);
+            book.SwitchStrategy(book.GetBookType(), book.GetBookFormat());
+            Assert.True(book.GotoPage(3));
+            Assert.Equal(new[] { 3 }, Shown(book));
+        }
+
+        // The page-flipping bounds: a flip moves one view (one page, or a spread of two) and fails before the first
+        // page and past the last; the reader follows each flip with GotoPage to the new page (ThirdPluginsMgr.OnFilpFinish).
+        [Theory]
+        [InlineData(EBookViewType.View_1Page, 1, "0;1;2;3;4")]
+        [InlineData(EBookViewType.View_2Pages, 2, "0,1;2,3;4,-1")]
+        public void FlipsStayWithinTheBook(EBookViewType viewType, int pagesPerView, string expected)
+        {
+            Book book = Open(5, viewType);
+            int page = 0;
+            var flips = new List<int>();
+            book.GetBookView().RegisterAfterFilpActon(change =>
+            {
+                flips.Add(change);
+                page += change * pagesPerView;
+                book.GotoPage(page);
+            });
+            var shown = new List<string> { string.Join(",", Shown(book)) };
+
+            Assert.False(book.GetBookView().PrePaper());
+            while (book.GetBookView().NextPaper())
+                shown.Add(string.Join(",", Shown(book)));
+            Assert.Equal(expected, string.Join(";", shown));
+            Assert.False(book.GetBookView().NextPaper());
+
+            Assert.True(book.GetBookView().PrePaper());
+            Assert.Equal(expected.Split(';').Reverse().ElementAt(1), string.Join(",", Shown(book)));
+            Assert.Equal(Enumerable.Repeat(1, shown.Count - 1).Concat(new[] { -1 }), flips);
+        }
+
+        // Job 3: DelBook unloads the book (its view root goes) and forgets it.
+        [Fact]
+        public void DelBookUnloadsTheBookAndForgetsIt()
+        {
+            Book book = Open(3, EBookViewType.View_2Pages);
+            GameObject root = book.GetBookView().GetBookViwRoot();
+            int count = BookMgr.GetInstance().GetBookCount();
+
+            BookMgr.GetInstance().DelBook(mFolder);
+            PlayerLoopRunner.RunFrame();
+
+            Assert.Null(BookMgr.GetInstance().GetBook(mFolder));
+            Assert.Equal(count - 1, BookMgr.GetInstance().GetBookCount());
+            Assert.True(root == null);
+        }
+
+        // Job 4: the BookCtrl on the view root counts papers of the two-page view: pages 0-4 of the window around page 0 (3 and 4 blank, past the end) and the cover side.
+        [Fact]
+        public void BookCtrlCountsThePapersOfTheTwoPageView()
+        {
+            Book book = Open(3, EBookViewType.View_2Pages);
+
+            Assert.Equal(3, book.GetBookView().GetBookViwRoot().GetComponent<BookCtrl>().GetPapperCount());
+        }
+    }
+}
