@@ -115,13 +115,15 @@ namespace Examples
             var shown = new List<string>();
             foreach (var face in book.GetBookView().GetCurViewRoot())
             {
-                var image = face == null ? null : face.GetComponentInChildren<RawImage>();
-                string page = "-";
+                // A face holds the page object itself (an EPUB or GUI page, named by the book) or a "Content" object
+                // showing a texture page (an image or PDF page; a blank one shows none).
+                Transform content = face != null && face.transform.childCount > 0 ? face.transform.GetChild(0) : null;
+                RawImage image = content == null ? null : content.GetComponent<RawImage>();
+                string page = content != null && content.name != "Content" ? content.name : "-";
                 for (int i = 0; image != null && i < format.GetPageAmount(0); i++)
                 {
                     if (format.GetPageData<Texture2D>(i) == image.texture) page = (i + 1).ToString();
                 }
-                if (face != null && image == null && face.transform.childCount > 0 && face.transform.GetChild(0).name != "Content") page = face.transform.GetChild(0).name;
                 shown.Add(page);
             }
             var ctrl = book.GetBookView().GetBookViwRoot().GetComponent<BookCtrl>();
