@@ -125,6 +125,32 @@ namespace Tests.EBookEntityPlugin
             Assert.Equal(Enumerable.Repeat(1, shown.Count - 1).Concat(new[] { -1 }), flips);
         }
 
+        // The reader's page edges drag the two-page view's BookPro: a turn dropped back leaves the spread; a finished
+        // one turns it and reports to the view's after-flip handlers as NextPaper does; the closed back can't turn on.
+        [Fact]
+        public void ADraggedPageTurnsOnlyWhenFinished()
+        {
+            Book book = Open(3, EBookViewType.View_2Pages);
+            BookCurl.BookPro bookPro = book.GetBookView().GetBookViwRoot().GetComponent<BookCurl.BookPro>();
+            var flips = new List<int>();
+            book.GetBookView().RegisterAfterFilpActon(flips.Add);
+
+            Assert.True(bookPro.OnMouseDragRightPage());
+            bookPro.EndPageDragging();
+            bookPro.TweenBack();
+            Assert.Equal(new[] { 0, 1 }, Shown(book));
+            Assert.Empty(flips);
+
+            Assert.True(bookPro.OnMouseDragRightPage());
+            bookPro.EndPageDragging();
+            bookPro.TweenForward();
+            Assert.Equal(new[] { 2, -1 }, Shown(book));
+            Assert.Equal(new[] { 1 }, flips);
+
+            bookPro.currentPaper = bookPro.papers.Length;
+            Assert.False(bookPro.OnMouseDragRightPage());
+        }
+
         // Job 3: DelBook unloads the book (its view root goes) and forgets it.
         [Fact]
         public void DelBookUnloadsTheBookAndForgetsIt()
