@@ -10,8 +10,8 @@ namespace Examples
 {
     // mono out/UnityPlayer.exe --start Examples.Example030 BOOK [1|2], then `click Canvas/Next`, `click Canvas/Previous`,
     // `type Canvas/GoTo 3`, `click Canvas/View`, `click Canvas/Close`.
-    // BOOK is a folder of .png/.jpg pages, or a local .epub/.pdf (with their factories named in FactoryConfig.xml, see
-    // the README); 1 or 2 the one- or two-page view (default 2).
+    // BOOK is a folder of .png/.jpg pages, a local .epub/.pdf (with their factories named in FactoryConfig.xml, see
+    // the README) or the resource id of one; 1 or 2 the one- or two-page view (default 2).
     // Does the reader's part (031: EBookMain.OpenBook, DlgWindowMgr's page buttons and go-to, ThirdPluginsMgr.OnFilpFinish,
     // leaving the book): a book canvas (tag BookCanvas, its Content), the book opened through BookMgr.CreateBookByGuid,
     // each flip followed by GotoPage to the new page; prints the pages each step shows.
@@ -32,9 +32,9 @@ namespace Examples
             guid = args[0];
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler)) { tag = "BookCanvas" };
             new GameObject("Content", typeof(RectTransform)).transform.SetParent(canvas.transform, false);
-            Button("Previous", () => Debug.Log("previous: " + Book().GetBookView().PrePaper()));
-            Button("Next", () => Debug.Log("next: " + Book().GetBookView().NextPaper()));
-            Button("View", SwitchView);
+            Button("Previous", () => { if (Opened()) Debug.Log("previous: " + Book().GetBookView().PrePaper()); });
+            Button("Next", () => { if (Opened()) Debug.Log("next: " + Book().GetBookView().NextPaper()); });
+            Button("View", () => { if (Opened()) SwitchView(); });
             Button("Close", () =>
             {
                 BookMgr.GetInstance().DelBook(guid);
@@ -42,8 +42,11 @@ namespace Examples
             });
             var goTo = new GameObject("GoTo", typeof(RectTransform)).AddComponent<InputField>();
             goTo.transform.SetParent(canvas.transform, false);
-            goTo.onEndEdit.AddListener(GoTo);
+            goTo.onEndEdit.AddListener(text => { if (Opened()) GoTo(text); });
 
+            // The reader's shelf and store (100, 104) ready the resource factory (hosts from its ResManagerConfig.json)
+            // before a book is opened by its resource id.
+            GarreLor.ResFactory.Instance.Init(Application.persistentDataPath + "/Example030/");
             var viewType = args.Count > 1 && args[1] == "1" ? EBookViewType.View_1Page : EBookViewType.View_2Pages;
             bool started = BookMgr.GetInstance().CreateBookByGuid(guid, progress => Debug.Log("progress " + progress), ok =>
             {
@@ -58,6 +61,14 @@ namespace Examples
         Book Book()
         {
             return BookMgr.GetInstance().GetBook(guid);
+        }
+
+        // A book opened by its resource id is there once it is downloaded.
+        bool Opened()
+        {
+            if (Book() != null && Book().GetBookView() != null) return true;
+            Debug.Log("no book open yet");
+            return false;
         }
 
         void Button(string name, Action onClick)
