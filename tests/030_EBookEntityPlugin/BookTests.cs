@@ -24,6 +24,8 @@ namespace Tests.EBookEntityPlugin
         public void Dispose()
         {
             BookMgr.GetInstance().DelBook(mFolder);
+            // The views' objects go at the end of a frame.
+            PlayerLoopRunner.RunFrame();
             foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<ImageAtlasLoader>().Select(l => l.gameObject).ToList())
                 UnityEngine.Object.DestroyImmediate(go);
             Directory.Delete(mFolder, true);
