@@ -14,7 +14,8 @@ namespace EBookViewPlugin
     {
         readonly BookPro bookPro;
 
-        public BookView_2Page() : base("BookPro")
+        // Named as the reader's book prefab's instance is: 049's page objects look the book up by that name.
+        public BookView_2Page() : base("BookPro(Clone)")
         {
             bookPro = root.AddComponent<BookPro>();
             // Turns finished by dragging the BookPro (the reader's page edges) report like NextPaper's.
