@@ -17,5 +17,10 @@ namespace ObjectSelectPlugin.Scripts
         button,                  //图书中按钮
         audio,                   //图书中音频
         model,                   //图书中模型
+        Drawing,                 //图书中涂画 (010 takes a click on it as handled)
+        // The names 010's annotations and 031's reader ask for
+        Text = text,
+        Video = video,
+        Audio = audio,
     }
 }

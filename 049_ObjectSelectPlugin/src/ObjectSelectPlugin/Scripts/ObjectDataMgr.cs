@@ -251,19 +251,19 @@ namespace ObjectSelectPlugin.Scripts
             // Formats not listed leave the previous data util in place.
             switch (type)
             {
-                case EBookFormat.pdf:
+                case EBookFormat.PDF:
                     mDataUtil = new PdfDataUtil();
                     break;
 
-                case EBookFormat.gui:
+                case EBookFormat.GUI:
                     mDataUtil = new GuiDataUtil();
                     break;
 
-                case EBookFormat.epub:
+                case EBookFormat.EPUB:
                     mDataUtil = new EpubDataUtil();
                     break;
 
-                case EBookFormat.imageatlas:
+                case EBookFormat.IMAGE:
                     mDataUtil = new ImageAtlasDataUtil();
                     break;
             }
