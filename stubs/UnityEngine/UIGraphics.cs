@@ -118,7 +118,7 @@ namespace UnityEngine.UI
             vh.AddTriangle(0, 1, 2);
             vh.AddTriangle(2, 3, 0);
         }
-        protected virtual void UpdateGeometry() { using (var vh = new VertexHelper()) OnPopulateMesh(vh); }
+        protected virtual void UpdateGeometry() { using (var vh = new VertexHelper()) { OnPopulateMesh(vh); KeepMesh(vh); } }
         protected virtual void UpdateMaterial() { }
 
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true); }
