@@ -154,8 +154,11 @@ namespace Examples
             }
             Input.SimulateKey(KeyCode.Mouse0, false);
             yield return null;
-            int index = ObjectDataMgr.GetInstance().GetIndexByScreenPoint(bookCamera, selection.Count > 0 ? selection[selection.Count - 1].mObj : null, points[points.Length - 1]);
-            Console.WriteLine("caret at the release point: " + index);
+            Vector2 end = points[points.Length - 1];
+            GameObject under = selection.Select(d => d.mObj).FirstOrDefault(o => RectTransformUtility.RectangleContainsScreenPoint((RectTransform)o.transform, end, bookCamera));
+            if (under != null)
+                Console.WriteLine("caret at the release point: " + ObjectDataMgr.GetInstance().GetAnchorByGameObject(under) + " "
+                    + ObjectDataMgr.GetInstance().GetIndexByScreenPoint(bookCamera, under, end));
             yield return PrintMarksLater();
         }
 
