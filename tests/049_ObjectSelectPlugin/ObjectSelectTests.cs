@@ -165,6 +165,27 @@ namespace Tests.ObjectSelection
         }
 
         [Fact]
+        public void SettingUpAGuiPageTakesTheFirstChildOfEachContentAsThePageAndSkipsEmptyContents()
+        {
+            var image = Ui("image", mContent.transform);
+            image.AddComponent<ImageControl.ImageControl>();
+            var rich = Ui("rich", mContent.transform);
+            rich.AddComponent<RichTextControl.RichTextControl>();
+            GameObject viewport = mPageRoot.transform.parent.gameObject;
+            var empty = Ui("EmptyContent", mCanvas.transform);
+            var mgr = ObjectDataMgr.GetInstance();
+
+            mgr.SetDataFormat(EBookFormat.GUI);
+            mgr.SetBookRoot(mCanvas);
+            mgr.SetCurRoots(new List<GameObject> { viewport, empty });
+
+            Assert.Equal(new[] { image }, mgr.GetSpecifiedObject(ObjType.image));
+            Assert.Equal(new[] { rich }, mgr.GetSpecifiedObject(ObjType.Text));
+            Assert.Single(ObjectSelectMgr.mCurrentPage);
+            Assert.NotNull(viewport.GetComponent<ObjectSelect>());
+        }
+
+        [Fact]
         public void ADragAcrossTwoParagraphsReportsEachStepAndTheReleasedSelection()
         {
             Paragraph("p1", 0, -20, "Water has three states.");
