@@ -91,7 +91,8 @@ namespace Examples
             {
                 GameObject child = first.transform.GetChild(first.transform.childCount - 1).gameObject;
                 string anchor = format.GetAnchorByGameObject(child);
-                Console.WriteLine("anchor of " + child.name + ": \"" + anchor + "\"" + (string.IsNullOrEmpty(anchor) ? "" : " (page " + chapter.GetPageIndexByAnchor(anchor) + ")"));
+                IElement element = string.IsNullOrEmpty(anchor) ? null : chapter.GetElementByAnchor(anchor);
+                Console.WriteLine("anchor of " + child.name + ": \"" + anchor + "\"" + (element == null ? "" : ", which gives back " + element.GetElementObj().Count + " object(s)" + (element.GetElementObj().Contains(child) ? " holding it" : "")));
             }
             Console.WriteLine("DestroyPage 0: " + format.DestroyPage(0, chapterIndex));
             format.ChangeFontSize(8);
@@ -109,7 +110,14 @@ namespace Examples
                 int index = -1;
                 for (int i = 0; i < format.GetChapterCount(); i++)
                     if (format.GetChapterByIndex(i) == chapter) index = i;
-                Console.WriteLine(indent + nav.title + " -> " + nav.href + (string.IsNullOrEmpty(nav.anchor) ? "" : "#" + nav.anchor) + " (chapter " + index + ")");
+                // As the catalogue opens an entry (030's BookStrategy_Epub): its chapter by path, then the anchor's page.
+                string page = "";
+                if (chapter != null && !string.IsNullOrEmpty(nav.anchor))
+                {
+                    chapter.Load();
+                    page = ", page " + chapter.GetPageIndexByAnchor(nav.anchor);
+                }
+                Console.WriteLine(indent + nav.title + " -> " + nav.href + (string.IsNullOrEmpty(nav.anchor) ? "" : "#" + nav.anchor) + " (chapter " + index + page + ")");
                 PrintToc(format, nav.subNavPoints, indent + "  ");
             }
         }

@@ -39,7 +39,7 @@ namespace Tests.EBookConvertPluginTests
         private static string Chapter(string title, int paragraphs)
         {
             return "<?xml version=\"1.0\" encoding=\"UTF-8\"?><html xmlns=\"http://www.w3.org/1999/xhtml\"><head><title>" + title + "</title></head><body><h1>" + title + "</h1>"
-                + string.Concat(Enumerable.Range(0, paragraphs).Select(i => "<p>" + title + " paragraph " + i + " of a chapter that may run over several pages.</p>")) + "</body></html>";
+                + string.Concat(Enumerable.Range(0, paragraphs).Select(i => "<p id=\"" + title + i + "\">" + title + " paragraph " + i + " of a chapter that may run over several pages.</p>")) + "</body></html>";
         }
 
         // The manifest lists c3, c1, c2 (and an item no spine entry names); the spine reads c1, c2, c3; the NCX sits in
@@ -128,6 +128,11 @@ namespace Tests.EBookConvertPluginTests
             Assert.False(string.IsNullOrEmpty(anchor));
             Assert.Contains(anchor, format.GetChapterByIndex(1).GetElementByPage(1));
             Assert.Contains(page.transform.GetChild(0).gameObject, format.GetChapterByIndex(1).GetElementByAnchor(anchor).GetElementObj());
+
+            // A table-of-contents anchor (an element's id) leads to the page holding that element.
+            int anchorPage = format.GetChapterByIndex(1).GetPageIndexByAnchor("Two50");
+            Assert.True(anchorPage >= 1, "page " + anchorPage);
+            Assert.Contains(format.GetPageData<GameObject>(anchorPage, 1).GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text.StartsWith("Two paragraph 50 "));
         }
 
         // Jobs 1 and 2 (PDF): one chapter whatever index is asked, its pages the PDF's rendered textures.
