@@ -1,7 +1,7 @@
 using NDPluginsKit.UISystem;
 using EBookWindow.Scripts;
 using EBookPlugin.Scripts.AI;
-using EBookUtils;
+using utils; // EBookUtils is 032's class in utils, not a namespace
 using UnityEngine;
 using UnityEngine.UI;
 using CameraType = EBookWindow.Scripts.CameraType;

@@ -11,7 +11,7 @@ namespace EBookPlugin.Scripts
         /// <summary>
         /// Appends the size query only when the URL has none. Returns null for a null path.
         /// </summary>
-        public IObservable<byte[]> LoadImageByUrl(string path, string imgSize = IMAGE_SIZE_640)
+        public UniRx.IObservable<byte[]> LoadImageByUrl(string path, string imgSize = IMAGE_SIZE_640)
         {
             var imageUrl = path;
             if (imageUrl == null) return null;

@@ -4,7 +4,7 @@ using EBookPlugin.Scripts.BookController;
 using EBookWindow.Scripts;
 using DG.Tweening;
 using System.Collections.Generic;
-using RenleNix.UISystem;
+using NDPluginsKit.UISystem; // the UI framework, under its other name RenleNix.UISystem
 using UniRx;
 using BookCurl;
 using EBookWindow;

@@ -1,4 +1,4 @@
-using RenleNix.UISystem;
+using NDPluginsKit.UISystem; // the UI framework, under its other name RenleNix.UISystem
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,38 @@
+using EBookPlugin.Scripts;
+using UnityEngine;
+
+namespace EBookPlugin.EBookState
+{
+    /// <summary>
+    /// The reader's start (EBookWindowModule.Initialize): makes the EBookMain object, sets up its
+    /// cameras, statistics and painter, offers the login (guest account) and goes on to the lobby.
+    /// </summary>
+    public class LoadingState : IState
+    {
+        public bool EnterState()
+        {
+            if (EBookMain.Instance == null)
+            {
+                var go = new GameObject("EBookMain");
+                Object.DontDestroyOnLoad(go);
+                go.AddComponent<EBookMain>();
+            }
+            var main = EBookMain.Instance;
+            main.InitCamera();
+            main.InitCloudAtlas();
+            main.InitPaintPlugin();
+            main.GotoLogin();
+            StateMgr.Instance.EnterState<LobbyState>();
+            return true;
+        }
+
+        public void Process()
+        {
+        }
+
+        public bool ExitState()
+        {
+            return true;
+        }
+    }
+}
