@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using System;
 using Localization.Loc;
 using NDPluginsKit.UISystem;
-using MessageHelper;
+using MessageHelper = Welrazo.MessageHelper;
 
 namespace HierarchyPlugin.HierarchyPlugin
 {
@@ -1162,7 +1162,8 @@ namespace HierarchyPlugin.HierarchyPlugin
         /// </summary>
         private void OnSelectTargetItem(IVLTreeViewMultiSelectItem targetItem, VLTreeViewUIHandlerEventData eventData)
         {
-
+            // A drop on a row moves the selection before, into or after it, by the band of the row hit.
+            treeViewController.SelectTargetItem(targetItem, eventData);
         }
 
         /// <summary>
@@ -1308,7 +1309,7 @@ namespace HierarchyPlugin.HierarchyPlugin
                 this.OnLockItemClickAction(guidStr, isLock);
             }
 
-            MessageHelper.MessageHelper.BroadcastMsg("Hierarchy_Plugin_Select_Item", guidStr, isLock);
+            MessageHelper.MessageHelper.BroadcastMsg("Hierarchy_Plugin_Lock_Item_Click", guidStr, isLock);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using EditorHelper;
+using EditorHelper = HierarchyPlugin.HierarchyPlugin;
 using UnityEngine;
 
 namespace HierarchyPlugin.HierarchyPlugin {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using EditorHelper;
+using EditorHelper = HierarchyPlugin.HierarchyPlugin;
 using UnityEngine;
 using Localization.Loc;
 

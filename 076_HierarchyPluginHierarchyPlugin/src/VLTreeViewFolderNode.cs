@@ -1,3 +1,4 @@
+using EditorHelper = HierarchyPlugin.HierarchyPlugin;
 using UnityEngine;
 
 namespace HierarchyPlugin.HierarchyPlugin

@@ -71,7 +71,7 @@ namespace HierarchyPlugin.HierarchyPlugin
             VLTreeViewNodeBase node = TreeViewController.treeViewDataMgr.GetDataById(Id);
             int depth = GetNodeDepth(node);
 
-            if (node.ParentNode != null && node.Index == 0 && data.partType == VLTreeViewDragUIHandler.PartType.Up)
+            if (node.ParentNode != null && node.Index == 0 && data.partType == VLTreeViewUIHandlerEventData.VLTreeViewHandlerPosType.Top)
             {
                 depth--;
             }

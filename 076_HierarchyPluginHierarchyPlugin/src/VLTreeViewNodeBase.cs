@@ -1,3 +1,4 @@
+using EditorHelper = HierarchyPlugin.HierarchyPlugin;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Microsoft.International.Converters.PinYinConverter;
 using System.Linq;
-using MessageHelper;
+using MessageHelper = Welrazo.MessageHelper;
 
 namespace HierarchyPlugin.HierarchyPlugin
 {

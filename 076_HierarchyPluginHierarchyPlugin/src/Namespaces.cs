@@ -1,0 +1,5 @@
+// The namespace of the plug-in's Unity folder (Assets/HierarchyPlugin/HierarchyPlugin), which VLEditorConfig.cs imports
+// and uses nothing of.
+namespace Assets.HierarchyPlugin.HierarchyPlugin
+{
+}
