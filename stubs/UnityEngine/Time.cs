@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         internal const float FrameStep = 1f / 60f;
         static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
+        // The engine starts with the process (the player, or the test host), before this class is first used.
+        static readonly double s_ClockStart = (System.DateTime.Now - System.Diagnostics.Process.GetCurrentProcess().StartTime).TotalSeconds;
 
         // Frame time adds up in double (as Unity does) so that it keeps its precision in a long run.
         internal static double s_Time, s_UnscaledTime;
@@ -25,7 +27,7 @@ namespace UnityEngine
         public static int renderedFrameCount { get { return frameCount; } }
         public static float timeSinceLevelLoad { get { return time - SceneManagement.SceneManager.s_LevelLoadTime; } }
         /// <summary>Wall clock seconds since the engine started.</summary>
-        public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+        public static float realtimeSinceStartup { get { return (float)(s_ClockStart + s_Clock.Elapsed.TotalSeconds); } }
         public static bool inFixedTimeStep { get; internal set; }
     }
 }
