@@ -18,6 +18,7 @@ namespace Microsoft.International.Converters.PinYinConverter
             Add("行xing,hang 长chang,zhang 重zhong,chong 乐le,yue 的de,di 地di,de 了le,liao 还hai,huan 和he,huo 觉jue,jiao");
             Add("第di 章zhang 节jie 目mu 录lu 性xing 质zhi 物wu 理li 化hua 数shu 语yu 课ke 言yan 历li 史shi 动dong 植zhi");
             Add("张zhang 三san 李li 四si 王wang 赵zhao 前qian 后hou 言yan 附fu 概gai 述shu 习xi 题ti 实shi 验yan 总zong 结jie");
+            Add("空kong 气qi 银yin 用yong 途tu 成cheng 分fen 练lian 册ce");
         }
 
         static void Add(string entries)

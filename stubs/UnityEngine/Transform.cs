@@ -63,7 +63,21 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 position) { return localToWorldMatrix.MultiplyPoint3x4(position); }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformPoint(Vector3 position) { return worldToLocalMatrix.MultiplyPoint3x4(position); }
+        public Vector3 InverseTransformPoint(Vector3 position) { return HasZeroScale() ? InverseTransformPointSafe(position) : worldToLocalMatrix.MultiplyPoint3x4(position); }
+        // A scale with a zero component (a UI object scaled by Vector2.one has z 0) makes the world matrix singular: as Unity
+        // does, the point is taken back level by level, a zero scale component giving 0 on that axis.
+        bool HasZeroScale()
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+                if (t.m_LocalScale.x == 0 || t.m_LocalScale.y == 0 || t.m_LocalScale.z == 0) return true;
+            return false;
+        }
+        Vector3 InverseTransformPointSafe(Vector3 position)
+        {
+            Vector3 p = (m_Parent == null ? position : m_Parent.InverseTransformPointSafe(position)) - localPosition;
+            p = Quaternion.Inverse(m_LocalRotation) * p;
+            return new Vector3(m_LocalScale.x == 0 ? 0 : p.x / m_LocalScale.x, m_LocalScale.y == 0 ? 0 : p.y / m_LocalScale.y, m_LocalScale.z == 0 ? 0 : p.z / m_LocalScale.z);
+        }
         public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
