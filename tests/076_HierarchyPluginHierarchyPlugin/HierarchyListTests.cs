@@ -233,6 +233,32 @@ namespace Tests.HierarchyPlugin
         }
 
         [Fact]
+        public void TheSettingsMenuMakesAFolderAndSwitchesTheRowsToTextOnly()
+        {
+            Open();
+            var settings = list.transform.Find("VLTreeView/SettingPanel").gameObject;
+            EventSystem.SimulateClick(list.transform.Find("VLTreeView/ToolBar/SettingBtn").gameObject);
+            Assert.True(settings.activeSelf);
+            EventSystem.SimulateClick(settings.transform.Find("CreateFolderButton").gameObject);
+            Assert.False(settings.activeSelf);
+            var groups = list.GetAllNodeInfo();
+            var folder = groups[groups.Count - 1].Data;
+            Assert.True(list.IsFolderNode(folder.Id));
+            Assert.EndsWith("1", folder.Name);
+            Assert.NotNull(Row(folder.Name));
+
+            EventSystem.SimulateClick(list.transform.Find("VLTreeView/ToolBar/SettingBtn").gameObject);
+            EventSystem.SimulateClick(settings.transform.Find("ModeButton").gameObject);
+            var options = settings.transform.Find("SubPanel").GetComponentsInChildren<Toggle>();
+            Assert.Equal(2, options.Length);
+            Assert.True(options[0].isOn);
+            Assert.True(Row("第二章 空气").transform.Find("Content/MaskImg/ObjectIcon").gameObject.activeSelf);
+            EventSystem.SimulateClick(options[1].gameObject);
+            Assert.False(Row("第二章 空气").transform.Find("Content/MaskImg/ObjectIcon").gameObject.activeSelf);
+            Assert.False(options[0].isOn);
+        }
+
+        [Fact]
         public void TheLayoutIsSavedAsJsonAndItsFoldersComeBackWhenLoaded()
         {
             string file = Path.Combine(dir, "layout.json");
