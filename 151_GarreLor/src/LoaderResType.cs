@@ -48,6 +48,8 @@ namespace GarreLor
         // The names 036's e-book builders load models and videos by.
         Scene = UnityScene,
         Video = Movie,
+        // The name 104's cover loader loads a texture by.
+        TEXTURE = Texture2D,
     }
 
     /// <summary>

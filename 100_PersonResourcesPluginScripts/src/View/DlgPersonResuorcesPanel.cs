@@ -12,9 +12,9 @@ using PersonResourcesPlugin.Scripts.Model;
 using Localization;
 using Localization.Loc;
 using FancyScrollView;
-using EBook;
+using Welrazo.MessageHelper; // was "using EBook;": no file declares EBook, and MessageHelper is what this file calls from it
 using ResClassify;
-using ResFactory;
+// "using ResFactory;" dropped: no file declares it, and such a namespace would hide GarreLor.ResFactory from ImageLoader
 using FrameworkCore.Serialize.LitJson;
 using PersonResourcesPlugin.Scripts.Bean;
 using System.IO;

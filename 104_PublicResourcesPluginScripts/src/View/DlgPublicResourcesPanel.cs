@@ -2,11 +2,11 @@ namespace PublicResourcesPlugin.Scripts.View
 {
     using Localization.Loc;
     using NDPluginsKit.UISystem;
-    using PublicResourcesPlugin.Scripts.Common;
-    using PublicResourcesPlugin.Scripts.Interface;
-    using PublicResourcesPlugin.Scripts.Model;
-    using PublicResourcesPlugin.Scripts.Presenter;
-    using PublicResourcesPlugin.Scripts.View.Base;
+    using global::PublicResourcesPlugin.Scripts.Common;
+    using global::PublicResourcesPlugin.Scripts.Interface;
+    using global::PublicResourcesPlugin.Scripts.Model;
+    using global::PublicResourcesPlugin.Scripts.Presenter;
+    using global::PublicResourcesPlugin.Scripts.View.Base;
     using ResClassify;
     using System;
     using System.Collections;
@@ -14,6 +14,7 @@ namespace PublicResourcesPlugin.Scripts.View
     using UnityEngine;
     using UnityEngine.UI;
     using GarreLor;
+    using Welrazo.MessageHelper;
 
     /// <summary>
     /// Main browsing window. Rows of book items are filled from the presenter through

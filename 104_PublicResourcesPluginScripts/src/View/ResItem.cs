@@ -1,9 +1,9 @@
 namespace PublicResourcesPlugin.Scripts.View
 {
-    using PublicResourcesPlugin.Scripts.Common;
-    using PublicResourcesPlugin.Scripts.Interface;
-    using PublicResourcesPlugin.Scripts.Model;
-    using PublicResourcesPlugin.Scripts.Presenter;
+    using global::PublicResourcesPlugin.Scripts.Common;
+    using global::PublicResourcesPlugin.Scripts.Interface;
+    using global::PublicResourcesPlugin.Scripts.Model;
+    using global::PublicResourcesPlugin.Scripts.Presenter;
     using UnityEngine;
     using UnityEngine.UI;
 
