@@ -1,7 +1,8 @@
 // Stand-in for FancyScrollView: the view that lays data out on cells by a scroll position. Written from 100's
 // callers. The scroll position is in data indexes; the data at index i sits at (i - position) * cellInterval +
 // cellOffset across the viewport, and only indexes that fall within 0..1 get a cell (made from cellBase under
-// cellContainer, reused as the position moves).
+// cellContainer, reused as the position moves). A cell is named after the data it shows (CELL#INDEX, CELL the
+// prefab's name), so the player's click can reach each one.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -77,6 +78,7 @@ namespace FancyScrollView
                 bool changed = !cell.gameObject.activeSelf || cell.DataIndex != dataIndex;
                 cell.SetVisible(true);
                 cell.DataIndex = dataIndex;
+                cell.gameObject.name = cellBase.name + "#" + dataIndex;
                 if (changed || forceContent)
                 {
                     cell.UpdateContent(cellData[dataIndex]);

@@ -1,0 +1,42 @@
+using System;
+using Context;
+using NDPluginsKit.UISystem;
+using PersonResourcesPlugin.Scripts.View;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Examples
+{
+    // 100's desktop book shelf, doing the reader's part (031's EBookMain.OpenMyWorkHall): the signed-in user is put in
+    // the application context (user=ID, nick=NAME), the plug-in initialised and DlgPersonResuorcesPanel opened; its
+    // callbacks print what the reader would do (open a book, open the store, log out, go to login).
+    //   cp -r examples/Data107 DATA; mono out/LocalServer.exe 8107 DATA &
+    //   mono out/Examples.exe 123 online user=u1 collect book-owl book-crow book-carp     (the user's favourites)
+    //   mono out/UnityPlayer.exe --start Examples.Example100 user=u1 nick=Ann
+    // The shelf (UIRoot/DlgMyBookstackWindow/NewBookShelf) shows the favourites as MyBookItem#N cells.
+    public class Example100 : MonoBehaviour
+    {
+        void Start()
+        {
+            string[] args = Environment.GetCommandLineArgs();
+            int at = Array.IndexOf(args, GetType().FullName);
+            for (int i = at + 1; i < args.Length; i++)
+            {
+                if (args[i].StartsWith("user=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", args[i].Substring(5));
+                if (args[i].StartsWith("nick=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", args[i].Substring(5));
+            }
+            EventSystem.EnsureCurrent();
+            global::PersonResourcesPlugin.PersonResourcesPlugin.GetInstance().Initialize();
+            var dlg = FrameworkUIManager.GetInstance().OpenWnd<DlgPersonResuorcesPanel>() as DlgPersonResuorcesPanel;
+            dlg.OnResOpenAction = bmi => Console.WriteLine("open book " + bmi.bookId + " \"" + bmi.name + "\" by " + bmi.author);
+            dlg.OpenWorkHallAction += () => Console.WriteLine("open the store");
+            dlg.OnExitLogin += () =>
+            {
+                Console.WriteLine("log out");
+                ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "");
+            };
+            dlg.OnGoToLoginIn += () => Console.WriteLine("go to login");
+            Console.WriteLine("shelf open");
+        }
+    }
+}
