@@ -368,7 +368,9 @@ namespace LocalServer.Handlers
             var body = c.Body;
             var resources = c.Load("resources");
             var favorites = c.Load("favorites");
-            var ids = (body["multi_resource"] ?? new JArray(body["resource"])).Select(r => (string)r["guid"]).ToList();
+            // A single add (CollectBook) sends "multi_resource": null beside its "resource".
+            var many = body["multi_resource"];
+            var ids = (many != null && many.Type == JTokenType.Array ? many : new JArray(body["resource"])).Select(r => (string)r["guid"]).ToList();
             var folders = body["multi_category_guid"] != null ? body["multi_category_guid"].Select(k => (string)k).ToList() : new List<string> { (string)body["category_guid"] ?? "" };
             foreach (var id in ids)
             {
