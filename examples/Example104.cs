@@ -16,7 +16,8 @@ namespace Examples
     // designer shows them, the example names them after what they show (Level N, the category's name, the book's
     // name) so that click reaches each, e.g. click UIRoot/DlgNetBookstackWindow/FilterChoicePanel/Level 1/CategoryNode/Birds.
     //   cp -r examples/Data107 DATA; mono out/LocalServer.exe 8107 DATA &
-    //   mono out/UnityPlayer.exe --start Examples.Example104 user=u1 nick=Ann
+    //   mono out/UnityPlayer.exe --start Examples.Example104 user=u1 nick=Ann [progress=0.425]
+    // progress=P also opens the progress dialog (DlgProgressBar) at P, as the reader shows a download's progress.
     public class Example104 : MonoBehaviour
     {
         DlgPublicResourcesPanel dlg;
@@ -29,6 +30,7 @@ namespace Examples
             {
                 if (args[i].StartsWith("user=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", args[i].Substring(5));
                 if (args[i].StartsWith("nick=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", args[i].Substring(5));
+                if (args[i].StartsWith("progress=")) progress = float.Parse(args[i].Substring(9), System.Globalization.CultureInfo.InvariantCulture);
             }
             EventSystem.EnsureCurrent();
             var canvas = new GameObject("BookCanvas", typeof(RectTransform), typeof(Canvas));
@@ -41,7 +43,14 @@ namespace Examples
             dlg.OnExitLogin += () => Console.WriteLine("log out");
             dlg.OnGoToLoginIn += () => Console.WriteLine("go to login");
             Console.WriteLine("store open");
+            if (progress >= 0)
+            {
+                var bar = FrameworkUIManager.GetInstance().OpenWnd<DlgProgressBar>(false) as DlgProgressBar;
+                bar.UpdateProgressValue(progress);
+            }
         }
+
+        float progress = -1;
 
         void Update()
         {

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Context;
+using NDPluginsKit.UISystem;
+using PublicResourcesPlugin.Scripts.Common;
+using PublicResourcesPlugin.Scripts.Model;
+using PublicResourcesPlugin.Scripts.View;
+using ResClassify;
+using SQLite;
+using SqlPlugin.Scripts;
+using Tests.ResClassifyTests;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.PublicResourcesTests
+{
+    /// <summary>
+    /// 104's store as the reader opens it, over the classification stand-ins (107's ClassificationServer: the second
+    /// level of p1 is Birds, with Owl Song and Crow), with Owl Song already a favourite; ResClassifyConfig.json points at
+    /// the stand-ins while a test runs, and the store's SQLite file starts afresh.
+    /// </summary>
+    public class PublicResourcesTests : IClassFixture<ClassificationServer>, IDisposable
+    {
+        private readonly ClassificationServer _server;
+        private readonly string _config = Application.streamingAssetsPath + "/ResClassify/ResClassifyConfig.json";
+        private readonly string _shipped;
+
+        public PublicResourcesTests(ClassificationServer server)
+        {
+            _server = server;
+            PlayerLoopRunner.ClearScene();
+            SqliteMgr.Intance.Close();
+            File.Delete(EbookDbMgr.Instance.DbFile);
+            ResClassifyComponent.Instance.isResClassifyInit = false;
+            ResInfoConfig.Instance.SetOfflineMode(false);
+            _shipped = File.Exists(_config) ? File.ReadAllText(_config) : null;
+            Directory.CreateDirectory(Path.GetDirectoryName(_config));
+            File.WriteAllText(_config, "{\"Area\":\"CN\",\"Language\":\"zh-CN\",\"BsHost\":\"" + server.Url + "bs/\",\"CsHost\":\"\",\"LobbyHost\":\"" + server.Url + "lobby/\",\"ProjectId\":\"p1\"}");
+            File.WriteAllText(Path.Combine(server.Data, "bs", "favorites.json"), @"[{""id"":""owl"",""category_guid"":"""",""title"":""Owl Song"",""creator"":""Ann""}]");
+            ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u8");
+            ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", "Bo");
+            new GameObject("BookCanvas", typeof(RectTransform), typeof(Canvas)).tag = "BookCanvas";
+        }
+
+        public void Dispose()
+        {
+            if (_shipped != null) File.WriteAllText(_config, _shipped);
+            ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", null);
+            ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", null);
+            PlayerLoopRunner.ClearScene();
+        }
+
+        private static void InitPlugin()
+        {
+            var plugin = global::PublicResourcesPlugin.PublicResourcesPlugin.GetInstance();
+            plugin.isInitFinish = false;
+            plugin.Initialize();
+            Assert.True(ObservableWait.Frames(() => plugin.isInitFinish), "the plug-in did not finish initialising");
+        }
+
+        private static DlgPublicResourcesPanel OpenStore()
+        {
+            var dlg = (DlgPublicResourcesPanel)FrameworkUIManager.GetInstance().OpenWnd<DlgPublicResourcesPanel>();
+            Assert.True(ObservableWait.Frames(() => Tiles(dlg).Count > 0), "no books shown");
+            return dlg;
+        }
+
+        private static List<Transform> Tiles(DlgPublicResourcesPanel dlg) =>
+            new[] { "BookDisplayPanel/ResContentRoot", "BookDisplayPanel/ResContentRoot2" }
+                .SelectMany(p => dlg.transform.Find(p).Cast<Transform>()).ToList();
+
+        private static List<string> TileNames(DlgPublicResourcesPanel dlg) =>
+            Tiles(dlg).Select(t => t.Find("Describe").GetComponent<Text>().text).Distinct().OrderBy(n => n).ToList();
+
+        private static T Ask<T>(Action<Action<T>> call)
+        {
+            bool answered = false;
+            T answer = default(T);
+            call(a => { answer = a; answered = true; });
+            Assert.True(ObservableWait.Frames(() => answered), "no answer");
+            return answer;
+        }
+
+        /// <summary>Job 1: Initialize sets up ResFactory from ResManagerConfig.json and then ResClassify, adds the collect service and reports ready.</summary>
+        [Fact]
+        public void InitializeSetsUpTheServicesAndReportsReady()
+        {
+            InitPlugin();
+            Assert.NotNull(GameObject.Find("ServerObj").GetComponent<CollectApiService>());
+        }
+
+        /// <summary>Job 2: the store lists the categories and the first one's books (a favourite marked collected); a search narrows the list.</summary>
+        [Fact]
+        public void StoreListsTheFirstCategorysBooksAndSearches()
+        {
+            InitPlugin();
+            var dlg = OpenStore();
+            var nodes = dlg.GetTfCategroyNodePanel().GetComponentsInChildren<Toggle>().Select(t => t.transform.Find("Label").GetComponent<Text>().text);
+            Assert.Equal(new[] { "Birds" }, nodes);
+            Assert.True(ObservableWait.Frames(() => TileNames(dlg).Count == 2));
+            Assert.Equal(new[] { "Crow", "Owl Song" }, TileNames(dlg));
+            var owl = Tiles(dlg).First(t => t.Find("Describe").GetComponent<Text>().text == "Owl Song");
+            Assert.True(ObservableWait.Frames(() => owl.Find("Collected").gameObject.activeSelf));
+            Assert.Equal("1/1", dlg.transform.Find("PageText").GetComponent<Text>().text);
+
+            InputField.SimulateTyping(dlg.transform.Find("TopPanel/SearchInputField").GetComponent<InputField>(), "Crow");
+            Assert.True(ObservableWait.Frames(() => TileNames(dlg).SequenceEqual(new[] { "Crow" })));
+        }
+
+        /// <summary>Job 4: a book collected through BookRequestApi is reported collected, and the category's list carries it.</summary>
+        [Fact]
+        public void CollectedBookIsReportedCollected()
+        {
+            InitPlugin();
+            SingleTon<BookRequestApi>.Instance.SyncData(null);
+            Assert.False(Ask<bool>(done => SingleTon<BookRequestApi>.Instance.IsCollected("crow", done)));
+            var crow = Ask<List<BookItemInfo>>(done => SingleTon<BookRequestApi>.Instance.GetItemListById("birds", done)).Single(b => b.bookId == "crow");
+            Assert.True(Ask<bool>(done => SingleTon<BookRequestApi>.Instance.CollectBook(crow, done)));
+            Assert.True(Ask<bool>(done => SingleTon<BookRequestApi>.Instance.IsCollected("crow", done)));
+            Assert.Contains("crow", File.ReadAllText(Path.Combine(_server.Data, "bs", "favorites.json")));
+        }
+
+        /// <summary>Job 5: the progress dialog shows a fraction as a percentage with one decimal; the person centre names the signed-in user.</summary>
+        [Fact]
+        public void ProgressShowsThePercentageAndPersonCentreTheUser()
+        {
+            var bar = (DlgProgressBar)FrameworkUIManager.GetInstance().OpenWnd<DlgProgressBar>();
+            bar.UpdateProgressValue(0.425f);
+            Assert.Equal("42.5%", bar.transform.Find("ProgressBar/ProgressValue").GetComponent<Text>().text);
+            Assert.Equal(0.425f, bar.transform.Find("ProgressBar").GetComponent<Slider>().value, 3);
+
+            InitPlugin();
+            var dlg = OpenStore();
+            dlg.transform.Find("PersonCenterPanel/PersonCenterBtn").GetComponent<Button>().onClick.Invoke();
+            var center = GameObject.Find("UIRoot").transform.Find("DlgPersonCenter");
+            Assert.Equal("Bo", center.Find("LoginInPanel/UserName").GetComponent<Text>().text);
+        }
+    }
+}
