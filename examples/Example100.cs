@@ -2,8 +2,10 @@ using System;
 using Context;
 using NDPluginsKit.UISystem;
 using PersonResourcesPlugin.Scripts.View;
+using PersonResourcesPlugin.Scripts.View.MobileUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using utils;
 
 namespace Examples
 {
@@ -14,6 +16,10 @@ namespace Examples
     //   mono out/Examples.exe 123 online user=u1 collect book-owl book-crow book-carp     (the user's favourites)
     //   mono out/UnityPlayer.exe --start Examples.Example100 user=u1 nick=Ann
     // The shelf (UIRoot/DlgMyBookstackWindow/NewBookShelf) shows the favourites as MyBookItem#N cells.
+    //   mono out/UnityPlayer.exe --start Examples.Example100 user=u1 mobile
+    // opens the mobile book bag instead (DlgMyBookBag, from the UI folder Mobile, as the reader on a phone): its shelf
+    // under BookDisplayPanel/NewBookShelf, the list mode (ListModeView/Viewport/Content) whose small books share their
+    // prefab's name; as a designer shows them, the example names each after its book so that click reaches it.
     public class Example100 : MonoBehaviour
     {
         void Start()
@@ -27,6 +33,13 @@ namespace Examples
             }
             EventSystem.EnsureCurrent();
             global::PersonResourcesPlugin.PersonResourcesPlugin.GetInstance().Initialize();
+            EBookUtils.isMobile = Array.IndexOf(args, "mobile") > at;
+            if (EBookUtils.isMobile)
+            {
+                // The bag has its data through the services the plug-in sets up: it opens once they are ready.
+                FrameworkUIManager.GetInstance().SetUIFolder("Mobile");
+                return;
+            }
             var dlg = FrameworkUIManager.GetInstance().OpenWnd<DlgPersonResuorcesPanel>() as DlgPersonResuorcesPanel;
             dlg.OnResOpenAction = bmi => Console.WriteLine("open book " + bmi.bookId + " \"" + bmi.name + "\" by " + bmi.author);
             dlg.OpenWorkHallAction += () => Console.WriteLine("open the store");
@@ -37,6 +50,25 @@ namespace Examples
             };
             dlg.OnGoToLoginIn += () => Console.WriteLine("go to login");
             Console.WriteLine("shelf open");
+        }
+
+        DlgMyBookBag bag;
+
+        void Update()
+        {
+            if (EBookUtils.isMobile && bag == null && global::PersonResourcesPlugin.PersonResourcesPlugin.GetInstance().isInitFinish)
+            {
+                bag = FrameworkUIManager.GetInstance().OpenWnd<DlgMyBookBag>() as DlgMyBookBag;
+                bag.OnResOpenAction += bmi => Console.WriteLine("open book " + bmi.bookId + " \"" + bmi.name + "\" by " + bmi.author);
+                bag.OpenWorkHallAction += () => Console.WriteLine("open the store");
+                Console.WriteLine("book bag open");
+            }
+            Transform content = bag != null ? bag.transform.Find("ListModeView/Viewport/Content") : null;
+            for (int i = 0; content != null && i < content.childCount; i++)
+            {
+                var book = content.GetChild(i).GetComponent<SmallBookItem>();
+                if (book != null && book.Info != null) book.name = book.Info.name;
+            }
         }
     }
 }

@@ -6,6 +6,7 @@ using PublicResourcesPlugin.Scripts.View;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using utils;
 
 namespace Examples
 {
@@ -33,6 +34,7 @@ namespace Examples
                 if (args[i].StartsWith("progress=")) progress = float.Parse(args[i].Substring(9), System.Globalization.CultureInfo.InvariantCulture);
             }
             EventSystem.EnsureCurrent();
+            EBookUtils.isMobile = false;
             var canvas = new GameObject("BookCanvas", typeof(RectTransform), typeof(Canvas));
             canvas.tag = "BookCanvas";
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);

@@ -10,6 +10,8 @@ using ResClassify;
 using Tests.ResClassifyTests;
 using UnityEngine;
 using UnityEngine.UI;
+using utils;
+using PersonResourcesPlugin.Scripts.View.MobileUI;
 using Xunit;
 
 namespace Tests.PersonResourcesTests
@@ -40,10 +42,14 @@ namespace Tests.PersonResourcesTests
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u7");
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", "Ann");
             BookItemMgr.GetInstance().IsManaged = false;
+            EBookUtils.isMobile = false;
+            FrameworkUIManager.GetInstance().SetUIFolder("");
         }
 
         public void Dispose()
         {
+            EBookUtils.isMobile = false;
+            FrameworkUIManager.GetInstance().SetUIFolder("");
             if (_shipped != null) File.WriteAllText(_config, _shipped);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", null);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", null);
@@ -54,6 +60,7 @@ namespace Tests.PersonResourcesTests
         {
             var dlg = (DlgPersonResuorcesPanel)FrameworkUIManager.GetInstance().OpenWnd<DlgPersonResuorcesPanel>();
             Assert.True(ObservableWait.Frames(() => Cells(dlg).Count == books), "shelf shows " + Cells(dlg).Count + " books");
+            Assert.True(ObservableWait.Frames(() => NameShown(Cells(dlg)[0])), "the first book is not centred");
             return dlg;
         }
 
@@ -146,6 +153,53 @@ namespace Tests.PersonResourcesTests
             Assert.True(exited);
             Assert.False(Active(dlg, "TopPanel/HeadIconButton"));
             Assert.True(Active(dlg, "TopPanel/UnLoginHeadIconButton"));
+        }
+
+        private DlgMyBookBag OpenBag(string favourites, int books)
+        {
+            File.WriteAllText(Path.Combine(_server.Data, "bs", "favorites.json"), favourites);
+            EBookUtils.isMobile = true;
+            FrameworkUIManager.GetInstance().SetUIFolder("Mobile");
+            var plugin = global::PersonResourcesPlugin.PersonResourcesPlugin.GetInstance();
+            plugin.isInitFinish = false;
+            plugin.Initialize();
+            Assert.True(ObservableWait.Frames(() => plugin.isInitFinish), "the plug-in did not finish initialising");
+            var bag = (DlgMyBookBag)FrameworkUIManager.GetInstance().OpenWnd<DlgMyBookBag>();
+            Assert.True(ObservableWait.Frames(() => SmallBooks(bag).Count == books), "the list shows " + SmallBooks(bag).Count + " books");
+            return bag;
+        }
+
+        private static List<SmallBookItem> SmallBooks(DlgMyBookBag bag) =>
+            bag.transform.Find("ListModeView/Viewport/Content").GetComponentsInChildren<SmallBookItem>(true).Where(b => b).ToList();
+
+        /// <summary>Job 5: the mobile bag lists every favourite; in delete mode the ticked book is named in the confirmation and, confirmed, un-collected.</summary>
+        [Fact]
+        public void MobileBagDeletesTheTickedBookAfterConfirmation()
+        {
+            var bag = OpenBag(@"[{""id"":""owl"",""category_guid"":"""",""title"":""Owl Song""},{""id"":""crow"",""category_guid"":"""",""title"":""Crow""}]", 2);
+            bag.transform.Find("BookDisplayPanel/ListModeBtn").GetComponent<Button>().onClick.Invoke();
+            bag.transform.Find("MobileTopGroup/ArrangementBtn").GetComponent<Button>().onClick.Invoke();
+            SmallBooks(bag).Single(b => b.Info.bookId == "crow").SetToggleState(true);
+            bag.transform.Find("DelGroup/DeleteBook").GetComponent<Button>().onClick.Invoke();
+            var confirm = bag.transform.Find("DelConfrimGroup/DelOnlyOneText").GetComponent<Text>();
+            Assert.True(ObservableWait.Frames(() => confirm.text.Contains("Crow")));
+            bag.transform.Find("DelConfrimGroup/DelConfrimBook").GetComponent<Button>().onClick.Invoke();
+            Assert.True(ObservableWait.Frames(() => SmallBooks(bag).Count == 1 && SmallBooks(bag)[0].Info.bookId == "owl"));
+            Assert.DoesNotContain("crow", File.ReadAllText(Path.Combine(_server.Data, "bs", "favorites.json")));
+        }
+
+        /// <summary>Past six favourites the bag's shelf holds the first five and a group cell; at the group the show-all button counts every book.</summary>
+        [Fact]
+        public void MobileShelfGroupsTheBooksPastTheFifth()
+        {
+            string seven = "[" + string.Join(",", Enumerable.Range(1, 7).Select(i => "{\"id\":\"b" + i + "\",\"category_guid\":\"\",\"title\":\"Book " + i + "\"}")) + "]";
+            var bag = OpenBag(seven, 7);
+            var shelf = bag.transform.Find("BookDisplayPanel/NewBookShelf").GetComponent<MyBookScrollView>();
+            Assert.Equal(6, shelf.scrollPositionController.GetDataCount());
+            shelf.UpdateSelection(5);
+            var showAll = bag.transform.Find("BookDisplayPanel/ShowAllBookBtn");
+            Assert.True(ObservableWait.Frames(() => showAll.gameObject.activeSelf));
+            Assert.Equal("全部7本", showAll.GetComponentInChildren<Text>().text);
         }
     }
 }

@@ -70,10 +70,10 @@ namespace Tests.PublicResourcesTests
 
         private static List<Transform> Tiles(DlgPublicResourcesPanel dlg) =>
             new[] { "BookDisplayPanel/ResContentRoot", "BookDisplayPanel/ResContentRoot2" }
-                .SelectMany(p => dlg.transform.Find(p).Cast<Transform>()).ToList();
+                .SelectMany(p => dlg.transform.Find(p).Cast<Transform>()).Where(t => t && t.parent != null).ToList();
 
         private static List<string> TileNames(DlgPublicResourcesPanel dlg) =>
-            Tiles(dlg).Select(t => t.Find("Describe").GetComponent<Text>().text).Distinct().OrderBy(n => n).ToList();
+            Tiles(dlg).Select(t => t.Find("Describe").GetComponent<Text>().text).OrderBy(n => n).ToList();
 
         private static T Ask<T>(Action<Action<T>> call)
         {
@@ -100,14 +100,45 @@ namespace Tests.PublicResourcesTests
             var dlg = OpenStore();
             var nodes = dlg.GetTfCategroyNodePanel().GetComponentsInChildren<Toggle>().Select(t => t.transform.Find("Label").GetComponent<Text>().text);
             Assert.Equal(new[] { "Birds" }, nodes);
-            Assert.True(ObservableWait.Frames(() => TileNames(dlg).Count == 2));
+            Assert.True(ObservableWait.Frames(() => Tiles(dlg).Count == 2));
             Assert.Equal(new[] { "Crow", "Owl Song" }, TileNames(dlg));
             var owl = Tiles(dlg).First(t => t.Find("Describe").GetComponent<Text>().text == "Owl Song");
             Assert.True(ObservableWait.Frames(() => owl.Find("Collected").gameObject.activeSelf));
             Assert.Equal("1/1", dlg.transform.Find("PageText").GetComponent<Text>().text);
 
             InputField.SimulateTyping(dlg.transform.Find("TopPanel/SearchInputField").GetComponent<InputField>(), "Crow");
-            Assert.True(ObservableWait.Frames(() => TileNames(dlg).SequenceEqual(new[] { "Crow" })));
+            Assert.True(ObservableWait.Frames(() => Tiles(dlg).Count == 1 && TileNames(dlg)[0] == "Crow"));
+        }
+
+        /// <summary>A category's books go 8 to a page (two rows of 4): ten books make pages 1/2 and 2/2, the second holding two.</summary>
+        [Fact]
+        public void TenBooksMakeTwoPagesOfEight()
+        {
+            string categories = Path.Combine(_server.Data, "bs", "categories.json"), resources = Path.Combine(_server.Data, "bs", "resources.json");
+            string oldCategories = File.ReadAllText(categories), oldResources = File.ReadAllText(resources);
+            try
+            {
+                File.WriteAllText(categories, oldCategories.TrimEnd().TrimEnd(']') + @",{""id"":""fish"",""name"":""Fish"",""dimension_id"":""dim-opus"",""parent_id"":""animals""}]");
+                File.WriteAllText(resources, oldResources.TrimEnd().TrimEnd(']') + string.Concat(Enumerable.Range(1, 10).Select(i =>
+                    @",{""id"":""fish" + i + @""",""title"":""Fish " + i + @""",""author"":""Fa"",""tag_dimension_id"":""dim-opus"",""tag_ids"":[""fish""],""format_type"":""EBOOK""}")) + "]");
+                InitPlugin();
+                var dlg = OpenStore();
+                Assert.True(ObservableWait.Frames(() => Tiles(dlg).Count == 2));
+                var fish = dlg.GetTfCategroyNodePanel().GetComponentsInChildren<Toggle>().Single(t => t.transform.Find("Label").GetComponent<Text>().text == "Fish");
+                fish.isOn = true;
+                var page = dlg.transform.Find("PageText").GetComponent<Text>();
+                Assert.True(ObservableWait.Frames(() => page.text == "1/2" && Tiles(dlg).Count == 8));
+                Assert.Equal(4, dlg.transform.Find("BookDisplayPanel/ResContentRoot").childCount);
+                dlg.transform.Find("NextPageButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(ObservableWait.Frames(() => page.text == "2/2" && Tiles(dlg).Count == 2));
+                Assert.False(dlg.transform.Find("NextPageButton").GetComponent<Button>().interactable);
+                Assert.True(dlg.transform.Find("PrePageButton").GetComponent<Button>().interactable);
+            }
+            finally
+            {
+                File.WriteAllText(categories, oldCategories);
+                File.WriteAllText(resources, oldResources);
+            }
         }
 
         /// <summary>Job 4: a book collected through BookRequestApi is reported collected, and the category's list carries it.</summary>

@@ -15,8 +15,8 @@ namespace PersonResourcesPlugin.Scripts.View
     }
 
     /// <summary>
-    /// The book shelf: MyBookItem cells over a ScrollPositionController. The selected book is centred; a press on
-    /// another book scrolls to it and selects it.
+    /// The book shelf: MyBookItem cells over a ScrollPositionController. The selected book is centred; selecting
+    /// another (a press on it, previous/next) scrolls to it and selects it on arrival.
     /// </summary>
     public class MyBookScrollView : FancyScrollView<BookItemInfo, MyBookScrollViewContext>
     {
@@ -64,12 +64,11 @@ namespace PersonResourcesPlugin.Scripts.View
             BindController();
             if (scrollPositionController)
             {
+                // The book is selected when the scroll arrives at it (OnItemSelected).
                 scrollPositionController.ScrollTo(index, SCROLL_DURATION);
+                return;
             }
-            else
-            {
-                UpdatePosition(index);
-            }
+            UpdatePosition(index);
             Select(index);
         }
 

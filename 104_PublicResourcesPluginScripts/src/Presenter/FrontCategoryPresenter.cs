@@ -223,6 +223,9 @@ namespace PublicResourcesPlugin.Scripts.Presenter{
 
      private void AfterGetItemList(List<BookItemInfo> bmiList){
          iFrontCategoryShow.AfterLoading();
+         // Two lists asked in a row (the first category chosen, then its toggle switched on) both answer here: the
+         // page shows the last answer only, not both appended.
+         iFrontCategoryShow.ClearContent();
          int tmpCount = 0;
          int tmpMaxCount = bmiList.Count;
          // Integer division rounds up, e.g. 17 items give (16/8)+1 = 3 pages; 0 items give
