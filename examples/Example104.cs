@@ -3,6 +3,7 @@ using System.Linq;
 using Context;
 using NDPluginsKit.UISystem;
 using PublicResourcesPlugin.Scripts.View;
+using Mobile = PublicResourcesPlugin.Scripts.View.Mobile;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -19,6 +20,13 @@ namespace Examples
     //   cp -r examples/Data107 DATA; mono out/LocalServer.exe 8107 DATA &
     //   mono out/UnityPlayer.exe --start Examples.Example104 user=u1 nick=Ann [progress=0.425]
     // progress=P also opens the progress dialog (DlgProgressBar) at P, as the reader shows a download's progress.
+    //   cp -r examples/Data104 DATA; mono out/LocalServer.exe 8107 DATA &     (a shop of classes and "for you" groups)
+    //   mono out/UnityPlayer.exe --start Examples.Example104 user=u1 mobile
+    // opens the mobile store (DlgBookStorePanel, UI folder Mobile) once the plug-in is ready: the classes of
+    // ClassifyValueConfig.json's normal category (MainContent/ClassificationContent/NAME, a click opens the
+    // classification with a book group a subcategory), the "for you" groups (MainContent/BodyGroup/NAME/Content/BOOK;
+    // BookMoreBtn lists them all), SearchBookBtn the search (type UIRoot/DlgDetailSearch/DetailSearchInputField WORDS),
+    // a book the detail; the host's OnBookItemClick (try-read) and OnOpenBookBag print.
     public class Example104 : MonoBehaviour
     {
         DlgPublicResourcesPanel dlg;
@@ -34,7 +42,13 @@ namespace Examples
                 if (args[i].StartsWith("progress=")) progress = float.Parse(args[i].Substring(9), System.Globalization.CultureInfo.InvariantCulture);
             }
             EventSystem.EnsureCurrent();
-            EBookUtils.isMobile = false;
+            EBookUtils.isMobile = Array.IndexOf(args, "mobile") > at;
+            if (EBookUtils.isMobile)
+            {
+                FrameworkUIManager.GetInstance().SetUIFolder("Mobile");
+                global::PublicResourcesPlugin.PublicResourcesPlugin.GetInstance().Initialize();
+                return;
+            }
             var canvas = new GameObject("BookCanvas", typeof(RectTransform), typeof(Canvas));
             canvas.tag = "BookCanvas";
             ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
@@ -62,6 +76,18 @@ namespace Examples
                 reported = true;
                 Console.WriteLine("plug-in initialised");
             }
+            if (EBookUtils.isMobile)
+            {
+                if (ready && store == null)
+                {
+                    store = FrameworkUIManager.GetInstance().OpenWnd<Mobile.DlgBookStorePanel>() as Mobile.DlgBookStorePanel;
+                    store.OnBookItemClick = bmi => Console.WriteLine("open book " + bmi.bookId + " \"" + bmi.name + "\" by " + bmi.author);
+                    store.OnOpenBookBag += () => Console.WriteLine("open the book bag");
+                    Console.WriteLine("mobile store open");
+                }
+                NameSpawned();
+                return;
+            }
             if (dlg == null) return;
             Transform levels = dlg.GetTfCategroyNodePanel();
             for (int i = 0; levels != null && i < levels.childCount; i++)
@@ -81,6 +107,19 @@ namespace Examples
         }
 
         bool reported;
+        Mobile.DlgBookStorePanel store;
+
+        /// <summary>The mobile store's classes, groups and books named after what they show.</summary>
+        static void NameSpawned()
+        {
+            GameObject root = GameObject.Find("UIRoot");
+            if (root == null) return;
+            foreach (var item in root.GetComponentsInChildren<Mobile.ClassifyItem>()) NameAfter(item.transform, "Text");
+            foreach (var group in root.GetComponentsInChildren<Mobile.BookGroup.BaseBookGroup>()) NameAfter(group.transform, "BookText");
+            foreach (var book in root.GetComponentsInChildren<Mobile.BookItem.SimpleBookItem>()) book.name = "Book" + book.transform.GetSiblingIndex();
+            foreach (var book in root.GetComponentsInChildren<Mobile.BookItem.DetailBookItem>()) NameAfter(book.transform, "LikeBookName");
+            foreach (var t in root.GetComponentsInChildren<Transform>().Where(t => t.name == "GridBookItem(Clone)" || t.name == "GridBookItem")) NameAfter(t, "Text");
+        }
 
         static void NameAfter(Transform t, string label)
         {

@@ -7,6 +7,10 @@ using NDPluginsKit.UISystem;
 using PublicResourcesPlugin.Scripts.Common;
 using PublicResourcesPlugin.Scripts.Model;
 using PublicResourcesPlugin.Scripts.View;
+using PublicResourcesPlugin.Scripts.View.Mobile;
+using PublicResourcesPlugin.Scripts.View.Mobile.BookGroup;
+using PublicResourcesPlugin.Scripts.View.Mobile.BookItem;
+using utils;
 using ResClassify;
 using SQLite;
 using SqlPlugin.Scripts;
@@ -43,6 +47,8 @@ namespace Tests.PublicResourcesTests
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u8");
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", "Bo");
             new GameObject("BookCanvas", typeof(RectTransform), typeof(Canvas)).tag = "BookCanvas";
+            EBookUtils.isMobile = false;
+            FrameworkUIManager.GetInstance().SetUIFolder("");
         }
 
         public void Dispose()
@@ -138,6 +144,54 @@ namespace Tests.PublicResourcesTests
             {
                 File.WriteAllText(categories, oldCategories);
                 File.WriteAllText(resources, oldResources);
+            }
+        }
+
+        /// <summary>
+        /// Job 3: the mobile store shows the classes under ClassifyValueConfig.json's normal category and a book group for
+        /// each of the system category's "recommended" and "guess" subcategories, laid out as each says (1 a row, 3 a grid);
+        /// a class opens its classification, a group a subcategory.
+        /// </summary>
+        [Fact]
+        public void MobileStoreShowsClassesAndGroupsByLayout()
+        {
+            string categories = Path.Combine(_server.Data, "bs", "categories.json"), resources = Path.Combine(_server.Data, "bs", "resources.json");
+            string oldCategories = File.ReadAllText(categories), oldResources = File.ReadAllText(resources);
+            try
+            {
+                File.WriteAllText(categories, @"[
+                    {""id"":""shop"",""name"":""Shop"",""dimension_id"":""dim-opus"",""parent_id"":""""},
+                    {""id"":""cat-normal"",""name"":""Classes"",""dimension_id"":""dim-opus"",""parent_id"":""shop""},
+                    {""id"":""cat-system"",""name"":""For you"",""dimension_id"":""dim-opus"",""parent_id"":""shop""},
+                    {""id"":""animals"",""name"":""Animals"",""dimension_id"":""dim-opus"",""parent_id"":""cat-normal""},
+                    {""id"":""birds"",""name"":""Birds"",""dimension_id"":""dim-opus"",""parent_id"":""animals"",""layout"":2},
+                    {""id"":""cat-recommend"",""name"":""Recommended"",""dimension_id"":""dim-opus"",""parent_id"":""cat-system"",""layout"":1},
+                    {""id"":""cat-guess"",""name"":""Guess"",""dimension_id"":""dim-opus"",""parent_id"":""cat-system"",""layout"":3}]");
+                File.WriteAllText(resources, @"[
+                    {""id"":""owl"",""title"":""Owl Song"",""author"":""Ann"",""tag_dimension_id"":""dim-opus"",""tag_ids"":[""birds"",""cat-recommend""],""format_type"":""EBOOK""},
+                    {""id"":""crow"",""title"":""Crow"",""author"":""Bo"",""tag_dimension_id"":""dim-opus"",""tag_ids"":[""birds"",""cat-guess""],""format_type"":""EBOOK""}]");
+                EBookUtils.isMobile = true;
+                FrameworkUIManager.GetInstance().SetUIFolder("Mobile");
+                InitPlugin();
+                var store = (DlgBookStorePanel)FrameworkUIManager.GetInstance().OpenWnd<DlgBookStorePanel>();
+                Assert.True(ObservableWait.Frames(() => store.GetComponentsInChildren<BaseBookGroup>().Length == 2 && store.GetComponentsInChildren<SimpleBookItem>().Length == 1));
+                Assert.Equal(new[] { "Animals" }, store.GetComponentsInChildren<ClassifyItem>().Select(c => c.transform.Find("Text").GetComponent<Text>().text));
+                var groups = store.GetComponentsInChildren<BaseBookGroup>().ToDictionary(g => g.transform.Find("BookText").GetComponent<Text>().text);
+                Assert.IsType<HorizontalBookGroup>(groups["Recommended"]);
+                Assert.IsType<GridBookGroup>(groups["Guess"]);
+                Assert.True(ObservableWait.Frames(() => groups["Guess"].transform.Find("Content").childCount == 1));
+
+                store.GetComponentInChildren<ClassifyItem>().GetComponent<Button>().onClick.Invoke();
+                var classification = GameObject.Find("UIRoot").transform.Find("DlgClassification");
+                Assert.True(ObservableWait.Frames(() => classification.GetComponentsInChildren<DetailBookItem>().Length == 2));
+                Assert.IsType<VerticalBookGroup>(classification.GetComponentInChildren<BaseBookGroup>());
+            }
+            finally
+            {
+                File.WriteAllText(categories, oldCategories);
+                File.WriteAllText(resources, oldResources);
+                EBookUtils.isMobile = false;
+                FrameworkUIManager.GetInstance().SetUIFolder("");
             }
         }
 

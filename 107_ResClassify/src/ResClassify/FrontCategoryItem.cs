@@ -18,5 +18,8 @@ namespace ResClassify
         public string parentId;
         [Newtonsoft.Json.JsonProperty(PropertyName = "dimension_id")]
         public string dimensionId;
+        /// <summary>How a shop shows the category's books (104's BookGroupType: 1 a row, 2 a column, 3 a grid; 0 none).</summary>
+        [Newtonsoft.Json.JsonProperty(PropertyName = "layout")]
+        public int layout;
     }
 }

@@ -207,6 +207,7 @@ namespace SqlPlugin.Scripts.Service
                 parentId = parent,
                 name = i.name,
                 iconUrl = i.iconUrl,
+                layout = i.layout,
             }).ToList();
             foreach (var row in rows) Db.Save(row);
             return rows;
