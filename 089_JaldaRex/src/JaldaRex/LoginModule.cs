@@ -21,6 +21,11 @@ namespace JaldaRex
         private string _accessToken = string.Empty;
         private string _macKey = string.Empty;
 
+        private void Awake()
+        {
+            login_prefix_host = HostConfig.LoginHost(login_prefix_host);
+        }
+
         public void CLogin(string account, string passwordHash)
         {
             _userName = account;

@@ -139,6 +139,8 @@ namespace JaldaRex
         private void Awake()
         {
             socketClient = new SocketClient();
+            roomServerHost = HostConfig.RoomManagerHost(roomServerHost);
+            NetworkConnTest.Url = "http://" + roomServerHost + "/";
         }
 
         void Update()
@@ -267,7 +269,6 @@ namespace JaldaRex
             {
                 return;
             }
-            socketClient.AsynConnect(connInfo);
             socketClient.connectCompleteCallback = () =>
             {
                 SendDataHeaderInfo headerInfo = new SendDataHeaderInfo();
@@ -279,6 +280,8 @@ namespace JaldaRex
 
                 this.SendData(headerInfo);
             };
+            // connected on a pool thread, which calls the callback: set before connecting
+            socketClient.AsynConnect(connInfo);
         }
 
         public void PPTShellUnRegister()

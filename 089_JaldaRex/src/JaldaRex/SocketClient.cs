@@ -16,6 +16,8 @@ namespace JaldaRex
         public delegate void ConnectCompleteCallback();
 
         private Queue<Message> messageQueue;
+        // unset while a send is under way: Dispose lets it go out before shutting the socket
+        private readonly System.Threading.ManualResetEvent sendDone = new System.Threading.ManualResetEvent(true);
 
         public Queue<Message> MessageQueue
         {
@@ -60,9 +62,11 @@ namespace JaldaRex
         {
             if (this.tcpClient != null && this.tcpClient.Connected)
             {
+                sendDone.Reset();
                 this.tcpClient.BeginSend(data, 0, data.Length, SocketFlags.None, asyncResult =>
                 {
                     int send = tcpClient.EndSend(asyncResult);
+                    sendDone.Set();
                 }, null);
             }
         }
@@ -111,6 +115,7 @@ namespace JaldaRex
         {
             if (this.tcpClient != null && this.tcpClient.Connected)
             {
+                sendDone.WaitOne(5000);
                 LingerOption lingerOption = new LingerOption(true, 5);
                 this.tcpClient.LingerState = lingerOption;
                 if (this.tcpClient.Connected)

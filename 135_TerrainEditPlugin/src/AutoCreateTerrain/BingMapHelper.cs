@@ -13,11 +13,11 @@ namespace TerrainEditPlugin.AutoCreateTerrain
     /// Static helper around the online maps REST service: elevation grids, location lookup and
     /// aerial image addresses. All state is static and shared by every caller.
     /// </summary>
-    public class BingMapHelper
+    public partial class BingMapHelper
     {
         static string elevationJson = "";
         //hight map
-        private static string elevationUrlBase = "http://dev.virtualearth.net/REST/v1/Elevation/Bounds";
+        private static string elevationUrlBase { get { return Host + "/REST/v1/Elevation/Bounds"; } }
         #region keys
         private static string elevationKey = "YOUR_BING_MAPS_KEY";
 
@@ -30,8 +30,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
         private static List<string> elevationKeys = new List<string>();
         private static int keyInUsed = 0;
         private const float PI = 3.14159265358979323846f;
-        private const string locationBaseUrl = "http://dev.virtualearth.net/REST/v1/Locations/";
-        private const string baseUrl = "http://dev.virtualearth.net/REST/v1/Imagery/Map/Aerial/";
+        private static string locationBaseUrl { get { return Host + "/REST/v1/Locations/"; } }
+        private static string baseUrl { get { return Host + "/REST/v1/Imagery/Map/Aerial/"; } }
 
         public delegate void ElevationCallBackHandler(Vector3 realSize, float[,] elevationData, float minElevation);
 
