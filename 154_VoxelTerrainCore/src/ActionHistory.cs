@@ -68,6 +68,10 @@ namespace VoxelTerrainCore
 
         //Clear decoration and Paint : here used for mix cancel 
         PaintAndClearDecorate = 19,
+
+        //Move a decoration along its axis, forwards or backwards (the decoration modifier's actions)
+        MoveTowardPostive = 20,
+        MoveTowardNegative = 21,
     };
     /// <summary>
     /// Each AddDragActionBefore overload has an After overload with the same parameters. A drag

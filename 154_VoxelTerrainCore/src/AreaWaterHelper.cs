@@ -21,7 +21,8 @@ namespace VoxelTerrainCore {
         {
             SUCCESS,
             EXCEED_MAX_AREA,
-            EMPTY
+            EMPTY,
+            MERGE
         }
 
         public bool CanCreateAreaWater(TerrainMap terrain, Vector3 hitPos, ref Vector3i blockPos)

@@ -26,6 +26,11 @@ namespace VoxelTerrainCore
             return Resources.Load<Material>(name);
         }
 
+        public Mesh LoadMesh(string name)
+        {
+            return Resources.Load<Mesh>(name);
+        }
+
         /// <summary>
         /// Resources-loaded assets need no unload here, so Destroy does nothing.
         /// </summary>
@@ -68,6 +73,11 @@ namespace VoxelTerrainCore
         public Material LoadMaterial(string name)
         {
             return assetBundle.LoadAsset<Material>(name);
+        }
+
+        public Mesh LoadMesh(string name)
+        {
+            return assetBundle.LoadAsset<Mesh>(name);
         }
 
         public void Destroy()

@@ -103,6 +103,7 @@ namespace VoxelTerrainCore
         [HideInInspector]
         public GameObject m_textureTemplate = null;
         protected GameObject _OceanSystem = null;
+        public GameObject OceanSystem { get { return _OceanSystem; } }
         public OceanToolkit.OceanGrid _OceanSystemGrid = null;
         public OceanToolkit.CausticsImageEffect _CausticsImageEffect = null;
         public UpdateDirectionalLight _UpdateDirectionalLightEvent = null;

@@ -39,7 +39,8 @@ namespace VoxelTerrainCore
     public enum BrushShape
     {
         Sphere = 0,
-        Cube = 1
+        Cube = 1,
+        ShapeAxisCylinder = 2
     }
 
     public enum LightType
@@ -175,6 +176,7 @@ namespace VoxelTerrainCore
         public bool isRandomScale;
         public PlaceDirection dir;
         public string m_mainMaterialGuid;
+        public float scaleMin, scaleMax, rotateMin, rotateMax;
     }
 
     /// <summary>
@@ -326,6 +328,7 @@ namespace VoxelTerrainCore
         GameObject LoadPrefab(string prefabName);
         Texture LoadTexture(string name);
         Material LoadMaterial(string name);
+        Mesh LoadMesh(string name);
         void Destroy();
     }
 

@@ -101,7 +101,7 @@ namespace VoxTerrainLogic {
             RaycastHit raycastHit;
 
 
-            int mask = LayerManager.Instance.GetMask(TerrainLayer.TERRAIN);
+            int mask = LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Map);
             bool result = Physics.Raycast(ray.origin, ray.direction, out raycastHit, _maxRayDistance, mask);
             if (result) {
                 outHit = raycastHit;
@@ -163,16 +163,16 @@ namespace VoxTerrainLogic {
             // Only UPDATEFINISHED changes state. The other cases only pass a message to the UI,
             // and types with no case, such as INVALID, are ignored.
             switch (type) {
-                case AreaWaterManager.CallBackType.EXCEED_MAX_AREA:
+                case AreaWaterManager.CallBackType.OverflowSurface:
                     OnMessageEvent?.Invoke(CreateAreaWaterMsg.SURFACE_AREA_EXCEED_LIMIT);
                     break;
-                case AreaWaterManager.CallBackType.EXCEED_MAX_VOLUME:
+                case AreaWaterManager.CallBackType.OverflowVolume:
                     OnMessageEvent?.Invoke(CreateAreaWaterMsg.VOLUME_AREA_EXCEED_LIMIT);
                     break;
-                case AreaWaterManager.CallBackType.CREATING:
+                case AreaWaterManager.CallBackType.ShowLoading:
                     OnMessageEvent?.Invoke(CreateAreaWaterMsg.CREATING);
                     break;
-                case AreaWaterManager.CallBackType.UPDATEFINISHED:
+                case AreaWaterManager.CallBackType.CreateComplete:
                     // On mobile no editor component, sign or undo entry is created for new water.
                     if (!PlatformUtils.IsMobile()) {
                         AreaWater water = (AreaWater)objs[0];
@@ -814,9 +814,9 @@ namespace VoxTerrainLogic {
                 if (callback != null) {
                     callback(true);
                 } else {
-                    CreateAreaWaterCallBack(AreaWaterManager.CallBackType.UPDATEFINISHED, water);
+                    CreateAreaWaterCallBack(AreaWaterManager.CallBackType.CreateComplete, water);
                 }
-            } else if (result == AreaWaterHelper.GenerateAreaWaterResult.CONSUCTING) {
+            } else if (result == AreaWaterHelper.GenerateAreaWaterResult.EXCEED_MAX_AREA) {
                 //正在创建区域水
                 Debug.Log("重新覆盖区域水失败");
                 // When recovering a merged position, no limit message is shown, because
@@ -859,9 +859,9 @@ namespace VoxTerrainLogic {
                 if (callback != null) {
                     callback(true);
                 } else {
-                    CreateAreaWaterCallBack(AreaWaterManager.CallBackType.UPDATEFINISHED, water);
+                    CreateAreaWaterCallBack(AreaWaterManager.CallBackType.CreateComplete, water);
                 }
-            } else if (result == AreaWaterHelper.GenerateAreaWaterResult.CONSUCTING) {
+            } else if (result == AreaWaterHelper.GenerateAreaWaterResult.EXCEED_MAX_AREA) {
                 //正在创建区域水
                 Debug.Log("重新覆盖区域水失败");
                 ProcessExceedMaxArea(blockPos);
@@ -888,7 +888,7 @@ namespace VoxTerrainLogic {
             var blockPos = _NeedToUpdate[item]._createPos; //此时的_createPos已经更新了
             TerrainMap tmap = TerrainMap.GetInstance();
             AreaWater area = _NeedToUpdate[item];
-            var updateResult = areaWaterHelper.TryUpdateAreaWater(tmap, blockPos, area.WaterLevel, _maxAreaPercent, area);
+            var updateResult = areaWaterHelper.TryUpdateAreaWater(tmap, blockPos, _maxAreaPercent, item, area);
             if (updateResult == AreaWaterHelper.GenerateAreaWaterResult.SUCCESS) {
                 AreaWaterEditor tmp = item.GetComponent<AreaWaterEditor>();
                 tmp.ReAddHightLightEffect();
@@ -923,8 +923,8 @@ namespace VoxTerrainLogic {
             // not raise a limit warning.
             if (!recoverableAreaWaterPos.Contains(blockPos)) {
                 //积分的提示要靠后点，这样提示的时候完整一点
-                CreateAreaWaterCallBack(AreaWaterManager.CallBackType.INVALID);
-                CreateAreaWaterCallBack(AreaWaterManager.CallBackType.EXCEED_MAX_AREA);
+                CreateAreaWaterCallBack(AreaWaterManager.CallBackType.EndLoading);
+                CreateAreaWaterCallBack(AreaWaterManager.CallBackType.OverflowSurface);
             }
         }
 

@@ -19,7 +19,7 @@ namespace VoxTerrainLogic
         /// </summary>
         public static Texture2D GetRandomErosionTexture()
         {
-            var loader = TerrainMgr.Instance.GetResLoader(ResLoaderType.eRLT_Editor);
+            var loader = TerrainMgr.Instance.ResLoader;
             Texture[] textures = new Texture[3];
             textures[0] = loader.LoadTexture("ErosionTexture01");
             textures[1] = loader.LoadTexture("ErosionTexture02");
@@ -35,7 +35,7 @@ namespace VoxTerrainLogic
 
         public static Texture2D GetRoughenTexture()
         {
-            var loader = TerrainMgr.Instance.GetResLoader(ResLoaderType.eRLT_Editor);
+            var loader = TerrainMgr.Instance.ResLoader;
             return loader.LoadTexture("RoughenTexture") as Texture2D;
         }
 

@@ -8,7 +8,7 @@ namespace VoxTerrainLogic
     /// Lazily built singleton holding the brush meshes by name and the single 3D cursor in the
     /// scene.
     /// </summary>
-    public class BrushManager
+    public partial class BrushManager
     {
 
         private static BrushManager _instance = null;
@@ -55,9 +55,9 @@ namespace VoxTerrainLogic
             meshDic = new Dictionary<string, Mesh>();
             Mesh[] meshs =
             {
-                TerrainMgr.Instance.GetResLoader(ResLoaderType.eRLT_Editor).LoadMesh("brush01"),
-                TerrainMgr.Instance.GetResLoader(ResLoaderType.eRLT_Editor).LoadMesh("brush02"),
-                TerrainMgr.Instance.GetResLoader(ResLoaderType.eRLT_Editor).LoadMesh("brush14")
+                TerrainMgr.Instance.ResLoader.LoadMesh("brush01"),
+                TerrainMgr.Instance.ResLoader.LoadMesh("brush02"),
+                TerrainMgr.Instance.ResLoader.LoadMesh("brush14")
             };
             // Meshes are keyed by their asset name; two meshes with the same name would make Add
             // throw.
@@ -72,7 +72,7 @@ namespace VoxTerrainLogic
             if (!_brush3D && TerrainMap.GetInstance() != null)
             {
                 // Spawned far above the terrain so it is not seen until Show moves it.
-                GameObject go = Object.Instantiate(TerrainMgr.Instance.GetResLoader(ResLoaderType.eRLT_Editor).LoadPrefab("TerrainMapBrush"), new Vector3(0, 10000, 0), Quaternion.identity) as GameObject;
+                GameObject go = Object.Instantiate(TerrainMgr.Instance.ResLoader.LoadPrefab("TerrainMapBrush"), new Vector3(0, 10000, 0), Quaternion.identity) as GameObject;
                 go.transform.SetParent(TerrainMap.GetInstance().transform);
                 _brush3D = go.GetComponent<Brush3D>();
             }           

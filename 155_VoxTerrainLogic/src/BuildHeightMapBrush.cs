@@ -12,9 +12,9 @@ namespace VoxTerrainLogic
         {
             // DoBrush reads ActionType and brush3D.Shape from Builder, so they must be set here
             // first.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_VOXELADD;
+            Builder.Instance.ActionType = ActionDataType.Build;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Planar;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Add;
         }

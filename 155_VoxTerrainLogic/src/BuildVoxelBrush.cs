@@ -12,9 +12,9 @@ namespace VoxTerrainLogic
         {
             // Init sets the shape and all four Builder fields, because DoBrush reads ActionType
             // and brush3D.Shape back from Builder.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_VOXELADD;
+            Builder.Instance.ActionType = ActionDataType.Build;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Planar;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Add;
         }

@@ -11,7 +11,7 @@ namespace VoxTerrainLogic
 /// <summary>
 /// 构建器.
 /// </summary>
-public class Builder
+public partial class Builder
 {
     /// <summary>
     /// 具体操作
@@ -27,7 +27,7 @@ public class Builder
     /// 当前3种模式类型
     /// </summary>
     [HideInInspector]
-    public EditMode editMode = EditMode.TerrainMode;
+    public EditMode editMode = EditMode.BrushMode;
     /// <summary>
     /// to close builder.
     /// </summary>
@@ -61,7 +61,7 @@ public class Builder
     [HideInInspector]
     private float maxModifyDistance = 1000f;
     private float strength = 0.5f;
-    private ActionDataType currentAction = ActionDataType.Create;
+    private ActionDataType currentAction = ActionDataType.None;
     private string decorationName = "";
     private List<DecData> randomDecDatas = new List<DecData>();
     private Color currentColor = Color.white;
@@ -205,7 +205,7 @@ public class Builder
             currentAction = value;
             // Choosing any of the three light actions arms one light creation; the flag is never
             // cleared here when another action is picked, only by DoAction once a light is made.
-            if (currentAction == ActionDataType.CreateSpotLight || currentAction == ActionDataType.CreatePointLight || currentAction == ActionDataType.CreateParalleLight)
+            if (currentAction == ActionDataType.SpotLight || currentAction == ActionDataType.PointLight || currentAction == ActionDataType.DirLight)
             {
                 lightCreating = true;
             }
@@ -308,7 +308,7 @@ public class Builder
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         // The hit is cast against the Default and Terrain layers only and up to maxModifyDistance;
         // hit stays default when nothing is struck.
-        bool isHigtRaycast = Physics.Raycast(ray.origin, ray.direction, out hit, maxModifyDistance, (int)(LayerManager.Instance.GetMask(TerrainLayer.Default, TerrainLayer.Terrain)));
+        bool isHigtRaycast = Physics.Raycast(ray.origin, ray.direction, out hit, maxModifyDistance, (int)(LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Map, TerrainLayer.VoxelTerrain_Map)));
 
         // In decorate mode the placer's own raycast overrides the physics result, and its point is
         // returned even when the physics ray missed.
@@ -344,20 +344,20 @@ public class Builder
 
                     switch (currentAction)
                     {
-                        case ActionDataType.CreateSpotLight:
-                            curLight = LightBaseManager.Instance.CreateLight(VoxelTerrainCore.LightType.Spot);
+                        case ActionDataType.SpotLight:
+                            curLight = LightManager.Instance.CreateLight(VoxelTerrainCore.LightType.Spot);
                             curLight.transform.position = point.Value;
                             // Each new light is lifted 2 units above the hit, so a hit at y = 10
                             // gives y = 12.
                             curLight.transform.position += Vector3.up * 2;
                             break;
-                        case ActionDataType.CreatePointLight:
-                            curLight = LightBaseManager.Instance.CreateLight(VoxelTerrainCore.LightType.Point);
+                        case ActionDataType.PointLight:
+                            curLight = LightManager.Instance.CreateLight(VoxelTerrainCore.LightType.Point);
                             curLight.transform.position = point.Value;
                             curLight.transform.position += Vector3.up * 2;
                             break;
-                        case ActionDataType.CreateParalleLight:
-                            curLight = LightBaseManager.Instance.CreateLight(VoxelTerrainCore.LightType.Directional);
+                        case ActionDataType.DirLight:
+                            curLight = LightManager.Instance.CreateLight(VoxelTerrainCore.LightType.Line);
                             curLight.transform.position = point.Value;
                             curLight.transform.position += Vector3.up * 2;
                             break;

@@ -167,7 +167,7 @@ namespace VoxTerrainLogic
         /// </summary>
         private void ModifyDecorations(DecorationObject[] insideDecorations)
         {
-            if (actionType == ActionDataType.ObjectPlancement) // [替换刷] 在替换刷中不修改装饰物位置
+            if (actionType == ActionDataType.Paint) // [替换刷] 在替换刷中不修改装饰物位置
                 return;
 
             foreach (var item in insideDecorations)
@@ -197,7 +197,7 @@ namespace VoxTerrainLogic
                 toPoints.Add(toPoint);
 
                 var hits = Physics.RaycastAll(new Ray(fromPoint, rayCastDirection), maxDistance - offset,
-                    LayerManager.Instance.GetMask(TerrainLayer.Terrain));
+                    LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Map));
                 rayCastHits.Add(new List<RaycastHit>(hits));
 
                 // Decorations whose ray hits no terrain keep their position.

@@ -308,7 +308,7 @@ namespace VoxTerrainLogic
 
         private int GetValidLayersMask()
         {
-            return LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.Foliage, TerrainLayer.Terrain });
+            return LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.VoxelTerrain_Decoration, TerrainLayer.VoxelTerrain_Map });
         }
 
         /// <summary>
@@ -322,17 +322,17 @@ namespace VoxTerrainLogic
             {
                 // This is a plain assignment, which is safe only because it is the first bit
                 // tested and mask starts at 0.
-                mask = LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.Foliage });
+                mask = LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.VoxelTerrain_Decoration });
             }
 
             if ((placeType & (int)PlaceType.onLight) != 0)
             {
-                mask |= LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.Terrain });
+                mask |= LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.VoxelTerrain_Map });
             }
 
             if ((placeType & (int)PlaceType.onTerrrain) != 0)
             {
-                mask |= LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.Terrain });
+                mask |= LayerManager.Instance.GetMask(new TerrainLayer[] { TerrainLayer.VoxelTerrain_Map });
             }
 
 
@@ -350,7 +350,7 @@ namespace VoxTerrainLogic
             int isFilter = 0;
             if ((placeType & (int)PlaceType.onTerrrain) != 0)
             {
-                if (hitInfo.collider.gameObject.layer == LayerManager.Instance.GetLayer(TerrainLayer.Terrain))
+                if (hitInfo.collider.gameObject.layer == LayerManager.Instance.GetLayer(TerrainLayer.VoxelTerrain_Map))
                 {
                     isFilter++;
                 }
@@ -358,7 +358,7 @@ namespace VoxTerrainLogic
 
             if ((placeType & (int)PlaceType.onGrass) != 0)
             {
-                if (hitInfo.collider.gameObject.layer == LayerManager.Instance.GetLayer(TerrainLayer.Foliage))
+                if (hitInfo.collider.gameObject.layer == LayerManager.Instance.GetLayer(TerrainLayer.VoxelTerrain_Decoration))
                 {
                     isFilter++;
                 }

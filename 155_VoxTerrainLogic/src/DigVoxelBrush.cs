@@ -12,9 +12,9 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             // These settings are read back in DoBrush, so Init must run before the first stroke.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_DESTROY;
+            Builder.Instance.ActionType = ActionDataType.Dig;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Planar;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Delete;
         }

@@ -14,7 +14,7 @@ namespace VoxTerrainLogic
             // The default mesh is used here instead of the cube shape.
             BrushManager.Instance.SetDefaultMesh();
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_EROSION;
+            Builder.Instance.ActionType = ActionDataType.Erosion;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Erosion;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

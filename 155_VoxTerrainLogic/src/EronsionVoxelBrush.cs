@@ -13,7 +13,7 @@ namespace VoxTerrainLogic
             // SetDefaultMesh replaces the explicit cube shape used by the build and dig brushes.
             BrushManager.Instance.SetDefaultMesh();
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_EROSION;
+            Builder.Instance.ActionType = ActionDataType.Erosion;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Erosion;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

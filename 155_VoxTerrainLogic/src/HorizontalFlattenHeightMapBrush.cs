@@ -11,9 +11,9 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             // The shape and the Builder fields here are read back when DoBrush builds the action.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_HEIGHTPAD;
+            Builder.Instance.ActionType = ActionDataType.Horizontal;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Horizontal;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

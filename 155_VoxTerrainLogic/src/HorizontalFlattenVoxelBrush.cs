@@ -12,9 +12,9 @@ namespace VoxTerrainLogic
         {
             // Horizontal flatten is recorded with the Horizontal command source and the Alter
             // action.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_HEIGHTPAD;
+            Builder.Instance.ActionType = ActionDataType.Horizontal;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Horizontal;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

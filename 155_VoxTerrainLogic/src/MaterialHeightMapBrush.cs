@@ -17,7 +17,7 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.ObjectPlancement;
+            Builder.Instance.ActionType = ActionDataType.Paint;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Material;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Replace;
             MaterialMgr.Instance.m_nCurTextureIndex = 0;    // 新加对地表贴图的支持

@@ -471,7 +471,7 @@ namespace VoxTerrainLogic
                                             // replaces the undo list rather than extending it.
                                             ClearData();
 
-                                            if (TerrainMap.GetInstance().terrainType == TerrainType.Voxel)
+                                            if (TerrainMap.GetInstance().terrainType == TerrainType.Voxel_Terrain)
                                             {
                                                 StartCollectVoxelBlocks(selectedTextureIndex, true);
                                             }
@@ -489,7 +489,7 @@ namespace VoxTerrainLogic
                                         // OnTextureListChangedEvent.
                                         if (OnTextureListChangedEvent != null)
                                         {
-                                            if (TerrainMap.GetInstance().terrainType == TerrainType.Voxel)
+                                            if (TerrainMap.GetInstance().terrainType == TerrainType.Voxel_Terrain)
                                             {
                                                 StartCollectVoxelBlocks(selectedTextureIndex);
                                             }
@@ -1149,9 +1149,9 @@ namespace VoxTerrainLogic
             showArea.transform.SetParent(TerrainMap.GetInstance().transform);
             // This layer is also in GetFireTarget's mask, and each piece carries a MeshCollider,
             // so clicks can hit the highlight as well as the ground.
-            showArea.layer = LayerManager.Instance.GetLayer(TerrainLayer.SUFFACE_TO_GROUND);
+            showArea.layer = LayerManager.Instance.GetLayer(TerrainLayer.VoxelTerrain_Face);
             // Each area gets its own material instance.
-            Material mat = new Material(TerrainMgr.Instance.GetResLoader(ResLoaderType.Shader).FindShader("Custom/DoubleSide"));
+            Material mat = new Material(TerrainMgr.Instance.ResLoader.FindShader("Custom/DoubleSide"));
             mat.color = new Color32(0, 0, 255, 255);
 
             this.SplitMesh(blockPos, area, showArea.transform, mat);
@@ -1259,7 +1259,7 @@ namespace VoxTerrainLogic
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            if (Physics.Raycast(ray.origin, ray.direction, out hit, _maxRayDistance, LayerManager.Instance.GetMask(TerrainLayer.GROUND, TerrainLayer.SUFFACE_TO_GROUND)))
+            if (Physics.Raycast(ray.origin, ray.direction, out hit, _maxRayDistance, LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Map, TerrainLayer.VoxelTerrain_Face)))
             {
                 return hit.point;
             }
@@ -1385,7 +1385,7 @@ namespace VoxTerrainLogic
             // Pick mode ends first. The selection is cleared last with isReplace true, so no extra
             // undo step is added.
             SetEditMode(OperationType.Cancel);
-            if (TerrainMap.GetInstance().terrainType == TerrainType.Voxel)
+            if (TerrainMap.GetInstance().terrainType == TerrainType.Voxel_Terrain)
             {
                 MaterialReplaceVoxel();
             }

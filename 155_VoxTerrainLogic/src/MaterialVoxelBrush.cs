@@ -14,7 +14,7 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.eADT_Material;
+            Builder.Instance.ActionType = ActionDataType.Paint;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Material;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Replace;
             MaterialMgr.Instance.m_nCurTextureIndex = 0;

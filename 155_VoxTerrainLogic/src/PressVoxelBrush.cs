@@ -12,9 +12,9 @@ namespace VoxTerrainLogic
         {
             // The default mesh is set first, and then the cube shape is applied on top of it.
             BrushManager.Instance.SetDefaultMesh();
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_SIMPLYMEARGE;
+            Builder.Instance.ActionType = ActionDataType.Press;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Material;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Replace;
 

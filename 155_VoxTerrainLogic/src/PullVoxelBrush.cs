@@ -13,9 +13,9 @@ namespace VoxTerrainLogic
         {
             // The default mesh is applied first, and then the cube shape.
             BrushManager.Instance.SetDefaultMesh();
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_PULL;
+            Builder.Instance.ActionType = ActionDataType.Pull;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Material;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Replace;
 

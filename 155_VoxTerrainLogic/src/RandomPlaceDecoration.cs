@@ -55,6 +55,7 @@ namespace VoxTerrainLogic
       
 
         private RandomDecorationPlaceInfo placeInfos;
+        private List<string> mainMaterialGuids;
 
         private Brush3D brush;
 
@@ -98,6 +99,8 @@ namespace VoxTerrainLogic
             placeInfos.scaleMax = ScaleMax;
             placeInfos.rotateMin = RotateMin;
             placeInfos.rotateMax = RotateMax;
+            // 154's place info holds one main material: the first chosen.
+            placeInfos.m_mainMaterialGuid = mainMaterialGuids != null && mainMaterialGuids.Count > 0 ? mainMaterialGuids[0] : null;
             return placeInfos;
         }
         public void ClearRandomDecoration()
@@ -132,7 +135,7 @@ namespace VoxTerrainLogic
         public void SetMainMaterialGuid(List<string> guid)
         {
             // Keeps the caller's list itself. Later Add or Remove calls change that same list.
-            placeInfos.m_mainMaterialGuid = guid;
+            mainMaterialGuids = guid;
         }
 
         /// <summary>
@@ -141,26 +144,26 @@ namespace VoxTerrainLogic
         /// <param name="guid"></param>
         public void RemoveMainMaterialGuid(string guid)
         {
-            if (placeInfos.m_mainMaterialGuid != null && placeInfos.m_mainMaterialGuid.Contains(guid))
+            if (mainMaterialGuids != null && mainMaterialGuids.Contains(guid))
             {
-                placeInfos.m_mainMaterialGuid.Remove(guid);
+                mainMaterialGuids.Remove(guid);
             }
         }
 
         public void AddMainMaterialGuid(string guid)
         {
-            if (placeInfos.m_mainMaterialGuid == null)
+            if (mainMaterialGuids == null)
             {
-                placeInfos.m_mainMaterialGuid = new List<string>();
+                mainMaterialGuids = new List<string>();
             }
-            if (!placeInfos.m_mainMaterialGuid.Contains(guid))
+            if (!mainMaterialGuids.Contains(guid))
             {
-                placeInfos.m_mainMaterialGuid.Add(guid);
+                mainMaterialGuids.Add(guid);
             }
         }
         public List<string> GetMainMaterialGuid()
         {
-            return placeInfos.m_mainMaterialGuid;
+            return mainMaterialGuids;
         }
         public List<string> GetGuids()
         {
@@ -169,7 +172,7 @@ namespace VoxTerrainLogic
 
         public void AddMainMaterialGuidToInfo()
         {
-            List<string> strs = placeInfos.m_mainMaterialGuid;
+            List<string> strs = mainMaterialGuids;
         }
 
         public int GetSelectedGuidCount()
@@ -241,7 +244,7 @@ namespace VoxTerrainLogic
             {
                 from.y = from.y + brush.Height / 2f;
                 // For any other brush shape, fromPoints stays cleared and no points are produced.
-                if (brush.Shape == VoxelTerrainCore.BrushShape.RoundShape)
+                if (brush.Shape == VoxelTerrainCore.BrushShape.Sphere)
                 {
                     fromPoints = RandomPointsDistribute.GeneratePoints3DInCube(BrushManager.Instance.Brush3D.transform, from.y, NumPerClick);
                 }

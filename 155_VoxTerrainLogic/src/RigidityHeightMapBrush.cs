@@ -12,9 +12,9 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             // The mesh is selected by name, as in the voxel rigidity brush.
-            BrushManager.Instance.SetMeshByName(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetMeshByName(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_DESTROY;
+            Builder.Instance.ActionType = ActionDataType.Dig;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Rigidity;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

@@ -11,10 +11,10 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             // Shape is set before the default mesh, as in the voxel roughen brush.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             BrushManager.Instance.SetDefaultMesh();
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_ROUGHEN;
+            Builder.Instance.ActionType = ActionDataType.Roughen;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Roughen;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
             // CloseBuilder is set to false here, matching the voxel roughen brush.

@@ -11,9 +11,9 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             // The Smooth source and the Alter action set here identify the command.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_DESTROY;
+            Builder.Instance.ActionType = ActionDataType.Dig;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Smooth;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

@@ -12,7 +12,7 @@ namespace VoxTerrainLogic
         {
             BrushManager.Instance.SetShape(VoxelTerrainCore.BrushShape.Sphere);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = VoxelTerrainCore.ActionDataType.SurfaceFlattenHeightMap;
+            Builder.Instance.ActionType = VoxelTerrainCore.ActionDataType.Surface;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Surface;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

@@ -11,9 +11,9 @@ namespace VoxTerrainLogic
         public override void Init()
         {
             // The cube shape and the surface settings are read back in DoBrush.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_SURFACEPAD;
+            Builder.Instance.ActionType = ActionDataType.Surface;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Surface;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

@@ -70,10 +70,10 @@ namespace VoxTerrainLogic
 
             // The layer mask limits the ray to light objects, so terrain and covers in front of a
             // light do not block the pick.
-            if (UnityEngine.Physics.Raycast(ray.origin, ray.direction, out hit, 1000f, LayerManager.Instance.GetMask(TerrainLayer.Light)))
+            if (UnityEngine.Physics.Raycast(ray.origin, ray.direction, out hit, 1000f, LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_Light)))
             {
                 GameObject go = hit.transform.gameObject;
-                if (go != null && LightBaseManager.Instance.TryGetLightDataByGameObject(go, out BaseLight baseLight))
+                if (go != null && LightManager.Instance.TryGetLightDataByGameObject(go, out BaseLight baseLight))
                 {
                     return baseLight;
                 }
@@ -89,7 +89,7 @@ namespace VoxTerrainLogic
 
             // Only the AreaCover layer is tested; the hit collider is a child, so the loop below
             // walks up to the object that holds the cover.
-            if (UnityEngine.Physics.Raycast(ray.origin, ray.direction, out hit, 1000f, LayerManager.Instance.GetMask(TerrainLayer.AreaCover)))
+            if (UnityEngine.Physics.Raycast(ray.origin, ray.direction, out hit, 1000f, LayerManager.Instance.GetMask(TerrainLayer.VoxelTerrain_EditMountain)))
             {
                 GameObject go = hit.transform.gameObject;
                 if (go != null)
@@ -101,7 +101,7 @@ namespace VoxTerrainLogic
                     // parent at any step ends the loop with an exception instead of a null result.
                     while (data == null)
                     {
-                        if (parentGo && parentGo.transform.parent.gameObject.layer != (int)LayerManager.Instance.GetLayer(TerrainLayer.AreaCover))
+                        if (parentGo && parentGo.transform.parent.gameObject.layer != (int)LayerManager.Instance.GetLayer(TerrainLayer.VoxelTerrain_EditMountain))
                         {
                             data = parentGo.gameObject;
                         }

@@ -122,8 +122,8 @@ namespace VoxTerrainLogic
             NotifyOnDecorationUndoRedo();
             switch (decorateAction)
             {
-                case VoxelTerrainCore.DecorateAction.DA_ADD:
-                case VoxelTerrainCore.DecorateAction.DA_COPY:
+                case VoxelTerrainCore.DecorateAction.Place:
+                case VoxelTerrainCore.DecorateAction.Clone:
                     {
                         for (int i = 0; i < effectedObjects.Length; ++i)
                         {
@@ -133,7 +133,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_DELETE:
+                case VoxelTerrainCore.DecorateAction.Clear:
                     {
                         for (int i = 0; i < effectedObjects.Length; ++i)
                         {
@@ -141,7 +141,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_ROTATE:
+                case VoxelTerrainCore.DecorateAction.Rotate:
                     {
                         // The -1 check and the null check skip entries whose object no longer
                         // exists instead of failing.
@@ -165,7 +165,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_SCALE:
+                case VoxelTerrainCore.DecorateAction.Scale:
                     {
                         foreach (KeyValuePair<int, newOrold_DecorationInfo> it in ThreeAxisDecorationInfo)
                         {
@@ -184,7 +184,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_MOVE:
+                case VoxelTerrainCore.DecorateAction.MovePos:
                     {
                         foreach (KeyValuePair<int, newOrold_DecorationInfo> it in ThreeAxisDecorationInfo)
                         {
@@ -203,7 +203,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_Replace:
+                case VoxelTerrainCore.DecorateAction.Replace:
                     {
                         // Old objects are removed before the new ones are added. If the same id is
                         // in both lists, removing after adding would delete the new object.
@@ -228,8 +228,8 @@ namespace VoxTerrainLogic
             NotifyOnDecorationUndoRedo();
             switch (decorateAction)
             {
-                case VoxelTerrainCore.DecorateAction.DA_ADD:
-                case VoxelTerrainCore.DecorateAction.DA_COPY:
+                case VoxelTerrainCore.DecorateAction.Place:
+                case VoxelTerrainCore.DecorateAction.Clone:
                     {
                         for (int i = 0; i < effectedObjects.Length; ++i)
                         {
@@ -239,7 +239,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_DELETE:
+                case VoxelTerrainCore.DecorateAction.Clear:
                     {
                         for (int i = 0; i < effectedObjects.Length; ++i)
                         {
@@ -247,7 +247,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_ROTATE:
+                case VoxelTerrainCore.DecorateAction.Rotate:
                     {
                         foreach (KeyValuePair<int, newOrold_DecorationInfo> it in ThreeAxisDecorationInfo)
                         {
@@ -266,7 +266,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_SCALE:
+                case VoxelTerrainCore.DecorateAction.Scale:
                     {
                         foreach (KeyValuePair<int, newOrold_DecorationInfo> it in ThreeAxisDecorationInfo)
                         {
@@ -285,7 +285,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_MOVE:
+                case VoxelTerrainCore.DecorateAction.MovePos:
                     {
                         foreach (KeyValuePair<int, newOrold_DecorationInfo> it in ThreeAxisDecorationInfo)
                         {
@@ -302,7 +302,7 @@ namespace VoxTerrainLogic
                         }
                     }
                     break;
-                case VoxelTerrainCore.DecorateAction.DA_Replace:
+                case VoxelTerrainCore.DecorateAction.Replace:
                     {
                         // Done in the reverse order of redo: the new objects go first, and then
                         // the replaced ones are restored under their original ids.
@@ -366,7 +366,7 @@ namespace VoxTerrainLogic
         /// </summary>
         void Do(VRViewData_UnRedo data, VRViewData_Action action)
         {
-            if((Action == VRViewData_Action.CreateView) || (Action == VRViewData_Action.HandleOperate))
+            if((Action == VRViewData_Action.Replace) || (Action == VRViewData_Action.HandleOperate))
             {
                 if(data.isYj)
                 {

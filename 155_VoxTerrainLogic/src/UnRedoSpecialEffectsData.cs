@@ -61,12 +61,12 @@ namespace VoxTerrainLogic
         {
             // A new light object is created each time, so Data.lightData is replaced and later
             // calls use the new component.
-            GameObject lightObj = LightBaseManager.Instance.CreateLight(Data.lightData.GetLightType());
+            GameObject lightObj = LightManager.Instance.CreateLight(Data.lightData.GetLightType());
             BaseLight light = lightObj.GetComponent<BaseLight>();
             Data.lightData = light;
             light.SetIntensity(Data.intensity);
             // Range holds the spot angle for spot lights; their reach is stored in distance.
-            if (Data.lightData.GetLightType() == VoxelTerrainCore.LightType.Area)
+            if (Data.lightData.GetLightType() == VoxelTerrainCore.LightType.Point)
             {
                 light.SetRange(Data.range);
             }
@@ -87,7 +87,7 @@ namespace VoxTerrainLogic
         {
             // Lights are matched by GUID, which is why CreateLight copies the saved GUID back onto
             // the new light.
-            LightBaseManager.Instance.DeleteByGuid(Data.guid);
+            LightManager.Instance.DeleteByGuid(Data.guid);
         }
     }
 }

@@ -148,7 +148,7 @@ namespace VoxTerrainLogic
         /// </summary>
         public override void Execute()
         {
-            if (TerrainMap.GetInstance<TerrainMap>().terrainType == TerrainType.EM_VOXELTERRAIN)
+            if (TerrainMap.GetInstance<TerrainMap>().terrainType == TerrainType.Voxel_Terrain)
             {
                 Vector3i blockData = Vector3i.zero;
                 List<Vector3i> createObjList = new List<Vector3i>();
@@ -299,7 +299,7 @@ namespace VoxTerrainLogic
         {
             List<Vector3> tempList = new List<Vector3>();
 
-            if (TerrainMap.GetInstance<TerrainMap>().terrainType == TerrainType.EM_VOXELTERRAIN)
+            if (TerrainMap.GetInstance<TerrainMap>().terrainType == TerrainType.Voxel_Terrain)
             {
                 Vector3i blockData = Vector3i.zero;
                 List<Vector3i> createObjList = new List<Vector3i>();
@@ -402,7 +402,7 @@ namespace VoxTerrainLogic
             }
 
 
-            if (TerrainMap.GetInstance<TerrainMap>().terrainType == TerrainType.EM_VOXELTERRAIN)
+            if (TerrainMap.GetInstance<TerrainMap>().terrainType == TerrainType.Voxel_Terrain)
             {
                 //方块地形强制更新Chunk列表
                 TerrainMap.GetInstance<VoxelTerrain>().UpdateVoxelMap(false, false);

@@ -291,7 +291,11 @@ namespace VoxTerrainLogic
     {
         OnGround = 1,
         OnWater = 2,
-        UnderWater = 4
+        UnderWater = 4,
+        // The decoration placer's kinds of ground: the terrain (as OnGround), grass (other decorations), lights
+        onTerrrain = 1,
+        onGrass = 8,
+        onLight = 16
     }
 
     /// <summary>

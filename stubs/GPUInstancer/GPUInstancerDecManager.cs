@@ -31,6 +31,23 @@ namespace GPUInstancer
             if (info != null && info.guid != null) infos[info.guid] = info;
         }
 
+        /// <summary>The places whose instanced decorations were last refreshed after a terrain change.</summary>
+        public readonly List<Vector3> modifiedPositions = new List<Vector3>();
+
+        /// <summary>Refreshes the instanced decorations at the changed places (kept as data; nothing is drawn).</summary>
+        public void ModifyDecoration(List<Vector3> positions)
+        {
+            modifiedPositions.Clear();
+            if (positions != null) modifiedPositions.AddRange(positions);
+        }
+
+        /// <summary>The same, spread over a frame.</summary>
+        public IEnumerator ModifyDecorationInCoroutine(List<Vector3> positions)
+        {
+            yield return null;
+            ModifyDecoration(positions);
+        }
+
         /// <summary>Marks the decoration kind as instanced.</summary>
         public void LoadGPUInstanceDec(string jsonGuid, Action<bool> callback)
         {

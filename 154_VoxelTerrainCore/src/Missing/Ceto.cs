@@ -13,6 +13,19 @@ namespace VoxelTerrainCore.Ceto
         public Component UnderWater;
         public Color defaultSkyColor, defaultOceanColor;
         public float windDir, specularRoughness, specularIntensity, foamIntensity;
+
+        /// <summary>The layer the ocean's surface is on, for the editor's ray casts.</summary>
+        public const string OCEAN_LAYER = "Water";
+
+        /// <summary>The water's height at a place: the level, as this stand-in draws no waves.</summary>
+        public float QueryWaves(float x, float z) { return level; }
+
+        public void ChangeOceanLevel(float newLevel)
+        {
+            level = newLevel;
+            var p = transform.position;
+            transform.position = new Vector3(p.x, newLevel, p.z);
+        }
     }
 
     public class WaveSpectrum : MonoBehaviour
@@ -68,6 +81,8 @@ namespace VoxelTerrainCore.Ceto
         public static CetoWaterMannager Instance { get; private set; }
         public Ocean oceanInstance;
         public Ocean waterInstance;
+        /// <summary>The area waters' objects this manager made.</summary>
+        public List<GameObject> waterInstances = new List<GameObject>();
 
         void Awake() { Instance = this; }
         void OnDestroy() { if (Instance == this) Instance = null; }
@@ -97,6 +112,7 @@ namespace VoxelTerrainCore.Ceto
             var go = MakeWater("AreaWater" + blockPos, areaWater._waterLevel, transform);
             go.GetComponent<ProjectedGrid>().UpdateWaterMeshes(areaWater._area);
             areaWater._obj = go;
+            waterInstances.Add(go);
             return go;
         }
     }

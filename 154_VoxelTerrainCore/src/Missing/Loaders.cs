@@ -93,6 +93,25 @@ namespace VoxelTerrainCore
 
         public bool IsLocalID(uint id) { return id >= LocalIdBase; }
 
+        /// <summary>A texture id names a texture (0 names none).</summary>
+        public bool IsValidID(uint id) { return id != 0; }
+
+        /// <summary>A valid id outside the local range: a cloud (NDR) texture.</summary>
+        public bool IsNDRID(uint id) { return IsValidID(id) && !IsLocalID(id); }
+
+        /// <summary>The name of a local texture ("" for one this manager does not hold).</summary>
+        public string GetTextureName(uint id)
+        {
+            MaterialConfigData data;
+            return localTextures.TryGetValue(id, out data) ? data.strName ?? "" : "";
+        }
+
+        public string GetTextureJsonGuid(uint id)
+        {
+            MaterialConfigData data;
+            return localTextures.TryGetValue(id, out data) ? data.strJsonGuid ?? "" : "";
+        }
+
         /// <summary>The cloud id a local texture was made from, or the id itself.</summary>
         public uint TransLocalID2NDRId(uint id)
         {

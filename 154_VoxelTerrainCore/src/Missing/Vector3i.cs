@@ -29,6 +29,8 @@ namespace VoxelTerrainCore
         public Vector3i(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
         public Vector3i(Vector3 v) { x = (int)v.x; y = (int)v.y; z = (int)v.z; }
 
+        public void Set(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
+
         public int this[int i]
         {
             get { return i == 0 ? x : i == 1 ? y : z; }

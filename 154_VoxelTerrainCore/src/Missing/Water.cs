@@ -137,6 +137,49 @@ namespace VoxelTerrainCore
 
         public void SetOutOfWater() { }
 
+        /// <summary>The water's surface height.</summary>
+        public float WaterLevel { get { return _waterLevel; } set { _waterLevel = value; } }
+
+        // The look the editor sets; ApplyParam hands it to the water's scene object (a render asset that keeps data).
+        private Color baseColor = new Color(0.1f, 0.3f, 0.4f, 1), reflectionColor = Color.white, specularColor = Color.white;
+        private Vector4 specularLightDirection = new Vector4(0, -1, 0, 0);
+        private float transparency = 0.5f, reflectivity = 1;
+
+        public void SetBaseColor(Color c) { baseColor = c; }
+        public Color GetBaseColor() { return baseColor; }
+        public void SetReflectionColor(Color c) { reflectionColor = c; }
+        public Color GetReflectionColor() { return reflectionColor; }
+        public void SetSpecularColor(Color c) { specularColor = c; }
+        public Color GetSpecularColor() { return specularColor; }
+        public void SetSpecularLightDirection(Vector4 v) { specularLightDirection = v; }
+        public Vector4 GetSpecularLightDirection() { return specularLightDirection; }
+        public void SetWaterTransparency(float v) { transparency = v; }
+        public float GetWaterTransparency() { return transparency; }
+        public void SetReflectivity(float v) { reflectivity = v; reflectionColor.a = v; }
+
+        /// <summary>Puts the set colours on the water's renderer material, if its object has one.</summary>
+        public void ApplyParam()
+        {
+            var renderer = _obj != null ? _obj.GetComponent<Renderer>() : null;
+            if (renderer == null) return;
+            renderer.material.SetColor("_BaseColor", baseColor);
+            renderer.material.SetColor("_ReflectionColor", reflectionColor);
+            renderer.material.SetColor("_SpecularColor", specularColor);
+            renderer.material.SetVector("_SpecularLightDirection", specularLightDirection);
+            renderer.material.SetFloat("_Transparency", transparency);
+        }
+
+        /// <summary>Takes the level and the under-ocean fog back from a saved parameter set.</summary>
+        public void SetAreaWaterParam(AreaWaterParam param)
+        {
+            if (param == null) return;
+            _waterLevel = param.waterLevel;
+            waterInfo.belowInscatterModifierColorR = param.fogColor.r;
+            waterInfo.belowInscatterModifierColorG = param.fogColor.g;
+            waterInfo.belowInscatterModifierColorB = param.fogColor.b;
+            waterInfo.belowInscatterModifierScale = (1 - param.fogEnd / 100) * 1000f;
+        }
+
         public AreaWaterParam GetAreaWaterParam()
         {
             return new AreaWaterParam

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using VoxelTerrainCore;
 
 namespace TerrainCommon { internal static class TerrainCommonNs { } }
 namespace TerrainCommon.Data { internal static class TerrainCommonDataNs { } }
 namespace Ins { internal static class InsNs { } }
-
-namespace VoxelTerrainCore
-{
-    /// <summary>A decoration kind as the editor lists and searches it.</summary>
-    public class DecData { public string name; public string guid; }
-}
 
 namespace VoxTerrainLogic
 {
@@ -21,11 +16,27 @@ namespace VoxTerrainLogic
         public static T Instance { get { return _instance ?? (_instance = new T()); } }
     }
 
-    /// <summary>A distant-view template: its name and the placements of its pieces.</summary>
-    public class TemplateInfo { public string name; public int nCount; }
-
     /// <summary>The distant view's state before or after an edit, for undo and redo.</summary>
-    public class VRViewData_UnRedo { }
+    public class VRViewData_UnRedo
+    {
+        public bool isYj;
+        public string CurGuid;
+        public TemplateInfo CurTemplateInfo;
+        public Vector3 Position;
+        public float nRotate_y;
+
+        public VRViewData_UnRedo() { }
+
+        public VRViewData_UnRedo(VRViewData_UnRedo other)
+        {
+            if (other == null) return;
+            isYj = other.isYj;
+            CurGuid = other.CurGuid;
+            CurTemplateInfo = other.CurTemplateInfo;
+            Position = other.Position;
+            nRotate_y = other.nRotate_y;
+        }
+    }
 
     /// <summary>The marker shown where an area water was made.</summary>
     public class AreaWaterSign { }
