@@ -14,6 +14,9 @@ using TerrainEditPlugin.AutoCreateTerrain;
 using TerrainCommon;
 
 
+// 154 and 155 both hold a BrushHelper; the brushes called here are 155's
+using BrushHelper = VoxTerrainLogic.BrushHelper;
+
 namespace TerrainEditPlugin
 {
     public class TerrainEdit

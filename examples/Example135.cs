@@ -1,0 +1,98 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Threading;
+using TerrainEditPlugin.AutoCreateTerrain;
+using UnityEngine;
+
+namespace Examples
+{
+    // 135's maps helper (BingMapHelper) against the maps service that
+    // StreamingAssets/TerrainUIPlugin/AutoCreateTerrain/BingMapHost.json names, with the key of BingMapKey.json
+    // (e.g. cp -r examples/Data135 DATA; mono out/LocalServer.exe 8135 DATA &):
+    //   mono out/Examples.exe 135 location PLACE                    the place's latitude and longitude (GetLatLongByLocation)
+    //   mono out/Examples.exe 135 elevation PLACE|LAT,LON [SIZE] [ZOOM]
+    //       the elevation grid of SIZE metres (6400) around it at ZOOM (11), as TerrainEdit.LoadHeightMapFromBingMap asks
+    //       for it (StartGetElevationHeightMap, longitude first): grid size, lowest point, height range, a row of samples
+    //   mono out/Examples.exe 135 image LAT,LON ZOOM W H             the aerial image's address (MakeImageURL) and its size
+    public static class Example135
+    {
+        class Runner : MonoBehaviour { }
+
+        public static int Run(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                Console.Error.WriteLine("usage: 135 location PLACE | 135 elevation PLACE|LAT,LON [SIZE] [ZOOM] | 135 image LAT,LON ZOOM W H");
+                return 2;
+            }
+            var runner = new GameObject("Example135").AddComponent<Runner>();
+            string key = BingMapHelper.ElevationKey;
+            if (args[0] == "image" && args.Length >= 5)
+            {
+                Vector2 latLong = Parse(args[1]).Value;
+                string url = BingMapHelper.MakeImageURL(latLong, int.Parse(args[2]), new Vector2(int.Parse(args[3]), int.Parse(args[4])), 0);
+                Console.WriteLine(url);
+                var www = new WWW(url);
+                Wait(() => www.isDone);
+                Console.WriteLine(www.error ?? "image " + www.texture.width + "x" + www.texture.height);
+                return www.error == null ? 0 : 1;
+            }
+
+            Vector2? place = Parse(args[1]);
+            if (place == null)
+            {
+                bool done = false;
+                runner.StartCoroutine(BingMapHelper.GetLatLongByLocation(key, args[1], (ok, latLong) =>
+                {
+                    done = true;
+                    if (ok) place = latLong;
+                }));
+                Wait(() => done);
+                Console.WriteLine(place != null ? "location " + args[1] + ": " + place.Value.x + ", " + place.Value.y : "no location " + args[1]);
+                if (place == null) return 1;
+            }
+            if (args[0] != "elevation") return 0;
+
+            float size = args.Length > 2 ? float.Parse(args[2], CultureInfo.InvariantCulture) : 6400f;
+            float zoom = args.Length > 3 ? float.Parse(args[3], CultureInfo.InvariantCulture) : 11f;
+            float[,] heights = null;
+            Vector3 realSize = Vector3.zero;
+            float lowest = 0;
+            runner.StartCoroutine(BingMapHelper.StartGetElevationHeightMap(key, new Vector2(place.Value.y, place.Value.x), zoom, Vector3.one * size,
+                (what, progress) => Console.WriteLine(what + progress.ToString("0.00")),
+                (real, data, min) => { realSize = real; heights = data; lowest = min; }));
+            Wait(() => heights != null);
+            if (heights == null)
+            {
+                Console.WriteLine("no elevations");
+                return 1;
+            }
+            int n = heights.GetLength(0), middle = heights.GetLength(1) / 2;
+            Console.WriteLine("grid " + n + "x" + heights.GetLength(1) + ", lowest " + lowest + " m, height range " + realSize.y + " m");
+            var row = new System.Text.StringBuilder("middle row, west to east:");
+            for (int x = 0; x < n; x += Math.Max(1, n / 8)) row.Append(' ').Append(heights[x, middle]);
+            Console.WriteLine(row);
+            return 0;
+        }
+
+        static Vector2? Parse(string text)
+        {
+            string[] parts = text.Split(',');
+            float lat, lon;
+            if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
+                && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon))
+                return new Vector2(lat, lon);
+            return null;
+        }
+
+        static void Wait(Func<bool> done)
+        {
+            for (int i = 0; i < 3000 && !done(); i++)
+            {
+                PlayerLoopRunner.RunFrame();
+                Thread.Sleep(5);
+            }
+        }
+    }
+}
