@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map version of the build brush. It uses the same add settings as the voxel version.
     /// </summary>
-    class BuildHeightMapBrush : Brush
+    public class BuildHeightMapBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Brush that adds voxels under the cursor, painted with the selected terrain texture.
     /// </summary>
-    class BuildVoxelBrush : Brush
+    public class BuildVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -7,7 +7,7 @@ namespace VoxTerrainLogic
     /// Height-map dig brush. It shares the destroy action type and the delete command action with
     /// the voxel dig.
     /// </summary>
-    class DigHeightMapBrush : Brush
+    public class DigHeightMapBrush : Brush
     {
         public override void Init()
         {

@@ -7,7 +7,7 @@ namespace VoxTerrainLogic
     /// Brush that removes voxels under the cursor. It uses RT_DESTROY with the delete command
     /// action.
     /// </summary>
-    class DigVoxelBrush : Brush
+    public class DigVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -7,7 +7,7 @@ namespace VoxTerrainLogic
     /// Height-map erosion brush. It mirrors the voxel erosion brush, including the fixed Y taken
     /// from the first hit.
     /// </summary>
-    class EronsionHeightMapBrush : Brush
+    public class EronsionHeightMapBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Erosion brush for voxel terrain. It uses the default brush mesh instead of the cube shape.
     /// </summary>
-    class EronsionVoxelBrush : Brush
+    public class EronsionVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map horizontal flatten. It uses the same settings as the voxel version.
     /// </summary>
-    class HorizontalFlattenHeightMapBrush : Brush
+    public class HorizontalFlattenHeightMapBrush : Brush
     {
         public override void Init()
         {

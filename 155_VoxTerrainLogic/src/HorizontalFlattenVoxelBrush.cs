@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Flattens voxel terrain to a horizontal plane at the brush height.
     /// </summary>
-    class HorizontalFlattenVoxelBrush : Brush
+    public class HorizontalFlattenVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map press brush. It mirrors the voxel press, including the forced texture index 0.
     /// </summary>
-    class PressHeightMapBrush : Brush
+    public class PressHeightMapBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Press brush for voxels. It uses the SIMPLYMEARGE action with the replace command action.
     /// </summary>
-    class PressVoxelBrush : Brush
+    public class PressVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map pull brush. It has the same setup as the voxel pull.
     /// </summary>
-    class PullHeightMapBrush : Brush
+    public class PullHeightMapBrush : Brush
     {
         public override void Init()
         {

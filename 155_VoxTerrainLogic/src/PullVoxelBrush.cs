@@ -7,7 +7,7 @@ namespace VoxTerrainLogic
     /// Pull brush for voxels. It uses RT_PULL with the Material source and the replace command
     /// action.
     /// </summary>
-    class PullVoxelBrush : Brush
+    public class PullVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map roughen brush. It drives a roughen texture from BrushManager.
     /// </summary>
-    class RoughenHeightMapBrush : Brush
+    public class RoughenHeightMapBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Roughen brush for voxels. Init also sets CloseBuilder to false.
     /// </summary>
-    class RoughenVoxelBrush : Brush
+    public class RoughenVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map smooth brush. Its setup matches the voxel smooth brush.
     /// </summary>
-    class SmoothHeightMapBrush : Brush
+    public class SmoothHeightMapBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Smooth brush for voxels. It uses RT_DESTROY with the Smooth command source.
     /// </summary>
-    class SmoothVoxelBrush : Brush
+    public class SmoothVoxelBrush : Brush
     {
         public override void Init()
         {

@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// Brush that flattens the surface toward a height map while painting the currently selected
     /// terrain material.
     /// </summary>
-    class SurfaceFlattenHeightMapBrush : Brush
+    public class SurfaceFlattenHeightMapBrush : Brush
     {
         public override void Init()
         {

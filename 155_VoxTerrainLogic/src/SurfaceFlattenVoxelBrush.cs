@@ -6,7 +6,7 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Flattens voxel terrain along the surface, using RT_SURFACEPAD with the Surface source.
     /// </summary>
-    class SurfaceFlattenVoxelBrush : Brush
+    public class SurfaceFlattenVoxelBrush : Brush
     {
         public override void Init()
         {

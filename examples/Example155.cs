@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using VoxelTerrainCore;
+using VoxTerrainLogic;
+
+namespace Examples
+{
+    // 155's terrain editor as its host (the terrain editor's UI) drives it:
+    //   mono out/Examples.exe 155 [RAISE_FRAMES [SMOOTH_FRAMES]]
+    // on a 32x32 voxel map made by 154 (ground at block 8): picks the build brush (size 2, a cube), drags it over the
+    // block (16, 8, 16) for RAISE_FRAMES frames (default 20) and ends the stroke; picks the smooth brush and drags it there for
+    // SMOOTH_FRAMES frames (default 10); then undoes both strokes and redoes them, printing the ground's height across the
+    // hill (blocks x = 10..22 at z = 16, in world units) and the undo/redo stacks after each step. With FILE_DIALOG_PATH set, the save dialog
+    // (comdlg32's stand-in) answers with that path and the map is saved there.
+    public static class Example155
+    {
+        /// <summary>The ground's surface height at a column: where the iso values cross zero, between blocks.</summary>
+        static float Height(VoxelTerrain terrain, int x, int z)
+        {
+            for (int y = terrain.MaxBY - 1; y >= terrain.MinBY; y--)
+            {
+                float below = Iso(terrain, new Vector3i(x, y, z)), above = Iso(terrain, new Vector3i(x, y + 1, z));
+                if (below <= 0 && above > 0) return (y + 0.5f + (0 - below) / (above - below)) * VoxelMap.BlockSize;
+            }
+            return float.NaN;
+        }
+
+        static float Iso(VoxelTerrain t, Vector3i b)
+        {
+            return t.GetBlockIsoValue(VoxelMap.BlockPosToChunkPos(b), VoxelMap.BlockPosToLocalBlockPos(b));
+        }
+
+        static void Print(string what, VoxelTerrain terrain)
+        {
+            var profile = Enumerable.Range(10, 13).Select(x => Height(terrain, x, 16).ToString("0.00"));
+            Console.WriteLine("{0,-14} heights {1}  (undo {2}, redo {3})", what + ":", string.Join(" ", profile),
+                UndoRedo.singleton.undoCommands.Count, UndoRedo.singleton.redoCommands.Count);
+        }
+
+        /// <summary>One stroke: the brush chosen, dragged over the point for some frames, and recorded when the button is let go.</summary>
+        static void Stroke(Brush brush, Vector3 point, int frames)
+        {
+            brush.Init();
+            for (int i = 0; i < frames; i++)
+            {
+                PlayerLoopRunner.RunFrame();
+                Builder.Instance.m_hitPos = point;
+                Builder.Instance.m_firstRaycastHit = new RaycastHit { point = point, normal = Vector3.up };
+                Builder.Instance.m_raycastHit = Builder.Instance.m_firstRaycastHit;
+                brush.ShowBrush(point, Vector3.up);
+                brush.DoBrush(VoxelMap.WorldPosToBlockPosFloor(point));
+            }
+            Builder.Instance.AddRedoUndoRecord();
+        }
+
+        public static int Run(string[] args)
+        {
+            int raiseFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
+            int smoothFrames = args.Length > 1 ? int.Parse(args[1]) : 10;
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            TerrainMgr.Instance.Init();
+            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
+            var terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+            // The editor scene's objects the host places: the area-water tool (undo and redo refresh the water through it).
+            new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
+            Builder.CreateInstance();
+            Builder.Instance.CurrTerraTextureID = 1;
+            BrushManager.Instance.Brush3D.Size = 2;
+            Print("made", terrain);
+
+            var hill = VoxelMap.BlockPosToWorldPos(new Vector3i(16, 8, 16)) + Vector3.one * (VoxelMap.BlockSize / 2);
+            Builder.Instance.Strength = 6f;
+            Stroke(new BuildVoxelBrush(), hill, raiseFrames);
+            Print("raised", terrain);
+            // The smooth brush's weight is Strength x frame time / 10: 120 at 60 frames a second pulls each block a
+            // fifth of the way to its neighbours' mean every frame.
+            Builder.Instance.Strength = 120f;
+            Stroke(new SmoothVoxelBrush(), hill, smoothFrames);
+            Print("smoothed", terrain);
+            Console.WriteLine("history: " + string.Join(", ", UndoRedo.singleton.undoCommands.Select(c => c.source + "/" + c.action)));
+
+            UndoRedo.singleton.Undo(1);
+            Print("undo smooth", terrain);
+            UndoRedo.singleton.Undo(1);
+            Print("undo raise", terrain);
+            UndoRedo.singleton.Redo(2);
+            Print("redo both", terrain);
+            Console.WriteLine("brush cursor at {0}, mesh {1}", BrushManager.Instance.Brush3D.transform.position, BrushManager.Instance.CurBrushMesh.name);
+
+            var ofn = new OpenFileName { file = new string('\0', 260), maxFile = 260, fileTitle = new string('\0', 64), maxFileTitle = 64, title = "Save terrain" };
+            ofn.structSize = System.Runtime.InteropServices.Marshal.SizeOf(ofn);
+            if (CommonOpenFileDlg.GetSaveFileName1(ofn))
+            {
+                string folder = Path.GetDirectoryName(Path.GetFullPath(ofn.file)) + "/";
+                Directory.CreateDirectory(folder);
+                TerrainMgr.Instance.SaveToFile(folder, folder, Path.GetFileNameWithoutExtension(ofn.fileTitle),
+                    files => Console.WriteLine("saved " + string.Join(" ", files)));
+            }
+            else Console.WriteLine("save dialog cancelled");
+            return 0;
+        }
+    }
+}
