@@ -56,8 +56,17 @@ namespace Examples
             Builder.Instance.AddRedoUndoRecord();
         }
 
+        static void PrintWaters(string what)
+        {
+            var waters = AreaWaterManager._Instance._AreaWaters;
+            Console.WriteLine("{0,-14} {1} area water(s){2}  (undo {3}, redo {4})", what + ":", waters.Count,
+                string.Concat(waters.Values.Select(w => string.Format(": {0} at level {1:0.00} over {2} blocks", w._obj.name, w.WaterLevel, w._area.Count))),
+                UndoRedo.singleton.undoCommands.Count, UndoRedo.singleton.redoCommands.Count);
+        }
+
         public static int Run(string[] args)
         {
+            if (args.Length > 0 && args[0] == "water") return RunWater();
             int raiseFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
             int smoothFrames = args.Length > 1 ? int.Parse(args[1]) : 10;
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
@@ -100,6 +109,37 @@ namespace Examples
                     files => Console.WriteLine("saved " + string.Join(" ", files)));
             }
             else Console.WriteLine("save dialog cancelled");
+            return 0;
+        }
+
+        // mono out/Examples.exe 155 water: digs a pit with the dig brush and fills it with area water where the
+        // area-water tool is clicked (the tool's click, after its ray hits the pit, starts StartCreateAreaWater there);
+        // then undoes and redoes the water.
+        static int RunWater()
+        {
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            TerrainMgr.Instance.Init();
+            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
+            var terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+            var tool = new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
+            Builder.CreateInstance();
+            Builder.Instance.CurrTerraTextureID = 1;
+            BrushManager.Instance.Brush3D.Size = 2;
+            Builder.Instance.Strength = 6f;
+            var pit = VoxelMap.BlockPosToWorldPos(new Vector3i(16, 7, 16)) + Vector3.one * (VoxelMap.BlockSize / 2);
+            Stroke(new DigVoxelBrush(), pit, 20);
+            Print("pit dug", terrain);
+
+            tool.StartCoroutine(tool.StartCreateAreaWater(new Vector3i(16, 6, 16)));
+            PlayerLoopRunner.RunFrames(30);
+            PrintWaters("water made");
+            // Undo and redo are clicks of their own, a frame apart (a deleted water's object goes at the frame's end).
+            UndoRedo.singleton.Undo(1);
+            PlayerLoopRunner.RunFrame();
+            PrintWaters("undo water");
+            UndoRedo.singleton.Redo(1);
+            PlayerLoopRunner.RunFrame();
+            PrintWaters("redo water");
             return 0;
         }
     }
