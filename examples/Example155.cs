@@ -67,6 +67,8 @@ namespace Examples
         public static int Run(string[] args)
         {
             if (args.Length > 0 && args[0] == "water") return RunWater();
+            if (args.Length > 0 && args[0] == "search") return RunSearch(args.Skip(1).ToArray());
+            if (args.Length > 1 && args[0] == "view") return RunView(args[1]);
             int raiseFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
             int smoothFrames = args.Length > 1 ? int.Parse(args[1]) : 10;
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
@@ -109,6 +111,37 @@ namespace Examples
                     files => Console.WriteLine("saved " + string.Join(" ", files)));
             }
             else Console.WriteLine("save dialog cancelled");
+            return 0;
+        }
+
+        // mono out/Examples.exe 155 search KEYWORD...: the decoration search over the editor's list of decorations
+        // (rock, big rock, pine tree, 红色花朵 "red flower"): each keyword's matches, then the search history, which
+        // SearchManager keeps in data/voxelterrain/SearchHistoryRecord.json beside the player's data folder (the last
+        // five keywords, so a second run starts with the first run's).
+        static int RunSearch(string[] keywords)
+        {
+            var search = SearchManager.Instance;
+            Console.WriteLine("history before: " + string.Join(", ", search.GetHistoryRecord(SearchType.Decoration)));
+            search.SetDecorationData(new[] { "rock", "big rock", "pine tree", "红色花朵" }
+                .Select(n => new DecData { name = n, guid = n, jsonGuid = n, type = "model" }).ToList());
+            foreach (var keyword in keywords)
+                Console.WriteLine("{0}: {1}", keyword, string.Join(", ", search.GetDecorationData(keyword).Select(d => d.name)));
+            Console.WriteLine("history after: " + string.Join(", ", search.GetHistoryRecord(SearchType.Decoration)));
+            return 0;
+        }
+
+        // mono out/Examples.exe 155 view CLASSIFY: the distant-view templates of StreamingAssets/TerrainUIPlugin/
+        // DisTantTemplateConfigData.json loaded, and a view of the class made at height 20, turned 90 degrees, from a
+        // placeholder piece: prints the view's pieces.
+        static int RunView(string classify)
+        {
+            var templates = DisTantViewTemplateDataMgr.Instance;
+            templates.LoadConfigData();
+            Console.WriteLine("classes: " + string.Join(", ", templates.DicTemplate.Keys));
+            var piece = new GameObject("piece");
+            templates.CreateOnlineViewByAutoCreate(classify, "view-1", piece, 20, 90);
+            foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent != null && t.parent.name.StartsWith("DistanceView")))
+                Console.WriteLine("{0}: at {1}, scale {2}", PlayerLoopRunner.PathOf(go.gameObject), go.position, go.localScale);
             return 0;
         }
 
