@@ -6,15 +6,15 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map version of the build brush. It uses the same add settings as the voxel version.
     /// </summary>
-    class BuildHeightMapBrush : Brush
+    public class BuildHeightMapBrush : Brush
     {
         public override void Init()
         {
             // DoBrush reads ActionType and brush3D.Shape from Builder, so they must be set here
             // first.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_VOXELADD;
+            Builder.Instance.ActionType = ActionDataType.Build;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Planar;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Add;
         }

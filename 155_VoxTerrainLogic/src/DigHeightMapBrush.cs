@@ -7,14 +7,14 @@ namespace VoxTerrainLogic
     /// Height-map dig brush. It shares the destroy action type and the delete command action with
     /// the voxel dig.
     /// </summary>
-    class DigHeightMapBrush : Brush
+    public class DigHeightMapBrush : Brush
     {
         public override void Init()
         {
             // ActionType and shape set here feed the action built in DoBrush.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_DESTROY;
+            Builder.Instance.ActionType = ActionDataType.Dig;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Planar;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Delete;
         }

@@ -6,14 +6,14 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map horizontal flatten. It uses the same settings as the voxel version.
     /// </summary>
-    class HorizontalFlattenHeightMapBrush : Brush
+    public class HorizontalFlattenHeightMapBrush : Brush
     {
         public override void Init()
         {
             // The shape and the Builder fields here are read back when DoBrush builds the action.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_HEIGHTPAD;
+            Builder.Instance.ActionType = ActionDataType.Horizontal;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Horizontal;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

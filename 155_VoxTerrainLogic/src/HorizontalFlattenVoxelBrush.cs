@@ -6,15 +6,15 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Flattens voxel terrain to a horizontal plane at the brush height.
     /// </summary>
-    class HorizontalFlattenVoxelBrush : Brush
+    public class HorizontalFlattenVoxelBrush : Brush
     {
         public override void Init()
         {
             // Horizontal flatten is recorded with the Horizontal command source and the Alter
             // action.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_HEIGHTPAD;
+            Builder.Instance.ActionType = ActionDataType.Horizontal;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Horizontal;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

@@ -6,15 +6,15 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Height-map pull brush. It has the same setup as the voxel pull.
     /// </summary>
-    class PullHeightMapBrush : Brush
+    public class PullHeightMapBrush : Brush
     {
         public override void Init()
         {
             // The mesh reset comes first, and then the cube shape.
             BrushManager.Instance.SetDefaultMesh();
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_PULL;
+            Builder.Instance.ActionType = ActionDataType.Pull;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Material;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Replace;
 

@@ -6,14 +6,14 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Smooth brush for voxels. It uses RT_DESTROY with the Smooth command source.
     /// </summary>
-    class SmoothVoxelBrush : Brush
+    public class SmoothVoxelBrush : Brush
     {
         public override void Init()
         {
             // The Smooth source and the Alter action set here identify the command.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_DESTROY;
+            Builder.Instance.ActionType = ActionDataType.Dig;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Smooth;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

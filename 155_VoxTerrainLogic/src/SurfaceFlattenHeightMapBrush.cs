@@ -6,13 +6,13 @@ namespace VoxTerrainLogic
     /// Brush that flattens the surface toward a height map while painting the currently selected
     /// terrain material.
     /// </summary>
-    class SurfaceFlattenHeightMapBrush : Brush
+    public class SurfaceFlattenHeightMapBrush : Brush
     {
         public override void Init()
         {
             BrushManager.Instance.SetShape(VoxelTerrainCore.BrushShape.Sphere);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = VoxelTerrainCore.ActionDataType.SurfaceFlattenHeightMap;
+            Builder.Instance.ActionType = VoxelTerrainCore.ActionDataType.Surface;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Surface;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }

@@ -6,14 +6,14 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Flattens voxel terrain along the surface, using RT_SURFACEPAD with the Surface source.
     /// </summary>
-    class SurfaceFlattenVoxelBrush : Brush
+    public class SurfaceFlattenVoxelBrush : Brush
     {
         public override void Init()
         {
             // The cube shape and the surface settings are read back in DoBrush.
-            BrushManager.Instance.SetShape(BrushShape.BRUSH_CUBE);
+            BrushManager.Instance.SetShape(BrushShape.Cube);
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_SURFACEPAD;
+            Builder.Instance.ActionType = ActionDataType.Surface;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Surface;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }
