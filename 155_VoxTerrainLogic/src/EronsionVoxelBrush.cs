@@ -6,14 +6,14 @@ namespace VoxTerrainLogic
     /// <summary>
     /// Erosion brush for voxel terrain. It uses the default brush mesh instead of the cube shape.
     /// </summary>
-    class EronsionVoxelBrush : Brush
+    public class EronsionVoxelBrush : Brush
     {
         public override void Init()
         {
             // SetDefaultMesh replaces the explicit cube shape used by the build and dig brushes.
             BrushManager.Instance.SetDefaultMesh();
             Builder.Instance.EditModeType = EditMode.BrushMode;
-            Builder.Instance.ActionType = ActionDataType.RT_EROSION;
+            Builder.Instance.ActionType = ActionDataType.Erosion;
             Builder.Instance.CurSource = EM_CommandSource.eCS_Erosion;
             Builder.Instance.CurAction = EM_CommandAction.eCA_Alter;
         }
