@@ -26,3 +26,4 @@ namespace MessageSystem { internal class NamespaceMarker { } }
 namespace NDPluginsKit.Util { internal class NamespaceMarker { } }
 namespace UICommon.MessageBox { internal class NamespaceMarker { } }
 namespace WebPlayerPlugin.Scripts.UI { internal class NamespaceMarker { } }
+namespace PublicResourcesPlugin.Scripts.BookLoader { internal class NamespaceMarker { } }
