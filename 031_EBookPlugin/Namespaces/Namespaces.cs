@@ -20,7 +20,6 @@ namespace EBookPlugin.Scripts.VRPlayer { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.WebPlayer.Data { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.WebPlayer.SetupChecker { internal class NamespaceMarker { } }
 namespace basecode.BaseCode { internal class NamespaceMarker { } }
-namespace DG.Tweening.Core { internal class NamespaceMarker { } }
 namespace FontConversion { internal class NamespaceMarker { } }
 namespace MessageSystem { internal class NamespaceMarker { } }
 namespace NDPluginsKit.Util { internal class NamespaceMarker { } }

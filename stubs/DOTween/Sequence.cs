@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): sequences and the shortcuts 101 calls. A sequence runs its parts one after
-// another from the frame after Play (intervals wait, appended tweens run in turn, callbacks are called) and calls its
-// OnComplete at the end; DOFade tweens a canvas group's alpha, DOAnchorPosY a rect's y, DORotate a transform's angles.
+// another from the frame after it is made (intervals wait, appended tweens run in turn, callbacks are called); tweens
+// and callbacks inserted at a time start then, beside the others (031); it calls its OnComplete at the end; DOFade tweens a canvas group's alpha, DOAnchorPosY a rect's y, DORotate a transform's angles.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,10 +13,26 @@ namespace DG.Tweening
         Action m_OnComplete;
         float m_PartElapsed;
 
+        readonly List<KeyValuePair<float, object>> m_Inserts = new List<KeyValuePair<float, object>>();
+        readonly List<Tween> m_Inserted = new List<Tween>();
+        float m_Elapsed;
+
         internal Sequence()
         {
-            Playing = false;
             DOTween.Add(this);
+        }
+
+        public Sequence Insert(float atPosition, Tween tween)
+        {
+            tween.Playing = false;
+            m_Inserts.Add(new KeyValuePair<float, object>(atPosition, tween));
+            return this;
+        }
+
+        public Sequence InsertCallback(float atPosition, TweenCallback callback)
+        {
+            m_Inserts.Add(new KeyValuePair<float, object>(atPosition, callback));
+            return this;
         }
 
         public Sequence AppendInterval(float interval) { m_Parts.Add(interval); return this; }
@@ -38,6 +54,14 @@ namespace DG.Tweening
         internal override bool Step(float dt)
         {
             if (!Playing) return false;
+            m_Elapsed += dt;
+            foreach (var insert in m_Inserts.ToArray())
+            {
+                if (insert.Key > m_Elapsed) continue;
+                m_Inserts.Remove(insert);
+                if (insert.Value is TweenCallback) ((TweenCallback)insert.Value)();
+                else { ((Tween)insert.Value).Playing = true; m_Inserted.Add((Tween)insert.Value); }
+            }
             while (m_Parts.Count > 0)
             {
                 var part = m_Parts[0];
@@ -60,6 +84,7 @@ namespace DG.Tweening
                 }
                 m_Parts.RemoveAt(0);
             }
+            if (m_Inserts.Count > 0 || m_Inserted.Exists(t => t.active)) return false;
             if (m_OnComplete != null) m_OnComplete();
             return true;
         }

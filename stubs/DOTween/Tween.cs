@@ -20,6 +20,22 @@ namespace DG.Tweening
         /// <summary>Whether it is still running (not completed or killed).</summary>
         public bool active { get; internal set; } = true;
 
+        /// <summary>Whether it plays backwards; tweens here only play forwards.</summary>
+        public bool isBackwards;
+
+        internal TweenCallback onComplete;
+
+        /// <summary>Whether it is running and not paused.</summary>
+        public bool IsPlaying() { return active && Playing; }
+
+        /// <summary>Calls the OnComplete callback once, when the tween has reached its end.</summary>
+        internal void Completed()
+        {
+            var callback = onComplete;
+            onComplete = null;
+            if (callback != null) callback();
+        }
+
         /// <summary>Takes the start value from the target, the first time it steps.</summary>
         internal abstract void Begin();
 
@@ -46,6 +62,7 @@ namespace DG.Tweening
             if (!Started) { Begin(); Started = true; }
             Apply(1f);
             active = false;
+            Completed();
         }
     }
 
@@ -97,8 +114,14 @@ namespace DG.Tweening
             s_Tweens.Add(t);
         }
 
-        /// <summary>A new sequence, started by its Play.</summary>
+        /// <summary>A new sequence; it starts on the next frame (DOTween's autoplay; Play is then harmless).</summary>
         public static Sequence Sequence() { return new Sequence(); }
+
+        /// <summary>A tween of any float the getter and setter reach (031 fades canvas groups through it).</summary>
+        public static Tweener To(DG.Tweening.Core.DOGetter<float> getter, DG.Tweening.Core.DOSetter<float> setter, float endValue, float duration)
+        {
+            return new Tweener(null, () => new Vector3(getter(), 0, 0), v => setter(v.x), new Vector3(endValue, 0, 0), duration);
+        }
 
         /// <summary>Completes every tween of the target (jumps them to their end); the number completed.</summary>
         public static int Complete(object target)
@@ -117,7 +140,7 @@ namespace DG.Tweening
                 // A tween whose target object was destroyed ends with it.
                 var o = t.Target as UnityEngine.Object;
                 if (t.Target is UnityEngine.Object && !o) t.active = false;
-                else if (t.active && t.Started && t.Step(dt)) t.active = false;
+                else if (t.active && t.Started && t.Step(dt)) { t.active = false; t.Completed(); }
                 else if (t.active && !t.Started) { t.Begin(); t.Started = true; }
             }
             s_Tweens.RemoveAll(t => !t.active);
