@@ -8,6 +8,9 @@ namespace NDPluginsKit.UISystem
     /// </summary>
     public class FrameworkBaseDlg : MonoBehaviour
     {
+        /// <summary>Whether opening the dialog again brings it to the front (031's drawers and reader window keep their place).</summary>
+        public bool IsSetTop = true;
+
         public virtual void OnEnter()
         {
         }
@@ -35,7 +38,7 @@ namespace NDPluginsKit.UISystem
         /// Whether a screen point is in node's rect, or with includeChildren in the rect of one of its
         /// active children; with activeOnly an inactive node is never under the point.
         /// </summary>
-        public static bool IsPointerOverUINode(Transform node, Vector2 screenPos, Camera camera, bool includeChildren, bool activeOnly)
+        public static bool IsPointerOverUINode(Transform node, Vector2 screenPos, Camera camera, bool includeChildren = true, bool activeOnly = true)
         {
             if (node == null || (activeOnly && !node.gameObject.activeInHierarchy))
             {

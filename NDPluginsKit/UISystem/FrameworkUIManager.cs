@@ -66,7 +66,7 @@ namespace NDPluginsKit.UISystem
             if (dlg != null)
             {
                 dlg.Show(true);
-                if (setAsLastSibling)
+                if (setAsLastSibling && dlg.IsSetTop)
                 {
                     dlg.transform.SetAsLastSibling();
                 }
