@@ -75,11 +75,12 @@ namespace Localization.Loc
 
         public static string CurrentLanguageCode { get; private set; } = "zh-CN";
 
-        public static void RegisterModule(string module, string csvPath)
+        public static LocalizationInstance RegisterModule(string module, string csvPath)
         {
             var instance = new LocalizationInstance(module);
             instance.Load(csvPath);
             s_Modules[module] = instance;
+            return instance;
         }
 
         public static LocalizationInstance GetModuleInstance(string module)

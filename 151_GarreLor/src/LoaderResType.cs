@@ -50,6 +50,11 @@ namespace GarreLor
         Video = Movie,
         // The name 104's cover loader loads a texture by.
         TEXTURE = Texture2D,
+        // The names 031's reader loads a page image, a video and a 3D model by.
+        TEXTURE2D = Texture2D,
+        LOAD_SPRITE = Texture2D,
+        VIDEO = Movie,
+        Asset = GameObject,
     }
 
     /// <summary>

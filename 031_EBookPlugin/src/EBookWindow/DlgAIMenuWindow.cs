@@ -2,6 +2,7 @@ using NDPluginsKit.UISystem;
 using EBookWindow.Scripts;
 using EBookPlugin.Scripts.AI;
 using utils; // EBookUtils is 032's class in utils, not a namespace
+using VL_CommonUITools.Scripts.UITextDot; // ClickOutsideClose, 091's
 using UnityEngine;
 using UnityEngine.UI;
 using CameraType = EBookWindow.Scripts.CameraType;

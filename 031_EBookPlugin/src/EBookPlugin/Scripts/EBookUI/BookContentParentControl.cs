@@ -217,7 +217,7 @@ namespace EBookPlugin.Scripts.EBookUI
             var ebookDlg = FrameworkUIManager.GetInstance().GetPDType<EBookWindow.DlgEBookWindow>();
             if (ebookDlg)
             {
-                ebookDlg.SetMouseModeToggleValue();
+                ebookDlg.SetMouseModeToggleValue(true);
                 FrameworkUIManager.GetInstance().HideAllDlg();
             }
 

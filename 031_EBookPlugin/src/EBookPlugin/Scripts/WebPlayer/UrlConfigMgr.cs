@@ -230,7 +230,7 @@ namespace EBookPlugin.Scripts.WebPlayer
         /// <summary>
         /// 初始化运程数据配置
         /// </summary>
-        public void InitData(string paramInfo)
+        public void InitData(string paramInfo = null)
         {
             // Clearing first means a later empty or malformed payload removes any earlier remote
             // values instead of keeping them.

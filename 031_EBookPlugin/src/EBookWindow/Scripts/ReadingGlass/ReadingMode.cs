@@ -7,5 +7,8 @@ namespace EBookWindow.Scripts.ReadingGlass
     {
         book,
         picture,
+        // The names the magnifier's window (normal) and minimap (READINGBOOK) use for book mode.
+        normal = book,
+        READINGBOOK = book,
     }
 }
