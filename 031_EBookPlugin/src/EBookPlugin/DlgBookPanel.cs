@@ -52,7 +52,7 @@ namespace EBookPlugin
         public override bool IsPointerOverDlg(Vector2 screenPos, Camera camera)
         {
             // Hit-testing is limited to this panel's own transform.
-            return base.IsPointerOverUINode(this.transform, screenPos, camera);
+            return IsPointerOverUINode(this.transform, screenPos, camera);
         }
 
         void OnBtnClose()

@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using basecode;
 using lannerex;
 using EBookConvertPlugin.Scripts.BookChapter;

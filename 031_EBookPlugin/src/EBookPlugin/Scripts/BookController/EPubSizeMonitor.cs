@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using PublicResourcesPlugin.Scripts;
 using UnityEngine;
 using MessageSystem;

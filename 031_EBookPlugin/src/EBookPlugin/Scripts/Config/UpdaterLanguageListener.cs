@@ -1,4 +1,5 @@
 #if !ALIPLAY && !ALIPLAYPC
+using Welrazo.MessageHelper;
 using EBookPlugin.Scripts.Config;
 using Localization.Loc;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using UnityEngine;
 using UnityEngine.UI;
 using EBookPlugin.Scripts.BookController;

@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using System;
 using basecode.BaseCode;
 using annotation;

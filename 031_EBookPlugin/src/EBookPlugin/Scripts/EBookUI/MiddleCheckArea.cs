@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using NDPluginsKit.UISystem;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,3 +1,4 @@
+using Welrazo.MessageHelper;
 using BookCurl;
 using EBookEntityPlugin;
 using EBookPlugin.Scripts.Utils;
