@@ -317,6 +317,12 @@ namespace GarreLor {
         /// <param name="finished"></param>
         /// <param name="isAlwaysDown"></param>
         /// <returns></returns>
+        /// <summary>Whether cached resources are checked for a newer version on the server before use (on by default).</summary>
+        public void IsCheckUpdate(bool isCheck)
+        {
+            _fileMgr.CheckUpdate = isCheck;
+        }
+
         public string GetAssetFile(string resourceId, GetFileFinished finished
             = null, Action<DownloadProgress> progressAction = null, bool isAlwaysDown = false, string lanbetecCategory = "")
         {

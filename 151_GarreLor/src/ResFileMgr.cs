@@ -15,6 +15,9 @@ namespace GarreLor
     {
         private bool isInit = false;   
 
+        /// <summary>Whether a cached resource is checked against the server's version before it is used (031's setting).</summary>
+        public bool CheckUpdate = true;
+
         private DownloadMgr _downloadMgr;
         public FileCacheMgr _cacheMgr;
 
@@ -171,6 +174,17 @@ namespace GarreLor
                     }
                     return;
                 }
+            }
+            // Without the update check a cached copy still on disk is used as it is.
+            string cachedPath;
+            if (!CheckUpdate && !isAlwaysDown && cacheData != null && IsLocalFileExist(resourceId, lanbeTecCategory, platform, lod, out cachedPath))
+            {
+                FileDic[id] = cachedPath;
+                if (finished != null)
+                {
+                    finished(new DownloadData(id, resourceId, lod, "", cachedPath, ""));
+                }
+                return;
             }
             //根据resourceId重定向到人服务器上拿到信息
             _downloadMgr._downloadApi.GetDownloadInfo(resourceId, lanbeTecCategory, platform, (DownloadBody info, string error) =>
