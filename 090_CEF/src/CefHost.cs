@@ -1,6 +1,7 @@
 // Missing classes of 090's embedded browser, written from their uses. The browser proper is native (QuariVikLib3D, NdLibCef,
-// HardCursor DLLs, Windows only): DllIAtomicImporter loads such a library and hands out its functions, and on a machine
-// without it (or not Windows) it loads nothing, so the browser stays uninitialised and the callers skip their native calls.
+// HardCursor DLLs, Windows only): DllIAtomicImporter loads such a library through kernel32 and hands out its functions
+// (on Mono, 090_CEF.dll.config maps kernel32 to the kit's stand-in stubs/CefKit, which knows the kit's DLLs by name); where
+// a library does not load, the browser stays uninitialised and the callers skip their native calls.
 // Event.System routes the kit's messages by id, KitProcessHandler keeps the kit's "package node" helper service (a
 // process the kit starts; none ships here), HardCursor sets the system cursor through its DLL.
 using System;
@@ -27,11 +28,6 @@ namespace CEF
             if (Application.platform != RuntimePlatform.WindowsPlayer && Application.platform != RuntimePlatform.WindowsEditor)
             {
                 LogUtil.Info("native library not loaded (not Windows): " + path);
-                return false;
-            }
-            if (!File.Exists(path))
-            {
-                LogUtil.Info("native library not found: " + path);
                 return false;
             }
             _module = LoadLibraryW(path);
@@ -178,7 +174,7 @@ namespace CEF
     [Serializable] public class RespJsonViewid { public int id; }
     [Serializable] public class RespMsghWnd { public int id; public long eventData; }
     [Serializable] public class UrlPopupInfo { public int id; public string eventData; }
-    [Serializable] public class RespLoadingState { public int id; public string eventData; }
+    [Serializable] public class RespLoadingState { public int id; public string eventData; public bool canGoBack; }
     [Serializable] public class RespMsgCursor { public int id; public CursorData eventData; [Serializable] public class CursorData { public int CursorType; } }
 
     /// <summary>

@@ -11,6 +11,9 @@ namespace CEF
         WorldCard,
         CoursePlay,
         Reading,
+        // the names 099 opens its pages with: a plain site, as Custom
+        Site = Custom,
+        EXTERNAL = Custom,
     }
     public enum ResponseAct
     {
@@ -23,6 +26,9 @@ namespace CEF
         // reported by the pages 081 opens (a popup's data, a page's JS event)
         popup,
         JSEvent,
+        // the names 099 reads the loading state by
+        LoadingState = UpdateLoadingState,
+        LOADING_STATE = UpdateLoadingState,
     }
     public enum NotifyMsg
     {
