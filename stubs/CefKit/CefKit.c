@@ -39,6 +39,7 @@ typedef struct {
 } View;
 
 typedef struct Msg { int id; char *json; struct Msg *next; } Msg;
+#define WORDCARD_CHECK (-1)
 
 static View g_views[MAXVIEWS];
 static Msg *g_head, *g_tail;
@@ -165,6 +166,7 @@ static void post_view(int msg, int view, const char *rest)
     puts_(&b, "}");
     post(msg, b.s);
 }
+static View *find_view(int id, int create);
 static void deliver(void)
 {
     for (;;) {
@@ -173,6 +175,17 @@ static void deliver(void)
         if (m) { g_head = m->next; if (!g_head) g_tail = NULL; }
         pthread_mutex_unlock(&g_qlock);
         if (!m) return;
+        if (m->id == WORDCARD_CHECK) {
+            /* the word card's notices, for a view whose script was preloaded by now (the host preloads it right after
+               asking for the page, on this thread) */
+            pthread_mutex_lock(&g_lock);
+            View *v = find_view(json_int(m->json, "id", 0), 0);
+            int wordCard = v && v->script && *v->script;
+            pthread_mutex_unlock(&g_lock);
+            if (wordCard) { post(40001, strdup(m->json)); post(30013, m->json); } else free(m->json);
+            free(m);
+            continue;
+        }
         if (g_proc) {
             COPYDATA cd = { m->id, (int)strlen(m->json), m->json };
             g_proc(0x4A, 0, (intptr_t)&cd);
@@ -331,7 +344,7 @@ static char *page_title(const char *html)
     return strndup(p, n);
 }
 
-/* The page's text: tags, scripts and styles dropped, white space runs made one space. */
+/* The page's text: tags, scripts and styles dropped, a space between blocks, white space runs made one space. */
 static char *page_text(const char *html)
 {
     Buf b = {0};
@@ -346,7 +359,13 @@ static char *page_text(const char *html)
                 p = e ? e + strlen(close) : p + strlen(p);
             } else {
                 const char *e = strchr(p, '>');
+                const char *name = p[1] == '/' ? p + 2 : p + 1;
+                size_t n = strcspn(name, " \t\r\n/>");
+                static const char *inlineTags[] = {"a", "b", "i", "u", "em", "strong", "span", "sub", "sup", "small", "code", "font", NULL};
+                int isInline = 0;
+                for (int k = 0; inlineTags[k]; k++) if (strlen(inlineTags[k]) == n && !strncasecmp(name, inlineTags[k], n)) isInline = 1;
                 p = e ? e + 1 : p + strlen(p);
+                if (isInline) continue;
             }
             if (!space) { put(&b, " ", 1); space = 1; }
             continue;
@@ -381,7 +400,6 @@ static void *load_thread(void *arg)
     pthread_mutex_lock(&g_lock);
     View *v = find_view(job->view, 0);
     int current = v && v->gen == job->gen;
-    int wordCard = current && v->script && *v->script;
     if (current) { free(v->source); v->source = page.body ? strdup(page.body) : strdup(""); }
     if (current) history_state(job->view, 0);
     pthread_mutex_unlock(&g_lock);
@@ -404,7 +422,7 @@ static void *load_thread(void *arg)
             fflush(stdout);
             post_view(30005, job->view, b.s);
             post_view(30010, job->view, "");
-            if (wordCard) { post_view(40001, job->view, ""); post_view(30013, job->view, ""); }
+            post_view(WORDCARD_CHECK, job->view, "");
         }
         free(b.s);
         free(title);
