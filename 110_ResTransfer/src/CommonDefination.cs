@@ -49,6 +49,7 @@ namespace ResTransfer{
         CONFIG = 3,       //配置文件      资源的配置文件
         SOURCE = 4,       //源文件        资源的源文件  大文件
         RES_FILE_TYPE_SOURCE = SOURCE, // 154's name
+        PACK_FILE = PLATFORM_FILE, // 045's name for a book's package, the platform's file
     }
 
     /// <summary>
@@ -66,6 +67,7 @@ namespace ResTransfer{
         RES_PLATFORM_PC = PC,
         RES_PLATFORM_ANDROID = ANDROID,
         RES_PLATFORM_IOS = IOS,
+        WIN64 = PC, // 045's name
     }
     /// <summary>
     /// 预览图尺寸
@@ -110,6 +112,7 @@ namespace ResTransfer{
         NewPixar,//new 皮克斯
         RES_STYLE_NONE = NONE, // 154's name
         Male, // the style 075 asks for a role template's parts in (CharacterFactory.GetRolePartsIds)
+        Art = NewPixar + 1, // the style 045 publishes books in
     }
 
     /// <summary>
@@ -121,6 +124,7 @@ namespace ResTransfer{
         Thumb = 1, //缩略图
         Preview = 2, //预览图
         GIF = 3,//gif
+        KEY_FRAME = Thumb, // 045's name for a book's cover
     }
 
     /// <summary>
@@ -134,6 +138,7 @@ namespace ResTransfer{
         Size2 = 3,
         Size3 = 4,
         Size4 = 5,
+        NORMAL, // the size 045 gives a book's cover
     }
 
     /// <summary>
@@ -150,6 +155,7 @@ namespace ResTransfer{
         LOD5 = 5,
         LOD6 = 6,
         RES_LOD_NONE = NONE, // 154's name
+        HIGH_LOD = LOD0, // 045's name
     }
 
     /// <summary>
@@ -161,6 +167,7 @@ namespace ResTransfer{
         Camera0 = 1, // bodyTracker Camera 身体上半身追踪相机
         Camera1 = 2, // playerView Camera  玩家视角相机
         Camera2 = 3, // thirdView Camera   第三视角相机
+        UP_LEFT, // the view 045 gives a book's cover
     }
 
     //环境变量
@@ -304,6 +311,7 @@ namespace ResTransfer{
         REMOVED,
         // 154's name for resources released to the cloud coverage (online).
         RESOURCE_STATUS_RELEASE_TO_CLOUD_COVERAGE = ONLINE,
+        NORMAL = REMOVED + 1, // the status 045 publishes a book in
     }
 
     public delegate void GetCoverageFinished(List<CoverageInfoBody> listcoverageinfobody);

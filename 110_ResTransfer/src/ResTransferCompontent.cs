@@ -141,8 +141,8 @@ namespace ResTransfer
             QUANONEXRequestInterface.UpdateResInfo(resourceId, ResourceApi.Instance.ChangeToResInfoBody(resData), finished);
         }
 
-        /// <summary>Uploads the logo and puts it in the resource's preview under its tag.</summary>
-        public void UpdateResLogoItem(string resourceId, LogoInfoItem logo, UpdateResourceLogoFinished finished)
+        /// <summary>Uploads the logo and puts it in the resource's preview under its tag (in coverage, else the resource's own).</summary>
+        public void UpdateResLogoItem(string resourceId, LogoInfoItem logo, UpdateResourceLogoFinished finished, string coverage = null)
         {
             GetResDetail(resourceId, detail =>
             {
@@ -152,7 +152,8 @@ namespace ResTransfer
                     return;
                 }
                 detail.logoInfoData = new List<LogoInfoItem> { logo };
-                string coverage = detail.coverages.Count > 0 ? detail.coverages[0].GetCoverage() : CoverageType.ORG_ND_OWNER;
+                if (coverage == null)
+                    coverage = detail.coverages.Count > 0 ? detail.coverages[0].GetCoverage() : CoverageType.ORG_ND_OWNER;
                 UpdateResource(resourceId, null, detail, result =>
                 {
                     if (finished != null) finished(result.IsSuccess, result.ErrorMsg);

@@ -20,7 +20,9 @@ namespace GarreLor
         Size1080,
         Size1200,
         // 154's logos ask for the biggest preview.
-        BigSize = Size1200
+        BigSize = Size1200,
+        // 045's thumbnail of a book.
+        Small = Size120,
     }
 
     /// <summary>

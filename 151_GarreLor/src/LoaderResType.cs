@@ -48,6 +48,8 @@ namespace GarreLor
         // The names 036's e-book builders load models and videos by.
         Scene = UnityScene,
         Video = Movie,
+        // The name 045 loads a book's cover by.
+        Png = Texture2D,
     }
 
     /// <summary>
