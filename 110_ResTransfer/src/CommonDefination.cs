@@ -49,7 +49,7 @@ namespace ResTransfer{
         CONFIG = 3,       //配置文件      资源的配置文件
         SOURCE = 4,       //源文件        资源的源文件  大文件
         RES_FILE_TYPE_SOURCE = SOURCE, // 154's name
-        PACK_FILE = PLATFORM_FILE, // 045's name for a book's package, the platform's file
+        PACK_FILE = SOURCE + 1, // 045's book package (a value of its own: these names go into the files' tags by ToString)
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ namespace ResTransfer{
         RES_PLATFORM_PC = PC,
         RES_PLATFORM_ANDROID = ANDROID,
         RES_PLATFORM_IOS = IOS,
-        WIN64 = PC, // 045's name
+        WIN64 = UITYPE + 1, // 045's books (a value of its own: ToString names the files' tags)
     }
     /// <summary>
     /// 预览图尺寸
@@ -124,7 +124,7 @@ namespace ResTransfer{
         Thumb = 1, //缩略图
         Preview = 2, //预览图
         GIF = 3,//gif
-        KEY_FRAME = Thumb, // 045's name for a book's cover
+        KEY_FRAME = GIF + 1, // 045's book cover, a thumbnail (LogoInfoItem tags it as one)
     }
 
     /// <summary>
@@ -155,7 +155,7 @@ namespace ResTransfer{
         LOD5 = 5,
         LOD6 = 6,
         RES_LOD_NONE = NONE, // 154's name
-        HIGH_LOD = LOD0, // 045's name
+        HIGH_LOD = LOD6 + 1, // 045's books (a value of its own: ToString names the files' tags)
     }
 
     /// <summary>

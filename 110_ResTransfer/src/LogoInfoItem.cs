@@ -35,7 +35,7 @@ namespace ResTransfer
             {
                 strResult = FileTags.PNG;
             }
-            else if (strLogoType == LogoType.Thumb.ToString())
+            else if (strLogoType == LogoType.Thumb.ToString() || strLogoType == LogoType.KEY_FRAME.ToString())
             {
                 strResult = LogoType.Thumb.ToString();
                 if (string.IsNullOrEmpty(strLogoLodType) == false && strLogoLodType != LogoSize.NONE.ToString())
