@@ -49,7 +49,7 @@ namespace ResTransfer{
         CONFIG = 3,       //配置文件      资源的配置文件
         SOURCE = 4,       //源文件        资源的源文件  大文件
         RES_FILE_TYPE_SOURCE = SOURCE, // 154's name
-        PACK_FILE = SOURCE + 1, // 045's book package (a value of its own: these names go into the files' tags by ToString)
+        PACK_FILE = SOURCE + 1, // 045's book package, tagged as a platform file (a value of its own: ToString names the tags)
     }
 
     /// <summary>
