@@ -49,7 +49,7 @@ namespace ResTransfer{
         CONFIG = 3,       //配置文件      资源的配置文件
         SOURCE = 4,       //源文件        资源的源文件  大文件
         RES_FILE_TYPE_SOURCE = SOURCE, // 154's name
-        PACK_FILE = SOURCE + 1, // 045's book package, tagged as a platform file (a value of its own: ToString names the tags)
+        PACK_FILE = PLATFORM_FILE, // 045's name for a book's package
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ namespace ResTransfer{
         RES_PLATFORM_PC = PC,
         RES_PLATFORM_ANDROID = ANDROID,
         RES_PLATFORM_IOS = IOS,
-        WIN64 = UITYPE + 1, // 045's books (a value of its own: ToString names the files' tags)
+        WIN64 = 0, // 045's books (0: the names ToString gives the other values, which go into tags, stay as they were)
     }
     /// <summary>
     /// 预览图尺寸
@@ -110,9 +110,9 @@ namespace ResTransfer{
         RealisticLOD0,//照片级真实模型lod0
         NewTwiceElement, //new 2.5次元
         NewPixar,//new 皮克斯
+        Art, // the style 045 publishes books in
         RES_STYLE_NONE = NONE, // 154's name
         Male, // the style 075 asks for a role template's parts in (CharacterFactory.GetRolePartsIds)
-        Art = NewPixar + 1, // the style 045 publishes books in
     }
 
     /// <summary>
@@ -155,7 +155,7 @@ namespace ResTransfer{
         LOD5 = 5,
         LOD6 = 6,
         RES_LOD_NONE = NONE, // 154's name
-        HIGH_LOD = LOD6 + 1, // 045's books (a value of its own: ToString names the files' tags)
+        HIGH_LOD = LOD6 + 1, // 045's books (a value of its own: the names ToString gives the others, which go into tags, stay as they were)
     }
 
     /// <summary>

@@ -99,7 +99,7 @@ namespace ResTransfer
                     strResult = strResult + strSplit + strStyleType;
                 }
             }
-            else if (strFileType == ResFileType.PLATFORM_FILE.ToString() || strFileType == ResFileType.PACK_FILE.ToString())
+            else if (strFileType == ResFileType.PLATFORM_FILE.ToString())
             {
                 // Order is platform, LOD, Unity version, style, for example android, LOD1, a
                 // version and pixar give "android_LOD1_<version>_pixar".

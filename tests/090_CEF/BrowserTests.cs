@@ -28,6 +28,8 @@ namespace Tests.BrowserTests
             if (UnityEngine.EventSystems.EventSystem.current == null) new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
             _kit = Path.Combine(_server.Data, "CefWebKit") + "/";
             Directory.CreateDirectory(_kit + "CoursePlayer");
+            // A fresh start of the program: an earlier test's scene clear destroyed the kit's singleton, which marks it quitting.
+            WelneVia.applicationIsQuitting = false;
             WebPluginMgr.InitializeCommandline = "--proxy-server=" + _server.Url;
             Assert.True(WebPluginMgr.Init(new IntPtr(1), _kit, _kit + "CoursePlayer"));
         }

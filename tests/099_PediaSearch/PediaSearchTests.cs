@@ -33,6 +33,8 @@ namespace Tests.PediaSearchTests
             if (EventSystem.current == null) new GameObject("EventSystem", typeof(EventSystem));
             string kit = Path.Combine(_server.Data, "CefWebKit") + "/";
             Directory.CreateDirectory(kit + "CoursePlayer");
+            // A fresh start of the program: an earlier test's scene clear destroyed the kit's singleton, which marks it quitting.
+            WelneVia.applicationIsQuitting = false;
             WebPluginMgr.InitializeCommandline = "--proxy-server=" + _server.Url;
             Assert.True(WebPluginMgr.Init(new IntPtr(1), kit, kit + "CoursePlayer"));
             PediaSearchManager.AbPath = Application.streamingAssetsPath + "/PediaSearch/Prefabs/";
