@@ -48,8 +48,9 @@ namespace GarreLor
         // The names 036's e-book builders load models and videos by.
         Scene = UnityScene,
         Video = Movie,
-        // The name 104's cover loader loads a texture by.
+        // The names 104's cover loader and 045 load a texture by.
         TEXTURE = Texture2D,
+        Png = Texture2D,
     }
 
     /// <summary>
