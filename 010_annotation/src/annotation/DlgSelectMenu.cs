@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using VL_CommonUITools.Scripts.UITextDot;
 
 namespace annotation
 {
