@@ -85,7 +85,8 @@ namespace annotation {
             MenuMgr.Instance.closeMenu += CloseMenu;
             MenuMgr.Instance.changeDefaultMarkColor += SetDefaultMarkColor;
 
-            NoteMgr.Instance.saveAnno += clickSave;
+            // Raised through the event as it is at the time of the save, not as it was at Start.
+            NoteMgr.Instance.saveAnno += () => { if (clickSave != null) clickSave(); };
             NoteMgr.Instance.addAnno += AddAnno;
             NoteMgr.Instance.updateAnno += UpdateAnno;
             NoteMgr.Instance.deleteAnno += DeleteAnno;
