@@ -179,7 +179,10 @@ namespace Tests.Annotation
         public void PaintingAPageStoresItsPaintAnnotationOnceAndOpensThePainterOnItsFolder()
         {
             EAnnoMain.Instance.SetCurBookGuid(mBook);
-            var chapter = BookMgr.GetInstance().GetBook(mBook).GetBookFormat().GetChapterByIndex(0);
+            // 031's SetPageTarget: the shown pages' roots, then their elements.
+            Book book = BookMgr.GetInstance().GetBook(mBook);
+            ObjectDataMgr.GetInstance().SetCurRoots(book.GetBookView().GetCurViewRoot().Where(r => r != null).ToList());
+            var chapter = book.GetBookFormat().GetChapterByIndex(0);
             List<IElement> elements = chapter.GetElementByPage(0).Select(chapter.GetElementByAnchor).ToList();
             ObjectDataMgr.GetInstance().SetCurData(elements);
             EAnnoMain.Instance.SetBookElements();
