@@ -14,7 +14,8 @@ namespace Examples
     // block (16, 8, 16) for RAISE_FRAMES frames (default 20) and ends the stroke; picks the smooth brush and drags it there for
     // SMOOTH_FRAMES frames (default 10); then undoes both strokes and redoes them, printing the ground's height across the
     // hill (blocks x = 10..22 at z = 16, in world units) and the undo/redo stacks after each step. With FILE_DIALOG_PATH set, the save dialog
-    // (comdlg32's stand-in) answers with that path and the map is saved there.
+    // (comdlg32's stand-in) answers with that path and the map is saved there; with FOLDER_DIALOG_PATH set, the folder
+    // dialog's answer is printed.
     public static class Example155
     {
         /// <summary>The ground's surface height at a column: where the iso values cross zero, between blocks.</summary>
@@ -69,6 +70,7 @@ namespace Examples
             if (args.Length > 0 && args[0] == "water") return RunWater();
             if (args.Length > 0 && args[0] == "search") return RunSearch(args.Skip(1).ToArray());
             if (args.Length > 1 && args[0] == "view") return RunView(args[1]);
+            if (args.Length > 0 && args[0] == "light") return RunLight();
             int raiseFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
             int smoothFrames = args.Length > 1 ? int.Parse(args[1]) : 10;
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
@@ -111,6 +113,8 @@ namespace Examples
                     files => Console.WriteLine("saved " + string.Join(" ", files)));
             }
             else Console.WriteLine("save dialog cancelled");
+            if (Environment.GetEnvironmentVariable("FOLDER_DIALOG_PATH") != null)
+                Console.WriteLine("folder dialog: " + CommonOpenFileDlg.GetFolderPath());
             return 0;
         }
 
@@ -142,6 +146,29 @@ namespace Examples
             templates.CreateOnlineViewByAutoCreate(classify, "view-1", piece, 20, 90);
             foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent != null && t.parent.name.StartsWith("DistanceView")))
                 Console.WriteLine("{0}: at {1}, scale {2}", PlayerLoopRunner.PathOf(go.gameObject), go.position, go.localScale);
+            return 0;
+        }
+
+        // mono out/Examples.exe 155 light: the light tool (Builder in light mode): a point light and a spot light made
+        // where the ground is clicked (Builder.DoAction, 2 units above the hit), through the terrain's LightManager.
+        static int RunLight()
+        {
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            TerrainMgr.Instance.Init();
+            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
+            TerrainMgr.Instance.CreateTerrain(info);
+            Builder.CreateInstance();
+            Builder.Instance.EditModeType = EditMode.LightMode;
+            var kinds = new[] { ActionDataType.PointLight, ActionDataType.SpotLight };
+            for (int i = 0; i < kinds.Length; i++)
+            {
+                var hit = new Vector3(4 + 8 * i, 4, 8);
+                Builder.Instance.ActionType = kinds[i];
+                GameObject light = null;
+                Builder.Instance.DoAction(hit, VoxelMap.WorldPosToBlockPosFloor(hit), ref light);
+                Console.WriteLine("{0}: {1} at {2}", kinds[i], light != null ? PlayerLoopRunner.PathOf(light) : "none", light != null ? light.transform.position.ToString() : "");
+            }
+            Console.WriteLine("lights: " + LightManager.Instance.GetLightCount());
             return 0;
         }
 

@@ -6,7 +6,10 @@ namespace UnityEngine
 
     public partial class Light : Behaviour
     {
-        public LightType type { get; set; }
-        public Color color { get; set; }
+        // Serialized fields, so that Instantiate copies a light prefab's type and colour (as the engine does).
+        [SerializeField] private LightType m_Type;
+        [SerializeField] private Color m_Color;
+        public LightType type { get { return m_Type; } set { m_Type = value; } }
+        public Color color { get { return m_Color; } set { m_Color = value; } }
     }
 }

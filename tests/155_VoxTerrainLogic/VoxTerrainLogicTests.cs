@@ -108,6 +108,49 @@ namespace Tests.VoxTerrainLogicTests
             Assert.Equal(smoothed, Column(16, 16));
         }
 
+        // Job 2: the light tool makes the chosen light where the ground is clicked, 2 units above the hit.
+        [Fact]
+        public void TheLightToolMakesALightAboveTheClick()
+        {
+            Builder.Instance.EditModeType = EditMode.LightMode;
+            Builder.Instance.ActionType = ActionDataType.PointLight;
+            GameObject light = null;
+            Builder.Instance.DoAction(new Vector3(4, 4, 8), new Vector3i(8, 8, 16), ref light);
+            Assert.NotNull(light);
+            Assert.Equal(new Vector3(4, 6, 8), light.transform.position);
+            Assert.Equal(UnityEngine.LightType.Point, light.GetComponent<Light>().type);
+        }
+
+        // Job 4: the area-water tool fills a dug pit with water and records it; undo takes the water away.
+        [Fact]
+        public void TheAreaWaterToolFillsAPitAndUndoRemovesTheWater()
+        {
+            Stroke(new DigVoxelBrush(), 6, 20);
+            UndoRedo.singleton.Clear();
+            var tool = AreaWaterController._Instance;
+            tool.StartCoroutine(tool.StartCreateAreaWater(new Vector3i(16, 6, 16)));
+            PlayerLoopRunner.RunFrames(30);
+            var water = AreaWaterManager._Instance._AreaWaters.Values.Single();
+            Assert.True(water._area.Count > 0 && water._area.All(b => b.y == 6 && System.Math.Abs(b.x - 16) <= 2 && System.Math.Abs(b.z - 16) <= 2));
+            Assert.Equal(EM_CommandSource.eCS_AreaWater, UndoRedo.singleton.undoCommands.Single().source);
+
+            UndoRedo.singleton.Undo(1);
+            PlayerLoopRunner.RunFrame();
+            Assert.Empty(AreaWaterManager._Instance._AreaWaters);
+        }
+
+        // Job 5: the decoration search matches the keyword with its other characters dropped, and keeps the last
+        // five keywords as its history.
+        [Fact]
+        public void TheDecorationSearchMatchesAndKeepsTheLastFiveKeywords()
+        {
+            var search = SearchManager.Instance;
+            search.SetDecorationData(new[] { "rock", "big rock", "pine" }.Select(n => new DecData { name = n, guid = n }).ToList());
+            Assert.Equal(new[] { "rock", "big rock" }, search.GetDecorationData("ro-ck!").Select(d => d.name));
+            foreach (var k in new[] { "k1", "k2", "k3", "k4", "k5", "k6" }) search.GetDecorationData(k);
+            Assert.Equal(new[] { "k2", "k3", "k4", "k5", "k6" }, search.GetHistoryRecord(SearchType.Decoration));
+        }
+
         private class Step : ICommand
         {
             public static readonly List<string> Log = new List<string>();
