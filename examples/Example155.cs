@@ -71,6 +71,7 @@ namespace Examples
             if (args.Length > 0 && args[0] == "search") return RunSearch(args.Skip(1).ToArray());
             if (args.Length > 1 && args[0] == "view") return RunView(args[1]);
             if (args.Length > 0 && args[0] == "light") return RunLight();
+            if (args.Length > 0 && args[0] == "cut") return RunCut();
             int raiseFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
             int smoothFrames = args.Length > 1 ? int.Parse(args[1]) : 10;
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
@@ -169,6 +170,24 @@ namespace Examples
                 Console.WriteLine("{0}: {1} at {2}", kinds[i], light != null ? PlayerLoopRunner.PathOf(light) : "none", light != null ? light.transform.position.ToString() : "");
             }
             Console.WriteLine("lights: " + LightManager.Instance.GetLightCount());
+            return 0;
+        }
+
+        // mono out/Examples.exe 155 cut: the area tool's cut (VoxAreaHandleHelper.DigBuilFunForRect) of a 4 x 4 unit box
+        // reaching 2 units into the ground at the map's middle, recorded as one command, then undone.
+        static int RunCut()
+        {
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            TerrainMgr.Instance.Init();
+            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
+            var terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+            new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
+            Builder.CreateInstance();
+            Print("made", terrain);
+            VoxAreaHandleHelper.DigBuilFunForRect(new Bounds(new Vector3(8, 3, 8), new Vector3(4, 2, 4)));
+            Print("cut", terrain);
+            UndoRedo.singleton.Undo(1);
+            Print("undo cut", terrain);
             return 0;
         }
 
