@@ -128,8 +128,9 @@ namespace Tests.VoxTerrainLogicTests
             Stroke(new DigVoxelBrush(), 6, 20);
             UndoRedo.singleton.Clear();
             var tool = AreaWaterController._Instance;
-            tool.StartCoroutine(tool.StartCreateAreaWater(new Vector3i(16, 6, 16)));
-            PlayerLoopRunner.RunFrames(30);
+            // The tool's click starts this coroutine; it is stepped through here (its 0.2 s wait included).
+            var create = tool.StartCreateAreaWater(new Vector3i(16, 6, 16));
+            while (create.MoveNext()) { }
             var water = AreaWaterManager._Instance._AreaWaters.Values.Single();
             Assert.True(water._area.Count > 0 && water._area.All(b => b.y == 6 && System.Math.Abs(b.x - 16) <= 2 && System.Math.Abs(b.z - 16) <= 2));
             Assert.Equal(EM_CommandSource.eCS_AreaWater, UndoRedo.singleton.undoCommands.Single().source);
