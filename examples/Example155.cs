@@ -13,9 +13,9 @@ namespace Examples
     // on a 32x32 voxel map made by 154 (ground at block 8): picks the build brush (size 2, a cube), drags it over the
     // block (16, 8, 16) for RAISE_FRAMES frames (default 20) and ends the stroke; picks the smooth brush and drags it there for
     // SMOOTH_FRAMES frames (default 10); then undoes both strokes and redoes them, printing the ground's height across the
-    // hill (blocks x = 10..22 at z = 16, in world units) and the undo/redo stacks after each step. With FILE_DIALOG_PATH set, the save dialog
-    // (comdlg32's stand-in) answers with that path and the map is saved there; with FOLDER_DIALOG_PATH set, the folder
-    // dialog's answer is printed.
+    // hill (blocks x = 10..22 at z = 16, in world units) and the undo/redo stacks after each step. Then the save dialog
+    // and the folder dialog (the stand-in stubs/User32/HostCalls.c) answer with the next lines of the file COMDLG32_FILES
+    // names: the map is saved where the save dialog says and the folder dialog's answer is printed.
     public static class Example155
     {
         /// <summary>The ground's surface height at a column: where the iso values cross zero, between blocks.</summary>
@@ -114,8 +114,7 @@ namespace Examples
                     files => Console.WriteLine("saved " + string.Join(" ", files)));
             }
             else Console.WriteLine("save dialog cancelled");
-            if (Environment.GetEnvironmentVariable("FOLDER_DIALOG_PATH") != null)
-                Console.WriteLine("folder dialog: " + CommonOpenFileDlg.GetFolderPath());
+            Console.WriteLine("folder dialog: " + CommonOpenFileDlg.GetFolderPath());
             return 0;
         }
 

@@ -1,11 +1,13 @@
 /* Stand-in for the host calls of the dialog parts (045, 099, 101, 155) beside User32.c, in the same libuser32.so:
    comdlg32's file dialogs GetOpenFileName/GetSaveFileName (OPENFILENAME with the strings as UTF-8, as Mono marshals
-   CharSet.Auto off Windows) and wininet's InternetGetConnectedState.
+   CharSet.Auto off Windows), shell32's folder dialog SHBrowseForFolder/SHGetPathFromIDList and wininet's
+   InternetGetConnectedState.
    A dialog "chooses" the path a run gives it: the first line of the text file the environment variable
    COMDLG32_FILES names, which is taken out of the file (one line a dialog); with no such file or line the dialog is
    cancelled (returns 0). The chosen path and its file name are put in the structure's file and fileTitle, and the
-   answer is printed with the prefix [Comdlg32]. InternetGetConnectedState reports a connection while a network
-   interface other than the loopback is up. The parts' dll.config map "Comdlg32.dll" and "wininet.dll" here. */
+   answer is printed with the prefix [Comdlg32]. The folder dialog takes its answer from the same list; its "item id
+   list" is the chosen path. InternetGetConnectedState reports a connection while a network
+   interface other than the loopback is up. The parts' dll.config map "Comdlg32.dll", "shell32.dll" and "wininet.dll" here. */
 #define _GNU_SOURCE
 #include <ifaddrs.h>
 #include <net/if.h>
@@ -79,6 +81,24 @@ static int choose(OpenFileName *ofn, const char *what)
 
 int GetOpenFileName(OpenFileName *ofn) { return choose(ofn, "open"); }
 int GetSaveFileName(OpenFileName *ofn) { return choose(ofn, "save"); }
+
+void *SHBrowseForFolder(void *browseInfo)
+{
+    (void)browseInfo;
+    char *path = next_answer();
+    printf("[Comdlg32] folder dialog%s%s\n", path ? ": " : " cancelled", path ? path : "");
+    fflush(stdout);
+    return path;
+}
+
+/* Copies the chosen folder into the caller's buffer of MAX_PATH characters. */
+int SHGetPathFromIDList(void *pidl, char *path)
+{
+    if (!pidl || !path) return 0;
+    strncpy(path, (const char *)pidl, 259);
+    path[259] = 0;
+    return 1;
+}
 
 int InternetGetConnectedState(int *description, int reserved)
 {
