@@ -20,9 +20,7 @@ namespace EBookPlugin.Scripts.VRPlayer { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.WebPlayer.Data { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.WebPlayer.SetupChecker { internal class NamespaceMarker { } }
 namespace basecode.BaseCode { internal class NamespaceMarker { } }
-namespace FontConversion { internal class NamespaceMarker { } }
 namespace MessageSystem { internal class NamespaceMarker { } }
 namespace NDPluginsKit.Util { internal class NamespaceMarker { } }
 namespace UICommon.MessageBox { internal class NamespaceMarker { } }
-namespace WebPlayerPlugin.Scripts.UI { internal class NamespaceMarker { } }
 namespace PublicResourcesPlugin.Scripts.BookLoader { internal class NamespaceMarker { } }

@@ -9,5 +9,8 @@ namespace PediaSearch
 		Baidu = 0, //百度（自定义）
 		Wiki = 1, //维基（自定义）
 		None = 2, //空（自定义）
+		// The reader's (031) names of the same two sources.
+		BaiduPedia = Baidu,
+		Wikipedia = Wiki,
 	}
 }
