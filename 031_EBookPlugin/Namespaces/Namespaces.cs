@@ -1,5 +1,4 @@
 // Namespaces 031 imports (the reader's own sub-namespaces and a few libraries') and uses nothing of; one empty marker each.
-namespace EBookPlugin.Scripts.AI.Dlg { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.ApplicationManager { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.BLLExpand { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.BookController.Books { internal class NamespaceMarker { } }
