@@ -41,6 +41,16 @@ namespace EBookPlugin
             }
         }
 
+        /// <summary>
+        /// The address pinged for the online state
+        /// </summary>
+        public string PingAddress
+        {
+            get
+            {
+                return settingInfo.pingAddress;
+            }
+        }
 
         string settingConfig = "/EBook/Setting.json";
         private static EBookSetting mInstance = new EBookSetting();
@@ -143,5 +153,7 @@ namespace EBookPlugin
     {
         public string searchType = "";
         public bool isNeedCheckResInfo = true;
+        /// <summary>The address EBookMain pings to tell online from offline.</summary>
+        public string pingAddress = "203.0.113.10";
     }
 }

@@ -690,7 +690,7 @@ namespace EBookPlugin.Scripts
         /// </summary>
         private IEnumerator PingConnect(float timer)
         {
-            string ip = "203.0.113.10";
+            string ip = EBookSetting.GetInstance().PingAddress;
             Ping ping = new Ping(ip);
             float time = 0;
             while (ping.isDone == false)
