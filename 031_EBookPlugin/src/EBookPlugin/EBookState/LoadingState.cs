@@ -17,6 +17,13 @@ namespace EBookPlugin.EBookState
                 Object.DontDestroyOnLoad(go);
                 go.AddComponent<EBookMain>();
             }
+            // The book canvas of the reader's scene (tag BookCanvas, books under Content).
+            if (GameObject.FindGameObjectWithTag(EBookTags.BookCanvas) == null)
+            {
+                var canvas = Object.Instantiate(Resources.Load<GameObject>("EBook/Main/BookCanvas"));
+                canvas.name = "BookCanvas";
+                Object.DontDestroyOnLoad(canvas);
+            }
             var main = EBookMain.Instance;
             main.InitCamera();
             main.InitCloudAtlas();
