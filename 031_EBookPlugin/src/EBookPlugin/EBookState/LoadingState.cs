@@ -24,6 +24,8 @@ namespace EBookPlugin.EBookState
                 canvas.name = "BookCanvas";
                 Object.DontDestroyOnLoad(canvas);
             }
+            // The reader's settings (search source, update check, ping address) are read before anything uses them.
+            EBookSetting.GetInstance().Init();
             var main = EBookMain.Instance;
             main.InitCamera();
             main.InitCloudAtlas();
