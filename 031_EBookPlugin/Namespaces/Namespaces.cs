@@ -1,5 +1,4 @@
 // Namespaces 031 imports (the reader's own sub-namespaces and a few libraries') and uses nothing of; one empty marker each.
-namespace EBookPlugin.Scripts.AI.Dlg { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.ApplicationManager { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.BLLExpand { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.BookController.Books { internal class NamespaceMarker { } }
@@ -20,9 +19,7 @@ namespace EBookPlugin.Scripts.VRPlayer { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.WebPlayer.Data { internal class NamespaceMarker { } }
 namespace EBookPlugin.Scripts.WebPlayer.SetupChecker { internal class NamespaceMarker { } }
 namespace basecode.BaseCode { internal class NamespaceMarker { } }
-namespace FontConversion { internal class NamespaceMarker { } }
 namespace MessageSystem { internal class NamespaceMarker { } }
 namespace NDPluginsKit.Util { internal class NamespaceMarker { } }
 namespace UICommon.MessageBox { internal class NamespaceMarker { } }
-namespace WebPlayerPlugin.Scripts.UI { internal class NamespaceMarker { } }
 namespace PublicResourcesPlugin.Scripts.BookLoader { internal class NamespaceMarker { } }
