@@ -368,7 +368,7 @@ namespace TerrainEditPlugin
             float randomRot = UnityEngine.Random.Range(-360f, 360f);
             rot.eulerAngles = new Vector3(0, randomRot, 0);
 
-            if (param.placeDir == PlaceDirection.SLOPE)
+            if (param.placeDir == PlaceDirection.ParallelToHitNormal)
                 rot = Quaternion.FromToRotation(Vector3.up, Vector3.up) * rot;
             DecorationPlaceInfo decorationPlaceInfo = new DecorationPlaceInfo()
             {
@@ -447,7 +447,7 @@ namespace TerrainEditPlugin
                 float randomRot = UnityEngine.Random.Range(-360f, 360f);
                 rot.eulerAngles = new Vector3(0, randomRot, 0);
 
-                if (pair.Value.placeDir == PlaceDirection.SLOPE)
+                if (pair.Value.placeDir == PlaceDirection.ParallelToHitNormal)
                     rot = Quaternion.FromToRotation(Vector3.up, Vector3.up) * rot;
                 DecorationPlaceInfo decorationPlaceInfo = new DecorationPlaceInfo()
                 {
@@ -486,7 +486,7 @@ namespace TerrainEditPlugin
         public List<GameObject> PlaceMultiPleDecoration(TerrainMap terrain, Vector3 position, Vector3 size, List<string> jsonReosurceIds, float density
             , DecorationDirectionAndScale param)
         {
-            if (terrain.terrainType == TerrainType.VOXEL_TERRAIN)
+            if (terrain.terrainType == TerrainType.Voxel_Terrain)
             {
                 throw new Exception();
             }
@@ -538,7 +538,7 @@ namespace TerrainEditPlugin
                 float randomRot = UnityEngine.Random.Range(-360f, 360f);
                 rot.eulerAngles = new Vector3(0, randomRot, 0);
 
-                if (param.placeDir == PlaceDirection.SLOPE)
+                if (param.placeDir == PlaceDirection.ParallelToHitNormal)
                     rot = Quaternion.FromToRotation(Vector3.up, Vector3.up) * rot;
                 DecorationPlaceInfo decorationPlaceInfo = new DecorationPlaceInfo()
                 {
@@ -883,12 +883,12 @@ namespace TerrainEditPlugin
 
         public void DoErosionBrush(VoxelTerrain terrain, Vector3 position, Vector3 size, float isoValueDelta, Vector3 normal)
         {
-            BrushVoxelData data = GetVoxNormalBrushData(terrain, BrushShape.Circle, position, size, isoValueDelta);
+            BrushVoxelData data = GetVoxNormalBrushData(terrain, BrushShape.Sphere, position, size, isoValueDelta);
             BrushHelper.DoErosionBrush(data, normal, BrushHelper.GetRandomErosionTexture());
         }
         public void DoErosionBrush(HeightMapTerrain terrain, Vector3 position, Vector3 size, float isoValueDelta)
         {
-            BrushHeightMapData data = GetHeightNormalBrushData(terrain, BrushShape.Circle, position, size, isoValueDelta);
+            BrushHeightMapData data = GetHeightNormalBrushData(terrain, BrushShape.Sphere, position, size, isoValueDelta);
             BrushHelper.DoErosionBrush(data, BrushHelper.GetRandomErosionTexture());
         }
 
@@ -931,7 +931,7 @@ namespace TerrainEditPlugin
 
         public void DoRoughenBrush(VoxelTerrain terrain, Vector3 position, Vector3 size, float isoValueDelta)
         {
-            BrushVoxelData data = GetVoxNormalBrushData(terrain, BrushShape.Circle, position, size, isoValueDelta);
+            BrushVoxelData data = GetVoxNormalBrushData(terrain, BrushShape.Sphere, position, size, isoValueDelta);
             BrushHelper.DoRoughenBrush(data);
         }
 
@@ -939,19 +939,19 @@ namespace TerrainEditPlugin
         {
             Texture2D texture = BrushHelper.GetRoughenTexture();
 
-            BrushHeightMapData data = GetHeightNormalBrushData(terrain, BrushShape.Circle, position, size, raise);
+            BrushHeightMapData data = GetHeightNormalBrushData(terrain, BrushShape.Sphere, position, size, raise);
             BrushHelper.DoRoughenBrush(data, texture);
         }
 
         private void DoRigidityBrush(VoxelTerrain terrain, Vector3 position, Vector3 size, Vector3 normal, float isoValueDelta)
         {
-            BrushVoxelData data = GetVoxNormalBrushData(terrain, BrushShape.Circle, position, size, isoValueDelta);
+            BrushVoxelData data = GetVoxNormalBrushData(terrain, BrushShape.Sphere, position, size, isoValueDelta);
             BrushHelper.DoRigidityBrush(data, normal, position);
         }
 
         private void DoRigidityBrush(HeightMapTerrain terrain, Vector3 position, Vector3 size, float raise)
         {
-            BrushHeightMapData data = GetHeightNormalBrushData(terrain, BrushShape.Circle, position, size, raise);
+            BrushHeightMapData data = GetHeightNormalBrushData(terrain, BrushShape.Sphere, position, size, raise);
             BrushHelper.DoRigidityBrush(data);
         }
         #endregion
@@ -1626,7 +1626,7 @@ namespace TerrainEditPlugin
             // instance.
             string configFileFolder = configFile.Directory.FullName;
 
-            TerrainMgr.Instance.Load(configFilePath, configFileFolder, RuntimeMode.EDIT_MODE, (bool bSuccess) =>
+            TerrainMgr.Instance.Load(configFilePath, configFileFolder, RuntimeMode.Edit, (bool bSuccess) =>
             {
                 if (bSuccess)
                 {
@@ -1896,7 +1896,7 @@ namespace TerrainEditPlugin
                 var decList = item.Value;
                 param.decGuid = item.Key;
                 param.decTotal = decList.Count;
-                DecorationTemplate dectemplate = DecorationTemplateMgr.GetInstance().GetTemplate(param.decGuid);
+                GameObject dectemplate = DecorationTemplateMgr.GetInstance().GetTemplate(param.decGuid);
                 param.decName = dectemplate.name;
                 result.Add(param);
             }

@@ -156,7 +156,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat();
 
                                 var terrainFeatures = new TerrainFeatures(featureName, minElevation, maxElevation, minRatio1, maxRatio1,
-                                    minRatio2, maxRatio2, null, 0.5f, 1, TextureRenderType.RenderFullCover);
+                                    minRatio2, maxRatio2, null, 0.5f, 1, TextureRenderType.Blend);
 
                                 biome.TerrainFeaturesList.Add(terrainFeatures);
                             }
@@ -209,7 +209,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     color = new Color(colorR, colorG, colorB);
                                 }
 
-                                var toward = BindToward.NoLimit;
+                                var toward = BindToward.None;
                                 if (textureParamsJsonData.ContainsKey("toward"))
                                 {
                                     // Enum.Parse expects a BindToward member name, which is what
@@ -269,7 +269,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat() : 2;
                                 var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool() : false;
 
-                                var toward = BindToward.NoLimit;
+                                var toward = BindToward.None;
                                 if (decorationParamsJsonData.ContainsKey("toward"))
                                 {
                                     toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString());
@@ -513,7 +513,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 // proportional cover. The writer stores the enum's int value, so
                                 // this mapping has to stay in step with the TextureRenderType
                                 // numbering.
-                                var terrainFeatType = terrainFeaturesJsonData["terrainFeatType"].AsInt() == 0 ? TextureRenderType.RenderFullCover : TextureRenderType.RenderCoverByProportion;
+                                var terrainFeatType = terrainFeaturesJsonData["terrainFeatType"].AsInt() == 0 ? TextureRenderType.Blend : TextureRenderType.RandomDistribute;
 
                                 var terrainFeatures = new TerrainFeatures
                                      (featureName, minElevation, maxElevation, minRatio1, maxRatio1,
@@ -611,7 +611,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     color = new Color(colorR, colorG, colorB);
                                 }
 
-                                var toward = BindToward.NoLimit;
+                                var toward = BindToward.None;
                                 if (textureParamsJsonData.ContainsKey("toward"))
                                 {
                                     toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString());
@@ -645,7 +645,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat() : 2;
                                 var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool() : false;
 
-                                var toward = BindToward.NoLimit;
+                                var toward = BindToward.None;
                                 if (decorationParamsJsonData.ContainsKey("toward"))
                                 {
                                     toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString());
@@ -1128,7 +1128,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                     TextureParams textureParams = new TextureParams(soil.TextureName, soil.TextureJsonGuid, Vector2.one, Vector2.zero, 0, Color.white, StringToBindToward(soil.Orientation));
                     textureList.Add(textureParams);
 
-                    TerrainFeatures terrainFeatures = new TerrainFeatures($"地形特征{j}", soil.MinElevation, soil.MaxElevation, soil.MinRatio1, soil.MaxRatio1, soil.MinRatio2, soil.MaxRatio2, null, 0.5f, 1, TextureRenderType.RenderCoverByProportion);
+                    TerrainFeatures terrainFeatures = new TerrainFeatures($"地形特征{j}", soil.MinElevation, soil.MaxElevation, soil.MinRatio1, soil.MaxRatio1, soil.MinRatio2, soil.MaxRatio2, null, 0.5f, 1, TextureRenderType.RandomDistribute);
 
                     featureList.Add(terrainFeatures);
 
@@ -1146,7 +1146,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                     // Vegetation features are numbered after the soil features. For example, 3
                     // soils give feature names ending 0–2, and 2 plants give names ending 3 and 4.
                     // No texture or decoration index links are set here.
-                    TerrainFeatures terrainFeatures = new TerrainFeatures($"地形特征{featureCount + j}", vegetation.MinElevation, vegetation.MaxElevation, vegetation.MinRatio1, vegetation.MaxRatio1, vegetation.MinRatio2, vegetation.MaxRatio2, null, 0.5f, 1, TextureRenderType.RenderCoverByProportion);
+                    TerrainFeatures terrainFeatures = new TerrainFeatures($"地形特征{featureCount + j}", vegetation.MinElevation, vegetation.MaxElevation, vegetation.MinRatio1, vegetation.MaxRatio1, vegetation.MinRatio2, vegetation.MaxRatio2, null, 0.5f, 1, TextureRenderType.RandomDistribute);
 
                     featureList.Add(terrainFeatures);
                 }
@@ -1165,7 +1165,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
         /// </summary>
         private BindToward StringToBindToward(string bindToward)
         {
-            BindToward toward = BindToward.NoLimit;
+            BindToward toward = BindToward.None;
             switch (bindToward)
             {
                 case "东":
@@ -1181,7 +1181,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                     toward = BindToward.North;
                     break;
                 case "无":
-                    toward = BindToward.NoLimit;
+                    toward = BindToward.None;
                     break;
                 // Any text other than the five listed, including null, gives NoLimit.
                 default:

@@ -207,12 +207,27 @@ namespace VoxelTerrainCore.AutoCreateTerrain
             TextureBindToward = textureBindToward;
         }
 
+        /// <summary>Tiling, offset, rotation and colour of a repeat texture (plain tiling, white by default).</summary>
+        public float tillingX = 1f, tillingY = 1f, offsetX, offsetY, rotation;
+        public float colorR = 1f, colorG = 1f, colorB = 1f;
+
+        public TextureParams(string textureName, string textureJsonGuid, Vector2 tilling, Vector2 offset, float rotation, Color color, BindToward textureBindToward = BindToward.None)
+            : this(textureName, textureJsonGuid, textureBindToward)
+        {
+            tillingX = tilling.x; tillingY = tilling.y;
+            offsetX = offset.x; offsetY = offset.y;
+            this.rotation = rotation;
+            colorR = color.r; colorG = color.g; colorB = color.b;
+        }
+
         public TextureParams(TextureParams textureParams)
         {
             TextureName = textureParams.TextureName;
             TextureJsonGuid = textureParams.TextureJsonGuid;
             TextureBindToward = textureParams.TextureBindToward;
             TextureIndex = textureParams.TextureIndex;
+            tillingX = textureParams.tillingX; tillingY = textureParams.tillingY; offsetX = textureParams.offsetX; offsetY = textureParams.offsetY;
+            rotation = textureParams.rotation; colorR = textureParams.colorR; colorG = textureParams.colorG; colorB = textureParams.colorB;
         }
 
         public TextureParams Clone()

@@ -148,6 +148,31 @@ namespace VoxelTerrainCore
             return result;
         }
 
+        /// <summary>
+        /// A repeat texture of a json resource id (or a local relative path) with its tiling, offset, rotation and colour:
+        /// it gets the next local id, is handed to MaterialMgr's texture loader, and the callback gets the id (0 when the
+        /// loader reports an error). The colour is kept with the texture's data.
+        /// </summary>
+        public void AddRepeatTextureByJsonGuidOrReleative(string jsonGuidOrRelative, Vector2 tilling, Vector2 offset, float rotation, Color color, Action<uint> callback)
+        {
+            uint id = nextLocalId++;
+            localTextures[id] = new MaterialConfigData { uTextureID = id, strName = Path.GetFileNameWithoutExtension(jsonGuidOrRelative ?? ""), strJsonGuid = jsonGuidOrRelative };
+            textureColors[id] = color;
+            var mgr = MaterialMgr.Instance;
+            if (mgr == null) { callback?.Invoke(id); return; }
+            mgr.AddTexture(id, localTextures[id].strName, jsonGuidOrRelative, 0, tilling, offset, rotation,
+                (error, newId) => callback?.Invoke(string.IsNullOrEmpty(error) ? (IsValidID(newId) ? newId : id) : 0));
+        }
+
+        private readonly Dictionary<uint, Color> textureColors = new Dictionary<uint, Color>();
+
+        /// <summary>The colour a repeat texture was added with (white for others).</summary>
+        public Color GetTextureColor(uint id)
+        {
+            Color color;
+            return textureColors.TryGetValue(id, out color) ? color : Color.white;
+        }
+
         /// <summary>Asks the cloud for the remaining textures' data (json guid, name, id), then calls back.</summary>
         public void AddNDRTextureDataByMaterialConfigDataList(List<Tuple<string, string, uint>> remainList, Action onFinished)
         {
