@@ -15,13 +15,13 @@ namespace VoxelTerrainCore
         //效果图以最外圈到中间圈为2048     中间圈到外圈为512     外圈到中心点为64
 
         //获取无物体需要加载的范围
-        static readonly int NoAreaSizeByBlock = 2176;
+        public static int NoAreaSizeByBlock = 2176;
         //获取远物体需要加载的范围
-        static readonly int FarAreaSizeByBlock = 2048;
+        public static int FarAreaSizeByBlock = 2048;
         //获取中物体需要加载的范围
-        static readonly int MidAreaSizeByBlock = 512;
+        public static int MidAreaSizeByBlock = 512;
         //获取近物体需要加载的范围
-        static readonly int NearAreaSizeByBlock = 64;
+        public static int NearAreaSizeByBlock = 64;
 
         /// <summary>
         /// Null until InitHeightMapData runs, and set back to null by Clear, so members that use it
@@ -386,7 +386,7 @@ namespace VoxelTerrainCore
             // Normals are recalculated before the init check, so calling this on a terrain that
             // was never created fails on m_heightMapData first.
             m_heightMapData.ReCalculateNormal();
-            Vector3 viewPos = TerrainCenterPos;
+            Vector3 viewPos = CalculateNearAreaCenterPositionDelegate != null ? CalculateNearAreaCenterPositionDelegate() : TerrainCenterPos;
 
             if (m_isInit == false)
             {

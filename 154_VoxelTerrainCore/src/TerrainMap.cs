@@ -17,6 +17,9 @@ namespace VoxelTerrainCore
 
         public List<DecorationObject> m_listTodoDecObj = new List<DecorationObject>();
 
+        /// <summary>Where a height-map terrain centres its near, mid and far areas (the terrain's centre when null).</summary>
+        public Func<Vector3> CalculateNearAreaCenterPositionDelegate;
+
 
         private Transform decorationParent;
         private Transform decorationTemp;

@@ -518,5 +518,27 @@ namespace VoxelTerrainCore
             TerrainMap tm = TerrainMap.GetInstance();
             tm.SetUseAllCollider(flag);
         }
+        /// <summary>The most textures a terrain's material may hold (0: no limit set).</summary>
+        public int MaxTexture { get; set; }
+
+        /// <summary>A terrain object is loaded or made.</summary>
+        public bool HasTerrain() { return latestTerrainObject != null; }
+
+        /// <summary>As Init; the bundle and preload flags are kept for the loaders that ask.</summary>
+        public void Init(bool isLoaderFromAssetBundle, bool preLoader)
+        {
+            IsLoaderFromAssetBundle = isLoaderFromAssetBundle;
+            IsPreLoader = preLoader;
+            Init();
+        }
+        public bool IsLoaderFromAssetBundle { get; private set; }
+        public bool IsPreLoader { get; private set; }
+
+        /// <summary>Drops the manager (the next Instance is a fresh one) with its texture and decoration managers.</summary>
+        public void Destory()
+        {
+            TextureManager.DestroyInstance();
+            if (_instance == this) _instance = null;
+        }
     }
 }

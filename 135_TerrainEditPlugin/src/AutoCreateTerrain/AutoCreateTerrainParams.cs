@@ -1,3 +1,4 @@
+using AutoCreatedTerrainDataNew = VoxelTerrainCore.AutoCreatedTerrainDataNew;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1183,7 +1184,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                 case "无":
                     toward = BindToward.None;
                     break;
-                // Any text other than the five listed, including null, gives NoLimit.
+                // Any text other than the five listed, including null, gives None.
                 default:
                     break;
             }

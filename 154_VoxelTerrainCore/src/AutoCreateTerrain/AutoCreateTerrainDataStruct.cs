@@ -296,7 +296,9 @@ namespace VoxelTerrainCore.AutoCreateTerrain
                 QuaterDensity = QuaterDensity,
                 MaxAge = MaxAge,
                 Age = age,
-                DecorationBindToward = DecorationBindToward
+                DecorationBindToward = DecorationBindToward,
+                isGPU = isGPU,
+                jsonGuid = jsonGuid
             };
         }
 
@@ -312,6 +314,9 @@ namespace VoxelTerrainCore.AutoCreateTerrain
         public BindToward DecorationBindToward;
 
         public DecorationPlaceInfo? PlaceInfo;
+        /// <summary>A GPU-instanced plant and the json resource id of its decoration.</summary>
+        public bool isGPU;
+        public string jsonGuid;
     }
 
     public class DecorationParams
@@ -339,9 +344,22 @@ namespace VoxelTerrainCore.AutoCreateTerrain
             plant = new Plant() { MinScale = minScale, MaxScale = maxScale, ParallelToHitNormal = parallelToHitNormal, QuaterDensity = density, DecorationBindToward = decorationBindToward };
         }
 
+        /// <summary>The decoration is drawn GPU-instanced; its plant carries the flag and the json guid.</summary>
+        public bool isGPU;
+
+        public DecorationParams(string decorationName, string jsonGuid, float minScale, float maxScale,
+            bool parallelToHitNormal, float density, BindToward decorationBindToward,
+            float threshold, int seed, int octaves, bool isGPU)
+            : this(decorationName, jsonGuid, minScale, maxScale, parallelToHitNormal, density, decorationBindToward, threshold, seed, octaves)
+        {
+            this.isGPU = isGPU;
+            plant.isGPU = isGPU;
+        }
+
         public DecorationParams(DecorationParams decorationParams)
         {
             random = new System.Random(0);
+            isGPU = decorationParams.isGPU;
 
             Threshold = decorationParams.Threshold;
             DecorationName = decorationParams.DecorationName;
