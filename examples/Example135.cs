@@ -2,8 +2,11 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Threading;
+using System.IO;
+using TerrainEditPlugin;
 using TerrainEditPlugin.AutoCreateTerrain;
 using UnityEngine;
+using VoxelTerrainCore;
 
 namespace Examples
 {
@@ -15,6 +18,9 @@ namespace Examples
     //       the elevation grid of SIZE metres (6400) around it at ZOOM (11), as TerrainEdit.LoadHeightMapFromBingMap asks
     //       for it (StartGetElevationHeightMap, longitude first): grid size, lowest point, height range, a row of samples
     //   mono out/Examples.exe 135 image LAT,LON ZOOM W H             the aerial image's address (MakeImageURL) and its size
+    //   mono out/Examples.exe 135 edit FOLDER                         135's TerrainEdit facade: a 32x32 voxel terrain made
+    //       (CreateTerrain), a hill built and smoothed with its brushes (DoBuildBrush, DoSmoothBrush), saved to FOLDER
+    //       (SaveTerrain), destroyed (DestroyTerrain) and loaded back from the saved config (LoadLocalTerrain)
     public static class Example135
     {
         class Runner : MonoBehaviour { }
@@ -26,6 +32,7 @@ namespace Examples
                 Console.Error.WriteLine("usage: 135 location PLACE | 135 elevation PLACE|LAT,LON [SIZE] [ZOOM] | 135 image LAT,LON ZOOM W H");
                 return 2;
             }
+            if (args[0] == "edit") return Edit(args[1]);
             var runner = new GameObject("Example135").AddComponent<Runner>();
             string key = BingMapHelper.ElevationKey;
             if (args[0] == "image" && args.Length >= 5)
@@ -74,6 +81,54 @@ namespace Examples
             for (int x = 0; x < n; x += Math.Max(1, n / 8)) row.Append(' ').Append(heights[x, middle]);
             Console.WriteLine(row);
             return 0;
+        }
+
+        static string Heights(TerrainMap terrain)
+        {
+            var text = new System.Text.StringBuilder();
+            var voxels = (VoxelTerrain)terrain;
+            for (int x = 10; x <= 22; x += 2)
+            {
+                float top = float.NaN;
+                for (int y = voxels.MaxBY; y >= voxels.MinBY && float.IsNaN(top); y--)
+                {
+                    var block = new Vector3i(x, y, 16);
+                    if (voxels.GetBlockIsoValue(VoxelMap.BlockPosToChunkPos(block), VoxelMap.BlockPosToLocalBlockPos(block)) <= 0) top = (y + 1) * VoxelMap.BlockSize;
+                }
+                text.Append(' ').Append(top.ToString("0.00", CultureInfo.InvariantCulture));
+            }
+            return text.ToString();
+        }
+
+        static int Edit(string folder)
+        {
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            TerrainEdit edit = TerrainEdit.CreateInstance();
+            var terrain = (VoxelTerrain)edit.CreateTerrain(TerrainType.Voxel_Terrain, 32, 16, 0);
+            Console.WriteLine("created: " + edit.HasTerrain() + ", ground across the middle:" + Heights(terrain));
+            Vector3 hill = new Vector3(16, 8, 16) * terrain.GetUnit();
+            for (int i = 0; i < 4; i++) edit.DoBuildBrush(terrain, BrushShape.Sphere, hill, Vector3.one * 3, 1f);
+            Console.WriteLine("built:" + Heights(terrain));
+            for (int i = 0; i < 4; i++) edit.DoSmoothBrush(terrain, BrushShape.Sphere, hill, Vector3.one * 4, 1f);
+            Console.WriteLine("smoothed:" + Heights(terrain));
+
+            Directory.CreateDirectory(folder);
+            string result;
+            bool saved = edit.SaveTerrain(terrain, folder, "edited", out result);
+            Console.WriteLine((saved ? "saved " : "not saved: ") + result);
+            if (!saved) return 1;
+
+            bool destroyed = false;
+            edit.DestroyTerrain(terrain, () => destroyed = true);
+            Wait(() => destroyed);
+            Console.WriteLine("destroyed: " + destroyed + ", has terrain " + edit.HasTerrain());
+
+            TerrainMap loaded = null;
+            bool done = false;
+            edit.LoadLocalTerrain(result, (ok, map) => { done = true; loaded = map; if (!ok) Console.WriteLine("load failed"); });
+            Wait(() => done && loaded != null);
+            Console.WriteLine(loaded != null ? "loaded " + Path.GetFileName(result) + ":" + Heights(loaded) : "not loaded");
+            return loaded != null ? 0 : 1;
         }
 
         static Vector2? Parse(string text)

@@ -534,11 +534,11 @@ namespace VoxelTerrainCore
         public bool IsLoaderFromAssetBundle { get; private set; }
         public bool IsPreLoader { get; private set; }
 
-        /// <summary>Drops the manager (the next Instance is a fresh one) with its texture and decoration managers.</summary>
+        /// <summary>Tears the manager down as a terrain destroyed with destroySelf does (the next Instance is a fresh one).</summary>
         public void Destory()
         {
-            TextureManager.DestroyInstance();
-            if (_instance == this) _instance = null;
+            destroySelf = true;
+            OnTerrainDestroy();
         }
     }
 }

@@ -182,7 +182,7 @@ namespace VoxelTerrainCore
             var textures = fileData.normalData.heightMapInfo.lstControlMapTexture;
             for (int i = 0; textures != null && i < textures.Length && i < ControlMapCount; i++)
                 if (textures[i] != null) entries.Add(fileData.GetControlMapTextureData(i));
-            string mapFile = strMapFileName + m_strMapFileExtension;
+            string mapFile = strMapFileName.EndsWith(m_strMapFileExtension) ? strMapFileName : strMapFileName + m_strMapFileExtension; // 135 names the file with its extension
             ZipUtils.Zip(mapFile, entries);
             new ConfigFileData().Save(strConfigFileName + m_strConfigFileExtension, mapFile, strRootPath);
         }

@@ -101,7 +101,7 @@ namespace VoxelTerrainCore
                 var bytes = ms.ToArray();
                 writer.Append(bytes, true);
             }
-            string mapFile = strMapFileName + ConfigSerializer.m_strMapFileExtension;
+            string mapFile = strMapFileName.EndsWith(ConfigSerializer.m_strMapFileExtension) ? strMapFileName : strMapFileName + ConfigSerializer.m_strMapFileExtension; // 135 names the file with its extension
             var dir = Path.GetDirectoryName(mapFile);
             if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
             ZipUtils.Zip(mapFile, new List<ZipUtils.ZipEntryData> { new ZipUtils.ZipEntryData { entryName = SerialiableMap.ZipEntryName, ms = writer.GetMemoryStream() } });
