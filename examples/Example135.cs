@@ -21,6 +21,8 @@ namespace Examples
     //   mono out/Examples.exe 135 edit FOLDER                         135's TerrainEdit facade: a 32x32 voxel terrain made
     //       (CreateTerrain), a hill built and smoothed with its brushes (DoBuildBrush, DoSmoothBrush), saved to FOLDER
     //       (SaveTerrain), destroyed (DestroyTerrain) and loaded back from the saved config (LoadLocalTerrain)
+    //   mono out/Examples.exe 135 auto LAT,LON                        the height map TerrainEdit.LoadHeightMapFromBingMap makes
+    //       for auto-creating a terrain from the maps service's elevations around the place: its size, range and a row
     public static class Example135
     {
         class Runner : MonoBehaviour { }
@@ -34,6 +36,7 @@ namespace Examples
             }
             if (args[0] == "edit") return Edit(args[1]);
             var runner = new GameObject("Example135").AddComponent<Runner>();
+            if (args[0] == "auto") return Auto(runner, Parse(args[1]));
             string key = BingMapHelper.ElevationKey;
             if (args[0] == "image" && args.Length >= 5)
             {
@@ -129,6 +132,21 @@ namespace Examples
             Wait(() => done && loaded != null);
             Console.WriteLine(loaded != null ? "loaded " + Path.GetFileName(result) + ":" + Heights(loaded) : "not loaded");
             return loaded != null ? 0 : 1;
+        }
+
+        static int Auto(MonoBehaviour runner, Vector2? place)
+        {
+            if (place == null) return 2;
+            TerrainEdit edit = TerrainEdit.CreateInstance();
+            VoxelTerrainCore.AutoCreateTerrain.HeightMap heightMap = null;
+            bool got = false;
+            runner.StartCoroutine(edit.LoadHeightMapFromBingMap(BingMapHelper.ElevationKey, place.Value, 11, Vector3.one * 6400, map => { got = true; heightMap = map; }));
+            Wait(() => got);
+            if (heightMap == null) { Console.WriteLine("no height map"); return 1; }
+            var text = new System.Text.StringBuilder("height map " + heightMap.Width() + "x" + heightMap.Depth() + ", " + heightMap.MinElevation() + " to " + heightMap.MaxElevation() + " m; west to east:");
+            for (int i = 0; i <= 8; i++) text.Append(' ').Append(heightMap.GetElevationBilinear(i / 8f, 0.5f).ToString("0", CultureInfo.InvariantCulture));
+            Console.WriteLine(text);
+            return 0;
         }
 
         static Vector2? Parse(string text)

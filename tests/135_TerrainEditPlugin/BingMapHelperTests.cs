@@ -84,5 +84,21 @@ namespace Tests.TerrainEditPluginTests
             Assert.InRange(size.y, 50, 65);
             Assert.Equal(heights[63, 40] - lowest, size.y, 0);
         }
+        [Fact]
+        public void TerrainEditMakesAHeightMapOfThePlaceForAutoCreation()
+        {
+            VoxelTerrainCore.AutoCreateTerrain.HeightMap map = null;
+            bool done = false;
+            _runner.StartCoroutine(TerrainEditPlugin.TerrainEdit.CreateInstance().LoadHeightMapFromBingMap(BingMapHelper.ElevationKey, new Vector2(10, 20), 11, Vector3.one * 6400f,
+                m => { map = m; done = true; }));
+            RunFramesUntil(() => done);
+
+            Assert.Equal(new[] { 64, 64 }, new[] { map.Width(), map.Depth() });
+            Assert.InRange(map.MinElevation(), 465, 485);
+            Assert.Equal(map.MinElevation() + map.GetRealSize().y, map.MaxElevation());
+            Assert.InRange(map.GetHeight(0, 32), 0f, 0.05f);
+            Assert.InRange(map.GetHeight(63, 32), 0.95f, 1f);
+            Assert.True(map.GetElevationBilinear(0.75f, 0.5f) > map.GetElevationBilinear(0.25f, 0.5f));
+        }
     }
 }
