@@ -207,12 +207,27 @@ namespace VoxelTerrainCore.AutoCreateTerrain
             TextureBindToward = textureBindToward;
         }
 
+        /// <summary>Tiling, offset, rotation and colour of a repeat texture (plain tiling, white by default).</summary>
+        public float tillingX = 1f, tillingY = 1f, offsetX, offsetY, rotation;
+        public float colorR = 1f, colorG = 1f, colorB = 1f;
+
+        public TextureParams(string textureName, string textureJsonGuid, Vector2 tilling, Vector2 offset, float rotation, Color color, BindToward textureBindToward = BindToward.None)
+            : this(textureName, textureJsonGuid, textureBindToward)
+        {
+            tillingX = tilling.x; tillingY = tilling.y;
+            offsetX = offset.x; offsetY = offset.y;
+            this.rotation = rotation;
+            colorR = color.r; colorG = color.g; colorB = color.b;
+        }
+
         public TextureParams(TextureParams textureParams)
         {
             TextureName = textureParams.TextureName;
             TextureJsonGuid = textureParams.TextureJsonGuid;
             TextureBindToward = textureParams.TextureBindToward;
             TextureIndex = textureParams.TextureIndex;
+            tillingX = textureParams.tillingX; tillingY = textureParams.tillingY; offsetX = textureParams.offsetX; offsetY = textureParams.offsetY;
+            rotation = textureParams.rotation; colorR = textureParams.colorR; colorG = textureParams.colorG; colorB = textureParams.colorB;
         }
 
         public TextureParams Clone()
@@ -281,7 +296,9 @@ namespace VoxelTerrainCore.AutoCreateTerrain
                 QuaterDensity = QuaterDensity,
                 MaxAge = MaxAge,
                 Age = age,
-                DecorationBindToward = DecorationBindToward
+                DecorationBindToward = DecorationBindToward,
+                isGPU = isGPU,
+                jsonGuid = jsonGuid
             };
         }
 
@@ -297,6 +314,9 @@ namespace VoxelTerrainCore.AutoCreateTerrain
         public BindToward DecorationBindToward;
 
         public DecorationPlaceInfo? PlaceInfo;
+        /// <summary>A GPU-instanced plant and the json resource id of its decoration.</summary>
+        public bool isGPU;
+        public string jsonGuid;
     }
 
     public class DecorationParams
@@ -324,9 +344,22 @@ namespace VoxelTerrainCore.AutoCreateTerrain
             plant = new Plant() { MinScale = minScale, MaxScale = maxScale, ParallelToHitNormal = parallelToHitNormal, QuaterDensity = density, DecorationBindToward = decorationBindToward };
         }
 
+        /// <summary>The decoration is drawn GPU-instanced; its plant carries the flag and the json guid.</summary>
+        public bool isGPU;
+
+        public DecorationParams(string decorationName, string jsonGuid, float minScale, float maxScale,
+            bool parallelToHitNormal, float density, BindToward decorationBindToward,
+            float threshold, int seed, int octaves, bool isGPU)
+            : this(decorationName, jsonGuid, minScale, maxScale, parallelToHitNormal, density, decorationBindToward, threshold, seed, octaves)
+        {
+            this.isGPU = isGPU;
+            plant.isGPU = isGPU;
+        }
+
         public DecorationParams(DecorationParams decorationParams)
         {
             random = new System.Random(0);
+            isGPU = decorationParams.isGPU;
 
             Threshold = decorationParams.Threshold;
             DecorationName = decorationParams.DecorationName;
