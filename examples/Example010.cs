@@ -38,7 +38,7 @@ namespace Examples
             int at = Array.IndexOf(args, GetType().FullName);
             guid = args.Length > at + 1 ? args[at + 1] : "book";
             for (int i = at + 2; i < args.Length; i++)
-                strokes.Add(args[i].Split(';').Select(p => p.Split(',')).Select(p => new Vector2(float.Parse(p[0]), float.Parse(p[1]))).ToArray());
+                strokes.Add(Example096.ParseStroke(args[i]));
 
             EventSystem.EnsureCurrent();
             var cameraGo = new GameObject("BookCamera") { tag = "BookCamera" };
@@ -122,14 +122,7 @@ namespace Examples
         {
             if (next >= strokes.Count) { Debug.Log("no more strokes"); yield break; }
             Vector2[] points = strokes[next++];
-            yield return null;
-            yield return null;
-            foreach (Vector2 p in points)
-            {
-                Input.SimulateMousePosition(p);
-                Input.SimulateKey(KeyCode.Mouse0, true);
-                yield return null;
-            }
+            yield return Example096.Press(points);
             Input.SimulateKey(KeyCode.Mouse0, false);
             yield return null;
         }

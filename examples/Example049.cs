@@ -39,7 +39,7 @@ namespace Examples
             string path = args.Length > at + 1 ? args[at + 1] : "book.epub";
             int chapterIndex = args.Length > at + 2 ? int.Parse(args[at + 2]) : 0;
             for (int i = at + 3; i < args.Length; i++)
-                strokes.Add(args[i].Split(';').Select(p => p.Split(',')).Select(p => new Vector2(float.Parse(p[0]), float.Parse(p[1]))).ToArray());
+                strokes.Add(Example096.ParseStroke(args[i]));
 
             EventSystem.EnsureCurrent();
             GameObject bookRoot = BuildBookScene();
@@ -143,15 +143,7 @@ namespace Examples
         {
             if (next >= strokes.Count) { Console.WriteLine("no more strokes"); yield break; }
             Vector2[] points = strokes[next++];
-            // The click on the button presses and releases the mouse first.
-            yield return null;
-            yield return null;
-            foreach (Vector2 p in points)
-            {
-                Input.SimulateMousePosition(p);
-                Input.SimulateKey(KeyCode.Mouse0, true);
-                yield return null;
-            }
+            yield return Example096.Press(points);
             Input.SimulateKey(KeyCode.Mouse0, false);
             yield return null;
             Vector2 end = points[points.Length - 1];

@@ -31,7 +31,7 @@ namespace Examples
             int at = Array.IndexOf(args, GetType().FullName);
             dir = Path.GetFullPath(args.Length > at + 1 ? args[at + 1] : "PaintDir");
             for (int i = at + 2; i < args.Length; i++)
-                strokes.Add(args[i].Split(';').Select(p => p.Split(',')).Select(p => new Vector2(float.Parse(p[0]), float.Parse(p[1]))).ToArray());
+                strokes.Add(ParseStroke(args[i]));
 
             EventSystem.EnsureCurrent();
             VLSurfacePaintMgr.Instance.SetCamera(new GameObject("PaintCamera").AddComponent<Camera>());
@@ -68,11 +68,16 @@ namespace Examples
             if (root.GetComponent<GraphicRaycaster>() == null) root.AddComponent<GraphicRaycaster>();
         }
 
-        IEnumerator Stroke()
+        /// <summary>A stroke given as "x,y;x,y;...", screen points.</summary>
+        internal static Vector2[] ParseStroke(string arg)
         {
-            if (next >= strokes.Count) { Console.WriteLine("no more strokes"); yield break; }
-            Vector2[] points = strokes[next++];
-            // The click on the button presses and releases the mouse first.
+            return arg.Split(';').Select(p => p.Split(',')).Select(p => new Vector2(float.Parse(p[0]), float.Parse(p[1]))).ToArray();
+        }
+
+        /// <summary>Holds Mouse0 down along the points, one a frame, after the button click that started it
+        /// (which presses and releases the mouse first).</summary>
+        internal static IEnumerator Press(Vector2[] points)
+        {
             yield return null;
             yield return null;
             foreach (Vector2 p in points)
@@ -81,6 +86,13 @@ namespace Examples
                 Input.SimulateKey(KeyCode.Mouse0, true);
                 yield return null;
             }
+        }
+
+        IEnumerator Stroke()
+        {
+            if (next >= strokes.Count) { Console.WriteLine("no more strokes"); yield break; }
+            Vector2[] points = strokes[next++];
+            yield return Press(points);
             yield return null;
             Input.SimulateKey(KeyCode.Mouse0, false);
             yield return null;
