@@ -64,7 +64,7 @@ namespace Examples
             GameObject book = null;
             new EpubFactory.EpubFactory().Load(Path.GetFullPath(path), (ok, go) => book = go, null);
             EPubBookObj bookObj = book == null ? null : book.GetComponent<EPubBookObj>();
-            if (bookObj == null) return Fail("not loaded");
+            if (bookObj == null) return Example073.Fail("not loaded");
             IBookFormat format = new EPUBFormat(bookObj);
             Console.WriteLine("chapters " + format.GetChapterCount());
             for (int i = 0; i < format.GetChapterCount(); i++)
@@ -73,7 +73,7 @@ namespace Examples
             PrintToc(format, ((EPUBFormat)format).GetEPubNcx().listNav, "  ");
 
             IChapter chapter = format.GetChapterByIndex(chapterIndex);
-            if (chapter == null) return Fail("no chapter " + chapterIndex);
+            if (chapter == null) return Example073.Fail("no chapter " + chapterIndex);
             int pages = format.GetPageAmount(chapterIndex);
             Console.WriteLine("chapter " + chapterIndex + " (" + chapter.GetChapterID() + ", spine index " + chapter.GetChapterIndex() + "): " + pages + " page(s), " + chapter.GetPageAmount() + " laid out");
             GameObject first = null;
@@ -127,7 +127,7 @@ namespace Examples
             var loader = new GameObject("atlas").AddComponent<ImageAtlasLoader>();
             bool done = false;
             loader.LoadImagesByPath(Path.GetFullPath(folder), () => done = true);
-            if (!Frames(() => done)) return Fail("not loaded");
+            if (!Example073.Frames(() => done)) return Example073.Fail("not loaded");
             IBookFormat format = new ImageAtlasFormat(loader);
             PrintTextures(format);
             return 0;
@@ -138,7 +138,7 @@ namespace Examples
             var pdf = new GameObject("PDF").AddComponent<PdfObject>();
             bool? ok = null;
             pdf.LoadPdf(Path.GetFullPath(path), success => ok = success, null);
-            if (!Frames(() => ok != null) || ok != true) return Fail("not loaded");
+            if (!Example073.Frames(() => ok != null) || ok != true) return Example073.Fail("not loaded");
             IBookFormat format = new PDFFormat(pdf);
             PrintTextures(format);
             return 0;
@@ -228,23 +228,6 @@ namespace Examples
                 System.Threading.Thread.Sleep(10);
             }
             return 0;
-        }
-
-        static bool Frames(Func<bool> done)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed.TotalSeconds < 20)
-            {
-                PlayerLoopRunner.RunFrame();
-                System.Threading.Thread.Sleep(5);
-            }
-            return done();
-        }
-
-        static int Fail(string message)
-        {
-            Console.WriteLine("error: " + message);
-            return 1;
         }
 
         static int Usage()

@@ -183,7 +183,7 @@ namespace Examples
             return string.Join(", ", on);
         }
 
-        static bool Frames(Func<bool> done)
+        internal static bool Frames(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
             while (!done() && watch.Elapsed.TotalSeconds < 20)
@@ -194,7 +194,7 @@ namespace Examples
             return done();
         }
 
-        static int Fail(string message)
+        internal static int Fail(string message)
         {
             Console.WriteLine("error: " + message);
             return 1;
