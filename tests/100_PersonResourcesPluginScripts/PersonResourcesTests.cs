@@ -24,7 +24,6 @@ namespace Tests.PersonResourcesTests
     public class PersonResourcesTests : IClassFixture<ClassificationServer>, IDisposable
     {
         private readonly ClassificationServer _server;
-        private readonly string _config = Application.streamingAssetsPath + "/ResClassify/ResClassifyConfig.json";
         private readonly string _shipped;
 
         public PersonResourcesTests(ClassificationServer server)
@@ -33,9 +32,7 @@ namespace Tests.PersonResourcesTests
             PlayerLoopRunner.ClearScene();
             ResClassifyComponent.Instance.isResClassifyInit = false;
             ResInfoConfig.Instance.SetOfflineMode(false);
-            _shipped = File.Exists(_config) ? File.ReadAllText(_config) : null;
-            Directory.CreateDirectory(Path.GetDirectoryName(_config));
-            File.WriteAllText(_config, "{\"Area\":\"CN\",\"Language\":\"zh-CN\",\"BsHost\":\"" + server.Url + "bs/\",\"CsHost\":\"\",\"LobbyHost\":\"" + server.Url + "lobby/\",\"ProjectId\":\"p1\"}");
+            _shipped = server.PointConfig("CN", "zh-CN", "p1");
             File.WriteAllText(Path.Combine(server.Data, "bs", "favorites.json"), @"[
                 {""id"":""owl"",""category_guid"":"""",""title"":""Owl Song"",""creator"":""Ann"",""version"":""1.0""},
                 {""id"":""crow"",""category_guid"":"""",""title"":""Crow"",""creator"":""Bo"",""version"":""1.0""}]");
@@ -50,7 +47,7 @@ namespace Tests.PersonResourcesTests
         {
             EBookUtils.isMobile = false;
             FrameworkUIManager.GetInstance().SetUIFolder("");
-            if (_shipped != null) File.WriteAllText(_config, _shipped);
+            ClassificationServer.RestoreConfig(_shipped);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", null);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", null);
             PlayerLoopRunner.ClearScene();

@@ -29,7 +29,6 @@ namespace Tests.PublicResourcesTests
     public class PublicResourcesTests : IClassFixture<ClassificationServer>, IDisposable
     {
         private readonly ClassificationServer _server;
-        private readonly string _config = Application.streamingAssetsPath + "/ResClassify/ResClassifyConfig.json";
         private readonly string _shipped;
 
         public PublicResourcesTests(ClassificationServer server)
@@ -40,9 +39,7 @@ namespace Tests.PublicResourcesTests
             File.Delete(EbookDbMgr.Instance.DbFile);
             ResClassifyComponent.Instance.isResClassifyInit = false;
             ResInfoConfig.Instance.SetOfflineMode(false);
-            _shipped = File.Exists(_config) ? File.ReadAllText(_config) : null;
-            Directory.CreateDirectory(Path.GetDirectoryName(_config));
-            File.WriteAllText(_config, "{\"Area\":\"CN\",\"Language\":\"zh-CN\",\"BsHost\":\"" + server.Url + "bs/\",\"CsHost\":\"\",\"LobbyHost\":\"" + server.Url + "lobby/\",\"ProjectId\":\"p1\"}");
+            _shipped = server.PointConfig("CN", "zh-CN", "p1");
             File.WriteAllText(Path.Combine(server.Data, "bs", "favorites.json"), @"[{""id"":""owl"",""category_guid"":"""",""title"":""Owl Song"",""creator"":""Ann""}]");
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u8");
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", "Bo");
@@ -53,7 +50,7 @@ namespace Tests.PublicResourcesTests
 
         public void Dispose()
         {
-            if (_shipped != null) File.WriteAllText(_config, _shipped);
+            ClassificationServer.RestoreConfig(_shipped);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", null);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", null);
             PlayerLoopRunner.ClearScene();

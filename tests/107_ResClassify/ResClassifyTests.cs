@@ -38,6 +38,23 @@ namespace Tests.ResClassifyTests
             Put("lobby", "apps", @"[{""app_id"":""maze"",""app_name"":""Maze"",""ownername"":""Ann"",""version"":""1.0"",""flag"":1}]");
         }
 
+        /// <summary>Where ResClassifyComponent.Init reads its area, language and hosts.</summary>
+        public static readonly string ConfigFile = Application.streamingAssetsPath + "/ResClassify/ResClassifyConfig.json";
+
+        /// <summary>Points the config at this server; returns the file as it was (null: none) for RestoreConfig.</summary>
+        public string PointConfig(string area, string language, string projectId)
+        {
+            string shipped = File.Exists(ConfigFile) ? File.ReadAllText(ConfigFile) : null;
+            Directory.CreateDirectory(Path.GetDirectoryName(ConfigFile));
+            File.WriteAllText(ConfigFile, "{\"Area\":\"" + area + "\",\"Language\":\"" + language + "\",\"BsHost\":\"" + Url + "bs/\",\"CsHost\":\"\",\"LobbyHost\":\"" + Url + "lobby/\",\"ProjectId\":\"" + projectId + "\"}");
+            return shipped;
+        }
+
+        public static void RestoreConfig(string shipped)
+        {
+            if (shipped != null) File.WriteAllText(ConfigFile, shipped);
+        }
+
         private void Put(string service, string collection, string json)
         {
             Directory.CreateDirectory(Path.Combine(Data, service));
@@ -77,10 +94,7 @@ namespace Tests.ResClassifyTests
         [Fact]
         public void InitReadsTheConfigAndLoadsTheDimensionsOfItsArea()
         {
-            string file = Application.streamingAssetsPath + "/ResClassify/ResClassifyConfig.json";
-            string shipped = File.Exists(file) ? File.ReadAllText(file) : null;
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, "{\"Area\":\"US\",\"Language\":\"en-US\",\"BsHost\":\"" + _server.Url + "bs/\",\"CsHost\":\"\",\"LobbyHost\":\"" + _server.Url + "lobby/\",\"ProjectId\":\"\"}");
+            string shipped = _server.PointConfig("US", "en-US", "");
             try
             {
                 ResInfoConfig.Instance.SetServerHost("http://not-read.invalid/");
@@ -94,7 +108,7 @@ namespace Tests.ResClassifyTests
             }
             finally
             {
-                if (shipped != null) File.WriteAllText(file, shipped);
+                ClassificationServer.RestoreConfig(shipped);
                 ResInfoConfig.Instance.SetArea("CN");
             }
         }
