@@ -18,6 +18,15 @@ namespace Examples
     // names: the map is saved where the save dialog says and the folder dialog's answer is printed.
     public static class Example155
     {
+        /// <summary>A main camera and a 32 x 16 x 32 voxel terrain made by 154's TerrainMgr, as the editor's host makes them.</summary>
+        static VoxelTerrain NewTerrain()
+        {
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            TerrainMgr.Instance.Init();
+            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
+            return (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+        }
+
         /// <summary>The ground's surface height at a column: where the iso values cross zero, between blocks.</summary>
         static float Height(VoxelTerrain terrain, int x, int z)
         {
@@ -74,10 +83,7 @@ namespace Examples
             if (args.Length > 0 && args[0] == "cut") return RunCut();
             int raiseFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
             int smoothFrames = args.Length > 1 ? int.Parse(args[1]) : 10;
-            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-            TerrainMgr.Instance.Init();
-            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
-            var terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+            var terrain = NewTerrain();
             // The editor scene's objects the host places: the area-water tool (undo and redo refresh the water through it).
             new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
             Builder.CreateInstance();
@@ -153,10 +159,7 @@ namespace Examples
         // where the ground is clicked (Builder.DoAction, 2 units above the hit), through the terrain's LightManager.
         static int RunLight()
         {
-            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-            TerrainMgr.Instance.Init();
-            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
-            TerrainMgr.Instance.CreateTerrain(info);
+            NewTerrain();
             Builder.CreateInstance();
             Builder.Instance.EditModeType = EditMode.LightMode;
             var kinds = new[] { ActionDataType.PointLight, ActionDataType.SpotLight };
@@ -176,10 +179,7 @@ namespace Examples
         // reaching 2 units into the ground at the map's middle, recorded as one command, then undone.
         static int RunCut()
         {
-            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-            TerrainMgr.Instance.Init();
-            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
-            var terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+            var terrain = NewTerrain();
             new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
             Builder.CreateInstance();
             Print("made", terrain);
@@ -195,10 +195,7 @@ namespace Examples
         // then undoes and redoes the water.
         static int RunWater()
         {
-            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-            TerrainMgr.Instance.Init();
-            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
-            var terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+            var terrain = NewTerrain();
             var tool = new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
             Builder.CreateInstance();
             Builder.Instance.CurrTerraTextureID = 1;
