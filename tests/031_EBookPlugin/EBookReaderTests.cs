@@ -15,6 +15,8 @@ namespace Tests.EBookReaderTests
         {
             PlayerLoopRunner.ClearScene();
             Context.ApplicationContext.Instance.SetBundle(new Context.Bundle());
+            global::utils.EBookUtils.isMobile = false;
+            FrameworkUIManager.GetInstance().SetUIFolder("");
         }
 
         public void Dispose()

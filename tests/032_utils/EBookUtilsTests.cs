@@ -33,6 +33,7 @@ namespace Tests.utils
             finally
             {
                 File.WriteAllText(ConfigPath, original);
+                EBookUtils.Init();
             }
         }
 
