@@ -16,7 +16,7 @@ namespace Examples
     // hill (blocks x = 10..22 at z = 16, in world units) and the undo/redo stacks after each step. Then the save dialog
     // and the folder dialog (the stand-in stubs/User32/HostCalls.c) answer with the next lines of the file COMDLG32_FILES
     // names: the map is saved where the save dialog says and the folder dialog's answer is printed.
-    public static class Example155
+    public static partial class Example155
     {
         /// <summary>A main camera and a 32 x 16 x 32 voxel terrain made by 154's TerrainMgr, as the editor's host makes them.</summary>
         static VoxelTerrain NewTerrain()
@@ -81,6 +81,10 @@ namespace Examples
             if (args.Length > 1 && args[0] == "view") return RunView(args[1]);
             if (args.Length > 0 && args[0] == "light") return RunLight();
             if (args.Length > 0 && args[0] == "cut") return RunCut();
+            if (args.Length > 0 && args[0] == "decorate") return RunDecorate();
+            if (args.Length > 0 && args[0] == "replace") return RunReplace();
+            if (args.Length > 0 && args[0] == "move") return RunMove();
+            if (args.Length > 1 && args[0] == "weather") return RunWeather(args[1]);
             int raiseFrames = args.Length > 0 ? int.Parse(args[0]) : 20;
             int smoothFrames = args.Length > 1 ? int.Parse(args[1]) : 10;
             var terrain = NewTerrain();

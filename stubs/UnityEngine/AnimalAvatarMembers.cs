@@ -102,7 +102,7 @@ namespace UnityEngine
         public Mesh mesh { get { return m_Mesh; } set { m_Mesh = value; } }
     }
 
-    public class MeshCollider : Collider
+    public partial class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }

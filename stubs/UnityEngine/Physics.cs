@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): the physics types that 148_RenlaVia
-// uses. They keep their data; there is no physics world, so nothing collides by itself, rays hit
-// nothing and forces are only summed on the body.
+// uses. They keep their data; there is no physics world, so nothing collides by itself (rays are
+// cast in PhysicsRaycastColliders.cs) and forces are only summed on the body.
 namespace UnityEngine
 {
     public enum RigidbodyConstraints
@@ -129,11 +129,10 @@ namespace UnityEngine
             return ignoredPairs.Contains(PairKey(collider1, collider2));
         }
 
-        /// <summary>There is no physics world here, so a ray hits nothing.</summary>
+        /// <summary>The nearest collider on the default layers (see PhysicsRaycastColliders.cs).</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return CastNearest(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
         private static long PairKey(Collider a, Collider b)

@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): the ray queries 129's laser pointer and canvas raycaster ask
-// (Physics.Raycast overloads, RaycastAll, Physics2D.Raycast). There is no physics world here, so a ray hits nothing.
+// (Physics.Raycast overloads, RaycastAll, Physics2D.Raycast). 3D rays hit the scene's colliders (PhysicsRaycastColliders.cs); a 2D ray hits nothing.
 namespace UnityEngine
 {
     public partial class Physics
@@ -11,13 +11,13 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            return Raycast(ray, out hitInfo, maxDistance);
+            return CastNearest(ray, out hitInfo, maxDistance, layerMask);
         }
 
-        /// <summary>Every hit along the ray (132's camera focus): none, as there is no physics world.</summary>
+        /// <summary>Every hit along the ray (132's camera focus), on the default layers.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
         {
-            return new RaycastHit[0];
+            return CastRay(ray, maxDistance, DefaultRaycastLayers).ToArray();
         }
     }
 

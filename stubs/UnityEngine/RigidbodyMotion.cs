@@ -68,7 +68,7 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
+            return CastNearest(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
     }
 

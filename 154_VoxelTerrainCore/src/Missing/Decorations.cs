@@ -145,7 +145,8 @@ namespace VoxelTerrainCore
             if (obj.Object != null) obj.Object.transform.position = pos;
         }
 
-        /// <summary>The decorations in bounds, their objects moved to their placements; those not already in existing are added to it.</summary>
+        /// <summary>The decorations in bounds, their objects moved to their placements; those not already in existing are added to it.
+        /// Returns the ones removed for want of ground (the callers record them as deleted): none, as none is removed here.</summary>
         public List<DecorationObject> UpdateDecorationPos(Bounds bounds, ref List<DecorationObject> existing)
         {
             return UpdateDecorationPos(GetInside(ref bounds).ToList(), ref existing);
@@ -159,7 +160,7 @@ namespace VoxelTerrainCore
                 if (o.Object != null) o.Object.transform.position = o.PlaceInfo.Position;
                 if (!existing.Contains(o)) existing.Add(o);
             }
-            return objs;
+            return new List<DecorationObject>();
         }
 
         public void UpateAllDecorationPos()

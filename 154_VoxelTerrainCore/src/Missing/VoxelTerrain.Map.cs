@@ -180,6 +180,7 @@ namespace VoxelTerrainCore
                 chunk.renderObject = new GameObject("Chunk" + chunk.ChunkPosition);
                 chunk.renderObject.transform.SetParent(transform, false);
                 chunk.renderObject.transform.localPosition = chunk.ChunkWorldPosition;
+                chunk.renderObject.layer = LayerManager.Instance.GetLayer(TerrainLayer.VoxelTerrain_Map);
                 chunk.renderObject.AddComponent<MeshFilter>();
                 chunk.renderObject.AddComponent<MeshRenderer>();
                 chunk.renderObject.AddComponent<MeshCollider>();
