@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using VoxelTerrainCore;
 using VoxTerrainLogic;
 
@@ -194,13 +195,16 @@ namespace Examples
             return 0;
         }
 
-        // mono out/Examples.exe 155 water: digs a pit with the dig brush and fills it with area water where the
-        // area-water tool is clicked (the tool's click, after its ray hits the pit, starts StartCreateAreaWater there);
-        // then undoes and redoes the water.
+        // mono out/Examples.exe 155 water: digs a pit with the dig brush; with the area-water tool on (edit mode), the
+        // mouse over the pit and the left button clicked, the tool's ray finds the pit and fills it with water; the
+        // right button clicked on the water (its ray meets the water's surface before the ground) deletes it once the
+        // host's dialog says yes. Then undoes the deletion and the making, and redoes the making.
         static int RunWater()
         {
             var terrain = NewTerrain();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
             var tool = new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
+            tool.OnDeleteAreaWaterEvent = (water, confirm) => { Console.WriteLine("delete {0}? yes", water._obj.name); confirm(true); };
             Builder.CreateInstance();
             Builder.Instance.CurrTerraTextureID = 1;
             BrushManager.Instance.Brush3D.Size = 2;
@@ -209,10 +213,16 @@ namespace Examples
             Stroke(new DigVoxelBrush(), pit, 20);
             Print("pit dug", terrain);
 
-            tool.StartCoroutine(tool.StartCreateAreaWater(new Vector3i(16, 6, 16)));
-            PlayerLoopRunner.RunFrames(30);
+            AreaWaterManager._Instance._IsEditMode = true;
+            LookDownAt(pit);
+            Click(0, 30);
             PrintWaters("water made");
+            Click(1, 2);
+            PrintWaters("water deleted");
             // Undo and redo are clicks of their own, a frame apart (a deleted water's object goes at the frame's end).
+            UndoRedo.singleton.Undo(1);
+            PlayerLoopRunner.RunFrame();
+            PrintWaters("undo delete");
             UndoRedo.singleton.Undo(1);
             PlayerLoopRunner.RunFrame();
             PrintWaters("undo water");

@@ -59,11 +59,11 @@ namespace VoxelTerrainCore.Ceto
     public class UnderWaterPostEffect : MonoBehaviour { }
 
     /// <summary>The water surface mesh of an area water over the blocks it covers.</summary>
-    public class ProjectedGrid : MonoBehaviour
+    public partial class ProjectedGrid : MonoBehaviour
     {
         public bool IsUnderWater;
         public HashSet<Vector3i> area = new HashSet<Vector3i>();
-        public void UpdateWaterMeshes(HashSet<Vector3i> blocks) { area = new HashSet<Vector3i>(blocks); }
+        public void UpdateWaterMeshes(HashSet<Vector3i> blocks) { area = new HashSet<Vector3i>(blocks); PlaceSurface(); }
     }
 
     public class CausticsMgr

@@ -55,12 +55,10 @@ namespace VoxelTerrainCore
         public override float GetBlendUpperLimit() { return Block.BlendUpperLimit; }
         public override void SetBlendUpperLimit(float upperLimit) { Block.BlendUpperLimit = upperLimit; }
         public override void SetConfigFileMapFileGuid(string strConfigFile, string strMapFileGuid, string strRootPath) { }
-        public override bool CheckIsGroove(Vector3 hitPos, ref Vector3i pos) { return false; }
         public override bool IsOutOfXZRange(Vector3i pos) { return false; }
         public override float GetUnit() { return VoxelMap.BlockSize; }
         public override float GetCurPrecison() { return 1; }
         public override bool CalculateVertices(ref Vector3 Vertices) { return false; }
-        public override bool GetTextureIdByWorldPos(Vector3 worldPos, ref int texId) { return false; }
         public override bool TryGetHeight(Vector2 xz, out float height) { height = 0; return false; }
         public override void ChangeFromHeightMap(AutoCreatedTerrainData autoCreatedTerrainData, bool resetUnusedBlocks = false,
             ChangeFromHeightMapFinsih FinsihCallBack = null) { }
