@@ -126,6 +126,14 @@ namespace Examples
             }
             else Console.WriteLine("save dialog cancelled");
             Console.WriteLine("folder dialog: " + CommonOpenFileDlg.GetFolderPath());
+            // The open dialog: the map file it answers with is loaded back in edit mode.
+            var open = new OpenFileName { file = new string('\0', 260), maxFile = 260, fileTitle = new string('\0', 64), maxFileTitle = 64, title = "Open terrain" };
+            open.structSize = System.Runtime.InteropServices.Marshal.SizeOf(open);
+            if (CommonOpenFileDlg.GetOpenFileName1(open))
+            {
+                TerrainMgr.Instance.Load(open.file, Path.GetDirectoryName(open.file), RuntimeMode.Edit, ok => Console.WriteLine("opened {0}: {1}", open.file, ok));
+            }
+            else Console.WriteLine("open dialog cancelled");
             return 0;
         }
 
@@ -142,6 +150,18 @@ namespace Examples
             foreach (var keyword in keywords)
                 Console.WriteLine("{0}: {1}", keyword, string.Join(", ", search.GetDecorationData(keyword).Select(d => d.name)));
             Console.WriteLine("history after: " + string.Join(", ", search.GetHistoryRecord(SearchType.Decoration)));
+            // The materials (the editor's local textures, searched by name) and the distant views, by the first keyword.
+            var ids = new List<uint>();
+            foreach (var file in new[] { "textures/grass.png", "textures/sand.png", "textures/redsand.png" })
+                TextureManager.Instance.AddRepeatTextureByJsonGuidOrReleative(file, Vector2.one, Vector2.zero, 0, Color.white, ids.Add);
+            search.SetMaterialData(ids);
+            search.SetViewData(new[] { "snow mountain", "sandhills", "city" }.Select(n => new ViewData { sName = n }).ToList());
+            if (keywords.Length > 0)
+            {
+                Console.WriteLine("materials {0}: {1}", keywords[0], string.Join(", ", search.GetMaterialData(keywords[0]).Select(id => TextureManager.Instance.GetTextureName(id))));
+                Console.WriteLine("views {0}: {1}", keywords[0], string.Join(", ", search.GetViewData(keywords[0]).Select(v => v.sName)));
+                Console.WriteLine("material history: {0}; view history: {1}", string.Join(", ", search.GetHistoryRecord(SearchType.Material)), string.Join(", ", search.GetHistoryRecord(SearchType.View)));
+            }
             return 0;
         }
 

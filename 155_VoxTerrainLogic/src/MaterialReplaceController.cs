@@ -842,7 +842,8 @@ namespace VoxTerrainLogic
             Vector3i cPos = new Vector3i(0, 0, 0);
             Vector3i locPos = new Vector3i(0, 0, 0);
             Vector3i nextPos = new Vector3i(0, 0, 0);
-            Vector3i cacheCPos = Vector3i.zero;
+            // No chunk cached yet: starting at chunk (0, 0, 0) left that chunk's first neighbours unrecorded and unvisited.
+            Vector3i cacheCPos = new Vector3i(int.MinValue, int.MinValue, int.MinValue);
             bool[,,] cacheBools = new bool[8, 8, 8];
             // Visited flags are reset so each search starts fresh. _chunkTextureIndexs is kept,
             // because the replace step and the stored undo data read it.
