@@ -16,7 +16,9 @@ namespace Examples
     // SMOOTH_FRAMES frames (default 10); then undoes both strokes and redoes them, printing the ground's height across the
     // hill (blocks x = 10..22 at z = 16, in world units) and the undo/redo stacks after each step. Then the save dialog
     // and the folder dialog (the stand-in stubs/User32/HostCalls.c) answer with the next lines of the file COMDLG32_FILES
-    // names: the map is saved where the save dialog says and the folder dialog's answer is printed.
+    // names: the map is saved where the save dialog says, the folder dialog's answer is printed, and the map file the
+    // open dialog answers with is loaded back. The other tools' runs (decorate, replace, move, weather) are in
+    // Example155.Tools.cs.
     public static partial class Example155
     {
         /// <summary>A main camera and a 32 x 16 x 32 voxel terrain made by 154's TerrainMgr, as the editor's host makes them.</summary>
