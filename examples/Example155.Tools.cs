@@ -182,7 +182,7 @@ namespace Examples
 
         // mono out/Examples.exe 155 move: a ridge along x raised with the build brush (blocks x 14..19 at z 16); the
         // area tool's box around it (blocks (12, 8, 14) to (21, 11, 18)) cut and moved 6 blocks towards -x, turned 90
-        // degrees, and scaled to twice its length along z, each step one command; then the three undone.
+        // degrees, and its box stretched 4 blocks along z (scale handle), each step one command; then the three undone.
         static int RunMove()
         {
             var terrain = NewTerrain();
@@ -204,6 +204,11 @@ namespace Examples
             handle.SetHandleType(VoxAreaHandleType.Rotate);
             AreaStep(handle, new Vector3(0, 90, 0), AreaMin + shift, AreaMax + shift, EM_CommandAction.eCA_ClockwiseRotate);
             PrintRidge("turned", terrain);
+            handle.SetHandleType(VoxAreaHandleType.Scale);
+            AreaStep(handle, Vector3.one, AreaMin + shift, AreaMax + shift + new Vector3i(0, 0, 4), EM_CommandAction.eCA_Scale);
+            PrintRidge("stretched", terrain);
+            UndoRedo.singleton.Undo(1);
+            PrintRidge("undo stretch", terrain);
             UndoRedo.singleton.Undo(1);
             PrintRidge("undo turn", terrain);
             UndoRedo.singleton.Undo(1);
