@@ -35,6 +35,7 @@ namespace Examples
                 return 2;
             }
             if (args[0] == "edit") return Edit(args[1]);
+            if (args[0] == "height") return HeightTrial(int.Parse(args[1]));
             var runner = new GameObject("Example135").AddComponent<Runner>();
             if (args[0] == "auto") return Auto(runner, Parse(args[1]));
             string key = BingMapHelper.ElevationKey;
@@ -130,8 +131,19 @@ namespace Examples
             bool done = false;
             edit.LoadLocalTerrain(result, (ok, map) => { done = true; loaded = map; if (!ok) Console.WriteLine("load failed"); });
             Wait(() => done && loaded != null);
+            for (int i = 0; i < 5; i++) PlayerLoopRunner.RunFrame();
             Console.WriteLine(loaded != null ? "loaded " + Path.GetFileName(result) + ":" + Heights(loaded) : "not loaded");
             return loaded != null ? 0 : 1;
+        }
+
+        static int HeightTrial(int size)
+        {
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            TerrainEdit edit = TerrainEdit.CreateInstance();
+            var terrain = (HeightMapTerrain)edit.CreateTerrain(TerrainType.HeightMap_Terrain, size, 16, 0);
+            float h;
+            Console.WriteLine("created " + terrain + " " + terrain.TryGetHeight(new Vector2(0, 0), out h) + " " + h);
+            return 0;
         }
 
         static int Auto(MonoBehaviour runner, Vector2? place)

@@ -554,16 +554,16 @@ namespace VoxelTerrainCore
         }
 
         /// <summary>
-        /// With no materials this returns an empty object; Load needs MaterialConfigData, so such a
-        /// file fails to load.
+        /// With no materials the list is written empty; Load needs MaterialConfigData to be there.
         /// </summary>
         private JsonData SaveMaterialConfigInfo()
         {
             JsonData jsonMatConfigInfo = new JsonData();
             List<MaterialConfigData> listMaterialConfigData = m_MaterialConfigInfo.listMaterialConfigData;
+            JsonData jsonMatConfigData = new JsonData();
+            jsonMatConfigData.SetJsonType(JsonType.Array);
             if (listMaterialConfigData != null && listMaterialConfigData.Count > 0)
             {
-                JsonData jsonMatConfigData = new JsonData();
                 foreach (MaterialConfigData materialConfigData in listMaterialConfigData)
                 {
                     JsonData jsonMatData = new JsonData();
@@ -589,8 +589,8 @@ namespace VoxelTerrainCore
                     jsonMatData["rotation"] = materialConfigData.rotation;
                     jsonMatConfigData.Add(jsonMatData);
                 }
-                jsonMatConfigInfo.Add("MaterialConfigData", jsonMatConfigData);
             }
+            jsonMatConfigInfo.Add("MaterialConfigData", jsonMatConfigData);
             return jsonMatConfigInfo;
         }
 

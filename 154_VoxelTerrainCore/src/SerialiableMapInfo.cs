@@ -8,7 +8,7 @@ namespace VoxelTerrainCore
     /// stable for saved maps to load.
     /// </summary>
     [ProtoContract(SkipConstructor = false)]
-    class SerialiableMapInfo
+    partial class SerialiableMapInfo
     {
         [ProtoMember(1)]
         public int MapSizeX;

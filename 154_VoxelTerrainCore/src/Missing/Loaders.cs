@@ -83,6 +83,7 @@ namespace VoxelTerrainCore
             mgr.m_fucGetTextureDataType = id => id == 0 ? TextureDataType.None : TextureDataType.Common;
             mgr.m_funcIsTempBlendID = id => false;
             mgr.m_funcIsRepeatID = id => false;
+            mgr.m_funcAddTexture = TextureCloudLoader.AddTexture;
             mgr.m_fucGetTextureJsonGuid = GetTextureJsonGuid;
         }
 

@@ -50,6 +50,7 @@ namespace VoxelTerrainCore
             }
             if (map.dicBlockDatas.Count == 0) minChunk = Vector3i.zero;
             var minBlock = VoxelMap.ChunkPosToBlockPos(minChunk);
+            if (info.MinBlockY.HasValue) minBlock = new Vector3i(info.MinBlockX ?? 0, info.MinBlockY.Value, info.MinBlockZ ?? 0);
             SetExtent(minBlock, minBlock + new Vector3i(info.MapSizeX, info.MapSizeY, info.MapSizeZ) - Vector3i.one);
             LoadProgress?.Invoke(0.6f);
 
@@ -66,6 +67,7 @@ namespace VoxelTerrainCore
         {
             var map = new SerialiableMap();
             map.MapInfo.MapSizeX = _mapSize.x; map.MapInfo.MapSizeY = _mapSize.y; map.MapInfo.MapSizeZ = _mapSize.z;
+            map.MapInfo.MinBlockX = MinBX; map.MapInfo.MinBlockY = MinBY; map.MapInfo.MinBlockZ = MinBZ;
             map.MapInfo.BlockSizeX = map.MapInfo.BlockSizeY = map.MapInfo.BlockSizeZ = VoxelMap.BlockSize;
             map.MapInfo.BlockXNumPerChunk = map.MapInfo.BlockYNumPerChunk = map.MapInfo.BlockZNumPerChunk = VoxelMap.BlockNumPerAxisInAChunk;
             // The textures the blocks use, by index (a map file always names at least one).
