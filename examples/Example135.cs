@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.Threading;
 using System.IO;
+using System.Linq;
 using TerrainEditPlugin;
 using TerrainEditPlugin.AutoCreateTerrain;
 using UnityEngine;
@@ -29,13 +30,13 @@ namespace Examples
 
         public static int Run(string[] args)
         {
-            if (args.Length < 2)
+            if (args.Length < 1 || (args.Length < 2 && args[0] != "heightmap"))
             {
                 Console.Error.WriteLine("usage: 135 location PLACE | 135 elevation PLACE|LAT,LON [SIZE] [ZOOM] | 135 image LAT,LON ZOOM W H");
                 return 2;
             }
             if (args[0] == "edit") return Edit(args[1]);
-            if (args[0] == "height") return HeightTrial(int.Parse(args[1]));
+            if (args[0] == "heightmap") return HeightMap();
             var runner = new GameObject("Example135").AddComponent<Runner>();
             if (args[0] == "auto") return Auto(runner, Parse(args[1]));
             string key = BingMapHelper.ElevationKey;
@@ -104,17 +105,53 @@ namespace Examples
             return text.ToString();
         }
 
+        static int Texture(VoxelTerrain terrain, int x, int y, int z)
+        {
+            int index = -1;
+            var block = new Vector3i(x, y, z);
+            terrain.GetBlockTextureIndex(VoxelMap.BlockPosToChunkPos(block), VoxelMap.BlockPosToLocalBlockPos(block), ref index);
+            return index;
+        }
+
+        /// <summary>A texture id as TerrainEdit.LoadTexture gives it (a local relative path, or a json resource id on the platform).</summary>
+        static uint LoadTexture(TerrainEdit edit, string resourceId)
+        {
+            uint id = 0;
+            bool done = false;
+            edit.LoadTexture(resourceId, (ok, textureId) => { done = true; if (ok) id = textureId; });
+            Wait(() => done);
+            return id;
+        }
+
         static int Edit(string folder)
         {
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
             TerrainEdit edit = TerrainEdit.CreateInstance();
-            var terrain = (VoxelTerrain)edit.CreateTerrain(TerrainType.Voxel_Terrain, 32, 16, 0);
+            uint grass = LoadTexture(edit, "textures/grass.png");
+            var terrain = (VoxelTerrain)edit.CreateTerrain(TerrainType.Voxel_Terrain, 32, 16, grass);
             Console.WriteLine("created: " + edit.HasTerrain() + ", ground across the middle:" + Heights(terrain));
             Vector3 hill = new Vector3(16, 8, 16) * terrain.GetUnit();
             for (int i = 0; i < 4; i++) edit.DoBuildBrush(terrain, BrushShape.Sphere, hill, Vector3.one * 3, 1f);
             Console.WriteLine("built:" + Heights(terrain));
             for (int i = 0; i < 4; i++) edit.DoSmoothBrush(terrain, BrushShape.Sphere, hill, Vector3.one * 4, 1f);
             Console.WriteLine("smoothed:" + Heights(terrain));
+            Vector3 pit = new Vector3(12, 7, 16) * terrain.GetUnit();
+            for (int i = 0; i < 2; i++) edit.DoDigBrush(terrain, BrushShape.Sphere, pit, Vector3.one * 3, 1f);
+            Console.WriteLine("dug at block 12:" + Heights(terrain));
+            edit.DoHorizontalBrush(terrain, BrushShape.Cube, new Vector3(20, 7, 16) * terrain.GetUnit(), new Vector3(3, 6, 3), 1f, 5f);
+            Console.WriteLine("flattened to 5 at block 20:" + Heights(terrain));
+            uint rock = LoadTexture(edit, "textures/rock.png");
+            Console.WriteLine("texture rock.png: id " + rock + ", block (16, 7, 16) has texture " + Texture(terrain, 16, 7, 16));
+            edit.DoPaintBrush(terrain, BrushShape.Sphere, new Vector3(16, 7, 16) * terrain.GetUnit(), Vector3.one * 4, rock, 1f);
+            Console.WriteLine("painted: block (16, 7, 16) has texture " + Texture(terrain, 16, 7, 16) + " (slot of id " + rock + ": "
+                + MaterialMgr.Instance.GetTextureIndexByTextureID(rock) + "), block (4, 7, 4) " + Texture(terrain, 4, 7, 4));
+            var erode = new Vector3(6, 7, 24) * terrain.GetUnit();
+            float before = Iso(terrain, 6, 7, 24);
+            for (int i = 0; i < 4; i++) edit.DoErosionBrush(terrain, erode, Vector3.one * 3, 1f, Vector3.up);
+            Console.WriteLine("eroded: iso value of block (6, 7, 24) " + before.ToString("0.00", CultureInfo.InvariantCulture) + " -> " + Iso(terrain, 6, 7, 24).ToString("0.00", CultureInfo.InvariantCulture));
+            before = Iso(terrain, 26, 7, 8);
+            for (int i = 0; i < 4; i++) edit.DoRoughenBrush(terrain, new Vector3(26, 7, 8) * terrain.GetUnit(), Vector3.one * 3, 1f);
+            Console.WriteLine("roughened: iso value of block (26, 7, 8) " + before.ToString("0.00", CultureInfo.InvariantCulture) + " -> " + Iso(terrain, 26, 7, 8).ToString("0.00", CultureInfo.InvariantCulture));
 
             Directory.CreateDirectory(folder);
             string result;
@@ -131,18 +168,49 @@ namespace Examples
             bool done = false;
             edit.LoadLocalTerrain(result, (ok, map) => { done = true; loaded = map; if (!ok) Console.WriteLine("load failed"); });
             Wait(() => done && loaded != null);
-            for (int i = 0; i < 5; i++) PlayerLoopRunner.RunFrame();
-            Console.WriteLine(loaded != null ? "loaded " + Path.GetFileName(result) + ":" + Heights(loaded) : "not loaded");
+            Console.WriteLine(loaded != null ? "loaded " + Path.GetFileName(result) + ":" + Heights(loaded) + ", block (16, 7, 16) has texture " + Texture((VoxelTerrain)loaded, 16, 7, 16) : "not loaded");
             return loaded != null ? 0 : 1;
         }
 
-        static int HeightTrial(int size)
+        static float Iso(VoxelTerrain terrain, int x, int y, int z)
+        {
+            var block = new Vector3i(x, y, z);
+            return terrain.GetBlockIsoValue(VoxelMap.BlockPosToChunkPos(block), VoxelMap.BlockPosToLocalBlockPos(block));
+        }
+
+        static string Heights(HeightMapTerrain terrain, float z)
+        {
+            var text = new System.Text.StringBuilder();
+            for (float x = -12; x <= 12; x += 3)
+            {
+                float h;
+                text.Append(' ').Append(terrain.TryGetHeight(new Vector2(x, z), out h) ? h.ToString("0.00", CultureInfo.InvariantCulture) : "-");
+            }
+            return text.ToString();
+        }
+
+        /// <summary>The brushes on a height-map terrain (64 units across, 16 high, centred on the origin).</summary>
+        static int HeightMap()
         {
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
             TerrainEdit edit = TerrainEdit.CreateInstance();
-            var terrain = (HeightMapTerrain)edit.CreateTerrain(TerrainType.HeightMap_Terrain, size, 16, 0);
-            float h;
-            Console.WriteLine("created " + terrain + " " + terrain.TryGetHeight(new Vector2(0, 0), out h) + " " + h);
+            uint grass = LoadTexture(edit, "textures/grass.png");
+            var terrain = (HeightMapTerrain)edit.CreateTerrain(TerrainType.HeightMap_Terrain, 64, 16, grass);
+            Console.WriteLine("height map terrain: heights across z = 0:" + Heights(terrain, 0));
+            for (int i = 0; i < 3; i++) edit.DoBuildBrush(terrain, BrushShape.Sphere, new Vector3(-6, 16, 0), Vector3.one * 6, 2f);
+            for (int i = 0; i < 3; i++) edit.DoDigBrush(terrain, BrushShape.Sphere, new Vector3(6, 16, 0), Vector3.one * 6, 2f);
+            Console.WriteLine("built at x -6, dug at x 6:" + Heights(terrain, 0));
+            for (int i = 0; i < 5; i++) edit.DoSmoothBrush(terrain, BrushShape.Sphere, new Vector3(6, 16, 0), Vector3.one * 8, 1f);
+            Console.WriteLine("smoothed at x 6:" + Heights(terrain, 0));
+            edit.DoErosionBrush(terrain, new Vector3(-6, 16, 9), Vector3.one * 6, 2f);
+            edit.DoRoughenBrush(terrain, new Vector3(6, 16, 9), Vector3.one * 6, 2f);
+            Console.WriteLine("eroded at x -6, roughened at x 6, z = 9:" + Heights(terrain, 9));
+            uint rock = LoadTexture(edit, "textures/rock.png");
+            var at = new Vector3(-6, 16, -9);
+            Func<string> textures = () => string.Join(", ", (edit.GetTextureUseInTerrain(terrain, at) ?? new System.Collections.Generic.List<TerrainCommon.TextureInfoStruct>()).Select(t => t.name + " (" + t.uid + ")").ToArray());
+            Console.WriteLine("texture at (-6, -9): " + textures());
+            edit.DoPaintBrush(terrain, BrushShape.Sphere, at, Vector3.one * 6, rock, 1f);
+            Console.WriteLine("painted rock: texture at (-6, -9): " + textures() + "; at (6, -9): " + string.Join(", ", edit.GetTextureUseInTerrain(terrain, new Vector3(6, 16, -9)).Select(t => t.name).ToArray()));
             return 0;
         }
 

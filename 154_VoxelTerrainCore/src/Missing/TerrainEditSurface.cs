@@ -145,9 +145,8 @@ namespace VoxelTerrainCore
         {
             var heightMap = terrain as HeightMapTerrain;
             if (heightMap == null) return;
-            float unit = heightMap.GetUnit();
             int textureIndex = -1;
-            if (heightMap.GetMaxTextureIndex(new Vector3i(Mathf.FloorToInt(worldPosition.x / unit), 0, Mathf.FloorToInt(worldPosition.z / unit)), ref textureIndex) && textureIndex >= 0)
+            if (heightMap.GetMaxTextureIndex(heightMap.TransWorldPosToHeightMapCoordinate(worldPosition), ref textureIndex) && textureIndex >= 0)
             {
                 textureIdList.Add(textureIndex);
                 topLayer = textureIndex;
