@@ -37,6 +37,7 @@ namespace Examples
             }
             if (args[0] == "edit") return Edit(args[1]);
             if (args[0] == "heightmap") return HeightMap();
+            if (args[0] == "autofile") return AutoFile(args[1], args.Length > 2 ? args[2] : null);
             var runner = new GameObject("Example135").AddComponent<Runner>();
             if (args[0] == "auto") return Auto(runner, Parse(args[1]));
             string key = BingMapHelper.ElevationKey;
@@ -211,6 +212,49 @@ namespace Examples
             Console.WriteLine("texture at (-6, -9): " + textures());
             edit.DoPaintBrush(terrain, BrushShape.Sphere, at, Vector3.one * 6, rock, 1f);
             Console.WriteLine("painted rock: texture at (-6, -9): " + textures() + "; at (6, -9): " + string.Join(", ", edit.GetTextureUseInTerrain(terrain, new Vector3(6, 16, -9)).Select(t => t.name).ToArray()));
+            return 0;
+        }
+
+        /// <summary>A 16-bit RAW height map (little-endian, rows north to south) of n x n samples: a cone 25.6 m high (a fifth of the 128 m a sample reaches) in the middle.</summary>
+        internal static void WriteRaw(string path, int n)
+        {
+            var bytes = new byte[n * n * 2];
+            for (int y = 0, i = 0; y < n; y++)
+                for (int x = 0; x < n; x++, i += 2)
+                {
+                    float dx = (x - n / 2f) / n, dy = (y - n / 2f) / n;
+                    ushort v = (ushort)(13107 * Mathf.Clamp01(1f - 2.5f * Mathf.Sqrt(dx * dx + dy * dy)));
+                    bytes[i] = (byte)(v & 0xff); bytes[i + 1] = (byte)(v >> 8);
+                }
+            File.WriteAllBytes(path, bytes);
+        }
+
+        /// <summary>
+        /// AutoCreateTerrainWithFile: a height-map terrain made and filled from the biome file (the part's
+        /// StreamingAssets/data/auto_create_terrain_data/AutoCreateTerrainParams.json by default) and a RAW height map.
+        /// </summary>
+        static int AutoFile(string raw, string biome)
+        {
+            if (!File.Exists(raw)) { WriteRaw(raw, 65); Console.WriteLine("wrote " + raw + " (65x65 16-bit samples)"); }
+            biome = biome ?? Path.Combine(Application.streamingAssetsPath, "data/auto_create_terrain_data/AutoCreateTerrainParams.json");
+            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            var runner = new GameObject("Example135").AddComponent<Runner>();
+            TerrainEdit edit = TerrainEdit.CreateInstance();
+            bool? ok = null;
+            TerrainMap terrain = null;
+            var progress = new System.Collections.Generic.List<string>();
+#pragma warning disable 618
+            runner.StartCoroutine(edit.AutoCreateTerrainWithFile(TerrainType.HeightMap_Terrain, 64, 32, "textures/grass.png", biome, raw,
+                (success, map) => { ok = success; terrain = map; }, p => progress.Add(p.ToString("0.00", CultureInfo.InvariantCulture))));
+#pragma warning restore 618
+            Wait(() => ok != null);
+            Console.WriteLine("progress: " + string.Join(" ", progress.ToArray()));
+            Console.WriteLine("auto-created: " + ok);
+            if (ok != true) return 1;
+            var heights = (HeightMapTerrain)terrain;
+            Console.WriteLine("heights across z = 0:" + Heights(heights, 0));
+            Func<float, string> texture = x => string.Join(", ", edit.GetTextureUseInTerrain(terrain, new Vector3(x, 0, 0)).Select(t => t.name).ToArray());
+            Console.WriteLine("texture at the foot (x -24): " + texture(-24) + ", at the top (x 0): " + texture(0));
             return 0;
         }
 

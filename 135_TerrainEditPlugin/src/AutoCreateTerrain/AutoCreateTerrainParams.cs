@@ -218,7 +218,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString());
                                 }
 
-                                var textureParams = new TextureParams(textureJsonGuid, textureName, tilling, offset, rotation, color, toward);
+                                var textureParams = new TextureParams(textureName, textureJsonGuid, tilling, offset, rotation, color, toward);
                                 biome.TextureParamsList.Add(textureParams);
 
                                 if (textureParamsJsonData.ContainsKey("terrainFeaturesIndexes"))
@@ -618,7 +618,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString());
                                 }
 
-                                var textureParams = new TextureParams(textureJsonGuid, textureName, tilling, offset, rotation, color, toward);
+                                var textureParams = new TextureParams(textureName, textureJsonGuid, tilling, offset, rotation, color, toward);
 
                                 biome.TextureParamsList.Add(textureParams);
                             }
