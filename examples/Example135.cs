@@ -38,6 +38,7 @@ namespace Examples
             if (args[0] == "edit") return Edit(args[1]);
             if (args[0] == "heightmap") return HeightMap();
             if (args[0] == "autofile") return AutoFile(args[1], args.Length > 2 ? args[2] : null);
+            if (args[0] == "world") return World(args[1], args[2], args.Length > 3 ? args[3] : null);
             var runner = new GameObject("Example135").AddComponent<Runner>();
             if (args[0] == "auto") return Auto(runner, Parse(args[1]));
             string key = BingMapHelper.ElevationKey;
@@ -179,10 +180,10 @@ namespace Examples
             return terrain.GetBlockIsoValue(VoxelMap.BlockPosToChunkPos(block), VoxelMap.BlockPosToLocalBlockPos(block));
         }
 
-        static string Heights(HeightMapTerrain terrain, float z)
+        static string Heights(HeightMapTerrain terrain, float z, float offsetX = 0)
         {
             var text = new System.Text.StringBuilder();
-            for (float x = -12; x <= 12; x += 3)
+            for (float x = -12 + offsetX; x <= 12 + offsetX; x += 3)
             {
                 float h;
                 text.Append(' ').Append(terrain.TryGetHeight(new Vector2(x, z), out h) ? h.ToString("0.00", CultureInfo.InvariantCulture) : "-");
@@ -255,6 +256,207 @@ namespace Examples
             Console.WriteLine("heights across z = 0:" + Heights(heights, 0));
             Func<float, string> texture = x => string.Join(", ", edit.GetTextureUseInTerrain(terrain, new Vector3(x, 0, 0)).Select(t => t.name).ToArray());
             Console.WriteLine("texture at the foot (x -24): " + texture(-24) + ", at the top (x 0): " + texture(0));
+            return 0;
+        }
+
+        static string platform;
+
+        /// <summary>The resource platform's stand-in at SERVER (http://HOST:PORT/), for 110's and 151's clients, as the host sets them.</summary>
+        static void UsePlatform(string server)
+        {
+            platform = server.TrimEnd('/') + "/";
+            string cache = Path.Combine(Path.GetTempPath(), "example135-cache-" + Guid.NewGuid().ToString("N")) + "/";
+            ResTransfer.ResTransferCompontent.Instance.Init(platform + "res", platform + "cs", platform + "uc", "", "", cache, null);
+            ResTransfer.ResTransferCompontent.Instance.SetMacToken(new ResTransfer.UserCenter.UcMacToken("example", DateTime.Now, "example-key", "example"));
+            GarreLor.ResFactory.Instance.Init(new Uri(platform).Authority + "/cs", platform + "res", cache, false, "example135");
+        }
+
+        /// <summary>Publishes content made by the run as a resource of the platform: the file uploaded to the CS (HTTPClient's upload), then its record.</summary>
+        static string Publish(string folder, string name, byte[] content)
+        {
+            string id = Guid.NewGuid().ToString();
+            string file = Path.Combine(folder, name), dist = "/edu/esp/assets/" + id + ".pkg/" + name;
+            File.WriteAllBytes(file, content);
+            bool done = false, ok = false;
+            HTTPClient.Module.NDCSModule.Instance.Upload(new Uri(platform + "cs/v0.1/upload?session=" + id), file, dist, "1",
+                (r, response) => { ok = response != null && response.IsSuccess; done = true; }, null, null, r => done = true, 64 * 1024);
+            Wait(() => done);
+            if (!ok) throw new Exception("upload of " + name + " failed");
+            // The file is the resource's source and, for its json and config files, its config file too.
+            string location = "{\"location\":\"${ref-path}" + dist + "\",\"size\":" + content.Length + "}";
+            string record = "{\"title\":\"" + name + "\",\"life_cycle\":{\"version\":\"v0.1\",\"status\":\"CREATED\"},\"tech_info\":{\"source\":" + location + ",\"config\":" + location + "}}";
+            using (var client = new System.Net.WebClient())
+            {
+                client.Headers[System.Net.HttpRequestHeader.ContentType] = "application/json";
+                client.UploadString(platform + "res/v0.6/assets/" + id, "POST", record);
+            }
+            return id;
+        }
+
+        /// <summary>A bundle of the engine stand-in: a zip of its files.</summary>
+        static byte[] Bundle(params string[] nameAndText)
+        {
+            using (var zip = new Ionic.Zip.ZipFile())
+            using (var ms = new MemoryStream())
+            {
+                for (int i = 0; i < nameAndText.Length; i += 2) zip.AddEntry(nameAndText[i], Text(nameAndText[i + 1]));
+                zip.Save(ms);
+                return ms.ToArray();
+            }
+        }
+
+        static byte[] Text(string text) { return System.Text.Encoding.UTF8.GetBytes(text); }
+
+        /// <summary>A decoration template as the platform holds it: the model bundle (a prefab with a renderer and its material) and its TerraDecoration json.</summary>
+        static string PublishDecoration(string folder, string name, string colour)
+        {
+            string model = Publish(folder, name + ".assetbundle", Bundle(name + ".prefab", "GameObject: " + name + "\n  GameObject: Body\n    Component: UnityEngine.MeshRenderer\n      sharedMaterials: [" + name + "Paint]\n",
+                name + "Paint.mat", "shader: Standard\n_Color: " + colour + "\n"));
+            return Publish(folder, name + ".json", Text("{\"TerraDecoration\":{\"data\":{\"name\":\"" + name + "\",\"uid\":\"" + model + "\",\"placeType\":\"Ground\"}}}"));
+        }
+
+        /// <summary>A texture as the platform holds it: the image and its TerraTexture json.</summary>
+        static string PublishTexture(string folder, string name)
+        {
+            var image = new Texture2D(4, 4);
+            string texture = Publish(folder, name + ".png", image.EncodeToPNG());
+            return Publish(folder, name + ".json", Text("{\"TerraTexture\":{\"data\":{\"name\":\"" + name + "\",\"uid\":\"" + texture + "\"}}}"));
+        }
+
+        static string Names(System.Collections.Generic.IEnumerable<GameObject> objects)
+        {
+            return string.Join(", ", objects.Select(o => o == null ? "null" : o.name + " at " + o.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture) + "," + o.transform.position.z.ToString("0.#", CultureInfo.InvariantCulture)).ToArray());
+        }
+
+        /// <summary>
+        /// The jobs that take their resources from the platform (151's ResManagerConfig.json names it): a saved map loaded
+        /// by its resource id (LoadTerrain); decoration templates (LoadDecoration), placed one by one, in a list and
+        /// scattered over a disc, then removed in a box; area water in a dug hollow and the ocean; textures, decorations
+        /// and their materials replaced by json resource id; a terrain auto-created from a biome and a height map
+        /// published as resources (AutoCreateTerrain) and, with PLACE, from the maps service (AutoCreateTerrainWithLocation).
+        /// </summary>
+        static int World(string server, string folder, string place)
+        {
+            Directory.CreateDirectory(folder);
+            var camera = new GameObject("Main Camera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            var runner = new GameObject("Example135").AddComponent<Runner>();
+            UsePlatform(server);
+            TerrainEdit edit = TerrainEdit.CreateInstance();
+
+            // Job 1: a map saved by the editor, published, loaded back by its resource id.
+            var voxels = (VoxelTerrain)edit.CreateTerrain(TerrainType.Voxel_Terrain, 32, 16, 0);
+            for (int i = 0; i < 4; i++) edit.DoBuildBrush(voxels, BrushShape.Sphere, new Vector3(16, 8, 16) * voxels.GetUnit(), Vector3.one * 3, 1f);
+            string saved;
+            edit.SaveTerrain(voxels, folder, "hill", out saved);
+            string mapId = Publish(folder, "hill-map.NewVoxelTerra", File.ReadAllBytes(Path.Combine(folder, "hill.NewVoxelTerra")));
+            TerrainMap loaded = null;
+            bool done = false;
+            edit.LoadTerrain(mapId, camera, map => { loaded = map; done = true; });
+            Wait(() => done);
+            Console.WriteLine("LoadTerrain " + mapId + ": " + (loaded == null ? "failed" : loaded.name + ", ground across the middle:" + Heights(loaded)));
+            if (loaded == null) return 1;
+
+            // Job 3: decorations on a height-map terrain.
+            string tree = PublishDecoration(folder, "Tree", "0.2,0.6,0.2,1"), bush = PublishDecoration(folder, "Bush", "0.4,0.8,0.1,1");
+            string grassJson = PublishTexture(folder, "Grass"), sandJson = PublishTexture(folder, "Sand");
+            uint grass = LoadTexture(edit, grassJson);
+            Console.WriteLine("LoadTexture " + grassJson + ": id " + grass + ", a json id nobody published: " + LoadTexture(edit, Guid.NewGuid().ToString()));
+            done = false;
+            var terrain = (HeightMapTerrain)edit.CreateTerrain(TerrainType.HeightMap_Terrain, 64, 16, grass, camera);
+            bool treeLoaded = false;
+            edit.LoadDecoration(tree, ok => { treeLoaded = ok; done = true; });
+            Wait(() => done);
+            done = false;
+            bool unknownLoaded = true;
+            edit.LoadDecoration(Guid.NewGuid().ToString(), ok => { unknownLoaded = ok; done = true; });
+            Wait(() => done);
+            Console.WriteLine("LoadDecoration Tree: " + treeLoaded + ", an unknown id: " + unknownLoaded);
+            var one = edit.AddDecoration(terrain, tree, new DecorationPlaceInfo { Position = new Vector3(4, 16, 4), Rotate = Quaternion.identity, Scale = Vector3.one });
+            var list = edit.AddDecorations(terrain, new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, DecorationPlaceInfo>>
+            {
+                new System.Collections.Generic.KeyValuePair<string, DecorationPlaceInfo>(tree, new DecorationPlaceInfo { Position = new Vector3(-4, 16, 4), Rotate = Quaternion.identity, Scale = Vector3.one }),
+                new System.Collections.Generic.KeyValuePair<string, DecorationPlaceInfo>(bush, new DecorationPlaceInfo { Position = new Vector3(-4, 16, -4), Rotate = Quaternion.identity, Scale = Vector3.one }),
+            });
+            Console.WriteLine("AddDecoration: " + Names(new[] { one }) + " (under " + one.transform.parent.name + "); AddDecorations (Tree, Bush not loaded): " + Names(list));
+            var scattered = edit.PlaceMultiPleDecoration(terrain, new Vector3(-16, 16, -16), new Vector3(10, 0, 10), new System.Collections.Generic.List<string> { tree }, 0.1f,
+                new DecorationDirectionAndScale(0.8f, 1.2f, PlaceDirection.ParallelToAxisY));
+            Console.WriteLine("PlaceMultiPleDecoration (radius 5, density 0.1): " + scattered.Count + " trees, all within 5 of (-16, -16): "
+                + scattered.All(o => Vector2.Distance(new Vector2(o.transform.position.x, o.transform.position.z), new Vector2(-16, -16)) <= 5.01f));
+            Console.WriteLine("decorations: " + edit.GetAllDecorationTotal().Select(t => t.decName + " x" + t.decTotal).FirstOrDefault());
+            var removed = edit.RemoveDecorations(terrain, new Vector3(-16, 16, -16), new Vector3(12, 40, 12));
+            PlayerLoopRunner.RunFrame();
+            Console.WriteLine("RemoveDecorations in a box around (-16, -16): " + removed.Count + " removed, " + removed.Count(o => o == null) + " of them gone from the scene; left: "
+                + edit.GetRegionDecorations(terrain, Vector3.zero, new Vector3(64, 64, 64)).Count);
+
+            // Job 3: water in a hollow, and the ocean.
+            for (int i = 0; i < 3; i++) edit.DoDigBrush(terrain, BrushShape.Sphere, new Vector3(16, 16, 16), Vector3.one * 8, 3f);
+            GameObject water;
+            Console.WriteLine("dug a hollow at (16, 16): heights across z = 16:" + Heights(terrain, 16, 16));
+            bool made = edit.TryCreateAreaWater(terrain, new Vector3(19, 12, 16), out water);
+            float level;
+            Console.WriteLine("TryCreateAreaWater in the dug hollow: " + made + (made ? ", " + water.name + ", water height there " + (edit.GetWaterHeight(terrain, 16, 16, out level) ? level.ToString("0.00", CultureInfo.InvariantCulture) : "none") : ""));
+            GameObject none;
+            Console.WriteLine("TryCreateAreaWater on the flat: " + edit.TryCreateAreaWater(terrain, new Vector3(-20, 16.5f, 20), out none));
+            edit.ShowOcean(terrain);
+            edit.SetOceanLevel(terrain, 10f);
+            Console.WriteLine("ShowOcean: shown " + terrain._IsShowOcean + ", ocean level " + edit.GetOceanLevel(terrain));
+            edit.HideOcean(terrain);
+
+            // Job 5: replacement by json resource id.
+            bool[] replaced = null;
+            edit.ReplaceTextures(terrain, new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>
+                { new System.Collections.Generic.KeyValuePair<string, string>(grassJson, sandJson), new System.Collections.Generic.KeyValuePair<string, string>(Guid.NewGuid().ToString(), sandJson) }, r => replaced = r);
+            Wait(() => replaced != null);
+            Console.WriteLine("ReplaceTextures Grass -> Sand, unused -> Sand: " + string.Join(", ", replaced) + "; texture at (0, 0): "
+                + string.Join(", ", edit.GetTextureUseInTerrain(terrain, Vector3.zero).Select(t => t.name).ToArray()));
+            replaced = null;
+            edit.ReplaceDecorations(terrain, new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>
+                { new System.Collections.Generic.KeyValuePair<string, string>(tree, bush) }, r => replaced = r);
+            Wait(() => replaced != null);
+            PlayerLoopRunner.RunFrame();
+            Console.WriteLine("ReplaceDecorations Tree -> Bush: " + string.Join(", ", replaced) + "; decorations now: " + Names(edit.GetRegionDecorations(terrain, Vector3.zero, new Vector3(64, 64, 64))));
+            string red = PublishDecoration(folder, "RedBush", "1,0,0,1");
+            replaced = null;
+            edit.ReplaceDecorationsMaterials(terrain, new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>
+                { new System.Collections.Generic.KeyValuePair<string, string>(bush, red) }, r => replaced = r);
+            Wait(() => replaced != null);
+            var first = edit.GetRegionDecorations(terrain, Vector3.zero, new Vector3(64, 64, 64)).First();
+            var renderer = first.GetComponentInChildren<MeshRenderer>();
+            Console.WriteLine("ReplaceDecorationsMaterials Bush -> RedBush's: " + string.Join(", ", replaced) + "; " + first.name + "'s material "
+                + (renderer == null ? "no renderer" : string.Join(", ", renderer.sharedMaterials.Select(m => m == null ? "null" : m.name + " " + m.color).ToArray())));
+
+            // Job 4: auto-creation from a biome and a height map published as resources.
+            string biomeText = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "data/auto_create_terrain_data/AutoCreateTerrainParams.json"))
+                .Replace("\"decorationParamsList\": []", "\"decorationParamsList\": [{ \"decorationName\": \"Tree\", \"jsonGuid\": \"" + tree + "\", \"minScale\": 1, \"maxScale\": 1, \"parallelToHitNormal\": false, \"density\": 0.002, \"threshold\": 0, \"seed\": 1, \"terrainFeaturesIndexes\": [0] }]");
+            string biomeId = Publish(folder, "biome.json", Text(biomeText));
+            string raw = Path.Combine(folder, "hill.raw");
+            WriteRaw(raw, 65);
+            string heightId = Publish(folder, "heightmap.raw", File.ReadAllBytes(raw));
+            bool destroyed = false;
+            edit.DestroyTerrain(terrain, () => destroyed = true);
+            Wait(() => destroyed);
+            var auto = (HeightMapTerrain)edit.CreateTerrain(TerrainType.HeightMap_Terrain, 64, 32, grass, camera);
+            bool? created = null;
+            var progress = new System.Collections.Generic.List<string>();
+            runner.StartCoroutine(edit.AutoCreateTerrain(auto, biomeId, heightId, 64, ok => created = ok, p => progress.Add(p.ToString("0.00", CultureInfo.InvariantCulture))));
+            Wait(() => created != null);
+            Console.WriteLine("AutoCreateTerrain from resources: " + created + ", progress " + string.Join(" ", progress.ToArray()));
+            Console.WriteLine("heights across z = 0:" + Heights(auto, 0) + "; trees planted: " + edit.GetRegionDecorations(auto, Vector3.zero, new Vector3(64, 200, 64)).Count);
+
+            if (place == null) return created == true ? 0 : 1;
+            TerrainMap located = null;
+            created = null;
+            progress.Clear();
+#pragma warning disable 618
+            runner.StartCoroutine(edit.AutoCreateTerrainWithLocation(TerrainType.HeightMap_Terrain, 64, 32, grassJson,
+                Path.Combine(Application.streamingAssetsPath, "data/auto_create_terrain_data/AutoCreateTerrainParams.json"), BingMapHelper.ElevationKey, place,
+                (ok, map) => { created = ok; located = map; }, p => progress.Add(p.ToString("0.00", CultureInfo.InvariantCulture)), 11, 6400f, camera));
+#pragma warning restore 618
+            Wait(() => created != null);
+            Console.WriteLine("AutoCreateTerrainWithLocation " + place + ": " + created + ", progress " + string.Join(" ", progress.ToArray()));
+            if (created != true) return 1;
+            Console.WriteLine("heights across z = 0:" + Heights((HeightMapTerrain)located, 0));
             return 0;
         }
 

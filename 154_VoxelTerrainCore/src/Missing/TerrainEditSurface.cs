@@ -51,6 +51,7 @@ namespace VoxelTerrainCore
         public static bool SetOceanLevel(this TerrainMap terrain, float level)
         {
             oceanLevels.GetOrCreateValue(terrain).Value = level;
+            if (terrain._IsShowOcean && Ceto.CetoWaterMannager.Instance.oceanInstance != null) Ceto.CetoWaterMannager.Instance.oceanInstance.level = level;
             return terrain._IsShowOcean;
         }
 
@@ -198,7 +199,11 @@ namespace VoxelTerrainCore
         private static string UsedDecorationGuid(TerrainMap terrain, string jsonResourceId)
         {
             var used = terrain.GetAllUsedDecorationObject().FirstOrDefault(d => d.jsonGuid == jsonResourceId || d.guid == jsonResourceId);
-            return used == null ? null : used.guid;
+            if (used != null) return used.guid;
+            // A placed decoration is kept under its model's resource id; the template manager knows the json id it came by.
+            var templates = DecorationTemplateMgr.GetInstance();
+            return terrain.GetAllDecoration().Keys.FirstOrDefault(guid => guid == jsonResourceId
+                || templates != null && templates.GetJsonResourceIdOrResourceId(guid) == jsonResourceId);
         }
 
         private static List<DecorationObject> DecorationsOf(TerrainMap terrain, string guid)
