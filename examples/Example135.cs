@@ -20,8 +20,14 @@ namespace Examples
     //       for it (StartGetElevationHeightMap, longitude first): grid size, lowest point, height range, a row of samples
     //   mono out/Examples.exe 135 image LAT,LON ZOOM W H             the aerial image's address (MakeImageURL) and its size
     //   mono out/Examples.exe 135 edit FOLDER                         135's TerrainEdit facade: a 32x32 voxel terrain made
-    //       (CreateTerrain), a hill built and smoothed with its brushes (DoBuildBrush, DoSmoothBrush), saved to FOLDER
-    //       (SaveTerrain), destroyed (DestroyTerrain) and loaded back from the saved config (LoadLocalTerrain)
+    //       (CreateTerrain), sculpted and painted with its brushes (build, smooth, dig, horizontal, paint, erosion, roughen),
+    //       saved to FOLDER (SaveTerrain), destroyed (DestroyTerrain) and loaded back from the saved config (LoadLocalTerrain)
+    //   mono out/Examples.exe 135 heightmap                           the brushes on a height-map terrain, and the texture at a place
+    //   mono out/Examples.exe 135 autofile RAW [BIOME]                AutoCreateTerrainWithFile from the part's biome file and a RAW
+    //       16-bit height map (written when RAW is missing), with its progress
+    //   mono out/Examples.exe 135 world SERVER FOLDER [PLACE]         with the resources on the platform at SERVER (the local
+    //       server): LoadTerrain by id, decorations, area water and ocean, replacement by json id, AutoCreateTerrain from
+    //       resources and, with PLACE, AutoCreateTerrainWithLocation over the maps service
     //   mono out/Examples.exe 135 auto LAT,LON                        the height map TerrainEdit.LoadHeightMapFromBingMap makes
     //       for auto-creating a terrain from the maps service's elevations around the place: its size, range and a row
     public static class Example135
@@ -32,7 +38,7 @@ namespace Examples
         {
             if (args.Length < 1 || (args.Length < 2 && args[0] != "heightmap"))
             {
-                Console.Error.WriteLine("usage: 135 location PLACE | 135 elevation PLACE|LAT,LON [SIZE] [ZOOM] | 135 image LAT,LON ZOOM W H");
+                Console.Error.WriteLine("usage: 135 location PLACE | 135 elevation PLACE|LAT,LON [SIZE] [ZOOM] | 135 image LAT,LON ZOOM W H | 135 edit FOLDER | 135 heightmap | 135 autofile RAW [BIOME] | 135 world SERVER FOLDER [PLACE] | 135 auto LAT,LON");
                 return 2;
             }
             if (args[0] == "edit") return Edit(args[1]);
