@@ -51,6 +51,7 @@ namespace VoxelTerrainCore
         public static bool SetOceanLevel(this TerrainMap terrain, float level)
         {
             oceanLevels.GetOrCreateValue(terrain).Value = level;
+            if (terrain._IsShowOcean && Ceto.CetoWaterMannager.Instance.oceanInstance != null) Ceto.CetoWaterMannager.Instance.oceanInstance.level = level;
             return terrain._IsShowOcean;
         }
 
@@ -145,9 +146,8 @@ namespace VoxelTerrainCore
         {
             var heightMap = terrain as HeightMapTerrain;
             if (heightMap == null) return;
-            float unit = heightMap.GetUnit();
             int textureIndex = -1;
-            if (heightMap.GetMaxTextureIndex(new Vector3i(Mathf.FloorToInt(worldPosition.x / unit), 0, Mathf.FloorToInt(worldPosition.z / unit)), ref textureIndex) && textureIndex >= 0)
+            if (heightMap.GetMaxTextureIndex(heightMap.TransWorldPosToHeightMapCoordinate(worldPosition), ref textureIndex) && textureIndex >= 0)
             {
                 textureIdList.Add(textureIndex);
                 topLayer = textureIndex;
@@ -199,7 +199,11 @@ namespace VoxelTerrainCore
         private static string UsedDecorationGuid(TerrainMap terrain, string jsonResourceId)
         {
             var used = terrain.GetAllUsedDecorationObject().FirstOrDefault(d => d.jsonGuid == jsonResourceId || d.guid == jsonResourceId);
-            return used == null ? null : used.guid;
+            if (used != null) return used.guid;
+            // A placed decoration is kept under its model's resource id; the template manager knows the json id it came by.
+            var templates = DecorationTemplateMgr.GetInstance();
+            return terrain.GetAllDecoration().Keys.FirstOrDefault(guid => guid == jsonResourceId
+                || templates != null && templates.GetJsonResourceIdOrResourceId(guid) == jsonResourceId);
         }
 
         private static List<DecorationObject> DecorationsOf(TerrainMap terrain, string guid)
