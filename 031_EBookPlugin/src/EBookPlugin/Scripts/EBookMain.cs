@@ -33,6 +33,7 @@ using PersonResourcesPlugin.Scripts.View;
 using PublicResourcesPlugin.Scripts.View;
 using UICommon.MessageBox;
 using utils;
+using Welrazo.MessageHelper;
 using VLPaint.Core;
 using VL.VREditor.Paint;
 using CameraType = EBookWindow.Scripts.CameraType;
@@ -52,6 +53,18 @@ namespace EBookPlugin.Scripts
         {
             // The last EBookMain to wake becomes the instance.
             _instance = this;
+            // A sign-in (082's login window broadcasts it once the context holds the user) starts the statistics session.
+            MessageHelper.AddListener<string>("LoginModule_Login", OnLoginModuleLogin);
+        }
+
+        private void OnDestroy()
+        {
+            MessageHelper.RemoveListener<string>("LoginModule_Login", OnLoginModuleLogin);
+        }
+
+        private void OnLoginModuleLogin(string userInfo)
+        {
+            CloudAtlasLogin();
         }
 
         /// <summary>
