@@ -81,8 +81,8 @@ namespace EpubFactory
                         return;
                     }
 
-                    // The book file is found through the downloaded resource's CONFIG_FILE path.
-                    string epubCfgPath = ResFactory.Instance.GetFilePathByResourceId(buildParam, "CONFIG_FILE");
+                    // The book file is the one just downloaded (the resource's file of the default category).
+                    string epubCfgPath = ResFactory.Instance.GetFilePathByResourceId(buildParam);
 
                     EPubBookSytle bStyle = new EPubBookSytle();
                     bStyle.width = 960;

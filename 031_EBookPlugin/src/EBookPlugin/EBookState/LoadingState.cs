@@ -24,6 +24,11 @@ namespace EBookPlugin.EBookState
                 canvas.name = "BookCanvas";
                 Object.DontDestroyOnLoad(canvas);
             }
+            // The scene's background canvas (tag BgCanvas), faded in as the store or shelf closes (EBookMain.ChangeBg).
+            if (GameObject.FindGameObjectWithTag("BgCanvas") == null)
+            {
+                Object.DontDestroyOnLoad(Object.Instantiate(Resources.Load<GameObject>("EBook/Main/BgCanvas")));
+            }
             // The reader's settings (search source, update check, ping address) are read before anything uses them.
             EBookSetting.GetInstance().Init();
             var main = EBookMain.Instance;
