@@ -2,10 +2,15 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Context;
+using NDPluginsKit.UISystem;
 using EBookPlugin;
+using EBookPlugin.EBookState;
 using EBookPlugin.Scripts;
+using EBookPlugin.Scripts.EBookUI;
+using EBookWindow;
 using ResClassify;
 using SQLite;
 using SqlPlugin.Scripts;
@@ -131,23 +136,42 @@ namespace Tests.EBookReaderTests
             Assert.Matches("^EventMap ebook_loginout UserId=100042 LoginOutTime=.+ LoginTimeSpan=0$", lines[3]);
         }
 
-        /// <summary>The SDK starts with CloudConfig.json's PC key in the statistics folder; the reader's page turns and
-        /// tool times arrive under their event names, keyed by the open book.</summary>
+        /// <summary>The SDK starts with CloudConfig.json's PC key in the statistics folder; reading a book reports its
+        /// opening, the page turns and the exit to the SDK under their event names, keyed by the book.</summary>
         [Fact]
-        public void ReaderEventsReachTheSdkUnderTheirNamesKeyedByTheBook()
+        public void ReadingABookReportsItsEventsToTheSdkKeyedByTheBook()
         {
             string[] start = File.ReadAllLines(SdkLog);
             Assert.Equal("Init dir=" + Path.GetDirectoryName(SdkLog) + " appKey=ebook-pc version=1.0.0 channel=PC env=0", start[start.Length - 2]);
-            EBookInfo book = EBookMain.Instance.GetBookInfo();
-            book.Name = "Owl Song";
-            book.Guid = "owl";
+            string folder = Path.Combine(Path.GetTempPath(), "ebook-stat-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var page = new Texture2D(8, 8);
+            for (int i = 1; i <= 4; i++) File.WriteAllBytes(Path.Combine(folder, "page" + i + ".png"), page.EncodeToPNG());
+            global::utils.EBookUtils.isMobile = false;
+            FrameworkUIManager.GetInstance().SetUIFolder("");
+            try
+            {
+                new EBookWindowModule().Initialize(null);
+                global::utils.EBookGlobal.bookResId = folder;
+                global::utils.EBookGlobal.bookName = "Pictures";
+                StateMgr.Instance.EnterState<ReadState>();
+                Assert.True(ObservableWait.Frames(() => FrameworkUIManager.GetInstance().GetPDType<DlgEBookWindow>() != null));
+                PlayerLoopRunner.RunFrames(60);
+                DlgWindowMgr.GetInstance().OnClickNext();
+                StateMgr.Instance.EnterState<LobbyState>();
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
 
-            // as DlgWindowMgr.FlipToNextPage and ThirdPluginsMgr's tool page do
-            CloudAtlas.Pageturn(book.Name, book.Guid);
-            CloudAtlas.SelecttoolClickOut(book.Name, book.Guid, "12");
-
-            var lines = File.ReadAllLines(SdkLog).Skip(start.Length).ToArray();
-            Assert.Equal(new[] { "EventMap ebook_pageturn BookName=Owl Song BookGuid=owl", "EventMap ebook_selecttoolclickout BookName=Owl Song BookGuid=owl LearningTime=12" }, lines);
+            var events = File.ReadAllLines(SdkLog).Skip(start.Length).Where(l => l.StartsWith("EventMap ebook_")).ToArray();
+            string book = " BookName=Pictures BookGuid=" + folder;
+            Assert.Equal(4, events.Length);
+            Assert.Equal("EventMap ebook_readbookclick" + book, events[0]);
+            Assert.Matches("^EventMap ebook_readbookenter" + Regex.Escape(book) + " LoadingTime=[0-9]+$", events[1]);
+            Assert.Equal("EventMap ebook_pageturn" + book, events[2]);
+            Assert.Matches("^EventMap ebook_readbookout" + Regex.Escape(book) + " ReadTime=[0-9]+$", events[3]);
         }
     }
 }
