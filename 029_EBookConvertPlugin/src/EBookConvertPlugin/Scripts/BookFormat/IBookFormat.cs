@@ -13,11 +13,12 @@ namespace EBookConvertPlugin.Scripts.BookFormat
         GUI,
         EPUB,
         IMAGE,
-        // The names 030 and 031 use: Null and Image stand for NONE and IMAGE; HTML and NDZ are the reader's other books.
+        // The names 030 and 031 use: Null and Image stand for NONE and IMAGE; HTML for EPUB, the reader's HTML books (031
+        // builds their catalogue tree, toggles it from the catalogue button and hides the paint tools); NDZ is another book.
         Null = NONE,
         Image = IMAGE,
-        HTML,
         NDZ,
+        HTML = EPUB,
     }
 
     public interface IBookFormat
