@@ -5,12 +5,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Context;
-using NDPluginsKit.UISystem;
 using EBookPlugin;
-using EBookPlugin.EBookState;
 using EBookPlugin.Scripts;
-using EBookPlugin.Scripts.EBookUI;
-using EBookWindow;
 using ResClassify;
 using SQLite;
 using SqlPlugin.Scripts;
@@ -141,37 +137,24 @@ namespace Tests.EBookReaderTests
         [Fact]
         public void ReadingABookReportsItsEventsToTheSdkKeyedByTheBook()
         {
-            string[] start = File.ReadAllLines(SdkLog);
-            Assert.Equal("Init dir=" + Path.GetDirectoryName(SdkLog) + " appKey=ebook-pc version=1.0.0 channel=PC env=0", start[start.Length - 2]);
-            string folder = Path.Combine(Path.GetTempPath(), "ebook-stat-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            var page = new Texture2D(8, 8);
-            for (int i = 1; i <= 4; i++) File.WriteAllBytes(Path.Combine(folder, "page" + i + ".png"), page.EncodeToPNG());
-            global::utils.EBookUtils.isMobile = false;
-            FrameworkUIManager.GetInstance().SetUIFolder("");
-            try
+            using (var reader = new Tests.EBookOpenTests.Reader())
             {
-                new EBookWindowModule().Initialize(null);
-                global::utils.EBookGlobal.bookResId = folder;
+                string[] start = File.ReadAllLines(SdkLog);
+                Assert.Equal("Init dir=" + Path.GetDirectoryName(SdkLog) + " appKey=ebook-pc version=1.0.0 channel=PC env=0", start[start.Length - 2]);
+                string folder = reader.Pictures(4);
                 global::utils.EBookGlobal.bookName = "Pictures";
-                StateMgr.Instance.EnterState<ReadState>();
-                Assert.True(ObservableWait.Frames(() => FrameworkUIManager.GetInstance().GetPDType<DlgEBookWindow>() != null));
-                PlayerLoopRunner.RunFrames(60);
-                DlgWindowMgr.GetInstance().OnClickNext();
-                StateMgr.Instance.EnterState<LobbyState>();
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
+                reader.Open(folder);
+                reader.Click("DlgEBookWindow/RightPageTurnGroup/RightNextPageBtn");
+                reader.Click("DlgEBookWindow/TopMenuLeftPart/BackBtn");
 
-            var events = File.ReadAllLines(SdkLog).Skip(start.Length).Where(l => l.StartsWith("EventMap ebook_")).ToArray();
-            string book = " BookName=Pictures BookGuid=" + folder;
-            Assert.Equal(4, events.Length);
-            Assert.Equal("EventMap ebook_readbookclick" + book, events[0]);
-            Assert.Matches("^EventMap ebook_readbookenter" + Regex.Escape(book) + " LoadingTime=[0-9]+$", events[1]);
-            Assert.Equal("EventMap ebook_pageturn" + book, events[2]);
-            Assert.Matches("^EventMap ebook_readbookout" + Regex.Escape(book) + " ReadTime=[0-9]+$", events[3]);
+                var events = File.ReadAllLines(SdkLog).Skip(start.Length).Where(l => l.StartsWith("EventMap ebook_")).ToArray();
+                string book = " BookName=Pictures BookGuid=" + folder;
+                Assert.Equal(4, events.Length);
+                Assert.Equal("EventMap ebook_readbookclick" + book, events[0]);
+                Assert.Matches("^EventMap ebook_readbookenter" + Regex.Escape(book) + " LoadingTime=[0-9]+$", events[1]);
+                Assert.Equal("EventMap ebook_pageturn" + book, events[2]);
+                Assert.Matches("^EventMap ebook_readbookout" + Regex.Escape(book) + " ReadTime=[0-9]+$", events[3]);
+            }
         }
     }
 }
