@@ -6,6 +6,8 @@ using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using annotation;
+using AnnotationService.AnnotationService;
 using EBookConvertPlugin.Scripts.BookFormat;
 using EBookEntityPlugin;
 using EBookPlugin;
@@ -37,7 +39,7 @@ namespace Tests.EBookOpenTests
 
         public Reader()
         {
-            PlayerLoopRunner.ClearScene();
+            ClearScene();
             SceneManager.Instance.ClearAllScenePackages();
             Context.ApplicationContext.Instance.SetBundle(new Context.Bundle());
             EBookUtils.isMobile = false;
@@ -52,6 +54,9 @@ namespace Tests.EBookOpenTests
                 singleton.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
             Directory.CreateDirectory(mFolder);
+            // The annotations' cache the book's plug-ins load from (another test may have closed the service).
+            AnnoService<EAnnotationData>.DbFile = Path.Combine(mFolder, "anno.db");
+            AnnoService<EAnnotationData>.Instance.Init();
             new EBookWindowModule().Initialize(null);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -60,9 +65,39 @@ namespace Tests.EBookOpenTests
         {
             if (Window != null) StateMgr.Instance.CurrentState.ExitState();
             StateMgr.Instance.Init();
-            PlayerLoopRunner.ClearScene();
+            DropAnnoMain();
+            ClearScene();
+            AnnoService<EAnnotationData>.Instance.Close();
             SceneManager.Instance.ClearAllScenePackages();
             Directory.Delete(mFolder, true);
+        }
+
+        /// <summary>The scene cleared but for 010's EAnnoMain (see DropAnnoMain), which another test may hold.</summary>
+        private static void ClearScene()
+        {
+            foreach (GameObject root in PlayerLoopRunner.SceneObjects().Where(go => go.transform.parent == null && go.name != "EAnnoMain").ToList())
+                if (root) UnityEngine.Object.DestroyImmediate(root);
+        }
+
+        /// <summary>
+        /// 010's EAnnoMain with its bindings: it binds the static menu, note and paint managers at its Start and never
+        /// lets go (the program keeps its one), so the next one made would find them bound twice.
+        /// </summary>
+        private static void DropAnnoMain()
+        {
+            GameObject main = GameObject.Find("EAnnoMain");
+            if (main == null) return;
+            foreach (object manager in new object[] { MenuMgr.Instance, NoteMgr.Instance, PaintMgr.Instance })
+                foreach (FieldInfo field in manager.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                {
+                    var handlers = field.GetValue(manager) as Delegate;
+                    if (handlers == null) continue;
+                    foreach (Delegate handler in handlers.GetInvocationList().Where(d => d.Target is EAnnoMain))
+                        handlers = Delegate.Remove(handlers, handler);
+                    field.SetValue(manager, handlers);
+                }
+            UnityEngine.Object.DestroyImmediate(main);
         }
 
         /// <summary>A folder of pages (as the image-folder menu picks one), each a picture of its own colour.</summary>
@@ -106,12 +141,13 @@ namespace Tests.EBookOpenTests
             return path;
         }
 
-        /// <summary>ReadState with the id, frames run until the reading window is up.</summary>
+        /// <summary>ReadState with the id, frames run until the reading window is up and the open animation is over.</summary>
         public Book Open(string id)
         {
             Enter(id);
-            RunUntil(() => Window != null);
+            RunUntil(() => Window != null && FrameworkUIManager.GetInstance().GetPDType<DlgLoading>() == null);
             Assert.NotNull(Window);
+            PlayerLoopRunner.RunFrames(150);
             return BookMgr.GetInstance().GetBook(id);
         }
 
