@@ -68,6 +68,7 @@ namespace Tests.EBookOpenTests
             DropAnnoMain();
             ClearScene();
             AnnoService<EAnnotationData>.Instance.Close();
+            AnnoService<EAnnotationData>.DbFile = null;
             SceneManager.Instance.ClearAllScenePackages();
             Directory.Delete(mFolder, true);
         }
