@@ -1,4 +1,5 @@
 using System;
+using Autofac;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -35,12 +36,18 @@ namespace Tests.EBookReaderTests
             PlayerLoopRunner.ClearScene();
             Context.ApplicationContext.Instance.SetBundle(new Context.Bundle());
             global::utils.EBookUtils.isMobile = false;
+            // The container as the start builds it (the video window takes 146's player control from it).
+            typeof(VideoPlayerControl.VideoPlayerControlFactory).ToString();
+            DependencyInjection.Build(b => { });
             FrameworkUIManager.GetInstance().SetUIFolder("");
             Directory.CreateDirectory(mDir);
             mOriginalConfig = File.ReadAllText(mConfig);
             File.WriteAllText(mConfig, "<FactoryConfig><Assemblies><AssemblyInfo><Type>BookEpub</Type><ModuleName>EpubFactory</ModuleName>"
                 + "<RuntimePath>036_EpubFactory.dll</RuntimePath></AssemblyInfo></Assemblies></FactoryConfig>");
             ResetFactories();
+            // The web page mask is a singleton that takes its destruction (the scene cleared) for the program's quit.
+            typeof(EBookPlugin.Scripts.Utils.MonoSingleton<WebPageMask>).GetField("_applicationIsQuitting",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             mBook = WriteBook();
         }
 
@@ -66,7 +73,7 @@ namespace Tests.EBookReaderTests
         private static readonly string[] HotSpots =
         {
             "playvideo:v1", "showguid:m1", "showimage:i1", "url:http://localhost/page", "lannerex_game_id:g1",
-            "lannerex_pc_game_id:g2", "lanbetec_pc_copymap_id:map1", "physicslab_pc:optics/lens.lab", "gotopage:1",
+            "lannerex_pc_game_id:g2", "lanbetec_pc_copymap_id:map1", "physicslab_pc:optics/lens.lab", "gotopage:1", "openvr:1",
         };
 
         private string WriteBook()
@@ -145,12 +152,75 @@ namespace Tests.EBookReaderTests
             string args = Program("PhysicsLab/LabPlayer.exe");
             OpenBook();
             ClickHotSpot("physicslab_pc:optics/lens.lab");
-            string folder = Path.GetFullPath(Path.Combine(Application.dataPath, "../ThirdApp/PhysicsLab"));
-            string got = string.Join(" ", ArgumentsArriving(args));
-            Console.WriteLine("GOT " + got);
-            Assert.StartsWith("##LabPlayer{", got);
-            Assert.Contains("LabFiles/optics/lens.lab", got);
-            Assert.Contains("LabObjPackage/", got);
+            // One argument; the single quotes around names and values are the host's to keep (Mono's argument split drops them).
+            string lab = Application.dataPath + "/../ThirdApp/PhysicsLab/";
+            Assert.Equal(new[] { "##LabPlayer{FullScreen:0,LabPath:" + lab + "LabFiles/optics/lens.lab,TargetUser:teacher,LabObjPackagePath:" + lab + "LabObjPackage/}" },
+                ArgumentsArriving(args));
+        }
+
+        // Routing by type: each hot-spot's event string reaches its handler, which opens its window: a video in the video
+        // window, a model (by id) in the model panel, a picture (by id) in the zoom window, a link or an H5 game in the web
+        // page window, a VR book's hint.
+        [Fact]
+        public void EachHotSpotOpensTheWindowOfItsType()
+        {
+            OpenBook();
+            var cases = new Dictionary<string, Type>
+            {
+                { "playvideo:v1", typeof(EBookPlugin.Scripts.EBookUI.DlgVideo) },
+                { "showguid:m1", typeof(EBookPlugin.DlgBookPanel) },
+                { "showimage:i1", typeof(global::EBookWindow.Scripts.DlgImageZoomInWindow) },
+                { "url:http://localhost/page", typeof(WebPlayerPlugin.DlgWebPage) },
+                { "lannerex_game_id:g1", typeof(WebPlayerPlugin.DlgWebPage) },
+                { "openvr:1", typeof(EBookPlugin.DlgHint) },
+            };
+            foreach (var c in cases)
+            {
+                ClickHotSpot(c.Key);
+                var open = FrameworkUIManager.GetInstance().ListVLBaseDlg.Where(d => d != null).Select(d => d.GetType()).ToList();
+                Assert.Contains(c.Value, open);
+                // A web page hides the book till its close button is clicked.
+                var web = FrameworkUIManager.GetInstance().GetPDType<WebPlayerPlugin.DlgWebPage>();
+                if (web != null) web.transform.Find("CloseBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                FrameworkUIManager.GetInstance().CloseAllWnd();
+                PlayerLoopRunner.RunFrames(2);
+            }
+        }
+
+        // The outside programs get the arguments their hot-spots build: a PC game its product and client type; the VR map
+        // the signed-in user's id, MAC key and token, the map's id and its download address from the classification service.
+        [Fact]
+        public void PcGamesAndVrMapsStartWithTheirArguments()
+        {
+            string game = Program("Lannerex/g2/Game.exe");
+            string vr = Program("LanbeTec/VR.exe");
+            using (var server = new Tests.ResClassifyTests.ClassificationServer())
+            {
+                // The map is a resource of the classification service the reader's store points at.
+                File.WriteAllText(Path.Combine(server.Data, "bs", "resources.json"),
+                    "[{\"id\":\"map1\",\"title\":\"Map\",\"download_url\":\"http://localhost/maps/map1.zip\"}]");
+                string shipped = server.PointConfig("CN", "zh-CN", "p1");
+                try
+                {
+                    OpenBook();
+                }
+                finally
+                {
+                    Tests.ResClassifyTests.ClassificationServer.RestoreConfig(shipped);
+                }
+                var bundle = Context.ApplicationContext.Instance.GetBundle();
+                bundle.PutValue("UserInfo.UserId", "u7");
+                bundle.PutValue("UserInfo.MacKey", "mac7");
+                bundle.PutValue("UserInfo.AccessToken", "tok7");
+
+                ClickHotSpot("lannerex_pc_game_id:g2");
+                Assert.Equal(new[] { "0", "4" }, ArgumentsArriving(game));
+
+                ClickHotSpot("lanbetec_pc_copymap_id:map1");
+                Assert.True(ObservableWait.Frames(() => File.Exists(vr)), "VR.exe did not start");
+                Assert.Equal(new[] { "-login", "u7;mac7;tok7", "-a", "99", "-s", "-t", "share", "-p", "map1", "-u", "http://localhost/maps/map1.zip" },
+                    ArgumentsArriving(vr));
+            }
         }
     }
 }
