@@ -27,47 +27,27 @@ namespace Tests.EBookReaderTests
     public class HotSpotTests : IDisposable
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), "hotspot031-" + Guid.NewGuid().ToString("N"));
-        private readonly string mConfig = Path.Combine(Application.streamingAssetsPath, "GUISceneManager/FactoryConfig.xml");
-        private readonly string mOriginalConfig;
+        private Tests.EBookOpenTests.Reader mReader;
         private readonly string mBook;
 
         public HotSpotTests()
         {
-            PlayerLoopRunner.ClearScene();
-            Context.ApplicationContext.Instance.SetBundle(new Context.Bundle());
-            global::utils.EBookUtils.isMobile = false;
-            // The container as the start builds it (the video window takes 146's player control from it).
-            typeof(VideoPlayerControl.VideoPlayerControlFactory).ToString();
+            // The container as the start builds it, from every part loaded (the video window takes 146's player control
+            // from it, which takes the reader's runtime and 144's and the button's controls).
+            foreach (var part in typeof(HotSpotTests).Assembly.GetReferencedAssemblies())
+                System.Reflection.Assembly.Load(part);
             DependencyInjection.Build(b => { });
-            FrameworkUIManager.GetInstance().SetUIFolder("");
             Directory.CreateDirectory(mDir);
-            mOriginalConfig = File.ReadAllText(mConfig);
-            File.WriteAllText(mConfig, "<FactoryConfig><Assemblies><AssemblyInfo><Type>BookEpub</Type><ModuleName>EpubFactory</ModuleName>"
-                + "<RuntimePath>036_EpubFactory.dll</RuntimePath></AssemblyInfo></Assemblies></FactoryConfig>");
-            ResetFactories();
-            // The web page mask is a singleton that takes its destruction (the scene cleared) for the program's quit.
-            typeof(EBookPlugin.Scripts.Utils.MonoSingleton<WebPageMask>).GetField("_applicationIsQuitting",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             mBook = WriteBook();
         }
 
         public void Dispose()
         {
             FrameworkUIManager.GetInstance().CloseAllWnd();
-            BookMgr.GetInstance().DelBook(mBook);
-            PlayerLoopRunner.ClearScene();
-            File.WriteAllText(mConfig, mOriginalConfig);
-            ResetFactories();
+            if (mReader != null) mReader.Dispose();
             Directory.Delete(mDir, true);
             string thirdApp = Path.GetFullPath(Path.Combine(Application.dataPath, "../ThirdApp"));
             if (Directory.Exists(thirdApp)) Directory.Delete(thirdApp, true);
-        }
-
-        /// <summary>073 reads FactoryConfig.xml once a process: it reads it again after the test's config is in (and out).</summary>
-        private static void ResetFactories()
-        {
-            typeof(GUISceneManager.SceneManager).Assembly.GetType("GUISceneManager.CustomTypeLoader")
-                .GetField("factories", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         private static readonly string[] HotSpots =
@@ -103,18 +83,11 @@ namespace Tests.EBookReaderTests
             return path;
         }
 
+        /// <summary>The reader started and the book opened as the store opens one (ReadState), its first spread shown.</summary>
         private void OpenBook()
         {
-            new EBookWindowModule().Initialize(null);
-            PlayerLoopRunner.RunFrames(2);
-            bool? created = null;
-            Assert.True(BookMgr.GetInstance().CreateBookByGuid(mBook, p => { }, ok => created = ok, EBookViewType.View_2Pages));
-            Assert.True(ObservableWait.Frames(() => created != null) && created.Value, "the book did not open");
-            EBookController.GetInstance().Guid = mBook;
-            ThirdPluginsMgr.Instance().InitThirdPlugin();
-            ThirdPluginsMgr.Instance().InitBookPlugins();
-            EBookController.GetInstance().SetBookProGoParent();
-            EBookController.GetInstance().SetBookDefaultMatchMode();
+            mReader = new Tests.EBookOpenTests.Reader();
+            mReader.Open(mBook);
             PlayerLoopRunner.RunFrames(2);
         }
 
@@ -122,7 +95,8 @@ namespace Tests.EBookReaderTests
         private static void ClickHotSpot(string eventData)
         {
             var spot = UnityEngine.Object.FindObjectsOfType<ElementBase>()
-                .First(e => e.eventData == eventData && e.transform.IsChildOf(GameObject.FindGameObjectWithTag("BookCanvas").transform));
+                .FirstOrDefault(e => e.eventData == eventData && e.transform.IsChildOf(GameObject.FindGameObjectWithTag("BookCanvas").transform));
+            Assert.True(spot != null, "no hot-spot " + eventData + " on the book");
             EventSystem.SimulateClick(spot.transform.GetChild(0).gameObject);
             PlayerLoopRunner.RunFrames(3);
         }
@@ -179,10 +153,13 @@ namespace Tests.EBookReaderTests
                 ClickHotSpot(c.Key);
                 var open = FrameworkUIManager.GetInstance().ListVLBaseDlg.Where(d => d != null).Select(d => d.GetType()).ToList();
                 Assert.Contains(c.Value, open);
+                if (c.Value == typeof(EBookPlugin.Scripts.EBookUI.DlgVideo))
+                    Assert.NotNull(FrameworkUIManager.GetInstance().GetPDType<EBookPlugin.Scripts.EBookUI.DlgVideo>().transform.Find("Background")
+                        .GetComponentInChildren<global::MeldeLor.UI.VideoPlayer>());
                 // A web page hides the book till its close button is clicked.
                 var web = FrameworkUIManager.GetInstance().GetPDType<WebPlayerPlugin.DlgWebPage>();
                 if (web != null) web.transform.Find("CloseBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                FrameworkUIManager.GetInstance().CloseAllWnd();
+                FrameworkUIManager.GetInstance().CloseWnd(c.Value);
                 PlayerLoopRunner.RunFrames(2);
             }
         }
