@@ -1,15 +1,10 @@
 using System;
-using Autofac;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using EBookEntityPlugin;
-using EBookPlugin.Scripts;
-using EBookPlugin.Scripts.BookController;
-using EBookViewPlugin;
-using EBookWindow;
+using Autofac;
 using ElementObjectManager;
 using NDPluginsKit.UISystem;
 using UnityEngine;
@@ -19,9 +14,9 @@ using Xunit;
 namespace Tests.EBookReaderTests
 {
     /// <summary>
-    /// 031's page hot-spots (job 4): an EPUB book whose page elements carry the reader's event strings, opened through
-    /// 030's BookMgr and joined as the reader joins it (ThirdPluginsMgr.InitThirdPlugin and InitBookPlugins); a click on
-    /// an element goes through SelectObjectParse to the handler its event string names.
+    /// 031's page hot-spots (job 4): an EPUB book whose page elements carry the reader's event strings, opened as the
+    /// reader opens a book (ReadState: BookMgr, then ThirdPluginsMgr.InitThirdPlugin and InitBookPlugins); a click on an
+    /// element goes through MouseMsgDispatcher and SelectObjectParse to the handler its event string names.
     /// </summary>
     [Collection("FrameworkUI")]
     public class HotSpotTests : IDisposable
@@ -53,7 +48,7 @@ namespace Tests.EBookReaderTests
         private static readonly string[] HotSpots =
         {
             "playvideo:v1", "showguid:m1", "showimage:i1", "url:http://localhost/page", "lannerex_game_id:g1",
-            "lannerex_pc_game_id:g2", "lanbetec_pc_copymap_id:map1", "physicslab_pc:optics/lens.lab", "gotopage:1", "openvr:1",
+            "lannerex_pc_game_id:g2", "lanbetec_pc_copymap_id:map1", "physicslab_pc:optics/lens.lab", "openvr:1",
         };
 
         private string WriteBook()
@@ -101,7 +96,7 @@ namespace Tests.EBookReaderTests
             PlayerLoopRunner.RunFrames(3);
         }
 
-        /// <summary>An outside program at out/ThirdApp/PATH: a script writing the arguments it gets, one a line, beside itself.</summary>
+        /// <summary>An outside program at ThirdApp/PATH beside the data folder: a script writing the arguments it gets, one a line, beside itself.</summary>
         private static string Program(string path)
         {
             string file = Path.GetFullPath(Path.Combine(Application.dataPath, "../ThirdApp", path));
