@@ -1,6 +1,7 @@
 // Company library Localization.Loc, written from its callers: a module registers a CSV table (first row "Key,<code>,<code>...",
 // then one key a row; quoted cells may hold commas), Get(module, key) answers the text in the current language (the key
-// itself when the table or the key is missing, or the cell is empty).
+// itself when the table or the key is missing, or the cell is empty); a language change is broadcast as
+// MSG_ON_LOCALIZATION_LANGUAGE_CHANGE (language name, code).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,6 +109,9 @@ namespace Localization.Loc
         {
             if (string.IsNullOrEmpty(code) || code == CurrentLanguageCode) return;
             CurrentLanguageCode = code;
+            // The modules that follow the language (031's saved language, 100's shelf, 104's store) hear it by name.
+            Welrazo.MessageHelper.MessageHelper.BroadcastMsg("MSG_ON_LOCALIZATION_LANGUAGE_CHANGE",
+                System.Globalization.CultureInfo.GetCultureInfo(code).NativeName, code);
         }
     }
 }

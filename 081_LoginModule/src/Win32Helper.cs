@@ -62,8 +62,9 @@ namespace LoginModule
                 result.Length = 256;
                 GetWindowText(hWnd, result, 256);
 
+                // Mono hands the buffer back with its unused NULs; the title ends at the first.
                 if (Application.platform == RuntimePlatform.WindowsPlayer
-                    && result.ToString().Equals(Application.productName))
+                    && result.ToString().TrimEnd('\0').Equals(Application.productName))
                 {
                     hSearchWnd = hWnd;
                     return false;

@@ -89,6 +89,11 @@ namespace EBookPlugin
             }
             settingInfo = mInfo;
             ResFactory.Instance.IsCheckUpdate(IsNeedCheckResInfo);
+            // The browser (090) reaches the encyclopedia hosts through the proxy the setting names (this machine).
+            if (!string.IsNullOrEmpty(settingInfo.proxyServer))
+            {
+                CEF.WebPluginMgr.InitializeCommandline = "--proxy-server=" + settingInfo.proxyServer;
+            }
         }
 
 
@@ -155,5 +160,7 @@ namespace EBookPlugin
         public bool isNeedCheckResInfo = true;
         /// <summary>The address EBookMain pings to tell online from offline.</summary>
         public string pingAddress = "203.0.113.10";
+        /// <summary>The proxy the reader's browser opens outside pages through (e.g. http://localhost:8107, the local server's web service).</summary>
+        public string proxyServer = "";
     }
 }

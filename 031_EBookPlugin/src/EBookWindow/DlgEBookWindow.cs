@@ -37,6 +37,8 @@ namespace EBookWindow
         public event Action clickZoomIn;
         /**  点击AI  */
         public event Action<bool> clickAI;
+        /**  点击放大镜 (the reading glass toggle of ReadingGlassGroup) */
+        public event Action<bool> clickMagnifyingGlass;
         /**  点击上一页  */
         public event Action clickPrevious;
         /**  点击下一页  */
@@ -358,6 +360,7 @@ namespace EBookWindow
 
             AddButtonListener("ZoomOut", OnClickZoomOut);
             AddButtonListener("ZoomIn", OnClickZoomIn);
+            AddToggleListener("ReadingGlass", value => { if (clickMagnifyingGlass != null) clickMagnifyingGlass(value); });
             var togAI = AddToggleListener("AI", OnClickAI);
             if (togAI)
             {

@@ -16,6 +16,7 @@ namespace EBookPlugin.EBookState
                 var go = new GameObject("EBookMain");
                 Object.DontDestroyOnLoad(go);
                 go.AddComponent<EBookMain>();
+                go.AddComponent<Scripts.Config.UpdaterLanguageListener>();
             }
             // The book canvas of the reader's scene (tag BookCanvas, books under Content).
             if (GameObject.FindGameObjectWithTag(EBookTags.BookCanvas) == null)

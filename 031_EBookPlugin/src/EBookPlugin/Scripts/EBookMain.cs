@@ -52,6 +52,7 @@ namespace EBookPlugin.Scripts
         {
             // The last EBookMain to wake becomes the instance.
             _instance = this;
+            InitLanguage();
         }
 
         /// <summary>

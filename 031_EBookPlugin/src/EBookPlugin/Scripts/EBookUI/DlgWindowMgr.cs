@@ -149,6 +149,7 @@ namespace EBookPlugin.Scripts.EBookUI
                 dlg.clickSearch += OnClickSearch;
                 dlg.clickZoomOut += OnClickZoomOut;
                 dlg.clickZoomIn += OnClickZoomIn;
+                dlg.clickMagnifyingGlass += OnClickMagnifyingGlass;
                 dlg.clickAI += OnClickAI;
                 dlg.clickPrevious += OnClickPrevious;
                 dlg.clickNext += OnClickNext;
