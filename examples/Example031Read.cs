@@ -1,0 +1,53 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Examples
+{
+    // The reader's hand for what the player's commands cannot do: a left-button drag over the open book.
+    //   mono out/UnityPlayer.exe --load EBookPlugin --start Examples.Example031Read STROKE...
+    // STROKE: x,y;x,y;... screen points. The click area Example031Read/Drag holds Mouse0 down along the next STROKE, one
+    // point a frame, and releases it: over a page's text the reader's own handlers select it (031's ThirdPluginsMgr:
+    // 049's drag and select events, 010's highlight and selection menu UIRoot/DlgSelectMenu, the magnifier).
+    public class Example031Read : MonoBehaviour
+    {
+        readonly List<Vector2[]> strokes = new List<Vector2[]>();
+        int next;
+
+        void Start()
+        {
+            string[] args = Environment.GetCommandLineArgs();
+            for (int i = Array.IndexOf(args, GetType().FullName) + 1; i < args.Length; i++)
+                strokes.Add(Example096.ParseStroke(args[i]));
+            var panel = new GameObject("Example031Read", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
+            panel.GetComponent<Canvas>().sortingOrder = 100;
+            // A plain click area, not a button: a selected button would make 049's UIParserEvent take the next press as a click.
+            var go = new GameObject("Drag", typeof(RectTransform), typeof(Image), typeof(ClickArea));
+            go.transform.SetParent(panel.transform, false);
+            ((RectTransform)go.transform).anchoredPosition = new Vector2(-900, -520);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(80, 30);
+            go.GetComponent<ClickArea>().Clicked = () => StartCoroutine(Drag());
+        }
+
+        IEnumerator Drag()
+        {
+            if (next >= strokes.Count) { Debug.Log("no more strokes"); yield break; }
+            yield return Example096.Press(strokes[next++]);
+            Input.SimulateKey(KeyCode.Mouse0, false);
+            yield return null;
+        }
+
+        class ClickArea : MonoBehaviour, IPointerClickHandler
+        {
+            public Action Clicked;
+
+            public void OnPointerClick(PointerEventData eventData)
+            {
+                Clicked();
+            }
+        }
+    }
+}
