@@ -12,6 +12,7 @@ namespace Examples
     // STROKE: x,y;x,y;... screen points. The click area Example031Read/Drag holds Mouse0 down along the next STROKE, one
     // point a frame, and releases it: over a page's text the reader's own handlers select it (031's ThirdPluginsMgr:
     // 049's drag and select events, 010's highlight and selection menu UIRoot/DlgSelectMenu, the magnifier).
+    // Example031Read/Texts prints the shown texts of the book with their screen rects, to aim the strokes.
     public class Example031Read : MonoBehaviour
     {
         readonly List<Vector2[]> strokes = new List<Vector2[]>();
@@ -30,6 +31,24 @@ namespace Examples
             ((RectTransform)go.transform).anchoredPosition = new Vector2(-900, -520);
             ((RectTransform)go.transform).sizeDelta = new Vector2(80, 30);
             go.GetComponent<ClickArea>().Clicked = () => StartCoroutine(Drag());
+            var texts = Instantiate(go, panel.transform);
+            texts.name = "Texts";
+            ((RectTransform)texts.transform).anchoredPosition = new Vector2(-800, -520);
+            texts.GetComponent<ClickArea>().Clicked = PrintTexts;
+        }
+
+        static void PrintTexts()
+        {
+            var canvas = GameObject.FindGameObjectWithTag("BookCanvas");
+            Camera camera = canvas.GetComponent<Canvas>().worldCamera;
+            var corners = new Vector3[4];
+            foreach (Text text in canvas.GetComponentsInChildren<Text>())
+            {
+                text.rectTransform.GetWorldCorners(corners);
+                Vector2 min = RectTransformUtility.WorldToScreenPoint(camera, corners[0]);
+                Vector2 max = RectTransformUtility.WorldToScreenPoint(camera, corners[2]);
+                Debug.Log(string.Format("text ({0:0},{1:0})-({2:0},{3:0}) \"{4}\"", min.x, min.y, max.x, max.y, text.text));
+            }
         }
 
         IEnumerator Drag()
