@@ -236,4 +236,60 @@ namespace Tests.EBookReadingToolsTests
             Assert.Equal(1, reset);
         }
     }
+
+    /// <summary>The reading window's tools on an open book (031's DlgEBookWindow -> DlgWindowMgr), opened as 031's page tests do.</summary>
+    public class ReadingWindowToolsTests : IDisposable
+    {
+        private readonly string _settingFile = Application.streamingAssetsPath + "/EBook/Setting.json";
+        private readonly string _setting;
+        private readonly Tests.EBookOpenTests.Reader _reader;
+
+        public ReadingWindowToolsTests()
+        {
+            _setting = File.ReadAllText(_settingFile);
+            _reader = new Tests.EBookOpenTests.Reader();
+        }
+
+        public void Dispose()
+        {
+            _reader.Dispose();
+            File.WriteAllText(_settingFile, _setting);
+            EBookSetting.GetInstance().Init();
+        }
+
+        private bool Open(string typeName)
+        {
+            return FrameworkUIManager.GetInstance().ListVLBaseDlg.Exists(d => d.GetType().Name == typeName);
+        }
+
+        [Fact]
+        public void TheToolbarZoomsTheBookAndOpensTheSettingsReadingGlassAndEncyclopedia()
+        {
+            _reader.Open(_reader.Pictures(3));
+            const string tools = "DlgEBookWindow/TopMenuRightPart/";
+            RectTransform book = EBookPlugin.Scripts.BookController.EBookController.GetInstance().GetBookGameObject().GetComponent<RectTransform>();
+            Assert.Equal(1f, book.localScale.x, 3);
+
+            _reader.Click(tools + "ReadingGlassGroup/ZoomOut");
+            _reader.Click(tools + "ReadingGlassGroup/ZoomOut");
+            Assert.Equal(1.2f, book.localScale.x, 3);
+            _reader.Click(tools + "ReadingGlassGroup/ZoomIn");
+            Assert.Equal(1.1f, book.localScale.x, 3);
+
+            _reader.Click(tools + "Set");
+            Assert.True(Open("DlgSetting"));
+            _reader.Click(tools + "Set");
+            Assert.False(Open("DlgSetting"));
+
+            _reader.Click(tools + "ReadingGlassGroup/ReadingGlass");
+            Assert.True(Open("DlgReadingGlassWindow"));
+            _reader.Click(tools + "ReadingGlassGroup/ReadingGlass");
+            Assert.False(Open("DlgReadingGlassWindow"));
+
+            _reader.Click(tools + "Search");
+            Assert.True(Open("DlgPediaSearchReuslt"));
+            _reader.Click(tools + "Search");
+            Assert.False(Open("DlgPediaSearchReuslt"));
+        }
+    }
 }
