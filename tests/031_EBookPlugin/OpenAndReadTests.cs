@@ -70,13 +70,6 @@ namespace Tests.EBookOpenTests
             AnnoService<EAnnotationData>.Instance.Close();
             AnnoService<EAnnotationData>.DbFile = null;
             SceneManager.Instance.ClearAllScenePackages();
-            // The book's EAnnoMain (010) is gone with the scene, but its Start bound the static menu, note and paint
-            // managers' events, and the annotation service keeps its cache open over its removed REST client: the next
-            // EAnnoMain binds them afresh and opens the service again (in the program one EAnnoMain lives for good).
-            AnnotationService.AnnotationService.AnnoService<annotation.EAnnotationData>.Instance.Close();
-            foreach (object manager in new object[] { annotation.MenuMgr.Instance, annotation.NoteMgr.Instance, annotation.PaintMgr.Instance })
-                foreach (FieldInfo field in manager.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
-                    if (typeof(Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(manager, null);
             Directory.Delete(mFolder, true);
         }
 
