@@ -55,6 +55,7 @@ namespace EBookPlugin.Scripts
             _instance = this;
             // A sign-in (082's login window broadcasts it once the context holds the user) starts the statistics session.
             MessageHelper.AddListener<string>("LoginModule_Login", OnLoginModuleLogin);
+            InitLanguage();
         }
 
         private void OnDestroy()
