@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using EBookWindow.Scripts;
+using NDPluginsKit.UISystem;
 using UnityEngine;
 using CameraType = EBookWindow.Scripts.CameraType;
 
@@ -64,9 +65,12 @@ namespace EBookWindow
             }
             var model = GetCharacter(type) ?? CreateModel(type);
             model.SetActive(show);
+            FrameworkUIManager.GetInstance().CloseWnd<DlgAIQuestionMark>();
             if (show)
             {
                 curSelectType = type;
+                // The shown character hints at its questions for the open book.
+                model.GetComponent<AIEvent>().OpenAIQuestionMark();
             }
         }
 
@@ -77,6 +81,7 @@ namespace EBookWindow
             {
                 model.SetActive(false);
             }
+            FrameworkUIManager.GetInstance().CloseWnd<DlgAIQuestionMark>();
         }
 
         /// <summary>Whether the pointer is over the shown model, as the AI camera sees it.</summary>
@@ -115,6 +120,11 @@ namespace EBookWindow
             Vector3 screen = aiCamera.WorldToScreenPoint(model.transform.position + side * 0.5f);
             Vector2 local;
             var canvasRect = canvas.transform as RectTransform;
+            // An overlay canvas maps screen points without a camera.
+            if (canvas.renderMode == RenderMode.ScreenSpaceOverlay)
+            {
+                uiCamera = null;
+            }
             if (canvasRect != null && RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRect, screen, uiCamera, out local))
             {
                 ui.pivot = pivot;
@@ -132,10 +142,13 @@ namespace EBookWindow
                 _root = new GameObject("AICharacters");
             }
             model.transform.SetParent(_root.transform, false);
+            // In the lower right of the AI camera's view, where its ray from the pointer finds it.
+            var camera = EBookCamera.Instance.Get(CameraType.AI);
+            model.transform.position = camera.ViewportToWorldPoint(new Vector3(0.85f, 0.3f, 2f));
             model.tag = AIUtil.AI_TAG;
             if (model.GetComponent<Collider>() == null)
             {
-                model.AddComponent<BoxCollider>();
+                model.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.4f, 0.2f);
             }
             var ev = model.GetComponent<AIEvent>() ?? model.AddComponent<AIEvent>();
             ev.type = type;

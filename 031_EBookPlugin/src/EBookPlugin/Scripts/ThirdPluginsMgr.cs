@@ -240,6 +240,7 @@ namespace EBookPlugin.Scripts
         {
             EBookWindow.AIUtil.Instance.Init();
             EBookWindow.AICharacterManager.Instance.Init();
+            AI.AIQuestionManager.Instance.Init(System.IO.Path.Combine(Application.streamingAssetsPath, AI.AIQuestionManager.CONFIG_RELATIVE_PATH));
         }
 
         private void OpenMagnifier(List<ObjectData> objectDatas)

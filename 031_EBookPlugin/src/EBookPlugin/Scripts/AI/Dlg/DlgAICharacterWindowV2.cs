@@ -5,11 +5,12 @@ using VL_CommonUITools.Scripts.UITextDot;
 namespace EBookPlugin.Scripts.AI.Dlg
 {
     /// <summary>
-    /// The AI mentor's window opened from the reader's AI toggle; a click outside its panel closes it
+    /// The AI mentor's window opened from the reader's AI toggle: the character choice of
+    /// DlgAICharacterWindow (whose close button closes this window); a click outside its panel closes it
     /// (091's ClickOutsideClose), which the toggle suspends while the pointer is over it.
     /// </summary>
     [UIResourceAttribute("EBook/AI/AIPrefabs", "DlgAICharacterWindowV2")]
-    public class DlgAICharacterWindowV2 : FrameworkBaseDlg
+    public class DlgAICharacterWindowV2 : EBookWindow.DlgAICharacterWindow
     {
         private ClickOutsideClose mClickOutside;
 
