@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using EBookPlugin.Scripts;
 using EBookPlugin.Scripts.AI;
 using EBookPlugin.Scripts.AI.Dlg;
@@ -18,23 +19,23 @@ namespace Tests.EBookReaderTests
     /// <summary>031's AI mentor (job 5): the character offers three questions from StreamingAssets/EBook/AI/AIQuestionConfig.json.</summary>
     public class AIMentorTests : IDisposable
     {
-        // The book the shipped config gives questions for.
-        const string Book = "e0310000-0000-4000-8000-000000000001";
+        private readonly Tests.EBookOpenTests.Reader mReader = new Tests.EBookOpenTests.Reader();
 
         public AIMentorTests()
         {
-            PlayerLoopRunner.ClearScene();
-            Context.ApplicationContext.Instance.SetBundle(new Context.Bundle());
-            global::utils.EBookUtils.isMobile = false;
-            FrameworkUIManager.GetInstance().SetUIFolder("");
-            FrameworkUIManager.GetInstance().CloseAllWnd();
             DlgAIMenuWindow.minState = false;
         }
 
         public void Dispose()
         {
             FrameworkUIManager.GetInstance().CloseAllWnd();
-            PlayerLoopRunner.ClearScene();
+            mReader.Dispose();
+            ResetQuestions();
+        }
+
+        static void ResetQuestions()
+        {
+            typeof(AIQuestionManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         static void Click(Component dlg, string path)
@@ -43,25 +44,30 @@ namespace Tests.EBookReaderTests
             PlayerLoopRunner.RunFrames(1);
         }
 
+        // Job 5: in an open book the AI toggle opens the mentor's window; the chosen character shows its question mark,
+        // which lists three of the book's questions; the one clicked the character asks. Its menu switches characters.
         [Fact]
         public void TheChosenMentorOffersThreeQuestionsOfTheBookAndAsksTheOneClicked()
         {
-            // As the reader opens a book: the book's guid, then its plugins (InitAI), then the AI toggle opens the mentor's window.
-            EBookController.GetInstance().Guid = Book;
-            ThirdPluginsMgr.Instance().InitThirdPlugin();
-            var window = FrameworkUIManager.GetInstance().OpenWnd<DlgAICharacterWindowV2>();
-            PlayerLoopRunner.RunFrames(1);
+            ResetQuestions();
+            mReader.Open(mReader.Pictures(2));
+            // The reader's InitAI loaded the shipped config (the store's sample book has questions); this book's are a test's.
+            Assert.True(AIQuestionManager.Instance.IsExistQuestion("3f2c9a10-5b7e-4c1d-9a2e-7d4b8c6e1f01", CharacterType.MaoZeDong));
+            ResetQuestions();
+            string[] texts = { "s1", "s2", "s3", "m1", "m2" };
+            AIQuestionRulesTests.Init(AIQuestionManager.Instance, texts.Select(t => AIQuestionRulesTests.Q(mReader.Id, "MaoZeDong", t[0] == 's' ? "StudyTarget" : "Self", t))
+                .Concat(new[] { AIQuestionRulesTests.Q(mReader.Id, "QiPaoNv", "StudyTarget", "q1"), AIQuestionRulesTests.Q(mReader.Id, "QiPaoNv", "Self", "q2") }).ToArray());
 
+            mReader.Click("DlgEBookWindow/TopMenuRightPart/AI");
+            var window = FrameworkUIManager.GetInstance().GetPDType<DlgAICharacterWindowV2>();
             Click(window, "Button2");
             var mark = FrameworkUIManager.GetInstance().GetPDType<DlgAIQuestionMark>();
-            Assert.NotNull(mark);
             Assert.True(AICharacterManager.Instance.GetCharacter(CharacterType.MaoZeDong).activeSelf);
 
             Click(mark, "Bg/Mark");
-            var lines = mark.GetComponentsInChildren<AIQuestionText>().Select(t => t.GetComponent<Text>().text).Where(t => t != "").ToList();
-            var config = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, AIQuestionManager.CONFIG_RELATIVE_PATH));
+            var lines = mark.GetComponentsInChildren<AIQuestionText>().Select(t => t.GetComponent<Text>().text).ToList();
             Assert.Equal(3, lines.Distinct().Count());
-            Assert.All(lines, l => Assert.Contains(l, config));
+            Assert.All(lines, l => Assert.Contains(l, texts));
 
             Click(mark, "Bg/Questions/Question2");
             var speak = FrameworkUIManager.GetInstance().GetPDType<DlgAISpeak>();
@@ -78,20 +84,30 @@ namespace Tests.EBookReaderTests
             Assert.False(AICharacterManager.Instance.GetCharacter(CharacterType.MaoZeDong).activeSelf);
             mark = FrameworkUIManager.GetInstance().GetPDType<DlgAIQuestionMark>();
             Click(mark, "Bg/Mark");
-            Assert.Equal(2, mark.GetComponentsInChildren<AIQuestionText>().Length);
+            Assert.Equal(new[] { "q1", "q2" }, mark.GetComponentsInChildren<AIQuestionText>().Select(t => t.GetComponent<Text>().text).OrderBy(t => t));
+        }
+
+    }
+
+    /// <summary>The rules AIQuestionManager picks the mentor's questions by.</summary>
+    public class AIQuestionRulesTests
+    {
+        internal static void Init(AIQuestionManager manager, params string[] questions)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "aiq_" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(path, "{\"Questions\":[" + string.Join(",", questions) + "]}");
+            manager.Init(path);
+            File.Delete(path);
         }
 
         static AIQuestionManager Manager(params string[] questions)
         {
-            string path = Path.Combine(Path.GetTempPath(), "aiq_" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(path, "{\"Questions\":[" + string.Join(",", questions) + "]}");
             var manager = new AIQuestionManager();
-            manager.Init(path);
-            File.Delete(path);
+            Init(manager, questions);
             return manager;
         }
 
-        static string Q(string book, string character, string type, string text)
+        internal static string Q(string book, string character, string type, string text)
         {
             return "{\"BookId\":\"" + book + "\",\"CharacterType\":\"" + character + "\",\"QuestionType\":\"" + type + "\",\"TraditionalDescription\":\"" + text + "\"}";
         }
