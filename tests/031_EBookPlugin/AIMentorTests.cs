@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using EBookPlugin.Scripts;
 using EBookPlugin.Scripts.AI;
 using EBookPlugin.Scripts.AI.Dlg;
-using EBookPlugin.Scripts.BookController;
 using EBookWindow;
 using NDPluginsKit.UISystem;
 using UnityEngine;
