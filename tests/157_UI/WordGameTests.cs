@@ -162,7 +162,10 @@ namespace Tests.WordSearch
             Until("Canvas/Words  [Text \"APPLE PEAR KIWI\"]");
 
             // found words go into the theme's dictionary, saved on the server and read back on the main menu
-            Send("type Canvas/Answer kiwi", "type Canvas/Answer apple");
+            // one word at a time: each find saves the dictionary, and two saves in flight may land in either order
+            Send("type Canvas/Answer kiwi");
+            Until("\"store_value\":\"Fruit:KIWI;\"");
+            Send("type Canvas/Answer apple");
             Until("\"store_value\":\"Fruit:KIWI,APPLE;\"");
             Send("click Canvas/Back");
             Until(Environment.NewLine + "Fruit:KIWI,APPLE;" + Environment.NewLine);
