@@ -57,6 +57,10 @@ namespace Tests.EBookOpenTests
             // The annotations' cache the book's plug-ins load from (another test may have closed the service).
             AnnoService<EAnnotationData>.DbFile = Path.Combine(mFolder, "anno.db");
             AnnoService<EAnnotationData>.Instance.Init();
+            // The player loads every assembly of its folder before 073 reads its factory config; here 098's (PDF) is
+            // loaded and the config read again, so 073 takes the loaded assembly, not a second copy from its bytes.
+            Assert.NotNull(typeof(PdfObject).Assembly);
+            typeof(SceneManager).Assembly.GetType("GUISceneManager.CustomTypeLoader").GetField("factories", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             new EBookWindowModule().Initialize(null);
             PlayerLoopRunner.RunFrames(2);
         }
@@ -111,6 +115,14 @@ namespace Tests.EBookOpenTests
                 File.WriteAllBytes(Path.Combine(mFolder, "page" + i + ".png"), texture.EncodeToPNG());
             }
             return mFolder;
+        }
+
+        /// <summary>A PDF of the given number of pages, as 098's tests make one.</summary>
+        public string Pdf(int pages)
+        {
+            string path = Path.Combine(mFolder, "book.pdf");
+            File.WriteAllBytes(path, Tests.PdfTests.PdfTests.Pdf(pages));
+            return path;
         }
 
         /// <summary>An EPUB of three chapters (the second runs over several pages) with a table of contents.</summary>
@@ -259,6 +271,35 @@ namespace Tests.EBookOpenTests
             Assert.Null(canvas.GetComponent<BookSpecialEffect>());
             Assert.True(book.GetBookView().GetBookViwRoot().activeInHierarchy);
             Assert.Equal(new[] { 0, 1 }, mReader.Shown());
+        }
+    }
+
+    public class PdfBookTests : IDisposable
+    {
+        private readonly Reader mReader = new Reader();
+
+        public void Dispose()
+        {
+            mReader.Dispose();
+        }
+
+        // Job 2 (PDF): a typed PDF path opens as a PDF book (098's node through the factory config), its pages rendered
+        // by 029's PDF format in the spread; a flip shows the last page beside a blank side.
+        [Fact]
+        public void APdfBookOpensWithItsRenderedPagesAndFlips()
+        {
+            Book book = mReader.Open(mReader.Pdf(3));
+            Assert.Equal(EBookFormat.PDF, book.GetBookType());
+            IBookFormat format = book.GetBookFormat();
+            Assert.Equal(3, format.GetPageAmount(0));
+            Func<Texture[]> shown = () => book.GetBookView().GetCurViewRoot()
+                .Select(face => face == null || face.GetComponentInChildren<RawImage>() == null ? null : face.GetComponentInChildren<RawImage>().texture).ToArray();
+            Assert.Equal(new Texture[] { format.GetPageData<Texture2D>(0), format.GetPageData<Texture2D>(1) }, shown());
+            Assert.Equal(1920, shown()[0].width);
+
+            mReader.Click("DlgEBookWindow/RightPageTurnGroup/RightNextPageBtn");
+            Assert.Equal(new Texture[] { format.GetPageData<Texture2D>(2), null }, shown());
+            Assert.False(mReader.Interactable("RightPageTurnGroup/RightNextPageBtn"));
         }
     }
 

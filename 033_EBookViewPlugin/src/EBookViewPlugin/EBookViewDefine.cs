@@ -25,8 +25,8 @@ namespace EBookViewPlugin
         NONE,
         SinglePaper,//单页书
         DoublePaper,//双页书
-        // The one-page view without paper flipping: an EPUB's pages as a horizontal strip (mobile);
-        // EPUB chapters report no page count in it.
+        // A view without paper flipping, in which EPUB chapters report no page count (030's strategy,
+        // 031's controller); no view here is of this type.
         HORIZONTAL,
         // The views shown full screen (031 animates them when the book closes).
         FullScreen,
@@ -44,7 +44,8 @@ namespace EBookViewPlugin
         Right = DoublePaper,
         AllAdaptiveDouble = DoublePaper,
         DoubleTwoDimensions = DoublePaper,
-        HorizontalScroll = HORIZONTAL,
+        // The mobile layout's view (031): one page at a time, turned sideways.
+        HorizontalScroll = SinglePaper,
         Single = HORIZONTAL
     }
 }

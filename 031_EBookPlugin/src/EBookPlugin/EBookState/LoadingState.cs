@@ -32,6 +32,13 @@ namespace EBookPlugin.EBookState
             }
             // The reader's settings (search source, update check, ping address) are read before anything uses them.
             EBookSetting.GetInstance().Init();
+            // The layout (mobile or PC) and the last book, as the layout switch saved them (EBook/Config/Config.json).
+            utils.EBookUtils.Init();
+            if (utils.EBookUtils.isMobile)
+            {
+                // Dialogs load their mobile layout, as after the menu's switch (EBookWindowModule.Switch2Mobile).
+                NDPluginsKit.UISystem.FrameworkUIManager.GetInstance().SetUIFolder("Mobile");
+            }
             var main = EBookMain.Instance;
             main.InitCamera();
             main.InitCloudAtlas();
