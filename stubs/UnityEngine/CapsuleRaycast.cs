@@ -28,6 +28,16 @@ namespace UnityEngine
             normal = Vector3.zero;
             return false;
         }
+
+        /// <summary>Where the ray enters the sphere (the capsule's caps, the sphere collider), ahead of its origin.</summary>
+        internal static bool SphereEntry(Ray ray, Vector3 centre, float r, out float t)
+        {
+            Vector3 oc = ray.origin - centre;
+            float bq = Vector3.Dot(oc, ray.direction);
+            float h = bq * bq - (Vector3.Dot(oc, oc) - r * r);
+            t = h < 0f ? -1f : -bq - Mathf.Sqrt(h);
+            return t >= 0f;
+        }
     }
 
     public partial class CapsuleCollider
@@ -80,15 +90,6 @@ namespace UnityEngine
         static float DistanceToSegment(Vector3 p, Vector3 a, Vector3 b)
         {
             return (p - ClosestOnSegment(p, a, b)).magnitude;
-        }
-
-        static bool SphereEntry(Ray ray, Vector3 centre, float r, out float t)
-        {
-            Vector3 oc = ray.origin - centre;
-            float bq = Vector3.Dot(oc, ray.direction);
-            float h = bq * bq - (Vector3.Dot(oc, oc) - r * r);
-            t = h < 0f ? -1f : -bq - Mathf.Sqrt(h);
-            return t >= 0f;
         }
 
         /// <summary>Entry through the side of the cylinder between the two cap centres.</summary>

@@ -75,11 +75,8 @@ namespace UnityEngine
             normal = Vector3.zero;
             Vector3 s = transform.lossyScale;
             float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-            Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
-            float b = Vector3.Dot(oc, ray.direction), q = Vector3.Dot(oc, oc) - r * r;
-            if (q <= 0f || b * b - q < 0f) return false;
-            distance = -b - Mathf.Sqrt(b * b - q);
-            if (distance < 0f) return false;
+            Vector3 c = transform.TransformPoint(center);
+            if ((ray.origin - c).sqrMagnitude <= r * r || !SphereEntry(ray, c, r, out distance)) return false;
             normal = (ray.GetPoint(distance) - c).normalized;
             return true;
         }

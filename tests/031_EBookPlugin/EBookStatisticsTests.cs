@@ -87,15 +87,7 @@ namespace Tests.EBookReaderTests
         {
             SqliteMgr.Intance.Close();
             File.Delete(EbookDbMgr.Instance.DbFile);
-            ResClassifyComponent.Instance.isResClassifyInit = false;
-            ResInfoConfig.Instance.SetArea("CN");
-            ResInfoConfig.Instance.SetProjectId("p1");
-            ResInfoConfig.Instance.SetServerHost(_server.Url + "bs/");
-            ResInfoConfig.Instance.SetLobbyHost(_server.Url + "lobby/");
-            ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u6");
-            bool? ready = null;
-            ResClassifyComponent.Instance.Init(done => ready = done, true);
-            Assert.True(ObservableWait.Frames(() => ready != null) && ready == true);
+            Tests.SqlPluginTests.SqlPluginTests.InitOnline(_server, "u6");
             string thisMachine = EBookSetting.GetInstance().PingAddress;
 
             PointPingAt("reader-ping.invalid");   // a reserved name: never resolves, never answers

@@ -23,13 +23,19 @@ namespace Tests.SqlPluginTests
             SqliteMgr.Intance.Close();
             File.Delete(EbookDbMgr.Instance.DbFile);
             PlayerLoopRunner.ClearScene();
+            InitOnline(server, "u5");
+        }
+
+        /// <summary>The classification services on the stand-ins initialised again, online, for the user.</summary>
+        internal static void InitOnline(ClassificationServer server, string user)
+        {
             ResClassifyComponent.Instance.isResClassifyInit = false;
             ResInfoConfig.Instance.SetOfflineMode(false);
             ResInfoConfig.Instance.SetArea("CN");
             ResInfoConfig.Instance.SetProjectId("p1");
             ResInfoConfig.Instance.SetServerHost(server.Url + "bs/");
             ResInfoConfig.Instance.SetLobbyHost(server.Url + "lobby/");
-            ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u5");
+            ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", user);
             bool? ok = null;
             ResClassifyComponent.Instance.Init(done => ok = done, true);
             Assert.True(ObservableWait.Frames(() => ok != null) && ok == true);

@@ -16,15 +16,23 @@ namespace Tests.VoxTerrainLogicTests
         public VoxTerrainLogicTests()
         {
             PlayerLoopRunner.ClearScene();
+            _terrain = NewEditor();
+        }
+
+        /// <summary>A main camera, a 32 x 16 x 32 voxel terrain and the editor over it (build brush of size 2, texture 1,
+        /// no undo history).</summary>
+        internal static VoxelTerrain NewEditor()
+        {
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
             TerrainMgr.Instance.Init();
             var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
-            _terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
+            var terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
             new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
             Builder.CreateInstance();
             Builder.Instance.CurrTerraTextureID = 1;
             BrushManager.Instance.Brush3D.Size = 2;
             UndoRedo.singleton.Clear();
+            return terrain;
         }
 
         public void Dispose()

@@ -28,16 +28,8 @@ namespace Tests.VoxTerrainLogicTests
             PlayerLoopRunner.ClearScene();
             // The host hands the editor's project layers to 154 before it makes the terrain.
             foreach (var layer in Layers) LayerManager.Instance.SetLayerName(layer, "Tools" + layer);
-            new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
             new GameObject("EventSystem").AddComponent<EventSystem>();
-            TerrainMgr.Instance.Init();
-            var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };
-            _terrain = (VoxelTerrain)TerrainMgr.Instance.CreateTerrain(info);
-            new GameObject("AreaWaterController").AddComponent<AreaWaterController>();
-            Builder.CreateInstance();
-            Builder.Instance.CurrTerraTextureID = 1;
-            BrushManager.Instance.Brush3D.Size = 2;
-            UndoRedo.singleton.Clear();
+            _terrain = Tests.VoxTerrainLogicTests.VoxTerrainLogicTests.NewEditor();
             var template = new GameObject("rock");
             template.SetActive(false);
             DecorationTemplateMgr.GetInstance().SetDicTemplate(_rock, template);
