@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 using LoginModule;
 using UnityEngine;
@@ -87,6 +89,27 @@ namespace Tests.LoginModuleTests
             PlayerLoopRunner.RunFrames(5);
             Assert.Null(data);
             Assert.False(File.Exists(Path.Combine(_server.Data, "uc", "tokens.json")));
+        }
+
+        /// <summary>The panel's texts are the words of its table (the prefab's texts name their keys through
+        /// Localize): the sign-in page, its error tip and the registration page show no key.</summary>
+        [Fact]
+        public void PanelShowsTheTablesWordsNotItsKeys()
+        {
+            Open(d => { });
+            var keys = new HashSet<string>(File.ReadAllLines(Path.Combine(_client, "Localization", "Localization_LoginModule.csv")).Select(l => l.Split(',')[0]));
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_LoginBtn"));   // no account: its tip shows
+            PlayerLoopRunner.RunFrames(2);
+            string[] login = _canvas.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_RegisterBtn"));
+            PlayerLoopRunner.RunFrames(2);
+            string[] register = _canvas.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+
+            Assert.Contains("登录", login);
+            Assert.Contains("请输入账号", login);
+            Assert.Contains("99U账号", login);
+            Assert.Contains("获取验证码", register);
+            Assert.Empty(login.Concat(register).Where(t => keys.Contains(t) || Regex.IsMatch(t, @"^\w+_\w+$")));
         }
 
         [Fact]
