@@ -23,7 +23,7 @@ namespace Examples
     // for the toast, the calendar and the formatting toolbar, from the part's prefab, under a "Canvas", and prints what
     // it reports.
     //   RichText "<b>Hi</b> <a href=http://x.org>link</a>": the rich text at Canvas/RichText (sized to fit it); prints its
-    //     plain text, lines and links; `click Canvas/RichText` prints the character and link under the pointer (the middle
+    //     plain text, lines, the quads drawn and links; `click Canvas/RichText` prints the character and link under the pointer (the middle
     //     of the text). Placeholder tags get the images Canvas/RichText/Emoji0 and Emoji1 (EmojiInRichText), whose rects
     //     are printed.
     //   RichInputField Integer|Decimal|Alphanumeric|Name|EmailAddress|Password|Standard [multiline]: an input field at
@@ -271,6 +271,8 @@ namespace Examples
                     }
                     Debug.Log("line " + l + " (top " + F(populator.Lines[l].topY) + ", height " + F(populator.Lines[l].height) + "): \"" + sb + "\"");
                 }
+                Debug.Log("drawn: " + GetComponentsInChildren<CanvasRenderer>().Where(r => r.GetMesh() != null).Sum(r => r.GetMesh().vertexCount) / 4
+                    + " quads (glyphs, lines under or through them, the letters of pinyin over them)");
                 for (var i = 0; i < populator.CharacterCount; i++)
                 {
                     var c = populator.GetCharacter(i);

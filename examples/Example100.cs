@@ -10,8 +10,9 @@ using utils;
 namespace Examples
 {
     // 100's desktop book shelf, doing the reader's part (031's EBookMain.OpenMyWorkHall): the signed-in user is put in
-    // the application context (user=ID, nick=NAME), the plug-in initialised and DlgPersonResuorcesPanel opened; its
-    // callbacks print what the reader would do (open a book, open the store, log out, go to login).
+    // the application context and signs the requests (user=ID, nick=NAME), the plug-in initialised and
+    // DlgPersonResuorcesPanel opened; its callbacks print what the reader would do (open a book, open the store, log
+    // out, go to login).
     //   cp -r examples/Data107 DATA; mono out/LocalServer.exe 8107 DATA &
     //   mono out/Examples.exe 123 online user=u1 collect book-owl book-crow book-carp     (the user's favourites)
     //   mono out/UnityPlayer.exe --start Examples.Example100 user=u1 nick=Ann
@@ -29,6 +30,7 @@ namespace Examples
             for (int i = at + 1; i < args.Length; i++)
             {
                 if (args[i].StartsWith("user=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", args[i].Substring(5));
+                if (args[i].StartsWith("user=")) ResClassify.Authentication.InitAuthorization(args[i].Substring(5), "key", DateTime.Now, DateTime.Now, false);
                 if (args[i].StartsWith("nick=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", args[i].Substring(5));
             }
             EventSystem.EnsureCurrent();

@@ -12,7 +12,7 @@ using utils;
 namespace Examples
 {
     // 104's desktop store, doing the reader's part (031's EBookMain.OpenWorkHall): the signed-in user in the
-    // application context (user=ID, nick=NAME), the reader's tagged BookCanvas, PublicResourcesPlugin.Initialize, then
+    // application context (user=ID, who signs the requests; nick=NAME), the reader's tagged BookCanvas, PublicResourcesPlugin.Initialize, then
     // DlgPublicResourcesPanel opened; its callbacks print what the reader would do (open a book, open the shelf, log
     // out, go to login). The spawned category levels, categories and book tiles share their prefabs' names; as a
     // designer shows them, the example names them after what they show (Level N, the category's name, the book's
@@ -38,6 +38,7 @@ namespace Examples
             for (int i = at + 1; i < args.Length; i++)
             {
                 if (args[i].StartsWith("user=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", args[i].Substring(5));
+                if (args[i].StartsWith("user=")) ResClassify.Authentication.InitAuthorization(args[i].Substring(5), "key", DateTime.Now, DateTime.Now, false);
                 if (args[i].StartsWith("nick=")) ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", args[i].Substring(5));
                 if (args[i].StartsWith("progress=")) progress = float.Parse(args[i].Substring(9), System.Globalization.CultureInfo.InvariantCulture);
             }

@@ -12,7 +12,8 @@ namespace Examples
 {
     // 123's e-book shop: online through 107's services (the stand-ins of StreamingAssets/ResClassify/ResClassifyConfig.json:
     // cp -r examples/Data107 DATA; mono out/LocalServer.exe 8107 DATA &), offline from the SQLite file the online runs fill
-    // (out/PersistentData/SqlPlugin/ebook.db). MODE is online or offline; user=ID signs in as ID (UserInfo.UserId).
+    // (out/PersistentData/SqlPlugin/ebook.db). MODE is online or offline; user=ID signs in as ID (UserInfo.UserId, and
+    // ID is the token that signs the requests: each user has favourites of their own).
     //   mono out/Examples.exe 123 MODE [user=ID] dimensions          the project's tag dimensions
     //   mono out/Examples.exe 123 MODE categories [TAG]              first-level categories of ONLINE_OPUS, or those under TAG
     //   mono out/Examples.exe 123 MODE second                        the second-level categories of ONLINE_OPUS
@@ -28,6 +29,7 @@ namespace Examples
             if (rest.Count > 0 && rest[0].StartsWith("user="))
             {
                 ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", rest[0].Substring(5));
+                Authentication.InitAuthorization(rest[0].Substring(5), "key", DateTime.Now, DateTime.Now, false);
                 rest.RemoveAt(0);
             }
             ResInfoConfig.Instance.SetOfflineMode(args[0] == "offline");

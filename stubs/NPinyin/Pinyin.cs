@@ -1,33 +1,39 @@
 // Stand-in for the NPinyin library (NPinyin.Pinyin), which no package registry serves: only the member 093's pinyin tag calls,
-// Pinyin.GetPinyin(char). It knows the pinyin of a small table of common characters, not the library's full character table;
-// any other character comes back as itself, as the library does for characters that are not Chinese.
+// Pinyin.GetPinyin(char). The readings come from Debian's rime-data-luna-pinyin (its luna_pinyin.dict.yaml: a YAML header
+// ended by "...", then "character TAB reading [TAB weight]" lines, toneless); a character's pinyin is its most weighted
+// reading. Any other character comes back as itself, as the library does for characters that are not Chinese.
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("PinYinConverter")]
 
 namespace NPinyin
 {
     public static class Pinyin
     {
-        static readonly Dictionary<char, string> Table = new Dictionary<char, string>();
+        const string Dict = "/usr/share/rime-data/luna_pinyin.dict.yaml";
 
-        static Pinyin()
-        {
-            Add("一yi 二er 三san 四si 五wu 六liu 七qi 八ba 九jiu 十shi 百bai 千qian 万wan 零ling");
-            Add("中zhong 国guo 人ren 大da 小xiao 上shang 下xia 天tian 地di 日ri 月yue 水shui 火huo 山shan 木mu");
-            Add("你ni 我wo 他ta 她ta 好hao 是shi 的de 不bu 了le 在zai 有you 和he 学xue 生sheng 文wen 字zi");
-            Add("汉han 拼pin 音yin 书shu 本ben 读du 写xie 老lao 师shi 花hua 草cao 鸟niao 鱼yu 春chun 风feng");
-        }
+        /// <summary>Each character's readings, the most weighted first (one without a weight after those with one).</summary>
+        internal static readonly Dictionary<char, string[]> Readings = File.ReadLines(Dict).SkipWhile(l => l != "...")
+            .Select(l => l.Split(new[] { '\t', ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
+            .Where(f => f.Length > 1 && f[0].Length == 1)
+            .GroupBy(f => f[0][0])
+            .ToDictionary(g => g.Key, g => g.OrderByDescending(f => Weight(f)).Select(f => f[1]).ToArray());
 
-        static void Add(string entries)
+        static double Weight(string[] fields)
         {
-            foreach (var entry in entries.Split(' '))
-                Table[entry[0]] = entry.Substring(1);
+            double weight;
+            return fields.Length > 2 && double.TryParse(fields[2].TrimEnd('%'), NumberStyles.Float, CultureInfo.InvariantCulture, out weight) ? weight : -1;
         }
 
         /// <summary>The pinyin (without tone marks) of a Chinese character; any other character as a one-character string.</summary>
         public static string GetPinyin(char ch)
         {
-            string py;
-            return Table.TryGetValue(ch, out py) ? py : ch.ToString();
+            string[] readings;
+            return Readings.TryGetValue(ch, out readings) ? readings[0] : ch.ToString();
         }
     }
 }

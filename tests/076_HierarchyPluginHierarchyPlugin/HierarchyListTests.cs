@@ -216,6 +216,12 @@ namespace Tests.HierarchyPlugin
             PlayerLoopRunner.RunFrame();
             Assert.Equal(5, Shown(list).Count);
             Assert.False(tip.activeSelf);
+
+            // Any character's reading counts, not only those of the catalogue's usual words.
+            list.OnAddObjectList(new List<VLTreeViewDataNode> { Node("c4", "", "蜜蜂") });
+            InputField.SimulateTyping(search, "mifeng");
+            PlayerLoopRunner.RunFrame();
+            Assert.Equal(new[] { "蜜蜂" }, Shown(list));
         }
 
         [Theory]

@@ -99,6 +99,19 @@ namespace Tests.MeldeLor
         }
 
         [Fact]
+        public void PinyinTagDrawsEachCharactersReadingAboveIt()
+        {
+            var text = AddRichText(_canvas.transform, new Vector2(400, 100));
+            text.Text = "<pinyin>蜜蜂</pinyin>";
+            PlayerLoopRunner.RunFrames(2);
+
+            Assert.Equal("蜜蜂", text.PlainText);
+            // Two glyphs and the letters of mi and feng above them, four vertices a quad.
+            var drawn = text.GetComponentsInChildren<CanvasRenderer>().Where(r => r.GetMesh() != null).Sum(r => r.GetMesh().vertexCount);
+            Assert.Equal((2 + 2 + 4) * 4, drawn);
+        }
+
+        [Fact]
         public void InputFieldTypedIntoKeepsTheValidCharactersAndReportsThemAtTheEnd()
         {
             var field = AddInputField("");

@@ -34,9 +34,10 @@ namespace Tests.PersonResourcesTests
             ResInfoConfig.Instance.SetOfflineMode(false);
             _shipped = server.PointConfig("CN", "zh-CN", "p1");
             File.WriteAllText(Path.Combine(server.Data, "bs", "favorites.json"), @"[
-                {""id"":""owl"",""category_guid"":"""",""title"":""Owl Song"",""creator"":""Ann"",""version"":""1.0""},
-                {""id"":""crow"",""category_guid"":"""",""title"":""Crow"",""creator"":""Bo"",""version"":""1.0""}]");
+                {""user"":""u7"",""id"":""owl"",""category_guid"":"""",""title"":""Owl Song"",""creator"":""Ann"",""version"":""1.0""},
+                {""user"":""u7"",""id"":""crow"",""category_guid"":"""",""title"":""Crow"",""creator"":""Bo"",""version"":""1.0""}]");
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u7");
+            Authentication.InitAuthorization("u7", "key", DateTime.Now, DateTime.Now, false);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", "Ann");
             BookItemMgr.GetInstance().IsManaged = false;
             EBookUtils.isMobile = false;
@@ -173,7 +174,7 @@ namespace Tests.PersonResourcesTests
         [Fact]
         public void MobileBagDeletesTheTickedBookAfterConfirmation()
         {
-            var bag = OpenBag(@"[{""id"":""owl"",""category_guid"":"""",""title"":""Owl Song""},{""id"":""crow"",""category_guid"":"""",""title"":""Crow""}]", 2);
+            var bag = OpenBag(@"[{""user"":""u7"",""id"":""owl"",""category_guid"":"""",""title"":""Owl Song""},{""user"":""u7"",""id"":""crow"",""category_guid"":"""",""title"":""Crow""}]", 2);
             bag.transform.Find("BookDisplayPanel/ListModeBtn").GetComponent<Button>().onClick.Invoke();
             bag.transform.Find("MobileTopGroup/ArrangementBtn").GetComponent<Button>().onClick.Invoke();
             SmallBooks(bag).Single(b => b.Info.bookId == "crow").SetToggleState(true);
@@ -189,7 +190,7 @@ namespace Tests.PersonResourcesTests
         [Fact]
         public void MobileShelfGroupsTheBooksPastTheFifth()
         {
-            string seven = "[" + string.Join(",", Enumerable.Range(1, 7).Select(i => "{\"id\":\"b" + i + "\",\"category_guid\":\"\",\"title\":\"Book " + i + "\"}")) + "]";
+            string seven = "[" + string.Join(",", Enumerable.Range(1, 7).Select(i => "{\"user\":\"u7\",\"id\":\"b" + i + "\",\"category_guid\":\"\",\"title\":\"Book " + i + "\"}")) + "]";
             var bag = OpenBag(seven, 7);
             var shelf = bag.transform.Find("BookDisplayPanel/NewBookShelf").GetComponent<MyBookScrollView>();
             Assert.Equal(6, shelf.scrollPositionController.GetDataCount());

@@ -40,8 +40,9 @@ namespace Tests.PublicResourcesTests
             ResClassifyComponent.Instance.isResClassifyInit = false;
             ResInfoConfig.Instance.SetOfflineMode(false);
             _shipped = server.PointConfig("CN", "zh-CN", "p1");
-            File.WriteAllText(Path.Combine(server.Data, "bs", "favorites.json"), @"[{""id"":""owl"",""category_guid"":"""",""title"":""Owl Song"",""creator"":""Ann""}]");
+            File.WriteAllText(Path.Combine(server.Data, "bs", "favorites.json"), @"[{""user"":""u8"",""id"":""owl"",""category_guid"":"""",""title"":""Owl Song"",""creator"":""Ann""}]");
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "u8");
+            Authentication.InitAuthorization("u8", "key", DateTime.Now, DateTime.Now, false);
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.NickName", "Bo");
             new GameObject("BookCanvas", typeof(RectTransform), typeof(Canvas)).tag = "BookCanvas";
             EBookUtils.isMobile = false;

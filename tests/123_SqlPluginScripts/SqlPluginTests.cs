@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Context;
+using LoginModule;
 using ResClassify;
 using SQLite;
 using SqlPlugin.Scripts;
@@ -17,16 +18,19 @@ namespace Tests.SqlPluginTests
 {
     public class SqlPluginTests : IClassFixture<ClassificationServer>, IDisposable
     {
+        private readonly ClassificationServer _server;
+
         /// <summary>A fresh e-book database and the classification services on the stand-ins, online, for user u5.</summary>
         public SqlPluginTests(ClassificationServer server)
         {
             SqliteMgr.Intance.Close();
             File.Delete(EbookDbMgr.Instance.DbFile);
             PlayerLoopRunner.ClearScene();
+            _server = server;
             InitOnline(server, "u5");
         }
 
-        /// <summary>The classification services on the stand-ins initialised again, online, for the user.</summary>
+        /// <summary>The classification services on the stand-ins initialised again, online, for the user (who signs the requests).</summary>
         internal static void InitOnline(ClassificationServer server, string user)
         {
             ResClassifyComponent.Instance.isResClassifyInit = false;
@@ -36,6 +40,7 @@ namespace Tests.SqlPluginTests
             ResInfoConfig.Instance.SetServerHost(server.Url + "bs/");
             ResInfoConfig.Instance.SetLobbyHost(server.Url + "lobby/");
             ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", user);
+            Authentication.InitAuthorization(user, "key", DateTime.Now, DateTime.Now, false);
             bool? ok = null;
             ResClassifyComponent.Instance.Init(done => ok = done, true);
             Assert.True(ObservableWait.Frames(() => ok != null) && ok == true);
@@ -114,6 +119,27 @@ namespace Tests.SqlPluginTests
             Assert.True(ObservableWait.Frames(() => SqliteMgr.Intance.Select<SyncDataInfo>("userId = @p0", "u5").Count == 0));
             Assert.False(Ask<bool>(done => online.CheckBookCollectedStatus("owl", done)));
             Assert.True(Ask<bool>(done => online.CheckBookCollectedStatus("oak", done)));
+        }
+
+        /// <summary>Each user signed in at the user centre lists only the favourites they collected, again after signing in anew.</summary>
+        [Fact]
+        public void EachUserListsOnlyTheirOwnFavourites()
+        {
+            UcManager.Instance.SetUcHost(_server.Url + "uc/v0.93");
+            Action<string> signIn = name =>
+            {
+                string error = "no answer";
+                UcManager.Instance.Login(name, "secret", "", false, (u, e) => error = e);
+                Assert.True(ObservableWait.Frames(() => error == null));
+            };
+            Func<IEnumerable<string>> favourites = () => Ask<List<CollectBookInfo>>(done => EbookServiceMgr.Instance.GetCollectBookList("", "", done)).Select(b => b.collectBookId);
+            signIn("ann");
+            Assert.True(Ask<bool>(done => EbookServiceMgr.Instance.BatchCollectBook(new List<string> { "owl" }, done)));
+            signIn("bo");
+            Assert.True(Ask<bool>(done => EbookServiceMgr.Instance.BatchCollectBook(new List<string> { "crow" }, done)));
+            Assert.Equal(new[] { "crow" }, favourites());
+            signIn("ann");
+            Assert.Equal(new[] { "owl" }, favourites());
         }
 
         /// <summary>SDataBase makes and drops a row type's table; a dropped table cannot be read, a remade one is empty.</summary>

@@ -4,9 +4,10 @@
 //   given (put the files there): tag_dimensions, categories, resources (the storefront; a resource lists its tag_ids,
 //     its tag_dimension_id, and may be "recommended" and carry "download_url" / "downloads" {platform: url}),
 //     version_logs, organizations, schools (user_id -> school), school_categories, school_types;
-//   made by the requests: favorites and favorite_categories, theme_packages, user_store_catalogs and
-//     user_store_resources, user_copymap_catalogs and user_copymaps, school_resources, sessions (upload sessions),
-//     searches (the words searched, for the hot words), users, revoked_tokens; uploaded files in DATA/bs/files/.
+//   made by the requests: favorites (each its user's: the user centre's id of the request's token, else the token) and
+//     favorite_categories, theme_packages, user_store_catalogs and user_store_resources, user_copymap_catalogs and
+//     user_copymaps, school_resources, sessions (upload sessions), searches (the words searched, for the hot words), users,
+//     revoked_tokens; uploaded files in DATA/bs/files/.
 // Uploads: a GET of an upload_info (or v0.1/csession/avatar) opens a session; POST v0.1/upload?session=ID (multipart:
 // filePath, scope, file) stores the file at filePath; GET v0.1/static/PATH gives it back.
 // A personal resource created with the resource_dentry_id of a file on the content server (the cs service, 048's
@@ -52,10 +53,10 @@ namespace LocalServer.Handlers
                 new JObject { ["category_name"] = c.Body["category_name"], ["book_num"] = "0" })))
             .Add("GET", "favorite/api/v1.0/book/all_category", (c, m) => c.Reply(c.Page(c.Load("favorite_categories").Select(k =>
             {
-                k["book_num"] = c.Load("favorites").Count(f => (string)f["category_guid"] == (string)k["category_guid"]).ToString();
+                k["book_num"] = Favorites(c).Count(f => (string)f["category_guid"] == (string)k["category_guid"]).ToString();
                 return k;
             }))))
-            .Add("GET", "favorite/api/v1.0/book/resource_exist", (c, m) => c.Reply(new JObject { ["is_exist"] = c.Load("favorites").Any(f =>
+            .Add("GET", "favorite/api/v1.0/book/resource_exist", (c, m) => c.Reply(new JObject { ["is_exist"] = Favorites(c).Any(f =>
                 (string)f["id"] == c.Query("guid") && Matches(f, "category_guid", c.Query("category_guid"))) ? 1 : 0 }))
             .Add("POST", "favorite/api/v1.0/book/(?:add_resource|batch_add_resource|add_resource_to_multi_category)", Favor)
             .Add("POST", "favorite/api/v1.0/book/batch_delete_resource", Unfavor)
@@ -64,7 +65,7 @@ namespace LocalServer.Handlers
             .Add("POST", "favorite/api/v1.0/book/update_category", (c, m) => Edit(c, "favorite_categories", "category_guid",
                 (string)c.Body["category_guid"], k => k["category_name"] = c.Body["category_name"]))
             .Add("POST", "favorite/api/v1.0/book/delete_category", (c, m) => Remove(c, "favorite_categories", "category_guid", (string)c.Body["category_guid"]))
-            .Add("GET", "favorite/api/v1.0/book/get_all_resource(?:_with_category)?", (c, m) => c.Reply(c.Page(c.Load("favorites").Where(f =>
+            .Add("GET", "favorite/api/v1.0/book/get_all_resource(?:_with_category)?", (c, m) => c.Reply(c.Page(Favorites(c).Where(f =>
                 Matches(f, "category_guid", c.Query("category_guid")) && Contains(f, "title", c.Query("search_name"))))))
             // theme packs
             .Add("POST", "v1.0/theme_packages", (c, m) => c.Reply(Create(c, "theme_packages", "theme_package_id",
@@ -368,6 +369,7 @@ namespace LocalServer.Handlers
             var body = c.Body;
             var resources = c.Load("resources");
             var favorites = c.Load("favorites");
+            string user = Owner(c);
             // A single add (CollectBook) sends "multi_resource": null beside its "resource".
             var many = body["multi_resource"];
             var ids = (many != null && many.Type == JTokenType.Array ? many : new JArray(body["resource"])).Select(r => (string)r["guid"]).ToList();
@@ -376,11 +378,11 @@ namespace LocalServer.Handlers
             {
                 foreach (var folder in folders)
                 {
-                    if (favorites.Any(f => (string)f["id"] == id && (string)f["category_guid"] == folder)) continue;
+                    if (favorites.Any(f => (string)f["id"] == id && (string)f["category_guid"] == folder && (string)f["user"] == user)) continue;
                     var resource = c.Find(resources, "id", id) ?? new JObject();
                     favorites.Add(new JObject
                     {
-                        ["id"] = id, ["category_guid"] = folder, ["title"] = resource["title"], ["cover"] = resource["cover"],
+                        ["id"] = id, ["user"] = user, ["category_guid"] = folder, ["title"] = resource["title"], ["cover"] = resource["cover"],
                         ["creator"] = resource["author"], ["description"] = resource["description"], ["version"] = resource["version"],
                         ["custom"] = resource["custom_properties"], ["collect_time"] = DateTime.UtcNow,
                     });
@@ -397,7 +399,8 @@ namespace LocalServer.Handlers
             var ids = body["multi_resource"].Select(r => (string)r["guid"]).ToList();
             string folder = (string)body["category_guid"];
             var favorites = c.Load("favorites");
-            foreach (var f in favorites.Where(f => ids.Contains((string)f["id"]) && Matches(f, "category_guid", folder)).ToList()) f.Remove();
+            string user = Owner(c);
+            foreach (var f in favorites.Where(f => ids.Contains((string)f["id"]) && Matches(f, "category_guid", folder) && (string)f["user"] == user).ToList()) f.Remove();
             c.Save("favorites", favorites);
             c.Reply(new JObject());
         }
@@ -469,6 +472,21 @@ namespace LocalServer.Handlers
             Directory.CreateDirectory(Path.GetDirectoryName(record));
             File.WriteAllText(record, resource.ToString());
             return stored;
+        }
+
+        /// <summary>The request's user: the user centre's id of its token (DATA/uc/tokens.json), else the token itself.</summary>
+        private static string Owner(JsonCall c)
+        {
+            string tokens = Path.Combine(Path.GetDirectoryName(c.Folder.TrimEnd(Path.DirectorySeparatorChar)), "uc", "tokens.json");
+            var token = File.Exists(tokens) ? c.Find(JArray.Parse(File.ReadAllText(tokens)), "access_token", c.User) : null;
+            return token != null ? (string)token["user_id"] : c.User;
+        }
+
+        /// <summary>The favourites of the request's user.</summary>
+        private static IEnumerable<JToken> Favorites(JsonCall c)
+        {
+            string user = Owner(c);
+            return c.Load("favorites").Where(f => (string)f["user"] == user);
         }
 
         /// <summary>The res service's record file of the resource id (null for an id that is no file name).</summary>
