@@ -56,7 +56,7 @@ namespace Examples
             var words = keys.Where(w => !w.Contains("(") && !DesignerSketchpads.IsWord(w)).ToArray();
             var mounted = new List<IControl>();
             foreach (var word in keys)
-                if (DesignerSketchpads.IsWord(word)) DesignerSketchpads.Prepare(word, canvas);
+                if (DesignerSketchpads.IsWord(word)) DesignerSketchpads.Prepare(word);
                 else if (!word.Contains("(")) mounted.Add(Mount(word.Substring(word.LastIndexOf('/') + 1), canvas.transform));
             var order = keys;
             keys = words.Select(w => w.Substring(w.LastIndexOf('/') + 1).Split('=')[0]).ToArray();

@@ -16,15 +16,16 @@ namespace Examples
 {
     /// <summary>
     /// The designer shell's sketchpad part (140), driven by ExampleDesigner's words:
-    ///   sketchpad:NAME[:WxH]  a sketchpad made through 140's SketchpadManager (in a 073 scene of its own) on the shell's
-    ///                         Canvas, which carries a CanvasControl; it becomes active and the controls named after it
-    ///                         are mounted into it (Canvas/NAME/KEY), each given a new layer (LayerManager)
+    ///   sketchpad:NAME[:WxH]  a sketchpad made through 140's SketchpadManager in a 073 scene of its own, on a canvas (a
+    ///                         CanvasControl) on the scene's root, as in the designer's scene (GUI/GUIRoot/Canvas/NAME);
+    ///                         it becomes active and the controls named after it are mounted into it
+    ///                         (GUI/GUIRoot/Canvas/NAME/KEY), each given a new layer (LayerManager)
     ///   switch:NAME           the sketchpad made active (its controls are mounted into it from then on)
-    ///   remove:NAME           the sketchpad destroyed (removed from the manager)
+    ///   remove:NAME           the sketchpad destroyed (removed from the manager, its scene deleted)
     ///   save:PATH             the active sketchpad saved by SerializeCenter to PATH.json, and through a ZipStorage into
     ///                         PATH.ui (a zip of the folder PATH, holding ui.dat)
-    ///   load:FILE             a saved sketchpad (FILE.json, or a FILE.ui zip) loaded into a new sketchpad on the Canvas,
-    ///                         named after the file (PATH.json, PATH.ui)
+    ///   load:FILE             a saved sketchpad (FILE.json, or a FILE.ui zip) loaded into a new sketchpad on the canvas
+    ///                         of a new scene, named after the file (PATH.json, PATH.ui)
     ///   file:PATH             the file turned into its control by the IQuanonexResourceFactory for its extension, placed
     ///                         in the active sketchpad (a .ui scene file becomes its scene, left where 073 puts it)
     ///   layer:NAME:OP         the control's layer moved (OP up, down, top, bottom); the sibling order is printed
@@ -35,7 +36,7 @@ namespace Examples
     {
         private static readonly string[] Words = { "sketchpad:", "switch:", "remove:", "save:", "load:", "file:", "layer:" };
         private static readonly Dictionary<string, ISketchpad> Pads = new Dictionary<string, ISketchpad>();
-        private static GameObject _canvas;
+        private static bool _listening;
 
         /// <summary>The sketchpad controls are mounted into (null: the Canvas itself).</summary>
         internal static ISketchpad Current { get; private set; }
@@ -51,10 +52,10 @@ namespace Examples
         }
 
         /// <summary>Before the first frame: sketchpad and switch words choose where the controls go.</summary>
-        internal static void Prepare(string word, GameObject canvas)
+        internal static void Prepare(string word)
         {
             var args = word.Split(':');
-            if (args[0] == "sketchpad") Create(canvas, args[1], args.Length > 2 ? args[2] : "800x600");
+            if (args[0] == "sketchpad") Create(args[1], args.Length > 2 ? args[2] : "800x600");
             else if (args[0] == "switch") Current = Pads[args[1]];
         }
 
@@ -115,12 +116,11 @@ namespace Examples
             Debug.Log("selected " + control.Name + " in " + pad.Transform.name);
         }
 
-        private static void Create(GameObject canvas, string name, string size)
+        private static void Create(string name, string size)
         {
-            if (_canvas == null)
+            if (!_listening)
             {
-                _canvas = canvas;
-                canvas.AddComponent<CanvasControl.CanvasControl>();
+                _listening = true;
                 var manager = Manager;
                 manager.NewSketchpadEvent += s => Debug.Log("sketchpad new " + s.Transform.name);
                 manager.ActiveSketchpadEvent += s => Debug.Log("sketchpad active " + s.Transform.name);
@@ -128,17 +128,28 @@ namespace Examples
                 manager.RemoveSketchpadEvent += s => Debug.Log("sketchpad removed " + s.Transform.name);
                 container().Resolve<ILayerManager>().GameObjectOrderChangedEvent += (go, index) => Debug.Log("layer " + go.name + " at " + index);
             }
-            // Each sketchpad is a node of a scene of its own, the default scene while it is made.
-            var scenes = SceneManager.Instance;
-            if (scenes.PackageInsts.Count == 0) scenes.CreatePackage();
-            scenes.DefaultScene = scenes.CreateScene(true, LoadMode.Default, name);
             var wh = size.Split('x').Select(int.Parse).ToArray();
-            Manager.Create(name, wh[0], wh[1], canvas, pad =>
+            Manager.Create(name, wh[0], wh[1], NewCanvas(name), pad =>
             {
                 Pads[name] = pad;
                 Current = pad;
                 Manager.SetActive(pad);
             });
+        }
+
+        /// <summary>
+        /// A scene of its own, made the default one (a new sketchpad is a node of it), with a canvas on its root: the layout
+        /// a sketchpad expects, which deletes the scene over its canvas when it is removed.
+        /// </summary>
+        private static GameObject NewCanvas(string name)
+        {
+            var scenes = SceneManager.Instance;
+            if (scenes.PackageInsts.Count == 0) scenes.CreatePackage();
+            scenes.DefaultScene = scenes.CreateScene(true, LoadMode.Default, name);
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            canvas.transform.SetParent(scenes.DefaultScene.Root.RealObject.transform, false);
+            canvas.AddComponent<CanvasControl.CanvasControl>();
+            return canvas;
         }
 
         private static IContainer container()
@@ -167,7 +178,7 @@ namespace Examples
             }
             var name = Path.GetFileName(file);
             pad.Transform.gameObject.name = name;
-            pad.Transform.SetParent(_canvas.transform, false);
+            pad.Transform.SetParent(NewCanvas(name).transform, false);
             Pads[name] = pad;
             Debug.Log("loaded " + file + " into sketchpad " + name + ": " + string.Join(", ",
                 Enumerable.Range(0, pad.Transform.childCount).Select(i => pad.Transform.GetChild(i).name)));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using Autofac;
 using Common;
 using Com.SydeVia.NDR.Client.DL.Domain;
@@ -55,7 +56,9 @@ namespace Tests.ImageControlTests
         public void CatalogueEntryMakesAnImageControlWhoseLeftClicksRaiseOnClick()
         {
             var control = Create();
-            Assert.Equal("图片", DependencyInjection.Container.ResolveKeyed<IControlInfo>("ImageInfo").ControlName);
+            var info = DependencyInjection.Container.ResolveKeyed<IControlInfo>("ImageInfo");
+            Assert.Equal("图片", info.ControlName);
+            Assert.NotNull(info.ThumbnailTexture);
             Assert.NotNull(control.GetComponent<ImageExtend>());
             int clicks = 0;
             control.OnClick.AddListener(() => clicks++);
@@ -122,14 +125,31 @@ namespace Tests.ImageControlTests
         }
 
         [Fact]
-        public void DefaultSkinSetsTheImageSourceFromItsPack()
+        public void DefaultSkinShowsTheSpriteOfItsPack()
         {
-            var control = Create();
-            control.ImageSource = null;
-            var suite = DependencyInjection.Container.ResolveKeyed<SkinSuiteBase>(typeof(global::ImageControl.ImageControl));
-            suite.ApplyNewSkin(control.gameObject);
-            Assert.Equal("6b87b9f1-16ff-4080-8ca6-fd2246563e5c", control.ImageSource.PackIdentifier);
-            Assert.Equal(Category.AssetBundle, control.ImageSource.Category);
+            using (var server = new LocalServerProcess())
+            {
+                var pack = Path.Combine(server.Data, "ndr", "6b87b9f1-16ff-4080-8ca6-fd2246563e5c");
+                Directory.CreateDirectory(pack);
+                using (var zip = ZipFile.Open(Path.Combine(pack, "skin.bundle"), ZipArchiveMode.Create))
+                using (var entry = zip.CreateEntry("图片_单选框_示例.png").Open())
+                {
+                    byte[] png = new Texture2D(8, 8).EncodeToPNG();
+                    entry.Write(png, 0, png.Length);
+                }
+                NdrResourceClient.Host = server.Url + "ndr/";
+                NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
+
+                // As the designer mounts a control: made, then dressed before its first frame.
+                var control = (global::ImageControl.ImageControl)Control.Create("ImageControl");
+                var suite = DependencyInjection.Container.ResolveKeyed<SkinSuiteBase>(typeof(global::ImageControl.ImageControl));
+                suite.ApplyNewSkin(control.gameObject);
+                var clock = Stopwatch.StartNew();
+                while (control.GetImage().sprite == null && clock.Elapsed.TotalSeconds < 30) PlayerLoopRunner.RunFrame();
+                Assert.Equal("6b87b9f1-16ff-4080-8ca6-fd2246563e5c/图片_单选框_示例", control.ImageSource.Identifier);
+                Assert.NotNull(control.GetImage().sprite);
+                Assert.Same(control.ImageSource.Sprite, control.GetImage().sprite);
+            }
         }
     }
 }

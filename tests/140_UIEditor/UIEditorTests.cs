@@ -77,14 +77,17 @@ namespace Tests.UIEditorTests
             get { return DependencyInjection.Container.Resolve<ISketchpadManager>(); }
         }
 
-        /// <summary>What the shell does for a new sketchpad: a scene of its own, the sketchpad made in it on the canvas.</summary>
+        /// <summary>What the shell does for a new sketchpad: a scene of its own, the sketchpad made in it on a canvas on the scene's root.</summary>
         private ISketchpad CreateSketchpad(string name)
         {
             var scenes = GUISceneManager.SceneManager.Instance;
             if (scenes.PackageInsts.Count == 0) scenes.CreatePackage();
             scenes.DefaultScene = scenes.CreateScene(true, LoadMode.Default, name);
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            canvas.transform.SetParent(scenes.DefaultScene.Root.RealObject.transform, false);
+            canvas.AddComponent<CanvasControl.CanvasControl>();
             ISketchpad made = null;
-            Manager.Create(name, 400, 300, _canvas, pad => made = pad);
+            Manager.Create(name, 400, 300, canvas, pad => made = pad);
             return made;
         }
 
@@ -103,7 +106,7 @@ namespace Tests.UIEditorTests
         {
             var a = CreateSketchpad("A");
             var b = CreateSketchpad("B");
-            Assert.Same(_canvas.transform, a.Transform.parent);
+            Assert.NotNull(a.Transform.parent.GetComponent<CanvasControl.CanvasControl>());
             Assert.Equal(new Vector2(400, 300), ((RectTransform)a.Transform).sizeDelta);
             PlayerLoopRunner.RunFrame();
             Assert.Equal(new[] { "new A", "new B" }, _events);
@@ -118,10 +121,17 @@ namespace Tests.UIEditorTests
 
             var text = Mount(b, "UnityText");
             Assert.Same(b, Manager.Find(text.gameObject));
+            var scene = GUISceneManager.SceneManager.Instance.DefaultScene;
+            var shown = b.Transform.gameObject;
             b.Destroy();
             Assert.Equal("removed B", _events.Last());
             Assert.Null(Manager.ActiveSketchpad);
             Assert.Equal(new[] { a }, Manager.Sketchpads);
+            // Its scene is deleted, and it and its controls are gone from the screen.
+            Assert.DoesNotContain(scene, GUISceneManager.SceneManager.Instance.PackageInsts[0].Scenes);
+            PlayerLoopRunner.RunFrame();
+            Assert.True(shown == null && text.gameObject == null);
+            Assert.True(a.Transform.gameObject != null);
         }
 
         [Fact]

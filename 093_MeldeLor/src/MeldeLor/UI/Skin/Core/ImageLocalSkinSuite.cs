@@ -5,11 +5,11 @@ using UnityEngine.UI;
 namespace MeldeLor.UI.Skin.Core
 {
     /// <summary>
-    /// The sprite name an image skin applies.
+    /// The sprite name an image skin applies; by default the image skin pack's sprite (the one 143's image skin names).
     /// </summary>
     public class ImageSkinDefine
     {
-        public string AssetName { get; set; } = string.Empty;
+        public string AssetName { get; set; } = "图片_单选框_示例";
     }
 
     /// <summary>
