@@ -17,35 +17,19 @@ namespace Examples
     //       a package with two scenes (the nodes before and after "+"), scene 1 saved to OUT.ui, the package zipped
     //       to OUT.zip; then OUT.zip loaded into a new package and OUT.ui into a new scene, each printed as a node tree,
     //       and the loaded scenes played (074) and stopped.
-    //       NODE: TYPE:NAME[@PARENT][=x,y,z][~SCRIPT]  TYPE empty, camera or gui (a control the editor's node factory
-    //       makes); PARENT a NAME given before; x,y,z its place; SCRIPT the Lua agent script bound on it.
+    //       NODE: TYPE:NAME[@PARENT][=x,y,z][~SCRIPT]  TYPE empty, camera or gui (a control the program's node factory
+    //       makes from its factory key NAME, e.g. UnityButton); PARENT a NAME given before; x,y,z its place; SCRIPT
+    //       the Lua agent script bound on it.
     //   mono out/Examples.exe 073 SERVER save FILE.ui [TITLE]   the scene in FILE.ui saved as a new resource (Scene.SaveAs)
     //   mono out/Examples.exe 073 SERVER load ID                 the scene resource ID loaded (Scene.Load), printed
     // SERVER: the resource platform's stand-in (mono out/LocalServer.exe 8084 DATA &, its res and cs services).
     // The resource cache is ./SceneCache.
     public static class Example073
     {
-        // The designer's GUI-control factory (140 registers its own): a control is a RectTransform object named by its
-        // build parameter.
-        class ControlFactory : ISceneNodeFactory
-        {
-            public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
-            {
-                var go = new GameObject(buildParam);
-                go.AddComponent<RectTransform>();
-                loadProgress(1f);
-                loadFinished(true, go);
-            }
-
-            public string GetBuildParam(GameObject controlObject) { return controlObject.name; }
-
-            public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
-        }
-
         public static int Run(string[] args)
         {
             if (args.Length < 2) return Usage();
-            DependencyInjection.Build(b => b.RegisterType<ControlFactory>().As<ISceneNodeFactory>());
+            Start();
             if (args[0] == "pack") return Pack(args[1], args.Skip(2).ToArray());
             string server = args[0].TrimEnd('/') + "/";
             ResFactory.Instance.Init(new Uri(server).Authority + "/cs", server + "res", Path.GetFullPath("SceneCache"), false, "example073");
@@ -129,6 +113,17 @@ namespace Examples
             Console.WriteLine("main camera at " + view.transform.position + " after one frame");
             ScenePlayer.Instance.Stop();
             return 0;
+        }
+
+        // As the program starts in the player: every assembly of out/ loaded, then the container built from their
+        // [Register]s (the GUI nodes' ISceneNodeFactory among them) and the modules started by Main's start.
+        internal static void Start()
+        {
+            foreach (var dll in Directory.GetFiles(Path.GetDirectoryName(typeof(Example073).Assembly.Location), "*.dll"))
+            {
+                try { System.Reflection.Assembly.LoadFrom(dll); } catch (Exception) { }
+            }
+            global::Main.Startup.Run(new string[0]);
         }
 
         static bool AddNode(Scene scene, string spec, Dictionary<string, GameObject> byName)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using ActionSystemShell;
 using CustomTypeInterface;
+using GarreLor;
 using GUISceneManager;
 using Tests.GUISceneManagerTests;
 using UnityEngine;
@@ -47,7 +48,7 @@ namespace Tests.ScenePlayerTests
 
         private Scene SceneWithCameraAndScript(out GameObject eye, out AgentScriptBinder script)
         {
-            var scene = SceneManager.Instance.CreateScene(true);
+            var scene = SceneManager.Instance.CreateScene(true, LoadMode.Default, "Stage");
             eye = Node(scene, SceneNodeType.Camera, "Eye", new Vector3(0, 1, -5)).RealObject;
             eye.GetComponent<Camera>().fieldOfView = 30;
             var actor = Node(scene, SceneNodeType.Empty, "Actor", Vector3.zero).RealObject;
@@ -90,6 +91,34 @@ namespace Tests.ScenePlayerTests
             {
                 ScenePlayer.Instance.SceneStateChangedEvent -= changed;
             }
+        }
+
+        [Fact]
+        public void APackedSceneLoadedAfterTheProgramsStartPlaysAndStops()
+        {
+            // The container is the one the program's start builds once the player has loaded the parts.
+            global::Main.Startup.Run(new string[0]);
+            ResFactory.Instance.Init("localhost:1/cs", "http://localhost:1/res", Path.Combine(Folder, "cache") + "/", false, "player");
+            GameObject eye;
+            AgentScriptBinder script;
+            var scene = SceneWithCameraAndScript(out eye, out script);
+            string zip = Path.Combine(Folder, "package.zip");
+            bool? packed = null, unpacked = null;
+            Package.SavePackage(zip, ok => packed = ok, p => { });
+            Assert.True(Frames(() => packed != null) && packed == true, "not packed");
+            SceneManager.Instance.DeleteScenePackage(PackageId);
+            var loaded = SceneManager.Instance.GetPackageInst(SceneManager.Instance.CreatePackage());
+            loaded.LoadPackage(zip, ok => unpacked = ok, p => { });
+            Assert.True(Frames(() => unpacked != null) && unpacked == true, "not unpacked");
+
+            ScenePlayer.Instance.Play();
+            PlayerLoopRunner.RunFrame();
+            var played = loaded.GetScene(scene.SceneID);
+            Assert.Equal(PlayState.Playing, ScenePlayer.Instance.GetScenePlayState(played));
+            Assert.True(played.Root.RealObject.GetComponentInChildren<AgentScriptBinder>(true).enabled);
+            Near(new Vector3(0, 1, -5), _view.transform.position);
+            ScenePlayer.Instance.Stop();
+            Assert.Equal(PlayState.Unknown, ScenePlayer.Instance.GetScenePlayState(played.SceneID));
         }
 
         [Fact]
