@@ -11,6 +11,10 @@ namespace UnityEngine.Networking
 {
     internal sealed partial class Transfer
     {
+        // Mono sets its sockets up on first use under a lock; transfer threads that meet there at once cannot be
+        // suspended by Environment.Exit, so the player would hang at quit: the thread making the first transfer does it.
+        static Transfer() { bool ipv4 = Socket.OSSupportsIPv4; }
+
         void RunHttp(Uri uri, string method, byte[] body, int redirects)
         {
             using (var client = new TcpClient(uri.DnsSafeHost, uri.Port))
