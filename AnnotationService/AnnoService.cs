@@ -1,6 +1,7 @@
 // AnnotationService: AnnoService<T> joins the local cache (Db) and the annotation service (RestService) for one kind of
-// annotation data T. The service's address and the signed-in user come from
-// StreamingAssets/AnnotationService/AnnoService.json ({"host": ..., "user_id": ..., "user_name": ...}) unless set first.
+// annotation data T. The service's address comes from StreamingAssets/AnnotationService/AnnoService.json ({"host": ...,
+// "user_id": ..., "user_name": ...}) unless set first; the user is the one set, else the signed-in user of the
+// application's context, else the config's.
 using System;
 using System.IO;
 using Newtonsoft.Json.Linq;
@@ -18,6 +19,7 @@ namespace AnnotationService.AnnotationService
         public static string Host { get; set; }
         public static string UserId { get; set; }
         public static string UserName { get; set; }
+        private static string s_ConfigUserId, s_ConfigUserName;
 
         /// <summary>The cache file: PersistentData/AnnotationService/anno.db unless set before Init.</summary>
         public static string DbFile { get; set; }
@@ -36,8 +38,8 @@ namespace AnnotationService.AnnotationService
             {
                 var json = JObject.Parse(File.ReadAllText(config));
                 Host = Host ?? (string)json["host"];
-                UserId = UserId ?? (string)json["user_id"];
-                UserName = UserName ?? (string)json["user_name"];
+                s_ConfigUserId = (string)json["user_id"];
+                s_ConfigUserName = (string)json["user_name"];
             }
             Db = new AnnoDb(DbFile ?? Path.Combine(Application.persistentDataPath, "AnnotationService/anno.db"));
             _owner = new GameObject("AnnoService");
@@ -55,9 +57,16 @@ namespace AnnotationService.AnnotationService
             UnityEngine.Object.Destroy(_owner);
         }
 
-        public static string GetUserId() { return UserId; }
+        public static string GetUserId() { return UserId ?? SignedIn("UserInfo.UserId") ?? s_ConfigUserId; }
 
-        public static string GetUserName() { return UserName; }
+        public static string GetUserName() { return UserName ?? SignedIn("UserInfo.UserName") ?? s_ConfigUserName; }
+
+        /// <summary>The signed-in user's value of key in the application's context (the sign-in writes it there).</summary>
+        private static string SignedIn(string key)
+        {
+            var bundle = Context.ApplicationContext.Instance.GetBundle();
+            return bundle == null ? null : bundle.GetValue<string>(key);
+        }
 
         /// <summary>Ends the request's stream when the service's object goes (answers come on the frame loop).</summary>
         public static IObservable<R> BindLifeCycle<R>(IObservable<R> observable)

@@ -14,9 +14,9 @@ namespace ResTransfer
     /// <summary>
     /// The host's facade of the resource transfer, with the members its callers use (045, 048, 073, 101, 110, 112,
     /// 154, 157): the services' hosts (the resource service "NDR"/QUANONEX, the content server CS, the user centre UC,
-    /// set by Init or one by one), the user's token, creating and updating resources with their files and logos
-    /// (ResUploadMgr), their details and lists, and their files: uploaded to the CS only, or downloaded by GUID
-    /// through DownloadMgr's queue into the cache that Init opens. The user is the one of the token set.
+    /// the setting's unless set by Init or one by one), the user's token, creating and updating resources with their
+    /// files and logos (ResUploadMgr), their details and lists, and their files: uploaded to the CS only, or downloaded
+    /// by GUID through DownloadMgr's queue into the cache that Init opens. The user is the one of the token set.
     /// </summary>
     public class ResTransferCompontent
     {
@@ -24,6 +24,17 @@ namespace ResTransfer
         public static ResTransferCompontent Instance { get { return s_Instance; } }
 
         private EnvInfo m_Env;
+
+        /// <summary>The default hosts, from StreamingAssets/Config/ResTransferConfig.json (NdrHost, CsHost, UcHost) when it is there.</summary>
+        private ResTransferCompontent()
+        {
+            string file = UnityEngine.Application.streamingAssetsPath + "/Config/ResTransferConfig.json";
+            if (!System.IO.File.Exists(file)) return;
+            var config = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(file, System.Text.Encoding.UTF8));
+            SetNDRHost((string)config["NdrHost"]);
+            SetCSHost((string)config["CsHost"]);
+            SetUCHost((string)config["UcHost"]);
+        }
 
         /// <summary>
         /// Sets the hosts (with scheme: "http://host[/path]"), opens the download cache in cacheDir (when given) and

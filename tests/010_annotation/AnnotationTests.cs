@@ -202,5 +202,32 @@ namespace Tests.Annotation
             PlayerLoopRunner.RunFrames(20);
             Assert.Single(Stored(mBook));
         }
+
+        // The signed-in user (the context as 082's sign-in writes it) is the annotations' creator when none is set, and
+        // the painting goes to that user's folder.
+        [Fact]
+        public void ASignedInUsersMarksAndPaintingsAreTheirs()
+        {
+            AnnoService<EAnnotationData>.UserId = AnnoService<EAnnotationData>.UserName = null;
+            Context.ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserId", "100007");
+            Context.ApplicationContext.Instance.GetBundle().PutValue("UserInfo.UserName", "dora");
+            try
+            {
+                EAnnoMain.Instance.SetCurBookGuid(mBook);
+                MenuMgr.Instance.OpenMenu(Selection(), new Vector3(500, 500, 0), true, true);
+                Click("UIRoot/DlgSelectMenu/BG/Mark");
+                Assert.True(ObservableWait.Frames(() => Stored(mBook).Any(r => r.IsServerData)), "the mark was not stored");
+                Assert.Equal(new[] { "100007", "dora" }, new[] { Stored(mBook).Single().CreateUserId, Stored(mBook).Single().CreateUserName });
+
+                EAnnoMain.Instance.OnClickPaint();
+                Assert.True(Directory.Exists(Application.streamingAssetsPath + "/ThirdPlugins/VLPaint/100007/" + mBook));
+            }
+            finally
+            {
+                Context.ApplicationContext.Instance.SetBundle(new Context.Bundle());
+                string paint = Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/VLPaint/100007");
+                if (Directory.Exists(paint)) Directory.Delete(paint, true);
+            }
+        }
     }
 }

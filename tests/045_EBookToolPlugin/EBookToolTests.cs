@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 using EBookToolPlugin;
 using GarreLor;
 using Newtonsoft.Json.Linq;
@@ -175,6 +177,92 @@ namespace Tests.EBookToolTests
             Assert.True(ObservableWait.Frames(() => Find(dlg, "Icon").GetComponent<Image>().sprite != null));
             Click(dlg, "ModifyBtn");
             Assert.True(ObservableWait.Frames(() => Record(id)["preview"].ToString().Contains("Thumb_NORMAL")), Record(id)["preview"].ToString());
+        }
+    }
+
+    /// <summary>
+    /// 045's publishing with no host around it: `UnityPlayer.exe --load EBookToolPlugin --load LoginPlugin` in a process
+    /// of its own, over a copy of out/ (copies and links, as the word game's test makes it) whose resource transfer setting
+    /// (Config/ResTransferConfig.json) and user centre (LoginModule/HostConfig.json) are the test's local server.
+    /// </summary>
+    public class EBookToolSignedInTests : IDisposable
+    {
+        private readonly LocalServerProcess _server = new LocalServerProcess();
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "ebooktool-player-" + Guid.NewGuid().ToString("N"));
+        private readonly StringBuilder _output = new StringBuilder();
+        private Process _player;
+
+        public EBookToolSignedInTests()
+        {
+            string outDir = Tests.WordSearch.WordGameTests.OutFolder(), assets = Path.Combine(_dir, "Data/StreamingAssets");
+            Directory.CreateDirectory(Path.Combine(assets, "Config"));
+            Directory.CreateDirectory(Path.Combine(assets, "LoginModule"));
+            Tests.WordSearch.WordGameTests.Link(outDir, _dir, "Data", "PersistentData");
+            Tests.WordSearch.WordGameTests.Link(Path.Combine(outDir, "Data"), Path.Combine(_dir, "Data"), "StreamingAssets");
+            Tests.WordSearch.WordGameTests.Link(Path.Combine(outDir, "Data/StreamingAssets"), assets, "Config", "LoginModule");
+            Tests.WordSearch.WordGameTests.Link(Path.Combine(outDir, "Data/StreamingAssets/Config"), Path.Combine(assets, "Config"), "ResTransferConfig.json");
+            Tests.WordSearch.WordGameTests.Link(Path.Combine(outDir, "Data/StreamingAssets/LoginModule"), Path.Combine(assets, "LoginModule"), "HostConfig.json");
+            File.WriteAllText(Path.Combine(assets, "Config/ResTransferConfig.json"),
+                new JObject { ["NdrHost"] = _server.Url + "res", ["CsHost"] = _server.Url + "cs", ["UcHost"] = _server.Url + "uc" }.ToString());
+            File.WriteAllText(Path.Combine(assets, "LoginModule/HostConfig.json"), File.ReadAllText(Path.Combine(outDir, "Data/StreamingAssets/LoginModule/HostConfig.json"))
+                .Replace("http://localhost:8081/", _server.Url));
+            File.WriteAllBytes(Path.Combine(_dir, "book.pack"), new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(Path.Combine(_dir, "cover.png"), new Texture2D(4, 4).EncodeToPNG());
+            File.WriteAllLines(Path.Combine(_dir, "dialogs.txt"), new[] { Path.Combine(_dir, "book.pack"), Path.Combine(_dir, "cover.png") });
+        }
+
+        public void Dispose()
+        {
+            if (_player != null && !_player.HasExited) _player.Kill();
+            _server.Dispose();
+            Directory.Delete(_dir, true);
+        }
+
+        private string Output { get { lock (_output) return _output.ToString(); } }
+
+        private void Send(params string[] commands)
+        {
+            foreach (var c in commands) _player.StandardInput.WriteLine(c);
+            _player.StandardInput.Flush();
+        }
+
+        private void Until(string text)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!Output.Contains(text) && watch.Elapsed.TotalSeconds < 40)
+            {
+                Send("frames 20", "screen");
+                Thread.Sleep(300);
+            }
+            Assert.True(Output.Contains(text), "no \"" + text + "\" in:\n" + Output);
+        }
+
+        // The resource transfer takes its hosts from its setting and its user from the sign-in: the book goes up under
+        // the signed-in user to the local server, whose record the new id names.
+        [Fact]
+        public void ASignedInUserPublishesToTheSettingsServer()
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(_dir, "UnityPlayer.exe") + "\" --load EBookToolPlugin --load LoginPlugin")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            };
+            start.EnvironmentVariables["COMDLG32_FILES"] = Path.Combine(_dir, "dialogs.txt");
+            _player = Process.Start(start);
+            _player.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+            _player.ErrorDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+            _player.BeginOutputReadLine();
+            _player.BeginErrorReadLine();
+
+            const string login = "UIRoot/DlgLoginContainer/LoginModule/Background/LoginGroup/UserPwdGroup/", dlg = "UIRoot/DlgCreateRes/";
+            Send("frames 5", "type " + login + "L_UsernameInputField dora", "type " + login + "L_PasswordInputField secret", "click " + login + "L_LoginBtn");
+            Until("\"UserName\":\"dora\"");
+            Send("click FrameworkMenu/电子课本/个人作品发布", "frames 5", "click " + dlg + "FileBtn", "click " + dlg + "IconBtn",
+                "type " + dlg + "TitleInputField Ice Book", "type " + dlg + "AnchorInputField dora", "click " + dlg + "ConfirmBtn");
+            Until("Ice Book 的ID是 ");
+            string id = Output.Split('\n').First(l => l.StartsWith("[Clipboard] ")).Substring("[Clipboard] ".Length).Trim();
+            using (var client = new WebClient { Encoding = Encoding.UTF8 })
+                Assert.Equal("Ice Book", (string)JObject.Parse(client.DownloadString(_server.Url + "res/v0.6/assets/" + id))["title"]);
+            Send("quit");
         }
     }
 }

@@ -60,7 +60,7 @@ namespace Tests.WordSearch
         }
 
         /// <summary>The build's out/ folder (the tests run from their own bin folder).</summary>
-        private static string OutFolder()
+        internal static string OutFolder()
         {
             var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(GM).Assembly.Location));
             while (dir != null && !File.Exists(Path.Combine(dir.FullName, "GamesMedia.sln"))) dir = dir.Parent;
@@ -85,7 +85,7 @@ namespace Tests.WordSearch
             return ms.ToArray();
         }
 
-        private static void Link(string from, string to, params string[] except)
+        internal static void Link(string from, string to, params string[] except)
         {
             foreach (var entry in Directory.GetFileSystemEntries(from))
             {

@@ -46,15 +46,25 @@ namespace ResTransfer.UserCenter
         }
 
         /// <summary>
-        /// The token; with onlySigned, null unless it can sign a request (access token and MAC key both set), which
-        /// is how the request code asks whether to add the Authorization header.
+        /// The token, else the signed-in user's of the application's context (as the sign-in writes it); with
+        /// onlySigned, null unless it can sign a request (access token and MAC key both set), which is how the
+        /// request code asks whether to add the Authorization header.
         /// </summary>
         public UcMacToken GetMacToken(bool onlySigned)
         {
-            var token = m_Token;
+            var token = m_Token ?? SignedInToken();
             if (onlySigned && (token == null || string.IsNullOrEmpty(token.AccessToken) || string.IsNullOrEmpty(token.MacKey)))
                 return null;
             return token;
+        }
+
+        private static UcMacToken SignedInToken()
+        {
+            var bundle = Context.ApplicationContext.Instance.GetBundle();
+            string userId = bundle == null ? null : bundle.GetValue<string>("UserInfo.UserId");
+            if (string.IsNullOrEmpty(userId)) return null;
+            return new UcMacToken(bundle.GetValue<string>("UserInfo.AccessToken"), bundle.GetValue<DateTime>("UserInfo.ServerTime"),
+                bundle.GetValue<string>("UserInfo.MacKey"), userId);
         }
     }
 }
