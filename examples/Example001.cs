@@ -17,12 +17,15 @@ namespace Examples
     //   `key G` goes back to the slideshow (play mode), `key V` sets the audio's volume to 5 (of 10), `key U` unloads.
     //   The panels' own buttons: `click UIFollow/MediaPlayerCtrlPanel_UI(Clone)/Left/BtnPlay`, `.../Right/BtnFullScreen`,
     //   `click UIFollow/AudioControlPanel(Clone)/BtnPlayAudio` (a panel shows while the pointer is over its item).
-    // Does the host's part: the main camera, the page, the item data and the editor's mode changes.
+    //   The editor's selection: `click Slide/Page/Audio` (or `.../Video`) selects that item, whose panel then stays
+    //   while the pointer is elsewhere; `click Slide/Page` selects nothing, which hides every panel.
+    // Does the host's part: the main camera, the page, the item data, the selection and the editor's mode changes.
     public class Example001 : MonoBehaviour
     {
         private GameObject _video;
         private GameObject _audio;
         private string _last;
+        private readonly List<GameObject> _selected = new List<GameObject>();
 
         private void Start()
         {
@@ -45,10 +48,23 @@ namespace Examples
             if (args.Length > 2) module.SetMediaModuleLogDirPath(args[2]);
             module.OnItemEnterFullScreenPlayEvent.AddListener(v => Debug.Log("full screen: " + v.Root.name));
             module.OnItemExitFullScreenPlayEvent.AddListener(v => Debug.Log("window: " + v.Root.name));
+            module.GetCurrentSelectedObjListAction = () => _selected;
+            module.GetMainCamFullRectAction = () => new Rect(0, 0, 1, 1);
 
             _video = module.CreateVideo(new ItemDataVideo { VideoPath = args[0], Width = 480, Height = 270 }, page, () => Debug.Log("video created"), "Video");
             _audio = module.CreateAudio(new ItemDataAudio { AudioFile = args[1], FileTitle = System.IO.Path.GetFileName(args[1]) }, page,
                 () => Debug.Log("audio created"), "Audio");
+            PriviZo.UIEventListen.Get(_video).onClick = e => Select(_video);
+            PriviZo.UIEventListen.Get(_audio).onClick = e => Select(_audio);
+            PriviZo.UIEventListen.Get(page).onClick = e => Select(null);
+        }
+
+        private void Select(GameObject item)
+        {
+            _selected.Clear();
+            if (item != null) _selected.Add(item);
+            Debug.Log("selected: " + (item == null ? "none" : item.name));
+            MediaModule.Instance.OnSelectedObjListChangeEvent.Invoke(_selected);
         }
 
         private void Update()
@@ -82,11 +98,12 @@ namespace Examples
             }
             if (Time.frameCount % 60 != 0) return;
             var panel = GameObject.Find("UIFollow/MediaPlayerCtrlPanel_UI(Clone)");
-            var line = string.Format("video {0} {1}/{2} ({3}x{4}) panel {5}; audio {6} {7}/{8} volume {9:0.00}",
+            var line = string.Format("video {0} {1}/{2} ({3}x{4}) panel {5}; audio {6} {7}/{8} volume {9:0.00} panel {10}",
                 Active(panel, "Left/BtnPause") ? "playing" : "not playing", Text(panel, "Middle/ProgressText/CurTime"), Text(panel, "Middle/ProgressText/TotalTime"),
                 video.VideoPlayer.GetVideoSize().x, video.VideoPlayer.GetVideoSize().y, panel != null && panel.activeSelf ? "shown" : "hidden",
                 audio == null ? "-" : audio.GetPlayState().ToString(), audio == null ? "" : audio.GetCurrentTimeString(),
-                audio == null ? "" : audio.GetTotalTimeString(), audio == null ? 0 : audio.GetVolume());
+                audio == null ? "" : audio.GetTotalTimeString(), audio == null ? 0 : audio.GetVolume(),
+                audio != null && audio.AudioController.gameObject.activeSelf ? "shown" : "hidden");
             if (line != _last) Debug.Log(line);
             _last = line;
         }

@@ -213,22 +213,41 @@ namespace Tests.PriviZoMedia
         }
 
         [Fact]
-        public void AudioIsAddedWithAPlayerAndAPanelShownWhileThePointerIsOverIt()
+        public void AudioIsAddedWithAPanelShownWhileThePointerIsOverItOrWhileTheHostHasItSelected()
         {
             var go = Audio(Wave("tone.wav", 3f));
             var audio = Module.GetAudio(go);
             Assert.NotNull(audio.AudioPlayer);
             Assert.Same(audio.AudioController.transform.parent, GameObject.Find("UIFollow").transform);
             Assert.False(audio.AudioController.gameObject.activeSelf);
+            Assert.Equal("00:03", audio.GetTotalTimeString());
 
-            var data = new PointerEventData(EventSystem.current);
-            go.GetComponent<UIEventListen>().OnPointerEnter(data);
+            // The pointer on the item shows its panel; moving on to the page hides it.
+            EventSystem.SimulateClick(go);
             Assert.True(audio.AudioController.gameObject.activeSelf);
-            go.GetComponent<UIEventListen>().OnPointerExit(data);
+            EventSystem.SimulateClick(_page);
             Frames(1);
             Assert.False(audio.AudioController.gameObject.activeSelf);
 
-            Assert.Equal("00:03", audio.GetTotalTimeString());
+            // The host's selection keeps a selected item's panel when the pointer leaves; selecting nothing hides it.
+            var selected = new List<GameObject> { go };
+            Module.GetCurrentSelectedObjListAction = () => selected;
+            try
+            {
+                EventSystem.SimulateClick(go);
+                Module.OnSelectedObjListChangeEvent.Invoke(selected);
+                EventSystem.SimulateClick(_page);
+                Frames(1);
+                Assert.True(audio.AudioController.gameObject.activeSelf);
+                selected.Clear();
+                Module.OnSelectedObjListChangeEvent.Invoke(selected);
+                Frames(1);
+                Assert.False(audio.AudioController.gameObject.activeSelf);
+            }
+            finally
+            {
+                Module.GetCurrentSelectedObjListAction = null;
+            }
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using SmashPlayer;
 using SmashPlayer.Src.Core.Base;
+using SmashPlayer.Src.Player;
 using SmashPlayer.Src.UnityComponent;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -179,7 +180,7 @@ namespace Tests.SmashPlayer
             Assert.Null(controller.slave.player.playerAttached);
         }
 
-        // ---- rules: the group player, loads, the progress bar ----
+        // ---- rules: the group player and loads ----
 
         [Theory]
         [InlineData("video")]
@@ -241,47 +242,43 @@ namespace Tests.SmashPlayer
             Assert.Equal(0f, controller.playbackSpeed);
         }
 
+        // ---- jobs 4 and 3: the demo play list and its progress bar, from the shipped prefabs ----
+
         [Fact]
-        public void ProgressBarFollowsPlaybackAndSeeksWhereItIsPressed()
+        public void PlayListListsTheMediaTestsFilesAndPlaysTheOneClickedAndItsProgressBarSeeks()
         {
-            var events = new List<string>();
-            var controller = NewController(events);
-            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
-            _roots.Add(canvas);
-            var slider = DefaultSlider(canvas.transform);
-            var bar = slider.gameObject.AddComponent<SmashPlayerProgressBar>();
-            bar.player = controller;
+            var folder = Path.Combine(Application.streamingAssetsPath, "MediaTests");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                MediaFiles.Mp4(folder, "short.mp4", 1.0, 25, 32, 16);
+                MediaFiles.Mp4(folder, "clip.mp4", 2.0, 50, 64, 48);
+                var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
+                _roots.Add(canvas);
+                var list = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SmashPlayer/PlayList"), canvas.transform, false);
+                MediaFiles.Frames(2);
+                var items = list.GetComponentsInChildren<PlayFile>();
+                Assert.Equal(new[] { "clip.mp4", "short.mp4" }, items.Select(i => i.txtFile.text).OrderBy(n => n));
 
-            controller.Load(MediaFiles.Mp4(_dir, "clip.mp4", 2.0, 50, 64, 48));
-            MediaFiles.FramesUntil(() => controller.Initialized, 200);
-            controller.Play();
-            MediaFiles.PlayFrames(() => controller.player.playTimeS, 60);
-            var ratio = controller.player.playTimeS / 2.0f;
-            Assert.InRange(slider.value, ratio - 0.05f, ratio + 0.01f);
+                var player = list.GetComponent<PlayList>().player;
+                EventSystem.SimulateClick(items.Single(i => i.txtFile.text == "clip.mp4").gameObject);
+                Assert.True(MediaFiles.FramesUntil(() => player.Initialized, 200) >= 0);
+                Assert.Equal(2.0f, player.player.mediaInfo.durationS, 3);
+                Assert.Equal(64, list.transform.Find("Player").GetComponent<RawImage>().texture.width);
+                MediaFiles.PlayFrames(() => player.player.playTimeS, 60);
+                var bar = list.transform.Find("Player/ProgressBar").GetComponent<Slider>();
+                var ratio = player.player.playTimeS / 2.0f;
+                Assert.InRange(bar.value, ratio - 0.05f, ratio + 0.01f);
 
-            controller.Pause();
-            EventSystem.SimulateClick(slider.gameObject);
-            MediaFiles.Frames(5);
-            Assert.Equal(slider.value * 2.0f, controller.player.playTimeS, 1);
-        }
-
-        private static Slider DefaultSlider(Transform parent)
-        {
-            var go = new GameObject("Slider", typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            ((RectTransform)go.transform).sizeDelta = new Vector2(200, 20);
-            var fillArea = new GameObject("Fill Area", typeof(RectTransform));
-            fillArea.transform.SetParent(go.transform, false);
-            var fill = new GameObject("Fill", typeof(RectTransform), typeof(Image));
-            fill.transform.SetParent(fillArea.transform, false);
-            var handleArea = new GameObject("Handle Slide Area", typeof(RectTransform));
-            handleArea.transform.SetParent(go.transform, false);
-            var handle = new GameObject("Handle", typeof(RectTransform), typeof(Image));
-            handle.transform.SetParent(handleArea.transform, false);
-            var slider = go.AddComponent<Slider>();
-            slider.fillRect = (RectTransform)fill.transform;
-            slider.handleRect = (RectTransform)handle.transform;
-            return slider;
+                player.Pause();
+                EventSystem.SimulateClick(bar.gameObject);
+                MediaFiles.Frames(5);
+                Assert.Equal(1.0f, player.player.playTimeS, 1);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
