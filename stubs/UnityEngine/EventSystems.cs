@@ -296,14 +296,15 @@ namespace UnityEngine.EventSystems
 
         /// <summary>
         /// A left click on go: pointer enter, down, up and click through ExecuteEvents (bubbling to the first handler up the
-        /// hierarchy, as StandaloneInputModule does), with the mouse button down in Input for the next frame.
+        /// hierarchy, as StandaloneInputModule does). As in the engine, Input sees each of the press and the release in the frame
+        /// whose pointer events it sends: one frame runs with the button going down (enter and down), the next with it going up
+        /// (up and click). Called during a frame, the events run at once and Input sees the click in the next frame.
         /// </summary>
         public static void SimulateClick(GameObject go)
         {
             var es = EnsureCurrent();
             Vector2 pos = ScreenPointOf(go);
             Input.SimulateMousePosition(pos);
-            Input.SimulateKeyPress(KeyCode.Mouse0);
             var raycaster = go.GetComponentInParent<BaseRaycaster>();
             var hit = new RaycastResult { gameObject = go, module = raycaster, screenPosition = pos, worldPosition = go.transform.position };
             var data = new PointerEventData(es)
@@ -311,27 +312,32 @@ namespace UnityEngine.EventSystems
                 pointerId = PointerInputModule.kMouseLeftId, button = PointerEventData.InputButton.Left, position = pos, pressPosition = pos,
                 pointerCurrentRaycast = hit, pointerPressRaycast = hit, eligibleForClick = true, clickCount = 1, clickTime = Time.unscaledTime
             };
-            Enter(data, go);
-
-            // press
-            var selectHandler = ExecuteEvents.GetEventHandler<ISelectHandler>(go);
-            if (selectHandler != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
-            var pressed = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-            if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            data.pointerPress = pressed;
-            data.rawPointerPress = go;
-            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-            if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
-
-            // release
-            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            var clickTarget = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            if (data.pointerPress == clickTarget && data.eligibleForClick && clickTarget != null)
-                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
-            data.eligibleForClick = false;
-            data.pointerPress = null;
-            data.rawPointerPress = null;
-            data.pointerDrag = null;
+            Action press = () =>
+            {
+                Enter(data, go);
+                var selectHandler = ExecuteEvents.GetEventHandler<ISelectHandler>(go);
+                if (selectHandler != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
+                var pressed = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+                if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+                data.pointerPress = pressed;
+                data.rawPointerPress = go;
+                data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+                if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+            };
+            Action release = () =>
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                var clickTarget = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+                if (data.pointerPress == clickTarget && data.eligibleForClick && clickTarget != null)
+                    ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
+                data.eligibleForClick = false;
+                data.pointerPress = null;
+                data.rawPointerPress = null;
+                data.pointerDrag = null;
+            };
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            if (!PlayerLoopRunner.RunFrame(press)) { press(); release(); return; }
+            PlayerLoopRunner.RunFrame(release);
         }
 
         /// <summary>A drag from go's centre by delta (screen pixels), in the given number of steps: begin, drag..., end and drop.</summary>

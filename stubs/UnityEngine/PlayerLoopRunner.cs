@@ -23,9 +23,15 @@ namespace UnityEngine
 
         public static void RunFrames(int n) { for (int i = 0; i < n && !HasQuit; i++) RunFrame(); }
 
-        public static void RunFrame()
+        public static void RunFrame() { RunFrame(null); }
+
+        /// <summary>
+        /// One frame in which the EventSystem sends pointerEvents (a simulated click's) before the scripts' Update, with the
+        /// input queued for the frame in Input; false (nothing run) when called during a frame.
+        /// </summary>
+        internal static bool RunFrame(Action pointerEvents)
         {
-            if (s_InFrame) return;
+            if (s_InFrame) return false;
             s_InFrame = true;
             try
             {
@@ -49,6 +55,7 @@ namespace UnityEngine
                     CoroutineRunner.RunFixed();
                     Time.inFixedTimeStep = false;
                 }
+                if (pointerEvents != null) pointerEvents();
                 Lifecycle.RunMessage("Update");
                 InvokeRunner.Run();
                 CoroutineRunner.RunNormal();
@@ -62,6 +69,7 @@ namespace UnityEngine
             }
             finally { s_InFrame = false; }
             if (s_QuitRequested) Quit(s_QuitCode);
+            return true;
         }
         static bool s_QuitRequested;
         static int s_QuitCode;

@@ -25,8 +25,6 @@ namespace Tests.EBookReaderTests
 
         public void Dispose()
         {
-            // The last click's mouse release comes a frame later: not in the next test.
-            PlayerLoopRunner.RunFrames(2);
             FrameworkUIManager.GetInstance().CloseAllWnd();
             mReader.Dispose();
             ResetQuestions();

@@ -272,6 +272,26 @@ namespace Tests.EBookOpenTests
             Assert.True(book.GetBookView().GetBookViwRoot().activeInHierarchy);
             Assert.Equal(new[] { 0, 1 }, mReader.Shown());
         }
+
+        // The menu's 查看CPU prints the process's working set and CPU use every second beside the frames, which run on meanwhile.
+        [Fact]
+        public void TheCpuMenuItemPrintsItsReadoutWhileTheFramesRunOn()
+        {
+            var output = new StringWriter();
+            Func<int> readouts = () => output.ToString().Split('\n').Count(line => line.Contains("工作集(进程类)") && line.Contains("CPU使用率"));
+            TextWriter console = Console.Out;
+            Console.SetOut(TextWriter.Synchronized(output));
+            try
+            {
+                if (GameObject.Find("FrameworkMenu/电子课本/查看CPU") == null) FrameworkMenu.Build();
+                int frame = Time.frameCount;
+                EventSystem.SimulateClick(GameObject.Find("FrameworkMenu/电子课本/查看CPU"));
+                Reader.RunUntil(() => readouts() >= 2);
+                Assert.True(readouts() >= 2);
+                Assert.True(Time.frameCount > frame + 10);
+            }
+            finally { Console.SetOut(console); }
+        }
     }
 
     public class PdfBookTests : IDisposable
@@ -345,7 +365,7 @@ namespace Tests.EBookOpenTests
         }
 
         // Job 3 (catalogue): an EPUB's table of contents is 076's tree (CatalogueMgr), hidden until the catalogue button
-        // shows it; a chapter picked there is opened at its first page.
+        // shows it (and a click beside the tree hides it again); a chapter picked there is opened at its first page.
         [Fact]
         public void TheCatalogueButtonShowsTheChaptersAndAPickedOneOpens()
         {
@@ -354,10 +374,12 @@ namespace Tests.EBookOpenTests
             Assert.False(list.gameObject.activeSelf);
 
             mReader.Click("DlgRightDrawerPanel/OutArrowButton");
-            // The button's own click: the stand-in's click presses the mouse after the release, which the tree's
-            // click-outside check would take for a click beside the shown tree.
-            mReader.Find("DlgRightDrawerPanel/ButtonContent/Catalog").GetComponent<Button>().onClick.Invoke();
-            PlayerLoopRunner.RunFrames(2);
+            mReader.Click("DlgRightDrawerPanel/ButtonContent/Catalog");
+            Assert.True(list.gameObject.activeSelf);
+            mReader.Click("DlgEBookWindow/BottomMenu");
+            Assert.False(list.gameObject.activeSelf);
+
+            mReader.Click("DlgRightDrawerPanel/ButtonContent/Catalog");
             Assert.True(list.gameObject.activeSelf);
             var rows = list.transform.Find("VLTreeView/TreeView/Viewport/Content").GetComponentsInChildren<Text>()
                 .Where(t => t.name == "ObjectName").ToList();

@@ -70,7 +70,8 @@ namespace Tests.VoiceRecordControlTests
                 Assert.Equal(16, r.ReadInt16());
                 r.ReadBytes(4);
                 var samples = r.ReadInt32() / 2;
-                Assert.InRange(samples, 44100 - 800, 44100 + 800);
+                // The 60 frames and the stop click's two (press, release) at 735 samples a frame.
+                Assert.InRange(samples, 45570 - 800, 45570 + 800);
                 var data = Enumerable.Range(0, samples).Select(i => r.ReadInt16()).ToArray();
                 Assert.Equal(16383, data.Max());
                 Assert.Equal(-16383, data.Min());

@@ -25,9 +25,6 @@ namespace Tests.ObjectSelection
 
         public ObjectSelectTests()
         {
-            // A click another test simulated last presses and releases the mouse in the frames after it: not in these drags.
-            Input.SimulateKey(KeyCode.Mouse0, false);
-            PlayerLoopRunner.RunFrames(2);
             EventSystem.EnsureCurrent().SetSelectedGameObject(null);
             mCamera = new GameObject("BookCamera");
             mCamera.tag = "BookCamera";

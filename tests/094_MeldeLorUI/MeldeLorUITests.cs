@@ -331,7 +331,7 @@ namespace Tests.MeldeLorUI
             Click(player.BtnNext);
             Frames(1);
             Assert.Equal(1, seeks);
-            Assert.InRange(player.PlayerProxy.Progress, 0.46f, 0.48f);
+            Assert.InRange(player.PlayerProxy.Progress, 0.47f, 0.49f);
             Click(player.BtnPause);
             Assert.False(player.IsPlaying);
             Assert.Equal(PlayStaus.Pause, player.PlayStaus);

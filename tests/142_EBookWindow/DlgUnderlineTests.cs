@@ -14,6 +14,9 @@ namespace Tests.EBookWindow
         private static DlgUnderline Open(List<string> events)
         {
             var dlg = (DlgUnderline)FrameworkUIManager.GetInstance().OpenWnd<DlgUnderline>();
+            // Type and colour preset before listening, as its caller does: the colour group's first frame turns a colour on otherwise.
+            dlg.SetDefaultType(1);
+            dlg.SetdefaultColor(1);
             dlg.clickMenuUnderline += () => events.Add("underline");
             dlg.clickMenuHighLight += () => events.Add("highlight");
             dlg.clickMenuSelectColor += i => events.Add("color" + i);

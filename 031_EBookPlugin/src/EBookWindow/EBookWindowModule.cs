@@ -43,7 +43,7 @@ namespace EBookWindow
 		[FrameworkMenuItem("电子课本/查看CPU")]
 		private static void CheckCPU()
 		{
-			CPUCal();
+			new Thread(CPUCal) { IsBackground = true }.Start();
 		}
 
 
@@ -118,8 +118,6 @@ namespace EBookWindow
 			TimeSpan pCuprocessorTimeBeforeTicks = TimeSpan.Zero;
 			// 设置检测时间间隔
 			int process_rescing_time = 1000;
-			// This loop never exits, so calling it from a menu item blocks the calling thread for
-			// good.
 			while (true) // 永远循环
 			{
 				// 获取当前进程的CPU运行时间
