@@ -46,7 +46,6 @@ namespace Examples
         void OpenPainter()
         {
             var pw = FrameworkUIManager.GetInstance().OpenWnd<DlgPainterWindow>(false) as DlgPainterWindow;
-            AddRaycaster(pw.gameObject);
             pw.ClosePaintAction = Report;
             pw.Init(dir);
             Console.WriteLine("painter open on " + dir);
@@ -55,17 +54,9 @@ namespace Examples
         void OpenEraser()
         {
             var er = FrameworkUIManager.GetInstance().OpenWnd<DlgEarserWindow>(false) as DlgEarserWindow;
-            AddRaycaster(er.gameObject);
             er.ClosePaintAction = Report;
             er.Init(dir);
             Console.WriteLine("eraser open on " + dir);
-        }
-
-        // The reader's main canvas takes raycasts; FrameworkUIManager's plain UI root is given a raycaster here.
-        static void AddRaycaster(GameObject dlg)
-        {
-            var root = dlg.transform.parent.gameObject;
-            if (root.GetComponent<GraphicRaycaster>() == null) root.AddComponent<GraphicRaycaster>();
         }
 
         /// <summary>A stroke given as "x,y;x,y;...", screen points.</summary>

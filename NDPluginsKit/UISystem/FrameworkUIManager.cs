@@ -43,7 +43,9 @@ namespace NDPluginsKit.UISystem
             {
                 if (_uiRoot == null)
                 {
-                    var root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas));
+                    var root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster));
+                    // The dialogs take raycasts before the scene's canvases (the book's), as the UI camera draws over them.
+                    root.GetComponent<Canvas>().sortingOrder = 1;
                     UnityEngine.Object.DontDestroyOnLoad(root);
                     _uiRoot = root.transform;
                 }

@@ -154,6 +154,9 @@ namespace Tests.EBookReaderTests
                 // A web page hides the book till its close button is clicked.
                 var web = FrameworkUIManager.GetInstance().GetPDType<WebPlayerPlugin.DlgWebPage>();
                 if (web != null) web.transform.Find("CloseBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                // The model panel's blurred mask covers the book till the panel's close button is clicked.
+                var panel = FrameworkUIManager.GetInstance().GetPDType<EBookPlugin.DlgBookPanel>();
+                if (panel != null) panel.transform.Find("Background/Btn_Close").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                 FrameworkUIManager.GetInstance().CloseWnd(c.Value);
                 PlayerLoopRunner.RunFrames(2);
             }

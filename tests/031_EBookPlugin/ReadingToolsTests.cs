@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using annotation;
+using AnnotationService.AnnotationService;
 using CEF;
 using EBookPlugin;
 using EBookPlugin.Scripts;
@@ -290,6 +293,60 @@ namespace Tests.EBookReadingToolsTests
             Assert.True(Open("DlgPediaSearchReuslt"));
             _reader.Click(tools + "Search");
             Assert.False(Open("DlgPediaSearchReuslt"));
+        }
+
+        /// <summary>The page's SurfacePaint.png, which 010's PaintMgr keeps under the book's path.</summary>
+        private static Texture2D Saved(string book)
+        {
+            var texture = new Texture2D(2, 2);
+            texture.LoadImage(File.ReadAllBytes(Directory.GetFiles(Application.streamingAssetsPath + "/ThirdPlugins/VLPaint", "SurfacePaint.png",
+                SearchOption.AllDirectories).Single(f => f.Contains(book))));
+            return texture;
+        }
+
+        /// <summary>
+        /// A mouse stroke across the spread with the left button held, one frame a point (as 096's tests drag), left of the
+        /// login that stays open in the middle of the screen (no one has signed in).
+        /// </summary>
+        private static void Stroke()
+        {
+            for (int x = 200; x <= 860; x += 20)
+            {
+                Input.SimulateMousePosition(new Vector2(x, 540));
+                Input.SimulateKey(KeyCode.Mouse0, true);
+                PlayerLoopRunner.RunFrame();
+            }
+            Input.SimulateKey(KeyCode.Mouse0, false);
+            PlayerLoopRunner.RunFrames(2);
+        }
+
+        // Job 3 (paint): the toolbar's Draw opens 096's painter under the reading window (010's PaintMgr), whose stroke paints the
+        // page where no dialog's graphic is over it (the middle of the spread too); Draw
+        // again saves the page's picture. The Eraser's strokes clear it.
+        [Fact]
+        public void DrawPaintsAStrokeOnTheOpenBookAndTheEraserClearsIt()
+        {
+            string book = _reader.Pdf(2);
+            _reader.Open(book);
+            const string tools = "DlgEBookWindow/TopMenuRightPart/";
+            try
+            {
+                _reader.Click(tools + "Draw");
+                Stroke();
+                _reader.Click(tools + "Draw");
+                Assert.Equal((Color32)Color.red, (Color32)Saved(book).GetPixel(300, 540));
+                Assert.Equal((Color32)Color.red, (Color32)Saved(book).GetPixel(800, 540));
+
+                _reader.Click(tools + "Eraser");
+                Stroke();
+                _reader.Click(tools + "Eraser");
+                Assert.DoesNotContain(Saved(book).GetPixels32(), c => c.a > 0);
+            }
+            finally
+            {
+                string pages = Application.streamingAssetsPath + "/ThirdPlugins/VLPaint/" + AnnoService<EAnnotationData>.GetUserId() + Path.GetDirectoryName(book);
+                if (Directory.Exists(pages)) Directory.Delete(pages, true);
+            }
         }
     }
 }

@@ -26,12 +26,11 @@ namespace Tests.PainterPlugin
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
 
-        // As 010's PaintMgr: open, then Init on the page's folder; the UI root takes raycasts as the reader's canvas does.
+        // As 010's PaintMgr: open, then Init on the page's folder.
         private static T Open<T>(string dir) where T : FrameworkBaseDlg
         {
             EventSystem.EnsureCurrent();
             var dlg = (T)FrameworkUIManager.GetInstance().OpenWnd<T>(false);
-            if (dlg.transform.parent.GetComponent<GraphicRaycaster>() == null) dlg.transform.parent.gameObject.AddComponent<GraphicRaycaster>();
             if (dlg is DlgPainterWindow) ((DlgPainterWindow)(object)dlg).Init(dir); else ((DlgEarserWindow)(object)dlg).Init(dir);
             return dlg;
         }
