@@ -96,8 +96,9 @@ namespace Examples
         {
             if (!m_active)
             {
-                // A device whose packages are downloaded first is activated when they are in.
-                if (SRVLInputManager.GetActiveDeviceName() != m_device)
+                // A device whose packages are downloaded first is activated when they are in; a headset's rig comes from its
+                // bundle on a later frame.
+                if (SRVLInputManager.GetActiveDeviceName() != m_device || SRVLInputManager.deviceMainInput?.CameraComponent == null)
                     return;
                 m_active = true;
                 Debug.Log("active: " + SRVLInputManager.GetActiveDeviceName() + " (SDK " + SRVLInputManager.VRSdkName(m_device) + "), "
@@ -169,7 +170,7 @@ namespace Examples
             Debug.Log("camera rig: " + m_rig.GetType().Name + " on " + PlayerLoopRunner.PathOf(m_rig.gameObject) + ", following Player");
         }
 
-        // 131: a world-space canvas 6 units before the device camera, holding a Crate to drag, a Dial to turn and a Lamp
+        // 131: a world-space canvas 12 units before the device camera, holding a Crate to drag, a Dial to turn and a Lamp
         // to click, each with its performance; every result the performances give is printed.
         void BuildPerformances()
         {
@@ -177,7 +178,7 @@ namespace Examples
             var stage = new GameObject("Stage").AddComponent<Canvas>();
             stage.renderMode = RenderMode.WorldSpace;
             stage.worldCamera = cam;
-            stage.transform.position = cam.transform.position + cam.transform.forward * 6;
+            stage.transform.position = cam.transform.position + cam.transform.forward * 12;
             stage.transform.rotation = cam.transform.rotation;
             stage.transform.localScale = Vector3.one * 0.01f;
             SRRaycastFacade.AddTarget(stage);

@@ -371,6 +371,7 @@ namespace SRInputDeviceLib
                         gameObject = go,
                         module = raycaster.raycaster,
                         distance = distance,
+                        worldPosition = ray.GetPoint(distance),
                         screenPosition = position,
                         index = resultAppendList.Count,
                         depth = m_RaycastResults[index].depth,

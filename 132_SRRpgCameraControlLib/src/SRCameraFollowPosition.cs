@@ -40,8 +40,9 @@ namespace SRRpgCameraControlLib
                 return;
 
             float deltaTick = 0.0f;
-            // Target point is the followed object's position offset by the rig's theoryPosition.
-            var targetPos = _followTarget.position + _cameraRig.theoryPosition;
+            // Target point is the followed object's position offset by the rig's theoryPosition, which in third person
+            // is the slider's offset instead (the rig's root stays on its centre).
+            var targetPos = _followTarget.position + (_cameraRig.cameraType == SRECameraType.ThirdPerson ? Vector3.zero : _cameraRig.theoryPosition);
             if (_firstIn)
             {
                 // The first frame snaps straight to the target so the camera does not glide in

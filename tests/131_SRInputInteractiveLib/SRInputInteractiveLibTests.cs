@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
 using Autofac;
 using MinoLix.VLEventSystems;
 using SRInputDeviceLib;
@@ -120,7 +124,7 @@ namespace Tests.SRInputInteractiveLibTests
         }
 
         // Job 1 (rotate) and rule (angle range): a drag on a dial with a rotate performance on XY turns it about its Z axis
-        // only, and never past the range set.
+        // only, the way the pointer goes round it, and never past the range set.
         [Fact]
         public void RotatePerformanceTurnsAboutItsAxisWithinItsRange()
         {
@@ -128,17 +132,47 @@ namespace Tests.SRInputInteractiveLibTests
             int id;
             var rotate = SRPerformanceFacade.CreatePerformance<ISRRotateComponent>(dial, "", out id);
             rotate.SetRotateAxies(RotateType.XY);
-            rotate.SetAngleRange(RotateType.XY, -20, 20);
-            rotate.SetCallBack("mastercontrol0", d => _log.Add(d.m_strType));
-            Drag(EventSystem.ScreenPointOf(dial) + new Vector2(30, 0), new Vector2(0, 25), 6);
+            rotate.SetAngleRange(RotateType.XY, -60, 60);
+            rotate.SetCallBack("mastercontrol0", d => _log.Add(d.m_strType + " " + dial.transform.localEulerAngles.z.ToString("F1")));
+            // 30 px right of the centre, then 30 px up: the pointer has gone 45 degrees round it, anticlockwise.
+            Vector2 from = EventSystem.ScreenPointOf(dial) + new Vector2(30, 0);
+            Drag(from, new Vector2(0, 30), 1);
+            Assert.Equal(new[] { RotateStrType.BeginRotate + " 0.0", RotateStrType.Rotate + " 45.0", RotateStrType.EndRotate + " 45.0" }, _log.Distinct());
 
-            Assert.Equal(new[] { RotateStrType.BeginRotate, RotateStrType.Rotate, RotateStrType.EndRotate }, _log.Distinct());
+            // Again, further round: the dial stops at the top of its range.
+            Drag(from, new Vector2(0, 25), 6);
             Vector3 euler = dial.transform.localEulerAngles;
-            float z = euler.z > 180 ? euler.z - 360 : euler.z;
-            Assert.NotEqual(0f, z, 1);
-            Assert.InRange(z, -20.01f, 20.01f);
+            Assert.Equal(60f, euler.z, 1);
             Assert.Equal(0f, euler.x, 3);
             Assert.Equal(0f, euler.y, 3);
+        }
+
+        // Job 1 on a headset, as the input example runs it: its Stage and performances are built once the headset's rig,
+        // loaded from its bundle a few frames after the device is active, is there.
+        [Fact]
+        public void ExampleBuildsItsPerformancesOnAHeadsetOnceItsRigIsThere()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "GamesMedia.sln")))
+                dir = dir.Parent;
+            var player = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir.FullName, "out/UnityPlayer.exe") + "\" --start Examples.ExampleInput BraribexViveInput")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            });
+            var errors = new StringBuilder();
+            player.ErrorDataReceived += (s, e) => { lock (errors) errors.AppendLine(e.Data); };
+            player.BeginErrorReadLine();
+            player.StandardInput.WriteLine("frames 5\nscreen\nquit");
+            player.StandardInput.Close();
+            string output = player.StandardOutput.ReadToEnd();
+            Assert.True(player.WaitForExit(60000));
+
+            lock (errors)
+                Assert.DoesNotContain("Exception", output + errors);
+            int rig = output.IndexOf("main input created: BraribexViveCamera camera [SRCameraRoot]/Rotater/Slider/Camera (head)");
+            int built = output.IndexOf("performances on the Mouse platform: Stage/Crate (move), Stage/Dial (rotate), Stage/Lamp (click)");
+            Assert.True(rig >= 0 && built > rig, output);
+            Assert.Contains("\nStage/Dial", output);
         }
 
         // Rule (angle range and axes, the rotate performance's own offsets): the running angle is clamped to the range before

@@ -70,7 +70,9 @@ namespace Tests.SRRpgCameraControlLibTests
             Frames(2);
 
             Assert.Equal(new Vector3(3, 0, 1), _player.transform.position);
-            Assert.Equal(new Vector3(3, 0, -5), _rig.rootPosition);
+            // Third person: the rig stays on the player, the camera 6 behind it (the rig's theoryPosition, on its slider).
+            Assert.Equal(new Vector3(3, 0, 1), _rig.rootPosition);
+            Assert.Equal(new Vector3(3, 0, -5), _rig.camera.transform.position);
             Assert.Equal("SRCameraControlModule", ((SREventComponent)_control).gameobject.name);
         }
 
