@@ -27,8 +27,17 @@ namespace Tests.AgentComponentSequenceTests
 
         public void Dispose()
         {
-            // The master's Init hooks the scene manager's events for good (in the program it lives as long); this
-            // master ends with the test, so its handlers are taken off for the tests after it.
+            Unhook();
+            SceneManager.Instance.ClearAllScenePackages();
+            DependencyInjection.Container = container;
+            PlayerLoopRunner.ClearScene();
+            Directory.Delete(folder, true);
+        }
+
+        // The master's Init hooks the scene manager's events for good (in the program it lives as long); this master ends
+        // with the test, so its handlers are taken off for the tests after it.
+        internal static void Unhook()
+        {
             var master = SequenceMasterMain.SequenceMasterMain.singleton;
             var manager = SceneManager.Instance;
             foreach (var hook in new[] { "DefaultSceneChangedEvent:SwitchScene", "SceneCreatedEvent:CreateNewScene", "SceneDeletedEvent:ClearSceneSequenceData" })
@@ -37,10 +46,6 @@ namespace Tests.AgentComponentSequenceTests
                 var method = master.GetType().GetMethod(hook.Split(':')[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 ev.RemoveEventHandler(manager, Delegate.CreateDelegate(ev.EventHandlerType, master, method));
             }
-            SceneManager.Instance.ClearAllScenePackages();
-            DependencyInjection.Container = container;
-            PlayerLoopRunner.ClearScene();
-            Directory.Delete(folder, true);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GUISceneManager;
 using NS_Sequence;
 using SequenceMasterMain;
 using SequencePlayer;
@@ -79,6 +80,56 @@ namespace Tests.SequenceMasterMainTests
 
             Assert.True(adapter.RemoveObjectBindAgent(go, "lamp-guid"));
             Assert.Null(AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(go));
+        }
+    }
+
+    public class SequenceMasterMainTests : IDisposable
+    {
+        public SequenceMasterMainTests()
+        {
+            PlayerLoopRunner.ClearScene();
+            SceneManager.Instance.ClearAllScenePackages();
+            typeof(global::SequenceExtension.SequenceTrack_Location).GetHashCode();
+        }
+
+        public void Dispose()
+        {
+            PlayerManager.singleton.StopAll();
+            Tests.AgentComponentSequenceTests.AgentComponentSequenceTests.Unhook();
+            SceneManager.Instance.ClearAllScenePackages();
+            PlayerLoopRunner.ClearScene();
+        }
+
+        // Job 2 with 119's job 3: a scene's sequence saved with the scene, loaded for play and played finds its object by
+        // the node's guid, also on a node with children (a Panel holding a Crate).
+        [Fact]
+        public void ASequenceOnANodeWithAChildMovesThatNode()
+        {
+            SceneManager.Instance.CreatePackage();
+            var scene = SceneManager.Instance.CreateScene(true);
+            var panel = scene.CreateSceneNode("", SceneNodeType.Empty);
+            var crate = scene.CreateSceneNode("", SceneNodeType.Empty);
+            scene.SetHierarchy(panel.RealObject, crate.RealObject, true);
+            var master = SequenceMasterMain.SequenceMasterMain.singleton;
+            master.Init();
+            var sequences = SequenceControl.singleton.curEditScene;
+            var mgr = new SequenceMgr { name = "Slide", maxFrame = 10 };
+            sequences.RefreshOneSequenceMgr(mgr);
+            sequences.curMgr = mgr;
+            var seq = mgr.CreateNewSequence();
+            seq.name = seq.guid = panel.Guid;
+            mgr.Load();
+            var loc = Track(seq, "SequenceTrack_Location");
+            Key(loc, 0, Vector3.zero);
+            Key(loc, 5, new Vector3(5, 0, 0));
+            master.SaveSequenceData(scene);
+
+            var played = master.LoadSceneSequenceForPlay(scene.Root);
+            PlayerManager.singleton.PlaySceneSequence(played);
+            var slide = played.GetSequenceMgrByName("Slide");
+            for (int i = 0; i < 100 && PlayerManager.singleton.GetRunFrame(slide) >= 0; i++) PlayerLoopRunner.RunFrame();
+            Assert.Same(panel.RealObject, slide.GetSequence(panel.Guid).gObj);
+            Near(new Vector3(5, 0, 0), panel.RealObject.transform.position);
         }
     }
 }

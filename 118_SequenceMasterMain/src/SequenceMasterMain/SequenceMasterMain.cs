@@ -492,17 +492,14 @@ namespace SequenceMasterMain
         {
             foreach (var node in nodes)
             {
+                if (node.Guid == guid)
+                    return node.RealObject;
                 // Recursion depth equals the depth of the node tree.
                 if (node.Children.Count > 0)
                 {
                     var found = FindGameObjectInNodes(node.Children, guid);
                     if (found != null)
                         return found;
-                }
-                else
-                {
-                    if (node.Guid == guid)
-                        return node.RealObject;
                 }
             }
             return null;
