@@ -14,6 +14,7 @@ namespace Examples
 {
     // mono out/Examples.exe 115 [MODE] [frames=N] [begin=F] [order=A,B] [sample=F] [pause=F] [resume=N] [stop=F]
     //     [section:NAME=B-E]... [OBJ.]TRACK@FRAME=VALUE[;FIELD=VALUE]... [record=B-E:dx,dy,dz[:dx,dy,dz]]
+    //     [res:ID=FILE]... [role:OBJ=ROLE.xml]...
     // Does 118's part: hands 115 the loaded *SequenceExtension assemblies, authors a sequence manager (one sequence
     // an object, default object Cube) with the tracks and keys given, writes it to XML and loads it back (as 118
     // loads a scene's sequences), then plays it through 119's player (MODE: mgr [default], sequence=OBJ,
@@ -26,7 +27,9 @@ namespace Examples
     // (a dropped resource) if it has one, else its first [ShowUI] field (Vector3 "x,y,z", rotation as Euler
     // angles "x,y,z", bool, number, text). Hide keys: bHide is handed to SetActive, so false hides. res:ID=FILE
     // registers a file as resource ID with 151's resource factory (offline): anim keys take the ID of an asset
-    // bundle holding a NAME.anim ("length: SECONDS"), audio keys the ID of a .wav/.ogg file.
+    // bundle holding a NAME.anim ("length: SECONDS"), audio keys the ID of a .wav/.ogg file. role:OBJ=ROLE.xml makes OBJ
+    // a role that 075 builds from its role XML (its resources by id, registered with res:), for 117's tracks (roleanim,
+    // morph, voice); a role is printed with its body clip and time, and the face clip on the hidden copy of it.
     public static class Example115
     {
         static readonly Dictionary<string, string> Tracks = new Dictionary<string, string>
@@ -37,6 +40,9 @@ namespace Examples
             { "hide", "SequenceTrack_Hide" },
             { "anim", "SequenceTrack_PlayAnimation" },
             { "audio", "SequenceTrack_PlayAudio" },
+            { "roleanim", "SequenceTrack_PlayRoleAnim" },
+            { "morph", "SequenceTrack_PlayMorphAnim" },
+            { "voice", "SequenceTrack_PlayRoleAudio" },
         };
 
         const string SceneId = "DemoScene";
@@ -90,7 +96,7 @@ namespace Examples
 
         public static int Run(string[] args)
         {
-            var opt = args.Select(a => a == "scene" ? "scene=" : a).Where(a => a.Contains("=") && !a.Contains("@") && !a.StartsWith("section:") && !a.StartsWith("res:"))
+            var opt = args.Select(a => a == "scene" ? "scene=" : a).Where(a => a.Contains("=") && !a.Contains("@") && !a.StartsWith("section:") && !a.StartsWith("res:") && !a.StartsWith("role:"))
                 .Select(a => a.Split(new[] { '=' }, 2)).ToDictionary(a => a[0], a => a[1]);
             int frames = Int(opt, "frames", 60);
 
@@ -125,7 +131,9 @@ namespace Examples
             var keys = args.Where(a => a.Contains("@")).ToList();
             foreach (string obj in keys.Select(k => ObjectOf(k)).Distinct().DefaultIfEmpty("Cube"))
             {
-                Objects[obj] = new GameObject(obj);
+                string role = args.Where(a => a.StartsWith("role:" + obj + "=")).Select(a => a.Substring(a.IndexOf('=') + 1)).FirstOrDefault();
+                Objects[obj] = role == null ? new GameObject(obj) : LoadRole(role);
+                if (Objects[obj] == null) return 1;
                 Sequence seq = mgr.CreateNewSequence();
                 seq.name = seq.guid = obj;
             }
@@ -171,6 +179,23 @@ namespace Examples
             Record(mgr, opt);
             Save(scene);
             return 0;
+        }
+
+        // A role built by 075 from its role XML (its resources by id, e.g. registered with res:), as a host loads one.
+        static GameObject LoadRole(string xml)
+        {
+            HDAvatarEditer.CharacterBase role = null;
+            bool done = false;
+            HDAvatarEditer.CharacterFactory.LoadRole(Path.GetFullPath(xml), 0, true, (ok, r, errors) =>
+            {
+                done = true;
+                role = ok ? r : null;
+                foreach (string e in errors ?? new List<string>()) Console.WriteLine("error: " + e);
+            });
+            for (int i = 0; i < 600 && !done; i++)
+                Frame();
+            Console.WriteLine("role {0}: {1}", xml, role == null ? "not loaded" : "parts " + string.Join(" ", role.AvatarRole.ModelsInBody.Select(p => p.PartName)));
+            return role == null ? null : role.gameObject;
         }
 
         static void Play(SequenceMgr mgr, SceneSequences scene, Dictionary<string, string> opt, int frames)
@@ -353,10 +378,23 @@ namespace Examples
                 Transform t = s.gObj.transform;
                 var anim = s.gObj.GetComponent<AnimationPlayer>();
                 var audio = s.gObj.GetComponent<AudioSource>();
-                return string.Format("{0} pos {1} rot {2} scale {3} {4}{5}{6}", s.name, V(t.position), V(t.eulerAngles), V(t.localScale), s.gObj.activeSelf ? "shown" : "hidden",
+                // A role's body clip and time (117's body track), and the face clip on the hidden copy of it that the face
+                // track samples (the newest copy: the playing track's).
+                var body = s.gObj.GetComponent<Animator>();
+                var face = UnityEngine.Object.FindObjectsOfType<Animator>().LastOrDefault(a => a.name == s.gObj.name + "(Clone)");
+                return string.Format("{0} pos {1} rot {2} scale {3} {4}{5}{6}{7}{8}", s.name, V(t.position), V(t.eulerAngles), V(t.localScale), s.gObj.activeSelf ? "shown" : "hidden",
                     anim != null && anim.clip != null ? " anim " + anim.clip.name : "",
+                    Slot(body, "baseTposAnim") == null ? "" : string.Format(CultureInfo.InvariantCulture, " body {0} {1:0.00}", Slot(body, "baseTposAnim"), body.GetCurrentAnimatorStateInfo(0).normalizedTime),
+                    Slot(face, "baseFaceAnim") == null ? "" : " face " + Slot(face, "baseFaceAnim"),
                     audio != null && audio.clip != null ? string.Format(CultureInfo.InvariantCulture, " audio {0} {1:0.00}s{2}", audio.clip.name, audio.time, audio.isPlaying ? " playing" : "") : "");
             })));
+        }
+
+        // The name of the clip in an animator's override slot, or null.
+        static string Slot(Animator animator, string slot)
+        {
+            var clips = animator == null ? null : animator.runtimeAnimatorController as AnimatorOverrideController;
+            return clips == null || clips[slot] == null ? null : clips[slot].name;
         }
 
         static string V(Vector3 v)

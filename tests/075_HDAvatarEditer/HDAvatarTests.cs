@@ -76,20 +76,21 @@ namespace Tests.HDAvatar
             public string Role, Boots, Missing;
         }
 
-        /// <summary>A role (skeleton; body, head with an eyebrow material, sneakers) and a boots description, published under fresh ids.</summary>
-        internal static Sample PublishSample(ResPlatformFixture _platform)
+        /// <summary>A role (skeleton; body, head with an eyebrow material, sneakers) and a boots description, published under fresh ids;
+        /// the head's model (its prefab, and so the part's object) named headModel.</summary>
+        internal static Sample PublishSample(ResPlatformFixture _platform, string headModel = "Head_Woman")
         {
             string N() => Guid.NewGuid().ToString();
             string role = N(), skeleton = N(), body = N(), head = N(), sneaker = N(), boots = N(), boot = N();
             _platform.Publish(skeleton, "skeleton.assetbundle", Bundle("Skeleton.prefab", "GameObject: Skeleton\n  GameObject: Hips\n    GameObject: Spine\n      GameObject: Head\n    GameObject: LeftFoot\n"));
             _platform.Publish(body, "body.assetbundle", Part("Body_Woman", new[] { "Hips", "Spine" }, 4, "BodySkin:1,0.8,0.7,1"));
-            _platform.Publish(head, "head.assetbundle", Part("Head_Woman", new[] { "Head" }, 3, "HeadSkin:1,0.8,0.7,1", "Head_Eyebrow:0.2,0.1,0,1"));
+            _platform.Publish(head, "head.assetbundle", Part(headModel, new[] { "Head" }, 3, "HeadSkin:1,0.8,0.7,1", "Head_Eyebrow:0.2,0.1,0,1"));
             _platform.Publish(sneaker, "sneaker.assetbundle", Part("Shoe_Sneaker", new[] { "LeftFoot" }, 4, "SneakerCanvas:1,1,1,1"));
             _platform.Publish(boot, "boot.assetbundle", Part("Shoe_Boot", new[] { "LeftFoot" }, 3, "BootLeather:0.4,0.2,0.1,1"));
-            _platform.Publish(role, "role.xml", Encoding.UTF8.GetBytes(Description("Lily", new[] { "Body:Body_Woman", "Head:Head_Woman", "Shoe:Shoe_Sneaker" }, new[]
+            _platform.Publish(role, "role.xml", Encoding.UTF8.GetBytes(Description("Lily", new[] { "Body:Body_Woman", "Head:" + headModel, "Shoe:Shoe_Sneaker" }, new[]
             {
                 Res("SkeletonLoaderWorker", skeleton, "Skeleton"), Res("BodyPartLoaderWorker", body, "Body_Woman"),
-                Res("BodyPartLoaderWorker", head, "Head_Woman"), Res("BodyPartLoaderWorker", sneaker, "Shoe_Sneaker"),
+                Res("BodyPartLoaderWorker", head, headModel), Res("BodyPartLoaderWorker", sneaker, "Shoe_Sneaker"),
                 Res("BodyPartLoaderWorker", body, "Body_Woman")
             })));
             _platform.Publish(boots, "boots.xml", Encoding.UTF8.GetBytes(Description("Boots", new[] { "Shoe:Shoe_Boot" }, new[] { Res("BodyPartLoaderWorker", boot, "Shoe_Boot") })));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using GarreLor;
 using HDAvatarEditer;
@@ -13,7 +14,7 @@ using static Tests.NSSequence.SequenceScene;
 
 namespace Tests.HDAvatar
 {
-    /// <summary>117's body animation track on a role 075 loaded (the role's object is the sequence's object).</summary>
+    /// <summary>117's tracks on a role 075 loaded (the role's object is the sequence's object).</summary>
     [Collection("GarreLor")]
     public class RoleTrackTests : IClassFixture<ResPlatformFixture>, IDisposable
     {
@@ -72,30 +73,54 @@ namespace Tests.HDAvatar
             Assert.False(animator.enabled);
         }
 
-        // 117 job 3: the role's voice by resource id: played through the lip sync of the part that accepts one (the
-        // head) on the role's voice source; the end callback comes when it has played out.
+        // 117's tracks as the host's player runs them (119, as `Examples.exe 115` plays a sequence): a body clip, a face clip
+        // and the voice keyed on a role's sequence. Job 2: the face clip goes to the hidden copy of the role that the face
+        // track samples (far along x); the body clip to the role's animator; job 3: the voice plays to its end on the role's
+        // voice source, through the lip sync of the head, whose mesh is named head, as the face track looks it up.
         [Fact]
-        public void ARoleVoicePlaysToItsEnd()
+        public void ARolesBodyFaceAndVoicePlayInItsSequence()
         {
-            var role = HDAvatarTests.Load(HDAvatarTests.PublishSample(_platform));
-            string hello = Guid.NewGuid().ToString();
+            var role = HDAvatarTests.Load(HDAvatarTests.PublishSample(_platform, "head"));
+            string walk = Guid.NewGuid().ToString(), smile = Guid.NewGuid().ToString(), hello = Guid.NewGuid().ToString();
+            _platform.Publish(walk, "walk.assetbundle", ResFactoryTests.Bundle("walk.anim", "length: 0.5"));
+            _platform.Publish(smile, "smile.assetbundle", ResFactoryTests.Bundle("smile.anim", "length: 0.3"));
             _platform.Publish(hello, "hello.wav", Wav(0.25f));
 
             var mgr = Init();
             var seq = Add(mgr, "role", Vector3.zero);
             Adapter.objects["role"] = role.gameObject;
             mgr.Load();
-            var track = (SequenceTrack_PlayRoleAudio)Track(seq, "SequenceTrack_PlayRoleAudio");
-            bool ended = false;
-            track.PlayAudio(hello, false, () => ended = true);
-
+            Key<Track_KeyFrame_PlayRoleAnimation>(seq, "SequenceTrack_PlayRoleAnim", 2, k => k.guid = walk);
+            Key<Track_KeyFrame_PlayMorphAnim>(seq, "SequenceTrack_PlayMorphAnim", 3, k => k.guid = smile);
+            Key<Track_KeyFrame_PlayRoleAudio>(seq, "SequenceTrack_PlayRoleAudio", 4, k => k.guid = hello);
+            var body = (AnimatorOverrideController)role.GetComponent<Animator>().runtimeAnimatorController;
+            var copy = UnityEngine.Object.FindObjectsOfType<Animator>().Single(a => a.name == role.name + "(Clone)");
+            var face = (AnimatorOverrideController)copy.runtimeAnimatorController;
             var voice = role.GetComponent<AudioSource>();
+
+            bool over = false;
+            PlayerManager.singleton.PlaySequenceMgr(mgr, null, (m, f) => over = true);
             Assert.True(Wait(() => voice.isPlaying));
+            Assert.True(Wait(() => body["baseTposAnim"].name == "walk" && face["baseFaceAnim"].name == "smile"));
+            Assert.Equal(float.MaxValue, copy.transform.position.x);
             Assert.Equal(0.25f, voice.clip.length, 2);
             Assert.Same(voice, role.AvatarRole.GetSkinModelByType("Head", 0).GetComponent<LipSynInterface>().Source);
-            Assert.False(ended);
-            Assert.True(Wait(() => { track.OnUpdate(Time.deltaTime); return ended; }));
-            Assert.False(voice.isPlaying);
+            Assert.True(Wait(() => !voice.isPlaying));
+            Assert.True(Wait(() => over));
+        }
+
+        // A key of the track on the sequence, loaded (its clip fetched by id) as the sequence loads its keys.
+        static void Key<T>(Sequence seq, string track, int frame, Action<T> set) where T : Track_KeyFrame
+        {
+            var t = Track(seq, track);
+            var key = (T)t.CreateKeyFrame();
+            key.keyframe = frame;
+            set(key);
+            t.AddKeyFrame(key);
+            bool loaded = false;
+            key.CB_LoadFinish = k => loaded = true;
+            key.Load();
+            Assert.True(Wait(() => loaded));
         }
     }
 }
