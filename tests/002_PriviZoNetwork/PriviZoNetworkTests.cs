@@ -21,6 +21,8 @@ namespace Tests.PriviZoNetwork
         public PriviZoNetworkTests()
         {
             NetworkModule.Instance.Hosts["uc.prod.example"] = _server.Url + "uc";
+            NetworkModule.Instance.Hosts["wechat.example"] = _server.Url + "wechat";
+            NetworkModule.Instance.Hosts["facebook.example"] = _server.Url + "facebook";
             LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.v2, LoginModule.UCHostEnvironment.PROD);
         }
 
@@ -54,6 +56,20 @@ namespace Tests.PriviZoNetwork
             ChangePasswordRequest.ChangePassword(new ChangePasswordRequestData("secret", "new"), forged, r => done = r);
             Assert.True(ObservableWait.Frames(() => done != null));
             Assert.Equal(401, done.Response.StatusCode);
+        }
+
+        [Fact]
+        public void ThirdPartyLoginsGetTheUserCentresToken()
+        {
+            LoginData wechat = null, facebook = null;
+            new WeChatLogin().UCWeChatLogin("CODE1", "SECRET", new ThirdTokenRequestData { app_id = "APP" }, new LoginData("", ""), d => wechat = d);
+            new FacebookLogin().UCFacebookLogin("FBTOKEN", new ThirdTokenRequestData { app_id = "APP" }, new LoginData("", ""), d => facebook = d);
+            Assert.True(ObservableWait.Frames(() => wechat != null && facebook != null));
+            Assert.Equal("weixin:CODE1", wechat.nickName);
+            Assert.Equal("FBTOKEN", facebook.nickName);
+            Assert.NotEqual(wechat.user_id, facebook.user_id);
+            Assert.False(string.IsNullOrEmpty(wechat.access_token) || string.IsNullOrEmpty(facebook.mac_key));
+            Assert.Equal("https://facebook.example/FBTOKEN/picture", facebook.args["user_picture"]);
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Tests.AIWebComponent
 
         public AIWebComponentTests()
         {
-            foreach (var host in new[] { "uc.prod.example", "control.prod.example", "command.prod.example" })
+            foreach (var host in new[] { "uc.prod.example", "control.prod.example", "command.prod.example", "feedback.prod.example" })
                 NetworkModule.Instance.Hosts[host] = _server.Url + (host.StartsWith("uc") ? "uc" : "ai");
             Directory.CreateDirectory(Path.Combine(_server.Data, "ai", "skills"));
             File.WriteAllText(Path.Combine(_server.Data, "ai", "skills", "app1.json"),
@@ -53,6 +53,20 @@ namespace Tests.AIWebComponent
             Assert.True(ObservableWait.Frames(() => answer != null));
             Assert.Contains("\"event_identity\":\"switch\"", answer);
             Assert.Contains("\"app_id\":\"app1\"", answer);
+        }
+
+        [Fact]
+        public void FeedbackIsReportedSent()
+        {
+            var param = new AIWebParam();
+            param.SetLoginData("100001", "TOKEN", "KEY");
+            AIWebModule.Instance.Initialize(param);
+
+            bool? sent = null;
+            AIWebModule.Instance.CreateFeedback("switch", "switch done", "[]", ok => sent = sent ?? ok);
+            Assert.True(ObservableWait.Frames(() => sent != null));
+            Assert.True(sent.Value);
+            Assert.Contains("\"intent\": \"switch\"", File.ReadAllText(Path.Combine(_server.Data, "ai", "feedbacks.json")));
         }
     }
 }

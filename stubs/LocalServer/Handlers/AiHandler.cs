@@ -10,7 +10,7 @@
 //   POST v0.1/c/push_events BODY                          -> queues BODY (as text) for every register id; {"count":N}
 //   GET  v0.1/visitor/push_events/{id}                    -> {"res":true,"msg":{"push_event_msg":NEXT}} ("" when none);
 //        an unknown id: {"res":true,"msg":"AI_PUSH_EVENT_REGISTER_NOT_FOUND"}
-//   POST v0.1/c/assistants/labels/feedbacks BODY          -> kept in feedbacks.json; {"id":N}
+//   POST v0.1/c/assistants/labels/feedbacks BODY          -> kept in feedbacks.json; {"id":N,"result":"success"}
 //   GET  {ver}/c/components/{c}/objects/{o}/datas/keys    -> {"count":N,"items":[...]} from objects/{c}/{o}.json
 // REPLY: the skill's phrase table, DATA/ai/skills/{appid}.json ([{"match":WORD,"reply":"...{0}...","intent":I}, ...]):
 // the first phrase whose match word is in the question (a phrase without one matches any), its reply with the
@@ -95,7 +95,7 @@ namespace LocalServer.Handlers
                 item["id"] = all.Count + 1;
                 all.Add(item);
                 call.Save("feedbacks", all);
-                call.Reply(new JObject { ["id"] = item["id"] });
+                call.Reply(new JObject { ["id"] = item["id"], ["result"] = "success" });
             })
             .Add("GET", @"v[^/]+/c/components/([^/]*)/objects/([^/]*)/datas/keys", (call, m) =>
             {
