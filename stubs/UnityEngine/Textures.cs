@@ -153,11 +153,13 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = null; m_Encoded = null; m_Raw = null; return true; }
         public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Resize(width, height); }
-        /// <summary>Reads from the active render target: nothing is drawn here, so the pixels are blank.</summary>
+        /// <summary>Reads from the active render texture what was blitted onto it (the screen, drawn by no one, is blank).</summary>
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
-            for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, Color.clear);
+            var rt = RenderTexture.active;
+            for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++)
+                    SetPixel(destX + i, destY + j, rt != null ? rt.GetPixel((int)source.x + i, (int)source.y + j) : Color.clear);
         }
 
         /// <summary>The loaded PNG bytes, or the pixels encoded as a PNG.</summary>
@@ -166,12 +168,29 @@ namespace UnityEngine
             if (m_Encoded != null && m_Encoded.Length > 1 && m_Encoded[0] == 0x89) return m_Encoded;
             return Png.Encode(m_Width, m_Height, Pixels);
         }
-        /// <summary>The loaded JPEG bytes; otherwise a PNG (the stand-in has no JPEG encoder).</summary>
+        /// <summary>The loaded JPEG bytes; otherwise the pixels encoded as a JPEG (System.Drawing's encoder; alpha is dropped).</summary>
         public byte[] EncodeToJPG() { return EncodeToJPG(75); }
         public byte[] EncodeToJPG(int quality)
         {
             if (m_Encoded != null && m_Encoded.Length > 1 && m_Encoded[0] == 0xFF) return m_Encoded;
-            return EncodeToPNG();
+            var px = Pixels;
+            using (var bmp = new System.Drawing.Bitmap(m_Width, m_Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            using (var ms = new MemoryStream())
+            {
+                var data = bmp.LockBits(new System.Drawing.Rectangle(0, 0, m_Width, m_Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, bmp.PixelFormat);
+                var row = new byte[data.Stride];
+                for (int y = 0; y < m_Height; y++)
+                {
+                    for (int x = 0; x < m_Width; x++) { Color32 c = px[(m_Height - 1 - y) * m_Width + x]; row[x * 3] = c.b; row[x * 3 + 1] = c.g; row[x * 3 + 2] = c.r; }
+                    System.Runtime.InteropServices.Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+                }
+                bmp.UnlockBits(data);
+                var jpeg = Array.Find(System.Drawing.Imaging.ImageCodecInfo.GetImageEncoders(), e => e.FormatID == System.Drawing.Imaging.ImageFormat.Jpeg.Guid);
+                var ps = new System.Drawing.Imaging.EncoderParameters(1);
+                ps.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
+                bmp.Save(ms, jpeg, ps);
+                return ms.ToArray();
+            }
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using AnimalEditor.Common;
 using UnityEngine;
@@ -90,6 +91,36 @@ namespace Tests.AnimalEditor
 
             Assert.NotNull(skin.GetComponentInChildren<SkinnedMeshRenderer>());
             Assert.Equal("NeckLength", SkeletonConfig.LoadFormXml(text).animalPartCfg.BoneParts[0].PartName);
+            Directory.Delete(dir, true);
+        }
+
+        // Job 5: the preview of a picture (upper half red, lower blue), from the file and from a bundle, is a 64x64
+        // JPEG showing its colours where they were.
+        [Fact]
+        public void ThePreviewOfATextureShowsItsColours()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "animal-preview-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var tex = new Texture2D(16, 8);
+            for (int y = 0; y < 8; y++) for (int x = 0; x < 16; x++) tex.SetPixel(x, y, y < 4 ? Color.blue : Color.red);
+            byte[] png = tex.EncodeToPNG();
+            File.WriteAllBytes(Path.Combine(dir, "skin.png"), png);
+            using (var zip = new ZipArchive(File.Create(Path.Combine(dir, "skin.assetbundle")), ZipArchiveMode.Create))
+            using (var entry = zip.CreateEntry("skin.png").Open()) entry.Write(png, 0, png.Length);
+
+            foreach (var source in new[] { TextureType.Normal, TextureType.Assetbundle })
+            {
+                string dest = Path.Combine(dir, source + ".jpg");
+                new PreviewMaker().Make(source, Path.Combine(dir, source == TextureType.Normal ? "skin.png" : "skin.assetbundle"), 64, 64, dest);
+                Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(dest).Take(2));
+                using (var jpg = new System.Drawing.Bitmap(dest))
+                {
+                    Assert.Equal(64, jpg.Width);
+                    System.Drawing.Color top = jpg.GetPixel(32, 8), bottom = jpg.GetPixel(32, 56);
+                    Assert.True(top.R > 220 && top.G < 40 && top.B < 40, source + " top " + top);
+                    Assert.True(bottom.B > 220 && bottom.R < 40 && bottom.G < 40, source + " bottom " + bottom);
+                }
+            }
             Directory.Delete(dir, true);
         }
     }
