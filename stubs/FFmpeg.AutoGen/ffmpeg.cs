@@ -1,12 +1,14 @@
 // Stand-in for FFmpeg.AutoGen's `ffmpeg` class, and with it for the native FFmpeg libraries it binds (a renderer here):
 // the functions 121_SmashPlayer calls, 3.x/4.x API. Nothing is decoded. avformat_open_input reads a file's header (MP4:
-// moov's mvhd and each trak's tkhd, mdhd, hdlr, stts and stsd; AVI: avih) for its streams, length, frame count, picture
-// size, channels and sample rate, and the demuxer then hands out one packet a video frame and one a 1024 audio samples,
-// in time order; decoders turn each into a blank frame of the stream's size (a black picture, silent samples), and
-// swresample/swscale convert them as asked. Seeking moves to the last packets at or before the time.
+// moov's mvhd and each trak's tkhd, mdhd, hdlr, stts and stsd; AVI: avih; an http(s) URL is fetched first) for its
+// streams, length, frame count, picture size, channels and sample rate, and the demuxer then hands out one packet a
+// video frame and one a 1024 audio samples, in time order; decoders turn each into a blank frame of the stream's size
+// (a black picture, silent samples), and swresample/swscale convert them as asked. Seeking moves to the last packets at
+// or before the time.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -128,13 +130,14 @@ namespace FFmpeg.AutoGen
             if (ps == null) return AVERROR(EINVAL);
             string path = url;
             if (path != null && path.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = new Uri(path).LocalPath;
-            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            Stream stream = OpenUrl(path);
+            if (stream == null)
             {
                 *ps = null;
                 return AVERROR(ENOENT);
             }
             Demuxer demuxer;
-            using (var stream = File.OpenRead(path)) demuxer = Demuxer.Read(stream);
+            using (stream) demuxer = Demuxer.Read(stream);
             if (demuxer == null || demuxer.Streams.Count == 0)
             {
                 *ps = null;
@@ -171,6 +174,15 @@ namespace FFmpeg.AutoGen
             lock (s_Lock) s_Inputs[(IntPtr)s] = demuxer;
             *ps = s;
             return 0;
+        }
+
+        /// <summary>A local file, or an http(s) stream fetched whole (an MP4's moov may sit at its end); null if there is none.</summary>
+        static Stream OpenUrl(string path)
+        {
+            if (path != null && (path.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || path.StartsWith("https://", StringComparison.OrdinalIgnoreCase)))
+                try { using (var web = new WebClient()) return new MemoryStream(web.DownloadData(path)); }
+                catch (WebException) { return null; }
+            return string.IsNullOrEmpty(path) || !File.Exists(path) ? null : File.OpenRead(path);
         }
 
         public static int avformat_find_stream_info(AVFormatContext* ic, AVDictionary** options)

@@ -223,6 +223,25 @@ namespace Tests.VideoControlTests
             Assert.Equal(control.StreamUrl, control.Url);
         }
 
+        // ---- job 1: a stream served over HTTP ----
+
+        [Fact]
+        public void StreamUrlPlaysAnHttpStream()
+        {
+            using (var server = new LocalServerProcess())
+            {
+                MediaFiles.Mp4(Directory.CreateDirectory(Path.Combine(server.Data, "web", "media")).FullName, "live.mp4", 1.0, 25, 32, 16);
+                var events = new List<string>();
+                var control = Create(events);
+                control.PlayOnLoaded = true;
+                control.StreamUrl = server.Url + "web/media/live.mp4";
+                Assert.True(MediaFiles.FramesUntil(() => events.Contains("end"), 1500) >= 0);
+                Assert.Equal(1.0f, control.PlayDurationS, 3);
+                Assert.Equal(32, control.GetComponent<RawImage>().texture.width);
+                Assert.Equal(new[] { "initialized", "end" }, events);
+            }
+        }
+
         [Fact]
         public void MaximisingMovesTheControlOntoAFullScreenCanvasAndBack()
         {
