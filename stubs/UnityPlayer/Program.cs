@@ -322,6 +322,8 @@ namespace UnityPlayer
             if (raw != null) return raw.texture != null ? "RawImage " + Q(raw.texture.name) + Off(raw) : null;
             var group = c as CanvasGroup;
             if (group != null && (group.alpha < 1f || !group.interactable)) return "CanvasGroup alpha=" + F(group.alpha) + (group.interactable ? "" : " not-interactable");
+            var audio = c as AudioSource;
+            if (audio != null && audio.clip != null) return "AudioSource " + Q(audio.clip.name) + (audio.isPlaying ? " playing" : "") + Off(audio);
             return null;
         }
     }

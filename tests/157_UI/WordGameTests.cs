@@ -19,6 +19,7 @@ namespace Tests.WordSearch
     public class WordGameTests : IClassFixture<ResPlatformFixture>, IDisposable
     {
         private const string Texture = "a1570001-0000-4000-8000-000000000001", Audio = "a1570001-0000-4000-8000-000000000002";
+        private static ResPlatformFixture s_published;
         private readonly ResPlatformFixture _platform;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "wordgame-" + Guid.NewGuid().ToString("N"));
         private readonly StringBuilder _output = new StringBuilder();
@@ -135,6 +136,15 @@ namespace Tests.WordSearch
             return "LannerexArgs:" + Convert.ToBase64String(Encoding.UTF8.GetBytes(args.ToString(Newtonsoft.Json.Formatting.None)));
         }
 
+        /// <summary>The background and the click sound, published once on the class's server.</summary>
+        private void PublishAssets()
+        {
+            if (s_published == _platform) return;
+            _platform.Publish(Texture, "bg.png", Png());
+            _platform.Publish(Audio, "click.wav", Wav());
+            s_published = _platform;
+        }
+
         [Fact]
         public void WithoutLaunchArgumentsTheGameStops()
         {
@@ -148,17 +158,16 @@ namespace Tests.WordSearch
         [Fact]
         public void TheGamePreloadsShowsThemesPlaysALevelAndKeepsItsWords()
         {
-            _platform.Publish(Texture, "bg.png", Png());
-            _platform.Publish(Audio, "click.wav", Wav());
+            PublishAssets();
             Start(Arguments());
             // launch, action server, preload (both assets), start screen, then the themes of WordConfig.json
-            Until("Canvas/Themes/Content/Theme2/Text  [Text \"Animals\"]");
+            Until("Canvas/ScrollView/Viewport/Content/Button2/Text  [Text \"Animals\"]");
             Assert.Contains("InitAgentSystem ip :localhost", Output);
             Assert.Contains(Texture + " load success", Output);
-            Assert.Contains("Canvas/Themes/Content/Theme1/Text  [Text \"Fruit\"]", Output);
+            Assert.Contains("Canvas/ScrollView/Viewport/Content/Button1/Text  [Text \"Fruit\"]", Output);
 
             // a level of the first theme: its words in the grid
-            Send("click Canvas/Themes/Content/Theme1");
+            Send("click Canvas/ScrollView/Viewport/Content/Button1");
             Until("Canvas/Words  [Text \"APPLE PEAR KIWI\"]");
 
             // found words go into the theme's dictionary, saved on the server and read back on the main menu
@@ -173,6 +182,30 @@ namespace Tests.WordSearch
             Until("Canvas/Theme1/Count  [Text \"2\"]");
             Send("click Canvas/Theme1");
             Until("Canvas/WordList/Word  [Text \"KIWI\\nAPPLE\\n\"]");
+            Send("quit");
+        }
+
+        [Fact]
+        public void APublishedThemeReskinsTheMenuTheLevelAndTheDictionaries()
+        {
+            PublishAssets();
+            // the theme's images by tag (main menu) or name, its sounds by the sound source's name
+            File.WriteAllText(Path.Combine(_dir, "package/Config/ReplacedAssetsConfig.json"), new JObject
+            {
+                ["Texture"] = new JArray(new[] { "MainBackground", "ThemeButton", "GameBackground", "DicBackground", "DicType" }.Select(k => new JArray(k, Texture))),
+                ["Audio"] = new JArray { new JArray("WordClick", Audio) }, ["Effect"] = new JArray(),
+            }.ToString());
+            Start(Arguments());
+            Until("Canvas/ScrollView/Viewport/Content/Button1  [Image \"\"]  [Button]");
+            Assert.Contains("Canvas/MainBackground  [Image \"\"]", Output);
+            Assert.Contains("Canvas/Dictionary  [Button]", Output);
+            Send("click Canvas/ScrollView/Viewport/Content/Button1");
+            Until("Canvas/Grid/WordClick  [AudioSource \"wav\"]");
+            Assert.Contains("Canvas/GameBackground  [Image \"\"]", Output);
+            Send("click Canvas/Back", "frames 5", "click Canvas/Dictionary");
+            Until("Canvas/DicBackground  [Image \"\"]");
+            Assert.Contains("Canvas/Theme12  [Image \"\"]", Output);
+            Assert.Contains("Canvas/DicTitle/Name  [Text \"My words\"]", Output);
             Send("quit");
         }
     }
