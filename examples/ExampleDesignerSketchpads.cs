@@ -56,6 +56,7 @@ namespace Examples
             var args = word.Split(':');
             if (args[0] == "sketchpad") Create(canvas, args[1], args.Length > 2 ? args[2] : "800x600");
             else if (args[0] == "switch") Current = Pads[args[1]];
+            else if (args[0] == "load") Setup(canvas);
         }
 
         /// <summary>After the first frame, in order with the calls: the sketchpad jobs.</summary>
@@ -115,19 +116,23 @@ namespace Examples
             Debug.Log("selected " + control.Name + " in " + pad.Transform.name);
         }
 
+        /// <summary>The first sketchpad or load readies the Canvas that sketchpads go on.</summary>
+        private static void Setup(GameObject canvas)
+        {
+            if (_canvas != null) return;
+            _canvas = canvas;
+            canvas.AddComponent<CanvasControl.CanvasControl>();
+            var manager = Manager;
+            manager.NewSketchpadEvent += s => Debug.Log("sketchpad new " + s.Transform.name);
+            manager.ActiveSketchpadEvent += s => Debug.Log("sketchpad active " + s.Transform.name);
+            manager.DeactiveSketchpadEvent += s => Debug.Log("sketchpad deactive " + s.Transform.name);
+            manager.RemoveSketchpadEvent += s => Debug.Log("sketchpad removed " + s.Transform.name);
+            container().Resolve<ILayerManager>().GameObjectOrderChangedEvent += (go, index) => Debug.Log("layer " + go.name + " at " + index);
+        }
+
         private static void Create(GameObject canvas, string name, string size)
         {
-            if (_canvas == null)
-            {
-                _canvas = canvas;
-                canvas.AddComponent<CanvasControl.CanvasControl>();
-                var manager = Manager;
-                manager.NewSketchpadEvent += s => Debug.Log("sketchpad new " + s.Transform.name);
-                manager.ActiveSketchpadEvent += s => Debug.Log("sketchpad active " + s.Transform.name);
-                manager.DeactiveSketchpadEvent += s => Debug.Log("sketchpad deactive " + s.Transform.name);
-                manager.RemoveSketchpadEvent += s => Debug.Log("sketchpad removed " + s.Transform.name);
-                container().Resolve<ILayerManager>().GameObjectOrderChangedEvent += (go, index) => Debug.Log("layer " + go.name + " at " + index);
-            }
+            Setup(canvas);
             // Each sketchpad is a node of a scene of its own, the default scene while it is made.
             var scenes = SceneManager.Instance;
             if (scenes.PackageInsts.Count == 0) scenes.CreatePackage();

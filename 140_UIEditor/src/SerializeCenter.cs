@@ -25,6 +25,8 @@ namespace UIEditor
         private readonly ISerializer _serializer;
         private readonly IStorage _storage;
         private readonly IControlListHandlerManager _controlListHandlerManager;
+        /// <summary>The host's scene nodes, whose GUIDs containers record their children by (none without a host).</summary>
+        private readonly Common.ISceneManager _sceneManager;
         /// <summary>
         /// One buffer shared by every recursion level. This works because each level finishes its
         /// loop over it before visiting children.
@@ -68,6 +70,7 @@ namespace UIEditor
             _serializer = serializer;
             _storage = storage;
             _controlListHandlerManager = DependencyInjection.Container.Resolve<IControlListHandlerManager>();
+            _sceneManager = DependencyInjection.Container.ResolveOptional<Common.ISceneManager>();
         }
 
         /// <summary>
@@ -87,6 +90,7 @@ namespace UIEditor
                        {
                            Version = Version,
                            Type = ControlUtility.GetControlType(control),
+                           Guid = _sceneManager == null ? null : _sceneManager.GetGuid(control.gameObject),
                            Control = new UIControlData {Info = _serializer.Serialize(control)}
                        };
 
@@ -97,7 +101,8 @@ namespace UIEditor
         /// <summary>
         /// Saves a sketchpad to url through the storage: a UIDump whose UiData.Sketchpad is the sketchpad's control
         /// dump and whose UiData.Widgets is a JSON array of the dumps of the controls directly under it, in sibling
-        /// order. successCallback gets url; an error goes to failedCallback with its message.
+        /// order, each followed by the dumps of the 3dp controls nested in it (a container's children).
+        /// successCallback gets url; an error goes to failedCallback with its message.
         /// </summary>
         public void Serialize(string url, ISketchpad sketchpad, Action<string> successCallback, Action<string> failedCallback)
         {
@@ -105,12 +110,7 @@ namespace UIEditor
             {
                 var root = (IControl)sketchpad;
                 var widgets = new List<string>();
-                for (int i = 0; i < sketchpad.Transform.childCount; i++)
-                {
-                    var child = sketchpad.Transform.GetChild(i).gameObject.Get3DpControl<IControl>();
-                    if (child != null)
-                        widgets.Add(SerializeControl(child));
-                }
+                AddWidgets(sketchpad.Transform, widgets, true);
                 var dump = new UIDump {Version = Version};
                 dump.UiData.Sketchpad = SerializeControl(root);
                 dump.UiData.Widgets = JsonConvert.SerializeObject(widgets);
@@ -123,9 +123,21 @@ namespace UIEditor
             }
         }
 
+        private void AddWidgets(Transform parent, List<string> widgets, bool top = false)
+        {
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                var child = parent.GetChild(i).gameObject.Get3DpControl<IControl>();
+                if (child != null && (top || child.Is3dpControl))
+                    widgets.Add(SerializeControl(child));
+                AddWidgets(parent.GetChild(i), widgets);
+            }
+        }
+
         /// <summary>
         /// Loads what Serialize(url) saved: a new sketchpad (made by the factory of its saved type) with its widgets
-        /// made and placed under it, in their order. Null when the storage reads nothing.
+        /// made and placed under it, in their order; then each container (the sketchpad, a tab control's pages) takes back the
+        /// widgets its Child list names by their saved GUIDs. Null when the storage reads nothing.
         /// </summary>
         public ISketchpad Deserialize(string url)
         {
@@ -135,11 +147,16 @@ namespace UIEditor
             var root = JSON.Parse(text);
             var sketchpad = (ISketchpad)DeserializeControl(root["UiData"]["Sketchpad"].Value, null);
             var widgets = JSON.Parse(root["UiData"]["Widgets"].Value);
+            var nodes = new Dictionary<string, GameObject>();
             foreach (var widget in widgets.Children)
             {
                 var control = DeserializeControl(widget.Value, null);
                 control.gameObject.transform.SetParent(sketchpad.Transform, false);
+                nodes[JSON.Parse(widget.Value)["Guid"].Value] = control.gameObject;
             }
+            foreach (var container in sketchpad.Transform.GetComponentsInChildren<ContainerControl.ContainerControl>(true))
+                foreach (var child in container.Child.Where(c => c.Guid != null && nodes.ContainsKey(c.Guid)))
+                    nodes[child.Guid].transform.SetParent(container.transform, false);
             return sketchpad;
         }
 

@@ -10,6 +10,9 @@ namespace UIEditor
 
         public string Type { get; set; }
 
+        /// <summary>The control's scene-node GUID, by which a container's Child list names it.</summary>
+        public string Guid { get; set; }
+
         /// <summary>Initialized so that a dump being read can be filled at once.</summary>
         public UIControlData Control { get; set; } = new UIControlData();
     }

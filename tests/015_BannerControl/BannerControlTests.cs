@@ -22,7 +22,7 @@ namespace Tests.BannerControlTests
         public BannerControlTests()
         {
             PlayerLoopRunner.ClearScene();
-            var parts = new[] { typeof(Banner), typeof(PaginationControl.PaginationControl), typeof(ButtonControl.ButtonControl), typeof(UnityButton.UnityButton), typeof(ImageControl.ImageControl), typeof(UnityText.UnityText) };
+            var parts = new[] { typeof(Banner), typeof(PaginationControl.PaginationControl), typeof(ButtonControl.ButtonControl), typeof(UnityButton.UnityButton), typeof(ImageControl.ImageControl), typeof(UnityText.UnityText), typeof(UIEditor.SerializeCenter), typeof(JsonMap.BannerControlMap) };
             DependencyInjection.Build(null);
             global::NAssetsDatabase.Common.NAssetDependencyInjection.Resove<global::NAssetsDatabase.Common.IAssetDatabase>().Reset();
         }
@@ -104,6 +104,25 @@ namespace Tests.BannerControlTests
             control.AxisType = AxisType.Vertical;
             var pages = control.transform.Find("Viewport/Content").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => ((RectTransform)t).anchoredPosition).ToArray();
             Assert.True(pages[0].x == pages[1].x && pages[1].y < pages[0].y);
+        }
+
+        [Fact]
+        public void ASavedBannerLoadsBackWithItsSettings()
+        {
+            var control = Create(4);
+            control.WindowType = global::MeldeLor.UI.Banner.BannerWindowType.Multil;
+            control.BannerMultilPageType = global::MeldeLor.UI.Banner.BannerMultilPageType.Five;
+            control.AxisType = AxisType.Vertical;
+            control.LoopBanner = true;
+            var center = DependencyInjection.Container.Resolve<UIEditor.ISerializeCenter>();
+
+            // Its hidden pagination is filled too (its font among the rest).
+            var loaded = (Banner)center.DeserializeControl(center.SerializeControl(control), null);
+            Assert.Equal(global::MeldeLor.UI.Banner.BannerWindowType.Multil, loaded.WindowType);
+            Assert.Equal(global::MeldeLor.UI.Banner.BannerMultilPageType.Five, loaded.BannerMultilPageType);
+            Assert.Equal(AxisType.Vertical, loaded.AxisType);
+            Assert.True(loaded.LoopBanner);
+            Assert.False(loaded.PaginationControl.gameObject.activeSelf);
         }
 
         [Fact]

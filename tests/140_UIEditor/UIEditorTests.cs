@@ -44,6 +44,7 @@ namespace Tests.UIEditorTests
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "uieditor-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> _events = new List<string>();
         private readonly GameObject _canvas;
+        private readonly ShellSceneManager _scene = new ShellSceneManager();
 
         public UIEditorTests()
         {
@@ -51,11 +52,12 @@ namespace Tests.UIEditorTests
             GUISceneManager.SceneManager.Instance.ClearAllScenePackages();
             Directory.CreateDirectory(_dir);
             var shell = new ShellNodeFactory();
-            var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton) };
+            var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton),
+                typeof(TabControl.TabControl), typeof(SelectListControl.SelectListControl), typeof(CardListControl.CardListControl), typeof(SwitchControl.SwitchControl) };
             DependencyInjection.Build(b =>
             {
                 b.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
-                b.RegisterInstance(new ShellSceneManager()).As<ISceneManager>();
+                b.RegisterInstance(_scene).As<ISceneManager>();
                 b.RegisterInstance(shell).As<ISceneNodeFactory>();
             });
             _canvas = new GameObject("Canvas", typeof(RectTransform));
@@ -88,9 +90,11 @@ namespace Tests.UIEditorTests
             return made;
         }
 
-        private static IControl Mount(ISketchpad pad, string key)
+        /// <summary>What the shell does for a control dropped on a sketchpad: a scene node on a new layer.</summary>
+        private IControl Mount(ISketchpad pad, string key)
         {
             var control = (Control)Control.Create(key);
+            _scene.Add(control.gameObject);
             control.Is3dpControl = true;
             control.Name = key;
             control.transform.SetParent(pad.Transform, false);
@@ -218,6 +222,46 @@ namespace Tests.UIEditorTests
             Assert.Equal("Song", a.TitleControl.text);
             Assert.Equal(0.5f, v.Alpha);
             Assert.Equal(new[] { 1, 2 }, new IControl[] { a, v }.Select(c => c.LayerIndex));
+        }
+
+        [Fact]
+        public void ADesignWithAContainerATabControlAndListsLoadsBackWithItsChildrenAndValues()
+        {
+            var pad = CreateSketchpad("A");
+            PlayerLoopRunner.RunFrame();
+            var container = Mount(pad, "ContainerControl");
+            var tab = (TabControl.TabControl)Mount(pad, "TabControl");
+            var list = (SelectListControl.SelectListControl)Mount(pad, "SelectListControl");
+            var cards = (CardListControl.CardListControl)Mount(pad, "CardListControl");
+            PlayerLoopRunner.RunFrame();
+            container.AddChild(Mount(pad, "UnityButton"));
+            container.AddChild(Mount(pad, "SwitchControl"));
+            tab.AddTabPage();
+            tab.AddTabPage();
+            list.ItemLabels = new List<string> { "Alpha", "Beta", "Gamma" };
+            cards.Row = 2;
+            cards.Col = 2;
+
+            // Saved as the designer saves (Json.NET writes each list as {"$type", "$values"}); loaded after the pad is gone.
+            var center = DependencyInjection.Container.Resolve<ISerializeCenter>();
+            string saved = null, failed = null;
+            center.Serialize(Path.Combine(_dir, "design.json"), pad, u => saved = u, e => failed = e);
+            Assert.Null(failed);
+            pad.Destroy();
+            var loaded = center.Deserialize(saved);
+            loaded.Transform.SetParent(_canvas.transform, false);
+            PlayerLoopRunner.RunFrame();
+
+            Func<Transform, IEnumerable<IControl>> controls = t => t.Cast<Transform>().Select(c => c.gameObject.Get3DpControl<IControl>()).Where(c => c != null && c.Is3dpControl);
+            var top = controls(loaded.Transform).ToList();
+            Assert.Equal(new[] { "ContainerControl", "TabControl", "SelectListControl", "CardListControl" }, top.Select(c => c.GetType().Name));
+            Assert.Equal(new[] { "UnityButton", "SwitchControl" }, controls(top[0].gameObject.transform).Select(c => c.GetType().Name));
+            var t2 = (TabControl.TabControl)top[1];
+            Assert.Equal(3, t2.OptionList.Count);
+            Assert.Equal(3, t2.ContainerList.Count);
+            Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, ((SelectListControl.SelectListControl)top[2]).ItemLabels);
+            var c2 = (CardListControl.CardListControl)top[3];
+            Assert.Equal(new[] { 2, 2, 4 }, new[] { c2.Row, c2.Col, c2.Count });
         }
 
         [Fact]

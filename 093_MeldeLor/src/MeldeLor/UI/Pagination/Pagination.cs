@@ -153,6 +153,10 @@ namespace MeldeLor.UI
             PaginationUtils.GetLeftBtn(gameObject).GetComponent<Button>().onClick.AddListener(() => Cur = _cur - 1);
             PaginationUtils.GetRightBtn(gameObject).GetComponent<Button>().onClick.AddListener(() => Cur = _cur + 1);
             ApplyLayout();
+        }
+
+        private void OnEnable()
+        {
             Refresh();
         }
 
@@ -179,12 +183,13 @@ namespace MeldeLor.UI
 
         /// <summary>
         /// Makes as many toggles as pages show, labels them from FirstDisplayed on and checks the
-        /// current page's.
+        /// current page's. A hidden pagination (a banner's, but in PagedMultil) waits till it shows: the toggles' texts
+        /// are found only while active.
         /// </summary>
         private void Refresh()
         {
             var pages = Pages;
-            if (pages == null) return;
+            if (pages == null || !gameObject.activeInHierarchy) return;
             var shown = Mathf.Min(_displayAmount, _amount);
             while (pages.childCount > shown) DestroyImmediate(pages.GetChild(pages.childCount - 1).gameObject);
             while (pages.childCount < shown) CreatePage(pages);
