@@ -102,8 +102,8 @@ namespace UnityToggle
 
         private Toggle _toggle;
 
-        // A toggle starts on, so that is the value a save leaves out (its serializer skips default values).
-        [System.ComponentModel.DefaultValue(true)]
+        // Always saved (its serializer skips default values): a toggle starts on, a radio's or check box's (093's CustomToggle) off.
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Include)]
         public bool IsOn
         {
             // _toggle is only set in OnAwake, so reading or writing IsOn before then throws.

@@ -2,6 +2,7 @@ using Common._3dpControl;
 using Common.LifeCycles;
 using ImageControl;
 using MeldeLor.UI;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityToggle;
 
@@ -44,6 +45,7 @@ namespace CustomToggleControl
 			}
 		}
 
+		[JsonIgnore]
 		public CustomToggle Toggle => _toggle;
 
 		protected override void OnAwake()

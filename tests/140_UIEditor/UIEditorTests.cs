@@ -53,7 +53,7 @@ namespace Tests.UIEditorTests
             Directory.CreateDirectory(_dir);
             var shell = new ShellNodeFactory();
             var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton),
-                typeof(TabControl.TabControl), typeof(SelectListControl.SelectListControl), typeof(CardListControl.CardListControl), typeof(SwitchControl.SwitchControl) };
+                typeof(TabControl.TabControl), typeof(SelectListControl.SelectListControl), typeof(CardListControl.CardListControl), typeof(SwitchControl.SwitchControl), typeof(RadioGroupControl.RadioGroupControl), typeof(JsonMap.ControlMap) };
             DependencyInjection.Build(b =>
             {
                 b.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
@@ -243,9 +243,14 @@ namespace Tests.UIEditorTests
             var tab = (TabControl.TabControl)Mount(pad, "TabControl");
             var list = (SelectListControl.SelectListControl)Mount(pad, "SelectListControl");
             var cards = (CardListControl.CardListControl)Mount(pad, "CardListControl");
+            var group = Mount(pad, "RadioGroupControl");
             PlayerLoopRunner.RunFrame();
             container.AddChild(Mount(pad, "UnityButton"));
             container.AddChild(Mount(pad, "SwitchControl"));
+            group.AddChild(Mount(pad, "RadioControl"));
+            var on = (RadioControl.RadioControl)Mount(pad, "RadioControl");
+            group.AddChild(on);
+            on.UnityToggle.IsOn = true;
             tab.AddTabPage();
             tab.AddTabPage();
             list.ItemLabels = new List<string> { "Alpha", "Beta", "Gamma" };
@@ -264,7 +269,7 @@ namespace Tests.UIEditorTests
 
             Func<Transform, IEnumerable<IControl>> controls = t => t.Cast<Transform>().Select(c => c.gameObject.Get3DpControl<IControl>()).Where(c => c != null && c.Is3dpControl);
             var top = controls(loaded.Transform).ToList();
-            Assert.Equal(new[] { "ContainerControl", "TabControl", "SelectListControl", "CardListControl" }, top.Select(c => c.GetType().Name));
+            Assert.Equal(new[] { "ContainerControl", "TabControl", "SelectListControl", "CardListControl", "RadioGroupControl" }, top.Select(c => c.GetType().Name));
             Assert.Equal(new[] { "UnityButton", "SwitchControl" }, controls(top[0].gameObject.transform).Select(c => c.GetType().Name));
             var t2 = (TabControl.TabControl)top[1];
             Assert.Equal(3, t2.OptionList.Count);
@@ -272,6 +277,9 @@ namespace Tests.UIEditorTests
             Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, ((SelectListControl.SelectListControl)top[2]).ItemLabels);
             var c2 = (CardListControl.CardListControl)top[3];
             Assert.Equal(new[] { 2, 2, 4 }, new[] { c2.Row, c2.Col, c2.Count });
+            var radios = controls(top[4].gameObject.transform).Cast<RadioControl.RadioControl>().ToList();
+            Assert.Equal(new[] { false, true }, radios.Select(r => r.UnityToggle.IsOn));
+            Assert.Same(radios[1], ((RadioGroupControl.RadioGroupControl)top[4]).ActiveRadio);
         }
 
         [Fact]
