@@ -21,7 +21,8 @@ namespace Examples
     //       makes from its factory key NAME, e.g. UnityButton); PARENT a NAME given before; x,y,z its place; SCRIPT
     //       the Lua agent script bound on it.
     //   mono out/Examples.exe 073 SERVER save FILE.ui [TITLE]   the scene in FILE.ui saved as a new resource (Scene.SaveAs)
-    //   mono out/Examples.exe 073 SERVER load ID                 the scene resource ID loaded (Scene.Load), printed
+    //   mono out/Examples.exe 073 SERVER load ID [--load MODULE]...  the scene resource ID loaded (Scene.Load), printed; the
+    //       on-demand modules named with --load are loaded first, as the player's start does (Main's Startup.Run)
     // SERVER: the resource platform's stand-in (mono out/LocalServer.exe 8084 DATA &, its res and cs services).
     // The resource cache is ./SceneCache.
     public static class Example073
@@ -123,7 +124,7 @@ namespace Examples
             {
                 try { System.Reflection.Assembly.LoadFrom(dll); } catch (Exception) { }
             }
-            global::Main.Startup.Run(new string[0]);
+            global::Main.Startup.Run(Environment.GetCommandLineArgs());
         }
 
         static bool AddNode(Scene scene, string spec, Dictionary<string, GameObject> byName)

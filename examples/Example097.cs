@@ -9,8 +9,9 @@ namespace Examples
     // mono out/Examples.exe 097 FILE [picture|video|ktv] [LAYOUT] [KEY]
     // Does the scene's part: a panorama scene node (ROOT_3DGEOMETRY_HDP_PANORAMA, whose factory FactoryConfig.xml
     // names, see the README: 097's PanoramaFactory) built from the media description 101 writes (media type, layout
-    // 1 360° sphere or 19 plane, path, AES key). Prints the load, the player's objects, and for a video its states,
-    // the decoded frames on the texture, a pause and a seek through the info pipe as 101's controls send them.
+    // 1 360° sphere or 19 plane, path, AES key; a KTV song on the plane, where 097 shows its captions). Prints the load,
+    // the player's objects, and for a video its states, the decoded frames on the texture, a KTV song's captions, a pause
+    // and a seek through the info pipe as 101's controls send them.
     public static class Example097
     {
         public static int Run(string[] args)
@@ -22,7 +23,7 @@ namespace Examples
             }
             string kind = args.Length > 1 ? args[1] : "video";
             int type = kind == "picture" ? 10 : kind == "ktv" ? 90 : 20;
-            int layout = args.Length > 2 ? int.Parse(args[2]) : 1;
+            int layout = args.Length > 2 ? int.Parse(args[2]) : type == 90 ? 19 : 1;
             string key = args.Length > 3 ? args[3] : "";
             string param = "{\"media_type\": " + type + ",\"media_layout_type\": " + layout + ",\"path\": \"" + Path.GetFullPath(args[0])
                 + "\",\"name\": \"" + Path.GetFileName(args[0]) + "\",\"vlclib\": \"\",\"key\": \"" + key + "\"}";
@@ -51,6 +52,14 @@ namespace Examples
             Frames(() => false, 0.5);
             Console.WriteLine("state " + Get(video, "PlayerState") + ", length " + Get(video, "Length") + " ms, time " + Get(video, "Time") + " ms");
             PrintTexture((Texture2D)Get(center, "Texture"));
+            var caption = node.RealObject.GetComponentInChildren<CaptionRunner>();
+            if (caption != null)
+            {
+                var over = caption.transform.Find("Line1/Over").GetComponent<UnityEngine.UI.Image>();
+                Console.WriteLine("caption \"" + caption.transform.Find("Line1").GetComponent<UnityEngine.UI.Text>().text + "\" / \""
+                    + caption.transform.Find("Line2").GetComponent<UnityEngine.UI.Text>().text + "\", highlight " + over.fillAmount.ToString("0.00")
+                    + " of " + over.rectTransform.sizeDelta.x + " wide");
+            }
             Set(center, "State", 2);
             Frames(() => Get(video, "PlayerState").ToString() == "Pause", 5);
             Console.WriteLine("pipe State 2: " + Get(video, "PlayerState") + " at " + Get(video, "Time") + " ms");

@@ -135,7 +135,7 @@ namespace Tests.PanoramaTests
         }
 
         // Job 4: a KTV song plays with the lyrics of its .lrc file: the first two lines on the caption, the first
-        // line's highlight growing with the song.
+        // line's highlight growing with the song over the width of its text.
         [Fact]
         public void AKtvSongShowsItsLyricsAsCaptions()
         {
@@ -150,6 +150,9 @@ namespace Tests.PanoramaTests
             Assert.Equal("Hey", caption.transform.Find("Line2").GetComponent<Text>().text);
             var over1 = caption.transform.Find("Line1/Over").GetComponent<Image>();
             Assert.True(ResFactoryTests.Frames(() => over1.fillAmount > 0.3f, 5));
+            // The highlight spans its line's text, so the fill maps onto the words.
+            Assert.True(line1.preferredWidth > 0);
+            Assert.Equal(line1.preferredWidth, over1.rectTransform.sizeDelta.x);
         }
 
         // Job 3: the projection manager shows one shape at a time; a dual (top/bottom) sphere has an object per eye,

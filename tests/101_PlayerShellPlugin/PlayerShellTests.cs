@@ -135,13 +135,17 @@ namespace Tests.PlayerShellTests
 
         static string State(MonoBehaviour video) { return video.GetType().GetProperty("PlayerState").GetValue(video, null).ToString(); }
 
-        // Job 1: the model bundle the host passes in plays in the model scene, and the host hears the player is ready.
+        // Jobs 1 and 4: the model bundle the host passes in plays in the model scene, under the first sky of the scene's
+        // light control (light1.assetbundle's sky1 material), and the host hears the player is ready.
         [Fact]
         public void AModelBundleHandedInPlays()
         {
+            RenderSettings.skybox = null;
             Start(Media(MEDIA_TYPE._3DP, "MODEL", ModelBundle()));
             Assert.True(ResFactoryTests.Frames(() => Node("Teapot") != null, 20));
             Assert.NotNull(Node("ModelScene"));
+            Assert.True(ResFactoryTests.Frames(() => RenderSettings.skybox != null, 5));
+            Assert.Equal("sky1", RenderSettings.skybox.name);
             Assert.True(ResFactoryTests.Frames(() => HostCodes().Contains((int)CopyDataCode.PlayerOk), 5));
         }
 
