@@ -15,7 +15,7 @@ namespace Examples
     // block (16, 8, 16) for RAISE_FRAMES frames (default 20) and ends the stroke; picks the smooth brush and drags it there for
     // SMOOTH_FRAMES frames (default 10); then undoes both strokes and redoes them, printing the ground's height across the
     // hill (blocks x = 10..22 at z = 16, in world units) and the undo/redo stacks after each step. Then the save dialog
-    // and the folder dialog (the stand-in stubs/User32/HostCalls.c) answer with the next lines of the file COMDLG32_FILES
+    // and the folder dialog (the stand-in stubs/HostCalls/HostCalls.c) answer with the next lines of the file COMDLG32_FILES
     // names: the map is saved where the save dialog says, the folder dialog's answer is printed, and the map file the
     // open dialog answers with is loaded back. The other tools' runs (decorate, replace, move, weather) are in
     // Example155.Tools.cs.

@@ -12,8 +12,15 @@
    callbacks in turn (the window procedure's role; on Windows they run on the window's thread, here on a thread
    of the hook's, one a message).
    RecieveMsg gives the message's text: the data of a packet of the IPC protocol 061 sends (head: version 1, packet
-   size, main and sub command, 2 bytes each), else the whole data. Built with gcc by UnityWnd.csproj into
-   Data/Plugins/libUnityWnd.so; the parts' dll.config maps "UnityWnd" and "user32.dll" to it. */
+   size, main and sub command, 2 bytes each), else the whole data.
+   101's player shell calls, in the same system: SetWindowsHookEx's WH_CALLWNDPROC hook takes the messages of the
+   player's window (this process's window of class UnityWndClass, which the player stand-in opens) as Init does, each
+   handed to the hook procedure as a CWPSTRUCT, and announces the window on standard output as "HWND N" (as 152's
+   programs announce theirs); GetActiveWindow, GetForegroundWindow and GetFocus are the player's window, GetParent a
+   window's parent (of no window, 0, the player window's); kernel32's thread id and last error, psapi's working set;
+   the screen's work area is 1920x1080.
+   Built with gcc by UnityWnd.csproj into Data/Plugins/libUnityWnd.so; the parts' dll.config maps "UnityWnd",
+   "user32.dll" (and 101's "kernel32.dll" and "psapi.dll") to it. */
 #define _GNU_SOURCE
 #include <arpa/inet.h>
 #include <dirent.h>
@@ -27,12 +34,15 @@
 #include <string.h>
 #include <sys/socket.h>
 #include <sys/stat.h>
+#include <sys/syscall.h>
 #include <unistd.h>
 
 #define WM_SIZE 0x0005
 #define WM_KEYDOWN 0x0100
 #define WM_COPYDATA 0x004A
 #define VK_ESCAPE 0x1B
+#define WH_CALLWNDPROC 4
+#define WH_MOUSE 7
 #define MAX_OWN 16
 #define MAX_WND 256
 #define MAX_DGRAM 65536
@@ -40,14 +50,20 @@
 typedef struct { intptr_t dwData; int32_t cbData; void *lpData; } COPYDATASTRUCT;
 typedef struct { char magic[4]; uint32_t msg; int64_t wParam; int64_t lParam; } HEAD;
 typedef struct { intptr_t hwnd, parent; int pid; char cls[256], title[512]; } WND;
+typedef struct { intptr_t lParam, wParam; uint32_t message; intptr_t hwnd; } CWPSTRUCT; /* as 101 lays it out */
+typedef struct { int x, y, width, height; } WORKRECT;
 typedef int (*Callback)(void);
 typedef int (*WndProcCallback)(uint32_t msg, intptr_t wParam, intptr_t lParam);
 typedef int (*EnumProc)(intptr_t hwnd, intptr_t lParam);
+typedef int (*HookProc)(int code, intptr_t wParam, intptr_t lParam);
 
 static pthread_mutex_t g_mu = PTHREAD_MUTEX_INITIALIZER;
 static struct { intptr_t hwnd; int fd; } g_own[MAX_OWN]; /* the windows this process made */
 static int g_owns;
 static volatile intptr_t g_hooked;   /* the window Init hooked */
+static volatile intptr_t g_cwp_wnd;  /* the window SetWindowsHookEx hooked */
+static HookProc g_cwp;
+static uint32_t g_last_error;
 static Callback g_on_copydata, g_on_esc, g_on_minsize, g_on_restore;
 static WndProcCallback g_on_wndproc;
 static char *g_msg;                  /* the message being handled */
@@ -274,8 +290,8 @@ intptr_t SendMessage(intptr_t hwnd, uint32_t msg, intptr_t wParam, intptr_t lPar
     return sent == (ssize_t)(sizeof h + data);
 }
 
-/* The window procedure of the hooked window: each message to the callbacks. */
-static void handle(const char *buf, int n)
+/* The window procedure of a hooked window: each message to Init's callbacks or SetWindowsHookEx's procedure. */
+static void handle(intptr_t hwnd, const char *buf, int n)
 {
     HEAD h = { { 0 }, WM_COPYDATA, 0, 0 };
     const char *data = buf;
@@ -287,9 +303,18 @@ static void handle(const char *buf, int n)
     pthread_mutex_lock(&g_mu);
     Callback on_copydata = g_on_copydata, on_esc = g_on_esc, on_minsize = g_on_minsize, on_restore = g_on_restore;
     WndProcCallback on_wndproc = g_on_wndproc;
+    if (hwnd != g_hooked) { on_copydata = on_esc = on_minsize = on_restore = NULL; on_wndproc = NULL; }
+    HookProc cwp = hwnd == g_cwp_wnd ? g_cwp : NULL;
     pthread_mutex_unlock(&g_mu);
-    COPYDATASTRUCT cds = { (intptr_t)h.lParam, n, (void *)data };
-    if (on_wndproc) on_wndproc(h.msg, (intptr_t)h.wParam, h.msg == WM_COPYDATA ? (intptr_t)&cds : (intptr_t)h.lParam);
+    COPYDATASTRUCT cds;
+    memset(&cds, 0, sizeof cds); /* 101 reads cbData as 8 bytes */
+    cds.dwData = (intptr_t)h.lParam;
+    cds.cbData = n;
+    cds.lpData = (void *)data;
+    intptr_t lParam = h.msg == WM_COPYDATA ? (intptr_t)&cds : (intptr_t)h.lParam;
+    CWPSTRUCT cwps = { lParam, (intptr_t)h.wParam, h.msg, hwnd };
+    if (cwp) cwp(0 /* HC_ACTION */, 0, (intptr_t)&cwps);
+    if (on_wndproc) on_wndproc(h.msg, (intptr_t)h.wParam, lParam);
     if (h.msg == WM_COPYDATA) {
         const unsigned char *p = (const unsigned char *)data;
         int ipc = n >= 8 && (p[0] | p[1] << 8) == 1 && (p[2] | p[3] << 8) == n;
@@ -305,12 +330,12 @@ static void handle(const char *buf, int n)
     else if (h.msg == WM_SIZE && h.wParam == 0 && on_restore) on_restore();
 }
 
-typedef struct { const char *buf; int n; } DGRAM;
+typedef struct { intptr_t hwnd; const char *buf; int n; } DGRAM;
 
 static void *deliver(void *arg)
 {
     DGRAM *d = arg;
-    handle(d->buf, d->n);
+    handle(d->hwnd, d->buf, d->n);
     return NULL;
 }
 
@@ -327,10 +352,10 @@ static void *hook_thread(void *arg)
     for (;;) {
         ssize_t n = recv(fd, buf, MAX_DGRAM, 0);
         if (n < 0 && errno == EINTR) continue;
-        if (n < 0 || g_hooked != hooked) break;
+        if (n < 0 || (g_hooked != hooked && g_cwp_wnd != hooked)) break;
         /* Each message is handled on a thread of its own that ends with it: a thread that has called into a
            managed runtime stays attached to it while it lives, and one waiting here would hold up the program's exit. */
-        DGRAM d = { buf, (int)n };
+        DGRAM d = { hooked, buf, (int)n };
         pthread_t t;
         if (pthread_create(&t, NULL, deliver, &d) == 0) pthread_join(t, NULL);
     }
@@ -338,22 +363,27 @@ static void *hook_thread(void *arg)
     return NULL;
 }
 
+/* Starts the thread that takes the messages of hwnd, a window of this process, unless one takes them (under the lock). */
+static int listen_to(intptr_t hwnd)
+{
+    int fd = -1;
+    for (int i = 0; i < g_owns; i++)
+        if (g_own[i].hwnd == hwnd) fd = g_own[i].fd;
+    if (fd >= 0 && g_hooked != hwnd && g_cwp_wnd != hwnd) {
+        pthread_t t;
+        if (pthread_create(&t, NULL, hook_thread, (void *)hwnd) == 0) pthread_detach(t);
+    }
+    return fd >= 0;
+}
+
 /* Hooks hWnd, a window of this process; false for any other. */
 int Init(intptr_t hWnd)
 {
-    int fd = -1;
     pthread_mutex_lock(&g_mu);
-    for (int i = 0; i < g_owns; i++)
-        if (g_own[i].hwnd == hWnd) fd = g_own[i].fd;
-    int start = fd >= 0 && g_hooked != hWnd;
-    if (start) g_hooked = hWnd;
+    int own = listen_to(hWnd);
+    if (own) g_hooked = hWnd;
     pthread_mutex_unlock(&g_mu);
-    if (start) {
-        pthread_t t;
-        pthread_create(&t, NULL, hook_thread, (void *)hWnd);
-        pthread_detach(t);
-    }
-    return fd >= 0;
+    return own;
 }
 
 /* Unhooks: the callbacks are dropped, the hook's thread ends and the window's messages go unhandled. */
@@ -393,3 +423,75 @@ int RegisterWinProcHandle(WndProcCallback cb)
 const char *RecieveMsg(void) { return g_msg; }
 int RecieveMsgLength(void) { return g_msg_len; }
 intptr_t GetDWData(void) { return g_dwdata; }
+
+/* The player's window: this process's window of class UnityWndClass; 0 when it has none. */
+static intptr_t player_window(void)
+{
+    WND w;
+    intptr_t found = 0;
+    pthread_mutex_lock(&g_mu);
+    for (int i = 0; i < g_owns && !found; i++)
+        if (read_wnd(g_own[i].hwnd, &w) && strcmp(w.cls, "UnityWndClass") == 0) found = w.hwnd;
+    pthread_mutex_unlock(&g_mu);
+    return found;
+}
+
+int SetWindowsHookEx(int idHook, HookProc proc, intptr_t instance, uint64_t threadId)
+{
+    if (idHook == WH_MOUSE) return 2;
+    intptr_t hwnd = idHook == WH_CALLWNDPROC ? player_window() : 0;
+    pthread_mutex_lock(&g_mu);
+    int own = hwnd && listen_to(hwnd);
+    if (own) { g_cwp_wnd = hwnd; g_cwp = proc; }
+    pthread_mutex_unlock(&g_mu);
+    if (!own) return 0;
+    printf("HWND %ld\n", (long)hwnd);
+    fflush(stdout);
+    return 1;
+}
+
+/* Unhooks the WH_CALLWNDPROC hook (also from its procedure); its window's messages go unhandled. */
+int UnhookWindowsHookEx(int idHook)
+{
+    if (idHook != 1) return 1;
+    pthread_mutex_lock(&g_mu);
+    intptr_t hwnd = g_cwp_wnd;
+    g_cwp_wnd = 0;
+    g_cwp = NULL;
+    pthread_mutex_unlock(&g_mu);
+    if (hwnd) SendMessage(hwnd, 0, 0, 0); /* wakes its thread, which ends unless Init hooked the window */
+    return 1;
+}
+
+int CallNextHookEx(int idHook, int code, intptr_t wParam, intptr_t lParam) { return 0; }
+intptr_t GetActiveWindow(void) { return player_window(); }
+intptr_t GetForegroundWindow(void) { return player_window(); }
+intptr_t GetFocus(void) { return player_window(); }
+intptr_t SetFocus(intptr_t hwnd) { return player_window(); }
+int SetForegroundWindow(intptr_t hwnd) { return 1; }
+intptr_t GetCapture(void) { return 0; }
+int ReleaseCapture(void) { return 1; }
+int ShowWindow(intptr_t hwnd, int cmd) { return 1; }
+
+intptr_t GetParent(intptr_t hwnd)
+{
+    WND w;
+    if (!hwnd) hwnd = player_window();
+    pthread_mutex_lock(&g_mu);
+    int ok = hwnd && read_wnd(hwnd, &w);
+    pthread_mutex_unlock(&g_mu);
+    return ok ? w.parent : 0;
+}
+
+intptr_t GetSystemMetrics(int index) { return index == 0 ? 1920 : index == 1 ? 1080 : 0; }
+
+int SystemParametersInfoA(int action, int param, WORKRECT *rect, int winIni)
+{
+    if (rect) { rect->x = 0; rect->y = 0; rect->width = 1920; rect->height = 1080; }
+    return 1;
+}
+
+uint64_t GetCurrentThreadId(void) { return (uint64_t)syscall(SYS_gettid); }
+void SetLastError(uint32_t code) { g_last_error = code; }
+uint32_t GetLastError(void) { return g_last_error; }
+int EmptyWorkingSet(intptr_t process) { return 1; }

@@ -21,7 +21,7 @@ namespace Tests.EBookToolTests
 {
     /// <summary>
     /// 045's tools as the editor shell runs them: the menu entries open the dialogs, the file dialogs choose the paths the
-    /// run lists (stubs/User32/HostCalls.c through COMDLG32_FILES), the resource platform is the local server's.
+    /// run lists (stubs/HostCalls/HostCalls.c through COMDLG32_FILES), the resource platform is the local server's.
     /// </summary>
     [Collection("ResTransfer")]
     public class EBookToolTests : IDisposable

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
+using MessageCommunication;
 using PlayerShellCommon.Data;
 using PlayerShellPlugin;
 using Tests.GarreLorTests;
+using Tests.MessageCommunicationTests;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -19,25 +20,18 @@ namespace Tests.PlayerShellTests
     /// <summary>
     /// 101's player shell (`--load PlayerShellPlugin`) in the host's scene (the main canvas, camera, light and event
     /// system of the player-shell program), started on the media the host passes in, and remote-controlled by the
-    /// host's WM_COPYDATA JSON through the window hook (stubs/User32: datagrams to the player's window port; what the
-    /// player sends the host comes to the host's port). Panorama nodes are 097's (FactoryConfig.xml names it).
+    /// host's WM_COPYDATA JSON through the window hook (stubs/UnityWnd: the host's window and the player's under it, as
+    /// the player stand-in opens it with -parentHWND; what the player sends the host comes to the host's window).
+    /// Panorama nodes are 097's (FactoryConfig.xml names it).
     /// </summary>
+    [Collection("NativeStandIns")]
     public class PlayerShellTests : IDisposable
     {
-        static readonly int WindowPort = FreePort();
         readonly string _folder = Path.Combine(Path.GetTempPath(), "player-shell-tests-" + Guid.NewGuid().ToString("N"));
         readonly string _config = Path.Combine(Application.streamingAssetsPath, "GUISceneManager/FactoryConfig.xml");
         readonly string _originalConfig;
-        readonly UdpClient _host;
-        readonly List<string> _hostGot = new List<string>();
-
-        static int FreePort()
-        {
-            var l = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-            int port = ((IPEndPoint)l.Client.LocalEndPoint).Port;
-            l.Close();
-            return port;
-        }
+        readonly Windows _windows;
+        readonly IntPtr _host, _player;
 
         public PlayerShellTests()
         {
@@ -47,9 +41,10 @@ namespace Tests.PlayerShellTests
             File.WriteAllText(_config, "<FactoryConfig><Assemblies><AssemblyInfo><Type>ROOT_3DGEOMETRY_HDP_PANORAMA</Type><ModuleName>PanoramaFactory</ModuleName>"
                 + "<RuntimePath>097_OBMENEX.dll</RuntimePath></AssemblyInfo></Assemblies></FactoryConfig>");
             ResetFactories();
-            _host = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-            Environment.SetEnvironmentVariable("PLAYER_WINDOW_PORT", WindowPort.ToString());
-            Environment.SetEnvironmentVariable("PLAYER_HOST_PORT", ((IPEndPoint)_host.Client.LocalEndPoint).Port.ToString());
+            _windows = new Windows();
+            _host = _windows.Create("101PPT", "host");
+            UniReciever.Instance.SetMainWindowHandle(IntPtr.Zero);
+            _player = _windows.Create("UnityWndClass", Application.productName, _host);
             // The player-shell program's scene.
             var canvas = new GameObject("MainCanvas") { tag = "MainCanvas" };
             canvas.AddComponent<Canvas>();
@@ -61,7 +56,7 @@ namespace Tests.PlayerShellTests
 
         public void Dispose()
         {
-            _host.Close();
+            _windows.Dispose();
             File.WriteAllText(_config, _originalConfig);
             ResetFactories();
             PlayerLoopRunner.ClearScene();
@@ -102,22 +97,18 @@ namespace Tests.PlayerShellTests
 
         void Send(string json)
         {
-            using (var c = new UdpClient())
-            {
-                var bytes = Encoding.UTF8.GetBytes(json);
-                c.Send(bytes, bytes.Length, new IPEndPoint(IPAddress.Loopback, WindowPort));
-            }
+            var bytes = Encoding.UTF8.GetBytes(json);
+            var cds = new COPYDATASTRUCT { dwData = (IntPtr)40300, cbData = bytes.Length, lpData = Marshal.AllocHGlobal(bytes.Length) };
+            Marshal.Copy(bytes, 0, cds.lpData, bytes.Length);
+            UniCore.SendMessage(_player, 0x004A, (int)_host, ref cds);
+            Marshal.FreeHGlobal(cds.lpData);
         }
 
         /// <summary>The codes of what the player has sent the host so far.</summary>
         List<int> HostCodes()
         {
-            while (_host.Available > 0)
-            {
-                var from = new IPEndPoint(IPAddress.Any, 0);
-                _hostGot.Add(Encoding.UTF8.GetString(_host.Receive(ref from)));
-            }
-            return _hostGot.Select(m => JsonUtility.FromJson<CopyDataTransit>(m)).Select(t => (int)t.code).ToList();
+            // Each is "dwData JSON".
+            return _windows.Wait(0).Select(m => JsonUtility.FromJson<CopyDataTransit>(m.Substring(m.IndexOf(' ') + 1))).Select(t => (int)t.code).ToList();
         }
 
         static GameObject Node(string name)

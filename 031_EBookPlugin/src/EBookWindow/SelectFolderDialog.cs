@@ -5,7 +5,7 @@ using System.Text;
 namespace EBookWindow
 {
     /// <summary>
-    /// The host's folder picker: shell32's folder dialog (on Mono the host-call stand-in stubs/User32/HostCalls.c, mapped
+    /// The host's folder picker: shell32's folder dialog (on Mono the host-call stand-in stubs/HostCalls/HostCalls.c, mapped
     /// by 031_EBookPlugin.dll.config). Null when the user cancels.
     /// </summary>
     public static class SelectFolderDialog

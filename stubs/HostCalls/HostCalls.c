@@ -1,4 +1,4 @@
-/* Stand-in for the host calls of the dialog parts (045, 099, 101, 155) beside User32.c, in the same libuser32.so:
+/* Stand-in for the host calls of the dialog parts (031, 045, 099, 155), built by HostCalls.csproj into libHostCalls.so:
    comdlg32's file dialogs GetOpenFileName/GetSaveFileName (OPENFILENAME with the strings as UTF-8, as Mono marshals
    CharSet.Auto off Windows), shell32's folder dialog SHBrowseForFolder/SHGetPathFromIDList and wininet's
    InternetGetConnectedState.
