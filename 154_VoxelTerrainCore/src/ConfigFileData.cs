@@ -172,7 +172,7 @@ namespace VoxelTerrainCore
                 return false;
 
             // Version is parsed but never checked, so files of every version are accepted.
-            float fVersion = (float)jsonConfig["Version"].AsFloat();
+            float fVersion = (float)jsonConfig["Version"].AsFloat;
             if (!LoadMaterialConfigInfo(jsonConfig))
             {
                 return false;
@@ -218,18 +218,18 @@ namespace VoxelTerrainCore
 
             if (jsonConfig.ContainsKey("strMapFile"))
             {
-                string strOringalMapFile = jsonConfig["strMapFile"].AsString();
+                string strOringalMapFile = jsonConfig["strMapFile"].AsString;
                 m_strMapFile = strRootPath + strOringalMapFile;
             }
 
             if (jsonConfig.ContainsKey("strMapFileGuid"))
             {
-                m_strMapFileGuid = jsonConfig["strMapFileGuid"].AsString();
+                m_strMapFileGuid = jsonConfig["strMapFileGuid"].AsString;
             }
 
             if (jsonConfig.ContainsKey("strTerrainType"))
             {
-                m_terrainType = jsonConfig["strTerrainType"].AsString();
+                m_terrainType = jsonConfig["strTerrainType"].AsString;
             }
 
             return true;
@@ -251,37 +251,37 @@ namespace VoxelTerrainCore
 
             if (jsonOcean.ContainsKey("isLoadFoam"))
             {
-                m_oceanConfigData.isLoadFoam = jsonOcean["isLoadFoam"].AsBool();
+                m_oceanConfigData.isLoadFoam = jsonOcean["isLoadFoam"].AsBool;
             }
 
             if (jsonOcean.ContainsKey("isUnderOcean"))
             {
-                m_oceanConfigData.isUnderOcean = jsonOcean["isUnderOcean"].AsBool();
+                m_oceanConfigData.isUnderOcean = jsonOcean["isUnderOcean"].AsBool;
             }
 
             if (jsonOcean.ContainsKey("isBelowInscatter"))
             {
-                m_oceanConfigData.isBelowInscatter = jsonOcean["isBelowInscatter"].AsBool();
+                m_oceanConfigData.isBelowInscatter = jsonOcean["isBelowInscatter"].AsBool;
             }
 
             if (jsonOcean.ContainsKey("isRefraction"))
             {
-                m_oceanConfigData.isRefraction = jsonOcean["isRefraction"].AsBool();
+                m_oceanConfigData.isRefraction = jsonOcean["isRefraction"].AsBool;
             }
 
             if (jsonOcean.ContainsKey("isCausticsRay"))
             {
-                m_oceanConfigData.isCausticsRay = jsonOcean["isCausticsRay"].AsBool();
+                m_oceanConfigData.isCausticsRay = jsonOcean["isCausticsRay"].AsBool;
             }
 
             if (jsonOcean.ContainsKey("isWave"))
             {
-                m_oceanConfigData.isWave = jsonOcean["isWave"].AsBool();
+                m_oceanConfigData.isWave = jsonOcean["isWave"].AsBool;
             }
 
             if (jsonOcean.ContainsKey("isReflection"))
             {
-                m_oceanConfigData.isReflection = jsonOcean["isReflection"].AsBool();
+                m_oceanConfigData.isReflection = jsonOcean["isReflection"].AsBool;
             }
         }
 
@@ -308,7 +308,7 @@ namespace VoxelTerrainCore
                 JsonData jsonMatConfigData = jsonMaterial[i];
                 if (jsonMatConfigData.ContainsKey("uTextureID"))
                 {
-                    materialConfig.uTextureID = jsonMatConfigData["uTextureID"].AsUint();
+                    materialConfig.uTextureID = jsonMatConfigData["uTextureID"].AsUint;
                 }
                 else
                 {
@@ -318,17 +318,17 @@ namespace VoxelTerrainCore
 
                 if (jsonMatConfigData.ContainsKey("uBaseTextureID"))
                 {
-                    materialConfig.uBaseTextureID = jsonMatConfigData["uBaseTextureID"].AsUint();
+                    materialConfig.uBaseTextureID = jsonMatConfigData["uBaseTextureID"].AsUint;
                 }
 
                 if (jsonMatConfigData.ContainsKey("strName"))
                 {
-                    materialConfig.strName = jsonMatConfigData["strName"].AsString();
+                    materialConfig.strName = jsonMatConfigData["strName"].AsString;
                 }
 
                 if (jsonMatConfigData.ContainsKey("strJsonGuid"))
                 {
-                    materialConfig.strJsonGuid = jsonMatConfigData["strJsonGuid"].AsString();
+                    materialConfig.strJsonGuid = jsonMatConfigData["strJsonGuid"].AsString;
                 }
                 else
                 {
@@ -338,27 +338,27 @@ namespace VoxelTerrainCore
 
                 if (jsonMatConfigData.ContainsKey("tillingX"))
                 {
-                    materialConfig.tillingX = jsonMatConfigData["tillingX"].AsFloat();
+                    materialConfig.tillingX = jsonMatConfigData["tillingX"].AsFloat;
                 }
 
                 if (jsonMatConfigData.ContainsKey("tillingY"))
                 {
-                    materialConfig.tillingY = jsonMatConfigData["tillingY"].AsFloat();
+                    materialConfig.tillingY = jsonMatConfigData["tillingY"].AsFloat;
                 }
 
                 if (jsonMatConfigData.ContainsKey("offsetX"))
                 {
-                    materialConfig.offsetX = jsonMatConfigData["offsetX"].AsFloat();
+                    materialConfig.offsetX = jsonMatConfigData["offsetX"].AsFloat;
                 }
 
                 if (jsonMatConfigData.ContainsKey("offsetY"))
                 {
-                    materialConfig.offsetY = jsonMatConfigData["offsetY"].AsFloat();
+                    materialConfig.offsetY = jsonMatConfigData["offsetY"].AsFloat;
                 }
 
                 if (jsonMatConfigData.ContainsKey("rotation"))
                 {
-                    materialConfig.rotation = jsonMatConfigData["rotation"].AsFloat();
+                    materialConfig.rotation = jsonMatConfigData["rotation"].AsFloat;
                 }
 
                 m_MaterialConfigInfo.listMaterialConfigData.Add(materialConfig);
@@ -384,11 +384,11 @@ namespace VoxelTerrainCore
                 JsonData jsonMatConfigData = m_jsonAreaWater[i];
                 // All five keys are indexed directly, unlike the ocean loader; each entry must
                 // contain them all.
-                materialConfig.isWave = jsonMatConfigData["isWave"].AsBool();
-                materialConfig.isReflection = jsonMatConfigData["isReflection"].AsBool();
-                materialConfig.isUnderWater = jsonMatConfigData["isUnderWater"].AsBool();
-                materialConfig.isBelowInscatter = jsonMatConfigData["isBelowInscatter"].AsBool();
-                materialConfig.isRefraction = jsonMatConfigData["isRefraction"].AsBool();
+                materialConfig.isWave = jsonMatConfigData["isWave"].AsBool;
+                materialConfig.isReflection = jsonMatConfigData["isReflection"].AsBool;
+                materialConfig.isUnderWater = jsonMatConfigData["isUnderWater"].AsBool;
+                materialConfig.isBelowInscatter = jsonMatConfigData["isBelowInscatter"].AsBool;
+                materialConfig.isRefraction = jsonMatConfigData["isRefraction"].AsBool;
                 m_AreaWaterConfigInfo.listAreaWaterConfigData.Add(materialConfig);
             }
         }
@@ -482,7 +482,7 @@ namespace VoxelTerrainCore
             }
             else //如果是新建的存档直接初始化一个根节点
             {
-                json = JsonDataReaders.CreateEmptyObj();
+                json = JsonData.CreateEmptyObj();
             }
 
             // Version is written into the config object itself, next to the other keys, matching

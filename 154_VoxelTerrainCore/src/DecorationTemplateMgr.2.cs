@@ -172,8 +172,8 @@ namespace VoxelTerrainCore
                     var jsonConfigItem = jsonConfig[index];
                     if (jsonConfigItem.ContainsKey("JsonGuid") && jsonConfigItem.ContainsKey("Guid"))
                     {
-                        var jsonGuid = jsonConfigItem["JsonGuid"].AsString();
-                        var resourceId = jsonConfigItem["Guid"].AsString();
+                        var jsonGuid = jsonConfigItem["JsonGuid"].AsString;
+                        var resourceId = jsonConfigItem["Guid"].AsString;
                         if (!resourceIdToJsonResourceIdMap.ContainsKey(resourceId))
                         {
                             resourceIdToJsonResourceIdMap.Add(resourceId, jsonGuid);

@@ -42,8 +42,8 @@ namespace VoxelTerrainCore
                 var jsonData = textureDatas[i];
                 // The id is read but never stored; the result is a list, so the id to data mapping
                 // of the saved file is lost and only uID stays on each entry.
-                var textureId = jsonData["TextureID"].AsUint();
-                var nType = (TextureDataType)jsonData["nType"].AsInt();
+                var textureId = jsonData["TextureID"].AsUint;
+                var nType = (TextureDataType)jsonData["nType"].AsInt;
                 if (TextureDataType.Common != nType)
                 {
                     Debug.LogError("TextureDataType.Common != nType …… nType = " + nType);
@@ -52,21 +52,21 @@ namespace VoxelTerrainCore
 
                 var textureData = new TextureDataCommon();
                 textureData.nType = nType;
-                textureData.strJsonGuid = jsonData["strJsonGuid"].AsString();
-                textureData.strName = jsonData["strName"].AsString();
-                textureData.uID = jsonData["uID"].AsUint();
+                textureData.strJsonGuid = jsonData["strJsonGuid"].AsString;
+                textureData.strName = jsonData["strName"].AsString;
+                textureData.uID = jsonData["uID"].AsUint;
                 // The key names hold a literal dot, "tilling.x", and are not a nested path; they
                 // must match the names the save method writes.
-                textureData.tilling.x = jsonData["tilling.x"].AsFloat();
-                textureData.tilling.y = jsonData["tilling.y"].AsFloat();
-                textureData.offset.x = jsonData["offset.x"].AsFloat();
-                textureData.offset.y = jsonData["offset.y"].AsFloat();
-                textureData.rotation = jsonData["rotation"].AsFloat();
+                textureData.tilling.x = jsonData["tilling.x"].AsFloat;
+                textureData.tilling.y = jsonData["tilling.y"].AsFloat;
+                textureData.offset.x = jsonData["offset.x"].AsFloat;
+                textureData.offset.y = jsonData["offset.y"].AsFloat;
+                textureData.rotation = jsonData["rotation"].AsFloat;
                 // The save method writes an empty string when a guid is missing, and this turns it
                 // back into null, so empty and absent both read as null.
                 if (jsonData.ContainsKey("strDiffuseGuid"))
                 {
-                    textureData.strDiffuseGuid = jsonData["strDiffuseGuid"].AsString();
+                    textureData.strDiffuseGuid = jsonData["strDiffuseGuid"].AsString;
                     if (string.IsNullOrEmpty(textureData.strDiffuseGuid))
                     {
                         textureData.strDiffuseGuid = null;
@@ -75,7 +75,7 @@ namespace VoxelTerrainCore
 
                 if (jsonData.ContainsKey("strSpecularGuid"))
                 {
-                    textureData.strSpecularGuid = jsonData["strSpecularGuid"].AsString();
+                    textureData.strSpecularGuid = jsonData["strSpecularGuid"].AsString;
                     if (string.IsNullOrEmpty(textureData.strSpecularGuid))
                     {
                         textureData.strSpecularGuid = null;
@@ -84,7 +84,7 @@ namespace VoxelTerrainCore
 
                 if (jsonData.ContainsKey("strNormalGuid"))
                 {
-                    textureData.strNormalGuid = jsonData["strNormalGuid"].AsString();
+                    textureData.strNormalGuid = jsonData["strNormalGuid"].AsString;
                     if (string.IsNullOrEmpty(textureData.strNormalGuid))
                     {
                         textureData.strNormalGuid = null;
@@ -112,7 +112,7 @@ namespace VoxelTerrainCore
             }
             else
             {
-                jdata = JsonDataReaders.CreateEmptyObj();
+                jdata = JsonData.CreateEmptyObj();
             }
 
             var jsonArray = new JsonData();

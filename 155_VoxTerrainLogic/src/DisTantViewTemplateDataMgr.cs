@@ -65,14 +65,14 @@ namespace VoxTerrainLogic
                     sonData.ContainsKey("params") &&
                     sonData.ContainsKey("classify"))
                 {
-                    string sName = sonData["name"].AsString();
+                    string sName = sonData["name"].AsString;
                     // This read is not among the keys checked above and its value is unused. If
                     // "child" is absent, LitJson's indexer behavior decides the outcome.
-                    int nChildCount = sonData["child"].AsInt();
+                    int nChildCount = sonData["child"].AsInt;
 
                     JsonData childInfo = sonData["params"];
 
-                    string nClassify = sonData["classify"].AsString();
+                    string nClassify = sonData["classify"].AsString;
 
                     TemplateInfo info = CreateTemplateInfo(sName, childInfo);
 
@@ -105,9 +105,9 @@ namespace VoxTerrainLogic
                     data.ContainsKey("scale") &&
                     data.ContainsKey("rotate"))
                 {
-                    Vector3 pos = stringToVector(data["pos"].AsString());
-                    Vector3 scale = stringToVector(data["scale"].AsString());
-                    Quaternion rotate = Quaternion.Euler(stringToVector(data["rotate"].AsString()));
+                    Vector3 pos = stringToVector(data["pos"].AsString);
+                    Vector3 scale = stringToVector(data["scale"].AsString);
+                    Quaternion rotate = Quaternion.Euler(stringToVector(data["rotate"].AsString));
                     ChildTemplate template = new ChildTemplate(pos, scale, rotate);
                     info.m_lChildInfo.Add(template);
                 }

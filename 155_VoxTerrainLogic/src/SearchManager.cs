@@ -292,9 +292,9 @@ namespace VoxTerrainLogic
                 case SearchType.Material:
                     if (_jsonData["Material"].ContainsKey(keyword))
                     {
-                        if (_materialHistory.Contains(_jsonData["Material"][keyword].AsString()))
+                        if (_materialHistory.Contains(_jsonData["Material"][keyword].AsString))
                         {
-                            _materialHistory.Remove(_jsonData["Material"][keyword].AsString());
+                            _materialHistory.Remove(_jsonData["Material"][keyword].AsString);
                         }
 
                         // Reindexing after removal keeps the keys contiguous, which
@@ -310,9 +310,9 @@ namespace VoxTerrainLogic
                 case SearchType.Decoration:
                     if (_jsonData["Decoration"].ContainsKey(keyword))
                     {
-                        if (_decHistory.Contains(_jsonData["Decoration"][keyword].AsString()))
+                        if (_decHistory.Contains(_jsonData["Decoration"][keyword].AsString))
                         {
-                            _decHistory.Remove(_jsonData["Decoration"][keyword].AsString());
+                            _decHistory.Remove(_jsonData["Decoration"][keyword].AsString);
                         }
 
                         _jsonData["Decoration"].Clear();
@@ -325,9 +325,9 @@ namespace VoxTerrainLogic
                 case SearchType.View:
                     if (_jsonData["View"].ContainsKey(keyword))
                     {
-                        if (_viewHistory.Contains(_jsonData["View"][keyword].AsString()))
+                        if (_viewHistory.Contains(_jsonData["View"][keyword].AsString))
                         {
-                            _viewHistory.Remove(_jsonData["View"][keyword].AsString());
+                            _viewHistory.Remove(_jsonData["View"][keyword].AsString);
                         }
 
                         _jsonData["View"].Clear();
@@ -359,7 +359,7 @@ namespace VoxTerrainLogic
                 // RemoveHistoryRecord.
                 for (int i = 0; i < _jsonData["Decoration"].Count; i++)
                 {
-                    _decHistory.Add(_jsonData["Decoration"][i.ToString()].AsString());
+                    _decHistory.Add(_jsonData["Decoration"][i.ToString()].AsString);
                 }
             }
 
@@ -367,7 +367,7 @@ namespace VoxTerrainLogic
             {
                 for (int i = 0; i < _jsonData["Material"].Count; i++)
                 {
-                    _materialHistory.Add(_jsonData["Material"][i.ToString()].AsString());
+                    _materialHistory.Add(_jsonData["Material"][i.ToString()].AsString);
                 }
             }
 
@@ -375,7 +375,7 @@ namespace VoxTerrainLogic
             {
                 for (int i = 0; i < _jsonData["View"].Count; i++)
                 {
-                    _viewHistory.Add(_jsonData["View"][i.ToString()].AsString());
+                    _viewHistory.Add(_jsonData["View"][i.ToString()].AsString);
                 }
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for the company's build of LitJson (LitJson's JsonData with the company's added members), written from its
-// callers in 005, 034 and 157; parsing and writing go through Json.NET.
+// callers in 005, 034, 157, 091, 154, 155 and 135; parsing and writing go through Json.NET.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -143,10 +143,19 @@ namespace LitJson
             return _list.Count - 1;
         }
 
-        /// <summary>Sets an object's member (this becomes one).</summary>
+        /// <summary>Sets an object's member (this becomes one); a record nothing was put in is written as {}.</summary>
         public void Add(string key, object value)
         {
-            this[key] = value as JsonData ?? new JsonData(value);
+            var record = value as JsonData;
+            if (record != null && record._type == JsonType.None) record.SetJsonType(JsonType.Object);
+            this[key] = record ?? new JsonData(value);
+        }
+
+        /// <summary>Empties an object or an array.</summary>
+        public void Clear()
+        {
+            if (_type == JsonType.Object) _object.Clear();
+            else if (_type == JsonType.Array) _list.Clear();
         }
 
         public bool Remove(string key)
@@ -158,6 +167,7 @@ namespace LitJson
         public string AsString { get { return _type == JsonType.None ? null : _type == JsonType.String ? (string)_value : ToString(); } }
         public int AsInt { get { return (int)AsDouble; } }
         public long AsLong { get { return _type == JsonType.Long ? (long)_value : (long)AsDouble; } }
+        public uint AsUint { get { return (uint)AsDouble; } }
         public float AsFloat { get { return (float)AsDouble; } }
 
         public double AsDouble
@@ -265,9 +275,33 @@ namespace LitJson
         }
     }
 
+    public delegate TValue ImporterFunc<TJson, TValue>(TJson input);
+
     /// <summary>Objects to JSON and back through their public fields and properties.</summary>
     public static class JsonMapper
     {
+        private static readonly List<Newtonsoft.Json.JsonConverter> importers = new List<Newtonsoft.Json.JsonConverter>();
+
+        /// <summary>ToObject&lt;T&gt; fills a TValue member from a JSON value read as TJson through the importer.</summary>
+        public static void RegisterImporter<TJson, TValue>(ImporterFunc<TJson, TValue> importer)
+        {
+            importers.RemoveAll(c => c is Importer<TJson, TValue>);
+            importers.Add(new Importer<TJson, TValue>(importer));
+        }
+
+        private class Importer<TJson, TValue> : Newtonsoft.Json.JsonConverter
+        {
+            private readonly ImporterFunc<TJson, TValue> _importer;
+            public Importer(ImporterFunc<TJson, TValue> importer) { _importer = importer; }
+            public override bool CanWrite { get { return false; } }
+            public override bool CanConvert(Type type) { return type == typeof(TValue); }
+            public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type type, object existing, Newtonsoft.Json.JsonSerializer serializer)
+            {
+                return _importer(JToken.Load(reader).ToObject<TJson>());
+            }
+            public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer) { throw new NotSupportedException(); }
+        }
+
         public static string ToJson(object obj)
         {
             var d = obj as JsonData;
@@ -282,7 +316,9 @@ namespace LitJson
 
         public static T ToObject<T>(string json)
         {
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json, importers.ToArray());
         }
+
+        public static T ToObject<T>(TextReader reader) { return ToObject<T>(reader.ReadToEnd()); }
     }
 }

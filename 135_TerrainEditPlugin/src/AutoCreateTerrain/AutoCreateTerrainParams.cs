@@ -80,7 +80,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
             // Only an exact match of "terrainVersion" with TerrainVersion picks the new parser. A
             // missing key, any other version string, or null jsonData all go to InitOld. That is
             // how files written before versioning keep loading.
-            var terrainVersion = jsonData != null && jsonData.ContainsKey("terrainVersion") ? jsonData["terrainVersion"].AsString() : null;
+            var terrainVersion = jsonData != null && jsonData.ContainsKey("terrainVersion") ? jsonData["terrainVersion"].AsString : null;
             if (terrainVersion == TerrainVersion)
             {
                 InitNew(jsonData);
@@ -120,7 +120,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                     var biomeJsonData = biomeJsonArray[i];
 
                     // "biomeName" is required. It becomes the name that HasBiome matches against.
-                    var biome = new Biome(biomeJsonData["biomeName"].AsString());
+                    var biome = new Biome(biomeJsonData["biomeName"].AsString);
 
                     if (biomeJsonData.ContainsKey("regionList"))
                     {
@@ -128,10 +128,10 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         for (var regionIndex = 0; regionIndex < regionListJsonData.Count; regionIndex++)
                         {
                             var regionJsonData = regionListJsonData[regionIndex];
-                            var minLongitude = regionJsonData["minLongitude"].AsFloat();
-                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat();
-                            var minLatitude = regionJsonData["minLatitude"].AsFloat();
-                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat();
+                            var minLongitude = regionJsonData["minLongitude"].AsFloat;
+                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat;
+                            var minLatitude = regionJsonData["minLatitude"].AsFloat;
+                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat;
 
                             var region = new Region(minLongitude, maxLongitude, minLatitude, maxLatitude);
                             biome.RegionList.Add(region);
@@ -147,14 +147,14 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var terrainFeaturesIndex = 0; terrainFeaturesIndex < terrainFeaturesListJsonData.Count; terrainFeaturesIndex++)
                             {
                                 var terrainFeaturesJsonData = terrainFeaturesListJsonData[terrainFeaturesIndex];
-                                var featureName = terrainFeaturesJsonData["name"].AsString();
+                                var featureName = terrainFeaturesJsonData["name"].AsString;
 
-                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat();
-                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat();
-                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat();
-                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat();
-                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat();
-                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat();
+                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat;
+                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat;
+                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat;
+                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat;
+                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat;
+                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat;
 
                                 var terrainFeatures = new TerrainFeatures(featureName, minElevation, maxElevation, minRatio1, maxRatio1,
                                     minRatio2, maxRatio2, null, 0.5f, 1, TextureRenderType.Blend);
@@ -172,15 +172,15 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var textureParamsIndex = 0; textureParamsIndex < textureParamsListJsonData.Count; textureParamsIndex++)
                             {
                                 var textureParamsJsonData = textureParamsListJsonData[textureParamsIndex];
-                                var textureName = textureParamsJsonData["textureName"].AsString();
-                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString();
+                                var textureName = textureParamsJsonData["textureName"].AsString;
+                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString;
                                 var tilling = new Vector2(1, 1);
                                 // Both tiling components must be present. If only one is stored,
                                 // it is ignored and (1, 1) is kept.
                                 if (textureParamsJsonData.ContainsKey("tillingX") && textureParamsJsonData.ContainsKey("tillingY"))
                                 {
-                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat();
-                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat();
+                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat;
+                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat;
                                 }
 
                                 var offset = new Vector2(0, 0);
@@ -188,14 +188,14 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 // 0) as the default.
                                 if (textureParamsJsonData.ContainsKey("offsetX") && textureParamsJsonData.ContainsKey("offsetY"))
                                 {
-                                    offset.x = textureParamsJsonData["offsetX"].AsFloat();
-                                    offset.y = textureParamsJsonData["offsetY"].AsFloat();
+                                    offset.x = textureParamsJsonData["offsetX"].AsFloat;
+                                    offset.y = textureParamsJsonData["offsetY"].AsFloat;
                                 }
 
                                 var rotation = 0.0f;
                                 if (textureParamsJsonData.ContainsKey("rotation"))
                                 {
-                                    rotation = textureParamsJsonData["rotation"].AsFloat();
+                                    rotation = textureParamsJsonData["rotation"].AsFloat;
                                 }
 
                                 // Only when all three channels are present is the colour read.
@@ -204,9 +204,9 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var color = Color.white;
                                 if (textureParamsJsonData.ContainsKey("colorR") && textureParamsJsonData.ContainsKey("colorG") && textureParamsJsonData.ContainsKey("colorB"))
                                 {
-                                    var colorR = textureParamsJsonData["colorR"].AsFloat();
-                                    var colorG = textureParamsJsonData["colorG"].AsFloat();
-                                    var colorB = textureParamsJsonData["colorB"].AsFloat();
+                                    var colorR = textureParamsJsonData["colorR"].AsFloat;
+                                    var colorG = textureParamsJsonData["colorG"].AsFloat;
+                                    var colorB = textureParamsJsonData["colorB"].AsFloat;
                                     color = new Color(colorR, colorG, colorB);
                                 }
 
@@ -215,7 +215,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 {
                                     // Enum.Parse expects a BindToward member name, which is what
                                     // ToString() wrote. Any other text throws and stops the load.
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString());
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString);
                                 }
 
                                 var textureParams = new TextureParams(textureName, textureJsonGuid, tilling, offset, rotation, color, toward);
@@ -228,7 +228,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var terrainFeaturesIndexIndex = 0; terrainFeaturesIndexIndex < terrainFeaturesIndexes.Count; terrainFeaturesIndexIndex++)
                                         {
-                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt();
+                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt;
                                             if (terrainFeaturesIndex >= 0 && terrainFeaturesIndex < biome.TerrainFeaturesList.Count)
                                             {
                                                 // In the old layout a texture lists the features it
@@ -255,25 +255,25 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var decorationParamsIndex = 0; decorationParamsIndex < decorationParamsListJsonData.Count; decorationParamsIndex++)
                             {
                                 var decorationParamsJsonData = decorationParamsListJsonData[decorationParamsIndex];
-                                var decorationName = decorationParamsJsonData["decorationName"].AsString();
-                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString();
-                                var minScale = decorationParamsJsonData["minScale"].AsFloat();
-                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat();
-                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool();
-                                var density = decorationParamsJsonData["density"].AsFloat();
-                                var threshold = decorationParamsJsonData["threshold"].AsFloat();
-                                var seed = decorationParamsJsonData["seed"].AsInt();
+                                var decorationName = decorationParamsJsonData["decorationName"].AsString;
+                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString;
+                                var minScale = decorationParamsJsonData["minScale"].AsFloat;
+                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat;
+                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool;
+                                var density = decorationParamsJsonData["density"].AsFloat;
+                                var threshold = decorationParamsJsonData["threshold"].AsFloat;
+                                var seed = decorationParamsJsonData["seed"].AsInt;
                                 // Older files may lack these noise keys. The defaults are octaves
                                 // 1, persistence 0.5, lacunarity 2, and no GPU.
-                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt() : 1;
-                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat() : 0.5f;
-                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat() : 2;
-                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool() : false;
+                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt : 1;
+                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat : 0.5f;
+                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat : 2;
+                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool : false;
 
                                 var toward = BindToward.None;
                                 if (decorationParamsJsonData.ContainsKey("toward"))
                                 {
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString());
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString);
                                 }
 
                                 var decorationParams = new DecorationParams(decorationName, jsonGuid, minScale, maxScale,
@@ -287,7 +287,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var terrainFeaturesIndexIndex = 0; terrainFeaturesIndexIndex < terrainFeaturesIndexes.Count; terrainFeaturesIndexIndex++)
                                         {
-                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt();
+                                            var terrainFeaturesIndex = terrainFeaturesIndexes[terrainFeaturesIndexIndex].AsInt;
                                             if (terrainFeaturesIndex >= 0 && terrainFeaturesIndex < biome.TerrainFeaturesList.Count)
                                             {
                                                 // The same inversion as for textures, applied to
@@ -312,23 +312,23 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         if (generatorsJsonData.ContainsKey("curve"))
                         {
                             var curveJsonData = generatorsJsonData["curve"];
-                            var curveType = curveJsonData["type"].AsString();
+                            var curveType = curveJsonData["type"].AsString;
                             if (curveType == "animationCurve")
                             {
                                 var keyFrames = curveJsonData["keyframes"];
                                 List<Keyframe> frames = new List<Keyframe>();
                                 for (int j = 0; j < keyFrames.Count; j++)
                                 {
-                                    float time = keyFrames[j]["time"].AsFloat();
-                                    float value = keyFrames[j]["value"].AsFloat();
+                                    float time = keyFrames[j]["time"].AsFloat;
+                                    float value = keyFrames[j]["value"].AsFloat;
                                     Keyframe frame = new Keyframe(time, value);
                                     if (keyFrames[j].ContainsKey("inTangent"))
                                     {
-                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat();
+                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat;
                                     }
                                     if (keyFrames[j].ContainsKey("outTangent"))
                                     {
-                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat();
+                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat;
                                     }
                                     frames.Add(frame);
                                 }
@@ -340,8 +340,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveLinePointsJsonData[j]["x"].AsFloat();
-                                    var y = curveLinePointsJsonData[j]["y"].AsFloat();
+                                    var x = curveLinePointsJsonData[j]["x"].AsFloat;
+                                    var y = curveLinePointsJsonData[j]["y"].AsFloat;
                                     curveLinePoints.Add(new Vector2(x, y));
                                 }
 
@@ -350,8 +350,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveControlLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveControlLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat();
-                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat();
+                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat;
+                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat;
                                     curveControlLinePoints.Add(new Vector2(x, y));
                                 }
 
@@ -368,7 +368,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             {
                                 if (generatorsJsonData.ContainsKey("curveActive"))
                                 {
-                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool();
+                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool;
                                 }
                             }
                         }
@@ -377,17 +377,17 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var noiseJsonData = generatorsJsonData["noise"];
                             var noise = new NoiseParam();
-                            noise.Bias = noiseJsonData["bias"].AsFloat();
-                            noise.Seed = noiseJsonData["seed"].AsInt();
-                            noise.Size = noiseJsonData["size"].AsFloat();
-                            noise.Detail = noiseJsonData["detail"].AsFloat();
-                            noise.Intensity = noiseJsonData["intensity"].AsFloat();
+                            noise.Bias = noiseJsonData["bias"].AsFloat;
+                            noise.Seed = noiseJsonData["seed"].AsInt;
+                            noise.Size = noiseJsonData["size"].AsFloat;
+                            noise.Detail = noiseJsonData["detail"].AsFloat;
+                            noise.Intensity = noiseJsonData["intensity"].AsFloat;
 
                             biome.NoiseParam = noise;
 
                             if (generatorsJsonData.ContainsKey("noiseActive"))
                             {
-                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool();
+                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool;
                             }
                         }
 
@@ -395,19 +395,19 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var erosionJsonData = generatorsJsonData["erosion"];
                             var erosion = new ErosionParam();
-                            erosion.Iterations = erosionJsonData["iterations"].AsInt();
-                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat();
-                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat();
-                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat();
-                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt();
-                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat();
-                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat();
-                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat();
+                            erosion.Iterations = erosionJsonData["iterations"].AsInt;
+                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat;
+                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat;
+                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat;
+                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt;
+                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat;
+                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat;
+                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat;
                             biome.ErosionParam = erosion;
 
                             if (generatorsJsonData.ContainsKey("erosionActive"))
                             {
-                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool();
+                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool;
                             }
                         }
 
@@ -415,18 +415,18 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var shoreJsonData = generatorsJsonData["shore"];
                             var shore = new ShoreParam();
-                            shore.Intensity = shoreJsonData["intensity"].AsFloat();
-                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat();
-                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat();
-                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat();
-                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat();
-                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat();
+                            shore.Intensity = shoreJsonData["intensity"].AsFloat;
+                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat;
+                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat;
+                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat;
+                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat;
+                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat;
 
                             biome.ShoreParam = shore;
 
                             if (generatorsJsonData.ContainsKey("shoreActive"))
                             {
-                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool();
+                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool;
                             }
 
                         }
@@ -458,14 +458,14 @@ namespace TerrainEditPlugin.AutoCreateTerrain
             if (autoCreateTerrainParamsJsonData != null)
             {
                 var terrainVersion = autoCreateTerrainParamsJsonData.ContainsKey("terrainVersion")
-                    ? autoCreateTerrainParamsJsonData["terrainVersion"].AsString()
+                    ? autoCreateTerrainParamsJsonData["terrainVersion"].AsString
                     : null;
                 var biomeJsonArray = autoCreateTerrainParamsJsonData["biomeList"];
                 for (var i = 0; i < biomeJsonArray.Count; i++)
                 {
                     var biomeJsonData = biomeJsonArray[i];
 
-                    var biome = new Biome(biomeJsonData["biomeName"].AsString());
+                    var biome = new Biome(biomeJsonData["biomeName"].AsString);
 
                     if (biomeJsonData.ContainsKey("regionList"))
                     {
@@ -473,10 +473,10 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         for (var regionIndex = 0; regionIndex < regionListJsonData.Count; regionIndex++)
                         {
                             var regionJsonData = regionListJsonData[regionIndex];
-                            var minLongitude = regionJsonData["minLongitude"].AsFloat();
-                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat();
-                            var minLatitude = regionJsonData["minLatitude"].AsFloat();
-                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat();
+                            var minLongitude = regionJsonData["minLongitude"].AsFloat;
+                            var maxLongitude = regionJsonData["maxLongitude"].AsFloat;
+                            var minLatitude = regionJsonData["minLatitude"].AsFloat;
+                            var maxLatitude = regionJsonData["maxLatitude"].AsFloat;
 
                             var region = new Region(minLongitude, maxLongitude, minLatitude, maxLatitude);
                             biome.RegionList.Add(region);
@@ -492,15 +492,15 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var terrainFeaturesIndex = 0; terrainFeaturesIndex < terrainFeaturesListJsonData.Count; terrainFeaturesIndex++)
                             {
                                 var terrainFeaturesJsonData = terrainFeaturesListJsonData[terrainFeaturesIndex];
-                                var featureName = terrainFeaturesJsonData["name"].AsString();
+                                var featureName = terrainFeaturesJsonData["name"].AsString;
 
-                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat();
-                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat();
-                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat();
-                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat();
-                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat();
-                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat();
-                                var noiseName = terrainFeaturesJsonData["currentNoiseName"].AsString();
+                                var minElevation = terrainFeaturesJsonData["minElevation"].AsFloat;
+                                var maxElevation = terrainFeaturesJsonData["maxElevation"].AsFloat;
+                                var minRatio1 = terrainFeaturesJsonData["minRatio1"].AsFloat;
+                                var maxRatio1 = terrainFeaturesJsonData["maxRatio1"].AsFloat;
+                                var minRatio2 = terrainFeaturesJsonData["minRatio2"].AsFloat;
+                                var maxRatio2 = terrainFeaturesJsonData["maxRatio2"].AsFloat;
+                                var noiseName = terrainFeaturesJsonData["currentNoiseName"].AsString;
                                 // The writer stores a null noise name as the literal text "null",
                                 // because of how it writes it below. This turns it back into null,
                                 // so a real noise named "null" cannot round-trip.
@@ -508,13 +508,13 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 {
                                     noiseName = null;
                                 }
-                                var persistence = terrainFeaturesJsonData["persistence"].AsFloat();
-                                var octave = terrainFeaturesJsonData["octave"].AsInt();
+                                var persistence = terrainFeaturesJsonData["persistence"].AsFloat;
+                                var octave = terrainFeaturesJsonData["octave"].AsInt;
                                 // Only 0 means full cover. Every other stored number becomes
                                 // proportional cover. The writer stores the enum's int value, so
                                 // this mapping has to stay in step with the TextureRenderType
                                 // numbering.
-                                var terrainFeatType = terrainFeaturesJsonData["terrainFeatType"].AsInt() == 0 ? TextureRenderType.Blend : TextureRenderType.RandomDistribute;
+                                var terrainFeatType = terrainFeaturesJsonData["terrainFeatType"].AsInt == 0 ? TextureRenderType.Blend : TextureRenderType.RandomDistribute;
 
                                 var terrainFeatures = new TerrainFeatures
                                      (featureName, minElevation, maxElevation, minRatio1, maxRatio1,
@@ -530,7 +530,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var textureParamsIndexIndex = 0; textureParamsIndexIndex < textureParamsIndexes.Count; textureParamsIndexIndex++)
                                         {
-                                            var textureParamsIndex = textureParamsIndexes[textureParamsIndexIndex].AsInt();
+                                            var textureParamsIndex = textureParamsIndexes[textureParamsIndexIndex].AsInt;
 
                                             terrainFeatures.TextureParamsIndexList.Add(textureParamsIndex);
                                         }
@@ -546,7 +546,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var textureProportionValueIndex = 0; textureProportionValueIndex < textureProportionValueList.Count; textureProportionValueIndex++)
                                         {
-                                            var textureProportionValue = textureProportionValueList[textureProportionValueIndex].AsFloat();
+                                            var textureProportionValue = textureProportionValueList[textureProportionValueIndex].AsFloat;
 
                                             terrainFeatures.TextureProportionValueList.Add(textureProportionValue);
                                         }
@@ -560,7 +560,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                     {
                                         for (var decorationParamsIndexIndex = 0; decorationParamsIndexIndex < decorationParamsIndexes.Count; decorationParamsIndexIndex++)
                                         {
-                                            var decorationParamsIndex = decorationParamsIndexes[decorationParamsIndexIndex].AsInt();
+                                            var decorationParamsIndex = decorationParamsIndexes[decorationParamsIndexIndex].AsInt;
 
 
                                             terrainFeatures.DecorationParamsIndexList.Add(decorationParamsIndex);
@@ -581,41 +581,41 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var textureParamsIndex = 0; textureParamsIndex < textureParamsListJsonData.Count; textureParamsIndex++)
                             {
                                 var textureParamsJsonData = textureParamsListJsonData[textureParamsIndex];
-                                var textureName = textureParamsJsonData["textureName"].AsString();
-                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString();
+                                var textureName = textureParamsJsonData["textureName"].AsString;
+                                var textureJsonGuid = textureParamsJsonData["textureJsonGuid"].AsString;
                                 var tilling = new Vector2(1, 1);
                                 if (textureParamsJsonData.ContainsKey("tillingX") && textureParamsJsonData.ContainsKey("tillingY"))
                                 {
-                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat();
-                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat();
+                                    tilling.x = textureParamsJsonData["tillingX"].AsFloat;
+                                    tilling.y = textureParamsJsonData["tillingY"].AsFloat;
                                 }
 
                                 var offset = new Vector2(0, 0);
                                 if (textureParamsJsonData.ContainsKey("offsetX") && textureParamsJsonData.ContainsKey("offsetY"))
                                 {
-                                    offset.x = textureParamsJsonData["offsetX"].AsFloat();
-                                    offset.y = textureParamsJsonData["offsetY"].AsFloat();
+                                    offset.x = textureParamsJsonData["offsetX"].AsFloat;
+                                    offset.y = textureParamsJsonData["offsetY"].AsFloat;
                                 }
 
                                 var rotation = 0.0f;
                                 if (textureParamsJsonData.ContainsKey("rotation"))
                                 {
-                                    rotation = textureParamsJsonData["rotation"].AsFloat();
+                                    rotation = textureParamsJsonData["rotation"].AsFloat;
                                 }
 
                                 var color = Color.white;
                                 if (textureParamsJsonData.ContainsKey("colorR") && textureParamsJsonData.ContainsKey("colorG") && textureParamsJsonData.ContainsKey("colorB"))
                                 {
-                                    var colorR = textureParamsJsonData["colorR"].AsFloat();
-                                    var colorG = textureParamsJsonData["colorG"].AsFloat();
-                                    var colorB = textureParamsJsonData["colorB"].AsFloat();
+                                    var colorR = textureParamsJsonData["colorR"].AsFloat;
+                                    var colorG = textureParamsJsonData["colorG"].AsFloat;
+                                    var colorB = textureParamsJsonData["colorB"].AsFloat;
                                     color = new Color(colorR, colorG, colorB);
                                 }
 
                                 var toward = BindToward.None;
                                 if (textureParamsJsonData.ContainsKey("toward"))
                                 {
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString());
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), textureParamsJsonData["toward"].AsString);
                                 }
 
                                 var textureParams = new TextureParams(textureName, textureJsonGuid, tilling, offset, rotation, color, toward);
@@ -633,23 +633,23 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             for (var decorationParamsIndex = 0; decorationParamsIndex < decorationParamsListJsonData.Count; decorationParamsIndex++)
                             {
                                 var decorationParamsJsonData = decorationParamsListJsonData[decorationParamsIndex];
-                                var decorationName = decorationParamsJsonData["decorationName"].AsString();
-                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString();
-                                var minScale = decorationParamsJsonData["minScale"].AsFloat();
-                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat();
-                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool();
-                                var density = decorationParamsJsonData["density"].AsFloat();
-                                var threshold = decorationParamsJsonData["threshold"].AsFloat();
-                                var seed = decorationParamsJsonData["seed"].AsInt();
-                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt() : 1;
-                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat() : 0.5f;
-                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat() : 2;
-                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool() : false;
+                                var decorationName = decorationParamsJsonData["decorationName"].AsString;
+                                var jsonGuid = decorationParamsJsonData["jsonGuid"].AsString;
+                                var minScale = decorationParamsJsonData["minScale"].AsFloat;
+                                var maxScale = decorationParamsJsonData["maxScale"].AsFloat;
+                                var parallelToHitNormal = decorationParamsJsonData["parallelToHitNormal"].AsBool;
+                                var density = decorationParamsJsonData["density"].AsFloat;
+                                var threshold = decorationParamsJsonData["threshold"].AsFloat;
+                                var seed = decorationParamsJsonData["seed"].AsInt;
+                                var octaves = decorationParamsJsonData.ContainsKey("octaves") ? decorationParamsJsonData["octaves"].AsInt : 1;
+                                var persistence = decorationParamsJsonData.ContainsKey("persistence") ? decorationParamsJsonData["persistence"].AsFloat : 0.5f;
+                                var lacunarity = decorationParamsJsonData.ContainsKey("lacunarity") ? decorationParamsJsonData["lacunarity"].AsFloat : 2;
+                                var isGPU = decorationParamsJsonData.ContainsKey("isGPU") ? decorationParamsJsonData["isGPU"].AsBool : false;
 
                                 var toward = BindToward.None;
                                 if (decorationParamsJsonData.ContainsKey("toward"))
                                 {
-                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString());
+                                    toward = (BindToward)Enum.Parse(typeof(BindToward), decorationParamsJsonData["toward"].AsString);
                                 }
 
                                 var decorationParams = new DecorationParams(decorationName, jsonGuid, minScale, maxScale,
@@ -670,23 +670,23 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         if (generatorsJsonData.ContainsKey("curve"))
                         {
                             var curveJsonData = generatorsJsonData["curve"];
-                            var curveType = curveJsonData["type"].AsString();
+                            var curveType = curveJsonData["type"].AsString;
                             if (curveType == "animationCurve")
                             {
                                 var keyFrames = curveJsonData["keyframes"];
                                 List<Keyframe> frames = new List<Keyframe>();
                                 for (int j = 0; j < keyFrames.Count; j++)
                                 {
-                                    float time = keyFrames[j]["time"].AsFloat();
-                                    float value = keyFrames[j]["value"].AsFloat();
+                                    float time = keyFrames[j]["time"].AsFloat;
+                                    float value = keyFrames[j]["value"].AsFloat;
                                     Keyframe frame = new Keyframe(time, value);
                                     if (keyFrames[j].ContainsKey("inTangent"))
                                     {
-                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat();
+                                        frame.inTangent = keyFrames[j]["inTangent"].AsFloat;
                                     }
                                     if (keyFrames[j].ContainsKey("outTangent"))
                                     {
-                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat();
+                                        frame.outTangent = keyFrames[j]["outTangent"].AsFloat;
                                     }
                                     frames.Add(frame);
                                 }
@@ -698,8 +698,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveLinePointsJsonData[j]["x"].AsFloat();
-                                    var y = curveLinePointsJsonData[j]["y"].AsFloat();
+                                    var x = curveLinePointsJsonData[j]["x"].AsFloat;
+                                    var y = curveLinePointsJsonData[j]["y"].AsFloat;
                                     curveLinePoints.Add(new Vector2(x, y));
                                 }
 
@@ -708,8 +708,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 var curveControlLinePoints = new List<Vector2>();
                                 for (int j = 0; j < curveControlLinePointsJsonData.Count; j++)
                                 {
-                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat();
-                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat();
+                                    var x = curveControlLinePointsJsonData[j]["x"].AsFloat;
+                                    var y = curveControlLinePointsJsonData[j]["y"].AsFloat;
                                     curveControlLinePoints.Add(new Vector2(x, y));
                                 }
                                 var bezierCurve = new BezierCurve();
@@ -720,7 +720,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             {
                                 if (generatorsJsonData.ContainsKey("curveActive"))
                                 {
-                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool();
+                                    biome.IsCurveActive = generatorsJsonData["curveActive"].AsBool;
                                 }
                             }
                         }
@@ -729,17 +729,17 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var noiseJsonData = generatorsJsonData["noise"];
                             var noise = new NoiseParam();
-                            noise.Bias = noiseJsonData["bias"].AsFloat();
-                            noise.Seed = noiseJsonData["seed"].AsInt();
-                            noise.Size = noiseJsonData["size"].AsFloat();
-                            noise.Detail = noiseJsonData["detail"].AsFloat();
-                            noise.Intensity = noiseJsonData["intensity"].AsFloat();
+                            noise.Bias = noiseJsonData["bias"].AsFloat;
+                            noise.Seed = noiseJsonData["seed"].AsInt;
+                            noise.Size = noiseJsonData["size"].AsFloat;
+                            noise.Detail = noiseJsonData["detail"].AsFloat;
+                            noise.Intensity = noiseJsonData["intensity"].AsFloat;
 
                             biome.NoiseParam = noise;
 
                             if (generatorsJsonData.ContainsKey("noiseActive"))
                             {
-                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool();
+                                biome.IsNoiseActive = generatorsJsonData["noiseActive"].AsBool;
                             }
                         }
 
@@ -747,19 +747,19 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var erosionJsonData = generatorsJsonData["erosion"];
                             var erosion = new ErosionParam();
-                            erosion.Iterations = erosionJsonData["iterations"].AsInt();
-                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat();
-                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat();
-                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat();
-                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt();
-                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat();
-                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat();
-                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat();
+                            erosion.Iterations = erosionJsonData["iterations"].AsInt;
+                            erosion.TerrainDurability = erosionJsonData["terrainDurability"].AsFloat;
+                            erosion.ErosionAmount = erosionJsonData["erosionAmount"].AsFloat;
+                            erosion.SedimentAmount = erosionJsonData["sedimentAmount"].AsFloat;
+                            erosion.FluidityIterations = erosionJsonData["fluidityIterations"].AsInt;
+                            erosion.Ruffle = erosionJsonData["ruffle"].AsFloat;
+                            erosion.CliffOpacity = erosionJsonData["cliffOpacity"].AsFloat;
+                            erosion.SedimentOpacity = erosionJsonData["sedimentOpacity"].AsFloat;
                             biome.ErosionParam = erosion;
 
                             if (generatorsJsonData.ContainsKey("erosionActive"))
                             {
-                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool();
+                                biome.IsErosionActive = generatorsJsonData["erosionActive"].AsBool;
                             }
                         }
 
@@ -767,18 +767,18 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             var shoreJsonData = generatorsJsonData["shore"];
                             var shore = new ShoreParam();
-                            shore.Intensity = shoreJsonData["intensity"].AsFloat();
-                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat();
-                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat();
-                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat();
-                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat();
-                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat();
+                            shore.Intensity = shoreJsonData["intensity"].AsFloat;
+                            shore.BeachLevel = shoreJsonData["beachLevel"].AsFloat;
+                            shore.BeachSize = shoreJsonData["beachSize"].AsFloat;
+                            shore.RidgeMinGlobal = shoreJsonData["ridgeMinGlobal"].AsFloat;
+                            shore.RidgeMaxGlobal = shoreJsonData["ridgeMaxGlobal"].AsFloat;
+                            shore.TerrainHeight = shoreJsonData["terrainHeight"].AsFloat;
 
                             biome.ShoreParam = shore;
 
                             if (generatorsJsonData.ContainsKey("shoreActive"))
                             {
-                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool();
+                                biome.IsShoreActive = generatorsJsonData["shoreActive"].AsBool;
                             }
                         }
                     }

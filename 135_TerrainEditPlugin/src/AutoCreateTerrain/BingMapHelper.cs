@@ -75,7 +75,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                 {
                     if (keys[i].ContainsKey("key"))
                     {
-                        elevationKeys.Add(keys[i]["key"].AsString());
+                        elevationKeys.Add(keys[i]["key"].AsString);
                     }
                 }
             }
@@ -421,13 +421,13 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             elevations = new float[resources["elevations"].Count];
                             for (int i = 0; i < resources["elevations"].Count; i++)
                             {
-                                elevations[i] = resources["elevations"][i].AsFloat();
+                                elevations[i] = resources["elevations"][i].AsFloat;
                             }
                         }
                         if (resources.ContainsKey("zoomLevel"))
                         {
                             // Writes a shared field that the tile requests do not read.
-                            elevationZoomLevel = resources["zoomLevel"].AsInt();
+                            elevationZoomLevel = resources["zoomLevel"].AsInt;
                         }
                     }
                 }
@@ -513,7 +513,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                             JsonData resources = resourceSets["resources"][0];
                             if (resources.ContainsKey("name"))
                             {
-                                Debug.Log(resources["name"].AsString());
+                                Debug.Log(resources["name"].AsString);
                             }
                             if (resources.ContainsKey("point"))
                             {
@@ -522,7 +522,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 {
                                     // The service lists coordinates as [latitude, longitude], so x
                                     // holds latitude and y longitude.
-                                    latLong = new Vector2(point["coordinates"][0].AsFloat(), point["coordinates"][1].AsFloat());
+                                    latLong = new Vector2(point["coordinates"][0].AsFloat, point["coordinates"][1].AsFloat);
                                 }
                             }
                         }

@@ -22,7 +22,7 @@ namespace VoxelTerrainCore
             downLoad.LoadJsonDataByJsonGuid(jsonGuid, json =>
             {
                 string resourceId = json != null && json.ContainsKey("TerraTexture") && json["TerraTexture"].ContainsKey("data")
-                    && json["TerraTexture"]["data"].ContainsKey("uid") ? json["TerraTexture"]["data"]["uid"].AsString() : null;
+                    && json["TerraTexture"]["data"].ContainsKey("uid") ? json["TerraTexture"]["data"]["uid"].AsString : null;
                 if (string.IsNullOrEmpty(resourceId))
                 {
                     callback?.Invoke("no texture json " + jsonGuid, 0);

@@ -36,9 +36,9 @@ namespace TerrainFactoryPlugin
         {
             string jsonStr = VoxelTerrainCore.AssetUtils.LoadTextSync(FactoryConstants.FACTORY_CONFIG_FILE);
             var root = LitJson.JsonMapper.ToObject(jsonStr);
-            UseLocalTextures = root["UseLocalTextures"].AsBool();
-            BlendMaterialThresholdSurface = root["BlendMaterialThreshold"]["Surface"].AsFloat();
-            BlendMaterialThresholdSideface = root["BlendMaterialThreshold"]["Sideface"].AsFloat();
+            UseLocalTextures = root["UseLocalTextures"].AsBool;
+            BlendMaterialThresholdSurface = root["BlendMaterialThreshold"]["Surface"].AsFloat;
+            BlendMaterialThresholdSideface = root["BlendMaterialThreshold"]["Sideface"].AsFloat;
         }
     }
 
