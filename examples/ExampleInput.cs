@@ -135,7 +135,6 @@ namespace Examples
         // rig follows the Player, orbits and zooms as the axes say.
         void BuildCameraRig()
         {
-            SREventFacade.axisManager.InitConfig("SRAxisConfig.json");
             m_player = new GameObject("Player");
             m_body = SRCameraModuleFacade.characterControllerFactory.CreateCharacterController<ISRU3DCharacterController>();
             m_body.SetControlObject(m_player);

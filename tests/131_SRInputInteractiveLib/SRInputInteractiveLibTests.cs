@@ -249,6 +249,19 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.Equal(new[] { "KeysDown", "KeysUp", "blank" }, _log);
         }
 
+        // Job 5: an axis-key callback (the axis config loaded by the input system's start) is silent until a key of its
+        // axis goes down, then told of the press and the release.
+        [Fact]
+        public void AxisKeyCallbackWaitsForItsAxisKey()
+        {
+            SRPerformanceFacade.AddAxisKeyClick(new HashSet<string> { "Horizontal" }, d => _log.Add(d.m_strType));
+            Frames(3);
+            Assert.Empty(_log);
+            Input.SimulateKeyPress(KeyCode.A);
+            Frames(3);
+            Assert.Equal(new[] { "KeysDown", "KeysUp" }, _log);
+        }
+
         // Rule (climbing): with climbing on for all, an object moved over a box collider is lifted to stand on it, and never
         // sinks below the table height; an ignored object, or climbing off, leaves the move as it is.
         [Fact]

@@ -25,7 +25,6 @@ namespace Tests.SRRpgCameraControlLibTests
             SREventFacade.GestureMgr = null;
             InputKit.Reset();
             SREventFacade.PlaybackInputModule.StartSystem("SRUnityInput");
-            SREventFacade.axisManager.InitConfig("SRAxisConfig.json");
             _player = new GameObject("Player");
             SRCameraModuleFacade.Init();
             _control = SRCameraModuleFacade.cameraControlManager.Create("Default");

@@ -194,13 +194,15 @@ namespace SRInputInteractiveLib
                 // not block it.
                 foreach (var code in info._listKeyCodes)
                 {
-                    // Axis-only entries have no key codes, so they always count as held here.
                     if (!_listKeyCodes.Contains(code))
                     {
                         bTempCanInvoke = false;
                         break;
                     }
                 }
+                // An axis entry is held while a button of each of its axes is.
+                if (info._listAxisName.Any(name => !SREventFacade.axisManager.GetAxisPress(name, -1)))
+                    bTempCanInvoke = false;
                 // The combination was pressed before and is no longer complete, so its release is
                 // reported below in this same pass.
                 if (info.bCanUp && !bTempCanInvoke)

@@ -121,14 +121,16 @@ namespace MinoLix.VLEventSystems
 
     /// <summary>
     /// Starts and stops the input system: an event system object with the SR standalone module, the common
-    /// event object (whole-screen and global events), the device added to the input layer and, once it is
-    /// added (after its packages are in), made active with the input modules it can drive.
+    /// event object (whole-screen and global events), the master-controller and axis configs, the device added to
+    /// the input layer and, once it is added (after its packages are in), made active with the input modules it can
+    /// drive.
     /// </summary>
     [Register(typeof(ISRPlaybackInputModule), null, Singleton = true)]
     public class SRPlaybackInputModule : ISRPlaybackInputModule
     {
         private static string s_pendingDevice;
         private GameObject m_root;
+        private bool m_axesLoaded;
 
         public void StartSystem(string device = "SRUnityInput", string resdirPath = "")
         {
@@ -143,6 +145,11 @@ namespace MinoLix.VLEventSystems
             }
             if (SREventFacade.eventObjManager.GetCommonEventObj() == null)
                 SREventFacade.eventObjManager.SetCommonEventObj(SREventFacade.eventObjManager.CreateEventObj());
+            // The master-controller buttons and the named axes, once (both append what they load).
+            if (SRVLInputManager.MasterControllerInput.GetAxesNameByHand<ISRMastarControllerBase>(0) == null)
+                SRVLInputManager.MasterControllerInput.InitConfig("MasterController.json");
+            if (!m_axesLoaded)
+                m_axesLoaded = SREventFacade.axisManager.InitConfig("SRAxisConfig.json");
             ChangeDevice(device);
         }
 
