@@ -10,14 +10,16 @@ namespace Examples
     //                                                           token, then the user centre's token for WeChat's user
     //   mono out/Examples.exe 002 facebook TOKEN                 FacebookLogin.UCFacebookLogin: Facebook's user of the token,
     //                                                           then the user centre's token for that user
+    //   mono out/Examples.exe 002 bearer NAME [PASSWORD]         BearerLogin.BearerTokenLogin: the user centre's bearer token
+    //                                                           for NAME
     // Prints the signed-in user, or the failed request's status and answer.
     public static class Example002
     {
         public static int Run(string[] args)
         {
-            if (args.Length < 2 || (args[0] != "wechat" && args[0] != "facebook"))
+            if (args.Length < 2 || (args[0] != "wechat" && args[0] != "facebook" && args[0] != "bearer"))
             {
-                Console.Error.WriteLine("usage: 002 wechat CODE [APPID [SECRET]] | 002 facebook TOKEN");
+                Console.Error.WriteLine("usage: 002 wechat CODE [APPID [SECRET]] | 002 facebook TOKEN | 002 bearer NAME [PASSWORD]");
                 return 2;
             }
             string result = null;
@@ -27,7 +29,8 @@ namespace Examples
                 + ", token " + d.access_token + ", mac key " + d.mac_key;
             UnityEngine.Events.UnityAction<BestHTTP.HTTPRequest, object[]> failed = (r, a) =>
                 result = "failed: " + (r.Response == null ? r.State.ToString() : r.Response.StatusCode + " " + r.Response.DataAsText);
-            if (args[0] == "wechat") new WeChatLogin().UCWeChatLogin(args[1], args.Length > 3 ? args[3] : "SECRET", request, login, done, failed);
+            if (args[0] == "bearer") new BearerLogin().BearerTokenLogin(args[1], args.Length > 2 ? args[2] : "", done);
+            else if (args[0] == "wechat") new WeChatLogin().UCWeChatLogin(args[1], args.Length > 3 ? args[3] : "SECRET", request, login, done, failed);
             else new FacebookLogin().UCFacebookLogin(args[1], request, login, done, failed);
             for (int i = 0; i < 3000 && result == null; i++)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using quadalia.Log;
 using quadalia.Main;
 
 namespace Examples
@@ -10,12 +11,15 @@ namespace Examples
     // The launcher's argument (Base64 of the JSON of EbArgs, e.g. {"EbUserId":"42","GameId":"game7"}) is read from the
     // command line (EbGameSdk.Init, GetEbArgs); the offline callback is registered and the game connects to the broker
     // (ConnectToMqtt), subscribed to pushMessageToProduct@GAMEID; a push there with productStatus 0 is printed as
-    // "offline: TEXT" (waits up to a minute), then the connection is closed.
+    // "offline: TEXT" (waits up to a minute), then the connection is closed. While it waits, the game's frames call
+    // EbGameSdk.Update, which sends the online heartbeat to the host config's MmoServer:MmoPort (the SDK's log, which the
+    // game routes to the console with LogMgr.SetLogAction, shows it).
     public static class Example034
     {
         public static int Run(string[] args)
         {
             var sdk = EbGameSdk.Instance;
+            LogMgr.Instance.SetLogAction(Console.WriteLine, Console.Error.WriteLine);
             sdk.Init();
             var ebArgs = args.Length >= 3 ? sdk.GetEbArgs() : null;
             if (ebArgs == null)
@@ -39,7 +43,11 @@ namespace Examples
             Console.WriteLine("connected: " + connected + ", listening on pushMessageToProduct@" + ebArgs.GameId);
             if (!connected) return 1;
             var watch = Stopwatch.StartNew();
-            while (offline == null && watch.Elapsed.TotalSeconds < 60) Thread.Sleep(20);
+            while (offline == null && watch.Elapsed.TotalSeconds < 60)
+            {
+                sdk.Update();
+                Thread.Sleep(20);
+            }
             Console.WriteLine(offline == null ? "no offline notice" : "offline: " + offline);
             sdk.Close();
             return offline == null ? 1 : 0;

@@ -11,8 +11,30 @@ namespace Examples
     //   mono out/Examples.exe 154 [FOLDER]
     // makes a 32x32 voxel map (ground at block 8), builds a hill at (16, 8, 16) and digs a pit at (8, 7, 8), printing the
     // ground height and the meshed chunks after each edit; with FOLDER, saves the map there (.NewVoxelTerra and its config).
+    //   mono out/Examples.exe 154 list CATEGORY [PAGESIZE]
+    // browses the category's released resources on the resource platform (ResTransferConfig.json's hosts) page by page
+    // through the terrain's cloud loader (DownLoadResourceFromNDR.LoadResourceDataByCategoryCoverage), printing each page.
     public static class Example154
     {
+        static int List(string category, int pageSize)
+        {
+            var ndr = AssetBundleLoader.Instance.GetDownLoadResource();
+            bool next = true;
+            for (int offset = 0; next; offset += pageSize)
+            {
+                List<ResourceData> page = null;
+                ndr.LoadResourceDataByCategoryCoverage(category, null, offset, pageSize, (list, more) => { page = list; next = more; });
+                for (int i = 0; i < 3000 && page == null; i++)
+                {
+                    PlayerLoopRunner.RunFrame();
+                    System.Threading.Thread.Sleep(5);
+                }
+                if (page == null) return 1;
+                Console.WriteLine("page at {0}: {1}{2}", offset, string.Join(", ", page.Select(r => r.name + " " + r.guid)), next ? "; more" : "");
+            }
+            return 0;
+        }
+
         static float Top(VoxelTerrain terrain, int x, int z)
         {
             for (int y = terrain.MaxBY; y >= terrain.MinBY; y--)
@@ -33,6 +55,7 @@ namespace Examples
 
         public static int Run(string[] args)
         {
+            if (args.Length > 1 && args[0] == "list") return List(args[1], args.Length > 2 ? int.Parse(args[2]) : 499);
             new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
             TerrainMgr.Instance.Init();
             var info = new TerraSetInfo { TerraSize = new Vector3(32, 16, 32), terrainType = TerrainType.Voxel_Terrain, m_lFillAreaList = new List<FillAreaInfo>() };

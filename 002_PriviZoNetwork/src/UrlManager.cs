@@ -1,6 +1,6 @@
 namespace PriviZo.Network
 {
-    /// <summary>The paths of the user centre's calls (after its version) and the third platforms' addresses.</summary>
+    /// <summary>The paths of the user centre's calls (after its version; the bearer token's with it) and the third platforms' addresses.</summary>
     public static class UrlManager
     {
         public enum UriType
@@ -28,7 +28,8 @@ namespace PriviZo.Network
             switch (type)
             {
                 case UriType.Login: return "/tokens";
-                case UriType.BearToken: return "/bearer_tokens";
+                // with its version: BearerLogin adds none and records its sign-in as version 0
+                case UriType.BearToken: return "/" + Login.LoginModule.UCHostVersion.v1 + "/bearer_tokens";
                 case UriType.Session: return "/session";
                 case UriType.ThirdToken: return "/third_tokens";
                 case UriType.ChangePassword: return "/users/{0}/password";

@@ -148,8 +148,8 @@ namespace AIWebComponent
 
         public string GetAIBackEndUrl(string skillId)
         {
-            string format = "http://{0}#/ai/my-personal-skill/{1}/{2}/event_template?";
-            var url = string.Format(format, Param.GetSkillHost(), Param.appid, skillId);
+            string format = "{0}#/ai/my-personal-skill/{1}/{2}/event_template?";
+            var url = string.Format(format, NetworkModule.Instance.GetAddress("http://", Param.GetSkillHost(), ""), Param.appid, skillId);
             var url2 = string.Format("{0}access_token={1}&mac_key={2}&refresh_token={3}&user_id={4}",
                 url, Param.accessToken, Param.macKey, "refreshToken", Param.userId);
             return url2;

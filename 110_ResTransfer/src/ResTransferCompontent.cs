@@ -177,16 +177,16 @@ namespace ResTransfer
             QUANONEXRequestInterface.GetResDetail(resourceId, finished);
         }
 
-        /// <summary>The page (index, size) of the category's resources named like keyword under coverage, those in status kept.</summary>
+        /// <summary>
+        /// The page (index, size) of the category's resources named like keyword under coverage that are in status: the
+        /// status is the coverage's fourth part ("Org/nd/OWNER/ONLINE", which force_status makes the server apply), so
+        /// the server pages the resources in that status.
+        /// </summary>
         public void GetResListByCategory(string category, string keyword, int index, int pageSize, GetResListFinished finished,
             ResLifeCycleStatus status, string coverage)
         {
-            QUANONEXRequestInterface.GetResListByCategory(keyword, index.ToString(), pageSize.ToString(), category, coverage, new string[0], list =>
-            {
-                if (list.IsSuccess)
-                    list.listRes.RemoveAll(r => r == null || r.lifeCycle == null || r.lifeCycle.status != status.ToString());
-                if (finished != null) finished(list);
-            });
+            coverage = (string.IsNullOrEmpty(coverage) ? "//" : coverage) + "/" + status;
+            QUANONEXRequestInterface.GetResListByCategory(keyword, index.ToString(), pageSize.ToString(), category, coverage, new string[0], finished);
         }
 
         /// <summary>

@@ -72,6 +72,17 @@ namespace Tests.PriviZoNetwork
             Assert.Equal("https://facebook.example/FBTOKEN/picture", facebook.args["user_picture"]);
         }
 
+        // Job 4: the bearer-token sign-in gets the user centre's token for the name, as a password sign-in does.
+        [Fact]
+        public void BearerLoginGetsTheUserCentresToken()
+        {
+            LoginData bearer = null;
+            new BearerLogin().BearerTokenLogin("carol", "secret", d => bearer = d);
+            Assert.True(ObservableWait.Frames(() => bearer != null));
+            Assert.Equal(Login("carol").user_id, bearer.user_id);
+            Assert.False(string.IsNullOrEmpty(bearer.access_token) || string.IsNullOrEmpty(bearer.mac_key));
+        }
+
         [Fact]
         public void SignatureIsHmacOverNonceMethodPathAndHost()
         {

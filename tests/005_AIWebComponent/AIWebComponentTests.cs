@@ -68,5 +68,25 @@ namespace Tests.AIWebComponent
             Assert.True(sent.Value);
             Assert.Contains("\"intent\": \"switch\"", File.ReadAllText(Path.Combine(_server.Data, "ai", "feedbacks.json")));
         }
+
+        // Job 5: the skill's admin page is on the skill host as Network.json maps it, with the signed-in user's tokens.
+        [Fact]
+        public void AdminPageIsTheMappedSkillHostWithTheUsersTokens()
+        {
+            string site = Path.Combine(_server.Data, "web", "skill-admin.prod.example");
+            Directory.CreateDirectory(site);
+            File.WriteAllText(Path.Combine(site, "index.html"), "<html><head><title>Skill admin</title></head></html>");
+            NetworkModule.Instance.Hosts["skill-admin.prod.example"] = _server.Url + "web/skill-admin.prod.example";
+            bool? ok = null;
+            AIWebModule.Instance.Initialize(new AIWebParam { userName = "carol", appid = "app1" }, b => ok = b);
+            Assert.True(ObservableWait.Frames(() => ok == true));
+            var param = AIWebModule.Instance.Param;
+
+            string url = AIWebModule.Instance.GetAIBackEndUrl("skill9");
+            Assert.StartsWith(_server.Url + "web/skill-admin.prod.example#/ai/my-personal-skill/app1/skill9/event_template?access_token="
+                + param.accessToken + "&mac_key=" + param.macKey + "&", url);
+            Assert.EndsWith("&user_id=" + param.userId, url);
+            Assert.Contains("<title>Skill admin</title>", new System.Net.WebClient().DownloadString(url));
+        }
     }
 }

@@ -29,8 +29,8 @@ namespace Tests.LoginModuleTests
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }
-            File.WriteAllText(Path.Combine(_client, "HostConfig.json"),
-                File.ReadAllText(Path.Combine(shipped, "HostConfig.json")).Replace("http://localhost:8081/", _server.Url));
+            foreach (string config in new[] { "HostConfig.json", "LoginConfig.json" })
+                File.WriteAllText(Path.Combine(_client, config), File.ReadAllText(Path.Combine(shipped, config)).Replace("http://localhost:8081/", _server.Url));
         }
 
         public void Dispose()
@@ -73,6 +73,22 @@ namespace Tests.LoginModuleTests
             Assert.Equal("zh-CN", data.LanguageType);
             // remembered for the next start
             Assert.Contains("alice", File.ReadAllText(Path.Combine(_user, "RememberSetting.json")));
+        }
+
+        // Job 4: "forgot password" opens the user centre's page for a forgotten password.
+        [Fact]
+        public void ForgotPasswordOpensTheUserCentresPage()
+        {
+            Open(d => { });
+            var opened = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(opened);
+            try { UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_ForgetPwdBtn")); }
+            finally { Console.SetOut(console); }
+            // LoginSetting reads LoginConfig.json once a process: the address is on the server of the first test that ran
+            string url = Regex.Match(opened.ToString(), "OpenURL: (\\S+)").Groups[1].Value;
+            Assert.Matches("^http://localhost:[0-9]+/uc/v0.93/retrieve_password$", url);
+            Assert.Contains("<title>Retrieve password</title>", new System.Net.WebClient().DownloadString(_server.Url + new Uri(url).PathAndQuery.Substring(1)));
         }
 
         [Fact]

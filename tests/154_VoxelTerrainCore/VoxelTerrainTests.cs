@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using GarreLor;
+using Newtonsoft.Json.Linq;
 using ResTransfer;
 using ResTransfer.UserCenter;
 using Tests.GarreLorTests;
@@ -104,6 +105,35 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.True(Iso(_terrain, below) > 0);
             var chunk = _terrain.GetChunkEx(new Vector3i(0, 0, 0));
             Assert.True(chunk.renderObject.GetComponent<MeshFilter>().sharedMesh.vertices.Any(v => v.y < 3.5f));
+        }
+
+        // Job 5: the cloud resources of a category are browsed a page at a time; only released ones are listed, and a page
+        // of one still reaches each released resource behind unreleased ones.
+        [Fact]
+        public void BrowsingPagesReachesEveryReleasedResource()
+        {
+            string category = "c" + Guid.NewGuid().ToString("N");
+            var released = new[] { Guid.NewGuid().ToString(), Guid.NewGuid().ToString() };
+            foreach (var (id, status) in new[] { (Guid.NewGuid().ToString(), "CREATED"), (released[0], "ONLINE"), (Guid.NewGuid().ToString(), "CREATED"), (released[1], "ONLINE") })
+                _platform.Send("POST", _platform.ResHost + "/v0.6/assets/" + id, new JObject
+                {
+                    ["title"] = status, ["life_cycle"] = new JObject { ["status"] = status },
+                    ["categories"] = new JObject { ["RE"] = new JArray(new JObject { ["taxoncode"] = category }) },
+                    ["coverages"] = new JArray(new JObject { ["target_type"] = "Org", ["target"] = "nd", ["strategy"] = "OWNER" }),
+                });
+            UsePlatform(_platform, _cache);
+
+            var listed = new System.Collections.Generic.List<string>();
+            bool next = true;
+            for (int offset = 0; next && offset < 4; offset++)
+            {
+                System.Collections.Generic.List<ResourceData> page = null;
+                AssetBundleLoader.Instance.GetDownLoadResource().LoadResourceDataByCategoryCoverage(category, null, offset, 1, (list, more) => { page = list; next = more; });
+                Assert.True(ResFactoryTests.Frames(() => page != null));
+                listed.AddRange(page.Select(r => r.guid));
+            }
+            Assert.False(next);
+            Assert.Equal(released.OrderBy(id => id), listed.OrderBy(id => id));
         }
 
         /// <summary>Saves the terrain as a map file beside the program (the config keeps the map's path relative to it) and returns its bytes.</summary>

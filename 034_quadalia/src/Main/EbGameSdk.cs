@@ -168,6 +168,8 @@ namespace quadalia.Main
                 {
                     port = 80;
                 }
+                _mmoSeverIp = _hostConfig.MmoServer;
+                _mmoServerPort = port;
                 ServerApi.Instance.Init(_hostConfig.MmoServer, port );
             }
         }

@@ -1,6 +1,7 @@
 // Stand-in for the MMO service of 034/157 (the game's WordConfig.json names http://HOST/mmo as its MmoSever):
 //   POST api/product/stat/actions/online {"playerid":P,"productid":G}   -> {"online":N}: the players seen online for G
-//        (DATA/mmo/online.json keeps each player's last beat)
+//        (DATA/mmo/online.json keeps each player's last beat); also at the root, /api/product/stat/actions/online, where
+//        034's heartbeat asks the host config's MmoServer and MmoPort
 //   POST v0.1/api/dataStore/dataStore/actions/saveData {"app_id":A,"store_key":K,"store_value":V} -> the record
 //   POST v0.1/api/dataStore/dataStore/actions/getDataByKey {"app_id":A,"store_key":K} -> {"app_id":A,"store_key":K,
 //        "store_value":V} as saved last; 404 {"code":"DATASTORE/NOT_FOUND"} when nothing was saved
@@ -62,6 +63,19 @@ namespace LocalServer.Handlers
         private static JObject Find(JArray store, JObject body)
         {
             return store.OfType<JObject>().FirstOrDefault(r => (string)r["app_id"] == (string)body["app_id"] && (string)r["store_key"] == (string)body["store_key"]);
+        }
+    }
+
+    /// <summary>The MMO service's routes under /api/ at the root (034 asks a host and port of its own), on the mmo service's data.</summary>
+    internal class MmoRootHandler : IServiceHandler
+    {
+        public string Service => "api";
+
+        public void Handle(HttpListenerContext context, string[] path, string folder)
+        {
+            string mmo = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(folder), "mmo");
+            System.IO.Directory.CreateDirectory(mmo);
+            new MmoHandler().Handle(context, new[] { "api" }.Concat(path).ToArray(), mmo);
         }
     }
 }

@@ -16,8 +16,8 @@
 //   GET    /res/v0.7/assets/actions/query?include=&words=&tags=&category=&coverage=&relation=&limit=(OFFSET,SIZE)
 //          (also under v0.6) -> {"limit":"(o,s)","total":N,"items":[records]}, newest change first. words: in title,
 //          description, keywords or tags (case ignored); tags and category (comma lists; category may be given more than
-//          once): each one held (a category code as a taxoncode, or within a taxonpath); coverage "TYPE/TARGET/STRATEGY"
-//          (an empty part matches any); relation "assets/ID/": the records with a relation whose source is ID. prop,
+//          once): each one held (a category code as a taxoncode, or within a taxonpath); coverage "TYPE/TARGET/STRATEGY[/STATUS]"
+//          (an empty part matches any; STATUS: the record's life_cycle.status); relation "assets/ID/": the records with a relation whose source is ID. prop,
 //          orderby and force_status are accepted and not applied.
 //   GET    /res/v0.6/assets/ID/coverages              -> [{identifier,target_type,target,strategy,target_title,resource,resource_type}]
 //                                                        of the record's coverages
@@ -387,6 +387,8 @@ namespace LocalServer.Handlers
         private static bool HasCoverage(JObject record, string coverage)
         {
             var parts = coverage.Split('/');
+            if (parts.Length > 3 && parts[3] != "" && parts[3] != (string)record.SelectToken("life_cycle.status")) return false;
+            if (parts.Take(3).All(part => part == "")) return true;
             var coverages = record["coverages"] as JArray;
             if (coverages == null) return false;
             return coverages.OfType<JObject>().Any(c =>

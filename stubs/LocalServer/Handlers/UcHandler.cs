@@ -21,6 +21,7 @@
 //                                                               "MAC id=TOKEN,nonce=N,mac=M" of a token of that user with M its valid
 //                                                               HMAC (VLAuthorization's), else 401
 //   GET  tokens/{access_token}                               -> {user_id, access_token, ...} of a known token, else 404 (081's remembered login)
+//   GET  retrieve_password                                   -> the web page for a forgotten password (HTML; 081's RetrievePwdUrl)
 // A user's id is kept by name (DATA/uc/users.json), tokens and sessions in tokens.json and sessions.json.
 // Errors: {"code":"UC/...","message":...}.
 using System;
@@ -41,6 +42,9 @@ namespace LocalServer.Handlers
             string p = call.Path;
             if (call.Method == "POST" && (p == "tokens" || p == "bearer_tokens"))
                 call.Reply(NewToken(call, (string)call.Body["login_name"]));
+            else if (call.Method == "GET" && p == "retrieve_password")
+                Server.Send(context, 200, "text/html; charset=utf-8", System.Text.Encoding.UTF8.GetBytes("<html><head><title>Retrieve password</title></head>"
+                    + "<body>Enter the mobile number of your account to get a text-message code and set a new password.</body></html>"));
             else if (call.Method == "POST" && p == "third_tokens")
             {
                 var body = call.Body;
