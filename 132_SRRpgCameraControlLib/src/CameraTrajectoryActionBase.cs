@@ -51,20 +51,17 @@ namespace SRRpgCameraControlLib
         }
 
         /// <summary>
-        /// Does nothing when there is no target or no active camera rig.
+        /// Does nothing when there is no target.
         /// </summary>
         protected void SetTargetPosition(Vector3 pos)
         {
             if (m_target == null) return;
 
-            var cameraRig = SRCameraModuleFacade.cameraControlManager.curCameraControl?.cameraRig;
-            if (cameraRig == null) return;
+            var cc = SRCameraModuleFacade.cameraControlManager.curCameraControl?.cameraRig?.characterController;
             
-            var cc = cameraRig.characterController;
-            
-            // When the rig uses this character-controller type, the target is moved through a
-            // Unity CharacterController so collisions apply; otherwise the position is set
-            // directly.
+            // When the active camera control's rig uses this character-controller type, the target
+            // is moved through a Unity CharacterController so collisions apply; otherwise (also
+            // with no camera control active) the position is set directly.
             if(cc != null && cc.type == typeof(ISRU3DCharacterController))
             {
                 // Move takes a displacement, so the delta from the current position is passed, not

@@ -19,6 +19,11 @@ namespace SRRpgCameraControlLib
         {
             get
             {
+                if (_cameraCtrls == null)
+                {
+                    return null;
+                }
+
                 foreach (var control in _cameraCtrls)
                 {
                     if (control.enable)

@@ -279,6 +279,70 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.Equal(new Vector3(2, 0, 0), climb.Calculate(new Vector3(2, 0, 0)));
         }
 
+        // Job 3 (pan): the camera control agent, its move on, moves the device camera on the move axes as the keys are held
+        // (W forward, D right, A left, along the world's axes), through its Mouse manipulate's late update.
+        [Fact]
+        public void CameraControlMovesTheCameraOnWDA()
+        {
+            SREventFacade.axisManager.InitConfig("SRAxisConfig.json");
+            int id;
+            var control = SRPerformanceFacade.CreatePerformance<ISRCameraControl>(new GameObject("CameraControl"), "", out id);
+            IMinoLixMainInput device = SRVLInputManager.deviceMainInput;
+            Assert.True(control.SetControlObject(device));
+            control.EnableMove = true;
+            control.EnableWorldSpaceMove = true;
+            Transform cam = device.CameraGameObject.transform;
+            Vector3 start = cam.position;
+            Frames(1);
+
+            Input.SimulateKey(KeyCode.W, true);
+            Frames(5);
+            Input.SimulateKey(KeyCode.W, false);
+            Frames(2);
+            Vector3 forward = cam.position - start;
+            Assert.True(forward.z > 0.01f && Mathf.Abs(forward.x) < 1e-4f, "W moved " + forward);
+            Input.SimulateKey(KeyCode.D, true);
+            Frames(5);
+            Input.SimulateKey(KeyCode.D, false);
+            Frames(2);
+            Assert.True(cam.position.x - start.x > 0.01f, "D moved " + (cam.position - start));
+            Input.SimulateKey(KeyCode.A, true);
+            Frames(10);
+            Input.SimulateKey(KeyCode.A, false);
+            Frames(2);
+            Assert.True(cam.position.x - start.x < -0.01f, "A moved " + (cam.position - start));
+        }
+
+        // Job 3 (cursor): a cursor agent on an object shows its Enter cursor while the pointer is over it and its Click
+        // cursor while pressed there, and takes them away when released and left.
+        [Fact]
+        public void CursorAgentShowsItsCursorsOverItsObject()
+        {
+            GameObject lamp = Stage("Lamp", new Vector2(150, 100));
+            CursorUtility.Instance.AddCursor("lampHand", new CursorInfo(null, new PCInfo("hand.png", Vector2.zero), 1));
+            CursorUtility.Instance.AddCursor("lampPress", new CursorInfo(null, new PCInfo("press.png", Vector2.zero), 2));
+            int id;
+            var cursor = SRPerformanceFacade.CreatePerformance<ISRCursorComponent>(lamp, "", out id);
+            cursor.Set("Enter", "lampHand");
+            cursor.Set("Click", "lampPress");
+            Input.SimulateMousePosition(new Vector2(5, 5));
+            Frames(2);
+            Assert.Null(CursorUtility.Instance.currentCursor(cursor.GetHandIndex()));
+
+            Input.SimulateMousePosition(EventSystem.ScreenPointOf(lamp));
+            Frames(2);
+            Assert.Equal("lampHand", CursorUtility.Instance.currentCursor(cursor.GetHandIndex()));
+            Input.SimulateKey(KeyCode.Mouse0, true);
+            Frames(2);
+            Assert.Equal("lampPress", CursorUtility.Instance.currentCursor(cursor.GetHandIndex()));
+            Input.SimulateKey(KeyCode.Mouse0, false);
+            Frames(2);
+            Assert.Equal("lampHand", CursorUtility.Instance.currentCursor(cursor.GetHandIndex()));
+            Input.SimulateMousePosition(new Vector2(5, 5));
+            Frames(2);
+            Assert.Null(CursorUtility.Instance.currentCursor(cursor.GetHandIndex()));
+        }
+
         // Rule (key speeds): a property's speed starts at its move speed and grows by its added speed while it has a
         // direction; with none, it drops back and nothing moves.
         [Fact]

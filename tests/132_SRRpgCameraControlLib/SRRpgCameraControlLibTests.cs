@@ -122,5 +122,43 @@ namespace Tests.SRRpgCameraControlLibTests
             Hold(KeyCode.Equals, 20);
             Assert.Equal(-2f, _rig.sliderLocalPostion.z, 2);
         }
+
+        /// <summary>A trajectory over the given points in half a second, played on its action player.</summary>
+        private static GameObject Fly(string name, params Vector3[] path)
+        {
+            var target = new GameObject(name);
+            target.transform.position = path[0];
+            var trajectory = (ICameraActionPreformance)SRCameraActionFactoryMgr.CreatActionPerformanceInstance<ICameraActionPreformance>();
+            trajectory.SetTarget(target, new System.Collections.Generic.List<Vector3>(path), 0.5f);
+            trajectory.OnFinishAction(() => target.name += " finished");
+            SRCameraActionFactoryMgr.GetCameraActionPlayer(SRCameraActionFactoryMgr.CreateCameraActionPlayer(trajectory)).Play();
+            return target;
+        }
+
+        // Job 4: with no camera control (none made, or all destroyed), a trajectory flies its target along its path and
+        // reports finished at the end, and an action beside it keeps running; with one active on a rig, it flies the same.
+        [Fact]
+        public void TrajectoryMovesItsTargetWithOrWithoutACameraControl()
+        {
+            SRCameraModuleFacade.cameraControlManager.Destroy();
+            GameObject box = Fly("Box", Vector3.zero, new Vector3(4, 0, 0), new Vector3(4, 0, 2));
+            GameObject ball = Fly("Ball", Vector3.zero, new Vector3(0, 3, 0));
+            Frames(60);
+            Assert.Equal("Box finished", box.name);
+            Assert.Equal(new Vector3(4, 0, 2), box.transform.position);
+            Assert.Equal("Ball finished", ball.name);
+            Assert.Equal(new Vector3(0, 3, 0), ball.transform.position);
+
+            SRCameraModuleFacade.Init();
+            var control = SRCameraModuleFacade.cameraControlManager.Create("Default");
+            control.SetCameraRig(_rig);
+            control.Active();
+            box = Fly("Box", Vector3.zero, new Vector3(4, 0, 0));
+            Frames(15);
+            Assert.InRange(box.transform.position.x, 0.5f, 3.5f);
+            Frames(45);
+            Assert.Equal("Box finished", box.name);
+            Assert.Equal(new Vector3(4, 0, 0), box.transform.position);
+        }
     }
 }

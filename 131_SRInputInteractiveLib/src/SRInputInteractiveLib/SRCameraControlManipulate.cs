@@ -54,7 +54,7 @@ namespace SRInputInteractiveLib
     /// before any other member is used.
     /// </summary>
     [Register(typeof(ISRCameraControlManipulate), "Mouse")]
-    class SRMouseCameraControlManipulate : ISRCameraControlManipulate
+    class SRMouseCameraControlManipulate : ISRCameraControlManipulate, ISREventUpdateHandler, ISREventFixedUpdateHandler, ISREventLateUpdateHandler
     {
 
         private SRAxisManager axisManager;
