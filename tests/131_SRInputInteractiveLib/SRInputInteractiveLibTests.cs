@@ -297,7 +297,6 @@ namespace Tests.SRInputInteractiveLibTests
         [Fact]
         public void CameraControlMovesTheCameraOnWDA()
         {
-            SREventFacade.axisManager.InitConfig("SRAxisConfig.json");
             int id;
             var control = SRPerformanceFacade.CreatePerformance<ISRCameraControl>(new GameObject("CameraControl"), "", out id);
             IMinoLixMainInput device = SRVLInputManager.deviceMainInput;
