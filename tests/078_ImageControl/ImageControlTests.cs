@@ -82,14 +82,25 @@ namespace Tests.ImageControlTests
                 new object[] { image.type, image.fillAmount, image.fillOrigin });
         }
 
+        // Three 4x2 frames, red, green and blue, each shown 0.1 s, looping.
+        private static readonly byte[] WaveGif =
+        {
+            0x47, 0x49, 0x46, 0x38, 0x39, 0x61, 0x04, 0x00, 0x02, 0x00, 0xF1, 0x00, 0x00, 0xFF, 0x00, 0x00, 0x00, 0xFF, 0x00, 0x00, 0x00, 0xFF, 0xFF, 0xFF,
+            0xFF, 0x21, 0xFF, 0x0B, 0x4E, 0x45, 0x54, 0x53, 0x43, 0x41, 0x50, 0x45, 0x32, 0x2E, 0x30, 0x03, 0x01, 0x00, 0x00, 0x00, 0x21, 0xF9, 0x04, 0x00,
+            0x0A, 0x00, 0x00, 0x00, 0x2C, 0x00, 0x00, 0x00, 0x00, 0x04, 0x00, 0x02, 0x00, 0x00, 0x02, 0x05, 0x04, 0x08, 0x10, 0x20, 0x50, 0x00, 0x21, 0xF9,
+            0x04, 0x00, 0x0A, 0x00, 0x00, 0x00, 0x2C, 0x00, 0x00, 0x00, 0x00, 0x04, 0x00, 0x02, 0x00, 0x00, 0x02, 0x05, 0x4C, 0x98, 0x30, 0x61, 0x52, 0x00,
+            0x21, 0xF9, 0x04, 0x00, 0x0A, 0x00, 0x00, 0x00, 0x2C, 0x00, 0x00, 0x00, 0x00, 0x04, 0x00, 0x02, 0x00, 0x00, 0x02, 0x05, 0x94, 0x28, 0x51, 0xA2,
+            0x54, 0x00, 0x3B
+        };
+
         [Fact]
-        public void AGifSourceLoadsItsFileFromThePackAndShowsIt()
+        public void AGifSourceLoadsItsFileFromThePackAndPlaysItsFrames()
         {
             using (var server = new LocalServerProcess())
             {
                 var pack = Path.Combine(server.Data, "ndr", "gif-pack");
                 Directory.CreateDirectory(pack);
-                File.WriteAllBytes(Path.Combine(pack, "wave.gif"), new byte[] { 0x47, 0x49, 0x46, 0x38, 0x39, 0x61, 4, 0, 2, 0, 0, 0, 0, 0x3B });
+                File.WriteAllBytes(Path.Combine(pack, "wave.gif"), WaveGif);
                 NdrResourceClient.Host = server.Url + "ndr/";
                 NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
 
@@ -98,7 +109,34 @@ namespace Tests.ImageControlTests
                 var clock = Stopwatch.StartNew();
                 while (string.IsNullOrEmpty(control.GifPath) && clock.Elapsed.TotalSeconds < 30) PlayerLoopRunner.RunFrame();
                 Assert.Equal("wave.gif", Path.GetFileName(control.GifPath));
-                Assert.Equal("wave", control.GetImage().sprite.name);
+                var shown = new List<string>();
+                for (int i = 0; i < 40; i++, PlayerLoopRunner.RunFrame())
+                {
+                    Sprite sprite = control.GetImage().sprite;
+                    shown.Add(sprite.name);
+                    if (sprite.name == "wave_1") Assert.Equal(Color.green, sprite.texture.GetPixel(0, 0));
+                }
+                // At 60 frames a second each gif frame holds about six.
+                Assert.Contains("wave_1 wave_1 wave_1 wave_1 wave_1 wave_1 wave_2", string.Join(" ", shown));
+                Assert.Contains("wave_2 wave_0", string.Join(" ", shown));
+            }
+        }
+
+        [Fact]
+        public void AFileThatIsNoGifLeavesTheImageAsItWas()
+        {
+            var control = Create();
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".gif");
+            File.WriteAllText(path, "not a picture");
+            try
+            {
+                control.GifPath = path;
+                Assert.Null(control.GetImage().sprite);
+                Assert.Null(control.GetComponent<ImageExtendAnimPlayer>());
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
 

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing.Imaging;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -134,7 +136,8 @@ namespace MeldeLor.UI
         public Image.Origin360 Origin360 { get { return (Image.Origin360)Image.fillOrigin; } set { Image.fillOrigin = (int)value; } }
 
         /// <summary>
-        /// A gif file shown on the image; its frames are not decoded, the file is shown as one sprite named after it.
+        /// A gif file shown on the image: its frames are played by the ImageExtendAnimPlayer at the gif's own
+        /// delay (else the FpsType rate), as a frame animation is. A missing file, or one that is not a gif, shows nothing new.
         /// </summary>
         public string GifSourceImagePath
         {
@@ -142,12 +145,53 @@ namespace MeldeLor.UI
             set
             {
                 _gifSourceImagePath = value ?? string.Empty;
-                if (!File.Exists(_gifSourceImagePath)) return;
-                var texture = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(_gifSourceImagePath) };
-                texture.LoadImage(File.ReadAllBytes(_gifSourceImagePath));
-                var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-                sprite.name = texture.name;
-                Image.sprite = sprite;
+                float framerate;
+                var frames = DecodeGif(_gifSourceImagePath, out framerate);
+                if (frames == null) return;
+                var player = GetComponent<ImageExtendAnimPlayer>();
+                if (player == null) player = gameObject.AddComponent<ImageExtendAnimPlayer>();
+                player.Loop = _animPlayType == FrameAnimPlayType.Loop;
+                player.Framerate = framerate > 0 ? framerate : FpsValues[(int)_fpsType];
+                Image.sprite = frames[0];
+                player.RefreshData(frames);
+            }
+        }
+
+        /// <summary>The gif's frames (System.Drawing decodes them) as sprites named after the file and frame, and its first frame's rate; null for a missing or non-gif file.</summary>
+        private static List<Sprite> DecodeGif(string path, out float framerate)
+        {
+            framerate = 0;
+            if (!File.Exists(path)) return null;
+            try
+            {
+                using (var gif = System.Drawing.Image.FromFile(path))
+                {
+                    if (!gif.RawFormat.Equals(ImageFormat.Gif)) throw new ArgumentException("not a gif");
+                    var frames = new List<Sprite>();
+                    for (int i = 0; i < gif.GetFrameCount(FrameDimension.Time); i++)
+                    {
+                        gif.SelectActiveFrame(FrameDimension.Time, i);
+                        using (var frame = new System.Drawing.Bitmap(gif))
+                        using (var png = new MemoryStream())
+                        {
+                            frame.Save(png, ImageFormat.Png);
+                            var texture = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(path) + "_" + i };
+                            texture.LoadImage(png.ToArray());
+                            var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                            sprite.name = texture.name;
+                            frames.Add(sprite);
+                        }
+                    }
+                    // PropertyTagFrameDelay (0x5100): each frame's delay in hundredths of a second.
+                    int delay = Array.IndexOf(gif.PropertyIdList, 0x5100) < 0 ? 0 : BitConverter.ToInt32(gif.GetPropertyItem(0x5100).Value, 0);
+                    framerate = delay > 0 ? 100f / delay : 0;
+                    return frames;
+                }
+            }
+            catch (System.Exception e) when (e is ArgumentException || e is OutOfMemoryException || e is System.Runtime.InteropServices.ExternalException)
+            {
+                Debug.LogError("Gif " + path + " is not loaded: " + e.Message);
+                return null;
             }
         }
 
