@@ -288,6 +288,7 @@ namespace UnityEngine.UI
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
         [SerializeField] float m_AlphaFadeSpeed = 0.15f;
         GameObject m_Dropdown;
+        GameObject m_Blocker;
 
         public RectTransform template { get { return m_Template; } set { m_Template = value; } }
         public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
@@ -327,7 +328,8 @@ namespace UnityEngine.UI
 
         /// <summary>
         /// Opens the list: "Dropdown List" (from the template if there is one) beside the template, holding one toggle per option
-        /// named "Item i: text" under its content; clicking an item selects that option and closes the list.
+        /// named "Item i: text" under its content; clicking an item selects that option and closes the list. As in uGUI the list
+        /// is drawn on a canvas of its own (sorting order 30000) over a full-screen "Blocker" under the root canvas, whose click closes it.
         /// </summary>
         public void Show()
         {
@@ -381,6 +383,24 @@ namespace UnityEngine.UI
                 int index = i;
                 toggle.onValueChanged.AddListener(on => OnSelectItem(index));
             }
+            var canvas = GetComponentInParent<Canvas>();
+            if (canvas != null)
+            {
+                var popup = m_Dropdown.GetComponent<Canvas>() ?? m_Dropdown.AddComponent<Canvas>();
+                popup.overrideSorting = true;
+                popup.sortingOrder = 30000;
+                if (m_Dropdown.GetComponent<GraphicRaycaster>() == null) m_Dropdown.AddComponent<GraphicRaycaster>();
+            }
+            m_Blocker = new GameObject("Blocker", typeof(RectTransform));
+            var blockerRect = (RectTransform)m_Blocker.transform;
+            blockerRect.SetParent(canvas != null ? canvas.rootCanvas.transform : null, false);
+            blockerRect.anchorMin = Vector2.zero; blockerRect.anchorMax = Vector2.one; blockerRect.sizeDelta = Vector2.zero;
+            var blockerCanvas = m_Blocker.AddComponent<Canvas>();
+            blockerCanvas.overrideSorting = true;
+            blockerCanvas.sortingOrder = 29999;
+            m_Blocker.AddComponent<GraphicRaycaster>();
+            m_Blocker.AddComponent<Image>().color = Color.clear;
+            m_Blocker.AddComponent<Button>().onClick.AddListener(Hide);
         }
         static Transform FindCounterpart(Transform templateRoot, Transform cloneRoot, Transform inTemplate)
         {
@@ -398,6 +418,8 @@ namespace UnityEngine.UI
         }
         public void Hide()
         {
+            if (m_Blocker != null) Destroy(m_Blocker);
+            m_Blocker = null;
             if (m_Dropdown == null) return;
             var d = m_Dropdown;
             m_Dropdown = null;

@@ -76,7 +76,7 @@ namespace Tests.DropDownControlTests
         }
 
         [Fact]
-        public void TheRunModeHidesTheListTemplateAndTheEditModeLeavesIt()
+        public void TheRunModeHidesTheListTemplateAndClosesTheOpenListAndTheEditModeLeavesThem()
         {
             var control = Create("Apple");
             var template = control.transform.Find("Template").gameObject;
@@ -84,12 +84,17 @@ namespace Tests.DropDownControlTests
             Assert.False(template.activeSelf);
 
             template.SetActive(true);
+            EventSystem.SimulateClick(control.gameObject);
             _runtime.Mode = RuntimeMode.Inspector;
             PlayerLoopRunner.RunFrame();
             Assert.True(template.activeSelf);
+            Assert.NotNull(control.transform.Find("Dropdown List"));
+            Assert.NotNull(GameObject.Find("Blocker"));
             _runtime.Mode = RuntimeMode.Runtime;
             PlayerLoopRunner.RunFrame();
             Assert.False(template.activeSelf);
+            Assert.Null(control.transform.Find("Dropdown List"));
+            Assert.Null(GameObject.Find("Blocker"));
         }
 
         [Fact]
