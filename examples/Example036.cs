@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Autofac;
 using ElementObjectManager;
 using EpubFactory;
 using EPubParserMgr;
@@ -22,6 +23,15 @@ namespace Examples
                 Console.WriteLine("usage: 036 BOOK.epub [CHAPTER]");
                 return 1;
             }
+            // As the player and the reader do: every assembly of the folder loaded, the container built from them (a page's
+            // audio and video elements make their players, skinned controls, through it) and the resource factory readied
+            // (their media files are cached through it).
+            foreach (var dll in System.IO.Directory.GetFiles(System.IO.Path.GetDirectoryName(typeof(Example036).Assembly.Location), "*.dll"))
+            {
+                try { System.Reflection.Assembly.LoadFrom(dll); } catch (Exception) { }
+            }
+            DependencyInjection.Init();
+            GarreLor.ResFactory.Instance.Init(Application.persistentDataPath + "/Example036/");
             GameObject book = null;
             new EpubFactory.EpubFactory().Load(System.IO.Path.GetFullPath(args[0]), (ok, go) => book = go, null);
             EPubBookObj bookObj = book == null ? null : book.GetComponent<EPubBookObj>();

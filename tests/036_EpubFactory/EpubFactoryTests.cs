@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests.EpubFactoryTests
 {
+    [Collection("Designer")]
     public class EpubFactoryTests : IDisposable
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), "epub036_" + Guid.NewGuid().ToString("N"));
@@ -182,6 +183,32 @@ namespace Tests.EpubFactoryTests
             Image image = chapter.GetGameObjectByPage(0).GetComponentInChildren<Element_Img>().GetComponent<Image>();
             Assert.NotNull(image.sprite);
             Assert.Equal(new Vector2(40, 20), image.rectTransform.sizeDelta);
+        }
+
+        [Fact]
+        public void PageAudioVideoAndModelAreBuiltWithTheirPlayersAndView()
+        {
+            // As the reader runs: the container built from the parts (the players and their controls) and the resource factory ready.
+            PlayerLoopRunner.ClearScene();
+            var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl),
+                typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton), typeof(UnityImage.UnityImage), typeof(UnityText.UnityText) };
+            Autofac.DependencyInjection.Build(null);
+            GarreLor.ResFactory.Instance.Init("localhost:1/cs", "http://localhost:1/res", Path.Combine(mDir, "cache"), false, "tests");
+            string path = MakeBook(new Dictionary<string, string>
+            {
+                { "OPS/Text/c3.xhtml", "<html><body><h1>Three</h1><audio src=\"../Audio/drip036.wav\"></audio>" +
+                    "<model type=\"model\" src=\"../Models/m.prefab\"></model><video src=\"../Video/boil.mp4\"></video></body></html>" },
+                { "OPS/Audio/drip036.wav", "RIFF drip" },
+                { "OPS/Video/boil.mp4", "MP4" },
+            });
+            EPubChapterObj chapter = Load(path).ReadChapterByIndex(2);
+            var elements = Enumerable.Range(0, chapter.GetAmountPage()).SelectMany(p => chapter.GetGameObjectByPage(p).GetComponentsInChildren<ElementBase>()).ToList();
+            Assert.Equal(new[] { "Element_Text", "Element_Audio", "Element_3DModel", "Element_Video" },
+                elements.OrderBy(e => e.strAnchor).Select(e => e.GetType().Name));
+            string sound = elements.OfType<Element_Audio>().Single().GetComponentInChildren<global::MeldeLor.UI.AudioPlayer>().FilePath;
+            Assert.Equal("RIFF drip", File.ReadAllText(sound));
+            Assert.IsType<RenderTexture>(elements.OfType<Element_3DModel>().Single().GetComponentInChildren<RawImage>().texture);
+            Assert.NotNull(elements.OfType<EpubFactory.Scripts.ElementObject.Element_Video>().Single().GetComponentInChildren<global::MeldeLor.UI.VideoPlayer>());
         }
 
         [Fact]
