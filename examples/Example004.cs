@@ -26,21 +26,6 @@ namespace Examples
     //       through 011's Event (OnClickFunc) and Input (BindKeyDown) components.
     public static class Example004
     {
-        // The designer's GUI-node factory (140 registers its own): the build parameter is the control's factory key.
-        class ControlNodeFactory : ISceneNodeFactory
-        {
-            public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
-            {
-                var control = Control.Create(buildParam);
-                loadProgress(1f);
-                loadFinished(control != null, control == null ? null : control.gameObject);
-            }
-
-            public string GetBuildParam(GameObject go) { return ControlUtility.Get3DpControl<IControl>(go).GetType().Name; }
-
-            public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
-        }
-
         public static int Run(string[] args)
         {
             if (args.Length < 1) return Usage();
@@ -49,7 +34,7 @@ namespace Examples
             {
                 try { System.Reflection.Assembly.LoadFrom(dll); } catch (Exception) { }
             }
-            DependencyInjection.Build(b => b.RegisterType<ControlNodeFactory>().As<ISceneNodeFactory>());
+            DependencyInjection.Build(null);
             SceneManager.Instance.CreatePackage();
             var scene = SceneManager.Instance.CreateScene(true);
             SequenceMasterMain.SequenceMasterMain.singleton.Init();
@@ -61,8 +46,8 @@ namespace Examples
             var system = AgentSystem.AgentSystem.singleton;
             system.ScriptFolders.Insert(0, Path.GetDirectoryName(file));
             // The editor names the controls a script drives by their guids.
-            var number = scene.Root.SceneNodes.First(n => n.BuildParam == "NumberInputControl");
-            var button = scene.Root.SceneNodes.First(n => n.BuildParam == "ButtonControl");
+            var number = scene.Root.SceneNodes.First(n => ControlUtility.Get3DpControl<IControl>(n.RealObject)?.GetType().Name == "NumberInputControl");
+            var button = scene.Root.SceneNodes.First(n => ControlUtility.Get3DpControl<IControl>(n.RealObject)?.GetType().Name == "ButtonControl");
             system._lua["NUMBER"] = number.Guid;
             system._lua["BUTTON"] = button.Guid;
             Console.WriteLine("components: " + string.Join(", ", system.ComponentTypes.Select(AgentSystem.AgentComponentBase.LuaName)));

@@ -32,19 +32,6 @@ namespace Examples
     //       condition holds, with the frame each ran in.
     public static class Example029
     {
-        // The GUI-scene node factory (140's editor registers its own): a control made by its factory key.
-        class ControlNodeFactory : ISceneNodeFactory
-        {
-            public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
-            {
-                loadFinished(true, Common._3dpControl.Control.Create(buildParam).gameObject);
-            }
-
-            public string GetBuildParam(GameObject controlObject) { return controlObject.name; }
-
-            public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
-        }
-
         public static int Run(string[] args)
         {
             if (args.Length < 1) return Usage();
@@ -159,11 +146,12 @@ namespace Examples
         static int Gui(int count)
         {
             // The player loads every assembly of its folder before the container is built; here the ones whose
-            // [Register] classes the GUI pages reach (140's stage camera and sketchpad manager, 084's asset layer).
+            // [Register] classes the GUI pages reach (140's stage camera, sketchpad manager and GUI node factory, 084's
+            // asset layer).
             RuntimeHelpers.RunClassConstructor(typeof(Sketchpad).TypeHandle);
             RuntimeHelpers.RunClassConstructor(typeof(NAssetsDatabase.NAssetResources).TypeHandle);
             RuntimeHelpers.RunClassConstructor(typeof(ImageControl.ImageControl).TypeHandle);
-            DependencyInjection.Build(b => b.RegisterType<ControlNodeFactory>().As<ISceneNodeFactory>());
+            DependencyInjection.Build(null);
             var scenes = SceneManager.Instance;
             scenes.CreatePackage();
             // What a loaded GUI scene holds: a sketchpad on its canvas, and the sketchpad's controls, each a scene node.

@@ -21,11 +21,13 @@ namespace Examples
     // Does the designer shell's part: builds a canvas with 079's inspector at its right ("Canvas/Inspector"), makes each
     // control named by its IControlFactory key (Control.Create: the keyed factory mounts it through 139's
     // GameObjectExtension), names it "Canvas/KEY", dresses it with its default skin (the SkinSuiteBase registered for its
-    // type), then enters run mode (IRuntime.Mode = Play, and each IPlayRuntimeContext registered under a key runs). A
-    // click on a control shows it in the inspector, and the panels of the editors of the nearest control up from the
-    // clicked object (ExampleDesignerEditors.cs). The control's events (its UnityEvent members) print when raised, and so
-    // do the actions controls fire (the script host's part). "KEY=a,b,c" hands the control
-    // its data list: the values go to each settable List<string> member (the shell's list editing).
+    // type), then enters run mode (140's Editor.StartPlay sets IRuntime.Mode to Play, and each IPlayRuntimeContext
+    // registered under a key runs); the key F5 goes back to edit mode (Editor.StartEdit; the play contexts exit and each
+    // IEditRuntimeContext under a key runs) and to run mode again. A click on a control shows it in the inspector, and
+    // the panels of the editors of the nearest control up from the clicked object (ExampleDesignerEditors.cs). The
+    // control's events (its UnityEvent members) print when raised, and so do the actions controls fire (the script host's
+    // part). "KEY=a,b,c" hands the control its data list: the values go to each settable List<string> member (the
+    // shell's list editing).
     // The host's other part, after the first frame and in the order given: PARENT/KEY hands the control mounted for it to
     // the control named PARENT (AddChild, as when a control is dropped on a container); NAME.Method(ARG,...) calls a
     // method of the control named NAME (an argument is a value or a control's name) and prints what it returns. A name
@@ -34,6 +36,9 @@ namespace Examples
     {
         private IUIInspector _inspector;
         private readonly Dictionary<string, IControl> _controls = new Dictionary<string, IControl>();
+        private readonly List<KeyValuePair<string, IControl>> _keyed = new List<KeyValuePair<string, IControl>>();
+        private readonly List<IRuntimeContext> _contexts = new List<IRuntimeContext>();
+        private readonly UIEditor.Editor _editor = new UIEditor.Editor();
 
         private IEnumerator Start()
         {
@@ -70,18 +75,41 @@ namespace Examples
                     Debug.Log(word + ": " + _controls[word.Remove(word.LastIndexOf('/'))].AddChild(mounted[next - 1]));
             }
 
-            var container = DependencyInjection.Container;
-            container.Resolve<IRuntime>().Mode = RuntimeMode.Play;
-            container.Resolve<Tomato.Events.IEventAggregator>().GetEvent<Common.Events.ActionTriggerFiredEvent>().Subscribe(t => Debug.Log("action " + t.Method));
+            DependencyInjection.Container.Resolve<Tomato.Events.IEventAggregator>().GetEvent<Common.Events.ActionTriggerFiredEvent>().Subscribe(t => Debug.Log("action " + t.Method));
             for (int i = 0; i < keys.Length; i++)
+                if (mounted[i] != null) _keyed.Add(new KeyValuePair<string, IControl>(keys[i], mounted[i]));
+            SwitchMode(RuntimeMode.Play);
+        }
+
+        /// <summary>F5 switches between run and edit mode, as the shell's play button does.</summary>
+        private void Update()
+        {
+            if (_keyed.Count > 0 && Input.GetKeyDown(KeyCode.F5))
+                SwitchMode(DependencyInjection.Container.Resolve<IRuntime>().Mode == RuntimeMode.Play ? RuntimeMode.Edit : RuntimeMode.Play);
+        }
+
+        /// <summary>
+        /// The host's part of a mode switch: 140's editor sets the mode, the contexts of the mode left exit and each
+        /// control's context of the new mode (IPlayRuntimeContext or IEditRuntimeContext under its key) runs.
+        /// </summary>
+        private void SwitchMode(RuntimeMode mode)
+        {
+            if (mode == RuntimeMode.Play) _editor.StartPlay(Debug.LogError);
+            else _editor.StartEdit();
+            foreach (var context in _contexts) context.Exit();
+            _contexts.Clear();
+            var container = DependencyInjection.Container;
+            foreach (var control in _keyed)
             {
                 object context;
-                if (mounted[i] == null || !container.TryResolveKeyed(keys[i], typeof(IPlayRuntimeContext), out context)) continue;
-                var play = (IPlayRuntimeContext)context;
-                play.Target = mounted[i];
-                play.gameObject = mounted[i].gameObject;
-                play.Run();
+                if (!container.TryResolveKeyed(control.Key, mode == RuntimeMode.Play ? typeof(IPlayRuntimeContext) : typeof(IEditRuntimeContext), out context)) continue;
+                var run = (IRuntimeContext)context;
+                run.Target = control.Value;
+                run.gameObject = control.Value.gameObject;
+                run.Run();
+                _contexts.Add(run);
             }
+            Debug.Log((mode == RuntimeMode.Play ? "run" : "edit") + " mode: " + _contexts.Count + " context(s) run");
         }
 
         private IControl Mount(string key, Transform canvas)

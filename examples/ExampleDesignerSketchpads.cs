@@ -225,42 +225,4 @@ namespace Examples
                 .Select(c => c.Name + "=" + c.LayerIndex)));
         }
     }
-
-    /// <summary>
-    /// The shell's GUI scene-node factory (073 asks it for every GUI node): a node's build parameter is the control's
-    /// saved dump (SerializeCenter) or, for a new node, its factory key.
-    /// </summary>
-    [Register(ServiceType = typeof(ISceneNodeFactory), Singleton = true)]
-    internal class DesignerNodeFactory : ISceneNodeFactory
-    {
-        public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
-        {
-            IControl control;
-            try
-            {
-                control = buildParam.TrimStart().StartsWith("{")
-                    ? DependencyInjection.Container.Resolve<ISerializeCenter>().DeserializeControl(buildParam, null)
-                    : Control.Create(buildParam);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError("cannot make " + buildParam + ": " + e.Message);
-                loadFinished(false, null);
-                return;
-            }
-            loadProgress?.Invoke(1f);
-            loadFinished(true, control.gameObject);
-        }
-
-        public string GetBuildParam(GameObject controlObject)
-        {
-            var control = controlObject.GetComponent<IControl>();
-            return control == null ? controlObject.name : DependencyInjection.Container.Resolve<ISerializeCenter>().SerializeControl(control);
-        }
-
-        public List<string> GetDependResourceIDs(GameObject go)
-        {
-            return new List<string>();
-        }
-    }
 }

@@ -44,7 +44,7 @@ namespace GUISceneManager
         public CustomTypeNode (SceneNodeType type) : base(type)
         {
             // A plug-in's custom-type factory named for this type in FactoryConfig.xml builds the node;
-            // else a GUI node's is the container's ISceneNodeFactory (Resolve throws without one); another type has none
+            // else a GUI node's is the container's ISceneNodeFactory (140's ControlNodeFactory); another type has none
             // and fails to load.
             var custom = CustomTypeLoader.FindFactory<CustomTypeInterface.ICustomTypeFactory>(type);
             factory = custom != null ? new PluginFactory(custom) : type == SceneNodeType.GUI ? DependencyInjection.Container.Resolve<ISceneNodeFactory>() : null;

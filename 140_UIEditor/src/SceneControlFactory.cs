@@ -7,7 +7,7 @@ namespace UIEditor
 {
     /// <summary>
     /// The control maker SketchpadManager resolves (Common.IControlFactory): the control is made as a GUI node of 073's
-    /// default scene, whose node factory (the host's ISceneNodeFactory) makes it from its type key, and handed over with
+    /// default scene, whose node factory (ControlNodeFactory) makes it from its type key, and handed over with
     /// the node's GUID.
     /// </summary>
     [Register(ServiceType = typeof(Common.IControlFactory), Singleton = true)]

@@ -167,4 +167,18 @@ namespace Tests.ContextMenuStripTests
             Assert.Same(_menu, shown);
         }
     }
+
+    public class ContextMenuStripInTheDesignerTests
+    {
+        [Fact]
+        public void BackInEditModeAMenuClosedByItsItemIsShownAgain()
+        {
+            var output = Tests.PopoverControlTests.DesignerShell.Run("ContextMenuStrip", "frames 5",
+                "click Canvas/ContextMenuStrip/Container/Context/ContextMenuItem2/Button", "screen", "key F5", "screen");
+
+            Assert.False(Tests.PopoverControlTests.DesignerShell.Shown(output, "run mode: 1 context(s) run", "edit mode", "Canvas/ContextMenuStrip"));
+            Assert.True(Tests.PopoverControlTests.DesignerShell.Shown(output, "edit mode", null, "Canvas/ContextMenuStrip/Container/Context/ContextMenuItem2"));
+        }
+    }
 }
+

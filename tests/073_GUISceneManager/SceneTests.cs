@@ -140,6 +140,26 @@ namespace Tests.GUISceneManagerTests
         }
 
         [Fact]
+        public void AfterTheProgramsStartAGuiNodeIsMadeByTheProgramsFactoryAndComesBackFromItsFile()
+        {
+            // The controls' parts loaded, as the player loads out/; the container is the one the program's start builds.
+            var parts = new[] { typeof(global::UnityButton.UnityButton), typeof(global::UnityText.UnityText), typeof(global::UIEditor.SerializeCenter) };
+            global::Main.Startup.Run(new string[0]);
+            var scene = SceneManager.Instance.CreateScene(true);
+            var text = scene.CreateSceneNode("UnityText", SceneNodeType.GUI);
+            text.RealObject.GetComponent<global::UnityText.UnityText>().text = "Hello";
+            var button = scene.CreateSceneNode("UnityButton", SceneNodeType.GUI);
+            string file = Path.Combine(Folder, "gui.ui");
+            scene.SaveToLocalFile(file);
+
+            var loaded = SceneManager.Instance.CreateScene(false);
+            loaded.LoadFromLocalFile(file);
+            Assert.Equal("Hello", loaded.Root.GetSceneNode(text.Guid).RealObject.GetComponent<global::UnityText.UnityText>().text);
+            // A button's object holds its image control too: the node's control is the button.
+            Assert.NotNull(loaded.Root.GetSceneNode(button.Guid).RealObject.GetComponent<global::UnityButton.UnityButton>());
+        }
+
+        [Fact]
         public void ReparentingMovesTheNodeAndItsObjectAndTellsBothParents()
         {
             var scene = SceneManager.Instance.CreateScene(true);
