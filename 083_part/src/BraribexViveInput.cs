@@ -26,6 +26,13 @@ public class BraribexViveInput :MinoLixInputBase
         unityKeyCodeSurpport = true;
     }
 
+    /// <summary>The controllers found by name go with the device, so a rig made on a later activation is searched again.</summary>
+    public override void UInit()
+    {
+        base.UInit();
+        BraribexViveDevice.Instance.UInit();
+    }
+
     public override string VRSdkName
     {
         get { return "OpenVR"; }

@@ -5,6 +5,8 @@ using UnityEngine;
 /// Role wrapper that moves one GameObject through whichever of CharacterController, Rigidbody or
 /// Transform it finds on that object or its children.
 /// </summary>
+[Autofac.Register(typeof(ISRRpgRole), "SRUnityInput")]
+[Autofac.Register(typeof(ISRRpgRole), "BraribexViveInput")]
 public class SRDefaultRPGRole : ISRRpgRole
 {
     //Rpg模型

@@ -149,5 +149,60 @@ namespace Tests.AgentSystemExtensionTests
             Click(board);
             Assert.Equal(2, Convert.ToInt32(agent.insTable["knocks"]));
         }
+
+        // Job 4 (cursor): a cursor bound from Lua (CursorRegister.Bind) calls its Lua function on a click on its object, and
+        // the cursor's view model follows the pointer (4: the click).
+        [Fact]
+        public void BoundCursorCallsItsFunctionOnAClick()
+        {
+            GameObject board;
+            var agent = Board(@"
+                local B = {}
+                function B:Start()
+                    self.cursorId = self.CursorRegister:Bind(self.id, '', function(me, path, eventType, screen, world, param)
+                        me.cursorClicks = (me.cursorClicks or 0) + 1
+                    end)
+                    self.started = true
+                end
+                return B", out board);
+            int id = Convert.ToInt32(agent.insTable["cursorId"]);
+            Assert.True(id > 0);
+            Assert.Null(agent.insTable["cursorClicks"]);
+
+            Click(board);
+            Assert.Equal(1, Convert.ToInt32(agent.insTable["cursorClicks"]));
+            Assert.Equal(4, SRPerformanceFacade.GetPerformance<SRInputInteractiveLib.ISRCursorComponent>(id).ViewModel.CursorType);
+        }
+
+        // Job 4 (guide line): a script binds the guide line to a headset's controller (PadRaycaster.BindGuideLineComponent) and
+        // has it hit canvases; it draws a line from the controller to the board it points at and tells the point it hits.
+        [Fact]
+        public void GuideLineOnAControllerShowsWhereItPoints()
+        {
+            SREventFacade.PlaybackInputModule.ChangeDevice("BraribexViveInput");
+            Assert.True(InputKit.Until(() => SRVLInputManager.GetActiveDeviceName() == "BraribexViveInput" && SRVLInputManager.GetGamePad(1) != null
+                && SRVLInputManager.GetGamePad(1).gameobject != null));
+            GameObject pad = SRVLInputManager.GetGamePad(1).gameobject;
+            GameObject board;
+            var agent = Board(@"
+                local B = {}
+                function B:Start()
+                    self.lineId = self.PadRaycaster:BindGuideLineComponent(1)
+                    self.PadRaycaster:AddRaycastMethod(self.lineId, 'StraightLine', 'Pointer3DGraphic')
+                    self.started = true
+                end
+                return B", out board);
+            int id = Convert.ToInt32(agent.insTable["lineId"]);
+            pad.transform.position = board.transform.position - board.transform.forward * 3;
+            pad.transform.rotation = board.transform.rotation;
+            for (int i = 0; i < 3; i++) PlayerLoopRunner.RunFrame();
+
+            var line = pad.GetComponent<LineRenderer>();
+            Assert.True(line.enabled);
+            Assert.Equal(2, line.positionCount);
+            Vector3? hit = SRPerformanceFacade.GetPerformance<SRInputInteractiveLib.ISRGuideLineViewComponent>(id).GetFirstHitPoint();
+            Assert.True(hit.HasValue && (hit.Value - board.transform.position).magnitude < 0.01f, "hit " + hit);
+            Assert.True((pad.transform.TransformPoint(line.GetPosition(1)) - hit.Value).magnitude < 0.01f);
+        }
     }
 }

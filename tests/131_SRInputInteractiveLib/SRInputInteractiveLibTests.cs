@@ -249,6 +249,60 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.Equal(new[] { "KeysDown", "KeysUp", "blank" }, _log);
         }
 
+        // Job 4: for each device key the substance factory gives a role, a role control and a camera control (for another
+        // key, none); the role control, on the role's object, walks the role on the move axes (D: to its right).
+        [Fact]
+        public void SubstanceFactoryGivesARoleThatItsControlWalks()
+        {
+            SREventFacade.axisManager.InitConfig("SRAxisConfig.json");
+            var factory = SRSubstanceFactory.Instance;
+            foreach (string device in new[] { "SRUnityInput", "BraribexViveInput" })
+            {
+                Assert.NotNull(factory.CreateRPG(device));
+                Assert.NotNull(factory.CreateRPGCtrl(device));
+                Assert.NotNull(factory.CreateCameraCtrl(device));
+            }
+            Assert.Null(factory.CreateRPG("GearInput"));
+
+            ISRRpgRole role = factory.CreateRPG("SRUnityInput");
+            var hero = new GameObject("Hero");
+            role.SetRole(hero);
+            role.Init();
+            ISRRpgRoleControl control = factory.CreateRPGCtrl("SRUnityInput");
+            DependencyInjection.Container.Resolve<ISRInputInteractiveManager>().AddInteractiveComponent(hero, "", control);
+            control.SetControlObject(role);
+            control.MoveSpeed = 6;
+            Input.SimulateKey(KeyCode.D, true);
+            Frames(10);
+            Input.SimulateKey(KeyCode.D, false);
+            Frames(2);
+            // 6 a second for 10 frames of 1/60 s.
+            Assert.Equal(1f, hero.transform.position.x, 3);
+            Assert.Equal(0f, hero.transform.position.z, 3);
+        }
+
+        // Job 3 (focus): a focus performance made through the facade brings the camera, on a double click on its object, to
+        // its focus distance before it; a single click leaves the camera.
+        [Fact]
+        public void CameraFocusMadeThroughTheFacadeFocusesOnADoubleClick()
+        {
+            GameObject globe = Stage("Globe", new Vector2(150, 0));
+            int id;
+            ISRCameraFocus focus = SRPerformanceFacade.CreatePerformance<ISRCameraFocus>(globe, "", out id);
+            Assert.NotEqual(0, id);
+            focus.SetFocusDistance(2);
+            Transform cam = SRVLInputManager.deviceMainInput.CameraGameObject.transform;
+            Vector3 before = cam.position;
+            Input.SimulateMousePosition(EventSystem.ScreenPointOf(globe));
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            Frames(3);
+            Assert.Equal(before, cam.position);
+
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            Frames(3);
+            Assert.True((cam.position - (globe.transform.position - cam.forward * 2)).magnitude < 0.001f, "camera at " + cam.position + ", globe at " + globe.transform.position);
+        }
+
         // Rule (climbing): with climbing on for all, an object moved over a box collider is lifted to stand on it, and never
         // sinks below the table height; an ignored object, or climbing off, leaves the move as it is.
         [Fact]

@@ -38,7 +38,11 @@ namespace AgentSystemExtension
                 // The script instance table goes first so the Lua handler receives it as self.
                 callback.Call(Owner.insTable, objPath, eventType, ScreenPos, WorldPos, strParam);
             };
-            return DependencyInjection.Container.Resolve<IInteractiveMgr>().AddPerformanceInteractive<ISRCursorComponent>(info);
+            var interactiveMgr = DependencyInjection.Container.Resolve<IInteractiveMgr>();
+            int nInterativeObjId = interactiveMgr.AddPerformanceInteractive<ISRCursorComponent>(info);
+            // Bound to the left button, the one the cursor's manipulates take when none is bound.
+            interactiveMgr.SetCallBack<ISRCursorComponent>(nInterativeObjId, info, "mastercontrol0");
+            return nInterativeObjId;
         }
 
 

@@ -12,10 +12,12 @@ using UnityEngine.EventSystems;
 namespace SRInputInteractiveLib
 {
     /// <summary>
-    /// Registered under "Mouse". A double click, detected from two clicks within intervalTime and
-    /// errorValue pixels, moves the camera toward the clicked object or point.
+    /// Registered under "Mouse" and with no key (as CreatePerformance resolves it). A double click,
+    /// detected from two clicks within intervalTime and errorValue pixels, moves the camera toward
+    /// the clicked object or point.
     /// </summary>
     [Register(typeof(ISRCameraFocus), "Mouse")]
+    [Register(typeof(ISRCameraFocus))]
     class SRCameraFocusComponent : SRInteractiveComponent, ISRCameraFocus
         , ISRTouchClickHandler
         , ISRVLPointerClickHandler

@@ -90,6 +90,9 @@ namespace SRInputInteractiveLib {
         return;
       Agent.ViewModel.HandIndex = eventData.handle;
       Agent.ViewModel.CursorType = 4;
+      // The cursor's callbacks (011's CursorRegister.Bind) hear the click, as a click performance's do.
+      (Agent as SRInteractiveComponent)?.CallBackInvoke(eventData.customButton, new SRInteractiveData { m_strInteractiveType = InteractiveType.Click,
+        m_v2ScreenPosition = eventData.position, m_v3WorldPosition = eventData.pointerPressRaycast.worldPosition, m_nVrHandIndex = eventData.handle });
     }
 
     public void OnPointerEnter(SRVLCustomEventData eventData) {

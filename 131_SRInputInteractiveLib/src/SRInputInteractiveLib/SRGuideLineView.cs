@@ -282,8 +282,11 @@ namespace SRInputInteractiveLib
         {
             //射线初始化
             int index = SRVLInputManager.GetPadIndex(guideLineViewMoel.GamePadObj.transform);
-            // Manual mode means the raycaster is driven from here rather than on its own.
-            raycaster = SRVLInputManager.GetGamePad(index).Raycaster(SRRaycastMode.Manual);
+            // Manual mode means the raycaster is driven from here rather than on its own (the pad's,
+            // else one added to it).
+            IMinoLixGamePad pad = SRVLInputManager.GetGamePad(index);
+            raycaster = pad.Raycaster(SRRaycastMode.Manual) ?? pad.AddRaycaster(SRRaycastMode.Manual);
+            raycaster.Init();
             raycaster.segmentContainer.Add(guideLineViewMoel.RaycastMode);
             AddMethodToContainer(guideLineViewMoel.RaycastMode);
             raycaster.velocity = guideLineViewMoel.Velocity;
@@ -319,6 +322,7 @@ namespace SRInputInteractiveLib
                 AddMethodToContainer(guideLineViewMoel.RaycastMode);
                 modeChange = false;
             }
+            raycaster.Raycast(Vector3.zero);
             result = raycaster.FirstRaycastResult();
             guideLineViewMoel.ResultCast = result;
             // With LineShowOnHit set, a miss hides the line and skips the rest, including the

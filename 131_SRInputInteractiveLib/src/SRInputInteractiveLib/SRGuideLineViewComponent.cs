@@ -8,11 +8,13 @@ using UnityEngine;
 namespace SRInputInteractiveLib
 {
     /// <summary>
-    /// Registered as the "Mouse" implementation of ISRGuideLineViewComponent; it holds one view
+    /// Registered as the "Mouse" implementation of ISRGuideLineViewComponent (and with no key, as
+    /// CreatePerformance resolves a performance that has no agent); it holds one view
     /// model and one view at a time and forwards every setter to the model, which the view
     /// observes.
     /// </summary>
     [Register(typeof(ISRGuideLineViewComponent), "Mouse")]
+    [Register(typeof(ISRGuideLineViewComponent))]
     class SRGuideLineViewComponent : SRInteractiveComponent,
         ISRGuideLineViewComponent, ISRVRPointerClickHandler, ISRVRRayEventSystemHandler, ISRVLEventSystemHandler, ISRVRPointerDownHandler, ISRVRPointerUpHandler,
         ISRVRTriggerPointerClickHandler, ISRVRTriggerEventSystemHandler, ISRVRTriggerPointerDownHandler, ISRVRTriggerPointerUpHandler, ISREventUpdateHandler

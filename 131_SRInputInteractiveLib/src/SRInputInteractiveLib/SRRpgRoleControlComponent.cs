@@ -9,6 +9,8 @@ using Autofac;
 namespace SRInputInteractiveLib
 {
     [RegisterAttribute(Singleton =false)]
+    [RegisterAttribute(typeof(ISRRpgRoleControl), "SRUnityInput")]
+    [RegisterAttribute(typeof(ISRRpgRoleControl), "BraribexViveInput")]
     internal class SRRpgRoleControlComponent : SRInteractiveComponent,  ISRRpgRoleControl, ISRPerformance, ISREventUpdateHandler, ISREventLateUpdateHandler, ISREventFixedUpdateHandler
     {
         /// <summary>

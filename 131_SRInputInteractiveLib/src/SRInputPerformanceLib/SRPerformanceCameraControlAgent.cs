@@ -14,6 +14,8 @@ namespace SRInputPerformanceLib
     /// Facade over every registered camera manipulate: each call is forwarded to all of them.
     /// </summary>
     [Register(typeof(ISRCameraControl), "Agent")]
+    [Register(typeof(ISRCameraControl), "SRUnityInput")]
+    [Register(typeof(ISRCameraControl), "BraribexViveInput")]
     public class SRPerformanceCameraControlAgent : BaseComponentAgent<ISRCameraControlManipulate>, ISRCameraControl, ISRPerformance, ISREventUpdateHandler, ISREventFixedUpdateHandler, ISREventLateUpdateHandler
     {
         internal IMinoLixMainInput srCamera = null;

@@ -10,7 +10,11 @@ namespace SRInputPerformanceLib
     /// Registered under the "Agent" key as the ISRCursorComponent implementation.
     /// </summary>
     [Register(typeof(ISRCursorComponent), "Agent")]
-    public class SRPerformanceCursorAgent : BaseComponentAgent<ISRCursorManipulate>, ISRCursorComponent, ISRPerformance
+    public class SRPerformanceCursorAgent : BaseComponentAgent<ISRCursorManipulate>, ISRCursorComponent, ISRPerformance,
+        ISRVLBeginDragHandler, ISRVLDragHandler, ISRVLEndDragHandler, ISRVLPointerClickHandler, ISRVLPointerEnterHandler, ISRVLPointerDownHandler, ISRVLPointerUpHandler, ISRVLPointerExitHandler,
+        ISRTouchBeginDragHandler, ISRTouchDragHandler, ISRTouchEndDragHandler, ISRTouchClickHandler, ISRTouchEnterHandler, ISRTouchDownHandler, ISRTouchUpHandler, ISRTouchExitHandler,
+        ISRVRBeginDragHandler, ISRVRDragHandler, ISRVREndDragHandler, ISRVRPointerClickHandler, ISRVRPointerEnterHandler, ISRVRPointerDownHandler, ISRVRPointerUpHandler, ISRVRPointerExitHandler,
+        ISRVRTriggerBeginDragHandler, ISRVRTriggerDragHandler, ISRVRTriggerEndDragHandler, ISRVRTriggerPointerClickHandler, ISRVRTriggerPointerEnterHandler, ISRVRTriggerPointerDownHandler, ISRVRTriggerPointerUpHandler, ISRVRTriggerPointerExitHandler
     {
         private SRPerformanceCursorViewModel viewModel;
         public SRPerformanceCursorViewModel ViewModel
