@@ -19,6 +19,7 @@ namespace Tests.HDAvatar
     {
         readonly ResPlatformFixture _platform;
         readonly string _cache = Path.Combine(Path.GetTempPath(), "hdavatar-tests-" + Guid.NewGuid().ToString("N")) + "/";
+        readonly List<string> _styleFiles = new List<string>();
 
         public HDAvatarTests(ResPlatformFixture platform)
         {
@@ -30,6 +31,23 @@ namespace Tests.HDAvatar
         public void Dispose()
         {
             PlayerLoopRunner.ClearScene();
+            foreach (var path in _styleFiles)
+                if (Directory.Exists(path)) Directory.Delete(path, true); else File.Delete(path);
+        }
+
+        /// <summary>A new style with the shipped Default style's config (its body taking displacement maps and morphs when
+        /// deltas), in the streaming assets until the test ends; its name.</summary>
+        string Style(bool deltas)
+        {
+            string name = "Test" + Guid.NewGuid().ToString("N"), assets = Path.Combine(Application.streamingAssetsPath, "HDAvatarEditer/PublicAssets/");
+            _styleFiles.Add(Directory.CreateDirectory(assets + name).FullName);
+            foreach (var file in Directory.GetFiles(assets + "Default"))
+            {
+                string text = File.ReadAllText(file).Replace("Default", name);
+                File.WriteAllText(Path.Combine(assets + name, Path.GetFileName(file).Replace("Default", name)),
+                    deltas ? text.Replace("false</isAcceptDMap><isAcceptMorph>false", "true</isAcceptDMap><isAcceptMorph>true") : text);
+            }
+            return name;
         }
 
         static byte[] Bundle(params string[] nameAndText)
@@ -50,6 +68,7 @@ namespace Tests.HDAvatar
                 + "    bones: [" + string.Join(", ", bones.Select(b => "@" + b).ToArray()) + "]\n"
                 + string.Concat(bones.Select(b => "  GameObject: " + b + "\n").ToArray());
             var mesh = "vertices: " + string.Join("; ", Enumerable.Range(0, vertices).Select(i => i + ",0,0").ToArray()) + "\n"
+                + "normals: " + string.Join("; ", Enumerable.Repeat("0,0,1", vertices).ToArray()) + "\n"
                 + "triangles: 0,1,2\nboneWeights: " + string.Join("; ", Enumerable.Range(0, vertices).Select(i => "0,0,0,0,1,0,0,0").ToArray()) + "\n";
             var files = new List<string> { model + ".prefab", prefab, model + "Mesh.mesh", mesh };
             foreach (var m in materials)
@@ -57,9 +76,9 @@ namespace Tests.HDAvatar
             return Bundle(files.ToArray());
         }
 
-        static string Description(string name, string[] parts, string[] resources)
+        static string Description(string name, string[] parts, string[] resources, string style = "Default")
         {
-            return "<CharacterInfo><RoleName>" + name + "</RoleName><RoleStyle>Default</RoleStyle><roleShape>Woman</roleShape><RoleParts>"
+            return "<CharacterInfo><RoleName>" + name + "</RoleName><RoleStyle>" + style + "</RoleStyle><roleShape>Woman</roleShape><RoleParts>"
                 + string.Concat(parts.Select(p => "<RolePartInfo><type>" + p.Split(':')[0] + "</type><PartName>" + p.Split(':')[0] + "</PartName><RolepartPath>" + p.Split(':')[1] + "</RolepartPath><layer>0</layer></RolePartInfo>").ToArray())
                 + "</RoleParts><ResInfoList>" + string.Concat(resources).Replace("'", "\"") + "</ResInfoList><Modifierdatalist>"
                 + string.Concat(parts.Select(p => "<ModifierData_BodyPart><BodypartCate>" + p.Split(':')[0] + "</BodypartCate><BodyAssetPath>" + p.Split(':')[1] + "</BodyAssetPath></ModifierData_BodyPart>").ToArray())
@@ -78,7 +97,7 @@ namespace Tests.HDAvatar
 
         /// <summary>A role (skeleton; body, head with an eyebrow material, sneakers) and a boots description, published under fresh ids;
         /// the head's model (its prefab, and so the part's object) named headModel.</summary>
-        internal static Sample PublishSample(ResPlatformFixture _platform, string headModel = "Head_Woman")
+        internal static Sample PublishSample(ResPlatformFixture _platform, string headModel = "Head_Woman", string style = "Default")
         {
             string N() => Guid.NewGuid().ToString();
             string role = N(), skeleton = N(), body = N(), head = N(), sneaker = N(), boots = N(), boot = N();
@@ -92,7 +111,7 @@ namespace Tests.HDAvatar
                 Res("SkeletonLoaderWorker", skeleton, "Skeleton"), Res("BodyPartLoaderWorker", body, "Body_Woman"),
                 Res("BodyPartLoaderWorker", head, headModel), Res("BodyPartLoaderWorker", sneaker, "Shoe_Sneaker"),
                 Res("BodyPartLoaderWorker", body, "Body_Woman")
-            })));
+            }, style)));
             _platform.Publish(boots, "boots.xml", Encoding.UTF8.GetBytes(Description("Boots", new[] { "Shoe:Shoe_Boot" }, new[] { Res("BodyPartLoaderWorker", boot, "Shoe_Boot") })));
             return new Sample { Role = role, Boots = boots, Missing = N() };
         }
@@ -140,7 +159,7 @@ namespace Tests.HDAvatar
             Assert.Equal("Default", role.CharacterStyle);
             Assert.Equal(new[] { "Body:Body_Woman", "Head:Head_Woman", "Shoe:Shoe_Sneaker" }, Parts(role));
             var head = role.AvatarRole.GetSkinModelByType("Head", 0).GetComponent<SkinnedMeshRenderer>();
-            Assert.Equal(3, head.sharedMesh.vertexCount);
+            Assert.Equal(new[] { Vector3.zero, Vector3.right, 2 * Vector3.right }, head.sharedMesh.vertices);
             Assert.Same(role.AvatarRole.FindBone("Head"), head.bones.Single());
             Assert.True(head.bones.Single().IsChildOf(role.transform));
         }
@@ -227,6 +246,33 @@ namespace Tests.HDAvatar
             Assert.Equal(new[] { "Spine", "Spine" }, names);
         }
 
+        // Job 3: a unified reshape moves the bones and the mesh deltas together; at its end each delta's vertices move by
+        // its weight and the description keeps the weight. (Nothing in the tree loads a morph: the body's morph is put in
+        // the role's loaded datas as a morph loader would.)
+        [Fact]
+        public void AUnifiedReshapeMovesTheDeltasVertices()
+        {
+            var role = Load(PublishSample(_platform, style: Style(true)));
+            var body = role.AvatarRole.GetSkinModelByType("Body", 0).GetComponent<SkinnedMeshRenderer>();
+            var start = body.sharedMesh.vertices;
+            role.Data.MorphDatas.UpdateData(new LoadedMorphData { Name = "Fat", PartName = "Body", BSInfo = new MorphBSInfo { deltVerts = Enumerable.Repeat(Vector3.up, 4).ToArray(), deltNormals = new Vector3[4], deltTangents = new Vector3[4] } });
+            var manager = new RealtimeModifierManager(role);
+            Func<float, RealtimeModifierManager.ModifyUnifiedData> edit = w => new RealtimeModifierManager.ModifyUnifiedData
+            {
+                BoneOffset = new List<RealtimeModifierAdjustBone.ModifiedBoneOffset> { new RealtimeModifierAdjustBone.ModifiedBoneOffset { BoneName = "Spine", LocalPositionOffset = new Vector3(0, w, 0), type = RealtimeModifierAdjustBone.AdjustType.Position } },
+                MeshDelta = new List<RealtimeModifyUnified.ModifiedMeshDeltaData> { new RealtimeModifyUnified.ModifiedMeshDeltaData { MeshDeltaID = "Fat", Weight = w } }
+            };
+            var spine = role.AvatarRole.FindBone("Spine").localPosition;
+
+            manager.BeginUnified(edit(0));
+            manager.ModifyUnified(edit(0.5f));
+            manager.EndUnified();
+
+            Assert.Equal(start.Select(v => v + new Vector3(0, 0.5f, 0)), body.sharedMesh.vertices);
+            Assert.Equal(spine + new Vector3(0, 0.5f, 0), role.AvatarRole.FindBone("Spine").localPosition);
+            Assert.Equal(0.5f, role.CharacterSerializedata.Modifierdatalist.OfType<ModifierDataMorph>().Single().ChannelValue);
+        }
+
         // Job 4: the part ids of a description, each once, in the order first named.
         [Fact]
         public void ADescriptionListsItsPartIds()
@@ -253,6 +299,31 @@ namespace Tests.HDAvatar
             Assert.True(config.BoneMappingHumanBone.Value.IsHumanBone("Hips"));
             Assert.Same(config, HDModuleHandle.ResMgr.GetRoleStyleConfig("Default"));
             Assert.Empty(HDModuleHandle.ResMgr.GetRoleStyleConfig("NoSuchStyle").AllPartDescriptor);
+        }
+
+        // Job 5: a style's resource database is the one its environment's CommonRes JSON names by id: a role of the style
+        // fetches it (through 151, as the role's parts) before the style is read, and the style's lookups answer from it.
+        [Fact]
+        public void AStylesDatabaseIsFetchedByItsId()
+        {
+            string style = Style(false), db = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db"), id = Guid.NewGuid().ToString();
+            using (var connection = new Mono.Data.Sqlite.SqliteConnection("Data Source=" + db))
+            using (var command = connection.CreateCommand())
+            {
+                connection.Open();
+                command.CommandText = "CREATE TABLE ResInfo(ResName TEXT, ResGuid TEXT, Category TEXT, ResType TEXT); INSERT INTO ResInfo VALUES('Shoe_Sneaker', 'a-sneaker', 'Shoe', 'assetbundle')";
+                command.ExecuteNonQuery();
+            }
+            _platform.Publish(id, "style.db", File.ReadAllBytes(db));
+            string json = Path.Combine(Application.streamingAssetsPath, "HDAvatarEditer/Release_" + style + "_CommonRes.json");
+            _styleFiles.Add(json);
+            File.WriteAllText(json, "{\"SqliteData\": [{\"netguid\": \"" + id + "\"}]}");
+
+            Load(PublishSample(_platform, style: style));
+
+            var info = HDModuleHandle.ResMgr.GetResInfoByResName("Shoe_Sneaker", style);
+            Assert.Equal("Shoe", info.Value.Category);
+            Assert.Equal("a-sneaker", info.Value.ResGuid);
         }
 
         // The module loaded on demand as "HDAvatarPlugin" (101's CharacterInit) reports its initialization.

@@ -175,6 +175,41 @@ namespace Tests.PlayerShellTests
             Assert.True(codes.IndexOf((int)CopyDataCode.Pause) < codes.IndexOf((int)CopyDataCode.Play));
         }
 
+        // Jobs 2 and 4: the host's assistant turns the model (Operation, its aiinfo a JSON string: the target turned by
+        // 0,90,0), and a later command (Change) still runs.
+        [Fact]
+        public void AnOperationTurnsTheModelAndLaterCommandsRun()
+        {
+            Start(Media(MEDIA_TYPE._3DP, "MODEL", ModelBundle()));
+            Assert.True(ResFactoryTests.Frames(() => Node("Teapot") != null, 20));
+            float start = Node("Teapot").transform.eulerAngles.y;
+            Send("{\"code\":10,\"aiinfo\":" + Quote(JsonUtility.ToJson(new AiInfo { operatetype = OperaType.VoiceRotationTaget, data = "0,90,0" })) + "}");
+            Assert.True(ResFactoryTests.Frames(() => Mathf.Abs(Mathf.DeltaAngle(start + 90, Node("Teapot").transform.eulerAngles.y)) < 0.01f, 5), "the model has not turned");
+
+            var video = new MediaInfo { mediatype = MEDIA_TYPE.VIDEO, medialayouttype = MEDIA_LAYOUT_TYPE.NORMAL, path = Video, title = "V", ndcloud = _folder, ext = new MediaExtInfo { module_lib_dir = "" } };
+            Send("{\"code\":2,\"mediainfo\":" + Quote(JsonUtility.ToJson(video)) + ",\"windowinfo\":" + Quote("{\"playerWindowState\":1}") + "}");
+            Assert.True(ResFactoryTests.Frames(() => PanoramaVideo() != null && State(PanoramaVideo()) == "Play", 20), "the change after the operation did not run");
+        }
+
+        // Job 3: a video list (its path a folder) plays the folder's first video through 097's panorama node, with the
+        // panorama's controls joined to it (the host's Pause reaches it).
+        [Fact]
+        public void AVideoListPlaysItsFirstVideo()
+        {
+            string list = Path.Combine(_folder, "list");
+            Directory.CreateDirectory(list);
+            File.Copy(Video, Path.Combine(list, "b.mp4"));
+            File.Copy(Video, Path.Combine(list, "a.mp4"));
+            File.WriteAllText(Path.Combine(list, "notes.txt"), "");
+            Start(new MediaInfo { mediatype = MEDIA_TYPE.VIDEO_LIST, medialayouttype = MEDIA_LAYOUT_TYPE.NORMAL, path = list, title = "L", ndcloud = _folder, ext = new MediaExtInfo { module_lib_dir = "" } });
+            Assert.True(ResFactoryTests.Frames(() => PanoramaVideo() != null && State(PanoramaVideo()) == "Play", 20));
+            var center = Node("PanoramaPlayer").GetComponents<MonoBehaviour>().Single(c => c.GetType().Name == "MediaCenter");
+            var info = center.GetType().GetProperty("Info").GetValue(center, null);
+            Assert.Equal(Path.Combine(list, "a.mp4"), (string)info.GetType().GetField("path").GetValue(info));
+            Send("{\"code\":42,\"data\":\"true\"}");
+            Assert.True(ResFactoryTests.Frames(() => State(PanoramaVideo()) == "Pause", 5));
+        }
+
         // The media-type routing: bundles of the model formats go to the model scene, the panorama formats to the
         // panorama scene, and an unknown format is refused: nothing is loaded and the loading panel is hidden.
         [Theory]

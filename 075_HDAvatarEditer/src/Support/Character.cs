@@ -95,6 +95,12 @@ namespace HDAvatarEditer
                 CharacterStyle = info.RoleStyle;
             CharacterLodLevel = lod;
             IsSupportEdit = isSupportEdit;
+            HDModuleHandle.ResMgr.LoadRoleStyle(CharacterStyle, () => Build(progress, info, callback));
+        }
+
+        /// <summary>Builds the role once its style's resources are there.</summary>
+        void Build(Progress progress, CharacterInfo info, OnCreateCharacterFinished callback)
+        {
             if (AvatarRole == null)
                 AvatarRole = RetargetAvatar.Create(this);
             Data.ClearGroupData();

@@ -75,7 +75,8 @@ namespace HDAvatarEditer
         public Vector3 OriginTranslation;
         public Quaternion OriginRotation;
         public Vector3 OriginScale;
-        public Matrix4x4 BoneMatrixToWorld;
+        /// <summary>The bone's world matrix: its parent's, times its local pose.</summary>
+        public Matrix4x4 BoneMatrixToWorld { get { return BoneParentMatrixToWorld * Matrix4x4.TRS(LocalTranslate, LocalRotation, LocalScale); } }
         public Matrix4x4 BoneParentMatrixToWorld;
         public Matrix4x4 OrginParentMatrixToWorld;
         public Matrix4x4 BindPoseForShapeMatrix;

@@ -81,6 +81,23 @@ namespace HDAvartarModule
             return StyleConfig;
         }
 
+        /// <summary>
+        /// Fetches the resource database the environment's CommonRes JSON names for the style (by net id, as the role's
+        /// resources are fetched) before the style's config is first read, then calls done; a style already read calls
+        /// done at once.
+        /// </summary>
+        public void LoadRoleStyle(string style, Action done)
+        {
+            var roleStyle = GetRoleStyle(style);
+            List<ResId> ids = null;
+            if (!roleStyle.IsInitStyle)
+            {
+                roleStyle.InitCommonResGuidByLocalJson(Env);
+                roleStyle.GetCommonResGuid().TryGetValue(CONFIGTYPE.SqliteData, out ids);
+            }
+            LoadResByGuidList(ids ?? new List<ResId>(), style, 0, r => done());
+        }
+
         void InitStyle(RoleStyle roleStyle)
         {
             roleStyle.IsInitStyle = true;

@@ -118,7 +118,7 @@ namespace HDAvatarEditer
         }
     }
 
-    /// <summary>Bone offsets and mesh-delta weights edited together.</summary>
+    /// <summary>Bone offsets and mesh-delta weights edited together: the bones by a bone modifier, the deltas by a mesh-delta modifier.</summary>
     public class RealtimeModifyUnified : IRealtimeModifier
     {
         public enum AdjustType
@@ -147,6 +147,7 @@ namespace HDAvatarEditer
         public List<ModifiedBoneOffset> BoneOffsets;
         public RealtimeModifierManager OwnerManager;
         RealtimeModifierAdjustBone m_Bones;
+        RealtimeModifierMeshDelta m_Deltas;
         public Dictionary<string, float> Weights = new Dictionary<string, float>();
 
         public void Cache()
@@ -161,6 +162,8 @@ namespace HDAvatarEditer
             }).ToList();
             m_Bones = new RealtimeModifierAdjustBone(OwnerManager, offsets);
             m_Bones.Cache();
+            m_Deltas = new RealtimeModifierMeshDelta { OwnerManager = OwnerManager, MeshDeltaIDs = MeshDeltaIDs ?? new string[0] };
+            m_Deltas.Cache();
         }
 
         /// <summary>Takes the new bone offsets and mesh-delta weights of an edit.</summary>
@@ -171,18 +174,24 @@ namespace HDAvatarEditer
             if (data.MeshDelta != null)
                 foreach (var d in data.MeshDelta)
                     Weights[d.MeshDeltaID] = d.Weight;
+            if (m_Deltas != null)
+                m_Deltas.ModifyDeltaWeight(m_Deltas.MeshDeltaIDs.Select((id, i) => Weights.ContainsKey(id) ? Weights[id] : m_Deltas.CacheDeltaWeights[i]).ToArray());
         }
 
         public void Apply()
         {
             if (m_Bones != null)
                 m_Bones.Apply();
+            if (m_Deltas != null)
+                m_Deltas.Apply();
         }
 
         public void Clean()
         {
             if (m_Bones != null)
                 m_Bones.Clean();
+            if (m_Deltas != null)
+                m_Deltas.Clean();
             Weights.Clear();
         }
     }

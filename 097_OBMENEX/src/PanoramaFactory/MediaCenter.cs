@@ -9,7 +9,7 @@ namespace PanoramaFactory
     /// The panorama player object that PanoramaFactory.Load makes: reads the media from the build parameter, builds
     /// the projection (InitCtrl: the 360° sphere, or the plane of the "playeruiroot" UI) and shows on it a picture
     /// (decoded by DevIL through ImageLoader) or a video (VideoPlayer over libVLC, started as soon as its media is
-    /// ready; a KTV song with the lyrics of its .lrc file as captions). Through the info pipe (ConnectPipe) it takes play (State 1), pause (State 2), seek (Precent), volume and
+    /// ready; a KTV song with the lyrics of its .lrc file as captions; the first video of a video list's folder). Through the info pipe (ConnectPipe) it takes play (State 1), pause (State 2), seek (Precent), volume and
     /// track, and reports the state (0 stopped, 1 playing, 2 paused, 3 ready, 4 at the end, 5 error), the progress and
     /// the length.
     /// </summary>
@@ -58,6 +58,19 @@ namespace PanoramaFactory
                     break;
                 case MEDIA_TYPE.VIDEO:
                 case MEDIA_TYPE.KTV:
+                    PlayVideo(info);
+                    break;
+                case MEDIA_TYPE.VIDEO_LIST:
+                    // A list's path is the folder of its videos (the .mp4 files 101 reads the marks of): the first plays.
+                    var videos = Directory.Exists(info.path) ? Directory.GetFiles(info.path, "*.mp4") : new string[0];
+                    Array.Sort(videos, StringComparer.Ordinal);
+                    if (videos.Length == 0)
+                    {
+                        Debug.LogWarning("PanoramaPlayer: no video in " + info.path);
+                        Finish(false);
+                        break;
+                    }
+                    info.path = videos[0];
                     PlayVideo(info);
                     break;
                 default:

@@ -27,6 +27,7 @@ namespace PanoramaFactory
 
         LANBETEC = 80,
         KTV = 90,
+        VIDEO_LIST = 100, // 101's video list: the videos in a folder
 
         // The names 101's panorama controls compare the pipe's media type with.
         VIDEO_PANO = VIDEO,

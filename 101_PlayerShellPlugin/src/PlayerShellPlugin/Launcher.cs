@@ -390,6 +390,8 @@ namespace PlayerShellPlugin
                     break;
                 case CopyDataCode.Operation:
                     _playerWarpper.OperateControlAi(copyDataInfo.aiinfo.operatetype, copyDataInfo.aiinfo.data);
+                    // An operation loads nothing, so no load's end lets the next command in: it does so itself.
+                    _canReadCache = true;
                     break;
             }
         }
@@ -406,6 +408,10 @@ namespace PlayerShellPlugin
             if (!string.IsNullOrEmpty(transit.windowinfo))
             {
                 info.windowinfo = JsonUtility.FromJson<WindowInfo>(transit.windowinfo);
+            }
+            if (!string.IsNullOrEmpty(transit.aiinfo))
+            {
+                info.aiinfo = JsonUtility.FromJson<AiInfo>(transit.aiinfo);
             }
             return info;
         }
