@@ -4,12 +4,14 @@ using System.Linq;
 using Autofac;
 using RalvoRo.ForceEngine;
 using UnityEngine;
+using VLabGeneralAbility;
 
 namespace Examples
 {
-    // mono out/Examples.exe 147 [seconds=S] [box=MASS@HEIGHT] [magnet=K*B@DISTANCE] [rope=LENGTH@MASS]: a small force
-    // experiment in a lab room (the engine's floor at y=0) run by the force engine (147) over the engine stand-in's
-    // physics for S seconds (2 by default):
+    // mono out/Examples.exe 147 [seconds=S] [speed=RATE] [pause=P] [box=MASS@HEIGHT] [magnet=K*B@DISTANCE] [rope=LENGTH@MASS]:
+    // a small force experiment in a lab room (the engine's floor at y=0) run by the force engine (147) over the engine
+    // stand-in's physics for S seconds (2 by default), at the lab's speed RATE (n times, -n for 1/n) and paused by the
+    // lab after P seconds, as the lab's run control (149's RunningStateControl) tells the engine:
     //   box      a 0.2 m box of MASS kg dropped from HEIGHT m: where it lies, its speed and the forces by type
     //   magnet   a static magnet (strength K*B, area 1) on the floor and a 0.1 kg iron cube DISTANCE m from its face:
     //            the pull on the iron and how far it moved
@@ -18,8 +20,9 @@ namespace Examples
     {
         public static int Run(string[] args)
         {
-            float seconds = 2f;
+            float seconds = 2f, pause = -1f;
             DependencyInjection.Init();
+            var control = DependencyInjection.Container.Resolve<RunningStateControl>();
             var lab = new GameObject("World");
             new GameObject("Lab").transform.SetParent(lab.transform, false);
             ForceEngineMgr.Instance.Init(Application.streamingAssetsPath);
@@ -32,6 +35,8 @@ namespace Examples
                 switch (key)
                 {
                     case "seconds": seconds = F(value); break;
+                    case "speed": control.ChangeSpeedRate(int.Parse(value)); break;
+                    case "pause": pause = F(value); break;
                     case "box": report += Box(F(parts[0]), F(parts[1])); break;
                     case "magnet": report += Magnet(parts[0].Split('*').Select(F).ToArray(), F(parts[1])); break;
                     case "rope": report += Rope(F(parts[0]), F(parts[1])); break;
@@ -39,9 +44,17 @@ namespace Examples
                 }
             }
             ForceEngineMgr.Instance.StartSimulation();
-            PlayerLoopRunner.RunFrames(Mathf.CeilToInt(seconds * 60f));
+            int frames = Mathf.CeilToInt(seconds * 60f), running = pause < 0 ? frames : Math.Min(frames, Mathf.CeilToInt(pause * 60f));
+            PlayerLoopRunner.RunFrames(running);
+            if (running < frames)
+            {
+                control.ChangeRunState(LabRunningState.Paused);
+                PlayerLoopRunner.RunFrames(frames - running);
+            }
             ForceEngineMgr.Instance.StopSimulation();
-            Console.WriteLine("after {0:F2} s ({1} physics steps of {2} s):", Time.fixedTime, Mathf.RoundToInt(Time.fixedTime / Time.fixedDeltaTime), Time.fixedDeltaTime);
+            var run = RalvoRo.LabModelInstance.Instance.settingModelInstance.RunningState;
+            Console.WriteLine("after {0:F2} s ({1} physics steps of {2} s), the lab {3} at speed rate {4}:", Time.fixedTime, Mathf.RoundToInt(Time.fixedTime / Time.fixedDeltaTime), Time.fixedDeltaTime,
+                (LabRunningState)run.runningState, run.speedRate);
             if (report != null) report();
             return 0;
         }

@@ -1,8 +1,8 @@
 using System;
 using Autofac;
+using RalvoRo;
 using RalvoRo.ForceEngine;
 using UnityEngine;
-using UnityEngine.Events;
 using VLabGeneralAbility;
 using Xunit;
 
@@ -12,19 +12,12 @@ namespace Tests.RalvoRoForceEngine
     {
         private readonly float fixedDeltaTime = Time.fixedDeltaTime;
 
-        private class RunControl : IRunningStateControl
-        {
-            public UnityAction<int> State, Speed;
-            public void AddListenerOnChangeRunState(UnityAction<int> callback) { State += callback; }
-            public void AddListenerOnChangeSpeedRate(UnityAction<int> callback) { Speed += callback; }
-        }
-
-        private readonly RunControl control = new RunControl();
+        private readonly RunningStateControl control;
 
         public ForceEngineTests()
         {
             PlayerLoopRunner.ClearScene();
-            DependencyInjection.Build(b => b.RegisterInstance(control).As<IRunningStateControl>());
+            control = DependencyInjection.Build(null).Resolve<RunningStateControl>();
             var world = new GameObject("World");
             new GameObject("Lab").transform.SetParent(world.transform, false);
             ForceEngineMgr.Instance.Init(Application.streamingAssetsPath);
@@ -34,8 +27,8 @@ namespace Tests.RalvoRoForceEngine
         public void Dispose()
         {
             // The engine keeps the last run state and speed it heard.
-            control.State?.Invoke((int)LabRunningState.Running);
-            control.Speed?.Invoke(1);
+            control.ChangeRunState(LabRunningState.Running);
+            control.ChangeSpeedRate(1);
             ForceEngineMgr.Instance.StopSimulation();
             ForceMagnetMgr.Instance.ClearAllObjects();
             PlayerLoopRunner.ClearScene();
@@ -91,11 +84,12 @@ namespace Tests.RalvoRoForceEngine
         public void PausedLabHoldsItsBodiesStill()
         {
             var box = Body("Box", new Vector3(0, 1, 0), 0.2f, 1f, false);
-            control.State((int)LabRunningState.Paused);
+            control.ChangeRunState(LabRunningState.Paused);
             Seconds(0.5f);
             Assert.Equal(1f, box.UnityObject.transform.position.y, 3);
-            control.State((int)LabRunningState.Running);
-            control.Speed(2);
+            control.ChangeRunState(LabRunningState.Running);
+            control.ChangeSpeedRate(2);
+            Assert.Equal(2, LabModelInstance.Instance.settingModelInstance.RunningState.speedRate);
             Seconds(0.2f);
             // 0.2 s at double speed is 0.4 s of fall: 0.78 m.
             Assert.Equal(1f - 0.5f * 9.81f * 0.4f * 0.4f, box.UnityObject.transform.position.y, 1);

@@ -1,3 +1,5 @@
+using Autofac;
+using RalvoRo;
 using UnityEngine.Events;
 
 namespace VLabGeneralAbility
@@ -18,5 +20,31 @@ namespace VLabGeneralAbility
     {
         void AddListenerOnChangeRunState(UnityAction<int> callback);
         void AddListenerOnChangeSpeedRate(UnityAction<int> callback);
+    }
+
+    /// <summary>
+    /// The lab's run control, registered for the parts that follow the lab's run (147's force engine): a change is
+    /// kept in the lab's time-control setting (SettingModelInstance.RunningState, saved with the lab) and told to the
+    /// listeners.
+    /// </summary>
+    [RegisterAttribute(Singleton = true)]
+    public class RunningStateControl : IRunningStateControl
+    {
+        private UnityAction<int> onChangeRunState, onChangeSpeedRate;
+
+        public void AddListenerOnChangeRunState(UnityAction<int> callback) { onChangeRunState += callback; }
+        public void AddListenerOnChangeSpeedRate(UnityAction<int> callback) { onChangeSpeedRate += callback; }
+
+        public void ChangeRunState(LabRunningState state)
+        {
+            LabModelInstance.Instance.settingModelInstance.RunningState.runningState = (int)state;
+            onChangeRunState?.Invoke((int)state);
+        }
+
+        public void ChangeSpeedRate(int speedRate)
+        {
+            LabModelInstance.Instance.settingModelInstance.RunningState.speedRate = speedRate;
+            onChangeSpeedRate?.Invoke(speedRate);
+        }
     }
 }
