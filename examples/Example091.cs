@@ -12,9 +12,9 @@ namespace Examples
     // 091's note dialogs and note store, doing the reader's part (010's NoteMgr):
     //   mono out/UnityPlayer.exe --start Examples.Example091 QUOTE [NOTE]
     // opens the note editor on the quoted text QUOTE (with the page's existing note NOTE, if given). Save stores the
-    // typed note for page "page1" in NoteInfoMgr and its Note.json and prints the page's notes as read back from the
-    // file; Delete asks through the delete confirmation; Cancel closes. MainCanvas/Outside is a spot outside the editor
-    // (a press there closes it); Example091/OpenNote opens the editor again.
+    // typed note for page "page1" in NoteInfoMgr (holding the notes Note.json had at the start) and its Note.json and
+    // prints the page's notes as read back from the file; Delete asks through the delete confirmation; Cancel closes.
+    // MainCanvas/Outside is a spot outside the editor (a press there closes it); Example091/OpenNote opens it again.
     public class Example091 : MonoBehaviour
     {
         string quote, existing;
@@ -35,6 +35,7 @@ namespace Examples
             open.transform.SetParent(new GameObject("Example091", typeof(RectTransform), typeof(Canvas)).transform, false);
             ((RectTransform)open.transform).anchoredPosition = new Vector2(-800, -400);
             open.GetComponent<Button>().onClick.AddListener(OpenNote);
+            NoteInfoMgr.Instance.LoadAllPageNotes();   // the notes of earlier runs, which Save would otherwise replace
             OpenNote();
         }
 

@@ -93,7 +93,8 @@ namespace LocalServer
             }
             catch (Exception e)
             {
-                Reply(context, 500, Json("error", e.Message));
+                // A client gone mid-answer leaves the headers sent and the stream broken: nothing more reaches it.
+                try { Reply(context, 500, Json("error", e.Message)); } catch (Exception) { }
             }
             finally
             {

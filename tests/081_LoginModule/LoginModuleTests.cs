@@ -46,6 +46,7 @@ namespace Tests.LoginModuleTests
             _canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
             var login = new Login("zh-CN", "LoginModule/Prefabs/DlgLoginPanel", _client, _user);
             var behaviour = login.Init((ok, error) => Assert.True(ok, error), done, _canvas.transform);
+            login.SetRegisterAccounts(new List<string> { "Lannerex" });   // after Init, as the reader (031's LoginHelper) does
             Assert.NotNull(behaviour);
             PlayerLoopRunner.RunFrames(2);
             return behaviour;
@@ -73,6 +74,29 @@ namespace Tests.LoginModuleTests
             Assert.Equal("zh-CN", data.LanguageType);
             // remembered for the next start
             Assert.Contains("alice", File.ReadAllText(Path.Combine(_user, "RememberSetting.json")));
+        }
+
+        // Job 3: registration by mobile (the text-message code the user centre sent), then the new account signed in with its password.
+        [Fact]
+        public void RegisteringByMobileSignsTheNewAccountIn()
+        {
+            LoginData data = null;
+            Open(d => data = d);
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_RegisterBtn"));
+            InputField.SimulateTyping(Find("Mobi_TelInputField").GetComponent<InputField>(), "13800138000");
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("Mobi_GetVerificationBtn"));
+            string smses = Path.Combine(_server.Data, "uc", "smses.json");
+            Assert.True(ObservableWait.Frames(() => File.Exists(smses)));
+            InputField.SimulateTyping(Find("Mobi_VerificationCodeInputField").GetComponent<InputField>(),
+                (string)Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(smses))[0]["code"]);
+            InputField.SimulateTyping(Find("Mobi_PasswordInputField").GetComponent<InputField>(), "secret1");
+            InputField.SimulateTyping(Find("Mobi_ReEnterPasswordInputField").GetComponent<InputField>(), "secret1");
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("RegisterBtn"));
+            Assert.True(ObservableWait.Frames(() => data != null));
+
+            Assert.True(data.IsFromRegister);
+            Assert.Equal("13800138000", data.UserInfo.UserName);
+            Assert.Contains("\"" + data.UserInfo.UserId + "\"", File.ReadAllText(Path.Combine(_server.Data, "uc", "users.json")));
         }
 
         // Job 4: "forgot password" opens the user centre's page for a forgotten password.

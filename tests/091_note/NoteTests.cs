@@ -99,7 +99,7 @@ namespace Tests.Note
         }
 
         [Fact]
-        public void NotesAreStoredPerPageAndReadBackFromTheFile()
+        public void NotesAreStoredPerPageAndKeptAcrossSessions()
         {
             string file = Application.streamingAssetsPath + "/Note.json";
             Directory.CreateDirectory(Application.streamingAssetsPath);
@@ -113,10 +113,17 @@ namespace Tests.Note
                 mgr.AddPageNote("p1", "n2");
                 mgr.Save();
 
+                // a later session loads the stored notes before it saves its own, as the example does
+                var next = new NoteInfoMgr();
+                next.LoadAllPageNotes();
+                next.AddNoteInfo("n3", new NoteInfo { guidNote = "n3", noteContent = "third", listUITextInfo = new List<UITextInfo>() });
+                next.AddPageNote("p1", "n3");
+                next.Save();
+
                 var read = new NoteInfoMgr();
                 read.LoadAllPageNotes();
                 var notes = read.GetPageNotes("p1");
-                Assert.Equal(new[] { "n1", "n2" }, notes.Keys);
+                Assert.Equal(new[] { "n1", "n2", "n3" }, notes.Keys);
                 Assert.Equal("first", notes["n1"].noteContent);
                 Assert.Equal(9, notes["n1"].listUITextInfo[0].nEnd);
                 Assert.Null(read.GetPageNotes("p2"));

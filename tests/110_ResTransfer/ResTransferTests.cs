@@ -245,6 +245,38 @@ namespace Tests.ResTransferTests
             Assert.False(download().IsExistFile);
         }
 
+        // Rule: StopAllDownload ends a download mid-file; the server that was sending it answers the next one.
+        [Fact]
+        public void StoppingADownloadMidFileLeavesTheServerAnswering()
+        {
+            using (var server = new LocalServerProcess())
+            {
+                Directory.CreateDirectory(server.Data + "/cs/files");
+                File.WriteAllBytes(server.Data + "/cs/files/big.bin", new byte[40 * 1024 * 1024]);
+                File.WriteAllBytes(server.Data + "/cs/files/small.bin", new byte[] { 1, 2, 3 });
+                Func<string, string, DownloadResult> download = (id, name) => JsonConvert.DeserializeObject<DownloadResult>(
+                    Wait<string>(f => DownloadMgr.Instance.DownloadByUrl(id, server.Url + "cs/v0.1/static/" + name, _dir + "url/", r => f(r))));
+                string big = Guid.NewGuid().ToString();
+                new Thread(() =>
+                {
+                    // Stopped once the request is on its way: the client drops the connection after its first block.
+                    while (DownloadClinet.Instance.GetDownloadStatus(big) != "Downloading") Thread.Sleep(0);
+                    DownloadMgr.Instance.StopAllDownload();
+                }) { IsBackground = true }.Start();
+                try
+                {
+                    Assert.Equal("下载失败", download(big, "big.bin").Error);
+                    var next = download(Guid.NewGuid().ToString(), "small.bin");
+                    Assert.True(string.IsNullOrEmpty(next.Error), next.Error);
+                    Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(next.LocalPath));
+                }
+                finally
+                {
+                    DownloadMgr.Instance.bStopAllDownload = false; // one-way in 110; the other tests queue downloads
+                }
+            }
+        }
+
         // Rule: the upload and download queues run at most three jobs at a time; the rest wait their turn.
         [Fact]
         public void QueuesRunAtMostThreeJobsAtATime()

@@ -2,6 +2,8 @@
 //   POST tokens | bearer_tokens {login_name, password}      -> a fresh token for any name: {user_id, access_token, mac_key,
 //                                                               mac_algorithm, refresh_token, expires_at, server_time}
 //   POST third_tokens {open_id, source_plat, ...}            -> {token: (as above), info: {nick_name}}
+//   POST users {mobile | email, password, ...}                -> a registration: the user kept by mobile or e-mail (its
+//                                                               sign-in name) and a token as above
 //   POST session {session_type, device_id}                   -> {session_id, session_key}
 //   PUT  users/{id}/password {old_password, new_password}    -> the user's new token; needs the Authorization header
 //                                                               "MAC id=TOKEN,..." of a token of that user, else 401
@@ -51,6 +53,8 @@ namespace LocalServer.Handlers
                 string name = body["source_plat"] + ":" + body["open_id"];
                 call.Reply(new JObject { ["token"] = NewToken(call, name), ["info"] = new JObject { ["nick_name"] = name } });
             }
+            else if (call.Method == "POST" && p == "users")
+                call.Reply(NewToken(call, (string)call.Body["mobile"] ?? (string)call.Body["email"]));
             else if (call.Method == "POST" && p == "session")
             {
                 var sessions = call.Load("sessions");
