@@ -12,9 +12,9 @@ namespace Examples
 {
     // The agent system (004) running a scene's Lua agent scripts, with 059's sequence and 138's GUI components:
     //   mono out/Examples.exe 004 make SCENE.ui     the editor's part: a scene of a "Door" node (script door.lua),
-    //       a "Panel" node (panel.lua), a number box and a button (GUI nodes), and the scene's sequence "Intro" (118
-    //       keeps it in the scene's root info): a Lua-string key at frame 5 and an "Open" event key at frame 10 on
-    //       the door.
+    //       a "Panel" node (panel.lua), a number box and a button (GUI nodes in a sketchpad), and the scene's sequence
+    //       "Intro" (118 keeps it in the scene's root info): a Lua-string key at frame 5 and an "Open" event key at frame
+    //       10 on the door.
     //   mono out/Examples.exe 004 SCENE.ui [frames=N] [server=PORT | client=HOST:PORT]
     //       the player's part: the scene loaded and played (074 switches its scripts on), the agent system makes the
     //       agents (scripts looked up beside the scene file), runs N frames (60) and prints what the scripts and
@@ -58,6 +58,8 @@ namespace Examples
             var opt = args.Skip(1).Where(a => a.Contains("=")).ToDictionary(a => a.Split('=')[0], a => a.Substring(a.IndexOf('=') + 1));
             var file = Path.GetFullPath(args[0]);
             scene.LoadFromLocalFile(file);
+            // A GUI scene's root is its canvas, which a sketchpad's start asks for.
+            scene.Root.RealObject.AddComponent<CanvasControl.CanvasControl>();
             var system = AgentSystem.AgentSystem.singleton;
             system.ScriptFolders.Insert(0, Path.GetDirectoryName(file));
             // The editor names the controls a script drives by their guids.
@@ -105,7 +107,8 @@ namespace Examples
                 Console.WriteLine("player " + player.ownerID + " (" + player.roleType + ") relevant for " + agent.className + ": " + player.IsNetRelevantFor(agent));
             var box = (NumberInputControl.NumberInputControl)ControlUtility.Get3DpControl<IControl>(number.RealObject);
             var text = button.RealObject.GetComponentInChildren<UnityEngine.UI.Text>();
-            Console.WriteLine("number box: value " + box.CurrentValue + ", max " + box.MaxValue + ", active " + number.RealObject.activeSelf + "; button text " + (text == null ? "-" : text.text));
+            Console.WriteLine("number box: value " + box.CurrentValue + ", max " + box.MaxValue + ", active " + number.RealObject.activeSelf + "; button text " + (text == null ? "-" : text.text)
+                + "; sketchpad order " + string.Join(", ", number.RealObject.transform.parent.Cast<Transform>().Select(t => t.name)));
             foreach (var agent in system.manager.Agents)
                 Console.WriteLine("agent " + agent.id + " " + agent.className + " on " + agent.agentObj.name + ": " + agent.roleType + ", functions " + string.Join(" ", agent.GetAllFuncs().OrderBy(f => f)));
             ScenePlayer.Instance.Stop();
@@ -160,8 +163,16 @@ namespace Examples
             var panel = scene.CreateSceneNode("", SceneNodeType.Empty).RealObject;
             panel.name = "Panel";
             ActionSystemShell.AgentScriptBinder.AddBinder(panel, "panel.lua");
-            scene.CreateSceneNode("NumberInputControl", SceneNodeType.GUI);
-            scene.CreateSceneNode("ButtonControl", SceneNodeType.GUI);
+            // The controls sit in a sketchpad (a window), as the designer places them: 140's layer manager orders a
+            // control among its container's controls. Under a GUI node 073 links the nodes only; the control joins its
+            // sketchpad as the editor's hook does.
+            var pad = scene.CreateSceneNode("Sketchpad", SceneNodeType.GUI).RealObject;
+            foreach (var key in new[] { "NumberInputControl", "ButtonControl" })
+            {
+                var control = scene.CreateSceneNode(key, SceneNodeType.GUI).RealObject;
+                scene.SetHierarchy(pad, control, true);
+                control.transform.SetParent(pad.transform, false);
+            }
 
             string doorGuid = SceneManager.Instance.FindSceneNode(door).Guid;
             var sequences = SequenceControl.singleton.curEditScene;
@@ -186,7 +197,7 @@ namespace Examples
             evt.AddKeyFrame(evtKey);
             SequenceMasterMain.SequenceMasterMain.singleton.SaveSequenceData(scene);
             scene.SaveToLocalFile(file);
-            Console.WriteLine("saved " + file + ": Door (door.lua), Panel (panel.lua), NumberInputControl, ButtonControl, sequence Intro on " + doorGuid);
+            Console.WriteLine("saved " + file + ": Door (door.lua), Panel (panel.lua), Sketchpad with NumberInputControl and ButtonControl, sequence Intro on " + doorGuid);
             return 0;
         }
 

@@ -31,7 +31,8 @@ namespace Examples
     // its plane, stopped by a wall, a limit area, on its right), a Dial with a rotate performance (turned about its
     // forward axis, within -60..60 degrees) and a Lamp with a click performance (SRPerformanceFacade.CreatePerformance);
     // each performance result is printed. `click Stage/Lamp` clicks the Lamp; `key M` drags the Crate 100 px to the right
-    // and `key R` drags up over the Dial's right edge, each as a mouse drag (Mouse0 held) fed one step a frame.
+    // and `key R` drags up over the Dial's right edge, each as a mouse drag (Mouse0 held) fed one step a frame. With a
+    // headset each controller carries 130's ControllerEntryWarp and `key T` moves the first into a Switch and back out.
     public class ExampleInput : MonoBehaviour
     {
         string m_device;
@@ -44,6 +45,8 @@ namespace Examples
         ISRCameraRig m_rig;
         string m_pose;
         readonly List<KeyValuePair<Vector2, bool>> m_mouseScript = new List<KeyValuePair<Vector2, bool>>();
+        Transform m_hand;
+        bool m_touching;
 
         void Start()
         {
@@ -109,6 +112,8 @@ namespace Examples
                 BuildPerformances();
                 return;
             }
+            if (m_hand == null && SRVLInputManager.SurportVRCamera(m_device))
+                BuildTouchSwitch();
             var events = new List<string>();
             foreach (VLKeyCode key in SRVLInputManager.GetVLKeyCode())
             {
@@ -129,6 +134,31 @@ namespace Examples
             Touches();
             MouseDrags();
             MovePlayer();
+            if (m_hand != null && Input.GetKeyDown(KeyCode.T))
+            {
+                m_touching = !m_touching;
+                m_hand.position += m_hand.forward * (m_touching ? 0.3f : -0.3f);
+            }
+        }
+
+        // 130's VR collider input: each controller of a headset rig carries a ControllerEntryWarp (its trigger sphere and
+        // body report what the controller touches), and a Switch (a box collider, an event object printing its trigger
+        // events) hangs 0.3 before the first controller; `key T` moves that controller into the Switch and back out. Made
+        // once every controller's object is there (the rig's controllers are found on a later frame).
+        void BuildTouchSwitch()
+        {
+            var pads = SRVLInputManager.GetActiveDevicePartManager().GetAllDeviceParts().OfType<IMinoLixGamePad>().ToList();
+            if (pads.Count == 0 || pads.Any(p => p.gameobject == null))
+                return;
+            foreach (var pad in pads)
+                pad.gameobject.AddComponent<ControllerEntryWarp>();
+            m_hand = pads[0].gameobject.transform;
+            var target = new GameObject("Switch");
+            target.transform.position = m_hand.position + m_hand.forward * 0.3f;
+            target.transform.localScale = Vector3.one * 0.1f;
+            target.AddComponent<BoxCollider>();
+            Bind(target, false);
+            Debug.Log("controllers with a ControllerEntryWarp: " + string.Join(", ", pads.Select(p => PlayerLoopRunner.PathOf(p.gameobject))) + "; Switch before " + m_hand.name);
         }
 
         // 132: a default camera control on the default rig, centred on a Player that a character controller moves; the
@@ -313,6 +343,7 @@ namespace Examples
     class EventPrinter : SREventComponent, ISRVLPointerEnterHandler, ISRVLPointerExitHandler, ISRVLPointerDownHandler, ISRVLPointerUpHandler,
         ISRVLPointerClickHandler, ISRVLPointerClickBlankHandler, ISRVLBeginDragHandler, ISRVLDragHandler, ISRVLEndDragHandler,
         ISRVRPointerDownHandler, ISRVRPointerUpHandler, ISRVRPointerClickHandler,
+        ISRVRTriggerPointerEnterHandler, ISRVRTriggerPointerExitHandler, ISRVRTriggerPointerDownHandler, ISRVRTriggerPointerUpHandler, ISRVRTriggerPointerClickHandler,
         ISRTouchDownHandler, ISRTouchUpHandler, ISRTouchClickHandler,
         ISRTwoFingerPinchBegin, ISRTwoFingerPinchMove, ISRTwoFingerPinchEnd, ISRTwoFingerDragBegin, ISRTwoFingerDragMove, ISRTwoFingerDragEnd
     {
@@ -334,6 +365,11 @@ namespace Examples
         public void OnVRPointerDown(SRVLCustomEventData e) { Print("VR pointer down", e, " hand " + e.handle); }
         public void OnVRPointerUp(SRVLCustomEventData e) { Print("VR pointer up", e, " hand " + e.handle); }
         public void OnVRPointerClick(SRVLCustomEventData e) { Print("VR click", e, " hand " + e.handle); }
+        public void OnVRTriggerPointerEnter(SRVLCustomEventData e) { Print("controller enter", e, " hand " + e.handle); }
+        public void OnVRTriggerPointerExit(SRVLCustomEventData e) { Print("controller exit", e, " hand " + e.handle); }
+        public void OnVRTriggerPointerDown(SRVLCustomEventData e) { Print("controller down", e, " hand " + e.handle); }
+        public void OnVRTriggerPointerUp(SRVLCustomEventData e) { Print("controller up", e, " hand " + e.handle); }
+        public void OnVRTriggerPointerClick(SRVLCustomEventData e) { Print("controller click", e, " hand " + e.handle); }
         public void OnTouchDown(SRVLCustomEventData e) { Print("touch down", e, " finger " + e.pointerId); }
         public void OnTouchUp(SRVLCustomEventData e) { Print("touch up", e, " finger " + e.pointerId); }
         public void OnTouchClick(SRVLCustomEventData e) { Print("touch click", e, " finger " + e.pointerId); }

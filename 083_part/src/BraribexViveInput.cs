@@ -26,6 +26,13 @@ public class BraribexViveInput :MinoLixInputBase
         unityKeyCodeSurpport = true;
     }
 
+    /// <summary>Also drops the device's cached controllers, so the next rig's are found.</summary>
+    public override void UInit()
+    {
+        base.UInit();
+        BraribexViveDevice.Instance.UInit();
+    }
+
     public override string VRSdkName
     {
         get { return "OpenVR"; }

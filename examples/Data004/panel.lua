@@ -1,7 +1,7 @@
 -- Agent class "panel": bound on the scene's Panel node. Drives the scene's number box and button (GUI nodes whose
 -- guids the example hands over as the globals NUMBER and BUTTON) through 138's GUI component: sets the box's
 -- range, step and value step by step in an async run (_G.Run, one step a frame), labels the button and binds a
--- Lua function to its click, then hides the box.
+-- Lua function to its click, puts the box on layer 3 (over the button), then hides the box.
 local Panel = {}
 
 function Panel:Start()
@@ -25,6 +25,10 @@ end
 
 function Panel:Update(dt)
     self.frames = (self.frames or 0) + 1
+    if self.frames == 10 then
+        self.GUI:ControlLayerSetIndex(NUMBER, 3)
+        print("panel: number box on layer " .. self.GUI:ControlLayerGetIndex(NUMBER) .. ", button on " .. self.GUI:ControlLayerGetIndex(BUTTON))
+    end
     if self.frames == 30 then
         self.GUI:Hide(NUMBER)
         print("panel: number hidden")

@@ -1,5 +1,6 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): physic materials and the hand-stepped physics world that
-// 147's force engine drives (Physics.autoSimulation off, Physics.Simulate(dt) from its FixedUpdate).
+// 147's force engine drives (Physics.autoSimulation off, Physics.Simulate(dt) from its FixedUpdate); the frames' fixed
+// steps send only the trigger messages while autoSimulation is on.
 namespace UnityEngine
 {
     public enum PhysicMaterialCombine
@@ -104,7 +105,8 @@ namespace UnityEngine
     /// last step (semi-implicit Euler, drag, frozen axes), then solves the joints of ConfigurableJoint (Locked motion
     /// holds the anchors together, Limited keeps them at most linearLimit.limit apart) and the contacts between
     /// colliders (their world boxes: overlap pushed out along the shallowest axis, approach speed taken away, with
-    /// bounce and friction from the materials), and sends OnCollisionEnter/Stay/Exit to both objects.
+    /// bounce and friction from the materials), and sends OnCollisionEnter/Stay/Exit to both objects, then the trigger
+    /// messages (SendTriggers).
     /// </summary>
     public partial class Physics
     {
@@ -119,6 +121,7 @@ namespace UnityEngine
         private static readonly System.Collections.Generic.Dictionary<Rigidbody, Vector3> consumedForce =
             new System.Collections.Generic.Dictionary<Rigidbody, Vector3>();
         private static System.Collections.Generic.HashSet<long> touching = new System.Collections.Generic.HashSet<long>();
+        private static System.Collections.Generic.Dictionary<long, Collider[]> triggering = new System.Collections.Generic.Dictionary<long, Collider[]>();
         private static readonly System.Collections.Generic.Dictionary<long, Collision[]> lastContacts =
             new System.Collections.Generic.Dictionary<long, Collision[]>();
 
@@ -185,6 +188,54 @@ namespace UnityEngine
             }
 
             SolveContacts(bodies);
+            SendTriggers();
+        }
+
+        /// <summary>
+        /// The trigger messages of a physics step (Simulate, and each fixed step of the frames while autoSimulation is on):
+        /// each pair of enabled colliders whose world boxes overlap, one a trigger and one on a Rigidbody (kinematic too,
+        /// not both on the same), sends OnTriggerEnter, on later steps OnTriggerStay, and OnTriggerExit once apart (the exits
+        /// of a step first), with the other collider, to each collider's object and its body's.
+        /// </summary>
+        internal static void SendTriggers()
+        {
+            var colliders = new System.Collections.Generic.List<Collider>();
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (c != null && c.enabled && c.gameObject.activeInHierarchy && !(c is MeshCollider)) colliders.Add(c);
+            }
+            var now = new System.Collections.Generic.Dictionary<long, Collider[]>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int k = i + 1; k < colliders.Count; k++)
+                {
+                    Collider c1 = colliders[i], c2 = colliders[k];
+                    if (!c1.isTrigger && !c2.isTrigger || c1.GetComponentInParent<Rigidbody>() == c2.GetComponentInParent<Rigidbody>()) continue;
+                    if (GetIgnoreCollision(c1, c2) || !c1.bounds.Intersects(c2.bounds)) continue;
+                    now[PairKey(c1, c2)] = new[] { c1, c2 };
+                }
+            }
+            foreach (var pair in triggering)
+            {
+                if (now.ContainsKey(pair.Key)) continue;
+                Trigger(pair.Value[0], "OnTriggerExit", pair.Value[1]);
+                Trigger(pair.Value[1], "OnTriggerExit", pair.Value[0]);
+            }
+            foreach (var pair in now)
+            {
+                string message = triggering.ContainsKey(pair.Key) ? "OnTriggerStay" : "OnTriggerEnter";
+                Trigger(pair.Value[0], message, pair.Value[1]);
+                Trigger(pair.Value[1], message, pair.Value[0]);
+            }
+            triggering = now;
+        }
+
+        private static void Trigger(Collider self, string message, Collider other)
+        {
+            if (self == null) return;
+            self.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            var body = self.GetComponentInParent<Rigidbody>();
+            if (body != null && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
         }
 
         private static Vector3 Freeze(Rigidbody body, Vector3 v)

@@ -6,8 +6,9 @@ using System.Linq;
 namespace UnityEngine
 {
     /// <summary>
-    /// Runs frames: time advances by a fixed 1/60 s a frame; then Start, FixedUpdate, Update, Invoke timers,
-    /// coroutines, LateUpdate, the layout and graphic rebuilds, end-of-frame coroutines and the deferred Destroy calls.
+    /// Runs frames: time advances by a fixed 1/60 s a frame; then Start, FixedUpdate (each fixed step with the physics
+    /// trigger messages), Update, Invoke timers, coroutines, LateUpdate, the layout and graphic rebuilds, end-of-frame
+    /// coroutines and the deferred Destroy calls.
     /// </summary>
     public static partial class PlayerLoopRunner
     {
@@ -52,6 +53,7 @@ namespace UnityEngine
                     Time.fixedUnscaledTime += Time.fixedDeltaTime;
                     Time.inFixedTimeStep = true;
                     Lifecycle.RunMessage("FixedUpdate");
+                    if (Physics.autoSimulation) Physics.SendTriggers();
                     CoroutineRunner.RunFixed();
                     Time.inFixedTimeStep = false;
                 }

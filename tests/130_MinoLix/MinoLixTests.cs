@@ -181,8 +181,33 @@ namespace Tests.MinoLixTests
             Assert.DoesNotContain(_log, e => e.Contains("pinch"));
         }
 
+        // Job 6: a headset controller carrying a ControllerEntryWarp (its trigger sphere and body) moved into a box collider
+        // and out again: the box gets the VR collider module's trigger enter and exit for that hand.
+        [Fact]
+        public void AControllerMovedIntoAColliderEntersAndLeavesIt()
+        {
+            SREventFacade.PlaybackInputModule.StartSystem("BraribexViveInput");
+            Assert.True(InputKit.Until(() => SRVLInputManager.GetGamePad(1) != null && SRVLInputManager.GetGamePad(1).gameobject != null));
+            Transform hand = SRVLInputManager.GetGamePad(1).gameobject.transform;
+            hand.gameObject.AddComponent<ControllerEntryWarp>();
+            var box = new GameObject("Switch");
+            box.transform.position = hand.position + hand.forward * 0.3f;
+            box.transform.localScale = Vector3.one * 0.1f;
+            box.AddComponent<BoxCollider>();
+            Bind(box, false);
+            Frames(2);
+            Assert.DoesNotContain(_log, e => e.Contains("controller"));
+
+            hand.position += hand.forward * 0.3f;
+            Frames(2);
+            hand.position -= hand.forward * 0.3f;
+            Frames(2);
+            Assert.Equal(new[] { "Switch controller enter 1", "Switch controller exit 1" }, _log.FindAll(e => e.Contains("controller")));
+        }
+
         private class Recorder : SREventComponent, ISRVLPointerDownHandler, ISRVLPointerUpHandler, ISRVLPointerClickHandler, ISRVLPointerClickBlankHandler,
-            ISRTwoFingerPinchBegin, ISRTwoFingerPinchMove, ISRTwoFingerPinchEnd, ISRTwoFingerDragBegin, ISRTwoFingerDragMove, ISRTwoFingerDragEnd
+            ISRTwoFingerPinchBegin, ISRTwoFingerPinchMove, ISRTwoFingerPinchEnd, ISRTwoFingerDragBegin, ISRTwoFingerDragMove, ISRTwoFingerDragEnd,
+            ISRVRTriggerPointerEnterHandler, ISRVRTriggerPointerExitHandler
         {
             private readonly List<string> _log;
 
@@ -206,6 +231,8 @@ namespace Tests.MinoLixTests
             public void OnTwoFingerDragBegin(SRVLCustomEventData e) { Add("drag begin"); }
             public void OnTwoFingerDragMove(SRVLCustomEventData e) { Add("drag move " + e.delta); }
             public void OnTwoFingerDragEnd(SRVLCustomEventData e) { Add("drag end"); }
+            public void OnVRTriggerPointerEnter(SRVLCustomEventData e) { Add("controller enter " + e.handle); }
+            public void OnVRTriggerPointerExit(SRVLCustomEventData e) { Add("controller exit " + e.handle); }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ActionSystemShell;
 using Autofac;
 using Common._3dpControl;
@@ -141,15 +142,18 @@ namespace Tests.AgentComponentGUITests
             File.WriteAllText(Path.Combine(folder, "layers.lua"), @"
                 local Layers = {}
                 function Layers:Start()
+                    self.layers = { self.GUI:ControlLayerGetIndex(FIRST) }
                     self.GUI:ControlLayerSetToper(FIRST)
-                    self.layer = self.GUI:ControlLayerGetIndex(FIRST)
+                    self.layers[2] = self.GUI:ControlLayerGetIndex(FIRST)
+                    self.GUI:ControlLayerSetIndex(FIRST, 5)
+                    self.layers[3] = self.GUI:ControlLayerGetIndex(FIRST)
                 end
                 return Layers");
             var panel = Run("layers.lua");
 
             Assert.Equal(new[] { second.RealObject, first.RealObject }, new[] { group.RealObject.transform.GetChild(0).gameObject, group.RealObject.transform.GetChild(1).gameObject });
-            var agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(panel);
-            Assert.Equal(Of<IControl>(first).LayerIndex, Convert.ToInt32(agent.insTable["layer"]));
+            var seen = (NLua.LuaTable)AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(panel).insTable["layers"];
+            Assert.Equal(new[] { 1, 2, 5 }, new[] { 1, 2, 3 }.Select(i => Convert.ToInt32(seen[i])));
         }
     }
 }
