@@ -20,7 +20,7 @@ namespace Examples
     //   mono out/Examples.exe 151 url CACHE URL              fetches a file by URL
     //   mono out/Examples.exe 151 load CACHE ID TYPE         fetches it and loads it as TYPE (a LoaderResType: GameObject, Texture2D, Text...)
     //   mono out/Examples.exe 151 file CACHE PATH TYPE       loads a local file as TYPE
-    //   mono out/Examples.exe 151 scene CACHE ID             fetches a scene bundle and loads its scene
+    //   mono out/Examples.exe 151 scene CACHE ID...          fetches scene bundles and loads their scenes side by side
     //   mono out/Examples.exe 151 cache CACHE add PATH... | path ID | md5 ID | del ID | export DEST ID... | import SRC | clear
     //   mono out/Examples.exe 151 plugin MODULE/ASSET        a third-party plug-in prefab (StreamingAssets bundle or Resources)
     public static class Example151
@@ -55,12 +55,16 @@ namespace Examples
                     return Print(Fetch(f => factory.GetFileByUrl(id, f, Progress)));
                 case "load":
                 case "scene":
-                    var got = Fetch(f => factory.GetAssetFile(id, f, Progress));
-                    if (got == null || !string.IsNullOrEmpty(got.Error)) return Print(got);
-                    ResLoaderData loaded = null;
-                    if (command == "scene") factory.LoadScene(id, d => loaded = d);
-                    else factory.LoadRes(Type(args[3]), id, d => loaded = d);
-                    return Loaded(() => loaded);
+                    foreach (var each in command == "scene" ? args.Skip(2) : new[] { id })
+                    {
+                        var got = Fetch(f => factory.GetAssetFile(each, f, Progress));
+                        if (got == null || !string.IsNullOrEmpty(got.Error)) return Print(got);
+                        ResLoaderData loaded = null;
+                        if (command == "scene") factory.LoadScene(each, d => loaded = d);
+                        else factory.LoadRes(Type(args[3]), each, d => loaded = d);
+                        if (Loaded(() => loaded) != 0) return 1;
+                    }
+                    return 0;
                 case "file":
                     ResLoaderData fromFile = null;
                     factory.LoadResByPath(Type(args[3]), Path.GetFullPath(id), d => fromFile = d);
@@ -198,8 +202,10 @@ namespace Examples
             var data = result();
             object o = data.Get();
             var scene = data.GetScene();
+            var sceneRoot = scene.IsValid() ? ResFactory.Instance.GetSceneRootObj(scene) : null;
             if (scene.IsValid())
-                Console.WriteLine("scene " + scene.name + ": " + string.Join(", ", scene.GetRootGameObjects().Select(g => g.name)));
+                Console.WriteLine("scene " + scene.name + ": " + string.Join(", ", scene.GetRootGameObjects().Select(g => g.name)) +
+                                  (sceneRoot == null ? "" : "; SceneRoot holds " + string.Join(", ", Enumerable.Range(0, sceneRoot.transform.childCount).Select(i => sceneRoot.transform.GetChild(i).name))));
             else if (o is GameObject)
             {
                 var go = UnityEngine.Object.Instantiate((GameObject)o);

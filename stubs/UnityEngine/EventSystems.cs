@@ -297,10 +297,11 @@ namespace UnityEngine.EventSystems
         /// <summary>
         /// A left click on go: pointer enter, down, up and click through ExecuteEvents (bubbling to the first handler up the
         /// hierarchy, as StandaloneInputModule does). As in the engine, Input sees each of the press and the release in the frame
-        /// whose pointer events it sends: one frame runs with the button going down (enter and down), the next with it going up
-        /// (up and click). Called during a frame, the events run at once and Input sees the click in the next frame.
+        /// whose pointer events it sends: one frame runs with the button going down (enter and down), heldFrames - 1 more with it
+        /// held, the next with it going up (up and click). Called during a frame, the events run at once and Input sees the
+        /// click in the next frame.
         /// </summary>
-        public static void SimulateClick(GameObject go)
+        public static void SimulateClick(GameObject go, int heldFrames = 1)
         {
             var es = EnsureCurrent();
             Vector2 pos = ScreenPointOf(go);
@@ -335,27 +336,40 @@ namespace UnityEngine.EventSystems
                 data.rawPointerPress = null;
                 data.pointerDrag = null;
             };
-            Input.SimulateKeyPress(KeyCode.Mouse0);
-            if (!PlayerLoopRunner.RunFrame(press)) { press(); release(); return; }
+            Input.SimulateKey(KeyCode.Mouse0, true);
+            if (!PlayerLoopRunner.RunFrame(press)) { press(); release(); Input.SimulateKey(KeyCode.Mouse0, false); return; }
+            PlayerLoopRunner.RunFrames(heldFrames - 1);
+            Input.SimulateKey(KeyCode.Mouse0, false);
             PlayerLoopRunner.RunFrame(release);
         }
 
-        /// <summary>A drag from go's centre by delta (screen pixels), in the given number of steps: begin, drag..., end and drop.</summary>
+        /// <summary>
+        /// A drag from go's centre by delta (screen pixels) in the given number of steps: the press in one frame, one step a
+        /// frame (begin drag at the first, then drag, Input's mouse position following with the button held), the release (up,
+        /// drop, end drag) in the next. Called during a frame, the events run at once.
+        /// </summary>
         public static void SimulateDrag(GameObject go, Vector2 delta, int steps)
         {
             var es = EnsureCurrent();
             Vector2 pos = ScreenPointOf(go);
+            Input.SimulateMousePosition(pos);
             var hit = new RaycastResult { gameObject = go, module = go.GetComponentInParent<BaseRaycaster>(), screenPosition = pos };
             var data = new PointerEventData(es) { pointerId = PointerInputModule.kMouseLeftId, position = pos, pressPosition = pos, pointerCurrentRaycast = hit, pointerPressRaycast = hit, eligibleForClick = true };
-            Enter(data, go);
-            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-            if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
-            steps = Math.Max(1, steps);
-            for (int i = 1; i <= steps; i++)
+            Action press = () =>
             {
+                Enter(data, go);
+                data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+                data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+                if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+            };
+            steps = Math.Max(1, steps);
+            int step = 0;
+            Action move = () =>
+            {
+                step++;
                 data.delta = delta / steps;
-                data.position = pos + delta * i / steps;
+                data.position = pos + delta * step / steps;
+                Input.SimulateMousePosition(data.position);
                 if (!data.dragging && data.pointerDrag != null)
                 {
                     ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
@@ -363,13 +377,33 @@ namespace UnityEngine.EventSystems
                     data.eligibleForClick = false;
                 }
                 if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
-            }
-            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            if (data.dragging) ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dropHandler);
-            if (data.pointerDrag != null && data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
-            data.dragging = false;
-            data.pointerPress = null;
-            data.pointerDrag = null;
+            };
+            Action release = () =>
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                if (data.dragging) ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dropHandler);
+                if (data.pointerDrag != null && data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+                data.dragging = false;
+                data.pointerPress = null;
+                data.pointerDrag = null;
+            };
+            Input.SimulateKey(KeyCode.Mouse0, true);
+            bool now = !PlayerLoopRunner.RunFrame(press);
+            if (now) press();
+            while (step < steps) if (now || !PlayerLoopRunner.RunFrame(move)) move();
+            Input.SimulateKey(KeyCode.Mouse0, false);
+            if (now || !PlayerLoopRunner.RunFrame(release)) release();
+        }
+
+        /// <summary>The pointer moved over go (enter, and exit from what it left) in a frame, Input's mouse position on it.</summary>
+        public static void SimulateHover(GameObject go)
+        {
+            var es = EnsureCurrent();
+            Vector2 pos = ScreenPointOf(go);
+            Input.SimulateMousePosition(pos);
+            var data = new PointerEventData(es) { pointerId = PointerInputModule.kMouseLeftId, position = pos };
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = go, module = go.GetComponentInParent<BaseRaycaster>(), screenPosition = pos };
+            if (!PlayerLoopRunner.RunFrame(() => Enter(data, go))) Enter(data, go);
         }
 
         /// <summary>A mouse wheel turn over go (scrollDelta.y = amount), bubbling to the first IScrollHandler.</summary>

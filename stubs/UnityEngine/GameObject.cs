@@ -23,6 +23,8 @@ namespace UnityEngine
         /// <summary>Set while a hierarchy is being built (prefab load, Instantiate): no messages yet.</summary>
         internal bool m_Building;
         internal bool m_DontDestroyOnLoad;
+        /// <summary>The handle of the scene the object was made in (a root's is its hierarchy's).</summary>
+        internal int m_Scene = SceneManager.NewObjectsScene;
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -47,7 +49,7 @@ namespace UnityEngine
         public bool isStatic { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; } }
         public bool CompareTag(string tag) { return m_Tag == tag; }
-        public Scene scene { get { return m_IsAsset ? default(Scene) : SceneManager.GetActiveScene(); } }
+        public Scene scene { get { return m_IsAsset ? default(Scene) : SceneManager.Make(transform.root.gameObject.m_Scene); } }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
         [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }

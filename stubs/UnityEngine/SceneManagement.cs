@@ -1,6 +1,7 @@
-// Part of the Unity engine stand-in: SceneManagement. One scene of live objects; loading a scene by name clears the
-// objects not kept by DontDestroyOnLoad and, if Resources/Scenes/<name>.prefab exists (or a loaded bundle holds the
-// scene, see AssetBundleScenes.cs), instantiates its root objects.
+// Part of the Unity engine stand-in: SceneManagement. Each scene holds the root objects made while it was active or
+// being loaded; loading a scene by name clears the objects not kept by DontDestroyOnLoad (unless additive) and, if
+// Resources/Scenes/<name>.prefab exists (or a loaded bundle holds the scene, see AssetBundleScenes.cs), instantiates
+// its root objects into it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,11 +23,12 @@ namespace UnityEngine.SceneManagement
         public bool isDirty { get { return false; } }
         public int rootCount { get { return GetRootGameObjects().Length; } }
         public bool IsValid() { return m_Handle != 0 && SceneManager.NameOf(m_Handle) != null; }
-        /// <summary>All scenes share the one object list: every root object of the scene.</summary>
+        /// <summary>Every root object of the scene.</summary>
         public GameObject[] GetRootGameObjects()
         {
             if (!IsValid()) return new GameObject[0];
-            return GameObject.s_Roots.Where(g => !g.m_Destroyed).ToArray();
+            int handle = m_Handle;
+            return GameObject.s_Roots.Where(g => !g.m_Destroyed && g.m_Scene == handle).ToArray();
         }
         public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
@@ -39,6 +41,9 @@ namespace UnityEngine.SceneManagement
     {
         static readonly List<KeyValuePair<int, string>> s_Scenes = new List<KeyValuePair<int, string>> { new KeyValuePair<int, string>(1, "Main") };
         static int s_Active = 1;
+        /// <summary>The scene a new object goes to: the one being loaded, else the active one.</summary>
+        internal static int NewObjectsScene { get { return s_Loading != 0 ? s_Loading : s_Active; } }
+        static int s_Loading;
         static int s_NextHandle = 2;
         internal static float s_LevelLoadTime;
 
@@ -51,7 +56,7 @@ namespace UnityEngine.SceneManagement
         {
             for (int i = 0; i < s_Scenes.Count; i++) if (s_Scenes[i].Key == handle) s_Scenes[i] = new KeyValuePair<int, string>(handle, name);
         }
-        static Scene Make(int handle) { return new Scene { m_Handle = handle }; }
+        internal static Scene Make(int handle) { return new Scene { m_Handle = handle }; }
 
         public static int sceneCount { get { return s_Scenes.Count; } }
         public static int sceneCountInBuildSettings { get { return s_Scenes.Count; } }
@@ -73,14 +78,15 @@ namespace UnityEngine.SceneManagement
             s_Scenes.Add(new KeyValuePair<int, string>(h, sceneName));
             return Make(h);
         }
-        /// <summary>Objects already share one list: the source scene is just dropped.</summary>
+        /// <summary>The source scene's objects move to the destination and the source scene is dropped.</summary>
         public static void MergeScenes(Scene sourceScene, Scene destinationScene)
         {
             if (sourceScene == destinationScene) return;
+            foreach (var root in GameObject.s_Roots) if (root.m_Scene == sourceScene.m_Handle) root.m_Scene = destinationScene.m_Handle;
             s_Scenes.RemoveAll(s => s.Key == sourceScene.m_Handle);
             if (s_Active == sourceScene.m_Handle) s_Active = destinationScene.m_Handle;
         }
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) { }
+        public static void MoveGameObjectToScene(GameObject go, Scene scene) { go.m_Scene = scene.m_Handle; }
 
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(GetSceneAt(sceneBuildIndex).IsValid() ? GetSceneAt(sceneBuildIndex).name : "Scene" + sceneBuildIndex, mode); }
@@ -131,8 +137,13 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single) s_Active = handle;
             s_LevelLoadTime = Time.time;
             var bundled = AssetBundle.SceneLines(sceneName);
-            foreach (var root in bundled != null ? PrefabLoader.LoadRoots(bundled, sceneName) : PrefabLoader.LoadRoots("Scenes/" + sceneName))
-                Object.Instantiate(root).name = root.name;
+            s_Loading = handle;
+            try
+            {
+                foreach (var root in bundled != null ? PrefabLoader.LoadRoots(bundled, sceneName) : PrefabLoader.LoadRoots("Scenes/" + sceneName))
+                    Object.Instantiate(root).name = root.name;
+            }
+            finally { s_Loading = 0; }
             var loaded = sceneLoaded; if (loaded != null) loaded(Make(handle), mode);
         }
     }

@@ -144,6 +144,7 @@ namespace UnityEngine
             if (p != null && p.IsChildOf(this)) { Debug.LogError("Cannot parent an object to itself or its child"); return; }
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
             bool wasActive = m_GameObject.activeInHierarchy;
+            m_GameObject.m_Scene = root.m_GameObject.m_Scene;
             Detach();
             m_Parent = p;
             if (p != null) p.m_Children.Add(this);

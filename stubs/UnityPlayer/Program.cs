@@ -1,6 +1,7 @@
 // Stand-in for Unity's player executable: loads every assembly in its folder, calls the [RuntimeInitializeOnLoadMethod]
 // methods, creates the --start object, runs frames and reads commands on standard input, one a line:
-//   frames N | click PATH | type PATH TEXT | key KEY | screen | quit      (lines starting with # are skipped)
+//   frames N | click PATH | hold PATH FRAMES | drag PATH DX DY | hover PATH | type PATH TEXT | key KEY | screen | quit
+//   (lines starting with # are skipped; the Nth from 0 of same-named siblings is Name[N])
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -146,11 +148,24 @@ namespace UnityPlayer
                     if (!int.TryParse(rest, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) || n < 0) { Console.WriteLine("error: frames needs a number"); return true; }
                     return RunFrames(n);
                 case "click":
+                case "hold":
+                case "drag":
+                case "hover":
                     {
-                        var go = FindPath(rest);
-                        if (go == null) { Console.WriteLine("error: no object at " + rest); return true; }
-                        if (!go.activeInHierarchy) { Console.WriteLine("error: " + rest + " is not active"); return true; }
-                        EventSystem.SimulateClick(go);
+                        // PATH may hold spaces: the numbers are the last words
+                        string[] words = rest.Split(' ');
+                        int numbers = cmd == "drag" ? 2 : cmd == "hold" ? 1 : 0, frames = 1;
+                        float dx = 0, dy = 0;
+                        string path = string.Join(" ", words.Take(words.Length - numbers));
+                        if (words.Length <= numbers || (cmd == "hold" && !(int.TryParse(words[words.Length - 1], NumberStyles.Integer, CultureInfo.InvariantCulture, out frames) && frames > 0)) ||
+                            (cmd == "drag" && !(float.TryParse(words[words.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) && float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))))
+                        { Console.WriteLine("error: " + cmd + " needs PATH" + (cmd == "drag" ? " DX DY" : cmd == "hold" ? " FRAMES" : "")); return true; }
+                        var go = FindPath(path);
+                        if (go == null) { Console.WriteLine("error: no object at " + path); return true; }
+                        if (!go.activeInHierarchy) { Console.WriteLine("error: " + path + " is not active"); return true; }
+                        if (cmd == "drag") EventSystem.SimulateDrag(go, new Vector2(dx, dy), 5);
+                        else if (cmd == "hover") EventSystem.SimulateHover(go);
+                        else EventSystem.SimulateClick(go, frames);
                         return RunFrames(1);
                     }
                 case "type":
@@ -191,15 +206,18 @@ namespace UnityPlayer
             return Enum.TryParse(name, true, out key) && Enum.IsDefined(typeof(KeyCode), key);
         }
 
-        /// <summary>An object by its full hierarchy path ("Canvas/Panel/Button"); the first match among same-named objects.</summary>
+        /// <summary>
+        /// An object by its full hierarchy path ("Canvas/Panel/Button"); the first (active) match among same-named objects, or
+        /// the Nth from 0 of the same-named siblings where a name is written "Name[N]", as screen prints it.
+        /// </summary>
         static GameObject FindPath(string path)
         {
             string[] parts = path.Trim().Trim('/').Split('/');
             if (parts.Length == 0 || parts[0].Length == 0) return null;
             GameObject found = null;
-            foreach (var root in PlayerLoopRunner.SceneObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
+            foreach (var root in Named(Roots(), parts[0]))
             {
-                var go = Walk(root.transform, parts, 1);
+                var go = Walk(root, parts, 1);
                 if (go != null && go.activeInHierarchy) return go;
                 if (go != null && found == null) found = go;
             }
@@ -209,15 +227,28 @@ namespace UnityPlayer
         {
             if (i == parts.Length) return t.gameObject;
             GameObject inactive = null;
-            for (int c = 0; c < t.childCount; c++)
+            foreach (var child in Named(Children(t), parts[i]))
             {
-                var child = t.GetChild(c);
-                if (child.name != parts[i]) continue;
                 var go = Walk(child, parts, i + 1);
                 if (go != null && go.activeInHierarchy) return go;
                 if (go != null && inactive == null) inactive = go;
             }
             return inactive;
+        }
+        static IEnumerable<Transform> Roots() { return PlayerLoopRunner.SceneObjects().Where(g => g.transform.parent == null).Select(g => g.transform); }
+        static IEnumerable<Transform> Children(Transform t) { return Enumerable.Range(0, t.childCount).Select(t.GetChild); }
+        /// <summary>The siblings named part, or the Nth of those named Name where part is "Name[N]" and none is named part.</summary>
+        static IEnumerable<Transform> Named(IEnumerable<Transform> siblings, string part)
+        {
+            var named = siblings.Where(s => s.name == part).ToList();
+            var m = Regex.Match(part, @"^(.*)\[(\d{1,9})\]$");
+            return named.Count > 0 || !m.Success ? named : siblings.Where(s => s.name == m.Groups[1].Value).Skip(int.Parse(m.Groups[2].Value)).Take(1);
+        }
+        /// <summary>The path of an object as FindPath reads it: "Name[N]" for the Nth (from 0) of same-named siblings past the first.</summary>
+        static string PathOf(Transform t, List<Transform> roots)
+        {
+            int n = (t.parent != null ? Children(t.parent) : roots).TakeWhile(s => s != t).Count(s => s.name == t.name);
+            return (t.parent != null ? PathOf(t.parent, roots) + "/" : "") + t.name + (n > 0 ? "[" + n + "]" : "");
         }
 
         /// <summary>
@@ -277,10 +308,11 @@ namespace UnityPlayer
         static void Screen()
         {
             var sb = new StringBuilder();
+            var roots = Roots().ToList();
             foreach (var go in PlayerLoopRunner.SceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
-                sb.Append(PlayerLoopRunner.PathOf(go));
+                sb.Append(PathOf(go.transform, roots));
                 foreach (var c in go.GetComponents<Component>())
                 {
                     string s = Describe(c);

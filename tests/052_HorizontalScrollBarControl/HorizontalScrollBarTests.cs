@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Autofac;
 using Com.SydeVia.NDR.Client.DL.Domain;
 using Common._3dpControl;
@@ -129,6 +130,22 @@ namespace Tests.HorizontalScrollBarTests
                 while (icon.GetComponent<Image>().sprite == null && clock.Elapsed.TotalSeconds < 30) { PlayerLoopRunner.RunFrame(); System.Threading.Thread.Sleep(5); }
                 Assert.Equal("arrow.png", icon.GetComponent<Image>().sprite.name);
             }
+        }
+    }
+
+    public class HorizontalScrollBarInTheDesignerTests
+    {
+        // The player's drag moves the handle over frames; its hold keeps an arrow pressed past the one-second long press.
+        [Fact]
+        public void TheHandleIsDraggedAndAHeldArrowRepeatsItsLineThenClicks()
+        {
+            const string bar = "Canvas/HorizontalScrollBarControl";
+            var output = Tests.PopoverControlTests.DesignerShell.Run("HorizontalScrollBarControl", "frames 5",
+                "drag " + bar + "/Background/ScrollHandler 40 0", "hold " + bar + "/RightButton 120");
+
+            var values = System.Text.RegularExpressions.Regex.Matches(output, @"ScrollValueChangedObserver\((.*)\)");
+            // a step a frame; then in the second held second eight lines (8 a second), and the release's click
+            Assert.EndsWith("0 10 20 30 40 41 42 43 44 45 46 47 48 49", string.Join(" ", values.Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value)));
         }
     }
 }

@@ -190,4 +190,19 @@ namespace Tests.ImageControlTests
             }
         }
     }
+
+    public class ImageControlInTheDesignerTests
+    {
+        // The inspector's ImageSource, GifSource and SquenceSprites rows share one path; screen names the later ones [N].
+        [Fact]
+        public void TheGifSourcesPackRowIsTypedByItsSiblingNumber()
+        {
+            const string rows = "Canvas/Inspector/Scroll View/Viewport/Content/Vertical/Vertical[1]/Horizontal[{0}]/Vertical/Horizontal[1]/Horizontal/PackIdentifier/InputField";
+            var output = Tests.PopoverControlTests.DesignerShell.Run("ImageControl", "frames 5", "click Canvas/ImageControl",
+                "type " + string.Format(rows, 19) + " gif-pack", "screen");
+
+            Assert.Contains(string.Format(rows, 17) + "  [Image \"InputFieldBackground\"]  [InputField \"6b87b9f1-16ff-4080-8ca6-fd2246563e5c\"]", output);
+            Assert.Contains(string.Format(rows, 19) + "  [Image \"InputFieldBackground\"]  [InputField \"gif-pack\"]", output);
+        }
+    }
 }

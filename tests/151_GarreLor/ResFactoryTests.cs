@@ -425,6 +425,25 @@ namespace Tests.GarreLorTests
             Assert.NotNull(factory.GetSceneRootObj(loaded.GetScene()).transform.Find("Ground"));
         }
 
+        // Two scenes loaded side by side: each lists its own root objects, so each gives its own SceneRoot.
+        [Fact]
+        public void EachOfTwoLoadedScenesGivesItsOwnSceneRoot()
+        {
+            var factory = Factory();
+            string meadow = NewId(), cave = NewId();
+            _platform.Publish(meadow, "meadow.assetbundle", Bundle("Scenes/Meadow.unity", "GameObject: SceneRoot\n  GameObject: Fence\nGameObject: Cow\n"));
+            _platform.Publish(cave, "cave.assetbundle", Bundle("Scenes/Cave.unity", "GameObject: SceneRoot\n  GameObject: Rock\n"));
+            Assert.True(string.IsNullOrEmpty(Fetch(f => factory.GetAssetFile(meadow, f)).Error));
+            Assert.True(string.IsNullOrEmpty(Fetch(f => factory.GetAssetFile(cave, f)).Error));
+
+            var first = Load(d => factory.LoadScene(meadow, d)).GetScene();
+            var second = Load(d => factory.LoadScene(cave, d)).GetScene();
+
+            Assert.Equal(new[] { "SceneRoot" }, second.GetRootGameObjects().Select(g => g.name));
+            Assert.NotNull(factory.GetSceneRootObj(second).transform.Find("Rock"));
+            Assert.NotNull(factory.GetSceneRootObj(first).transform.Find("Fence"));
+        }
+
         // Job 4: cached resources export to a folder and import back (after being deleted), file and MD5 unchanged.
         [Fact]
         public void CacheExportsAndImportsResources()
