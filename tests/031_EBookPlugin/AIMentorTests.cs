@@ -71,9 +71,12 @@ namespace Tests.EBookReaderTests
             Assert.Equal(lines[1], speak.transform.Find("Content").GetComponent<Text>().text);
             Assert.False(mark.transform.Find("Bg/Questions").gameObject.activeSelf);
 
-            // The character's menu, as a right click on it opens it (the engine stand-in's rays hit nothing); switching to
-            // QiPaoNv, who has one question of each kind, offers two.
-            AICharacterManager.Instance.GetCharacter(CharacterType.None).GetComponent<AIEvent>().OpenAiMenuWindow();
+            // The character's menu, on a right click where the AI camera sees it; switching to QiPaoNv, who has one question
+            // of each kind, offers two.
+            var aiCamera = global::EBookWindow.Scripts.EBookCamera.Instance.Get(global::EBookWindow.Scripts.CameraType.AI);
+            Input.SimulateMousePosition(aiCamera.WorldToScreenPoint(AICharacterManager.Instance.GetCharacter(CharacterType.None).transform.position));
+            Input.SimulateKeyPress(KeyCode.Mouse1);
+            PlayerLoopRunner.RunFrames(2);
             var menu = FrameworkUIManager.GetInstance().GetPDType<DlgAIMenuWindow>();
             Click(menu, "AIMenuPanel/SwitchBtn");
             Click(menu, "AIMenuPanel/QiPaoNvBtn");

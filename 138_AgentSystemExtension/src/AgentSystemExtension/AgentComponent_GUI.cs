@@ -2491,7 +2491,6 @@ namespace AgentSystemExtension
             if (control != null)
                 control.StyleEnum = (MeldeLor.UI.SliderStyle)styleEnum;
         }
-#if NODE_SLIDER_STYLE // 093's NodeSliderStyle has no NodeSegment/NodeNormalColor/NodeDisableColor: these methods stay out (README)
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.cs, FuncNetPro = FUNCNETPRO.NOT)]
         public int SliderGetNodeSegment(string guid)
         {
@@ -2509,6 +2508,7 @@ namespace AgentSystemExtension
             if (control != null && control.NodeStyle != null)
                 control.NodeStyle.NodeSegment = segment;
         }
+#if COLOR_CHECK // Color has no Check() in the tree: these methods stay out (README)
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.cs, FuncNetPro = FUNCNETPRO.NOT)]
         public void SliderSetNodeNormalColor(string guid, float r, float g, float b, float a = 1f)
         {
