@@ -6,8 +6,8 @@ namespace ActionSystemShell
     /// Binds an agent's Lua script (luaScript: the script source a scene file names) to a scene node's
     /// object. A binder added from a scene file stays switched off (disabled) while the scene is edited;
     /// the scene player switches it on with ActiveScript while the scene plays and off again with
-    /// UnActiveScript. Running the script belongs to the agent system (part 004, later issue), which finds
-    /// the enabled binders.
+    /// UnActiveScript. Running the script belongs to the agent system (part 004), which finds the enabled
+    /// binders.
     /// </summary>
     public class AgentScriptBinder : MonoBehaviour
     {
