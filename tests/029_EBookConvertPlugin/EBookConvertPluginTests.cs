@@ -308,7 +308,7 @@ namespace Tests.EBookConvertPluginTests
             delay.InvokeDelayUntil(() => flag, () => log.Add("until@" + frame));
             delay.InvokeDelayUntil(null, () => log.Add("now@" + frame));
             var start = DateTime.Now;
-            delay.InvokeDelayTime(60, () => log.Add("time " + ((DateTime.Now - start).TotalMilliseconds >= 60)));
+            delay.InvokeDelayTime(3000, () => log.Add("time " + ((DateTime.Now - start).TotalMilliseconds >= 3000)));
             for (frame = 1; frame <= 6; frame++)
             {
                 if (frame == 5) flag = true;
