@@ -23,7 +23,6 @@ namespace UnityEngine
 
     public partial class AssetBundle : Object
     {
-        static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif" };
         readonly Dictionary<string, byte[]> m_Entries = new Dictionary<string, byte[]>();
         readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
 
@@ -136,17 +135,13 @@ namespace UnityEngine
             if (IsFontEntry(key)) return LoadFont(key, type);
             if (TextAssetExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return LoadText(key, type);
             if (MeshMaterialAssets.TypeOf(key) != null) return MeshMaterialAssets.FromBundle(key, m_Entries[key], type, m_Loaded);
-            if (!ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
+            if (!Resources.ImageExtensions.Contains(Path.GetExtension(key).ToLowerInvariant())) return null;
             bool sprite = type == typeof(Sprite);
             if (!sprite && !type.IsAssignableFrom(typeof(Texture2D))) return null;
             string cacheKey = key + (sprite ? "|sprite" : "");
             Object o;
             if (m_Loaded.TryGetValue(cacheKey, out o) && o) return o;
-            var tex = new Texture2D(2, 2);
-            tex.LoadImage(m_Entries[key]);
-            tex.name = Path.GetFileNameWithoutExtension(key);
-            o = sprite ? (Object)Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
-            o.name = tex.name;
+            o = Resources.ImageAsset(m_Entries[key], Path.GetFileNameWithoutExtension(key), sprite);
             m_Loaded[cacheKey] = o;
             return o;
         }

@@ -44,9 +44,17 @@ namespace UnityEngine
     {
         internal override Bounds WorldBounds()
         {
-            Vector3 s = transform.lossyScale;
-            float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-            return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
+            return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * WorldRadius));
+        }
+
+        /// <summary>The radius in world units: scaled by the transform's largest scale axis.</summary>
+        internal float WorldRadius
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            }
         }
     }
 

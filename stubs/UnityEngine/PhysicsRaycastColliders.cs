@@ -73,8 +73,7 @@ namespace UnityEngine
         {
             distance = 0f;
             normal = Vector3.zero;
-            Vector3 s = transform.lossyScale;
-            float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+            float r = WorldRadius;
             Vector3 c = transform.TransformPoint(center);
             if ((ray.origin - c).sqrMagnitude <= r * r || !SphereEntry(ray, c, r, out distance)) return false;
             normal = (ray.GetPoint(distance) - c).normalized;

@@ -141,7 +141,7 @@ namespace UnityEngine
             if (sphere != null)
             {
                 Vector3 c = position + rotation * Vector3.Scale(sphere.center, scale);
-                float r = sphere.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+                float r = sphere.WorldRadius;
                 Vector3 d = point - c;
                 return d.magnitude <= r ? point : c + d.normalized * r;
             }

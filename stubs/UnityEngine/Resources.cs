@@ -17,7 +17,7 @@ namespace UnityEngine
     public sealed partial class Resources
     {
         static readonly string[] TextExtensions = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml", ".fnt", ".lua" };
-        static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif" };
+        internal static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif" };
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
         static Dictionary<string, List<string>> s_Index;
 
@@ -82,14 +82,7 @@ namespace UnityEngine
             if (ext == ".prefab") result = PrefabLoader.LoadRoots(File.ReadAllLines(file), file).FirstOrDefault();
             else if (ext == ".asset") result = PrefabLoader.LoadScriptableObject(File.ReadAllLines(file), file);
             else if (Is(file, TextExtensions)) result = new TextAsset(File.ReadAllBytes(file));
-            else if (Is(file, ImageExtensions))
-            {
-                var tex = new Texture2D(2, 2);
-                tex.LoadImage(File.ReadAllBytes(file));
-                tex.name = name;
-                result = tex;
-                if (type == typeof(Sprite)) result = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-            }
+            else if (Is(file, ImageExtensions)) result = ImageAsset(File.ReadAllBytes(file), name, type == typeof(Sprite));
             else
             {
                 var loader = CustomLoader(type == typeof(Object) ? AnimationAssets.TypeOf(file) ?? type : type);
@@ -99,6 +92,15 @@ namespace UnityEngine
             result.name = name;
             s_Cache[key] = result;
             return result;
+        }
+
+        /// <summary>An image file's bytes as a Texture2D, or as a Sprite of the whole texture, named name (asset bundles too).</summary>
+        internal static Object ImageAsset(byte[] data, string name, bool sprite)
+        {
+            var tex = new Texture2D(2, 2);
+            tex.LoadImage(data);
+            tex.name = name;
+            return sprite ? (Object)Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
         }
 
         static Object Select(Object loaded, Type type)

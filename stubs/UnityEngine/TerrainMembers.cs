@@ -17,9 +17,7 @@ namespace UnityEngine
     {
         public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
         {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+            SetPixels(x, y, blockWidth, blockHeight, System.Array.ConvertAll(colors, c => (Color)c));
         }
     }
 

@@ -112,7 +112,6 @@ namespace UnityEngine
         public void SetAlpha(float alpha) { m_Alpha = alpha; }
         public float GetAlpha() { return m_Alpha; }
         public void Clear() { }
-        public void SetMaterial(Material material, int index) { }
         public void SetTexture(Texture texture) { }
         public void EnableRectClipping(Rect rect) { }
         public void DisableRectClipping() { }
