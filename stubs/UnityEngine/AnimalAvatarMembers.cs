@@ -2,7 +2,7 @@
 // normals, tangents, a second uv set, bone weights and blend shapes; a skinned renderer bakes its mesh
 // as a copy (nothing is skinned); renderers keep their material arrays; MeshFilter and MeshCollider
 // keep their mesh; audio sources keep their mixing settings; Graphics.Blit with a material keeps the
-// source as the plain Blit does; RaycastNonAlloc hits nothing (only UI raycasts hit here).
+// source as the plain Blit does; RaycastNonAlloc gives the ray's collider hits, as Raycast does.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -147,7 +147,13 @@ namespace UnityEngine
 
     public partial class Physics
     {
-        /// <summary>There is no physics world here, so a ray hits nothing.</summary>
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results) { return 0; }
+        /// <summary>The ray's hits on the default layers, as many as the buffer holds.</summary>
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results)
+        {
+            var hits = CastRay(ray, float.PositiveInfinity, DefaultRaycastLayers);
+            int count = System.Math.Min(hits.Count, results.Length);
+            hits.CopyTo(0, results, 0, count);
+            return count;
+        }
     }
 }

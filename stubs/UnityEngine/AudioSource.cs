@@ -1,7 +1,6 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): AudioSource plays nothing but keeps its clip, state and time;
 // while playing, its time advances with the frames (unscaled time times pitch), wraps round when looping and otherwise
-// length (a PCM WAV's samples too);
-// length, and a PCM WAV's 8 or 16 bit samples; other data (MP3 included, as on Unity's Windows player) gives no clip.
+// stops at the end. A WAV or Ogg Vorbis file's clip gets its channels, rate and length, and a PCM WAV's 8 or 16 bit samples; other data (MP3 included, as on Unity's Windows player) gives no clip.
 using System;
 using System.IO;
 using System.Text;

@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): the physics types that 148_RenlaVia
-// uses. They keep their data; there is no physics world, so nothing collides by itself (rays are
-// cast in PhysicsRaycastColliders.cs) and forces are only summed on the body.
+// uses. They keep their data; rays are cast in PhysicsRaycastColliders.cs, and bodies move, collide and
+// send trigger messages only when Physics.Simulate steps them (PhysicsWorld.cs).
 namespace UnityEngine
 {
     public enum RigidbodyConstraints

@@ -2,7 +2,7 @@
 // and rays (Rigidbody.velocity, MovePosition, AddForce with a mode, ConfigurableJoint and its drives,
 // CharacterController.SimpleMove, Physics.Raycast overloads, RaycastHit.transform, Vector3.OrthoNormalize with a
 // binormal). There is no physics world: a velocity and the joint's settings are kept as data, MovePosition puts the
-// body there, SimpleMove moves by the motion asked for one second, and a ray hits nothing.
+// body there, SimpleMove moves by the motion asked for one second; rays hit colliders (PhysicsRaycastColliders.cs).
 namespace UnityEngine
 {
     public enum ForceMode

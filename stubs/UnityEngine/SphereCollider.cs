@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in (stubs/UnityEngine): the sphere collider 130's ControllerEntryWarp gives a VR
-// controller as its trigger. Data only (there is no physics world); trigger messages come from whoever sends them.
+// controller as its trigger. Rays hit it (PhysicsRaycastColliders.cs); trigger messages come from PhysicsWorld.cs or whoever sends them.
 namespace UnityEngine
 {
     public partial class SphereCollider : Collider
