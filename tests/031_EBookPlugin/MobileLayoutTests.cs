@@ -1,5 +1,6 @@
 using System.IO;
 using EBookEntityPlugin;
+using EBookPlugin.Scripts.BookController;
 using EBookPlugin.Scripts.EBookUI;
 using EBookViewPlugin;
 using EBookWindow;
@@ -104,6 +105,28 @@ namespace Tests.EBookMobileTests
             Tap(Screen.width / 2f);
             Assert.Equal(!shown, menu.activeSelf);
             Assert.Equal(new[] { 0 }, mReader.Shown());
+        }
+
+        // Job 3 (mobile, EPUB): a chapter of one page is padded to two (029's EPUB format, for two-page spreads); the
+        // taps read on over its blank padding page into the next chapter, and back.
+        [Fact]
+        public void MobileTapsReadOnPastAChaptersBlankPaddingPage()
+        {
+            Menu("切换为手机版");
+            Book book = mReader.Open(mReader.Epub());
+            Assert.Equal(1, book.GetBookFormat().GetChapterByIndex(0).GetPageAmount());
+            Assert.Equal(2, book.GetBookFormat().GetPageAmount(0));
+
+            Tap(Screen.width * 5 / 6f);
+            Assert.Equal(1, EBookController.GetInstance().CurPageIndex);
+            Tap(Screen.width * 5 / 6f);
+            Assert.Equal(1, EBookController.GetInstance().ChapterIndex);
+            Assert.Equal(0, EBookController.GetInstance().CurPageIndex);
+
+            Tap(Screen.width / 6f);
+            Tap(Screen.width / 6f);
+            Assert.Equal(0, EBookController.GetInstance().ChapterIndex);
+            Assert.Equal(0, EBookController.GetInstance().CurPageIndex);
         }
     }
 }

@@ -7,7 +7,8 @@ namespace EBookViewPlugin
     /// <summary>
     /// The one-page view over a SingleBookPro: each page handed over is one paper (a blank one for a
     /// null, so the places match), and the page at showIndex is shown. A flip moves one page and
-    /// succeeds only onto a page that is not blank.
+    /// succeeds onto a page, or onto a blank with a page beyond it (an EPUB chapter's padding to an
+    /// even count, so the next chapter is reached), not onto the blanks past the book's end.
     /// </summary>
     public class BookView_1Page : BookViewBase
     {
@@ -45,7 +46,7 @@ namespace EBookViewPlugin
 
         public override bool NextPaper()
         {
-            if (!HasPage(bookPro.CurrentPaper + 1))
+            if (!PageFrom(bookPro.CurrentPaper + 1, 1))
             {
                 return false;
             }
@@ -56,13 +57,28 @@ namespace EBookViewPlugin
 
         public override bool PrePaper()
         {
-            if (!HasPage(bookPro.CurrentPaper - 1))
+            if (!PageFrom(bookPro.CurrentPaper - 1, -1))
             {
                 return false;
             }
             RaiseBeforeFlip(-1);
             bookPro.FlipPrePaper();
             return true;
+        }
+
+        /// <summary>
+        /// Whether a page lies at index or further on in the direction step.
+        /// </summary>
+        bool PageFrom(int index, int step)
+        {
+            for (; index >= 0 && index < showData.Count; index += step)
+            {
+                if (HasPage(index))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public override List<GameObject> GetCurViewRoot()
