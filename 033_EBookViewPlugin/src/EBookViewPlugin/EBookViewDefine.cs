@@ -31,8 +31,8 @@ namespace EBookViewPlugin
         // The views shown full screen (031 animates them when the book closes).
         FullScreen,
         // The names 030 and 031 give the views: one page (030's BookView_1Page) or a spread of two
-        // (BookView_2Page, the desktop's page view); EPUB page counts are rounded up to even in the
-        // two-page views.
+        // (BookView_2Page, the desktop's page view); 029 rounds an EPUB chapter's page count up to even
+        // in every view.
         View_1Page = SinglePaper,
         VERTICAL = SinglePaper,
         Left = SinglePaper,
