@@ -190,12 +190,13 @@ namespace UIEditor
         }
 
         /// <summary>
-        /// Creates the control from the dump's type name and marks it as 3dp before populating it.
+        /// Creates the control from the dump's type name, dressed with its skin as a new one is (so its image sources are
+        /// there for a map to fill), and marks it as 3dp before populating it.
         /// </summary>
         public IControl DeserializeControl(string text, Action<IControl> callback)
         {
             UIControlDump dump = ParseUIControlDump(text);
-            var control = (Common._3dpControl.Control)Common._3dpControl.Control.Create(dump.Type);
+            var control = (Common._3dpControl.Control)Common._3dpControl.Control.CreateWithSkin(dump.Type);
             control.Is3dpControl = true;
             DeserializeControl(control, dump, callback);
             return control;

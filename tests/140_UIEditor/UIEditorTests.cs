@@ -283,6 +283,21 @@ namespace Tests.UIEditorTests
         }
 
         [Fact]
+        public void ALoadedImageHasTheSpriteItWasSavedWith()
+        {
+            var pad = CreateSketchpad("A");
+            PlayerLoopRunner.RunFrame();
+            var image = (ImageControl.ImageControl)Mount(pad, "ImageControl");
+            image.ImageSource = new NAssetsDatabase.AssetSprite { PackIdentifier = "pack", Asset = "saved" };
+            var center = DependencyInjection.Container.Resolve<ISerializeCenter>();
+            string saved = null;
+            center.Serialize(Path.Combine(_dir, "image.json"), pad, u => saved = u, null);
+            var loaded = center.Deserialize(saved).Transform.GetChild(0).gameObject.Get3DpControl<ImageControl.ImageControl>();
+            // Made with its skin as a new image is, whose source 080's map fills in place: the saved sprite, not the skin's.
+            Assert.Equal("pack/saved", loaded.ImageSource.Identifier);
+        }
+
+        [Fact]
         public void AWaveAndAnMp4FileBecomeTheirPlayerControls()
         {
             var wav = Tests.AudioPlayerControlTests.AudioPlayerControlTests.Wave(_dir, "song.wav", 1f);
