@@ -88,6 +88,7 @@ namespace GUISceneManager
         }
 
         private static string EnvAssemblyPath;
+        private readonly Dictionary<string, System.Reflection.Assembly> loadedFromBytes = new Dictionary<string, System.Reflection.Assembly>();
         public List<System.Reflection.Assembly> GetAndLoadAssembly(string strDllPath)
         {
             List<System.Reflection.Assembly> lAssemblys = new List<System.Reflection.Assembly>();
@@ -129,10 +130,14 @@ namespace GUISceneManager
         /// </summary>
         public System.Reflection.Assembly LoadAssemblyByPath(string strAssemblypath)
         {
-            // An assembly the program has already loaded from this very file is used as it is (the player loads every
-            // assembly of its folder at start): a second copy from the bytes would hold second copies of its types,
-            // which a part that references the plug-in (101 references 097) could not use.
+            // An assembly the program has already loaded from this very file (the player loads every assembly of its
+            // folder at start), or this loader from its bytes, is used as it is: a second copy from the bytes would
+            // hold second copies of its types, which a part that references the plug-in (101 references 097) could not use.
             string fullPath = System.IO.Path.GetFullPath(strAssemblypath);
+            if (loadedFromBytes.ContainsKey(fullPath))
+            {
+                return loadedFromBytes[fullPath];
+            }
             foreach (var loaded in AppDomain.CurrentDomain.GetAssemblies())
             {
                 if (!(loaded is System.Reflection.Emit.AssemblyBuilder) && !string.IsNullOrEmpty(loaded.Location)
@@ -164,6 +169,7 @@ namespace GUISceneManager
             {
                     return null;
             }
+            loadedFromBytes[fullPath] = zAss;
             return zAss;
         }
 

@@ -165,6 +165,8 @@ namespace Tests.Annotation
                 EventSystem.SimulateClick(FrameworkUIManager.GetInstance().GetPDType<DlgEditNote>().transform.Find("EditNote/BtnGroup/BtnDelete").gameObject);
                 EventSystem.SimulateClick(FrameworkUIManager.GetInstance().GetPDType<DlgNoteDelConfirm>().transform.Find("background/BtnOk").gameObject);
                 Assert.Null(EAnnotationMgr.Instance.GetAnnotation(data.guid));
+                // the book's list query, answered meanwhile, replaces the cached rows (new keys) before the delete's answer
+                AnnoServiceHelper.InserAll(mBook, Stored(mBook));
                 Assert.True(ObservableWait.Frames(() => Stored(mBook).Count == 0), "the note was not deleted");
             }
             finally

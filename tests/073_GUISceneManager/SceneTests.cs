@@ -236,6 +236,8 @@ namespace Tests.GUISceneManagerTests
 
             var one = DynamicLoader.Instance.LoadAndFilter(Path.Combine(Folder, "Plugin.dll"), typeof(ICustomTypeFactory));
             Assert.Equal(typeof(TestCustomTypeFactory).FullName, one.FullName);
+            // the copy it loaded from the file's bytes, not a second one
+            Assert.Same(found[0], one);
             Assert.Null(DynamicLoader.Instance.LoadAndFilter(Path.Combine(Folder, "Missing.dll"), typeof(ICustomTypeFactory)));
         }
     }

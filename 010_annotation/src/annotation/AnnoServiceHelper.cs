@@ -36,9 +36,9 @@ namespace annotation
         public static void Delete(Anno<EAnnotationData> anno)
         {
             var findAnno = AnnoService<EAnnotationData>.Db.Table<Anno<EAnnotationData>>()
-                .Where(x => x.AnnoId.Equals(anno.AnnoId));
+                .Where(x => x.AnnoId.Equals(anno.AnnoId)).FirstOrDefault();
             if (findAnno != null)
-                AnnoService<EAnnotationData>.Db.Delete(anno);
+                AnnoService<EAnnotationData>.Db.Delete(findAnno);
         }
 
         /// <summary>
