@@ -278,9 +278,11 @@ namespace Tests.EBookOpenTests
         public void TheCpuMenuItemPrintsItsReadoutWhileTheFramesRunOn()
         {
             var output = new StringWriter();
-            Func<int> readouts = () => output.ToString().Split('\n').Count(line => line.Contains("工作集(进程类)") && line.Contains("CPU使用率"));
+            // The readout thread writes through the synchronized writer, which locks itself: the text is read under that lock.
+            TextWriter synced = TextWriter.Synchronized(output);
+            Func<int> readouts = () => { lock (synced) return output.ToString().Split('\n').Count(line => line.Contains("工作集(进程类)") && line.Contains("CPU使用率")); };
             TextWriter console = Console.Out;
-            Console.SetOut(TextWriter.Synchronized(output));
+            Console.SetOut(synced);
             try
             {
                 if (GameObject.Find("FrameworkMenu/电子课本/查看CPU") == null) FrameworkMenu.Build();

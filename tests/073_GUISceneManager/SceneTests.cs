@@ -194,15 +194,17 @@ namespace Tests.GUISceneManagerTests
             var b = Node(scene, SceneNodeType.Empty, "B", new Vector3(0, 2, 0), a.RealObject);
             var c = Node(scene, SceneNodeType.Empty, "C", new Vector3(0, 3, 0), b.RealObject);
             var keep = Node(scene, SceneNodeType.Empty, "Keep", new Vector3(7, 0, 0));
+            // A descriptor holds its node weakly: once deleted, a collected node's Guid reads null.
+            string[] guids = { a.Guid, b.Guid, c.Guid };
             var deleted = new List<string>();
             SceneNodeBeginDeleteEvent before = n => deleted.Add("before " + n.Guid);
             SceneManager.Instance.SceneNodeBeforeDeleteEvent += before;
             scene.Root.SceneNodeBeginDeleteEvent += n => deleted.Add(n.Guid);
             try
             {
-                var camera = scene.ReplaceSceneNode(c.Guid, "", SceneNodeType.Camera);
-                Assert.Equal(c.Guid, camera.Guid);
-                Assert.Equal(SceneNodeType.Camera, scene.Root.GetSceneNode(c.Guid).Type);
+                var camera = scene.ReplaceSceneNode(guids[2], "", SceneNodeType.Camera);
+                Assert.Equal(guids[2], camera.Guid);
+                Assert.Equal(SceneNodeType.Camera, scene.Root.GetSceneNode(guids[2]).Type);
                 Assert.Equal(b, camera.Parent);
                 Assert.Same(b.RealObject.transform, camera.RealObject.transform.parent);
                 Near(new Vector3(0, 3, 0), camera.RealObject.transform.position);
@@ -213,8 +215,8 @@ namespace Tests.GUISceneManagerTests
 
                 Assert.Equal(new[] { keep.Guid }, scene.Root.SceneNodes.Select(n => n.Guid));
                 Assert.Equal(new[] { keep.Guid }, scene.Root.Children.Select(n => n.Guid));
-                Assert.Contains("before " + a.Guid, deleted);
-                Assert.Equal(new[] { a.Guid, b.Guid, c.Guid }.OrderBy(g => g), deleted.Where(d => !d.StartsWith("before")).OrderBy(g => g));
+                Assert.Contains("before " + guids[0], deleted);
+                Assert.Equal(guids.OrderBy(g => g), deleted.Where(d => !d.StartsWith("before")).OrderBy(g => g));
             }
             finally
             {
