@@ -163,7 +163,7 @@ namespace Examples
 
             Directory.CreateDirectory(folder);
             string result;
-            bool saved = edit.SaveTerrain(terrain, folder, "edited", out result);
+            bool saved = edit.SaveTerrain(terrain, Path.GetFullPath(folder), "edited", out result);
             Console.WriteLine((saved ? "saved " : "not saved: ") + result);
             if (!saved) return 1;
 

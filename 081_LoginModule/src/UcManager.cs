@@ -151,7 +151,7 @@ namespace LoginModule
             WithSession(error =>
             {
                 if (error != null) return;
-                var request = new HTTPRequest(new Uri(_host + "/sessions/" + _sessionId + "/identify_code"), HTTPMethods.Get, (req, resp) =>
+                var request = new HTTPRequest(new Uri(_host + "/session/" + _sessionId + "/identify_code"), HTTPMethods.Get, (req, resp) =>
                 {
                     if (resp == null || !resp.IsSuccess) return;
                     var texture = new Texture2D(2, 2);

@@ -71,7 +71,8 @@ namespace UnityEngine
 
     public sealed partial class RenderSettings
     {
-        public static Color ambientLight { get; set; }
+        /// <summary>The flat ambient colour: the engine's one value with ambientSkyColor.</summary>
+        public static Color ambientLight { get { return ambientSkyColor; } set { ambientSkyColor = value; } }
         public static Cubemap customReflection { get; set; }
         public static int defaultReflectionResolution { get; set; } = 128;
         public static float reflectionIntensity { get; set; } = 1f;

@@ -86,7 +86,8 @@ namespace Tests.LoginModuleTests
             InputField.SimulateTyping(Find("Mobi_TelInputField").GetComponent<InputField>(), "13800138000");
             UnityEngine.EventSystems.EventSystem.SimulateClick(Find("Mobi_GetVerificationBtn"));
             string smses = Path.Combine(_server.Data, "uc", "smses.json");
-            Assert.True(ObservableWait.Frames(() => File.Exists(smses)));
+            // the countdown starts once the user centre has answered, after it stored the code
+            Assert.True(ObservableWait.Frames(() => !Find("Mobi_GetVerificationBtn").GetComponent<Button>().interactable));
             InputField.SimulateTyping(Find("Mobi_VerificationCodeInputField").GetComponent<InputField>(),
                 (string)Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(smses))[0]["code"]);
             InputField.SimulateTyping(Find("Mobi_PasswordInputField").GetComponent<InputField>(), "secret1");
@@ -97,6 +98,19 @@ namespace Tests.LoginModuleTests
             Assert.True(data.IsFromRegister);
             Assert.Equal("13800138000", data.UserInfo.UserName);
             Assert.Contains("\"" + data.UserInfo.UserId + "\"", File.ReadAllText(Path.Combine(_server.Data, "uc", "users.json")));
+            // the new account's default avatar (the shipped DefaultLogo.png) went to the content service first
+            Assert.Single(Directory.GetFiles(_server.Data, data.UserInfo.UserId + ".jpg", SearchOption.AllDirectories));
+        }
+
+        // The e-mail registration's picture code: the panel shows the picture of the user centre's session.
+        [Fact]
+        public void EmailRegistrationShowsThePictureCode()
+        {
+            Open(d => { });
+            typeof(LoginModule.LoginBehaviour).GetMethod("RefreshEmailVerifyCode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(_canvas.GetComponentInChildren<LoginModule.LoginBehaviour>(true), null);
+            Assert.True(ObservableWait.Frames(() => Find("Mail_VerificationGroup").activeSelf));
+            Assert.True(Find("Mail_VerificationImg").GetComponent<RawImage>().texture.width > 2);
         }
 
         // Job 4: "forgot password" opens the user centre's page for a forgotten password.

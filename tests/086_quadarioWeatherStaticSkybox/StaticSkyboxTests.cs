@@ -43,7 +43,7 @@ namespace Tests.WeatherStaticSkyboxTests
         }
 
         // Jobs 1 and 4: the config's cubemap becomes a Skybox/Cubemap sky with its exposure, light, effect and fog;
-        // closing removes them and restores the scene's skybox, fog and light.
+        // closing removes them and restores the scene's skybox, ambient colour, fog and light.
         [Fact]
         public void AStaticSkyOpensAndClosesBackToTheScene()
         {
@@ -51,6 +51,7 @@ namespace Tests.WeatherStaticSkyboxTests
             var sceneSky = new Material(Shader.Find("Skybox/Procedural"));
             RenderSettings.skybox = sceneSky;
             RenderSettings.fog = false;
+            RenderSettings.ambientSkyColor = Color.gray;
             var sun = new GameObject("Scene light");
             sun.AddComponent<Light>().type = LightType.Directional;
 
@@ -61,6 +62,7 @@ namespace Tests.WeatherStaticSkyboxTests
             Assert.IsType<Cubemap>(RenderSettings.skybox.GetTexture("_Tex"));
             Assert.Equal(1.3f, RenderSettings.skybox.GetFloat("_Exposure"), 4);
             Assert.Equal(AmbientMode.Trilight, RenderSettings.ambientMode);
+            Assert.Equal(new Color(0.2f, 0.4f, 0.9f, 1), RenderSettings.ambientSkyColor);
             Assert.True(RenderSettings.fog);
             Assert.False(sun.activeSelf);
             Assert.Equal(new[] { "Sun" }, control.Lights.Select(l => l.name).Where(n => n != "Scene light"));
@@ -71,6 +73,7 @@ namespace Tests.WeatherStaticSkyboxTests
             PlayerLoopRunner.RunFrame();
             Assert.Same(sceneSky, RenderSettings.skybox);
             Assert.False(RenderSettings.fog);
+            Assert.Equal(Color.gray, RenderSettings.ambientLight);
             Assert.True(sun.activeSelf);
             Assert.Null(GameObject.Find("Sun"));
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<StaticSkyEffect>());

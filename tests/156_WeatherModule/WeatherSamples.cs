@@ -89,7 +89,7 @@ namespace Tests.WeatherModuleTests
             };
         }
 
-        /// <summary>A static sky (StaticSkyboxData): the cubemap, exposure 1.3, a sun light, one effect 10 up, linear fog.</summary>
+        /// <summary>A static sky (StaticSkyboxData): the cubemap, exposure 1.3, a sun light, one effect 10 up, a blue ambient sky, linear fog.</summary>
         public static string StaticSky(string skyId, string cloudsId)
         {
             return "{\"name\":\"Clear noon\",\"version\":\"1.0.0\",\"skyboxType\":1,\"hdr\":\"" + skyId + "\","
@@ -97,7 +97,7 @@ namespace Tests.WeatherModuleTests
                 + "\"lights\":[{\"name\":\"Sun\",\"isEnable\":true,\"lightType\":1,\"intensity\":1.2,\"color\":{\"r\":1,\"g\":0.9,\"b\":0.8,\"a\":1},"
                 + "\"scale\":{\"x\":1,\"y\":1,\"z\":1}}],"
                 + "\"effects\":[{\"guid\":\"" + cloudsId + "\",\"position\":{\"x\":0,\"y\":10,\"z\":0},\"scale\":{\"x\":1,\"y\":1,\"z\":1},\"isBindCamera\":false}],"
-                + "\"ambientSource\":1,\"ambientIntensity\":1.1,\"enableFog\":true,\"fogMode\":1,\"fogDensity\":0.02,"
+                + "\"ambientSource\":1,\"ambientIntensity\":1.1,\"skyColor\":{\"r\":0.2,\"g\":0.4,\"b\":0.9,\"a\":1},\"enableFog\":true,\"fogMode\":1,\"fogDensity\":0.02,"
                 + "\"fogColor\":{\"r\":0.7,\"g\":0.7,\"b\":0.8,\"a\":1},\"enableRef\":false}";
         }
 
