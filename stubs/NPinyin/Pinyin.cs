@@ -1,7 +1,9 @@
 // Stand-in for the NPinyin library (NPinyin.Pinyin), which no package registry serves: only the member 093's pinyin tag calls,
 // Pinyin.GetPinyin(char). The readings come from Debian's rime-data-luna-pinyin (its luna_pinyin.dict.yaml: a YAML header
 // ended by "...", then "character TAB reading [TAB weight]" lines, toneless); a character's pinyin is its most weighted
-// reading. Any other character comes back as itself, as the library does for characters that are not Chinese.
+// reading, and among readings of one weight (many simplified characters weigh none: 学 xiao, xue) the one weighted most
+// in Debian's rime-data-pinyin-simp (its pinyin_simp.dict.yaml, of simplified characters and of the same form: 学 xue).
+// Any other character comes back as itself, as the library does for characters that are not Chinese.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -15,13 +17,27 @@ namespace NPinyin
     public static class Pinyin
     {
         const string Dict = "/usr/share/rime-data/luna_pinyin.dict.yaml";
+        const string SimplifiedDict = "/usr/share/rime-data/pinyin_simp.dict.yaml";
 
         /// <summary>Each character's readings, the most weighted first (one without a weight after those with one).</summary>
-        internal static readonly Dictionary<char, string[]> Readings = File.ReadLines(Dict).SkipWhile(l => l != "...")
-            .Select(l => l.Split(new[] { '\t', ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
-            .Where(f => f.Length > 1 && f[0].Length == 1)
+        internal static readonly Dictionary<char, string[]> Readings = Entries(Dict)
             .GroupBy(f => f[0][0])
             .ToDictionary(g => g.Key, g => g.OrderByDescending(f => Weight(f)).Select(f => f[1]).ToArray());
+
+        /// <summary>pinyin_simp's weight of each character's reading ("学 xue").</summary>
+        static readonly Dictionary<string, double> SimplifiedWeights = Entries(SimplifiedDict)
+            .GroupBy(f => f[0] + " " + f[1]).ToDictionary(g => g.Key, g => g.Max(f => Weight(f)));
+
+        /// <summary>Each character's pinyin: its most weighted reading, of those of one weight the one pinyin_simp weighs most.</summary>
+        static readonly Dictionary<char, string> Pinyins = Entries(Dict).GroupBy(f => f[0][0]).ToDictionary(g => g.Key, g => g
+            .OrderByDescending(f => Weight(f)).ThenByDescending(f => { double w; return SimplifiedWeights.TryGetValue(f[0] + " " + f[1], out w) ? w : -1; }).First()[1]);
+
+        static IEnumerable<string[]> Entries(string dict)
+        {
+            return File.ReadLines(dict).SkipWhile(l => l != "...")
+                .Select(l => l.Split(new[] { '\t', ' ' }, System.StringSplitOptions.RemoveEmptyEntries))
+                .Where(f => f.Length > 1 && f[0].Length == 1);
+        }
 
         static double Weight(string[] fields)
         {
@@ -32,8 +48,8 @@ namespace NPinyin
         /// <summary>The pinyin (without tone marks) of a Chinese character; any other character as a one-character string.</summary>
         public static string GetPinyin(char ch)
         {
-            string[] readings;
-            return Readings.TryGetValue(ch, out readings) ? readings[0] : ch.ToString();
+            string pinyin;
+            return Pinyins.TryGetValue(ch, out pinyin) ? pinyin : ch.ToString();
         }
     }
 }

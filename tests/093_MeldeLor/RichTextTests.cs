@@ -109,6 +109,12 @@ namespace Tests.MeldeLor
             // Two glyphs and the letters of mi and feng above them, four vertices a quad.
             var drawn = text.GetComponentsInChildren<CanvasRenderer>().Where(r => r.GetMesh() != null).Sum(r => r.GetMesh().vertexCount);
             Assert.Equal((2 + 2 + 4) * 4, drawn);
+
+            // 学 has readings xiao and xue, neither weighted in luna_pinyin: it is drawn xue, as in 学习 xue xi.
+            text.Text = "<pinyin>学习</pinyin>";
+            PlayerLoopRunner.RunFrames(2);
+            drawn = text.GetComponentsInChildren<CanvasRenderer>().Where(r => r.GetMesh() != null).Sum(r => r.GetMesh().vertexCount);
+            Assert.Equal((2 + 3 + 2) * 4, drawn);
         }
 
         [Fact]
