@@ -29,8 +29,8 @@ using Xunit;
 namespace Tests.EBookOpenTests
 {
     /// <summary>
-    /// 031's reader as `--load EBookPlugin` starts it, with a book opened as the store, the typed id and the image-folder
-    /// menu open one: the id in EBookGlobal, then ReadState.
+    /// 031's reader as `--load EBookPlugin` starts it, with a book opened as the store and the image-folder menu open one:
+    /// the id in EBookGlobal, then ReadState.
     /// </summary>
     internal sealed class Reader : IDisposable
     {
