@@ -210,7 +210,7 @@ namespace SRInputDeviceLib
             {
                 return json;
             }
-            if (json == null || !json.ContainsKey(strKey) || json.IsNullOrEmpty())
+            if (json == null || !json.ContainsKey(strKey) || JsonData.IsNullOrEmpty(json))
             {
                 return null;
             }
@@ -235,7 +235,7 @@ namespace SRInputDeviceLib
             if (value.IsArray)
                 return value.ToJson();
 
-            return value.AsString();
+            return value.AsString;
         }
 
         public static string ReadJsonString(JsonData json, string strKey, string Default = "")
@@ -263,7 +263,7 @@ namespace SRInputDeviceLib
             {
                 // Line breaks are stripped before parsing a string that holds embedded JSON, for
                 // example a table cell written across several lines.
-                value = JsonMapper.ToObject(value.AsString().Replace("\n", "").Replace("\r", ""));
+                value = JsonMapper.ToObject(value.AsString.Replace("\n", "").Replace("\r", ""));
                 return value;
 
             }
@@ -281,7 +281,7 @@ namespace SRInputDeviceLib
         {
             var value = GetValue(json, strKey);
             if (value == null) return Default;
-            return value.AsBool();
+            return value.AsBool;
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace SRInputDeviceLib
             var value = GetValue(json, strKey);
             if (value == null) return Default;
 
-            return value.AsInt();
+            return value.AsInt;
         }
 
 
@@ -304,7 +304,7 @@ namespace SRInputDeviceLib
             var value = GetValue(json, strKey);
             if (value == null) return Default;
 
-            return value.AsLong();
+            return value.AsLong;
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace SRInputDeviceLib
             var value = GetValue(json, strKey);
             if (value == null) return Default;
 
-            return value.AsFloat();
+            return value.AsFloat;
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace SRInputDeviceLib
             if (value == null) return Default;
 
             // Cast to uint; any conversion is done by AsUint.
-            return (uint)value.AsUint();
+            return (uint)value.AsUint;
         }
 
         public static ulong ReadULong(JsonData json, string strKey, ulong Default = 0)
@@ -343,7 +343,7 @@ namespace SRInputDeviceLib
 
             // Read as signed long and reinterpreted, so values above long.MaxValue cannot come
             // through this path.
-            return (ulong)value.AsLong();
+            return (ulong)value.AsLong;
         }
 
         public static ushort ReadUShort(JsonData json, string strKey, ushort Default = 0)
@@ -356,7 +356,7 @@ namespace SRInputDeviceLib
 
             // Parsed from the string form, so a numeric JSON value only works if AsString returns
             // its text.
-            return ushort.Parse(value.AsString());
+            return ushort.Parse(value.AsString);
         }
 
 
@@ -368,7 +368,7 @@ namespace SRInputDeviceLib
                 return Default;
             }
 
-            return short.Parse(value.AsString());
+            return short.Parse(value.AsString);
         }
 
 
@@ -380,7 +380,7 @@ namespace SRInputDeviceLib
                 return Default;
             }
 
-            return byte.Parse(value.AsString());
+            return byte.Parse(value.AsString);
         }
 
         public static Vector3 ReadVector3(JsonData json, string strKey, Vector3 Default = default(Vector3))
@@ -389,7 +389,7 @@ namespace SRInputDeviceLib
             if (value == null) return Default;
             // Expects an object with x, y and z keys; a missing key fails here rather than using
             // the default.
-            return new Vector3(value["x"].AsFloat(), value["y"].AsFloat(), value["z"].AsFloat());
+            return new Vector3(value["x"].AsFloat, value["y"].AsFloat, value["z"].AsFloat);
         }
 
         public static Vector3 ReadVector3FrString(JsonData json, string strKey, Vector3 Default = default(Vector3))
@@ -401,7 +401,7 @@ namespace SRInputDeviceLib
             // overload.
             if (value.ContainsKey("x") && value.ContainsKey("y") && value.ContainsKey("z"))
             {
-                return new Vector3(value["x"].AsFloat(), value["y"].AsFloat(), value["z"].AsFloat());
+                return new Vector3(value["x"].AsFloat, value["y"].AsFloat, value["z"].AsFloat);
             }
             else
             {
@@ -412,7 +412,7 @@ namespace SRInputDeviceLib
                 }
                 else
                 {
-                    vStr = value.AsString();
+                    vStr = value.AsString;
                 }
 
                 // The caller's default is not passed on, so a bad string yields Vector3.zero.
@@ -457,7 +457,7 @@ namespace SRInputDeviceLib
             // An empty list of the element type is always built, so the result is never null.
             IList arr = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(new Type[] { itemType }));
 
-            if (json == null || json.IsNullOrEmpty())
+            if (json == null || JsonData.IsNullOrEmpty(json))
             {
                 return arr;
             }
@@ -504,7 +504,7 @@ namespace SRInputDeviceLib
             try
             {
                 List<Vector3> arr = new List<Vector3>();
-                if (json == null || json.IsNullOrEmpty())
+                if (json == null || JsonData.IsNullOrEmpty(json))
                 {
                     return arr;
                 }
@@ -519,7 +519,7 @@ namespace SRInputDeviceLib
                 }
                 foreach (JsonData itemRecord in json[strKey])
                 {
-                    Vector3 V3 = ReadVector3FrString(itemRecord.AsString());
+                    Vector3 V3 = ReadVector3FrString(itemRecord.AsString);
 
                     arr.Add(V3);
                 }
@@ -543,7 +543,7 @@ namespace SRInputDeviceLib
             try
             {
                 List<int> arr = new List<int>();
-                if (json == null || json.IsNullOrEmpty())
+                if (json == null || JsonData.IsNullOrEmpty(json))
                 {
                     return arr;
                 }
@@ -554,7 +554,7 @@ namespace SRInputDeviceLib
                 }
                 foreach (JsonData itemRecord in json[strKey])
                 {
-                    int value = itemRecord.AsInt();
+                    int value = itemRecord.AsInt;
                     arr.Add(value);
                 }
                 return arr;
@@ -571,7 +571,7 @@ namespace SRInputDeviceLib
             try
             {
                 List<uint> arr = new List<uint>();
-                if (json == null || json.IsNullOrEmpty())
+                if (json == null || JsonData.IsNullOrEmpty(json))
                 {
                     return arr;
                 }
@@ -582,7 +582,7 @@ namespace SRInputDeviceLib
                 }
                 foreach (JsonData itemRecord in json[strKey])
                 {
-                    uint value = itemRecord.AsUint();
+                    uint value = itemRecord.AsUint;
                     arr.Add(value);
                 }
                 return arr;
@@ -602,7 +602,7 @@ namespace SRInputDeviceLib
         public static List<long> ReadBaseLongArray(JsonData json, string strKey)
         {
             List<long> arr = new List<long>();
-            if (json == null || json.IsNullOrEmpty())
+            if (json == null || JsonData.IsNullOrEmpty(json))
             {
                 return arr;
             }
@@ -613,7 +613,7 @@ namespace SRInputDeviceLib
             }
             foreach (JsonData itemRecord in json[strKey])
             {
-                long value = itemRecord.AsLong();
+                long value = itemRecord.AsLong;
                 arr.Add(value);
             }
             return arr;
@@ -622,7 +622,7 @@ namespace SRInputDeviceLib
         public static List<ulong> ReadBaseULongArray(JsonData json, string strKey)
         {
             List<ulong> arr = new List<ulong>();
-            if (json == null || json.IsNullOrEmpty())
+            if (json == null || JsonData.IsNullOrEmpty(json))
             {
                 return arr;
             }
@@ -633,7 +633,7 @@ namespace SRInputDeviceLib
             }
             foreach (JsonData itemRecord in json[strKey])
             {
-                ulong value = (ulong)itemRecord.AsLong();
+                ulong value = (ulong)itemRecord.AsLong;
                 arr.Add(value);
             }
             return arr;
@@ -649,7 +649,7 @@ namespace SRInputDeviceLib
         public static List<float> ReadBaseFloatArray(JsonData json, string strKey)
         {
             List<float> arr = new List<float>();
-            if (json == null || json.IsNullOrEmpty())
+            if (json == null || JsonData.IsNullOrEmpty(json))
             {
                 return arr;
             }
@@ -661,7 +661,7 @@ namespace SRInputDeviceLib
             }
             foreach (JsonData itemRecord in json[strKey])
             {
-                float value = itemRecord.AsFloat();
+                float value = itemRecord.AsFloat;
                 arr.Add(value);
             }
 
@@ -679,7 +679,7 @@ namespace SRInputDeviceLib
         public static List<string> ReadBaseStringArray(JsonData json, string strKey)
         {
             List<string> arr = new List<string>();
-            if (json == null || json.IsNullOrEmpty())
+            if (json == null || JsonData.IsNullOrEmpty(json))
             {
                 return arr;
             }
@@ -692,7 +692,7 @@ namespace SRInputDeviceLib
             }
             foreach (JsonData itemRecord in json[strKey])
             {
-                string value = itemRecord.AsString();
+                string value = itemRecord.AsString;
                 arr.Add(value);
             }
 

@@ -223,7 +223,7 @@ namespace SRInputDeviceLib
                         }
                         // An explicit path wins over the attribute path under StreamPath.
                         JsonData jsonData = LitJson.JsonMapper.ToObject(ReadAllText(filePath ?? StreamPath + "/" + attr.FilePath));
-                        if (jsonData != null && !jsonData.IsNullOrEmpty())
+                        if (jsonData != null && !LitJson.JsonData.IsNullOrEmpty(jsonData))
                         {
                             if (jsonData.IsArray)
                             {

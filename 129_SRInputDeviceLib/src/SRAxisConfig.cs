@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LitJson; // the JSON reader the part embedded as SRInputDeviceLib.Common; the LitJson package here
+using LitJson; // the JSON reader the part embedded as SRInputDeviceLib.Common; the company's LitJson build (stubs/LitJsonEx) here
 using UnityEngine;
 
 namespace SRInputDeviceLib
@@ -139,41 +139,41 @@ namespace SRInputDeviceLib
 
         private void LoadLaterJson(SRAxisInput config, JsonData axisJson)
         {
-            config.AxesName = axisJson["Name"].AsString();
-            config.strPositiveButton = axisJson["PostiveBtn"].AsString();
-            config.strNegativeButton = axisJson["NagativeBtn"].AsString();
-            config.strAltPositiveButton = axisJson["AltPostiveBtn"].AsString();
-            config.strAltNegativeButton = axisJson["AltNagativeBtn"].AsString();
-            config.gravity = (float)axisJson["Gravity"].AsFloat();
-            config.dead = (float)axisJson["Dead"].AsFloat();
-            config.sensitivity = (float)axisJson["Sensitivity"].AsFloat();
-            config.snap = axisJson["Snap"].AsBool();
-            config.invert = axisJson["Invert"].AsBool();
-            config.type = axisJson["Type"].AsUint();
-            config.axis = axisJson["Axis"].AsUint();
-            config.paramData = axisJson["ParamData"].AsUint();
+            config.AxesName = axisJson["Name"].AsString;
+            config.strPositiveButton = axisJson["PostiveBtn"].AsString;
+            config.strNegativeButton = axisJson["NagativeBtn"].AsString;
+            config.strAltPositiveButton = axisJson["AltPostiveBtn"].AsString;
+            config.strAltNegativeButton = axisJson["AltNagativeBtn"].AsString;
+            config.gravity = (float)axisJson["Gravity"].AsFloat;
+            config.dead = (float)axisJson["Dead"].AsFloat;
+            config.sensitivity = (float)axisJson["Sensitivity"].AsFloat;
+            config.snap = axisJson["Snap"].AsBool;
+            config.invert = axisJson["Invert"].AsBool;
+            config.type = axisJson["Type"].AsUint;
+            config.axis = axisJson["Axis"].AsUint;
+            config.paramData = axisJson["ParamData"].AsUint;
         }
 
         //兼容老VR
         private void LoadFormerJson(SRAxisInput config, JsonData axisJson)
         {
-            config.AxesName = axisJson["Name"].AsString();
-            config.strPositiveButton = axisJson["PostiveBtn"].AsString();
-            config.strNegativeButton = axisJson["NagativeBtn"].AsString();
-            config.strAltPositiveButton = axisJson["AltPostiveBtn"].AsString();
-            config.strAltNegativeButton = axisJson["AltNagativeBtn"].AsString();
-            config.gravity = (float)axisJson["Gravity"].AsFloat();
-            config.dead = (float)axisJson["Dead"].AsFloat();
-            config.sensitivity = (float)axisJson["Sensitivity"].AsFloat();
-            config.snap = axisJson["Snap"].AsBool();
-            config.invert = axisJson["Invert"].AsBool();
-            config.type = axisJson["Type"].AsUint();
-            config.axis = axisJson["Axis"].AsUint();
+            config.AxesName = axisJson["Name"].AsString;
+            config.strPositiveButton = axisJson["PostiveBtn"].AsString;
+            config.strNegativeButton = axisJson["NagativeBtn"].AsString;
+            config.strAltPositiveButton = axisJson["AltPostiveBtn"].AsString;
+            config.strAltNegativeButton = axisJson["AltNagativeBtn"].AsString;
+            config.gravity = (float)axisJson["Gravity"].AsFloat;
+            config.dead = (float)axisJson["Dead"].AsFloat;
+            config.sensitivity = (float)axisJson["Sensitivity"].AsFloat;
+            config.snap = axisJson["Snap"].AsBool;
+            config.invert = axisJson["Invert"].AsBool;
+            config.type = axisJson["Type"].AsUint;
+            config.axis = axisJson["Axis"].AsUint;
             //新加的字段
-            config.touchCount = axisJson["TouchCount"].AsUint();
-            config.touchCtrlType = axisJson["TouchCtrlType"].AsUint();
-            config.bisVR = axisJson["isCustomEventSystem"].AsBool();
-            config.nHandIndex = axisJson["HandIndex"].AsUint();
+            config.touchCount = axisJson["TouchCount"].AsUint;
+            config.touchCtrlType = axisJson["TouchCtrlType"].AsUint;
+            config.bisVR = axisJson["isCustomEventSystem"].AsBool;
+            config.nHandIndex = axisJson["HandIndex"].AsUint;
 
             //针对新加字段的orConfig修改   
             if (config.bisVR)

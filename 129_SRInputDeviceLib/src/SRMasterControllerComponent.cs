@@ -177,7 +177,7 @@ namespace SRInputDeviceLib
             {
                 // paramData is read as int and cast to uint, so -1 becomes uint.MaxValue and ends
                 // up only in masterInfos.
-                this.SetMasterControllerInfo(temp["axesName"].AsString(), StringToKeyCode(temp["buttonKey"].AsString()), temp["bisVR"].AsBool(), (uint)temp["paramData"].AsInt());
+                this.SetMasterControllerInfo(temp["axesName"].AsString, StringToKeyCode(temp["buttonKey"].AsString), temp["bisVR"].AsBool, (uint)temp["paramData"].AsInt);
             }
             return true;
         }

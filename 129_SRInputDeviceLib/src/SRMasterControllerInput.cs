@@ -162,7 +162,7 @@ namespace SRInputDeviceLib
                 return;
             }
             // A missing or mismatched Version aborts the load with nothing applied.
-            if (json["Version"] == null || !json["Version"].AsString().Equals(Vresion))
+            if (json["Version"] == null || !json["Version"].AsString.Equals(Vresion))
             {
                 Debug.LogError("json 版本不一致，请检查");
                 return;

@@ -1,5 +1,5 @@
 // Stand-in for the company's build of LitJson (LitJson's JsonData with the company's added members), written from its
-// callers in 005, 034, 157, 091, 154, 155 and 135; parsing and writing go through Json.NET.
+// callers in 005, 034, 157, 091, 154, 155, 135, 129, 130 and 149; parsing and writing go through Json.NET.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -87,6 +87,9 @@ namespace LitJson
         public bool IsDouble { get { return _type == JsonType.Double; } }
         public bool IsBoolean { get { return _type == JsonType.Boolean; } }
 
+        /// <summary>True for no record, or one that IsEmpty.</summary>
+        public static bool IsNullOrEmpty(JsonData json) { return json == null || json.IsEmpty(); }
+
         /// <summary>True for none, an empty string, array or object.</summary>
         public bool IsEmpty()
         {
@@ -103,6 +106,9 @@ namespace LitJson
         public int Count { get { return _type == JsonType.Array ? _list.Count : _type == JsonType.Object ? _object.Count : 0; } }
 
         public ICollection<string> Keys { get { return _type == JsonType.Object ? _object.Select(p => p.Key).ToList() : new List<string>(); } }
+
+        /// <summary>An object's members by key (a copy; null for other values).</summary>
+        public IDictionary<string, JsonData> Inst_object { get { return _type == JsonType.Object ? _object.ToDictionary(p => p.Key, p => p.Value) : null; } }
 
         public bool ContainsKey(string key) { return _type == JsonType.Object && _object.Any(p => p.Key == key); }
 
@@ -198,12 +204,19 @@ namespace LitJson
             }
         }
 
-        /// <summary>Arrays enumerate their elements, objects their members as KeyValuePair&lt;string, JsonData&gt;.</summary>
-        public IEnumerator GetEnumerator()
+        /// <summary>foreach gives an array's elements as JsonData (an object's member values).</summary>
+        public IEnumerator<JsonData> GetEnumerator()
         {
             if (_type == JsonType.Array) return _list.GetEnumerator();
-            if (_type == JsonType.Object) return _object.GetEnumerator();
+            if (_type == JsonType.Object) return _object.Select(p => p.Value).GetEnumerator();
             return Enumerable.Empty<JsonData>().GetEnumerator();
+        }
+
+        /// <summary>As IEnumerable: arrays enumerate their elements, objects their members as KeyValuePair&lt;string, JsonData&gt;.</summary>
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            if (_type == JsonType.Object) return _object.GetEnumerator();
+            return GetEnumerator();
         }
 
         public string ToJson() { return ToToken().ToString(Newtonsoft.Json.Formatting.None); }
@@ -309,9 +322,11 @@ namespace LitJson
             return Newtonsoft.Json.JsonConvert.SerializeObject(obj);
         }
 
+        /// <summary>The JSON text as JsonData; a string stays the text it was (one that looks like a date too).</summary>
         public static JsonData ToObject(string json)
         {
-            return JsonData.FromToken(JToken.Parse(json));
+            var reader = new Newtonsoft.Json.JsonTextReader(new StringReader(json)) { DateParseHandling = Newtonsoft.Json.DateParseHandling.None };
+            return JsonData.FromToken(JToken.Load(reader));
         }
 
         public static T ToObject<T>(string json)
@@ -320,5 +335,10 @@ namespace LitJson
         }
 
         public static T ToObject<T>(TextReader reader) { return ToObject<T>(reader.ReadToEnd()); }
+
+        public static object ToObject(string json, Type type)
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject(json, type, importers.ToArray());
+        }
     }
 }

@@ -56,6 +56,8 @@ namespace Tests.RalvoRo
             var objects = LabModelInstance.Instance.sceneModelInstance.equipObjectModelInstance.GetAllEquipObjectInstance().Values.ToList();
             Assert.Equal(new[] { 1001 }, objects.Select(o => o.LabObjectType));
             Assert.Equal(false, LabModelInstance.Instance.settingModelInstance.GetValue("XianShiDuShu"));
+            // The save time is kept in its sortable form (e.g. 2024-05-01T14:30:00), as GetJson wrote it.
+            Assert.Matches(@"^\d{4}-\d{2}-\d{2}T\d{2}:\d{2}:\d{2}$", LabModelInstance.Instance.data.createTime);
         }
 
         [Fact]

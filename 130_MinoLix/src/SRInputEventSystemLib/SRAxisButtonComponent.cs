@@ -135,15 +135,15 @@ namespace SRInputEventSystemLib
         /// </summary>
         public bool UnSerialization(JsonData jdata)
         {
-            foreach (JsonData item in jdata["AxisClick"])
+            foreach (var item in jdata["AxisClick"])
             {
-                SetAxisInfo(item["axisName"].AsString(),
-                    StringToKeyCode(item["NegativeButton"].AsString()),
-                    StringToKeyCode(item["PositiveButton"].AsString()),
-                    item["gravity"].AsFloat(),
-                    item["dead"].AsFloat(),
-                    item["sensitivity"].AsFloat(),
-                    item["snap"].AsBool());
+                SetAxisInfo(item["axisName"].AsString,
+                    StringToKeyCode(item["NegativeButton"].AsString),
+                    StringToKeyCode(item["PositiveButton"].AsString),
+                    item["gravity"].AsFloat,
+                    item["dead"].AsFloat,
+                    item["sensitivity"].AsFloat,
+                    item["snap"].AsBool);
             }
             return true;
         }

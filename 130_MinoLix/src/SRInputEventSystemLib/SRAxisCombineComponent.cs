@@ -163,11 +163,11 @@ namespace SRInputEventSystemLib
         /// </summary>
         public bool UnSerialization(JsonData jdata)
         {
-            foreach (JsonData item in jdata["AxisTouchCombine"])
+            foreach (var item in jdata["AxisTouchCombine"])
             {
-                SetAxisInfo(item["axisName"].AsString(), 
-                    item["axis"].AsInt(),
-                    item["sensitivity"].AsFloat());
+                SetAxisInfo(item["axisName"].AsString, 
+                    item["axis"].AsInt,
+                    item["sensitivity"].AsFloat);
             }
             return true;
         }

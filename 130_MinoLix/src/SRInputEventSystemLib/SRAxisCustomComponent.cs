@@ -162,9 +162,9 @@ namespace SRInputEventSystemLib
 
         public bool UnSerialization(JsonData jdata)
         {
-            foreach (JsonData item in jdata["AxisCustom"])
+            foreach (var item in jdata["AxisCustom"])
             {
-                SetAxisInfo(item["axisName"].AsString(), item["sensitivity"].AsFloat());
+                SetAxisInfo(item["axisName"].AsString, item["sensitivity"].AsFloat);
             }
             return true;
         }

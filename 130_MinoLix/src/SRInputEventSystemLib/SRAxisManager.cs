@@ -77,16 +77,16 @@ namespace SRInputEventSystemLib
                 Debug.LogError("json 为空，请检查");
                 return;
             }
-            if (json["Version"] == null || !json["Version"].AsString().Equals(Vresion))
+            if (json["Version"] == null || !json["Version"].AsString.Equals(Vresion))
             {
                 Debug.LogError("json 版本不一致，请检查");
                 return;
             }
             if (json["AxisCom"].IsArray)
             {
-                foreach (JsonData axisData in json["AxisCom"])
+                foreach (var axisData in json["AxisCom"])
                 {
-                    SRAxisComponentType axisType = (SRAxisComponentType)Enum.Parse(typeof(SRAxisComponentType), axisData["type"].AsString(), true);
+                    SRAxisComponentType axisType = (SRAxisComponentType)Enum.Parse(typeof(SRAxisComponentType), axisData["type"].AsString, true);
                     //可以创建成别的比如TouchScale 但是LoadJson成对应Json的参数就好了
                     ISRAxisComponentBase axisComponent = CreateAxisCompoment(axisType);
                     // The whole item is handed over, and the component reads its own array key

@@ -253,12 +253,12 @@ namespace SRInputEventSystemLib
 
         public bool UnSerialization(JsonData jdata)
         {
-            foreach (JsonData item in jdata["AxisMove"])
+            foreach (var item in jdata["AxisMove"])
             {
-                SetAxisInfo(item["axisName"].AsString(),
-                    item["axis"].AsInt(),
-                    item["sensitivity"].AsFloat(),
-                    StringToKeyCode(item["ActiveKey"].AsString()));
+                SetAxisInfo(item["axisName"].AsString,
+                    item["axis"].AsInt,
+                    item["sensitivity"].AsFloat,
+                    StringToKeyCode(item["ActiveKey"].AsString));
             }
             return true;
         }

@@ -159,10 +159,10 @@ namespace SRInputEventSystemLib
         /// </summary>
         public bool UnSerialization(JsonData jdata)
         {
-            foreach (JsonData item in jdata["AxisTouchScale"])
+            foreach (var item in jdata["AxisTouchScale"])
             {
-                SetAxisInfo(item["axisName"].AsString(),
-                    item["sensitivity"].AsFloat());
+                SetAxisInfo(item["axisName"].AsString,
+                    item["sensitivity"].AsFloat);
             }
             return true;
         }

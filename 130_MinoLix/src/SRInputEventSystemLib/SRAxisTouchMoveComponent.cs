@@ -198,7 +198,7 @@ namespace SRInputEventSystemLib
         {
             foreach (JsonData data in jdata["AxisTouchMove"])
             {
-                SetAxisInfo(data["axisName"].AsString(), data["fingercount"].AsInt(), data["axis"].AsInt(), data["sensitivity"].AsFloat());
+                SetAxisInfo(data["axisName"].AsString, data["fingercount"].AsInt, data["axis"].AsInt, data["sensitivity"].AsFloat);
             }
             return true;
         }

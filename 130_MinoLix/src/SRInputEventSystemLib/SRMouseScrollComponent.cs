@@ -83,7 +83,7 @@ namespace SRInputEventSystemLib
         {
             foreach (JsonData data in jdata["AxisScroll"])
             {
-                SetAxisInfo(data["axisName"].AsString(), data["sensitivity"].AsFloat());
+                SetAxisInfo(data["axisName"].AsString, data["sensitivity"].AsFloat);
             }
             return true;
         }

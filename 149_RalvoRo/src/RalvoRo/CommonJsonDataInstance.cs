@@ -118,7 +118,7 @@ namespace RalvoRo
                 }
                 else
                 {
-                    jsonData[key] = value;
+                    jsonData.Add(key, value);
                 }
             }
 
@@ -144,7 +144,7 @@ namespace RalvoRo
                 else
                 {
                     luaData = new JsonData();
-                    jsonData[CKeyLuaData] = luaData;
+                    jsonData.Add(CKeyLuaData, luaData);
                 }
 				
                 setValue(luaData, CKeyCompositeId, groupID);

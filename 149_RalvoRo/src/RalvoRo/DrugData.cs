@@ -244,7 +244,7 @@ namespace RalvoRo
                 // both forms go through ToObject.
                 if (drugdataJson.IsString)
                 {
-                    drugData = ToObject((string)drugdataJson);
+                    drugData = ToObject(drugdataJson.AsString);
                 }
                 else
                 {

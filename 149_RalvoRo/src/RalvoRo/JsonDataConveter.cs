@@ -240,7 +240,7 @@ namespace RalvoRo
             Type type = obj.GetType();
             Dictionary<string, PropertyMetadata> customAttribute = GetCustomAttribute(obj.GetType());
             // Walks the JSON keys, so members with no matching key keep their current values.
-            foreach (string str in jsonData.Keys)
+            foreach (string str in jsonData.Inst_object.Keys)
             {
                 if (customAttribute.ContainsKey(str))
                 {

@@ -951,7 +951,7 @@ namespace VLabObjDownLoad
             {
                 if (!dataList.IsObject)
                     return labObjZips;
-                foreach (string key in dataList.Keys)
+                foreach (string key in dataList.Inst_object.Keys)
                 {
                     if (key.Equals("LabObjectType"))
                     {
