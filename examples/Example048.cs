@@ -35,9 +35,8 @@ namespace Examples
             ResFactory.Instance.Init(new Uri(server).Authority + "/cs", server + "res", Path.GetFullPath("ResManagerCache") + "/", false, "048");
 
             var mgr = ResMgr.Instance;
-            // The folder is looked up (made on the first run) as ResMgr starts; an upload takes its id when it starts.
+            // The folder is looked up (made on the first run) as ResMgr starts; an upload or update waits for its id.
             if (!Frames(() => FolderReady())) return Fail("the MYDOUDLE folder is not there: is the stand-in running at " + server + "?");
-            for (int i = 0; i < 10; i++) PlayerLoopRunner.RunFrame();
 
             string answer = null;
             switch (args[1])

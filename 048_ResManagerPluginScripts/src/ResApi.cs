@@ -29,6 +29,9 @@ namespace ResManagerPlugin.Scripts
         
         //各个资源类型对文件夹ID的映射，当一个新的类型资源添加时，要添加这个映射表
         private Dictionary<string, string> folderDict = new Dictionary<string, string>();
+
+        // True once Init has every folder's id in the map; uploads and updates wait for it.
+        private readonly ReactiveProperty<bool> folderReady = new ReactiveProperty<bool>(false);
         
         #region 对外接口
 
@@ -43,17 +46,18 @@ namespace ResManagerPlugin.Scripts
 				{
 					if (noExistFolderList == null || noExistFolderList.Count <= 0)
 					{
+						folderReady.Value = true;
 						return;
 					}
 					for (int i = 0; i < noExistFolderList.Count; i++)
 					{
 						var folderName = noExistFolderList[i];
-						// Each missing folder is created by its own request; until that reply
-						// arrives, GetFolderIDByType returns an empty id and uploads yield no
-						// resource id.
+						// Each missing folder is created by its own request; uploads wait until
+						// every reply has arrived.
 						AddFolder(folderName).Subscribe(folderInfo =>
 						{
 							folderDict[folderName] = folderInfo.nodeId;
+							folderReady.Value = GetNoExistFolder().Count <= 0;
 						});
 					}
 				});
@@ -62,16 +66,14 @@ namespace ResManagerPlugin.Scripts
         //上传文件资源
         public IObservable<string> UploadRes(string filePath, ResType resType)
         {
-            // The folder id is read when the call is made, not when the request runs, so an upload
-            // started before Init finishes uses the empty id.
-            var folderID = GetFolderIDByType(resType);
-			
+            // An upload started before Init has the folder ids waits for them; the id is read at
+            // the create step.
             // A temporary copy is uploaded so the user's file is untouched; the copy is removed in
             // AfterUploadRes once the create step has produced a reply.
             var copyFileInfo = CopyUploadFile(filePath);
-            return GetPersonalResUploadInfo()
+            return folderReady.First(ready => ready).SelectMany(ready => GetPersonalResUploadInfo())
                 .SelectMany(uploadInfo => UploadFileToCs(copyFileInfo), (uploadInfo, uploadFilesData) => new { uploadInfo, uploadFilesData })
-                .SelectMany(x => CreatePersonalRes(folderID, x.uploadInfo, x.uploadFilesData), (x, uploadResInfo) => AfterUploadRes(copyFileInfo, uploadResInfo));
+                .SelectMany(x => CreatePersonalRes(GetFolderIDByType(resType), x.uploadInfo, x.uploadFilesData), (x, uploadResInfo) => AfterUploadRes(copyFileInfo, uploadResInfo));
         }
 
         //上传完成后删除拷贝出的文件，返回资源ID
@@ -132,15 +134,13 @@ namespace ResManagerPlugin.Scripts
         //更新文件资源
         public IObservable<string> UpdateRes(string filePath, ResType resType, string resID)
         {
-            var folderID = GetFolderIDByType(resType);
-			
             var copyFileInfo = CopyUploadFile(filePath);
 			// Delete comes first, so if a later step fails the old resource is already gone and
 			// the new one is never created. The returned id is new, not the id passed in.
-			return PersonalApiService.Instance.DelPersonalRes(resID)
+			return folderReady.First(ready => ready).SelectMany(ready => PersonalApiService.Instance.DelPersonalRes(resID))
 									.SelectMany(isSuccess => GetPersonalResUploadInfo(), (isSuccess, uploadInfo) => new { isSuccess, uploadInfo })
 									.SelectMany(x => UploadFileToCs(copyFileInfo), (x, uploadFilesData) => new { x, uploadFilesData })
-									.SelectMany(x => CreatePersonalRes(folderID, x.x.uploadInfo, x.uploadFilesData), (x, uploadResInfo) => AfterUploadRes(copyFileInfo, uploadResInfo));
+									.SelectMany(x => CreatePersonalRes(GetFolderIDByType(resType), x.x.uploadInfo, x.uploadFilesData), (x, uploadResInfo) => AfterUploadRes(copyFileInfo, uploadResInfo));
 		}
         #endregion
 

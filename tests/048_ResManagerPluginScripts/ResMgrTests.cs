@@ -84,6 +84,19 @@ namespace Tests.ResManagerTests
             Assert.Equal(new[] { path }, Directory.GetFiles(Path.GetDirectoryName(path)));
         }
 
+        // Job 1 at a session's start: a painting saved as ResMgr starts (Instance's new ResMgr and Init), before its
+        // folder list has come back, waits for the doodle folder's id and is stored.
+        [Fact]
+        public void FirstUploadOfASessionIsStored()
+        {
+            var session = new ResMgr();
+            session.Init();
+
+            string id = Wait<string>(f => session.UploadRes(Paint("first strokes"), ResType.Image, r => f(r)));
+
+            Assert.Contains(id, Stored());
+        }
+
         // Job 2: a stored painting comes back by its id, through the resource factory.
         [Fact]
         public void DownloadFetchesTheStoredFile()
