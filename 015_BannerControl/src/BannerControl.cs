@@ -23,7 +23,8 @@ namespace BannerControl
         /// has run.
         /// </summary>
         private MeldeLor.UI.Banner _banner;
-        private AssetGroupSprite _sprites;
+        // Made with the control, so a loaded design's map has a group to fill in place.
+        private AssetGroupSprite _sprites = new AssetGroupSprite();
         public PaginationControl.PaginationControl PaginationControl;
         public ThumbviewControl ThumbviewControl;
 
@@ -137,6 +138,13 @@ namespace BannerControl
             base.OnStart();
             // Leaves any group assigned before Start unchanged and only fills in an empty one.
             _sprites = _sprites ?? new AssetGroupSprite();
+        }
+
+        public override void OnDeserialized()
+        {
+            base.OnDeserialized();
+            // The map fills the group in place, past the setter that binds and applies it.
+            ListSprites = ListSprites;
         }
 
         /// <summary>

@@ -133,7 +133,7 @@ namespace Tests.BannerControlTests
                 var pack = Path.Combine(server.Data, "ndr", "photo-pack");
                 Directory.CreateDirectory(pack);
                 using (var zip = new ZipArchive(File.Create(Path.Combine(pack, "photos.assetbundle")), ZipArchiveMode.Create))
-                    foreach (var name in new[] { "a.png", "b.png" })
+                    foreach (var name in new[] { "a.png", "b.png", "c.png" })
                         using (var s = zip.CreateEntry(name).Open()) s.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 4, 0, 0, 0, 2 }, 0, 24);
                 NdrResourceClient.Host = server.Url + "ndr/";
                 NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
@@ -143,7 +143,14 @@ namespace Tests.BannerControlTests
                 var clock = Stopwatch.StartNew();
                 while (control.SpritesData.Count == 0 && clock.Elapsed.TotalSeconds < 10) PlayerLoopRunner.RunFrame();
                 Assert.Equal(new[] { "a" }, Shown(control));
-                Assert.Equal(2, control.ThumbviewControl.transform.Find("Viewport/Content").childCount);
+                Assert.Equal(3, control.ThumbviewControl.transform.Find("Viewport/Content").childCount);
+
+                // Saved and loaded back as the designer does: the loaded banner binds the same pack.
+                var center = DependencyInjection.Container.Resolve<UIEditor.ISerializeCenter>();
+                var loaded = (Banner)center.DeserializeControl(center.SerializeControl(control), null);
+                clock.Restart();
+                while (loaded.SpritesData.Count == 0 && clock.Elapsed.TotalSeconds < 10) PlayerLoopRunner.RunFrame();
+                Assert.Equal(3, loaded.SpritesData.Count);
             }
         }
     }

@@ -6,6 +6,9 @@ using System.Linq;
 using EBookConvertPlugin.Scripts.BookFormat;
 using EBookEntityPlugin;
 using EBookViewPlugin;
+using GUISceneManager;
+using Tests.GarreLorTests;
+using Tests.WeatherModuleTests;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -176,6 +179,66 @@ namespace Tests.EBookEntityPlugin
             Book book = Open(3, EBookViewType.View_2Pages);
 
             Assert.Equal(3, book.GetBookView().GetBookViwRoot().GetComponent<BookCtrl>().GetPapperCount());
+        }
+    }
+
+    /// <summary>A GUI book: a .3dp scene file stored as 048's store stores it, the file the resource's source and config.</summary>
+    [Collection("GarreLor")]
+    public class GuiBookTests : IClassFixture<ResPlatformFixture>, IDisposable
+    {
+        private readonly string mFolder = Path.Combine(Path.GetTempPath(), "guibook030_" + Guid.NewGuid().ToString("N")) + "/";
+        private readonly string mId = Guid.NewGuid().ToString();
+
+        public GuiBookTests(ResPlatformFixture platform)
+        {
+            PlayerLoopRunner.ClearScene();
+            SceneManager.Instance.ClearAllScenePackages();
+            // The program's container: 140's GUI node factory, sketchpad and stage camera, the button's factory.
+            Assert.NotNull(new[] { typeof(UIEditor.Sketchapd.Sketchpad), typeof(UnityButton.UnityButton) });
+            Autofac.DependencyInjection.Build(null);
+            GarreLor.ResFactory.Instance.Init(platform.CsHost, platform.ResHost, mFolder + "cache/", false, "book030");
+            // The designer's scene file: a sketchpad holding a button.
+            SceneManager.Instance.CreatePackage();
+            Scene scene = SceneManager.Instance.CreateScene(true);
+            GameObject pad = scene.CreateSceneNode("Sketchpad", SceneNodeType.GUI).RealObject;
+            scene.SetHierarchy(pad, scene.CreateSceneNode("UnityButton", SceneNodeType.GUI).RealObject, true);
+            Directory.CreateDirectory(mFolder);
+            scene.SaveToLocalFile(mFolder + "book.3dp");
+            SceneManager.Instance.ClearAllScenePackages();
+            WeatherSamples.PublishConfig(platform, mId, "book.3dp", File.ReadAllText(mFolder + "book.3dp"));
+        }
+
+        public void Dispose()
+        {
+            BookMgr.GetInstance().DelBook(mId);
+            SceneManager.Instance.ClearAllScenePackages();
+            PlayerLoopRunner.ClearScene();
+            try { Directory.Delete(mFolder, true); } catch (IOException) { }
+        }
+
+        // Job 2: a GUI book opened by its resource id counts its scene as a page and shows the sketchpad on it; closed,
+        // its scene goes with its record.
+        [Fact]
+        public void AGuiBookOpensWithItsScenesAsPages()
+        {
+            bool? created = null;
+            Assert.True(BookMgr.GetInstance().CreateBookByGuid(mId, p => { }, ok => created = ok, EBookViewType.View_1Page));
+            var watch = Stopwatch.StartNew();
+            while (created == null && watch.Elapsed.TotalSeconds < 20)
+            {
+                PlayerLoopRunner.RunFrame();
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(created, "the book did not open");
+            Book book = BookMgr.GetInstance().GetBook(mId);
+            Assert.Equal(EBookFormat.GUI, book.GetBookType());
+            Assert.Equal(1, book.GetBookFormat().GetPageAmount(0));
+            Assert.NotNull(book.GetBookView().GetCurViewRoot()[0].GetComponentInChildren<UnityButton.UnityButton>());
+
+            // Closed, it leaves no page behind for the next book.
+            BookMgr.GetInstance().DelBook(mId);
+            Assert.Null(BookMgr.GetInstance().GetBook(mId));
+            Assert.Empty(SceneManager.Instance.SceneInfoList);
         }
     }
 }

@@ -135,7 +135,10 @@ namespace EBookEntityPlugin
 
             if (mCurt3dpScene != null)
             {
-                mCurt3dpScene.Dispose();
+                // The scene leaves the package with the SceneInfo CreateBookScene recorded; a GUI book's format
+                // has unloaded it already, so it is not disposed twice.
+                SceneManager.Instance.UnloadScene(mCurt3dpScene.SceneID);
+                SceneManager.Instance.GetScenePackage().DeleteSceneInfo(mCurt3dpScene.SceneID);
             }
 
             return true;
@@ -367,7 +370,8 @@ namespace EBookEntityPlugin
 
         /// <summary>
         /// The book's own scene. 073's scene manager keeps scenes in its one package, made first as 101's
-        /// player does; the book's scene is the default one, which GUIFormat reads its pages from.
+        /// player does; the book's scene is the default one, recorded in the package's scene list, which
+        /// GUIFormat counts and reads its pages from.
         /// </summary>
         private static Scene CreateBookScene()
         {
@@ -375,7 +379,7 @@ namespace EBookEntityPlugin
             {
                 SceneManager.Instance.CreatePackage();
             }
-            return SceneManager.Instance.CreateScene(true);
+            return SceneManager.Instance.CreateScene(true, LoadMode.Merge, "Book");
         }
 
         #region Load 3DP
