@@ -221,9 +221,10 @@ namespace Tests.EBookConvertPluginTests
         private static List<Scene> MakeGuiPackage(int count)
         {
             // The player loads every assembly before the container is built; here those whose [Register] classes the
-            // pages reach (140's stage camera and sketchpad, 084's asset layer, 078's image control).
+            // pages reach (140's stage camera and sketchpad, 084's asset layer, 078's image control). The container is the one
+            // the program's start builds: GUI nodes are made by 140's ControlNodeFactory.
             GC.KeepAlive(new[] { typeof(Sketchpad), typeof(NAssetsDatabase.NAssetResources), typeof(ImageControl.ImageControl) });
-            DependencyInjection.Build(b => b.RegisterType<Tests.UIEditorTests.ShellNodeFactory>().As<ISceneNodeFactory>());
+            global::Main.Startup.Run(new string[0]);
             var scenes = SceneManager.Instance;
             scenes.CreatePackage();
             var list = new List<Scene>();

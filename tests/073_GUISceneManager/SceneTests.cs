@@ -17,24 +17,6 @@ using Xunit;
 
 namespace Tests.GUISceneManagerTests
 {
-    // The designer's GUI-control factory (140's part): a control is a RectTransform object named by its build parameter.
-    public class TestControlFactory : ISceneNodeFactory
-    {
-        public static readonly List<string> Loaded = new List<string>();
-
-        public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
-        {
-            Loaded.Add(buildParam);
-            var go = new GameObject(buildParam);
-            go.AddComponent<RectTransform>();
-            loadFinished(true, go);
-        }
-
-        public string GetBuildParam(GameObject controlObject) { return controlObject.name; }
-
-        public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
-    }
-
     // A plug-in's custom-type factory, for DynamicLoader to find in a copy of this assembly.
     public class TestCustomTypeFactory : ICustomTypeFactory
     {
@@ -43,7 +25,7 @@ namespace Tests.GUISceneManagerTests
         public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
     }
 
-    /// <summary>A package of 073's scene manager for each test, with the editor's control factory registered.</summary>
+    /// <summary>A package of 073's scene manager for each test, in the container the program's start builds (GUI nodes by 140's factory).</summary>
     public class SceneTestBase : IDisposable
     {
         private readonly IContainer _container = DependencyInjection.Container;
@@ -55,7 +37,9 @@ namespace Tests.GUISceneManagerTests
         {
             PlayerLoopRunner.ClearScene();
             SceneManager.Instance.ClearAllScenePackages();
-            DependencyInjection.Build(b => b.RegisterType<TestControlFactory>().As<ISceneNodeFactory>());
+            // The controls' parts loaded, as the player loads out/; the container is the one the program's start builds.
+            var parts = new[] { typeof(global::UnityButton.UnityButton), typeof(global::UnityText.UnityText), typeof(global::UIEditor.SerializeCenter) };
+            global::Main.Startup.Run(new string[0]);
             Directory.CreateDirectory(Folder);
             PackageId = SceneManager.Instance.CreatePackage();
             Package = SceneManager.Instance.GetPackageInst(PackageId);
@@ -107,7 +91,7 @@ namespace Tests.GUISceneManagerTests
             AgentScriptBinder.AddBinder(cup.RealObject, "cup.lua");
             var eye = Node(scene, SceneNodeType.Camera, "Eye", new Vector3(0, 1, -5));
             eye.RealObject.SetActive(false);
-            var button = Node(scene, SceneNodeType.GUI, "Button", Vector3.zero);
+            var button = Node(scene, SceneNodeType.GUI, "UnityButton", Vector3.zero);
             scene.SetInfo("seq", "<SequenceData/>");
             string file = Path.Combine(Folder, "scene.ui");
             scene.SaveToLocalFile(file);
@@ -117,7 +101,6 @@ namespace Tests.GUISceneManagerTests
             Assert.Equal("obj", xml.DocumentElement.Name);
             Assert.Equal(scene.Root.Guid, xml.DocumentElement.GetAttribute("guid"));
 
-            TestControlFactory.Loaded.Clear();
             var loaded = SceneManager.Instance.CreateScene(false);
             loaded.LoadFromLocalFile(file);
 
@@ -133,8 +116,8 @@ namespace Tests.GUISceneManagerTests
             Assert.Equal("cup.lua", cup2.RealObject.GetComponent<AgentScriptBinder>().luaScript);
             Assert.False(loaded.Root.GetSceneNode(eye.Guid).RealObject.activeSelf);
             Assert.NotNull(loaded.Root.GetSceneNode(eye.Guid).RealObject.GetComponent<Camera>());
-            Assert.Equal(new[] { "Button" }, TestControlFactory.Loaded);
-            Assert.Equal("Button", loaded.Root.GetSceneNode(button.Guid).BuildParam);
+            // The GUI node's build parameter is its control's dump, by the program's factory.
+            Assert.Equal("UnityButton", (string)Newtonsoft.Json.Linq.JObject.Parse(loaded.Root.GetSceneNode(button.Guid).BuildParam)["Type"]);
             Assert.Equal("<SequenceData/>", loaded.Root.GetInfo("seq"));
             Assert.False(loaded.Root.IsLoading);
         }
@@ -142,9 +125,6 @@ namespace Tests.GUISceneManagerTests
         [Fact]
         public void AfterTheProgramsStartAGuiNodeIsMadeByTheProgramsFactoryAndComesBackFromItsFile()
         {
-            // The controls' parts loaded, as the player loads out/; the container is the one the program's start builds.
-            var parts = new[] { typeof(global::UnityButton.UnityButton), typeof(global::UnityText.UnityText), typeof(global::UIEditor.SerializeCenter) };
-            global::Main.Startup.Run(new string[0]);
             var scene = SceneManager.Instance.CreateScene(true);
             var text = scene.CreateSceneNode("UnityText", SceneNodeType.GUI);
             text.RealObject.GetComponent<global::UnityText.UnityText>().text = "Hello";
@@ -180,7 +160,7 @@ namespace Tests.GUISceneManagerTests
             Assert.Equal(new[] { "removed A/C", "mounted B/C" }, events);
 
             // Under a GUI node only the node moves; the control's object stays where it is.
-            var panel = Node(scene, SceneNodeType.GUI, "Panel", Vector3.zero);
+            var panel = Node(scene, SceneNodeType.GUI, "UnityText", Vector3.zero);
             scene.SetHierarchy(panel.RealObject, c.RealObject, true);
             Assert.Equal(panel, c.Parent);
             Assert.Same(b.RealObject.transform, c.RealObject.transform.parent);

@@ -11,19 +11,6 @@ using Xunit;
 
 namespace Tests.AgentComponentGUITests
 {
-    // The designer's GUI-node factory: the build parameter is the control's factory key.
-    public class ControlNodeFactory : ISceneNodeFactory
-    {
-        public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
-        {
-            loadFinished(true, Control.Create(buildParam).gameObject);
-        }
-
-        public string GetBuildParam(GameObject go) { return go.name; }
-
-        public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
-    }
-
     public class AgentComponentGUITests : IDisposable
     {
         readonly IContainer container = DependencyInjection.Container;
@@ -35,12 +22,12 @@ namespace Tests.AgentComponentGUITests
             SceneManager.Instance.ClearAllScenePackages();
             new[] { typeof(NumberInputControl.NumberInputControl), typeof(ButtonControl.ButtonControl), typeof(AgentSystemExtension.AgentComponent_GUI) }.GetHashCode();
             new[] { typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton), typeof(UnityText.UnityText), typeof(UnityImage.UnityImage) }.GetHashCode();
-            DependencyInjection.Build(b =>
-            {
-                b.RegisterType<ControlNodeFactory>().As<ISceneNodeFactory>();
-                b.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<Common.IRuntime>();
-                b.RegisterInstance(new Tests.UIEditorTests.ShellSceneManager()).As<Common.ISceneManager>();
-            });
+            // The container the program's start builds (GUI nodes by 140's ControlNodeFactory), with the shell's own parts.
+            global::Main.Startup.Run(new string[0]);
+            var shell = new ContainerBuilder();
+            shell.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<Common.IRuntime>();
+            shell.RegisterInstance(new Tests.UIEditorTests.ShellSceneManager()).As<Common.ISceneManager>();
+            shell.Update(DependencyInjection.Container);
             Directory.CreateDirectory(folder);
             AgentSystem.AgentSystem.singleton.ScriptFolders.Insert(0, folder);
         }

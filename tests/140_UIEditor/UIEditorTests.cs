@@ -16,19 +16,6 @@ using Xunit;
 
 namespace Tests.UIEditorTests
 {
-    /// <summary>The shell's GUI node factory that 073 asks (through 140's SceneControlFactory): a control by its key.</summary>
-    public class ShellNodeFactory : ISceneNodeFactory
-    {
-        public void Load(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
-        {
-            loadFinished(true, Control.Create(buildParam).gameObject);
-        }
-
-        public string GetBuildParam(GameObject controlObject) { return controlObject.name; }
-
-        public List<string> GetDependResourceIDs(GameObject go) { return new List<string>(); }
-    }
-
     /// <summary>The shell's scene nodes as 140's layer manager reorders them.</summary>
     public class ShellSceneManager : Tests.ContainerControlTests.ShellSceneManager, ISceneManager
     {
@@ -51,15 +38,14 @@ namespace Tests.UIEditorTests
             PlayerLoopRunner.ClearScene();
             GUISceneManager.SceneManager.Instance.ClearAllScenePackages();
             Directory.CreateDirectory(_dir);
-            var shell = new ShellNodeFactory();
             var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton),
                 typeof(TabControl.TabControl), typeof(SelectListControl.SelectListControl), typeof(CardListControl.CardListControl), typeof(SwitchControl.SwitchControl), typeof(RadioGroupControl.RadioGroupControl), typeof(JsonMap.ControlMap) };
-            DependencyInjection.Build(b =>
-            {
-                b.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
-                b.RegisterInstance(_scene).As<ISceneManager>();
-                b.RegisterInstance(shell).As<ISceneNodeFactory>();
-            });
+            // The container the program's start builds (GUI nodes by 140's ControlNodeFactory), with the shell's own parts.
+            global::Main.Startup.Run(new string[0]);
+            var shell = new ContainerBuilder();
+            shell.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
+            shell.RegisterInstance(_scene).As<ISceneManager>();
+            shell.Update(DependencyInjection.Container);
             _canvas = new GameObject("Canvas", typeof(RectTransform));
             _canvas.AddComponent<CanvasControl.CanvasControl>();
             var manager = Manager;
