@@ -33,7 +33,8 @@ namespace DropDownControl
         #region member
         private DropdownExtend _extend;
         private UnityDropDown _dropdown;
-        private AssetGroupSprite _dropDownListSprites;
+        // Made with the control, so a loaded design's map has a group to fill in place.
+        private AssetGroupSprite _dropDownListSprites = new AssetGroupSprite();
         public ControlSelectable ControlSelectable;
         public UnityImage.UnityImage ArrowImageControl;
         public UnityImage.UnityImage TempScrollviewControl;
@@ -288,6 +289,13 @@ namespace DropDownControl
         {
             base.OnDestroy();
             DependencyInjection.Container.Resolve<Common.IRuntime>().RuntimeContextChangedEvent -= OnRuntimeModeChage;
+        }
+
+        public override void OnDeserialized()
+        {
+            base.OnDeserialized();
+            // The map fills the group in place, past the setter that binds and applies it.
+            DropDownListSprites = DropDownListSprites;
         }
 
         /** 设置是否是系统Control */

@@ -125,18 +125,24 @@ namespace Tests.BannerControlTests
             Assert.False(loaded.PaginationControl.gameObject.activeSelf);
         }
 
+        /// <summary>The NDR stand-in serves the pack "photo-pack" of three pictures a, b and c, and the asset client uses it.</summary>
+        internal static void ServePhotoPack(LocalServerProcess server)
+        {
+            var pack = Path.Combine(server.Data, "ndr", "photo-pack");
+            Directory.CreateDirectory(pack);
+            using (var zip = new ZipArchive(File.Create(Path.Combine(pack, "photos.assetbundle")), ZipArchiveMode.Create))
+                foreach (var name in new[] { "a.png", "b.png", "c.png" })
+                    using (var s = zip.CreateEntry(name).Open()) s.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 4, 0, 0, 0, 2 }, 0, 24);
+            NdrResourceClient.Host = server.Url + "ndr/";
+            NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
+        }
+
         [Fact]
         public void APackOfImagesBecomesThePages()
         {
             using (var server = new LocalServerProcess())
             {
-                var pack = Path.Combine(server.Data, "ndr", "photo-pack");
-                Directory.CreateDirectory(pack);
-                using (var zip = new ZipArchive(File.Create(Path.Combine(pack, "photos.assetbundle")), ZipArchiveMode.Create))
-                    foreach (var name in new[] { "a.png", "b.png", "c.png" })
-                        using (var s = zip.CreateEntry(name).Open()) s.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 4, 0, 0, 0, 2 }, 0, 24);
-                NdrResourceClient.Host = server.Url + "ndr/";
-                NdrResourceClient.CacheFolder = Path.Combine(server.Data, "client-cache");
+                ServePhotoPack(server);
 
                 var control = Create(0);
                 control.ListSprites = new AssetGroupSprite { PackIdentifier = "photo-pack" };

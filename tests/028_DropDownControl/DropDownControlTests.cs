@@ -97,6 +97,25 @@ namespace Tests.DropDownControlTests
             Assert.Null(GameObject.Find("Blocker"));
         }
 
+        // A pack of pictures becomes the image-mode options, and a saved drop-down loads back with them.
+        [Fact]
+        public void APackOfImagesBecomesTheImageOptionsAndLoadsBack()
+        {
+            using (var server = new LocalServerProcess())
+            {
+                Tests.BannerControlTests.BannerControlTests.ServePhotoPack(server);
+                var parts = new[] { typeof(UIEditor.SerializeCenter), typeof(JsonMap.DropDownControlMap) };
+                DependencyInjection.Build(b => b.RegisterInstance(_runtime).As<IRuntime>());
+                var control = Create("Apple");
+                control.DropDownListSprites = new NAssetsDatabase.AssetGroupSprite { PackIdentifier = "photo-pack" };
+                Assert.True(ObservableWait.Frames(() => control.DropDownSpritesList.Count == 3));
+
+                var center = DependencyInjection.Container.Resolve<UIEditor.ISerializeCenter>();
+                var loaded = (DropDown)center.DeserializeControl(center.SerializeControl(control), null);
+                Assert.True(ObservableWait.Frames(() => loaded.DropDownSpritesList != null && loaded.DropDownSpritesList.Count == 3));
+            }
+        }
+
         [Fact]
         public void DefaultSkinNamesTheBackgroundArrowAndStateSpritesOfItsPack()
         {
