@@ -25,6 +25,8 @@ namespace Examples
                 strokes.Add(Example096.ParseStroke(args[i]));
             var panel = new GameObject("Example031Read", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
             panel.GetComponent<Canvas>().sortingOrder = 100;
+            // Tagged as the program's UI canvas is, so a click on the hand's areas is no tap on the page (016's MouseMsgDispatcher).
+            panel.tag = "MainCanvas";
             // A plain click area, not a button: a selected button would make 049's UIParserEvent take the next press as a click.
             var go = new GameObject("Drag", typeof(RectTransform), typeof(Image), typeof(ClickArea));
             go.transform.SetParent(panel.transform, false);

@@ -44,6 +44,8 @@ namespace NDPluginsKit.UISystem
                 if (_uiRoot == null)
                 {
                     var root = new GameObject("UIRoot", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster));
+                    // The program's UI canvas: the parts find it by its tag (031's UI camera, its pointer-over-UI test).
+                    root.tag = "MainCanvas";
                     // The dialogs take raycasts before the scene's canvases (the book's), as the UI camera draws over them.
                     root.GetComponent<Canvas>().sortingOrder = 1;
                     UnityEngine.Object.DontDestroyOnLoad(root);

@@ -94,6 +94,8 @@ namespace Tests.EBookMobileTests
             Assert.IsType<BookView_1Page>(book.GetBookView());
             Assert.Null(FrameworkUIManager.GetInstance().GetPDType<DlgLeftDrawerPanel>());
             Assert.Equal(new[] { 0 }, mReader.Shown());
+            // The login closed, as a sign-in closes it: a tap on the window in front of the page is no tap on the page.
+            FrameworkUIManager.GetInstance().CloseWnd<LoginModulePlugin.DlgLoginContainer>();
 
             Tap(Screen.width * 5 / 6f);
             Assert.Equal(new[] { 1 }, mReader.Shown());
@@ -105,6 +107,24 @@ namespace Tests.EBookMobileTests
             Tap(Screen.width / 2f);
             Assert.Equal(!shown, menu.activeSelf);
             Assert.Equal(new[] { 0 }, mReader.Shown());
+        }
+
+        // Job 2 (mobile): a click on the reader's buttons (the UI root, tagged MainCanvas) is the button's, no tap on the
+        // page: the settings toggle leaves the page, a page-turn button turns one page; a tap on the page still turns.
+        [Fact]
+        public void MobileButtonClicksAreNoPageTaps()
+        {
+            Menu("切换为手机版");
+            mReader.Open(mReader.Pictures(4));
+            mReader.Click("DlgEBookWindow/TopMenuRightPart/Set");
+            Assert.True(mReader.Find("DlgEBookWindow/SettingGroup").activeInHierarchy);
+            Assert.Equal(new[] { 0 }, mReader.Shown());
+            mReader.Click("DlgEBookWindow/TopMenuRightPart/Set");
+
+            mReader.Click("DlgEBookWindow/RightPageTurnGroup/RightNextPageBtn");
+            Assert.Equal(new[] { 1 }, mReader.Shown());
+            Tap(Screen.width * 5 / 6f);
+            Assert.Equal(new[] { 2 }, mReader.Shown());
         }
 
         // Job 3 (mobile, EPUB): a chapter of one page is padded to two (029's EPUB format, for two-page spreads); the

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace basecode
 {
@@ -22,7 +23,8 @@ namespace basecode
     /// <summary>
     /// The base code's mouse message dispatcher, written from its callers (031): each frame a press,
     /// a release and a click (a release near where that button was pressed) of the left, right and
-    /// middle buttons go to the registered handlers in the order they registered, until one returns true.
+    /// middle buttons go to the registered handlers in the order they registered, until one returns true; a click on the
+    /// program's UI goes to none.
     /// </summary>
     public class MouseMsgDispatcher : MonoSingleton<MouseMsgDispatcher>
     {
@@ -66,11 +68,25 @@ namespace basecode
                 if (Input.GetMouseButtonUp(i))
                 {
                     Dispatch(h => h.HandlePointerUp(position, button));
-                    if (_pressed[i] && Vector3.Distance(_downPositions[i], position) <= ClickDistance)
+                    if (_pressed[i] && Vector3.Distance(_downPositions[i], position) <= ClickDistance && !IsPointerOverUI(position))
                         Dispatch(h => h.HandlePointerClick(position, button));
                     _pressed[i] = false;
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether the topmost UI hit at a screen point is the program's UI (the hierarchy tagged MainCanvas, as 031's
+        /// VLInputManager.isPointerOverUI tells it): a click there is the UI's, not one on the scene or the book's canvas.
+        /// </summary>
+        private static bool IsPointerOverUI(Vector3 position)
+        {
+            if (EventSystem.current == null)
+                return false;
+            var data = new PointerEventData(EventSystem.current) { position = position };
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(data, hits);
+            return hits.Count > 0 && hits[0].gameObject.transform.root.CompareTag("MainCanvas");
         }
 
         private void Dispatch(System.Func<IMouseMsgHandler, bool> send)
