@@ -19,18 +19,17 @@ namespace NPinyin
         const string Dict = "/usr/share/rime-data/luna_pinyin.dict.yaml";
         const string SimplifiedDict = "/usr/share/rime-data/pinyin_simp.dict.yaml";
 
-        /// <summary>Each character's readings, the most weighted first (one without a weight after those with one).</summary>
-        internal static readonly Dictionary<char, string[]> Readings = Entries(Dict)
+        /// <summary>Each character's luna_pinyin entries, the most weighted first (one without a weight after those with one).</summary>
+        static readonly Dictionary<char, string[][]> LunaEntries = Entries(Dict)
             .GroupBy(f => f[0][0])
-            .ToDictionary(g => g.Key, g => g.OrderByDescending(f => Weight(f)).Select(f => f[1]).ToArray());
+            .ToDictionary(g => g.Key, g => g.OrderByDescending(f => Weight(f)).ToArray());
+
+        /// <summary>Each character's readings, in that order.</summary>
+        internal static readonly Dictionary<char, string[]> Readings = LunaEntries.ToDictionary(p => p.Key, p => p.Value.Select(f => f[1]).ToArray());
 
         /// <summary>pinyin_simp's weight of each character's reading ("学 xue").</summary>
         static readonly Dictionary<string, double> SimplifiedWeights = Entries(SimplifiedDict)
             .GroupBy(f => f[0] + " " + f[1]).ToDictionary(g => g.Key, g => g.Max(f => Weight(f)));
-
-        /// <summary>Each character's pinyin: its most weighted reading, of those of one weight the one pinyin_simp weighs most.</summary>
-        static readonly Dictionary<char, string> Pinyins = Entries(Dict).GroupBy(f => f[0][0]).ToDictionary(g => g.Key, g => g
-            .OrderByDescending(f => Weight(f)).ThenByDescending(f => { double w; return SimplifiedWeights.TryGetValue(f[0] + " " + f[1], out w) ? w : -1; }).First()[1]);
 
         static IEnumerable<string[]> Entries(string dict)
         {
@@ -48,8 +47,17 @@ namespace NPinyin
         /// <summary>The pinyin (without tone marks) of a Chinese character; any other character as a one-character string.</summary>
         public static string GetPinyin(char ch)
         {
-            string pinyin;
-            return Pinyins.TryGetValue(ch, out pinyin) ? pinyin : ch.ToString();
+            // the most weighted reading; of those of one weight the one pinyin_simp weighs most
+            string[][] entries;
+            return LunaEntries.TryGetValue(ch, out entries)
+                ? entries.OrderByDescending(Weight).ThenByDescending(SimplifiedWeight).First()[1]
+                : ch.ToString();
+        }
+
+        static double SimplifiedWeight(string[] fields)
+        {
+            double weight;
+            return SimplifiedWeights.TryGetValue(fields[0] + " " + fields[1], out weight) ? weight : -1;
         }
     }
 }

@@ -22,12 +22,7 @@ namespace Tests.AgentComponentGUITests
             SceneManager.Instance.ClearAllScenePackages();
             new[] { typeof(NumberInputControl.NumberInputControl), typeof(ButtonControl.ButtonControl), typeof(AgentSystemExtension.AgentComponent_GUI) }.GetHashCode();
             new[] { typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton), typeof(UnityText.UnityText), typeof(UnityImage.UnityImage) }.GetHashCode();
-            // The container the program's start builds (GUI nodes by 140's ControlNodeFactory), with the shell's own parts.
-            global::Main.Startup.Run(new string[0]);
-            var shell = new ContainerBuilder();
-            shell.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<Common.IRuntime>();
-            shell.RegisterInstance(new Tests.UIEditorTests.ShellSceneManager()).As<Common.ISceneManager>();
-            shell.Update(DependencyInjection.Container);
+            Tests.UIEditorTests.UIEditorTests.StartWithShell(new Tests.UIEditorTests.ShellSceneManager());
             Directory.CreateDirectory(folder);
             AgentSystem.AgentSystem.singleton.ScriptFolders.Insert(0, folder);
         }

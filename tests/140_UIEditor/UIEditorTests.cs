@@ -33,6 +33,17 @@ namespace Tests.UIEditorTests
         private readonly GameObject _canvas;
         private readonly ShellSceneManager _scene = new ShellSceneManager();
 
+        /// <summary>The container the program's start builds (GUI nodes by 140's ControlNodeFactory), with the shell's own
+        /// runtime and scene manager.</summary>
+        internal static void StartWithShell(ISceneManager scene)
+        {
+            global::Main.Startup.Run(new string[0]);
+            var shell = new ContainerBuilder();
+            shell.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
+            shell.RegisterInstance(scene).As<ISceneManager>();
+            shell.Update(DependencyInjection.Container);
+        }
+
         public UIEditorTests()
         {
             PlayerLoopRunner.ClearScene();
@@ -40,12 +51,7 @@ namespace Tests.UIEditorTests
             Directory.CreateDirectory(_dir);
             var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(VideoPlayerControl.VideoPlayerControl), typeof(ImageControl.ImageControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl), typeof(UnityButton.UnityButton),
                 typeof(TabControl.TabControl), typeof(SelectListControl.SelectListControl), typeof(CardListControl.CardListControl), typeof(SwitchControl.SwitchControl), typeof(RadioGroupControl.RadioGroupControl), typeof(JsonMap.ControlMap) };
-            // The container the program's start builds (GUI nodes by 140's ControlNodeFactory), with the shell's own parts.
-            global::Main.Startup.Run(new string[0]);
-            var shell = new ContainerBuilder();
-            shell.RegisterInstance(new Tests.ImageControlTests.ShellRuntime()).As<IRuntime>();
-            shell.RegisterInstance(_scene).As<ISceneManager>();
-            shell.Update(DependencyInjection.Container);
+            StartWithShell(_scene);
             _canvas = new GameObject("Canvas", typeof(RectTransform));
             _canvas.AddComponent<CanvasControl.CanvasControl>();
             var manager = Manager;
