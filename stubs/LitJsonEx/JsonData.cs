@@ -73,6 +73,7 @@ namespace LitJson
 
         public void SetJsonType(JsonType type)
         {
+            if (type == _type) return;
             _type = type;
             _value = null;
             _list = type == JsonType.Array ? new List<JsonData>() : null;

@@ -1,8 +1,8 @@
 // Stand-in for the NPinyin library (NPinyin.Pinyin), which no package registry serves: only the member 093's pinyin tag calls,
-// Pinyin.GetPinyin(char). The readings come from Debian's rime-data-luna-pinyin (its luna_pinyin.dict.yaml: a YAML header
-// ended by "...", then "character TAB reading [TAB weight]" lines, toneless); a character's pinyin is its most weighted
-// reading, and among readings of one weight (many simplified characters weigh none: 学 xiao, xue) the one weighted most
-// in Debian's rime-data-pinyin-simp (its pinyin_simp.dict.yaml, of simplified characters and of the same form: 学 xue).
+// Pinyin.GetPinyin(char). A character's pinyin is its reading weighted most in Debian's rime-data-pinyin-simp (its
+// pinyin_simp.dict.yaml, of simplified characters: a YAML header ended by "...", then "character TAB reading [TAB weight]"
+// lines, toneless); a character it lacks takes its most weighted reading in Debian's rime-data-luna-pinyin (luna_pinyin.dict.yaml,
+// of the same form; a traditional-character dictionary, which weighs old readings of simplified characters most: 开 jian).
 // Any other character comes back as itself, as the library does for characters that are not Chinese.
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,17 +19,17 @@ namespace NPinyin
         const string Dict = "/usr/share/rime-data/luna_pinyin.dict.yaml";
         const string SimplifiedDict = "/usr/share/rime-data/pinyin_simp.dict.yaml";
 
-        /// <summary>Each character's luna_pinyin entries, the most weighted first (one without a weight after those with one).</summary>
-        static readonly Dictionary<char, string[][]> LunaEntries = Entries(Dict)
-            .GroupBy(f => f[0][0])
-            .ToDictionary(g => g.Key, g => g.OrderByDescending(f => Weight(f)).ToArray());
+        /// <summary>Each character's luna_pinyin readings, the most weighted first (one without a weight after those with one).</summary>
+        internal static readonly Dictionary<char, string[]> Readings = MostWeightedFirst(Dict);
 
-        /// <summary>Each character's readings, in that order.</summary>
-        internal static readonly Dictionary<char, string[]> Readings = LunaEntries.ToDictionary(p => p.Key, p => p.Value.Select(f => f[1]).ToArray());
+        /// <summary>Each character's pinyin_simp readings, in that order.</summary>
+        static readonly Dictionary<char, string[]> SimplifiedReadings = MostWeightedFirst(SimplifiedDict);
 
-        /// <summary>pinyin_simp's weight of each character's reading ("学 xue").</summary>
-        static readonly Dictionary<string, double> SimplifiedWeights = Entries(SimplifiedDict)
-            .GroupBy(f => f[0] + " " + f[1]).ToDictionary(g => g.Key, g => g.Max(f => Weight(f)));
+        static Dictionary<char, string[]> MostWeightedFirst(string dict)
+        {
+            return Entries(dict).GroupBy(f => f[0][0])
+                .ToDictionary(g => g.Key, g => g.OrderByDescending(f => Weight(f)).Select(f => f[1]).ToArray());
+        }
 
         static IEnumerable<string[]> Entries(string dict)
         {
@@ -47,17 +47,8 @@ namespace NPinyin
         /// <summary>The pinyin (without tone marks) of a Chinese character; any other character as a one-character string.</summary>
         public static string GetPinyin(char ch)
         {
-            // the most weighted reading; of those of one weight the one pinyin_simp weighs most
-            string[][] entries;
-            return LunaEntries.TryGetValue(ch, out entries)
-                ? entries.OrderByDescending(Weight).ThenByDescending(SimplifiedWeight).First()[1]
-                : ch.ToString();
-        }
-
-        static double SimplifiedWeight(string[] fields)
-        {
-            double weight;
-            return SimplifiedWeights.TryGetValue(fields[0] + " " + fields[1], out weight) ? weight : -1;
+            string[] readings;
+            return SimplifiedReadings.TryGetValue(ch, out readings) || Readings.TryGetValue(ch, out readings) ? readings[0] : ch.ToString();
         }
     }
 }

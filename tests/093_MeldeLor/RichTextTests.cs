@@ -110,11 +110,11 @@ namespace Tests.MeldeLor
             var drawn = text.GetComponentsInChildren<CanvasRenderer>().Where(r => r.GetMesh() != null).Sum(r => r.GetMesh().vertexCount);
             Assert.Equal((2 + 2 + 4) * 4, drawn);
 
-            // 学 has readings xiao and xue, neither weighted in luna_pinyin: it is drawn xue, as in 学习 xue xi.
-            text.Text = "<pinyin>学习</pinyin>";
+            // A simplified character takes its reading of today, not an old one (开 jian): 开学 kai xue.
+            text.Text = "<pinyin>开学</pinyin>";
             PlayerLoopRunner.RunFrames(2);
             drawn = text.GetComponentsInChildren<CanvasRenderer>().Where(r => r.GetMesh() != null).Sum(r => r.GetMesh().vertexCount);
-            Assert.Equal((2 + 3 + 2) * 4, drawn);
+            Assert.Equal((2 + 3 + 3) * 4, drawn);
         }
 
         [Fact]
