@@ -90,16 +90,35 @@ namespace Tests.LoginModuleTests
             Assert.True(ObservableWait.Frames(() => !Find("Mobi_GetVerificationBtn").GetComponent<Button>().interactable));
             InputField.SimulateTyping(Find("Mobi_VerificationCodeInputField").GetComponent<InputField>(),
                 (string)Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(smses))[0]["code"]);
-            InputField.SimulateTyping(Find("Mobi_PasswordInputField").GetComponent<InputField>(), "secret1");
-            InputField.SimulateTyping(Find("Mobi_ReEnterPasswordInputField").GetComponent<InputField>(), "secret1");
-            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("RegisterBtn"));
-            Assert.True(ObservableWait.Frames(() => data != null));
+            RegisterAndExpectSignedIn("Mobi_", "13800138000", () => data);
+        }
 
-            Assert.True(data.IsFromRegister);
-            Assert.Equal("13800138000", data.UserInfo.UserName);
-            Assert.Contains("\"" + data.UserInfo.UserId + "\"", File.ReadAllText(Path.Combine(_server.Data, "uc", "users.json")));
+        // The e-mail tab (the register tabs are one toggle group): POST users with the e-mail, the picture code's field hidden with its group.
+        [Fact]
+        public void RegisteringByEmailSignsTheNewAccountIn()
+        {
+            LoginData data = null;
+            Open(d => data = d);
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_RegisterBtn"));
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("MailToggle"));
+            Assert.False(Find("Mail_VerificationInputField").activeInHierarchy);
+            InputField.SimulateTyping(Find("Mail_MailInputField").GetComponent<InputField>(), "carol@example.com");
+            RegisterAndExpectSignedIn("Mail_", "carol@example.com", () => data);
+        }
+
+        /// <summary>The password typed twice on the tab whose fields start with PREFIX, then RegisterBtn: the account is kept and signed in.</summary>
+        private void RegisterAndExpectSignedIn(string prefix, string name, Func<LoginData> data)
+        {
+            InputField.SimulateTyping(Find(prefix + "PasswordInputField").GetComponent<InputField>(), "secret1");
+            InputField.SimulateTyping(Find(prefix + "ReEnterPasswordInputField").GetComponent<InputField>(), "secret1");
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("RegisterBtn"));
+            Assert.True(ObservableWait.Frames(() => data() != null));
+
+            Assert.True(data().IsFromRegister);
+            Assert.Equal(name, data().UserInfo.UserName);
+            Assert.Contains("\"" + data().UserInfo.UserId + "\"", File.ReadAllText(Path.Combine(_server.Data, "uc", "users.json")));
             // the new account's default avatar (the shipped DefaultLogo.png) went to the content service first
-            Assert.Single(Directory.GetFiles(_server.Data, data.UserInfo.UserId + ".jpg", SearchOption.AllDirectories));
+            Assert.Single(Directory.GetFiles(_server.Data, data().UserInfo.UserId + ".jpg", SearchOption.AllDirectories));
         }
 
         // The e-mail registration's picture code: the panel shows the picture of the user centre's session.
