@@ -26,6 +26,8 @@ namespace Tests.ObjectSelection
         public ObjectSelectTests()
         {
             EventSystem.EnsureCurrent().SetSelectedGameObject(null);
+            // No button held from a test before (057's key test ends with Mouse0 down), so a press here goes down in its frame.
+            Input.ResetInputAxes();
             mCamera = new GameObject("BookCamera");
             mCamera.tag = "BookCamera";
             var camera = mCamera.AddComponent<Camera>();
