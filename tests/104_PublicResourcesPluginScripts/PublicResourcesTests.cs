@@ -106,8 +106,9 @@ namespace Tests.PublicResourcesTests
             Assert.Equal(new[] { "Birds" }, nodes);
             Assert.True(ObservableWait.Frames(() => Tiles(dlg).Count == 2));
             Assert.Equal(new[] { "Crow", "Owl Song" }, TileNames(dlg));
-            var owl = Tiles(dlg).First(t => t.Find("Describe").GetComponent<Text>().text == "Owl Song");
-            Assert.True(ObservableWait.Frames(() => owl.Find("Collected").gameObject.activeSelf));
+            // The first category's list is asked twice (chosen, then its toggle switched on) and each answer redraws the
+            // tiles: the Owl Song tile is looked up afresh until the one shown is marked collected.
+            Assert.True(ObservableWait.Frames(() => Tiles(dlg).Any(t => t.Find("Describe").GetComponent<Text>().text == "Owl Song" && t.Find("Collected").gameObject.activeSelf)));
             Assert.Equal("1/1", dlg.transform.Find("PageText").GetComponent<Text>().text);
 
             InputField.SimulateTyping(dlg.transform.Find("TopPanel/SearchInputField").GetComponent<InputField>(), "Crow");
