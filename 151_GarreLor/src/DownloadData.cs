@@ -54,12 +54,12 @@ namespace GarreLor
     class DownloadInfo
     {
         /// <summary>
-        /// Two requests count as the same resource when id, LOD, category and platform all match;
+        /// Two requests count as the same resource when id, file type, LOD, category and platform all match;
         /// Id and Version are ignored.
         /// </summary>
         public bool IsSameResource(DownloadInfo info)
         {
-            return (info.ResourceId == this.ResourceId && info.Lod == this.Lod && info.LanbeTecCategory == this.LanbeTecCategory && info.Platform == this.Platform);
+            return (info.ResourceId == this.ResourceId && info.FileType == this.FileType && info.Lod == this.Lod && info.LanbeTecCategory == this.LanbeTecCategory && info.Platform == this.Platform);
         }
 
         /// <summary>

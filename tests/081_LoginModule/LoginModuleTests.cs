@@ -93,7 +93,7 @@ namespace Tests.LoginModuleTests
             RegisterAndExpectSignedIn("Mobi_", "13800138000", () => data);
         }
 
-        // The e-mail tab (the register tabs are one toggle group): POST users with the e-mail, the picture code's field hidden with its group.
+        // The e-mail tab (the register tabs are one toggle group, each keeping its words): POST users with the e-mail, the picture code's field hidden with its group.
         [Fact]
         public void RegisteringByEmailSignsTheNewAccountIn()
         {
@@ -102,6 +102,9 @@ namespace Tests.LoginModuleTests
             UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_RegisterBtn"));
             UnityEngine.EventSystems.EventSystem.SimulateClick(Find("MailToggle"));
             Assert.False(Find("Mail_VerificationInputField").activeInHierarchy);
+            PlayerLoopRunner.RunFrames(1);
+            // each tab shows its words: the chosen one its Label, the other its Label-inActive
+            Assert.Equal(new[] { "手机注册", "邮箱注册" }, new[] { "MobileToggle", "MailToggle" }.Select(t => Find(t).GetComponentsInChildren<Text>().Single().text));
             InputField.SimulateTyping(Find("Mail_MailInputField").GetComponent<InputField>(), "carol@example.com");
             RegisterAndExpectSignedIn("Mail_", "carol@example.com", () => data);
         }

@@ -268,6 +268,24 @@ namespace Tests.GarreLorTests
             Assert.Equal(data.LocalPath, factory.GetLogoPathByResourceId(id));
         }
 
+        // A logo and the resource's file asked for at once are two downloads, each with its own file.
+        [Fact]
+        public void ALogoAndTheFileAskedAtOnceEachGetTheirOwn()
+        {
+            var factory = Factory();
+            string id = NewId();
+            var logo = new byte[] { 9, 8, 7 };
+            _platform.Publish(id, "book.epub", new byte[] { 1, 2 }, logo);
+            DownloadData logoData = null;
+
+            factory.GetLogoFile(id, d => logoData = d);
+            var file = Fetch(f => factory.GetAssetFile(id, f));
+
+            Assert.True(Frames(() => logoData != null));
+            Assert.Equal(logo, File.ReadAllBytes(logoData.LocalPath));
+            Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(file.LocalPath));
+        }
+
         [Fact]
         public void GetAssetFileReportsBadAndUnknownIds()
         {
