@@ -226,14 +226,13 @@ namespace PriviZo.MediaComponent
 
         /// <summary>
         /// Hiding is deferred one frame while this object is active, so a pointer that has just
-        /// entered keeps the panel up. The first SetActive call runs before that check and has
-        /// already switched the object off.
+        /// entered keeps the panel up. The first SetActive call only ever switches the object on.
         /// </summary>
         public void ShowControlPanel(bool isShow)
         {
             if (ControlPanel != null)
             {
-                ControlPanel.SetActive(isShow);
+                if (isShow) ControlPanel.SetActive(true);
             }
 
             _isPanelShow = isShow;
@@ -258,12 +257,12 @@ namespace PriviZo.MediaComponent
         }
 
         /// <summary>
-        /// Hides only if the pointer is still outside after the frame ends.
+        /// Hides only if the pointer is still outside after the frame ends and no show came since.
         /// </summary>
         private IEnumerator WaitForHidePanel()
         {
             yield return new WaitForEndOfFrame();
-            if (!_isMouseEnter)
+            if (!_isMouseEnter && !_isPanelShow)
             {
                 ControlPanel.SetActive(false);
             }
