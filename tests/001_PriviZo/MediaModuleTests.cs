@@ -288,6 +288,11 @@ namespace Tests.PriviZoMedia
             Assert.Equal(0.8f, audio.GetVolume(), 3);
             Assert.Equal(0.8f, At<Slider>("AudioControlPanel", "VolumeSlider").value, 3);
             Assert.Equal(0.8f, audio.AudioPlayer.Volume, 3);
+
+            // Deleting the item takes its panel with it.
+            audio.Destroy();
+            Frames(1);
+            Assert.Null(Panel("AudioControlPanel"));
         }
 
         [Fact]

@@ -299,6 +299,12 @@ namespace PriviZo.MediaComponent
             Stop();
             if (_audioPlayer != null && _playerObj != null)
                 GameObject.Destroy(_playerObj);
+            if (audioController != null)
+            {
+                audioController.onChangeVolumeStart -= OnVolumeChangeStart;
+                audioController.onChangeVolumeEnd -= OnVolumeChangeEnd;
+                GameObject.Destroy(audioController.gameObject);
+            }
             if (Root != null)
             {
                 // Unregistered before destruction so lookups by Root no longer return this item.
@@ -397,7 +403,7 @@ namespace PriviZo.MediaComponent
                     UIEventListen.Get(Root).onEnter = OnMouseEnter;
                     UIEventListen.Get(Root).onExit = OnMouseExit;
                 }
-                RectTransform rt = uiAudio.GetComponent<RectTransform>();
+                RectTransform rt = Root.GetComponent<RectTransform>();
                 if (rt != null)
                     AudioController.StalkTo(rt);
             }
