@@ -336,7 +336,7 @@ namespace PriviZo.MediaComponent
                 // Same inversion as RewindAfterEnding: the saved "rewind" flag is stored negated
                 // on the player.
                 _newMediaPlayer.stayInCurrentFrameWhenPlayBackEnds = !_mediaCtrlInfo.bRewindAfterEnding; //true=play done stay
-                _newMediaPlayer.Volume = _mediaCtrlInfo.volumn;
+                _newMediaPlayer.Volume = _mediaCtrlInfo.volumn / 10;
             }
         }
 
