@@ -546,9 +546,9 @@ namespace PriviZo.MediaComponent
                 // 将当前区域进行缩放
                 if (rt != null)
                 {
-                    // The tween runs only when both position and rotation are non-zero, so an item
-                    // at the origin with no rotation is not restored.
-                    if (_rawAnchorPos3D != Vector3.zero && rawRotation != Vector3.zero)
+                    // The tween runs only when a raw snapshot was taken, that is when _rawSizeDelta
+                    // is non-zero, matching EnterEditMode.
+                    if (_rawSizeDelta != Vector2.zero)
                     {
                         rt.DOSizeDelta(_rawSizeDelta, this.duration);
                         rt.DOAnchorPos3D(_rawAnchorPos3D, this.duration);
