@@ -12,9 +12,10 @@ namespace RenderHeads.Media.AVProVideo
 
 		private void OnRenderObject()
 		{
-			// Drawing is skipped unless both are set, though only the material's shader is applied
+			// Drawing is skipped unless both are set, and the texture is bound to the material
 			// below.
 			if (_material == null || _texture == null) return;
+			_material.mainTexture = _texture;
 			Vector4 texCoords = new Vector4(0f, 0f, 1f, 1f);
 
 			// The pass must be set before GL.Begin so the quad uses this material.
