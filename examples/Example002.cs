@@ -25,7 +25,7 @@ namespace Examples
             string result = null;
             var login = new LoginData("", "");
             var request = new ThirdTokenRequestData { app_id = args.Length > 2 ? args[2] : "APPID", org_name = "ORG" };
-            UnityEngine.Events.UnityAction<LoginData> done = d => result = "signed in: user " + d.user_id + ", nick " + d.nickName
+            UnityEngine.Events.UnityAction<LoginData> done = d => result = d == null ? "failed: no sign-in" : "signed in: user " + d.user_id + ", nick " + d.nickName
                 + ", token " + d.access_token + ", mac key " + d.mac_key;
             UnityEngine.Events.UnityAction<BestHTTP.HTTPRequest, object[]> failed = (r, a) =>
                 result = "failed: " + (r.Response == null ? r.State.ToString() : r.Response.StatusCode + " " + r.Response.DataAsText);

@@ -20,13 +20,14 @@ namespace PriviZo.Network.Login
             NetworkRequest request = new NetworkRequest(LoginModule.Instance.GetUCHost(), UrlManager.GetUrl(UrlManager.UriType.BearToken), OnLoginBearerCall, BestHTTP.HTTPMethods.Post);
             request.data = "{\"login_name\":\"" + loginName + "\",\"password\":\"" + password + "\"}";
             request.scheme = "https://";
+            request.onRequestFinishedError = OnLoginBearerCall;
             request.Connect(callback);
         }
 
         private void OnLoginBearerCall(BestHTTP.HTTPRequest request, params object[] args)
         {
 
-            if (request.Response != null)
+            if (request.Response != null && request.Response.IsSuccess)
             {
                 var loginData = new LoginData("", "");
                 var resultJson = request.Response.DataAsText;
@@ -47,6 +48,14 @@ namespace PriviZo.Network.Login
                     throw;
                 }
 
+            }
+            else
+            {
+                var callback = LoginTool.GetArg<UnityAction<LoginData>>(args, 0);
+                if (callback != null)
+                {
+                    callback(null);
+                }
             }
         }
     }
