@@ -78,6 +78,7 @@ namespace PriviZo.Network.Login
             ThirdTokenRequest uc = new ThirdTokenRequest();
             requestData.open_id = data.id;
             requestData.source_plat = "facebook";
+            if (_logindata == null) _logindata = new LoginData("", "");
             _logindata.nickName = data.name;
             if (_logindata.args.ContainsKey("user_picture"))
             {
