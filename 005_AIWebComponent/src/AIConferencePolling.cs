@@ -99,6 +99,8 @@ namespace AIWebComponent
             }
             // Polls every second without waiting for the previous request, so several requests can
             // be in flight and their callbacks may arrive out of order.
+            if (pollingTask != null)
+                pollingTask.Dispose();
             pollingTask =
                 Observable.Interval (TimeSpan.FromSeconds (1f))
                     .Subscribe ((_) => 
