@@ -209,9 +209,8 @@ namespace AIWebComponent
         /// <returns></returns>
         public string GetChatUrl(string question)
         {
-            // The question is inserted into the query string without URL encoding, so spaces, '&'
-            // or '#' in it change the request.
-            return string.Format("/newchat?question={0}&customerId={1}", question, userId);
+            // The question is URL encoded before it is inserted into the query string.
+            return string.Format("/newchat?question={0}&customerId={1}", Uri.EscapeDataString(question ?? string.Empty), userId);
         }
         #endregion
         /// <summary>

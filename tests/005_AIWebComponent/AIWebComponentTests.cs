@@ -56,6 +56,19 @@ namespace Tests.AIWebComponent
         }
 
         [Fact]
+        public void ChatWithoutASkillAppSendsTheWholeQuestion()
+        {
+            var param = new AIWebParam();
+            param.SetLoginData("100001", "TOKEN", "KEY");
+            AIWebModule.Instance.Initialize(param);
+
+            string answer = null;
+            AIWebModule.Instance.RequestAIWebServer("salt & pepper #2", (q, a) => answer = a);
+            Assert.True(ObservableWait.Frames(() => answer != null));
+            Assert.Contains("salt & pepper #2", answer);
+        }
+
+        [Fact]
         public void FeedbackIsReportedSent()
         {
             var param = new AIWebParam();
