@@ -48,7 +48,16 @@ namespace AIWebComponent
             NetworkRequest request = new NetworkRequest(host, url, (resquest, objs) =>
             {
 				string response = resquest.Response.DataAsText;
-				ServiceType respType = AIWebUtility.GetResponseType(response);
+				ServiceType respType;
+				try
+				{
+					respType = AIWebUtility.GetResponseType(response);
+				}
+				catch (Exception e)
+				{
+					NotifyFailed(e.Message);
+					return;
+				}
 				// A DRARAREN reply is forwarded to the intent server, and the callbacks fire when
 				// that second request completes; every other service type returns the corpus reply
 				// directly.
@@ -68,6 +77,7 @@ namespace AIWebComponent
                     }
                 }
             }, BestHTTP.HTTPMethods.Post);
+            request.onRequestFinishedError = (rq, objs) => NotifyFailed("No response from corpus server");
             request.scheme = AIWebModule.Instance.Param.GetCommonScheme();
             string auth = AIWebModule.Instance.Param.GetAuthorization(BestHTTP.HTTPMethods.Post, url, host);
             request.Headers.Add("Authorization", auth);
@@ -80,6 +90,21 @@ namespace AIWebComponent
             string reqString = reqJson.ToJson();
             request.data = reqString;
             request.Connect();
+        }
+
+        /// <summary>
+        /// 通知请求失败并结束请求
+        /// </summary>
+        private void NotifyFailed(string message)
+        {
+            if (requestFailedAction != null)
+            {
+                requestFailedAction(message);
+            }
+            if (onRequestComplete != null)
+            {
+                onRequestComplete();
+            }
         }
 
         /// <summary>
@@ -101,6 +126,7 @@ namespace AIWebComponent
                     onRequestComplete();
                 }
             }, BestHTTP.HTTPMethods.Post);
+            request.onRequestFinishedError = (rq, obj) => NotifyFailed("No response from intent server");
             string auth = AIWebModule.Instance.Param.GetAuthorization(BestHTTP.HTTPMethods.Post, url, host);
             request.Headers.Add("Authorization", auth);
             request.Headers.Add("sdp-app-id", "YOUR_SDP_APP_ID");
@@ -126,7 +152,16 @@ namespace AIWebComponent
 				{
 					// A reply carrying an answer is rewrapped into the NDAI speech format, so
 					// callers parse a single shape.
-					string webData1 = AIWebUtility.GetMessage(rq.Response.DataAsText);
+					string webData1;
+					try
+					{
+						webData1 = AIWebUtility.GetMessage(rq.Response.DataAsText);
+					}
+					catch (Exception e)
+					{
+						NotifyFailed(e.Message);
+						return;
+					}
 					requestSuccessAction(requestContent, webData1);
                 }
                 if (onRequestComplete != null)
@@ -134,6 +169,7 @@ namespace AIWebComponent
                     onRequestComplete();
                 }
             }, BestHTTP.HTTPMethods.Get);
+            request.onRequestFinishedError = (rq, objs) => NotifyFailed("No response from chat server");
             // The chat request always uses https and carries no Authorization header, whatever the
             // environment.
             request.scheme = "https://";

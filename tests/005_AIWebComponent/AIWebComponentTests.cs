@@ -69,6 +69,19 @@ namespace Tests.AIWebComponent
         }
 
         [Fact]
+        public void AQuestionTheServerDoesNotAnswerIsReportedFailed()
+        {
+            var param = new AIWebParam { appid = "app1" };
+            param.SetLoginData("100001", "TOKEN", "KEY");
+            AIWebModule.Instance.Initialize(param);
+            NetworkModule.Instance.Hosts["control.prod.example"] = "http://localhost:1/";
+
+            string failed = null;
+            AIWebModule.Instance.RequestAIWebServer("what time is it", (q, a) => { }, m => failed = m);
+            Assert.True(ObservableWait.Frames(() => failed != null));
+        }
+
+        [Fact]
         public void FeedbackIsReportedSent()
         {
             var param = new AIWebParam();
