@@ -19,6 +19,7 @@ namespace AnimalEditor.Avatar
         private List<ClipAudioInfo> _nowAudioInfos = new List<ClipAudioInfo>();
         private List<AudioClip> _nowAudioClips = new List<AudioClip>();
         private List<AudioClipPlayable> _nowAudioPlayables = new List<AudioClipPlayable>();
+        private List<int> _nowAudioSourceIndices = new List<int>();
         private Animator _animator;
         private AudioSource _audioSource;
         private AudioSource _indepentAudioSource;
@@ -63,6 +64,11 @@ namespace AnimalEditor.Avatar
             _playableGraph.Destroy();
         }
 
+        private void OnDestroy()
+        {
+            OnDestory();
+        }
+
         /// <summary>
         /// Advances the cross-fade, loops the current clip or returns to the history clip at its
         /// end, and starts or fades layer sounds from the clip's time.
@@ -72,7 +78,7 @@ namespace AnimalEditor.Avatar
             var stop = false;
             if (_blendTime != 0)
             {
-                _blendElapsed += Time.deltaTime;
+                _blendElapsed += Time.unscaledDeltaTime;
                 // Example: with a 0.5 s blend, 0.25 s elapsed gives weights 0.5 and 0.5; clamping
                 // pins the end at exactly 1 so the blend stops.
                 var blendPer = Mathf.Clamp01(_blendElapsed / _blendTime);
@@ -104,7 +110,7 @@ namespace AnimalEditor.Avatar
             }
 
             //AudioPlay
-            if (_nowPlayable.HasValue && _nowAudioInfos.Count > 0)
+            if (_nowPlayable.HasValue && _nowAudioInfos.Count > 0 && IsPlaying)
             {
                 var length = (float)_nowPlayable.Value.GetTime();
                 for (var i = 0; i < _nowAudioInfos.Count; i++)
@@ -113,13 +119,13 @@ namespace AnimalEditor.Avatar
                     
                     // Zero means outside the sound's window, so a source is started only when its
                     // time falls inside it and it is not already playing.
-                    if (CalcAudioTime(length, audioClip) != 0 && !_audioSources[i].isPlaying) 
+                    if (CalcAudioTime(length, audioClip) != 0 && !_audioSources[_nowAudioSourceIndices[i]].isPlaying) 
                     {
-                        _audioSources[i].time = CalcAudioTime(length, audioClip);
-                        _audioSources[i].Play();
+                        _audioSources[_nowAudioSourceIndices[i]].time = CalcAudioTime(length, audioClip);
+                        _audioSources[_nowAudioSourceIndices[i]].Play();
                     }
 
-                    _audioSources[i].volume = CalcAudioVolume(length, audioClip);
+                    _audioSources[_nowAudioSourceIndices[i]].volume = CalcAudioVolume(length, audioClip);
                 }
             }
 
@@ -131,12 +137,12 @@ namespace AnimalEditor.Avatar
         }
 
         /// <summary>
-        /// Only the clip playable map is cleared; a clip already in _clipInfoDict from an earlier
-        /// call makes Add throw.
+        /// The clip playable map and the clip info map are cleared before the clips are added.
         /// </summary>
         internal void SetClips(ClipInfo[] clipInfos)
         {
             _animationClipPlayableDic.Clear();
+            _clipInfoDict.Clear();
             foreach (var clipInfo in clipInfos)
             {
                 if (!_animationClipPlayableDic.ContainsKey(clipInfo.clip))
@@ -184,9 +190,9 @@ namespace AnimalEditor.Avatar
                 //只有在不是从history播放的情况下才设置history
                 if (!_historyPlayable.HasValue)
                 {
-                    // A play-once call with nothing playing before it fails here, since
+                    // A play-once call with nothing playing before it keeps no history, since
                     // _prevPlayable has no value.
-                    _historyPlayable = _prevPlayable.Value;
+                    _historyPlayable = _prevPlayable;
                     _historyBlendTime = blendInTime;
                 }
             }
@@ -283,12 +289,17 @@ namespace AnimalEditor.Avatar
 
         public void Resume()
         {
+            // Update starts the paused layer sources again, each from the clip's time.
             _playableGraph.Play();
         }
 
         public void Pause()
         {
             _playableGraph.Stop();
+            foreach (var audioSource in _audioSources)
+            {
+                audioSource.Pause();
+            }
         }
 
         /// <summary>
@@ -299,6 +310,7 @@ namespace AnimalEditor.Avatar
         {
             _nowAudioInfos.Clear();
             _nowAudioClips.Clear();
+            _nowAudioSourceIndices.Clear();
             foreach (var audioSource in _audioSources)
             {
                 audioSource.clip = null;   
@@ -323,6 +335,7 @@ namespace AnimalEditor.Avatar
                 
                 _nowAudioInfos.Add(audioInfo);
                 _nowAudioClips.Add(audioInfo.audioClip);
+                _nowAudioSourceIndices.Add(i);
                 _audioSources[i].clip = audioInfo.audioClip;
                 //计算播放开始时间
                 var startTime = CalcAudioTime(0, audioInfo);
