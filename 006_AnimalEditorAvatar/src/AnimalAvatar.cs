@@ -281,10 +281,10 @@ namespace AnimalEditor.Avatar
                         }
 
                         skinPart.CurrentIndex = skinindex;
-                        // The shared list is cleared before the material loads refill it.
-                        // Afterwards it holds only this skin's materials, not those of the other
-                        // parts.
-                        _materialControllerList.Clear();
+                        // This skin's controllers are collected in their own list. Once the skin
+                        // is combined, they replace the part's previous controllers in the shared
+                        // list.
+                        var partMatCtrlList = new List<IMaterialController>();
                         var skinAsset = new SkinAsset
                         {
                             skinMesh = skinSkinMesh,
@@ -295,14 +295,12 @@ namespace AnimalEditor.Avatar
                         {
                             if (result)
                             {
-                                // The materials are taken from the shared list after every load
-                                // has finished, so their order follows completion order rather
-                                // than the order of MaterialSet.
-                                skinAsset.materials = _materialControllerList.ToArray();
+                                // The materials are taken from this part's list after every load
+                                // has finished.
+                                skinAsset.materials = partMatCtrlList.ToArray();
                                 try
                                 {
-                                    // If Combine throws, completeCb receives the failure here and
-                                    // is then called again below with the spawn's success result.
+                                    // If Combine throws, completeCb receives only the failure.
                                     _combinedSkin.Combine(partIdx, skinAsset);
                                 }
                                 catch (Exception e)
@@ -311,12 +309,26 @@ namespace AnimalEditor.Avatar
                                     {
                                         completeCb(AsyncResult.GetFailed(string.Format("Combin Skin Error: {0}", e.Message)));
                                     }
+                                    return;
                                 }
+
+                                List<IMaterialController> oldMatCtrlList;
+                                if (_skinMaterialDict.TryGetValue(skinPart.Name, out oldMatCtrlList))
+                                {
+                                    _materialControllerList.RemoveAll(oldMatCtrlList.Contains);
+                                    oldMatCtrlList.Clear();
+                                    oldMatCtrlList.AddRange(partMatCtrlList);
+                                }
+                                else
+                                {
+                                    _skinMaterialDict.Add(skinPart.Name, new List<IMaterialController>(partMatCtrlList));
+                                }
+                                _materialControllerList.AddRange(partMatCtrlList);
 
                                 // The decal materials are rebuilt from scratch so that they track
                                 // the newly combined materials.
                                 _decalController.ClearMaterial();
-                                _decalController.AddMaterial(skinAsset.materials.Select((matCtrl) => matCtrl.Material));
+                                _decalController.AddMaterial(_materialControllerList.Select((matCtrl) => matCtrl.Material));
                                 _decalController.Repaint(false);
                             }
                             if (completeCb != null)
@@ -337,7 +349,7 @@ namespace AnimalEditor.Avatar
                             asyncSpawn.Add((skinCb) =>
                             {
                                 var matCtrl = new MaterialController(matItem, _loader);
-                                _materialControllerList.Add(matCtrl);
+                                partMatCtrlList.Add(matCtrl);
                                 matCtrl.Apply((result) =>
                                 {
                                     skinCb?.Invoke(result ? AsyncResult.Success : AsyncResult.GetFailed(string.Format("Apply Material\"{0}\"Error: {1}", matCtrl.MaterialData.Name, result.ErrorMsg)));
@@ -524,7 +536,7 @@ namespace AnimalEditor.Avatar
                 assetManager.Load(AnimalAssetType.SkeletonConfig, skeletonGuid, (asset) =>
                 {
 
-                    var skeletonCfgStr = (asset as LoadAssetInfo).Asset as string;
+                    var skeletonCfgStr = (asset as LoadAssetInfo)?.Asset as string;
                     if (string.IsNullOrEmpty(skeletonCfgStr))
                     {
                         cb(AsyncResult.GetFailed(string.Format("Load Skeleton Config \"{0}\" Failed! ", skeletonGuid)));
@@ -718,9 +730,11 @@ namespace AnimalEditor.Avatar
                     }
                     else
                     {
-                        // On a conversion failure, completeCallback is called directly and cb is
-                        // never invoked, so the sequence's own final callback does not run.
-                        completeCallback?.Invoke(null, result);
+                        // On a conversion failure, the avatar is destroyed and the failure is
+                        // passed to the sequence's own final callback.
+                        Destroy(animalAvatar.gameObject);
+                        animalAvatar = null;
+                        cb(result);
                     }
                 });
             });
@@ -982,24 +996,24 @@ namespace AnimalEditor.Avatar
                 {
                     if (result)
                     {
-                        // The combined skin is created only once. If it already exists, the loaded
-                        // skin assets are not recombined by this branch.
-                        if (_combinedSkin == null)
+                        // The combined skin is created only once, and the loaded skin assets are
+                        // combined into it on every load.
+                        try
                         {
-                            try
+                            if (_combinedSkin == null)
                             {
                                 _combinedSkin = new CombinedSkin(_skeleton.RootBone, _dMapPart);
                                 _combinedSkin.transform.parent = transform;
                                 _combinedSkin.Visible = false;
-                                _combinedSkin.Combine(skinAssetList.ToArray());
                             }
-                            catch (Exception e)
-                            {
-                                Debug.LogError(string.Format("{0},{1}", e.Message, e.StackTrace));
-                                // On a combine exception, cb is invoked with the failure and then
-                                // once more below with the original result.
-                                cb(AsyncResult.GetFailed(string.Format("Skin Combine Error: {0}", e.Message)));
-                            }
+                            _combinedSkin.Combine(skinAssetList.ToArray());
+                        }
+                        catch (Exception e)
+                        {
+                            Debug.LogError(string.Format("{0},{1}", e.Message, e.StackTrace));
+                            // On a combine exception, cb is invoked with the failure only.
+                            cb(AsyncResult.GetFailed(string.Format("Skin Combine Error: {0}", e.Message)));
+                            return;
                         }
                     }
                     cb(result);
@@ -1007,13 +1021,9 @@ namespace AnimalEditor.Avatar
             }
             else if (oldAnimalCfg == null || oldAnimalCfg.CompareMaterial(animalCfg))
             {
-                // The same SkinAsset and matCtrlList are shared by every part here. Each part
-                // appends to matCtrlList, so later parts copy the accumulated controllers of
-                // earlier ones as well.
+                // Each part loads into its own SkinAsset and matCtrlList.
                 _materialControllerList.Clear();
                 _skinMaterialDict.Clear();
-                var matCtrlList = new List<IMaterialController>();
-                var skinAsset = new SkinAsset();
                 quenue.Add((matCb) =>
                 {
                     var asyncSpawn = new AsyncSpawn((result) =>
@@ -1029,6 +1039,8 @@ namespace AnimalEditor.Avatar
                         var skin = skinPart.Current;
                         asyncSpawn.Add((cb) =>
                         {
+                            var matCtrlList = new List<IMaterialController>();
+                            var skinAsset = new SkinAsset();
                             LoadMaterialList(skin.MaterialSet, matCtrlList, skinAsset, (result) =>
                             {
                                 if (result)
@@ -1252,7 +1264,7 @@ namespace AnimalEditor.Avatar
                             // A SkinnedMeshRenderer whose parent is named after the model root is
                             // preferred. Otherwise the one on the root itself is used, and if that
                             // is absent the load fails.
-                            skinAsset.skinMesh = skinGo2.Where(x => x.transform.parent.name == skinGo.name).ToArray().Length > 0 ? skinGo2.Where(x => x.transform.parent.name == skinGo.name).ToArray()[0] : skinGo.GetComponent<SkinnedMeshRenderer>();
+                            skinAsset.skinMesh = skinGo2.Where(x => x.transform.parent != null && x.transform.parent.name == skinGo.name).ToArray().Length > 0 ? skinGo2.Where(x => x.transform.parent != null && x.transform.parent.name == skinGo.name).ToArray()[0] : skinGo.GetComponent<SkinnedMeshRenderer>();
                             if (skinAsset.skinMesh)
                             {
                                 cb(AsyncResult.Success);
@@ -1624,9 +1636,8 @@ namespace AnimalEditor.Avatar
             {
                 LoadMaterialItem(part, initMatGuids, result =>
                 {
-                    // This checks for a null result; the material load below also sends null on a
-                    // missing config.
-                    if (result == null)
+                    // This checks for a null or failed result.
+                    if (result == null || !result.IsSuccess)
                     {
                         Debug.LogError(result?.ErrorMsg);
                         callback?.Invoke(null, false, false);
@@ -1716,6 +1727,7 @@ namespace AnimalEditor.Avatar
                         partSetting.Adjusts.Add(adjustSetting);
                         RemoveUnusedSlotPart(part, slot);
                     }
+                    cb?.Invoke(AsyncResult.Success);
                 });
             });
             if (partSetting == null)
@@ -1857,11 +1869,10 @@ namespace AnimalEditor.Avatar
                 {
                     _loader.Load(AnimalAssetType.ModelSkinMaterial, initMatGuid, (matCfg) =>
                     {
-                        // A null config invokes callback(null) immediately, and the spawn's
-                        // completion later invokes callback a second time.
+                        // A null config fails this task, and the spawn's completion reports the
+                        // failure through callback.
                         if (matCfg == null)
                         {
-                            callback?.Invoke(null);
                             cb?.Invoke(AsyncResult.GetFailed(string.Format("Load Material Config {0} Failed!", initMatGuid)));
                             return;
                         }
