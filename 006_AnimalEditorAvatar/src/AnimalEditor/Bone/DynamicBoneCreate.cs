@@ -71,7 +71,8 @@ namespace AnimalEditor.Bone
         /// </summary>
         public static void ClearDynamicBone(GameObject go, int partIndex)
         {
-            var chart = go.GetComponent<DynamicBoneChart>() ?? go.AddComponent<DynamicBoneChart>();
+            var chart = go.GetComponent<DynamicBoneChart>();
+            if (chart == null) chart = go.AddComponent<DynamicBoneChart>();
             foreach (DynamicBone dynamicBone in chart[partIndex])
             {
                 foreach (DynamicBoneCollider dynamicBoneCollider in dynamicBone.m_Colliders)
