@@ -162,6 +162,8 @@ namespace AnimalEditor.Avatar
                 // Walks from the top down, so the layer drawn on top wins where layers overlap.
                 for (var i = _compostion.LayerCount - 1; i >= 0; --i)
                 {
+                    if (_compostion.GetLayer(i).texture == null) continue;
+
                     switch (_compostion.GetLayer(i).DecalInfo.hitType)
                     {
                         case DecalHitType.Rect:
@@ -271,7 +273,7 @@ namespace AnimalEditor.Avatar
 
                     var layer = CurrentLayer;
 
-                    if (showSelected && layer != null)
+                    if (showSelected && layer != null && layer.texture != null)
                     {
                         _combineMaterial.SetVector("_UvOffset",
                                 new Vector4(CurrentLayer.Position.x, CurrentLayer.Position.y, CurrentLayer.Scale * CurrentLayer.texture.width / _rt.width,
