@@ -174,7 +174,16 @@ namespace AnimalEditor.Avatar
                 callback?.Invoke(AsyncResult.Success);
                 return;
             }
-            // Too-high indices are clamped to the last option, but negative ones are not checked.
+            // A negative index keeps the texture set directly; too-high indices are clamped to the last option.
+            if (idx < 0)
+            {
+                if (_tex)
+                {
+                    _material.SetTexture(_textureAdjustInfo.Name, _tex);
+                }
+                callback?.Invoke(AsyncResult.Success);
+                return;
+            }
             if (idx >= _textureAdjustInfo.Options.Length)
             {
                 idx = _textureAdjustInfo.Options.Length - 1;
