@@ -185,10 +185,11 @@ namespace AnimalEditor.Avatar.Slot
                 else if (renderer is SkinnedMeshRenderer)
                 {
                     var skinedMeshRenderer = renderer as SkinnedMeshRenderer;
-                    // Skinned meshes get their collider on the root bone, which sits outside the
-                    // item hierarchy; GetComponentInParent from there finds the identifier only if
-                    // that bone is under the item.
-                    skinedMeshRenderer.rootBone.gameObject.AddComponent<MeshCollider>().sharedMesh = skinedMeshRenderer.sharedMesh;
+                    // Skinned meshes get their collider on the root bone when it lies under the
+                    // item, so GetComponentInParent finds the identifier; otherwise on the renderer.
+                    var rootBone = skinedMeshRenderer.rootBone;
+                    var colliderHost = (rootBone != null && rootBone.IsChildOf(slotItem.transform)) ? rootBone.gameObject : renderer.gameObject;
+                    colliderHost.AddComponent<MeshCollider>().sharedMesh = skinedMeshRenderer.sharedMesh;
                     renderer.sharedMaterials = new Material[] { mat };
                 }
             }
