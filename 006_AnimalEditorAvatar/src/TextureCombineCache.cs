@@ -122,8 +122,9 @@ namespace AnimalEditor.Avatar
 
         public void Dispose()
         {
-            _rt0.Release();
-            _rt1.Release();
+            RenderTexture.ReleaseTemporary(_rt0);
+            RenderTexture.ReleaseTemporary(_rt1);
+            if (_matNormal) UnityEngine.Object.Destroy(_matNormal);
         }
     }
 }
