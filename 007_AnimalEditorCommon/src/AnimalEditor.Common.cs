@@ -166,7 +166,7 @@ namespace AnimalEditor.Common
                         // finished one.
                         _assetbundleLoadDict.Remove(md5Code);
                         lodobj(new LodAssetInfo {
-                            Object = lodreq.allAssets[0] as Texture2D,
+                            Object = lodreq.allAssets.FirstOrDefault() as Texture2D,
                             Lod = 0
                         });
                     }
@@ -179,7 +179,7 @@ namespace AnimalEditor.Common
                         _assetbundleLoadDict.Remove(md5Code);
                         // Only the first asset of type T is delivered; any other assets in the
                         // bundle are ignored.
-                        lodobj(lodreq.allAssets[0]);
+                        lodobj(lodreq.allAssets.FirstOrDefault());
                     }
                 }
                 else

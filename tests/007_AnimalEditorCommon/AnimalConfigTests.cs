@@ -74,7 +74,7 @@ namespace Tests.AnimalEditor
             Assert.Throws<Exception>(() => AnimalResourceConfig.LoadXml(AnimalSamples.SpeciesXml().Replace("0.11.0.0", "1.2.0.0")));
         }
 
-        // Job 2: the loader reads a bundle's object and a text file over WWW.
+        // Job 2: the loader reads a bundle's object and a text file over WWW; a bundle without the type asked answers null.
         [Fact]
         public void TheLoaderReadsBundlesAndTextFromFiles()
         {
@@ -91,6 +91,10 @@ namespace Tests.AnimalEditor
 
             Assert.NotNull(skin.GetComponentInChildren<SkinnedMeshRenderer>());
             Assert.Equal("NeckLength", SkeletonConfig.LoadFormXml(text).animalPartCfg.BoneParts[0].PartName);
+            bool noClip = false;
+            loader.LoadAssetBundle<AnimationClip>("file://" + Path.Combine(dir, "skin.assetbundle"), clip => noClip = clip == null);
+            for (int i = 0; i < 10 && !noClip; i++) PlayerLoopRunner.RunFrame();
+            Assert.True(noClip);
             Directory.Delete(dir, true);
         }
 
