@@ -205,10 +205,9 @@ namespace AnimalEditor.Common
                     foreach (var dir in slotPartDirs)
                     {
                         var slotPart = new SlotPartResourceConfig();
-                        // The slot part name is sliced by the skin folder's length, not the slot
-                        // folder's, so the result is only a clean name when both folders have
-                        // paths of the same length.
-                        var name = dir.Substring(skinDir.Length);
+                        // The slot part name is sliced by the slot folder's length, keeping the
+                        // leading separator as the skin part names do.
+                        var name = dir.Substring(slotItemDir.Length);
                         slotPart.Name = name;
                         var slotDirs = finder.GetClassifyPath(new AssetInfo(AnimalAssetType.SlotItemConfig, null, "windows", name));
                         var categoryDirs = Directory.GetDirectories(slotDirs);
@@ -322,7 +321,7 @@ namespace AnimalEditor.Common
                 {
                     // A failed load is detected by a null or empty text asset; an object that is
                     // not a load info also ends up here as null.
-                    var config = (obj as LoadAssetInfo).Asset as string;
+                    var config = (obj as LoadAssetInfo)?.Asset as string;
 
                     if (string.IsNullOrEmpty(config))
                     {
@@ -492,6 +491,8 @@ namespace AnimalEditor.Common
         public AnimalResourceConfig Combine(AnimalResourceConfig other)
         {
             var newCfg = new AnimalResourceConfig();
+            newCfg.Name = Name ?? other.Name;
+            newCfg.IndependentAudios = IndependentAudios == null ? other.IndependentAudios : IndependentAudios.Concat(other.IndependentAudios ?? new AudioInfo[0]).ToArray();
             newCfg.guid = guid == null ? other.guid : guid.AppendWithSeparator(other.guid);
             newCfg.tags = tags == null ? other.tags : tags.Concat(other.tags ?? new string[0]).ToArray();
             newCfg.Version = Version ?? other.Version;
@@ -553,6 +554,8 @@ namespace AnimalEditor.Common
                 guid = guid,
                 Version = Version,
                 skeletonGuid = skeletonGuid,
+                skeletonConfigGuid = skeletonConfigGuid,
+                IndependentAudios = IndependentAudios,
 
                 AmtStates = (AmtStates ?? new AmtState[0]).CombineSame().ToArray(),
                 skinPartResList =
