@@ -60,6 +60,7 @@ namespace AnimalEditor.Common
 
         public void ReadXml(XmlReader reader)
         {
+            var depth = reader.Depth;
             BoneName = reader.GetAttribute("BoneName");
             // Near and Far are not read or written, so they always come back at their defaults.
             Fov = float.Parse(reader.GetAttribute("FOV"));
@@ -69,6 +70,14 @@ namespace AnimalEditor.Common
             reader.ReadToFollowing("Aim");
             Aim = new Vector3(float.Parse(reader.GetAttribute("X")), float.Parse(reader.GetAttribute("Y")),
                 float.Parse(reader.GetAttribute("Z")));
+            while (reader.Read() && reader.Depth > depth)
+            {
+            }
+
+            if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)
+            {
+                reader.Read();
+            }
         }
 
         public void WriteXml(XmlWriter writer)
