@@ -24,8 +24,7 @@ namespace AnimalEditor.Common
         public override string Name { get; set; }
 
         /// <summary>
-        /// The copy omits textureType, so it resets to the enum's default value, and it needs a
-        /// non-null transfrom or it throws.
+        /// The copy needs a non-null transfrom or it throws.
         /// </summary>
         public DecalInfo Copy
         {
@@ -36,6 +35,7 @@ namespace AnimalEditor.Common
                     Guid = this.Guid,
                     Name = this.Name,
                     hitType = this.hitType,
+                    textureType = this.textureType,
                     transfrom = new DecalTransform
                     {
                         x = this.transfrom.x,
