@@ -281,13 +281,10 @@ namespace AnimalEditor.Common
 
             Force = Vector3.zero;
 
-            // A fresh instance starts with one default collider. When XML is read, the Collider
-            // elements are added after it, so a loaded config has one collider more than its file
-            // lists.
-            Colliders = new List<DynamicBoneColliderData>
-            {
-                new DynamicBoneColliderData()
-            };
+            // A fresh instance starts with no colliders. When XML is read, the Collider
+            // elements are added to this list, so a loaded config has exactly the colliders its
+            // file lists.
+            Colliders = new List<DynamicBoneColliderData>();
             
             Exclusions = new List<string>();
 

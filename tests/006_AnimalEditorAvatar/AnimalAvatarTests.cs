@@ -128,7 +128,7 @@ namespace Tests.AnimalEditor
         }
 
         // Job 4: a box collider round the avatar, then spring bones from a config, which replace those made
-        // before for the same part.
+        // before for the same part; the config written and read back keeps just its colliders.
         [Fact]
         public void CollidersAndSpringBonesAreMadeOnTheAvatar()
         {
@@ -152,6 +152,7 @@ namespace Tests.AnimalEditor
             Assert.Equal(0.3f, bone.m_Damping);
             Assert.Equal("LegBL", bone.m_Colliders.Single().name);
             Assert.Single(Bone(avatar, "LegBL").GetComponents<DynamicBoneCollider>());
+            Assert.Single(DynamicBoneConfig.LoadFromXml(config.ToString()).DynamicBoneDatas.Single().Colliders);
         }
     }
 }
