@@ -29,7 +29,7 @@ namespace AnimalEditor.Common
                 var versions = versionStr.Split('.');
                 if (versions.Length == 0 || version.Major < int.Parse(versions[0]))
                     return false;
-                if (versions.Length <= 1 || version.Minor < int.Parse(versions[1]))
+                if (versions.Length <= 1 || (version.Major == int.Parse(versions[0]) && version.Minor < int.Parse(versions[1])))
                     return false;
                 return true;
             }
