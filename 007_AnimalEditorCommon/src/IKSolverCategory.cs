@@ -10,6 +10,7 @@ namespace AnimalEditor.Common
         /// <summary>
         /// A Type field is not something XmlSerializer can serialize.
         /// </summary>
+        [XmlIgnore]
         public Type IKSolverType;
 
         /// <summary>
