@@ -157,9 +157,8 @@ namespace AnimalEditor.Common
                 case AnimalAssetType.Shader:
                     return string.Format("{0}/{1}/{2}/{3}.assetbundle", _sdrPath, assetInfo.Guid, assetInfo.Platform, assetInfo.Guid);
                 case AnimalAssetType.PopulationConfig:
-                    // Part is joined to the folder name with no separator, so this path differs
-                    // from the 族群 folder GetClassifyPath returns whenever Part is not empty.
-                    return string.Format("{0}/族群{1}/{2}.xml", _rootPath, assetInfo.Part, assetInfo.Guid);
+                    // Part is a subfolder under the 族群 folder GetClassifyPath returns.
+                    return string.Format("{0}/族群/{1}/{2}.xml", _rootPath, assetInfo.Part, assetInfo.Guid);
                 case AnimalAssetType.FormationConfig:
                     return string.Format("{0}/族群/FormationConfig.xml", _rootPath);
                 case AnimalAssetType.Other:
