@@ -16,7 +16,13 @@ namespace AnimalEditor.Common
                 // image.
                 var t = new Texture2D(1, 1);
                 ImageConversion.LoadImage(t, File.ReadAllBytes(source));
-                File.WriteAllBytes(dest, t.ResizeBilinear(w, h).EncodeToJPG());
+                var resized = t.ResizeBilinear(w, h);
+                File.WriteAllBytes(dest, resized.EncodeToJPG());
+                if (!ReferenceEquals(resized, t))
+                {
+                    UnityEngine.Object.DestroyImmediate(resized);
+                }
+                UnityEngine.Object.DestroyImmediate(t);
                 return;
             }
 
