@@ -152,7 +152,7 @@ namespace AnimalEditor.Common
             string skeletonCfgName = Path.GetFileName(skeletonCfgPath);
             _assetManager.Load(AnimalAssetType.SkeletonConfig, skeletonGuid, (obj) =>
             {
-                string skeletonCfgXml = (obj as LoadAssetInfo).Asset as string;
+                string skeletonCfgXml = (obj as LoadAssetInfo)?.Asset as string;
                 try
                 {
                     // 骨骼配置文件
@@ -244,7 +244,7 @@ namespace AnimalEditor.Common
             if (dMapType == DmapType.None)
                 _uploader.Upload(assetInfo, null, info, toUpdate, r =>
                 {
-                    if (r && !guid.Contains(Path.GetExtension(guid)))
+                    if (r && !(r.Object.resId?.EndsWith(Path.GetExtension(guid)) ?? false))
                         r.Object.resId += Path.GetExtension(guid);
                     cb?.Invoke(r);
                 }, progressCb);
@@ -272,9 +272,8 @@ namespace AnimalEditor.Common
                     animalResCfg.skinPartResList = skinPartResListToUp.ToArray();
                     cb?.Invoke(AsyncResult.Success);
                 }, null);
-                // Reports success whatever r holds, so a material load failure here does not stop
-                // the outer sequence.
-                callback?.Invoke(AsyncResult.Success);
+                // Forwards r, so a material load failure here stops the outer sequence.
+                callback?.Invoke(r);
             });
 
             foreach (var skinPartRes in skinPartResList)
