@@ -58,6 +58,10 @@ namespace AnimalEditor.Common.Xml
                         {
                             constructingMember.FieldInfo.SetValue(obj, CreateArray(constructingMember, constructingArrayList));
                         }
+                        else
+                        {
+                            constructingMember.FieldInfo.SetValue(obj, CreateList(constructingMember, constructingArrayList));
+                        }
                         constructingArray = false;
                     }
 
@@ -88,6 +92,10 @@ namespace AnimalEditor.Common.Xml
             {
                 constructingMember.FieldInfo.SetValue(obj, CreateArray(constructingMember, constructingArrayList));
             }
+            else if (constructingArray && constructingMember.InfoType == XmlInfoType.List)
+            {
+                constructingMember.FieldInfo.SetValue(obj, CreateList(constructingMember, constructingArrayList));
+            }
             return obj;
         }
 
@@ -97,6 +105,14 @@ namespace AnimalEditor.Common.Xml
             for (int i = 0; i < constructingList.Count; i++)
                 array.SetValue(constructingList[i], i);
             return array;
+        }
+
+        private static System.Collections.IList CreateList(XmlInfo member, List<object> constructingList)
+        {
+            var list = (System.Collections.IList)Activator.CreateInstance(member.FieldType);
+            foreach (var item in constructingList)
+                list.Add(item);
+            return list;
         }
 
         private static void DeserializeArrayElement(XmlInfo member, List<object> constructingList, XElement descendant)
@@ -135,7 +151,7 @@ namespace AnimalEditor.Common.Xml
         public FieldInfo FieldInfo { get { return MemberInfo as FieldInfo; } }
         public Type FieldType { get { return FieldInfo.FieldType; } }
 
-        public Type ArrayElementType { get { return FieldType.GetElementType(); } }
+        public Type ArrayElementType { get { return FieldType.IsArray ? FieldType.GetElementType() : FieldType.GetGenericArguments()[0]; } }
         public XmlInfoType ArrayElementInfoType { get; set; }
         public List<XmlInfo> Members { get; } = new List<XmlInfo>();
 
@@ -182,7 +198,7 @@ namespace AnimalEditor.Common.Xml
                 InfoType = XmlInfoType.Complex,
             };
 
-            var fields = type.GetFields();
+            var fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
 
             foreach (var fieldInfo in fields.Where(fieldInfo => !fieldInfo.IsDefined(typeof(System.Xml.Serialization.XmlIgnoreAttribute), true)))
             {
@@ -196,7 +212,7 @@ namespace AnimalEditor.Common.Xml
                         InfoType = XmlInfoType.Basic,
                     });
                 }
-                else if (fieldInfo.FieldType.IsArray)
+                else if (fieldInfo.FieldType.IsArray || (fieldInfo.FieldType.IsGenericType && fieldInfo.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
                 {
                     info.Members.Add(new XmlInfo()
                     {
