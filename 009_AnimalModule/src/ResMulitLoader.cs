@@ -66,10 +66,12 @@ namespace AnimalModule
                 }, 
                 (data)=> {
                     // The completion callback fires even on error, carrying whatever loadObject
-                    // and lod the failed result holds, so callers must check Object themselves.
+                    // and lod the failed result holds, so the error case is reported as null here.
                     if(data.bError)
                     {
                         Debug.LogError("Download Texture Error: " + data.errorMsg);
+                        completeCb?.Invoke(null);
+                        return;
                     }
                     else
                     {
