@@ -218,6 +218,9 @@ public class NoteSignMgr : MonoBehaviour
         }
 
         Vector2 pos = ObjectDataMgr.GetInstance().GetCharacterPos(mObj, target.end);
+        Vector2 size = ObjectDataMgr.GetInstance().GetCharacterSize(mObj, target.end);
+        pos.x = pos.x + size.x - 5;
+        pos.y = pos.y + size.y / 2;
 
         RectTransform rectTransform = mButton.GetComponent<RectTransform>();
         if (rectTransform)
