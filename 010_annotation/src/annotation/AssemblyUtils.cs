@@ -27,13 +27,13 @@ namespace annotation
                     if (memberInfos[i].GetCustomAttributes(containAttriubte, true).Length > 0)
                     {
                         PropertyInfo propertyInfo = type.GetProperty(memberInfos[i].Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        retDictionary.Add(memberInfos[i].Name, propertyInfo);
+                        retDictionary[memberInfos[i].Name] = propertyInfo;
                     }
                 }
                 else
                 {
                     PropertyInfo propertyInfo = type.GetProperty(memberInfos[i].Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    retDictionary.Add(memberInfos[i].Name, propertyInfo);
+                    retDictionary[memberInfos[i].Name] = propertyInfo;
                 }
             }
             return retDictionary;
