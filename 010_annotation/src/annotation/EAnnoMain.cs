@@ -384,8 +384,8 @@ namespace annotation {
                 var data = new EAnnotationTarget_Text();
                 data.targetGUID = targetId;
                 data.targetType = typeof(EAnnotationTarget_Text).FullName;
-                data.begin = v.mBeginIndex;
-                data.end = v.mEndIndex;
+                data.begin = v.mBeginIndex + indexOffset;
+                data.end = v.mEndIndex + indexOffset;
                 listTarget.Add(data);
             }
             return listTarget;
