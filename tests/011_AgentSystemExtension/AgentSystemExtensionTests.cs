@@ -148,6 +148,15 @@ namespace Tests.AgentSystemExtensionTests
             ((NLua.LuaFunction)AgentSystem.AgentSystem.singleton._lua.DoString("return function(a) a.Event:DisableClick('Knock') end", "off")[0]).Call(agent.insTable);
             Click(board);
             Assert.Equal(2, Convert.ToInt32(agent.insTable["knocks"]));
+
+            // Entries that disable themselves from their own click leave the others to run.
+            ((NLua.LuaFunction)AgentSystem.AgentSystem.singleton._lua.DoString(@"return function(a)
+                a.Event:OnClickFunc('k1', function(me) me.Event:DisableClickFunc('k1'); me.k1 = true end)
+                a.Event:OnClickFunc('k2', function(me) me.Event:DisableClickFunc('k2'); me.k2 = true end)
+                a.Event:OnClick('Knock', 4, 'more') end", "again")[0]).Call(agent.insTable);
+            Click(board);
+            Assert.Equal("4 more", agent.insTable["said"]);
+            Assert.Equal(new object[] { true, true }, new[] { agent.insTable["k1"], agent.insTable["k2"] });
         }
 
         // Job 4 (cursor): a cursor bound from Lua (CursorRegister.Bind) calls its Lua function on a click on its object, and

@@ -120,7 +120,7 @@ namespace AgentSystemExtension
             // Entries are not removed inside the foreach, because changing _eventDict while
             // enumerating it would throw.
             useleseList.Clear();
-            foreach (var functb in _eventDict)
+            foreach (var functb in _eventDict.ToList())
             {
                 if (functb.Value != null)
                 {
@@ -148,6 +148,7 @@ namespace AgentSystemExtension
         public void RemoveClickComponent()
         {
             SRPerformanceFacade.DelPerformance<ISRClickComponent>(Owner.agentObj);
+            clickId = 0;
         }
 
         private void OnEventCallback(EventData data)
