@@ -27,7 +27,8 @@ namespace ASEInteractive
         }
 
         /// <summary>
-        /// This variant passes strParam to the facade; the two auto-release variants below do not.
+        /// This variant and AddPerformanceAutoReleaseInteractive pass strParam to the facade;
+        /// AddAutoReleaseInteractive does not.
         /// </summary>
         public int AddPerformanceInteractive<T>(ILuaInteractiveInfo info) where T : ISRPerformance
         {
@@ -79,7 +80,7 @@ namespace ASEInteractive
                 interactiveTrans = info.root.transform.FindChild(info.objPath);
             }
             int nPerformaceId;
-            SRPerformanceFacade.CreatePerformance<T>(interactiveTrans.gameObject, info.objPath, out nPerformaceId);
+            SRPerformanceFacade.CreatePerformance<T>(interactiveTrans.gameObject, info.objPath, info.strParam, out nPerformaceId);
             return nPerformaceId;
         }
 

@@ -33,8 +33,8 @@ namespace AgentSystemExtension
         }
 
         /// <summary>
-        /// Unlike AddDrag, strParam is not copied into the info, so drag callbacks on this kind
-        /// receive whatever the resolved info holds by default.
+        /// As in AddDrag, strParam is copied into the info, so drag callbacks on this kind
+        /// receive the supplied parameter.
         /// </summary>
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.ENABLE)]
         public int AddAutoReleaseDrag(ulong id, string objpath, string strParam)
@@ -45,6 +45,7 @@ namespace AgentSystemExtension
 
             _interactInfo.root = target.agentObj;
             _interactInfo.objPath = objpath;
+            _interactInfo.strParam = strParam;
 
             return DependencyInjection.Container.Resolve<IInteractiveMgr>().AddPerformanceAutoReleaseInteractive<ISRMoveComponent>(_interactInfo);
         }
