@@ -65,14 +65,18 @@ namespace AgentSystemExtension
                     if (callback != null)
                     {
                         // The same Lua table is filled in again on every change event. Entry i+1
-                        // must already be a table for each changed parameter, or lp is null and
-                        // the assignment throws.
+                        // must already be a table for each changed parameter, or that parameter's
+                        // details are not filled in.
                         luaTable["ComponentId"] = args.ComponentId;
                         luaTable["count"] = args.mList.Count;
                         for (int i = 0; i < args.mList.Count; i++)
                         {
                             ValueChangedEventArgs.ParamObject p = args.mList[i];
                             LuaTable lp = luaTable[i + 1] as LuaTable;
+                            if (lp == null)
+                            {
+                                continue;
+                            }
                             lp["ParamKey"] = p.ParamKey;
                             lp["OldValue"] = p.OldValue;
                             lp["NewValue"] = p.NewValue;
