@@ -136,6 +136,10 @@ namespace Tests.DallaVio
                     self.ChemistryStep:UnregisterAcceptKeyOperations()
                     self.ChemistryStep:OnKeyOperation('stir')
                 end
+                function Steps:Again()
+                    self.ChemistryStep:RegisterAcceptKeyOperations(function(a, json) table.insert(a.keys, json) end)
+                    self.ChemistryStep:OnKeyOperation('shake')
+                end
                 return Steps");
             var conditions = (LuaTable)agent.insTable["conditions"];
             Assert.Equal(3, conditions.Values.Count);
@@ -145,6 +149,10 @@ namespace Tests.DallaVio
             Assert.Equal(1, keys.Values.Count);   // none after unregistering
             Assert.Equal("[{\"id\":\"pour\",\"x\":1,\"y\":2,\"z\":3}]", keys[1L]);
             Assert.Equal("[{\"id\":\"7\",\"x\":0,\"y\":0,\"z\":0}]", ((LuaTable)agent.insTable["faults"])[1L]);
+            // registering again after unregistering
+            agent.CallLuaFunc("Again", new List<object> { agent.insTable });
+            Assert.Equal(2, keys.Values.Count);
+            ChemistryConditionBridge.Instance.UnregisterAcceptKeyOperations();
             ChemistryConditionBridge.Instance.UnregisterAccpectConditions();
             ChemistryConditionBridge.Instance.UnregisterAcceptFaultyOperations();
         }

@@ -58,8 +58,8 @@ namespace AgentSystemExtension
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.Public, FuncNetPro = FUNCNETPRO.None)]
         public void RegisterAcceptConditions(LuaFunction luaFunc)
         {
-            // Only the first Lua function is ever registered; later calls are ignored, even after
-            // UnregisterAcceptConditions, because the field is never cleared.
+            // Only the first Lua function is registered; later calls are ignored until
+            // UnregisterAcceptConditions clears the field.
             if (acceptCondtionsAction == null)
             {
                 acceptCondtionsAction = allConditionsJsonData =>
@@ -83,6 +83,7 @@ namespace AgentSystemExtension
         public void UnregisterAcceptConditions()
         {
             action.UnregisterAcceptConditions();
+            acceptCondtionsAction = null;
         }
 
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.Public, FuncNetPro = FUNCNETPRO.None)]
@@ -109,6 +110,7 @@ namespace AgentSystemExtension
         public void UnregisterAcceptKeyOperations()
         {
             action.UnregisterAcceptKeyOperations();
+            acceptKeyOperationsAction = null;
         }
 
         public void RegisterAcceptKeyOperations(Action<string> acceptKeyOperationsAction)
@@ -184,6 +186,7 @@ namespace AgentSystemExtension
         public void UnregisterAcceptFaultyOperations()
         {
             action.UnregisterAcceptFaultyOperations();
+            acceptFaultyOperationsAction = null;
         }
     }
 }
