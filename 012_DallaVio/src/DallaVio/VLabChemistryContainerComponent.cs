@@ -490,7 +490,8 @@ namespace DallaVio
         {
             // Set before unsubscribing, so actions already queued with this parameter can see that
             // the container is destroyed.
-            ContainerParameter.isDestroy = true;
+            if (ContainerParameter != null)
+                ContainerParameter.isDestroy = true;
             // Unity also calls OnDestroy when the GameObject is destroyed, so this runs without a
             // prior bind or a second time after DestroyContainer.
             if (containerOwner != null)
