@@ -15,8 +15,8 @@ namespace DallaVio
 	public class VLabChemistryContainer : SRBaseBindEntity, IVLabChemistryContainer
     {
 		/// <summary>
-		/// The component is attached only when the base bind succeeds and GO exists. Otherwise
-		/// containerComponent stays null and every forwarding member throws NullReferenceException.
+		/// The component is attached only when the base bind succeeds and GO exists; otherwise the
+		/// bind is reported as failed.
 		/// </summary>
 		public override bool Bind(ulong entityID)
 		{
@@ -27,7 +27,7 @@ namespace DallaVio
                 // component instance.
                 containerComponent =GO.AddComponent<VLabChemistryContainerComponent>();
 			}
-			return ret;
+			return ret && null != containerComponent;
 		}
 
 		public bool AddChannelPhysicalType(string channelName, int physicalType)

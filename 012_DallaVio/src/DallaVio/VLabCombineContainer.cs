@@ -26,17 +26,15 @@ namespace DallaVio
             bool isSuccess = base.Bind( entityID );
 
             // GO can still be null after a successful bind, so the component is skipped rather
-            // than added to nothing. Every later call then meets a null containerComponent and
-            // throws.
+            // than added to nothing, and the bind is then reported as failed.
             if ( isSuccess && null != GO )
             {
                 //绑定成功后增加容器组件
                 containerComponent = GO.AddComponent<CombineContainerComponent>();
             }
 
-            // The result of the base bind is returned unchanged, even when no component could be
-            // added because GO was null.
-            return isSuccess;
+            // Success is reported only when the base bind succeeded and the component exists.
+            return isSuccess && null != containerComponent;
         }
 
 
