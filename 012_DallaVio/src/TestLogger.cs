@@ -15,6 +15,7 @@ public class TestLogger : RalvoRo.ChemistryContainer.ILogger
     private bool logNotify = true;
     private bool logInfo = true;
     private bool logError = true;
+    private volatile bool running = true;
     /// <summary>
     /// Queue filled by LogError from any thread and drained by LogImpl; every access that changes
     /// it takes a lock on this list.
@@ -28,9 +29,10 @@ public class TestLogger : RalvoRo.ChemistryContainer.ILogger
         // Constructing a second TestLogger replaces the first as the engine logger, but the first
         // one's flush thread keeps running.
         RalvoRo.ChemistryContainer.Logger.LoggerImpl = this;
-        // The thread is not marked as background and LogImpl never returns, so it is never stopped
-        // by this class.
+        // The thread is marked as background so it does not keep the process alive; LogImpl returns
+        // after DeleteLog is called.
         var thread = new Thread(LogImpl);
+        thread.IsBackground = true;
         thread.Start();
     }
 
@@ -49,9 +51,10 @@ public class TestLogger : RalvoRo.ChemistryContainer.ILogger
     }
     public void DeleteLog()
     {
-        // Only detaches this logger from the engine; the flush thread keeps running and any queued
-        // errors are still printed.
+        // Detaches this logger from the engine and stops the flush thread after its next pass, so
+        // errors already queued are still printed.
         RalvoRo.ChemistryContainer.Logger.LoggerImpl = null;
+        running = false;
     }
 
     /// <summary>
@@ -264,7 +267,7 @@ public class TestLogger : RalvoRo.ChemistryContainer.ILogger
     private void LogImpl()
     {
         var cobyList = new List<string>();
-        while (true)
+        while (running)
         {
             // Queued errors are printed in batches at most once a second.
             Thread.Sleep(1000);

@@ -75,11 +75,13 @@ namespace AgentSystemExtension
             }
             else
             {
-                // Turning logging off only calls DeleteLog on an existing logger. If logging was
-                // never enabled, this does nothing.
+                // Turning logging off calls DeleteLog on an existing logger, which stops its flush
+                // thread, so the next SetLog(true) creates a new one. If logging was never
+                // enabled, this does nothing.
                 if (log != null)
                 {
                     log.DeleteLog();
+                    log = null;
                 }
             }
         }
