@@ -175,7 +175,7 @@ namespace AudioFactory
             }
             
             // The path is URL-escaped so spaces and other special characters survive the file URL.
-            var www = new WWW(string.Format("file:///{0}", UnityWebRequest.EscapeURL(path)));
+            var www = new WWW(new Uri(path).AbsoluteUri);
             while (!www.isDone);
             if (!string.IsNullOrEmpty(www.error))
             {

@@ -60,7 +60,7 @@ namespace AudioFactory
 
         private static IEnumerator RequestLength(string url, Action<string, float> callback)
         {
-            var request = new WWW("file:///" + UnityWebRequest.EscapeURL(url));
+            var request = new WWW(new Uri(url).AbsoluteUri);
             yield return request;
             if (string.IsNullOrEmpty(request.error))
             {
@@ -125,7 +125,7 @@ namespace AudioFactory
         private IEnumerator RequestData(GameObject target, string filePath)
         {
             var path = CheckMp3ToWav(filePath);
-            var request = new WWW("file:///" + UnityWebRequest.EscapeURL(path));
+            var request = new WWW(new Uri(path).AbsoluteUri);
             // The entry may already be gone if the load was aborted before this coroutine ran, so
             // the request is attached only when it is still present.
             if (_loadingInfo.ContainsKey(target))

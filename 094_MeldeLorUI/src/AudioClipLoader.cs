@@ -144,7 +144,7 @@ namespace MeldeLor.UI
             }
             // Only one request is held in this field at a time; a newer load overwrites it, and
             // AbortRequest disposes whichever request is current, whatever target it belongs to.
-            _audioRequest = new WWW("file:///" + UnityWebRequest.EscapeURL(wwwURL));
+            _audioRequest = new WWW(new Uri(wwwURL).AbsoluteUri);
             yield return _audioRequest;
             AudioClip clip = null;
             if (_audioRequest.isDone && string.IsNullOrEmpty(_audioRequest.error))
@@ -168,8 +168,8 @@ namespace MeldeLor.UI
 
         private IEnumerator RequestAudioLength(string url, System.Action<string, float> callback)
         {
-            // The whole path is escaped, then the file scheme is prepended.
-            UnityEngine.WWW www = new UnityEngine.WWW("file:///" + UnityWebRequest.EscapeURL(url));
+            // The path is turned into a file URL, each part escaped.
+            UnityEngine.WWW www = new UnityEngine.WWW(new Uri(url).AbsoluteUri);
             yield return www;
             AudioClip clip = null;
             if (string.IsNullOrEmpty(www.error)) clip = www.GetAudioClip(false, true);

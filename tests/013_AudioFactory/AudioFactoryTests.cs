@@ -178,6 +178,10 @@ namespace Tests.AudioFactory
             Frames(3);
             Assert.Equal(2, failures.Count);
             Assert.False(player.IsPlaying);
+
+            // A file whose name holds a space is read all the same.
+            player.FilePath = Wave("a tone.wav", 1f);
+            Assert.Equal("00:01", Find<Text>(player, "InfoPanel/TotalTime").text);
         }
 
         [Fact]
