@@ -209,6 +209,7 @@ namespace AudioFactory
                     SetLoadingBlock(false);
                     break;
                 case PlayStatus.Ready:
+                    _title.text = GetTitle();
                     UpdateProgress(Presenter.Proxy.Progress, Presenter.Proxy.Length);
                     _progress.interactable = true;
                     SetLoadingBlock(false);
