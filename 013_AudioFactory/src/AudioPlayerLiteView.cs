@@ -90,6 +90,7 @@ namespace AudioFactory
                     SetLoadingBlock(false);
                     break;
                 case PlayStatus.Ready:
+                    _title.text = GetTitle();
                     _time.text = TimeFormat(Presenter.Proxy.Progress * Presenter.Proxy.Length);
                     SetLoadingBlock(false);
                     break;
