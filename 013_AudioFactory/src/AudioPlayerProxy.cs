@@ -55,6 +55,7 @@ namespace AudioFactory
                 AudioSource.ClearAudio();
                 OnPlayStausChanged(PlayStatus.Loading);
                 _ndrGuid = value;
+                _filePath = string.Empty;
                 GuidChangedEvent?.Invoke(this, _ndrGuid);
             }
         }
