@@ -23,7 +23,8 @@ namespace AudioFactory
 
         public static void Remove(Task task)
         {
-            if (ListTask.Contains(task))
+            // The running head task is removed by OnFinish when it finishes.
+            if (ListTask.IndexOf(task) > 0)
                 ListTask.Remove(task);
         }
 
