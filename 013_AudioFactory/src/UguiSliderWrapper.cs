@@ -127,13 +127,17 @@ namespace AudioFactory
 
             sizeTransform.GetWorldCorners(_worldCorners);
 
-            // Corner 0 is bottom left and corner 3 is bottom right; the direction value is used as
-            // the axis index.
-            var min = _worldCorners[0][(int) _slider.direction];
-            var max = _worldCorners[3][(int)_slider.direction];
+            // Corner 0 is bottom left, corner 1 is top left and corner 3 is bottom right; the axis
+            // comes from the direction, and reversed directions swap the ends.
+            var axis = (int) _slider.direction / 2;
+            var reversed = _slider.direction == Slider.Direction.RightToLeft ||
+                           _slider.direction == Slider.Direction.TopToBottom;
+            var farCorner = axis == 0 ? 3 : 1;
+            var min = _worldCorners[reversed ? farCorner : 0][axis];
+            var max = _worldCorners[reversed ? 0 : farCorner][axis];
             // Linear mapping: with range 0 to 10, min 100, max 300 and the pointer at 150, the
             // value is 10 / 200 * 50 + 0 = 2.5.
-            val = (_slider.maxValue - _slider.minValue) / (max - min) * (corner[(int)_slider.direction] - min) +
+            val = (_slider.maxValue - _slider.minValue) / (max - min) * (corner[axis] - min) +
                   _slider.minValue;
             return val;
         }
