@@ -20,7 +20,7 @@ public class FileUtils
         // bCheckDot false keeps dotted folder names whole.
         if (bCheckDot && iDot > 0 && iSlash < iDot)
         {
-            targetPath = targetPath.Substring(0, iSlash);
+            targetPath = iSlash >= 0 ? targetPath.Substring(0, iSlash) : ".";
         }
 
         if (!Directory.Exists(targetPath))
@@ -46,9 +46,9 @@ public class FileUtils
     {
         filePath = filePath.Replace('\\', '/');
 
-        // The path must contain a slash; without one, index is -1 and Substring throws.
+        // A path without a slash names a file in the current folder.
         int index = filePath.LastIndexOf('/');
-        string folderPath = filePath.Substring(0, index);
+        string folderPath = index >= 0 ? filePath.Substring(0, index) : ".";
         if (!Directory.Exists(folderPath))
         {
             Directory.CreateDirectory(folderPath);
@@ -286,7 +286,7 @@ public class FileUtils
             string[] filePathes = Directory.GetFiles(sourceDir, "*.*", SearchOption.AllDirectories);
             // The relative part keeps its leading separator, so destDir must not end with a slash,
             // e.g. "src/x/a.png" with destDir "dst" gives "dst/x/a.png".
-            int subLen = sourceDir.Length;  //local path begin pos 
+            int subLen = sourceDir.TrimEnd('/', '\\').Length;  //local path begin pos 
             foreach (string filePath in filePathes)
             {
                 string extName = Path.GetExtension(filePath);
@@ -323,7 +323,7 @@ public class FileUtils
     public static string GetFileMD5(string path)
     {
         byte[] retVal;
-        using (FileStream file = new FileStream(path, FileMode.Open))
+        using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
         {
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             retVal = md5.ComputeHash(file);
@@ -359,12 +359,12 @@ public class FileUtils
         string ret = string.Empty;
         WWW www = new WWW(filePath);
         float fReadWWWFileTimeOut = 5.0f;
-        float fCurrentTime = Time.time;
-        // Busy-waits on the calling thread. Time.time does not advance within a frame, so the
-        // timeout only takes effect if the loop spans frames.
+        float fCurrentTime = Time.realtimeSinceStartup;
+        // Busy-waits on the calling thread. The timeout uses real time, which advances within a
+        // frame.
         while (!www.isDone)
         {
-            if (Time.time - fCurrentTime > fReadWWWFileTimeOut)
+            if (Time.realtimeSinceStartup - fCurrentTime > fReadWWWFileTimeOut)
             {
                 Debug.LogError("ReadWWWFileToString TimeOut! File:" + filePath);
                 return null;
@@ -464,10 +464,10 @@ public class FileUtils
 
         WWW www = new WWW(filePathInLocal);
         float fReadWWWFileTimeOut = 5.0f;
-        float fCurrentTime = Time.time;
+        float fCurrentTime = Time.realtimeSinceStartup;
         while (!www.isDone)
         {
-            if (Time.time - fCurrentTime > fReadWWWFileTimeOut)
+            if (Time.realtimeSinceStartup - fCurrentTime > fReadWWWFileTimeOut)
             {
                 Debug.LogError("ReadFromFile TimeOut! File:" + filePathInLocal);
                 // A timeout returns a plain object, while a load error returns null, so callers

@@ -30,6 +30,9 @@ namespace Tests.Part016
             FileUtils.CopyDirFiles(dir + "/src", dir + "/tree");
             Assert.False(File.Exists(dir + "/flat/b.txt"));          // not recursive
             Assert.True(File.Exists(dir + "/tree/sub/b.txt"));
+            Directory.CreateDirectory(dir + "/tree2");
+            FileUtils.CopyDirFiles(dir + "/src/", dir + "/tree2");   // source with a trailing slash
+            Assert.True(File.Exists(dir + "/tree2/sub/b.txt"));
             Assert.False(File.Exists(dir + "/tree/a.txt.meta"));     // .meta filtered
             Assert.Equal("abc\n", FileUtils.ReadFileToString(dir + "/flat/a.txt", Encoding.UTF8).Replace("\r", ""));
             File.WriteAllText(dir + "/x.bin", "hello");
