@@ -40,10 +40,10 @@ public class UIFunc
         Vector2 pos = rectTransform.anchoredPosition;
 
         Vector2 deltaPivot = newPivot - oldPivot;
-        // Unscaled size is used here, unlike the other two methods, so a scaled rect shifts
-        // visibly when the pivot changes.
-        Vector2 deltaPosition = new Vector2(rectTransform.rect.width * deltaPivot.x, 
-                                            rectTransform.rect.height * deltaPivot.y);
+        // Scaled size is used here, like the other two methods, so a scaled rect stays
+        // in place when the pivot changes.
+        Vector2 deltaPosition = new Vector2(rectTransform.rect.width * rectTransform.localScale.x * deltaPivot.x, 
+                                            rectTransform.rect.height * rectTransform.localScale.y * deltaPivot.y);
 
         //set and save
         rectTransform.pivot = newPivot;

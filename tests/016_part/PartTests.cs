@@ -120,6 +120,9 @@ namespace Tests.Part016
             Assert.Equal(new Vector2(60, 35), UIFunc.GetRectTransformPos(rt, Vector2.one));
             UIFunc.SetRectTransformPos(rt, Vector2.one, new Vector2(60, 35));
             Assert.Equal(new Vector2(-40, -15), rt.anchoredPosition);
+            rt.localScale = new Vector3(2, 2, 1);   // a scaled rect stays in place too
+            UIFunc.ChangePivot(rt, Vector2.one);
+            Assert.Equal(new Vector2(160, 85), rt.anchoredPosition);
             Object.DestroyImmediate(rt.gameObject);
         }
     }
