@@ -62,7 +62,7 @@ namespace BluePrint
         {
             object[] parameters = ProcessParameters();//加载输入参数
             object result = null;
-            // A null Method or a parameter-count mismatch only broadcasts a warning; the next node
+            // A null Method or a parameter-count or type mismatch only broadcasts a warning; the next node
             // still runs.
             if (Method != null && (CheckParameters(method, parameters)))
             {
@@ -112,7 +112,8 @@ namespace BluePrint
         private bool CheckParameters(MethodInfo mehtod, object[] parameters)
         {
             string warnings;
-            // In practice only the count is checked; argument types are left for Invoke to reject.
+            // The count is checked, then each non-null argument must be an instance of its parameter
+            // type; primitives and enums are left to Invoke, which widens them (an int feeds a float).
             if (method.GetParameters().Length == parameters.Length)
             {
                 
@@ -120,8 +121,9 @@ namespace BluePrint
                 for(int i = 0; i < parameters.Length; i++)
                 {
 
-                    if (parameterInfos[i].ParameterType != parameters[i]?.GetType() &&
-                     parameterInfos[i].ParameterType == null)
+                    Type parameterType = parameterInfos[i].ParameterType.IsByRef ? parameterInfos[i].ParameterType.GetElementType() : parameterInfos[i].ParameterType;
+                    if (parameters[i] != null && !parameterType.IsInstanceOfType(parameters[i]) &&
+                     !((parameterType.IsPrimitive || parameterType.IsEnum) && (parameters[i].GetType().IsPrimitive || parameters[i] is Enum)))
                     {
                         warnings = "Improper parameter(action node).";
                         MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", new object[] { warnings });

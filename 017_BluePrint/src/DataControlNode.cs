@@ -120,7 +120,8 @@ namespace BluePrint
 
         /// <summary>
         /// Warns and returns false when the argument count differs from the method's parameter
-        /// count.
+        /// count, or a non-null argument is not of its parameter type (primitives and enums are
+        /// left to Invoke, which widens them).
         /// </summary>
         private bool CheckParameters(MethodInfo mehtod, object[] parameters)
         {
@@ -130,8 +131,9 @@ namespace BluePrint
                 var paramInfos = method.GetParameters();
                 for (int i = 0; i < parameters.Length; i++)
                 {
-                    if ((paramInfos[i].ParameterType != parameters[i]?.GetType()) &&
-                        paramInfos[i].ParameterType == null)
+                    Type parameterType = paramInfos[i].ParameterType.IsByRef ? paramInfos[i].ParameterType.GetElementType() : paramInfos[i].ParameterType;
+                    if (parameters[i] != null && !parameterType.IsInstanceOfType(parameters[i]) &&
+                        !((parameterType.IsPrimitive || parameterType.IsEnum) && (parameters[i].GetType().IsPrimitive || parameters[i] is Enum)))
                     {
                         string warnv = "Improper parameter(action node).";
                         MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warnv);

@@ -86,6 +86,9 @@ namespace Tests.BluePrintTests
             node.InputParameters[1].ObjectProperty = 5;
             node.Process();
             Assert.Equal(7, node.Data.ObjectProperty);
+            node.InputParameters[1].ObjectProperty = "five"; // a wrong-typed input only warns
+            node.Process();
+            Assert.Equal(7, node.Data.ObjectProperty);
 
             // One OnUpdate entry per manager; other entries may repeat.
             Assert.NotNull(manager.CreateBPNode(BluePrintType.Entry, "onupdate"));
