@@ -122,6 +122,7 @@ namespace BluePrint
             if (bluePrintAttribute == null)
             {
                 Debug.Log(string.Format("Can`t find method by method:{0}", methodID));
+                return null;
             }
           // Walks the nodes already on the manager; CResExtendEntryNode is excluded, so extended
           // entries never block a plain one.
@@ -172,6 +173,7 @@ namespace BluePrint
             if (bluePrintAttribute == null)
             {
                 Debug.Log(string.Format("Can`t find method by method:{0}", methodID));
+                return null;
             }
             node.context = bluePrintAttribute.context;
             Type T = FindBPATypeBymethodID(methodID);

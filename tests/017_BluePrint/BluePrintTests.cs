@@ -99,6 +99,7 @@ namespace Tests.BluePrintTests
             manager.DeleteBPNode(node.NodeId);
             Assert.Null(manager.GetBPNode(node.NodeId));
             Assert.Null(manager.CreateBPNode(BluePrintType.Action, "no-such-method"));
+            Assert.Null(manager.CreateBPNode(BluePrintType.Entry, "no-such-method"));
         }
 
         [Fact]
