@@ -418,7 +418,10 @@ namespace BluePrint
                 if (node != null)
                 {
                     BPnodes.Add(node);
-                    node.DestoryDelegate = new SelfDestoryDelegate(manager.DeleteBPNode);
+                    if (manager != null)
+                    {
+                        node.DestoryDelegate = new SelfDestoryDelegate(manager.DeleteBPNode);
+                    }
                     node.context = BPnodeDatas[i].context;
                 }
             }
@@ -495,8 +498,8 @@ namespace BluePrint
 
             for (int i = 0; i < BPnodeDatas.Count; i++)
             {
-                // Assumes the node exists and that its Refence was set in the previous pass. A
-                // missing node or reference throws here.
+                // A node or Refence missing after the previous pass (skipped on load or failed to
+                // build) is left as it is.
                 CBaseBluePrintNode node = BPAttributeCache.Instance.GetNodeByNodeID(BPnodeDatas[i].nodeID);
 
                 switch (BPnodeDatas[i].type)
@@ -506,21 +509,30 @@ namespace BluePrint
                             DataNodeGainer gainer = node as DataNodeGainer;
                             // Points the gainer or setter at the same data object as its
                             // referenced node, so both of them see the same value.
-                            gainer.Data = gainer.Refence.Data;
+                            if (gainer != null && gainer.Refence != null)
+                            {
+                                gainer.Data = gainer.Refence.Data;
+                            }
                         }
 
                         break;
                     case BluePrintType.Data_Setter:
                         {
                             DataNodeSetter setter = node as DataNodeSetter;
-                            setter.Data = setter.Refence.Data;
+                            if (setter != null && setter.Refence != null)
+                            {
+                                setter.Data = setter.Refence.Data;
+                            }
                         }
 
                         break;
                     case BluePrintType.NodeID_Gainer:
                         {
                             DataNodeIDGainer gainer = node as DataNodeIDGainer;
-                            gainer.Data.ObjectProperty = gainer.Refence.NodeId;
+                            if (gainer != null && gainer.Refence != null)
+                            {
+                                gainer.Data.ObjectProperty = gainer.Refence.NodeId;
+                            }
                         }
 
                         break;
