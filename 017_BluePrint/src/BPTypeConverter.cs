@@ -203,14 +203,15 @@ namespace BluePrint
                     newValue = newValue.TrimStart('(');
                     newValue = newValue.TrimEnd(')');
                     string[] para = newValue.Split(',');
-                    if (para.Length == 2)
+                    float f0, f1, f2;
+                    if (para.Length == 2 && float.TryParse(para[0], out f0) && float.TryParse(para[1], out f1))
                     {
-                        Vector2 v2 = new Vector2(Convert.ToSingle(para[0]), Convert.ToSingle(para[1]));
+                        Vector2 v2 = new Vector2(f0, f1);
                         value = v2;
                     }
-                    if (para.Length == 3)
+                    if (para.Length == 3 && float.TryParse(para[0], out f0) && float.TryParse(para[1], out f1) && float.TryParse(para[2], out f2))
                     {
-                        Vector3 v3 = new Vector3(Convert.ToSingle(para[0]), Convert.ToSingle(para[1]), Convert.ToSingle(para[2]));
+                        Vector3 v3 = new Vector3(f0, f1, f2);
                         value = v3;
                     }
                 }
