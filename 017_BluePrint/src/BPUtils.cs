@@ -61,7 +61,7 @@ namespace BluePrint
             Type type = target.GetType();
             FieldInfo field = type.GetField(variableName);
             object val = field?.GetValue(target);
-            if (val == null)
+            if (val == null && (field == null || type.GetProperty(variableName) != null))
             {
                 val = type.GetProperty(variableName).GetValue(target, new List<object>().ToArray());
             }
