@@ -533,8 +533,10 @@ namespace BluePrint
                     dataNode.InputParameters[i] = property;
                 }
             }
-            // Only the first saved output is used. An empty or null array throws.
-            dataNode.Data = Array2COutputProperties(data.outputParams)[0];
+            // Several saved outputs are gathered back into one ArrayList, otherwise the single
+            // saved output is used. An empty or null array throws.
+            List<COutputProperty> outputs = Array2COutputProperties(data.outputParams);
+            dataNode.Data = outputs.Count > 1 ? new COutputProperty() { ObjectProperty = new ArrayList(data.outputParams) } : outputs[0];
             return dataNode;
         }
     }
