@@ -137,8 +137,8 @@ namespace BluePrint
         {
             base.Stop();
 
-            // Stop calls method without a null check, unlike Play, so it requires Method to be
-            // set.
+            // Like Play, Stop skips the method calls when Method is not set.
+            if (method == null) return;
             if (method.Name.Contains("OnUpdate"))
             {
                 method.Invoke(BindObject, new object[] { false });
@@ -149,19 +149,18 @@ namespace BluePrint
                 method.Invoke(BindObject, new object[] {false});
                  
             }
-            // OnExit runs its chain on Stop but skips RemoveListener, so its listener stays
-            // registered.
+            // OnExit runs its chain on Stop; its listener is then removed like the others.
             if (method.Name.Contains("OnExit"))
             {
                 method.Invoke(BindObject, new object[] { });
                 Process();
             }
-            else
             MessageHelper.RemoveListener(bindMessage,new MessageHandler(this.Process));
         }
         public override void Pause()
         {
             base.Pause();
+            if (method == null) return;
 
             if (method.Name.Contains("OnUpdate"))
             {

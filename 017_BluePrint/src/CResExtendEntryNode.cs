@@ -213,10 +213,11 @@ namespace BluePrint
         }
 
         /// <summary>
-        /// Stop assumes Method is set and throws if it is null.
+        /// Like Play, Stop skips the method calls when Method is not set.
         /// </summary>
         public override void Stop()
         {
+            if (Method == null) return;
             if (Method.Name.Contains("OnUpdate"))
             {
                 Method.Invoke(BindObject, new object[] { false });
@@ -225,20 +226,19 @@ namespace BluePrint
             {
                 Method.Invoke(BindObject, new object[] { false });
             }
-            // OnExit nodes run their chain on stop and keep their listener, while every other node
-            // removes its listener.
+            // OnExit nodes run their chain on stop; every node then removes its listener.
             if(Method.Name.Contains("OnExit"))
             {
                 Method.Invoke(BindObject, new object[] {});
                 this.Process();
             }
-            else
-                MessageHelper.RemoveListener(bindMessage,this.Process);
+            MessageHelper.RemoveListener(bindMessage,this.Process);
         }
 
         public override void Pause()
         {
             base.Pause();
+            if (Method == null) return;
 
             if (Method.Name.Contains("OnUpdate"))
             {
