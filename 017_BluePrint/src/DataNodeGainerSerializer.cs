@@ -17,8 +17,8 @@ namespace BluePrint
             data.type = node.type;
             DataNodeGainer nodeGainer = node as DataNodeGainer;
 
-            data.inputParams = new object[] { nodeGainer.Refence.NodeId };
-            data.outputParams = COutPutProperties2Array(new COutputProperty[] { nodeGainer.Data });
+            data.inputParams = new object[] { nodeGainer.Refence?.NodeId };
+            data.outputParams = COutPutProperties2Array(new COutputProperty[] { nodeGainer.Data ?? new COutputProperty() { ObjectProperty = null } });
 
             return data;
         }

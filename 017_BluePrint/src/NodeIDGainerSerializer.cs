@@ -17,7 +17,7 @@ namespace BluePrint
             data.type = node.type;
             DataNodeIDGainer nodeGainer = node as DataNodeIDGainer;
 
-            data.inputParams = new object[] { nodeGainer.Refence.NodeId };
+            data.inputParams = new object[] { nodeGainer.Refence?.NodeId };
             data.outputParams = COutPutProperties2Array(new COutputProperty[] { nodeGainer.Data });
 
             return data;
