@@ -21,7 +21,7 @@ namespace BluePrint
                     InputData.ObjectProperty = Refence.Data.ObjectProperty;
                 }
                 // A bare object placeholder is replaced with the current output value.
-                if (InputData.ObjectProperty.GetType() == typeof(object)) // 针对空值情况，赋值为data的类型
+                if (InputData.ObjectProperty?.GetType() == typeof(object)) // 针对空值情况，赋值为data的类型
                 {
                     InputData.ObjectProperty = data.ObjectProperty;
                 }
