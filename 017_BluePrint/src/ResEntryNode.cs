@@ -22,6 +22,7 @@ namespace BluePrint
         private MethodInfo _method;
         private object oldBindGameObj;
         private string bindMessage;
+        private bool pathListening = false;
         public MethodInfo Method
         {
             get
@@ -98,6 +99,17 @@ namespace BluePrint
             // The "<startPath>_End" message reopens the node without running the start chain.
             MessageHelper.AddListener(startPath.ObjectProperty.ToString() + "_End",this.ChangeIsOpenToTrue);
             MessageHelper.AddListener<string>(endPath.ObjectProperty.ToString(), this.EndProcess);       
+            pathListening = true;
+        }
+
+        private void RemovePathListeners()
+        {
+            if (!pathListening)
+                return;
+            MessageHelper.RemoveListener<string>(startPath.ObjectProperty.ToString(), this.StartProcess);
+            MessageHelper.RemoveListener(startPath.ObjectProperty.ToString() + "_End", this.ChangeIsOpenToTrue);
+            MessageHelper.RemoveListener<string>(endPath.ObjectProperty.ToString(), this.EndProcess);
+            pathListening = false;
         }
 
         public override void Destory()
@@ -105,6 +117,11 @@ namespace BluePrint
             if (BindObject!=null)
             {
                 UnityEngine.Object.Destroy((MonoBehaviour)BindObject);
+            }
+            RemovePathListeners();
+            if (bindMessage != null)
+            {
+                MessageHelper.RemoveListener(bindMessage, this.Process);
             }
             if (DestoryDelegate != null)
             {
@@ -159,16 +176,24 @@ namespace BluePrint
         {
             base.Stop();
 
-            // Stop and Pause assume Method is set; they throw if Play never bound one.
-            Method.Invoke(BindObject, new object[] { false });
-            MessageHelper.RemoveListener(bindMessage, this.Process);
+            // Stop and Pause call the bound method only when one is set.
+            RemovePathListeners();
+            if (Method != null)
+            {
+                Method.Invoke(BindObject, new object[] { false });
+                MessageHelper.RemoveListener(bindMessage, this.Process);
+            }
         }
 
         public override void Pause()
         {
             base.Pause();
-            Method.Invoke(BindObject, new object[] { false });
-            MessageHelper.RemoveListener(bindMessage, this.Process);
+            RemovePathListeners();
+            if (Method != null)
+            {
+                Method.Invoke(BindObject, new object[] { false });
+                MessageHelper.RemoveListener(bindMessage, this.Process);
+            }
         }
 
         private void ChangeComponent()
