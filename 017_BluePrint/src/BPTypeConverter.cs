@@ -87,11 +87,11 @@ namespace BluePrint
                     value = "";
                     return value;
                 }
-                // Objects with a "Type" field are rebuilt as Unity structs. An unknown Type value
-                // leaves the JObject as it is.
-                if (jObj["Type"] != null)
+                // Objects with a "Type" field are rebuilt as Unity structs; names match in any case,
+                // as the converters write "type" and "x". An unknown Type value leaves the JObject.
+                if (jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase) != null)
                 {
-                    string type = jObj["Type"].ToString();
+                    string type = jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase).ToString();
                     if (type == "UnityEngine.Vector2")
                     {
                         value = Object2Vector2(jObj);
@@ -135,8 +135,8 @@ namespace BluePrint
         private static Vector2 Object2Vector2(JObject value)
         {
             Vector2 varObject = new Vector2();
-            string x = value["X"].ToString();
-            string y = value["Y"].ToString();
+            string x = value.GetValue("X", StringComparison.OrdinalIgnoreCase).ToString();
+            string y = value.GetValue("Y", StringComparison.OrdinalIgnoreCase).ToString();
             varObject.x = Convert.ToSingle(x);
             varObject.y = Convert.ToSingle(y);
             return varObject;
@@ -144,9 +144,9 @@ namespace BluePrint
         private static Vector3 Object2Vector3(JObject value)
         {
             Vector3 varObject = new Vector3();
-            string x = value["X"].ToString();
-            string y = value["Y"].ToString();
-            string z = value["Z"].ToString();
+            string x = value.GetValue("X", StringComparison.OrdinalIgnoreCase).ToString();
+            string y = value.GetValue("Y", StringComparison.OrdinalIgnoreCase).ToString();
+            string z = value.GetValue("Z", StringComparison.OrdinalIgnoreCase).ToString();
             varObject.x = Convert.ToSingle(x);
             varObject.y = Convert.ToSingle(y);
             varObject.z = Convert.ToSingle(z);
@@ -171,9 +171,9 @@ namespace BluePrint
             if (value != null && value.GetType() == typeof(JObject))
             {
                 JObject jObj = value as JObject;
-                if (jObj["Type"] != null)
+                if (jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase) != null)
                 {
-                    string type = jObj["Type"].ToString();
+                    string type = jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase).ToString();
                     if (type == "UnityEngine.Vector2")
                     {
                         value = Object2Vector2(jObj);

@@ -47,7 +47,7 @@ namespace BluePrint
         {
             JObject jObject = JObject.Load(reader);
             // A missing or null component is read as 0.
-            Vector2 result = new Vector2(((float?)jObject["X"]).GetValueOrDefault(), ((float?)jObject["Y"]).GetValueOrDefault());
+            Vector2 result = new Vector2(((float?)jObject["x"]).GetValueOrDefault(), ((float?)jObject["y"]).GetValueOrDefault());
             return result;
         }
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -88,7 +88,7 @@ namespace BluePrint
         {
             JObject jObject = JObject.Load(reader);
             // A missing or null component is read as 0.
-            return new Vector3(((float?)jObject["X"]).GetValueOrDefault(), ((float?)jObject["Y"]).GetValueOrDefault(), ((float?)jObject["Z"]).GetValueOrDefault());
+            return new Vector3(((float?)jObject["x"]).GetValueOrDefault(), ((float?)jObject["y"]).GetValueOrDefault(), ((float?)jObject["z"]).GetValueOrDefault());
         }
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {

@@ -146,6 +146,10 @@ namespace Tests.BluePrintTests
             Assert.Equal(new[] { "start", "sum", "text", "first" }, manager.BPNodes.Select(n => n.NodeId));
             pool.Play();
             Assert.Equal(new[] { "42" }, printed);
+
+            // A data node's Vector2, as the converters save it, loads back as a Vector2.
+            manager.DeserializationByJson(Graph("{\"nodeID\":\"pos\",\"type\":7,\"value\":{\"type\":\"UnityEngine.Vector2\",\"x\":1.5,\"y\":2.0}}"));
+            Assert.Equal(new Vector2(1.5f, 2f), ((DataNode)manager.GetBPNode("pos")).Data.ObjectProperty);
         }
 
         [Fact]
