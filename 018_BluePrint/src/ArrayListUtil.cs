@@ -159,15 +159,15 @@ public class ArrayListUtil : IBluePrintCom
     public bool ArrayListContains(ArrayList target, object value)
     {
         // An empty list returns false with a warning instead of running the search.
-        if (target == null || target.Count == 0)
+        if (target == null || target.Count == 0 || value == null)
         {
-            string log = "List is null.";
+            string log = "List or param is null.";
             MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", log);
             return false;
         }
 
         Type installType = target[0].GetType();
-        // value is not null-checked, so a null value throws here.
+        // value has been null-checked above, so GetType is safe here.
         Type paramType = value.GetType();
 
         if (paramType == installType)
