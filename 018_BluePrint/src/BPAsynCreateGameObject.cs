@@ -33,6 +33,7 @@ public class BPAsynCreateGameObject : IBluePrintAsyn, IBluePrintCom
         yield return new WaitForSeconds(time);
         MessageHelper.BroadcastMsg("Debug_Print2Screen", "这是一个异步模板范例");
 
+        isProgressing = false;
         FinishedDelegate(new List<object>() { "这是一个异步模板范例" });
     }
 }
