@@ -83,7 +83,7 @@ namespace BluePrint {
                 return dot > 0 ? 0 : Mathf.PI;
             }
 			// Rounding can push dot slightly past ±1, which would make Acos return NaN.
-			var result = (float)Math.Acos(dot);
+			var result = (float)Math.Acos(Mathf.Clamp(dot, -1f, 1f));
             return result;
         }
 
