@@ -3,10 +3,12 @@ using BluePrint;
 using UnityEngine;
 namespace BluePrint {
 /// <summary>
-/// Stateless node set; each method maps its inputs to one output and keeps no fields besides
-/// bpMngGuid.
+/// Stateless node set; each method maps its inputs to one output and keeps no instance fields
+/// besides bpMngGuid. One static random generator is shared by the random node.
 /// </summary>
 public class BPMath : IBluePrintCom, IBluePrintMath {
+
+    private static readonly System.Random sharedRandom = new System.Random();
 
 
     public string bpMngGuid { get; set; }
@@ -267,8 +269,8 @@ public class BPMath : IBluePrintCom, IBluePrintMath {
             Debug.Log("bound error.");
             return 0;
         }else{
-            // A new generator is created for every call.
-            System.Random rd = new System.Random();
+            // One shared generator is used for every call.
+            System.Random rd = sharedRandom;
             // The upper bound is exclusive: (1, 3) yields 1 or 2, and min equal to max yields min.
             return rd.Next(min,max);
         }
