@@ -182,7 +182,8 @@ namespace Tests.BluePrintTests
             manager.DeserializationByJson(Graph(
                 "{\"nodeID\":\"on_key\",\"type\":1,\"mehtodID\":\"onkeydown\",\"inputParams\":[null,\"A\"],\"nextNodeID\":\"k\"}", Print("k", "key"),
                 "{\"nodeID\":\"on_msg\",\"type\":1,\"mehtodID\":\"onmessagereceiver\",\"inputParams\":[null,\"hello\"],\"nextNodeID\":\"m\"}", Print("m", "message"),
-                "{\"nodeID\":\"on_update\",\"type\":1,\"mehtodID\":\"onupdate\",\"inputParams\":[null,true],\"nextNodeID\":\"u\"}", Print("u", "update")));
+                "{\"nodeID\":\"on_update\",\"type\":1,\"mehtodID\":\"onupdate\",\"inputParams\":[null,true],\"nextNodeID\":\"u\"}", Print("u", "update"),
+                "{\"nodeID\":\"on_space\",\"type\":1,\"mehtodID\":\"onkeydown\",\"inputParams\":[null,\"Space\"],\"nextNodeID\":\"s\"}", Print("s", "space")));
             pool.Play();
             PlayerLoopRunner.RunFrame();
             Assert.Equal(new[] { "update" }, printed);
@@ -190,6 +191,9 @@ namespace Tests.BluePrintTests
             PlayerLoopRunner.RunFrame();
             MessageHelper.BroadcastMsg("hello");
             Assert.Equal(new[] { "update", "key", "update", "message" }, printed);
+            Input.SimulateKeyPress(KeyCode.Space);
+            PlayerLoopRunner.RunFrame();
+            Assert.Contains("space", printed.Skip(4)); // a key name of several letters
 
             pool.Stop();
             printed.Clear();

@@ -25,7 +25,7 @@ public class BPOnKeyDown : MonoBehaviour, IBluePrintCom, IBluePrintEvent
                 //转大写
                 keyName = keyName.ToUpper ();
                 //将字符串转换成枚举类型
-                key =(KeyCode) Enum.Parse(typeof(KeyCode), keyName);
+                key =(KeyCode) Enum.Parse(typeof(KeyCode), keyName, true);
                 if (Input.GetKeyDown(key))
                 {
                     MessageHelper.BroadcastMsg(message);
