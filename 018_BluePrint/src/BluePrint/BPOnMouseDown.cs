@@ -14,8 +14,8 @@ public class BPOnMouseDown : MonoBehaviour,IBluePrintCom,IBluePrintEvent
      string message = null;
      void Update()
      {
-            // A touch count above zero also triggers, every frame while the finger stays down.
-            if (Input.GetMouseButtonDown(0) || Input.touchCount>0)
+            // A new touch also triggers, once when the finger first goes down.
+            if (Input.GetMouseButtonDown(0) || (Input.touchCount>0 && Input.GetTouch(0).phase == TouchPhase.Began))
             {
                 // Nothing is sent until OnMouseDown has enabled sending and set the message.
                 if(bSend)
