@@ -28,11 +28,14 @@ namespace Tests.BluePrintTests
             MessageHandler<float> horizontal = v => got.Add("Horizontal " + v);
             MessageHelper.AddListener("GetMasterControllerDownMenuPad_GameObject", menu);
             MessageHelper.AddListener("GetAxisHorizontalPad_GameObject", horizontal);
+            MessageHandler<float> raw = v => got.Add("Raw " + v);
+            MessageHelper.AddListener("GetAxisRawHorizontalPad_GameObject", raw);
             try
             {
                 var input = new GameObject("Pad").AddComponent<DeviceInput>();
                 input.GetMasterControllerDown("Menu");
                 input.GetAxis("Horizontal");
+                input.GetAxisRaw("Horizontal");
                 InputKit.Frame();
                 Assert.Empty(got);
                 InputKit.Press(KeyCode.Escape);
@@ -45,11 +48,13 @@ namespace Tests.BluePrintTests
                 InputKit.Frame();
                 Input.SimulateKey(KeyCode.D, false);
                 Assert.Contains("Horizontal 1", got);
+                Assert.Contains("Raw 1", got);
             }
             finally
             {
                 MessageHelper.RemoveListener("GetMasterControllerDownMenuPad_GameObject", menu);
                 MessageHelper.RemoveListener("GetAxisHorizontalPad_GameObject", horizontal);
+                MessageHelper.RemoveListener("GetAxisRawHorizontalPad_GameObject", raw);
                 new PlayAble().Stop();
             }
         }

@@ -43,8 +43,8 @@ namespace BluePrintActionCommon
                     MessageHelper.BroadcastMsg(keyItem.Value);
                 }
 				// "GetAxis" is contained in "GetAxisDown", "GetAxisUp" and "GetAxisPress".
-				// Stripping it leaves "Down…", "Up…" or "Press…", not the plain axis name.
-				if (SREventFacade.axisManager.GetAxisPress(keyItem.Key.Replace("GetAxis", ""),-1))
+				// Each lookup strips its own full prefix to get the plain axis name.
+				if (SREventFacade.axisManager.GetAxisPress(keyItem.Key.Replace("GetAxisPress", ""),-1))
                 {
                     MessageHelper.BroadcastMsg(keyItem.Value);
                 }
@@ -79,11 +79,13 @@ namespace BluePrintActionCommon
 				{
 					MessageHelper.BroadcastMsg(keyItem.Value, SREventFacade.axisManager.GetAxis(keyItem.Key.Replace("GetAxis", ""),-1));
 				}
-				// Keys in this dictionary start with "GetAxis", not "GetAxisRaw". Entries from
-				// GetAxisRaw are kept in axisRawMessages, which Update never reads.
+			}
+			// Entries from GetAxisRaw are kept in axisRawMessages and start with "GetAxisRaw".
+			foreach (var keyItem in axisRawMessages)
+			{
 				if(!Mathf.Approximately(SREventFacade.axisManager.GetAxisRaw(keyItem.Key.Replace("GetAxisRaw", ""),-1), 0f))
 				{
-					MessageHelper.BroadcastMsg(keyItem.Value, SREventFacade.axisManager.GetAxis(keyItem.Key.Replace("GetAxisRaw", ""),-1));
+					MessageHelper.BroadcastMsg(keyItem.Value, SREventFacade.axisManager.GetAxisRaw(keyItem.Key.Replace("GetAxisRaw", ""),-1));
 				}
 			}
 		}
