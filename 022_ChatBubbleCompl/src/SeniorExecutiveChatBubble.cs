@@ -294,7 +294,7 @@ namespace ChatBubbleCompl
                     }
 
                     //气泡对话框最大宽度
-                    float bubbleMaxWidth = _rootRect.rect.width;
+                    float bubbleMaxWidth = (_rootRect.parent as RectTransform).rect.width;
                     //若渲染模式为ScreenSpaceOverlay，Unity方法调用时传入null并不代表摄像机为null；
                     //若摄像机为空，则机会进入摄像头为空的方法重载，若此时模式为ScreenSpaceOverlay，则会进入报错提示
                     if (canvas.renderMode == RenderMode.ScreenSpaceOverlay)
@@ -310,7 +310,7 @@ namespace ChatBubbleCompl
                         float bubbleWidth = _rootRect.sizeDelta.x;
                         // Keeps the bubble inside 0..bubbleMaxWidth. For example, with width 300
                         // and max 1000, an x of 100 becomes 150 and an x of 900 becomes 850. The
-                        // limit is the root rect's own width, read before this correction.
+                        // limit is the parent rect's width, read before this correction.
                         if (bubblePoint.x - bubbleWidth * 0.5f < 0) bubblePoint.x = bubbleWidth * 0.5f;
                         if (bubblePoint.x + bubbleWidth * 0.5f > bubbleMaxWidth) bubblePoint.x = bubbleMaxWidth - bubbleWidth * 0.5f;
 
@@ -556,7 +556,7 @@ namespace ChatBubbleCompl
             }
 
             var abPath = _abVolumnWaveEffect;
-            if (_volumnWaveResCountArr != null && _volumnWaveResCountArr.Length >= 3)
+            if (_volumnWaveResCountArr != null && _volumnWaveResCountArr.Length >= 3 && _volumnWaveEffectAnimList.Count >= 3)
             {
                 for (int j = 0; j < _volumnWaveResCountArr[0]; j++)
                 {
