@@ -188,14 +188,14 @@ namespace ChatBubbleCompl {
             if(_backGroundRect != null)
             {
                 // The whole bubble is pushed back inside the canvas when the background's
-                // bottom-left corner falls past the left or right edge.
+                // bottom-left corner falls past the left edge or its rightmost corner past the right edge.
                 Vector3[] corners = new Vector3[4];
                 _backGroundRect.GetWorldCorners(corners);
                 Rect viewRect = canvas.pixelRect;
                 float dx1 = viewRect.x - corners[0].x;
-                // Only corners[0], the bottom-left corner, is tested against the right edge too,
-                // so a bubble whose right side alone overflows is not moved.
-                float dx2 = corners[0].x - (viewRect.x+viewRect.width);
+                // The rightmost of two opposite corners is tested against the right edge, so the
+                // result holds whichever way the background is mirrored.
+                float dx2 = Mathf.Max(corners[0].x, corners[2].x) - (viewRect.x+viewRect.width);
 
                 if(dx1 > 0)
                 {
