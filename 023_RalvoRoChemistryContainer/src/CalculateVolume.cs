@@ -405,7 +405,7 @@ namespace RalvoRo.ChemistryContainer
                         }
                         else if (0 == channelHeight)
                         {
-                            parameters = new double[] { GeometryShape.FirstPart.Radius, channelHeight};
+                            parameters = new double[] { GeometryShape.FirstPart.Radius, GeometryShape.FirstPart.High};
                             return GeometryShapeType.ICylinder;
                         }
                         else
@@ -518,11 +518,11 @@ namespace RalvoRo.ChemistryContainer
                                 return GeometryShapeType.SphereCylinder;
                             }
                             // A channel strictly between the sphere height and the full height
-                            // keeps the composite type. Its length replaces the cylinder height in
-                            // index 1.
+                            // keeps the composite type. Its length above the sphere height replaces
+                            // the cylinder height in index 1.
                             if (GeometryShape.SecondPart.High < channelHeight && channelHeight < high2)
                             {
-                                parameters = new double[] { GeometryShape.FirstPart.Radius, channelHeight, GeometryShape.SecondPart.Radius};
+                                parameters = new double[] { GeometryShape.FirstPart.Radius, channelHeight - GeometryShape.SecondPart.High, GeometryShape.SecondPart.Radius};
                                 return GeometryShapeType.CylinderSphere;
                             }
                             else
