@@ -303,6 +303,10 @@ namespace RalvoRo.ChemistryContainer
         /// <returns></returns>
         public bool AddPhysicalType(PhysicalType type)
         {
+            if (transferablePhysicalTypes == null)
+            {
+                transferablePhysicalTypes = new List<PhysicalType>();
+            }
             if (transferablePhysicalTypes.Contains(type)== false)
             {
                 transferablePhysicalTypes.Add(type);
@@ -319,7 +323,7 @@ namespace RalvoRo.ChemistryContainer
         /// <returns></returns>
         public bool RemovePhysicalType(PhysicalType type)
         {
-            var res = transferablePhysicalTypes.Remove(type);
+            var res = transferablePhysicalTypes?.Remove(type) ?? false;
             if(res)
             {
                 LogInfo("Remove Physical Type {0}", type.ToString());
