@@ -55,7 +55,10 @@ namespace RalvoRo.ChemistryContainer
         /// </summary>
         internal void EnOwnerActionQueue(OwnerActionQueue action)
         {
-            actions.Enqueue(action);
+            lock (actions)
+            {
+                actions.Enqueue(action);
+            }
         }
         
         public bool ContainsOwner(string ownerID)
