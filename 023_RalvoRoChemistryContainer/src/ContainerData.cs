@@ -36,17 +36,17 @@ namespace RalvoRo.ChemistryContainer
             }
             if (jsonDatas.ContainsKey("MaxVolume"))
             {
-                // MaxVolume, HeatRate and Height are cast to double, so integer literals in the
-                // JSON throw.
-                MaxVolume = (double)jsonDatas["MaxVolume"];
+                // MaxVolume, HeatRate and Height accept both integer and decimal literals in the
+                // JSON.
+                MaxVolume = ReadDouble(jsonDatas["MaxVolume"]);
             }
             if (jsonDatas.ContainsKey("HeatRate"))
             {
-                HeatRate = (double)jsonDatas["HeatRate"];
+                HeatRate = ReadDouble(jsonDatas["HeatRate"]);
             }
             if (jsonDatas.ContainsKey("Height"))
             {
-                Height = (double)jsonDatas["Height"];
+                Height = ReadDouble(jsonDatas["Height"]);
             }
             if (jsonDatas.ContainsKey("Shape"))
             {
@@ -69,6 +69,13 @@ namespace RalvoRo.ChemistryContainer
                     }
                 }
             }
+        }
+
+        private static double ReadDouble(JsonData data)
+        {
+            if (data.IsInt) return (int)data;
+            if (data.IsLong) return (long)data;
+            return (double)data;
         }
     }
 }
