@@ -295,7 +295,7 @@ namespace RalvoRo.ChemistryContainer
                 }
                 else
                 {
-                    var gasVolume = container.GetTransferGasVolume(minPressure);
+                    var gasVolume = System.Math.Abs(container.GetTransferGasVolume(minPressure));
                     if (0 >= gasVolume)
                         return;
                     // Reverse flips the caller's list in place, so the chain is walked from the
