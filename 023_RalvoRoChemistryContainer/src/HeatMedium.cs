@@ -58,6 +58,7 @@ namespace RalvoRo.ChemistryContainer
             // custom rate.
             ReleaseHeat = 300d;
             AbsorbHeatRate = absorbHeatRate;
+            Temperature = temperature;
             owner = container;
             IsHeatSource = false;
         }
