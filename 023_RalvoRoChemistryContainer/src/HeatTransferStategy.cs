@@ -56,6 +56,7 @@ namespace RalvoRo.ChemistryContainer
                 var heatSourceOffset = heatMedium.HeatSource.Temperature - heatMedium.Temperature;
                 if(!MathFormular.Approximate(heatSourceOffset, 0))
                 {
+                    transferHeats.Clear();
                     transferHeats.Add(new TransferHeat(true, null, heatSourceOffset, heatMedium.HeatSource.ReleaseHeat));
                     // A heat source that differs in temperature replaces every neighbour entry
                     // found so far, because the list is cleared before applying it.
