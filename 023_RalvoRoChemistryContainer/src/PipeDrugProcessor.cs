@@ -145,6 +145,7 @@ namespace RalvoRo.ChemistryContainer
             if (!ret)
             {
                 Logger.ErrorLog("Engine Sync Mix Drugs Failed");
+                this.mixDrugsID.Clear();
                 return;
             }
             // The first ID in the run is kept as the merged drug, and the others are dropped from
