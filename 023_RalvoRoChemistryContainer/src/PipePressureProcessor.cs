@@ -72,7 +72,7 @@ namespace RalvoRo.ChemistryContainer
             }
             else
             {
-                var endHeight = (liquidFinishPos - pipe.startChannel.Height) * Math.Cos(pipe.endChannel.Radian);
+                var endHeight = (liquidFinishPos - liquidBeginPos) * Math.Cos(pipe.endChannel.Radian);
                 var endPressure = GetWaterPressure(endHeight);
                 startChannelPressure = -endPressure;
                 endChannelPressure = endPressure;
