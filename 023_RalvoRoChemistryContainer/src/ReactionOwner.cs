@@ -814,7 +814,7 @@ namespace RalvoRo.ChemistryContainer
             pressureProcessor = null;
             operateProcessor?.Close();
             operateProcessor = null;
-            transferProcessor.Close();
+            transferProcessor?.Close();
             transferProcessor = null;
             engineNotifyProcessor?.Close();
             engineNotifyProcessor = null;
