@@ -100,10 +100,10 @@ namespace RalvoRo.ChemistryContainer {
                     // RH is needed only for the cone above it.
                     newS = h / tan + s;
                 }
-                // This early exit returns 0, so the cylinder volume already worked out is dropped
-                // as well, unlike the exit above that returns the cylinder volume.
+                // This early exit returns the cylinder volume already worked out, like the exit
+                // above.
                 if (0 > newS) {
-                    return 0;
+                    return cYCylinder;
                 }
                 if (newS < 2 * r) {
                     cYRoundTable = GetRoundTableVolumeWithAngle(r, R, RH, newS, angle);
@@ -194,10 +194,10 @@ namespace RalvoRo.ChemistryContainer {
                 if (Math.PI / 2 != angle) {
                     newS = h / tan + s;
                 }
-                // As in the cone variant, a negative offset at the frustum drops the cylinder
-                // volume and returns 0.
+                // As in the cone variant, a negative offset at the frustum returns the cylinder
+                // volume alone.
                 if (0 > newS) {
-                    return 0;
+                    return cYCylinder;
                 }
                 if (newS < 2 * r) {
                     cYRoundTable = GetRoundTableVolumeWithAngle(r, R, RH, newS, angle);
@@ -749,7 +749,7 @@ namespace RalvoRo.ChemistryContainer {
                     }
                     // Otherwise the plane crosses the far side; the supplementary angle is used,
                     // and the result is the total minus the far-side segment.
-                    cXMinValue = (2 * r - l) / (a - 1 / Math.Cos(newAngle));
+                    cXMinValue = (2 * r - l) / (a - cotangentRadian);
                     double realR = r - cXMinValue * a;
                     double oldVolume = GetRoundTableSegmentVolumeWithMinRadius(realR, R, cXMinValue + H, newAngle);
                     double cutVolume = GetRoundTableSegmentVolumeWithMinRadius(realR, r, cXMinValue, newAngle);
