@@ -323,7 +323,7 @@ namespace RalvoRo.ChemistryContainer
                 }
                 else
                 {
-                    double halfVolume = 0.5 * totalVolume;
+                    double halfVolume = 0.5 * sphereVolume;
                     // Approximate is used here rather than an exact test so that a volume rounding
                     // near half still maps straight to the centre.
                     if (MathFormular.Approximate(halfVolume, volume))
@@ -355,8 +355,8 @@ namespace RalvoRo.ChemistryContainer
                 else if (volume > upperVolume)
                 {
                     // Above the upper boundary only the sphere cap on the far side is still empty;
-                    // the cylinder is subtracted so the remainder is a sphere segment.
-                    offset = sphereRadius - interationCalculate.GetSphereSegmentHeight(sphereRadius, 0, sphereRadius - cylinderRadius, volume - cylinderVolume, IteratorTimes);
+                    // the empty volume left is solved as a sphere segment.
+                    offset = sphereRadius - interationCalculate.GetSphereSegmentHeight(sphereRadius, 0, sphereRadius - cylinderRadius, totalVolume - volume, IteratorTimes);
                 }
                 else if (volume == capVolume)
                 {
@@ -399,7 +399,7 @@ namespace RalvoRo.ChemistryContainer
                 }
                 else
                 {
-                    emptyHeight = neckHeight + sphereRadius + mathFormular.GetCylinderHeightByVolume(cylinderRadius, volume);
+                    emptyHeight = neckHeight + sphereRadius + mathFormular.GetCylinderHeightByVolume(cylinderRadius, cylinderVolume - volume);
                 }
                 return (totalHeight - emptyHeight) / totalHeight;
             }
@@ -833,7 +833,7 @@ namespace RalvoRo.ChemistryContainer
                     else if (v < topVolume)
                     {
                         double sagitta = interationCalculate.GetRoundTableSagitta(r, R, H, r, 2 * r, angle, v, IteratorTimes);
-                        level = H + (2 * r - sagitta) * tan;
+                        level = H + (sagitta - r) * tan;
                     }
                     else
                     {
@@ -891,9 +891,8 @@ namespace RalvoRo.ChemistryContainer
                     else
                     {
                         double ratio = (R - r) / RH;
-                        // GetRoundTableHeight receives the whole v rather than the volume above
-                        // the bottom cylinder.
-                        height = H + selfFormular.GetRoundTableHeight(R, v, ratio);
+                        // GetRoundTableHeight receives the volume above the bottom cylinder.
+                        height = H + selfFormular.GetRoundTableHeight(R, v - bottomCylinderVolume, ratio);
                     }
                 }
                 else
@@ -1038,7 +1037,7 @@ namespace RalvoRo.ChemistryContainer
                         // Past topVolume the top cylinder is full, so its volume is subtracted and
                         // the remainder solved in the frustum-and-cylinder part.
                         double sagitta = interationCalculate.GetRoundTableAndCylinderHeightBySagitta(r, RH, R, H, 2 * r, r + R, angle, v - topCylinderVolume, IteratorTimes);
-                        level = RH + H + (sagitta - r) * tan;
+                        level = h + RH + H + (sagitta - r) * tan;
                     }
                 }
                 return (level + R * tan) / (totalHeight + 2 * R * tan);
@@ -1082,7 +1081,7 @@ namespace RalvoRo.ChemistryContainer
                 else
                 {
                     double ratio = (R - r) / RH;
-                    height = H + selfFormular.GetRoundTableHeight(R, v, ratio);
+                    height = H + selfFormular.GetRoundTableHeight(R, v - cylinderVolume, ratio);
                 }
                 return height / totalHeight;
             }
@@ -1426,7 +1425,7 @@ namespace RalvoRo.ChemistryContainer
                     }
                     else
                     {
-                        offset = -interationCalculate.GetCylinderAndRoundTableAndConeSagitta(cylinderRadius, cylinderHigh, roundTableRadius, roundTableHigh, coneHigh, 0, cylinderRadius, angle, volume, IteratorTimes);
+                        offset = interationCalculate.GetCylinderAndRoundTableAndConeSagitta(cylinderRadius, cylinderHigh, roundTableRadius, roundTableHigh, coneHigh, 0, cylinderRadius, angle, volume, IteratorTimes) - cylinderRadius;
                     }
                 }
                 else
@@ -1526,7 +1525,7 @@ namespace RalvoRo.ChemistryContainer
                         }
                         else
                         {
-                            double height = interationCalculate.GetCylinderAndRoundTableAndConeHeight(cylinderRadius, roundTableRadius, roundTableHigh, coneHigh, 0, roundTableHigh, angle, volume, IteratorTimes);
+                            double height = interationCalculate.GetCylinderAndRoundTableAndConeHeight(cylinderRadius, roundTableRadius, roundTableHigh, coneHigh, 0, cylinderHigh, angle, volume, IteratorTimes);
                             level = coneHigh + roundTableHigh + height - cylinderRadius * tan;
                         }
                     }
@@ -1551,7 +1550,7 @@ namespace RalvoRo.ChemistryContainer
                     else
                     {
                         double sagitta = interationCalculate.GetRoundTableAndConeHeightBySagitta(cylinderRadius, roundTableHigh, coneRadius, coneHigh, 2 * cylinderRadius, cylinderRadius + coneRadius, angle, volume - cylinderVolume, IteratorTimes);
-                        level = roundTableHigh + coneHigh + (sagitta - cylinderRadius) * tan;
+                        level = totalHeight + (sagitta - cylinderRadius) * tan;
                     }
                 }
                 // The cone and frustum share the wide radius, so coneRadius sets the tilted
@@ -1662,7 +1661,7 @@ namespace RalvoRo.ChemistryContainer
                     }
                     else
                     {
-                        offset = -interationCalculate.GetRoundTableAndConeHeightBySagitta(r, RH, R, H, 0, r, angle, volume, IteratorTimes);
+                        offset = interationCalculate.GetRoundTableAndConeHeightBySagitta(r, RH, R, H, 0, r, angle, volume, IteratorTimes) - r;
                     }
                 }
                 else
@@ -1744,7 +1743,7 @@ namespace RalvoRo.ChemistryContainer
                     else
                     {
                         double sagitta = interationCalculate.GetRoundTableAndConeHeightBySagitta(r, RH, R, H, 0, r, angle, volume, IteratorTimes);
-                        level = H + RH + sagitta - r * tan;
+                        level = H + RH + (sagitta - r) * tan;
                     }
                 }
                 else
@@ -1757,12 +1756,12 @@ namespace RalvoRo.ChemistryContainer
                     else if (volume < topVolume)
                     {
                         double sagitta = interationCalculate.GetRoundTableAndConeHeightBySagitta(r, RH, R, H, r, 2 * r, angle, volume, IteratorTimes);
-                        level = H + RH + sagitta - r * tan;
+                        level = H + RH + (sagitta - r) * tan;
                     }
                     else
                     {
                         double sagitta = interationCalculate.GetRoundTableAndConeHeightBySagitta(r, RH, R, H, 2 * r, r + R, angle, volume, IteratorTimes);
-                        level = H + RH + sagitta - r * tan;
+                        level = H + RH + (sagitta - r) * tan;
                     }
                 }
                 return (level + R * tan) / (totalHeight + 2 * R * tan);
