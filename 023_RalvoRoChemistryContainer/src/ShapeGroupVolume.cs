@@ -217,7 +217,7 @@ namespace RalvoRo.ChemistryContainer
             double roundTableVolume = 0f;
             double coneVolume = 0f;
 
-            if (angle < Math.PI / 2.0f)
+            if (angle <= Math.PI / 2.0f)
             {
                 // Rise of the level across the cylinder diameter, 2r·tan(angle). For example r=1
                 // at PI/4 gives 2.
@@ -315,9 +315,9 @@ namespace RalvoRo.ChemistryContainer
 
             if (angle < Math.PI / 2.0f)
             {
-                // The rise is compared with cylinderMinHigh, and it is also built from
-                // cylinderMinHigh rather than from a radius.
-                double currentOffsetHight = 2.0f * cylinderMinHigh * tanA;
+                // The rise is compared with cylinderMinHigh, and it is built from the small
+                // cylinder's radius.
+                double currentOffsetHight = 2.0f * roundTableMinRadius * tanA;
                 roundTableVolume = mathFormular.GetRoundTableVolume(roundTableMinRadius, roundTableMaxRadius, roundTableHigh);
                 retCylinderVolume = mathFormular.GetCylinderVolumeByRadius(roundTableMaxRadius, cylinderMaxHigh);
 
@@ -433,7 +433,7 @@ namespace RalvoRo.ChemistryContainer
                     sphereVolume = mathFormular.GetSphereSegmentVolume(sphereRadius, newSphereRadiusHYLimit);
                 }
 
-                var radian2 = Math.PI / 2.0f - angle;
+                var radian2 = Math.PI - angle;
                 var sh = 2 * sphereRadius / Math.Tan(radian2);
 
                 if (sh < cylinderRadius)
