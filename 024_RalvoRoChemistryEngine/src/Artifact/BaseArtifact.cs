@@ -1187,13 +1187,13 @@ namespace RalvoRo.ChemistryEngine.Artifact
             base_CGPart.Volume = Volume * proportion;
             base_CGPart.ShType = ShType;
             base_CGPart.Temperature = Temperature;
-            // The portion inherits fire only if it holds a flammable matter, because of the
-            // IsOnFire setter.
-            base_CGPart.IsOnFire = IsOnFire;
             base_CGPart.PH = PH;
             base_CGPart.CnName = CnName;
             base_CGPart.EnName = EnName;
             base_CGPart.InitMatters(matters);
+            // The portion inherits fire only if it holds a flammable matter, because of the
+            // IsOnFire setter.
+            base_CGPart.IsOnFire = IsOnFire;
             // TakeAway is raised before the source's own Mass and Volume are reduced, so listeners
             // still see the old totals.
             NotifyEvent(ArtifactNotifyType.TakeAway);
@@ -1232,8 +1232,8 @@ namespace RalvoRo.ChemistryEngine.Artifact
         public BaseArtifact Clone(bool isNewGuid)
         {
             // Flags that have a private setter can only be set here because this code is inside
-            // the class. IsOnFire still goes through its setter, which checks for flammable
-            // matter, and the fire is lit before any matters are added.
+            // the class. The fire state is copied again after the matters are added, so a
+            // burning clone with flammable matter stays burning.
             BaseArtifact base_Clone = new BaseArtifact(isNewGuid ? System.Guid.NewGuid().ToString() : Guid, ArtType)
             {
                 CnName = CnName,
@@ -1256,6 +1256,7 @@ namespace RalvoRo.ChemistryEngine.Artifact
                 newmats.Add(mat.Clone());
             // Matters are routed by ArtType. Solutes whose solvent is missing become pure matters.
             base_Clone.InitMatters(newmats);
+            base_Clone.is_OnFire = IsOnFire && base_Clone.IsFlammable;
             return base_Clone;
         }
         #endregion
