@@ -75,6 +75,7 @@ namespace RalvoRo.ChemistryEngine.Artifact
             this.chemicalForm = copy.chemicalForm;
             this.color = copy.color;
             this.layer = copy.layer;
+            this.cover = copy.cover;
         }
         #endregion
         #region 不允许外部构造的函数
