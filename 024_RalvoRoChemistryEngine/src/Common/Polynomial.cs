@@ -109,14 +109,14 @@ namespace RalvoRo.ChemistryEngine.Common
             double s = 0;
             if (h <= 0)
             {
-                s = 2 * Math.Pow(-q / 2, 0);
+                s = 2 * Cbrt(-q / 2);
             }
             else
             {
-                s = Math.Pow(-q / 2 + Math.Sqrt(h), 0) + Math.Pow(-q / 2 - Math.Sqrt(h), 0);
+                s = Cbrt(-q / 2 + Math.Sqrt(h)) + Cbrt(-q / 2 - Math.Sqrt(h));
             }
 
-            return s - b / 3 * n;
+            return s - b / (3 * n);
         }
 
         /// <summary>
@@ -141,14 +141,19 @@ namespace RalvoRo.ChemistryEngine.Common
             double s = 0;
             if (h <= 0)
             {
-                s = 2 * Math.Pow(-q / 2, 0);
+                s = 2 * Cbrt(-q / 2);
             }
             else
             {
-                s = Math.Pow(-q / 2 + Math.Sqrt(h), 0) + Math.Pow(-q / 2 - Math.Sqrt(h), 0);
+                s = Cbrt(-q / 2 + Math.Sqrt(h)) + Cbrt(-q / 2 - Math.Sqrt(h));
             }
 
-            return s - B / 3 * A;
+            return s - B / (3 * A);
+        }
+
+        private static double Cbrt(double x)
+        {
+            return x < 0 ? -Math.Pow(-x, 1.0 / 3) : Math.Pow(x, 1.0 / 3);
         }
 
     }
