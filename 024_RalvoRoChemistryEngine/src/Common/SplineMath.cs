@@ -61,7 +61,7 @@ namespace RalvoRo.ChemistryEngine.Common
             {
                 m[i] = beta[i] - alpha[i] * m[i + 1];
             }
-            m[0] = (3 * k[0] / 2);
+            m[0] = k[0];
             m[n - 1] = k1;
 
             int chfSize = queryPoints.Length;
