@@ -178,6 +178,20 @@ namespace Tests.RalvoRo.ChemistryEngine
         }
 
         [Fact]
+        public void FilteringTakesOutEveryWholeLumpAndLeavesTheLiquid()
+        {
+            // Marble lumps are 1 cm across: a 0.5 cm filter holds both lumps back whole, and they leave the container.
+            var c = NewContainer();
+            c.AddDrug(4, 1, ArtifactUnitType.g);
+            c.AddDrug(4, 2, ArtifactUnitType.g);
+            c.AddDrug(6, 10, ArtifactUnitType.ml);
+            Assert.True(WaitFor(() => Infos(c).Count == 3));
+            Assert.True(c.FilterDrug(0.5));
+            Assert.True(WaitFor(() => Infos(c).Count == 1));
+            Assert.Equal(PhysicalType.Liquid, Infos(c).Single().PhyType);
+        }
+
+        [Fact]
         public void SolidsDissolveUpToTheirSolubility()
         {
             var some = NewContainer();

@@ -469,7 +469,7 @@ namespace RalvoRo.ChemistryEngine.Container
         public void FilterDrug(double filterSize)
         {
             //从artifactList中获取列表，因为该列表含有有序性
-            for (int i = 0; i < artifactList.Count; i++)
+            for (int i = artifactList.Count - 1; i >= 0; i--)
             {
                 //气体与液体类物料不进行过滤
                 if (artifactList[i].ArtType != ArtifactType.Gas
@@ -514,8 +514,8 @@ namespace RalvoRo.ChemistryEngine.Container
             }
 
             // When every matter is held back, the whole artifact is cloned and goes out, and the
-            // source is marked Filterred. The source is not removed from the dictionaries in this
-            // method.
+            // source is marked Filterred. The container component then destroys its item, whose
+            // Delete event removes the source from this container inside the caller's loop.
             if (srcArtifact.Matters.Count == filMatterList.Count)
             {
                 //产生一个新的物料，过滤出容器
@@ -711,9 +711,15 @@ namespace RalvoRo.ChemistryEngine.Container
             NotifyArtifactEvent(takeArtifact, new ArtifactChangeData(
                 ArtifactNotifyType.TransOut, Guid, dstContainer.Guid));
 
-            // The result of AddArtifact is not checked. TransIn is reported and Success is
-            // returned even if the target refuses the artifact.
-            dstContainerEx.AddArtifact(takeArtifact);
+            // If the target refuses the artifact, the taken part stays in this container as a new
+            // artifact and Fail is returned.
+            if (dstContainerEx.AddArtifact(takeArtifact) != ReturnCode.Success)
+            {
+                NotifyArtifactEvent(takeArtifact, new ArtifactChangeData(
+                    ArtifactNotifyType.New, Guid, ""));
+                AddArtifactIntoDict(takeArtifact);
+                return ReturnCode.Fail;
+            }
             ArtifactChangeData changeData = new ArtifactChangeData(
                         ArtifactNotifyType.TransIn, Guid, dstContainer.Guid);
             // The TransIn entry carries the mass and volume that were moved.
