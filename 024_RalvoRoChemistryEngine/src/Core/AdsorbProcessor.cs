@@ -69,7 +69,7 @@ namespace RalvoRo.ChemistryEngine.Core
 
                 if (adsorbArtifact.FindMatter(beAdsorbedMatter.name, beAdsorbedMatter.type) != null)
                 {
-                    var deltaMatter = maxAdsorb - beAdsorbedArtifact.FindMatter(beAdsorbedMatter.name, beAdsorbedMatter.type).mol;
+                    var deltaMatter = maxAdsorb - adsorbArtifact.FindMatter(beAdsorbedMatter.name, beAdsorbedMatter.type).mol;
                     adsorbDelta = Math.Min(adsorbDelta, deltaMatter);
                     if (adsorbDelta <= 0)
                     {
