@@ -51,6 +51,15 @@ namespace RalvoRo.ChemistryEngine.Core
                 // The artifact may be null when no match is found; each condition decides whether
                 // absence passes, e.g. an amount range of [0, 0].
                 var artifact = Utils.FindArtifactByMatter(artifacts, condition.chemical, condition.type);
+                // A solid that is present may lie in several pieces, and each sub-condition needs
+                // one piece that meets it.
+                if (artifact != null && condition.type == PhysicalType.Solid)
+                {
+                    if (!MatchMatterConditions(condition, artifacts))
+                        return false;
+                    continue;
+                }
+
                 for (int i = 0; i < condition.Iconditons.Count; i++)
                 {
                     if (!condition.Iconditons[i].Verify(condition, artifact))
