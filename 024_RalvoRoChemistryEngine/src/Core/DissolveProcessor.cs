@@ -83,11 +83,9 @@ namespace RalvoRo.ChemistryEngine.Core
                     }
                     else if (chem.phyType != PhysicalType.Solution)
                     {
-                        // The soluble check reads chemicalData.Record before the null test on the
-                        // next line, so a matter with no chemical data would fail here rather than
-                        // be skipped.
+                        // A matter with no chemical data is treated as not soluble and is skipped.
                         var chemicalData = chem.GetChemical();
-                        var isSoluble = ChemDataInstance.Instance.DissolveInstance.CheckSoluble(chemicalData.Record.inChi);
+                        var isSoluble = null != chemicalData && ChemDataInstance.Instance.DissolveInstance.CheckSoluble(chemicalData.Record.inChi);
                         if (null != chemicalData && isSoluble && art.CheckMatterIsExposed(chem.inchi, chem.phyType))
                         {
                             dissolveObjList.Add(new DissolveObject { obj = chem, artifact = art });
