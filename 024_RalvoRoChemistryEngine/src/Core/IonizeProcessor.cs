@@ -110,11 +110,15 @@ namespace RalvoRo.ChemistryEngine.Core
                     }
                 }
 
-                // Ions are replaced only when at least one was produced, so a solution without
-                // ionic solutes keeps its previous ion list.
+                // Ions are replaced every update, so a solution without ionic solutes ends up
+                // with an empty ion list.
                 if (newIons.Count > 0)
                 {
                     solutions[solutionIdx].UpdateIons(newIons.Values.ToList());
+                }
+                else
+                {
+                    solutions[solutionIdx].UpdateIons(new List<ChemicalIons>());
                 }
             }
         }
