@@ -20,6 +20,7 @@ namespace RalvoRo.ChemistryEngine.Core
         private Dictionary<string, bool> phenHeartbeat = new Dictionary<string, bool>();
         private List<PhenomenonExpression> newPhenList = new List<PhenomenonExpression>();
         private List<string> phenKeys = new List<string>();
+        private double pendingHeat;
 
         public override void Start()
         {
@@ -40,6 +41,7 @@ namespace RalvoRo.ChemistryEngine.Core
         private void CheckPhaseChange(double speedRate)
         {
             double heatAmount = container.Environment.PureHeatAmount;
+            pendingHeat = heatAmount;
 
             // The sign of the net heat picks the direction: positive only melts, boils or
             // sublimes, negative only freezes, condenses or desublimes.
@@ -62,8 +64,8 @@ namespace RalvoRo.ChemistryEngine.Core
                             switch (matter.phyType)
                             {
                                 case PhysicalType.Gas: break;
-                                case PhysicalType.Solid: PhaseChange(artifact, matter, heatAmount, PhaseType.Sublimate, PhysicalType.Gas, ShapeType.None); break;
-                                case PhysicalType.Liquid: PhaseChange(artifact, matter, heatAmount, PhaseType.Vaporize, PhysicalType.Gas, ShapeType.None); break;
+                                case PhysicalType.Solid: PhaseChange(artifact, matter, pendingHeat, PhaseType.Sublimate, PhysicalType.Gas, ShapeType.None); break;
+                                case PhysicalType.Liquid: PhaseChange(artifact, matter, pendingHeat, PhaseType.Vaporize, PhysicalType.Gas, ShapeType.None); break;
                                 default: break;
                             }
                         }
@@ -71,7 +73,7 @@ namespace RalvoRo.ChemistryEngine.Core
                         {
                             switch (matter.phyType)
                             {
-                                case PhysicalType.Solid: PhaseChange(artifact, matter, heatAmount, PhaseType.Melt, PhysicalType.Liquid, ShapeType.None); break;
+                                case PhysicalType.Solid: PhaseChange(artifact, matter, pendingHeat, PhaseType.Melt, PhysicalType.Liquid, ShapeType.None); break;
                                 case PhysicalType.Gas: break;
                                 case PhysicalType.Liquid: break;
                                 default: break;
@@ -100,9 +102,9 @@ namespace RalvoRo.ChemistryEngine.Core
                             {
                                 switch (matter.phyType)
                                 {
-                                    case PhysicalType.Gas: PhaseChange(artifact, matter, heatAmount, PhaseType.Desublimate, PhysicalType.Solid, chemical.FreezeShape); break;
+                                    case PhysicalType.Gas: PhaseChange(artifact, matter, pendingHeat, PhaseType.Desublimate, PhysicalType.Solid, chemical.FreezeShape); break;
                                     case PhysicalType.Solid: break;
-                                    case PhysicalType.Liquid: PhaseChange(artifact, matter, heatAmount, PhaseType.Concrete, PhysicalType.Solid, chemical.FreezeShape); break;
+                                    case PhysicalType.Liquid: PhaseChange(artifact, matter, pendingHeat, PhaseType.Concrete, PhysicalType.Solid, chemical.FreezeShape); break;
                                     default: break;
                                 }
                             }
@@ -110,7 +112,7 @@ namespace RalvoRo.ChemistryEngine.Core
                             {
                                 switch (matter.phyType)
                                 {
-                                    case PhysicalType.Gas: PhaseChange(artifact, matter, heatAmount, PhaseType.Liquefy, PhysicalType.Liquid, ShapeType.None); break;
+                                    case PhysicalType.Gas: PhaseChange(artifact, matter, pendingHeat, PhaseType.Liquefy, PhysicalType.Liquid, ShapeType.None); break;
                                     case PhysicalType.Solid: break;
                                     case PhysicalType.Liquid: break;
                                     default: break;
@@ -157,6 +159,7 @@ namespace RalvoRo.ChemistryEngine.Core
             // Melt-type phase heats are negative, so the transfer removes the heat that was used;
             // freeze-type ones are positive and return the released heat to the vessel.
             double phaseHeat = phaseH * changeMol;
+            pendingHeat += phaseHeat;
 
             // 将消耗的热量归还给容器
             container.Environment.TransferHeat(phaseHeat);
