@@ -184,14 +184,13 @@ namespace RalvoRo.ChemistryEngine.Core
         {
             this.reactionformulas = ChemDataInstance.Instance.ReactionInstance.Reactions;
             // Builds one instance of every class in loaded assemblies that implements ICondition,
-            // using a parameterless constructor. The conditions shown here have none, so
-            // CreateInstance throws for them.
+            // using a parameterless constructor. Classes without one are skipped.
             Type[] allicondis = AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => a.GetTypes()).Where(t => t.GetInterfaces()
                 .Contains(typeof(ICondition))).ToArray();
             foreach (var t in allicondis)
             {
-                if (t.IsClass)
+                if (t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                     conditionslist.Add(Activator.CreateInstance(t) as ICondition);
             }
         }
