@@ -301,7 +301,7 @@ namespace RalvoRo.ChemistryEngine.Core {
                     }
 
                     container.FinishReactionPhens(formula.Record.equation);
-                    break;
+                    continue;
                 }
 
                 // A Start event fires only the first step a formula runs. Later steps reuse the
