@@ -78,9 +78,8 @@ namespace RalvoRo.ChemistryEngine.Data
                         // Remove array brackets
                         string ionsJson = Record.ionsJson.Substring(1, Record.ionsJson.Length - 2);
 
-                        // Split never returns an empty array, so "[]" gives a single empty formula
-                        // rather than no ions.
-                        string[] ionFormulas = ionsJson.Split(',');
+                        // Empty entries are dropped, so "[]" gives no ions.
+                        string[] ionFormulas = ionsJson.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         if (ionFormulas == null
                             || ionFormulas.Length < 1)
                         {
