@@ -74,13 +74,17 @@ namespace RalvoRo.ChemistryEngine.Data
         }
 
         /// <summary>
-        /// Not cached: each access reparses the JSON and gives the phenomena new ids, so ids from
-        /// an earlier call do not match.
+        /// Parsed once and cached, so phenomenon ids stay the same across calls.
         /// </summary>
         public DilutionPhenExpression[] Phenomenons
         {
             get
             {
+                if (phenomenons != null)
+                {
+                    return phenomenons;
+                }
+
                 if (string.IsNullOrEmpty(Record.phenomenonsJson))
                 {
                     phenomenons = new DilutionPhenExpression[0];
