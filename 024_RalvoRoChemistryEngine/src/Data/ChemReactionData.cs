@@ -140,10 +140,10 @@ namespace RalvoRo.ChemistryEngine.Data
 
         public double GetBalanceKc(double temperature)
         {
-            if (balanceKc == null)
+            if (BalanceKc == null)
                 return 0;
             else
-                return balanceKc.GetValueAt(temperature);
+                return BalanceKc.GetValueAt(temperature);
         }
     }
 }
