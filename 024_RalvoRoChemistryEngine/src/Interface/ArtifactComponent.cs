@@ -473,7 +473,10 @@ namespace RalvoRo.ChemistryEngine.Interface
         internal override void OnRemove()
         {
             base.OnRemove();
-            engineArtifact.OnDestroy();
+            if (engineArtifact != null)
+            {
+                engineArtifact.OnDestroy();
+            }
             engineArtifact = null;
         }
 
