@@ -482,8 +482,16 @@ namespace RalvoRo.ChemistryEngine.Interface
             if (isRunning == false)
             {
                 isRunning = true;
+                Thread previous = thread;
                 // A background thread, so it does not keep the process alive on exit.
-                thread = new Thread(new ThreadStart(EngineUpdate))
+                thread = new Thread(new ThreadStart(() =>
+                {
+                    if (previous != null)
+                    {
+                        previous.Join();
+                    }
+                    EngineUpdate();
+                }))
                 {
                     IsBackground = true
                 };
@@ -512,7 +520,7 @@ namespace RalvoRo.ChemistryEngine.Interface
         /// </summary>
         private void EngineUpdate()
         {
-            while (isRunning)
+            while (isRunning && thread == Thread.CurrentThread)
             {
                 try
                 {
@@ -528,7 +536,10 @@ namespace RalvoRo.ChemistryEngine.Interface
                 {
                     // Any exception ends the loop. StartReaction must be called to start a new
                     // thread.
-                    isRunning = false;
+                    if (thread == Thread.CurrentThread)
+                    {
+                        isRunning = false;
+                    }
                     LogException(ex);
                 }
             }
