@@ -111,6 +111,12 @@ namespace Tests.ContextMenuStripTests
 
             Type(panel, "BorderWidth", "3");
             Assert.Equal(new Vector2(3, 3), ((RectTransform)Context).offsetMin);
+            // the field's text is invariant, so a comma-decimal editor reads "1.5" as 1.5 too
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Type(panel, "BorderWidth", "1.5"); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(new Vector2(1.5f, 1.5f), ((RectTransform)Context).offsetMin);
             Click(panel, "BorderColor/Horizontal/ColorPicker/Bottom/ColorValue");
             _picker.Pick(Color.red);
             Assert.Equal(Color.red, _menu.transform.Find("Container/Border").GetComponent<Image>().color);

@@ -39,7 +39,7 @@ namespace ContextMenuStrip.Inspector
                 float width = 0f;
                 // Unparsable text such as an empty field or a lone minus sign is ignored while
                 // typing, leaving the stored width unchanged.
-                if (!float.TryParse(val, out width))
+                if (!float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out width))
                 {
                     return;
                 }
