@@ -89,7 +89,7 @@ namespace ContextMenuStrip.Inspector
         {
             float spacing = 0f;
             // Unparsable input is ignored while typing.
-            if (!float.TryParse(val, out spacing))
+            if (!float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out spacing))
             {
                 return;
             }
@@ -105,7 +105,7 @@ namespace ContextMenuStrip.Inspector
         private void OnItemHeightValueChange(string val)
         {
             float height = 0f;
-            if (!float.TryParse(val, out height))
+            if (!float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out height))
             {
                 return;
             }
