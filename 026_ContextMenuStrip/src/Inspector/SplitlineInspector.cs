@@ -34,7 +34,7 @@ namespace ContextMenuStrip.Inspector
             {
                 float height = 0f;
                 // Unparsable input is ignored while typing.
-                if (!float.TryParse(val, out height))
+                if (!float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out height))
                     return;
                 if (height < 0.0f)
                 {
