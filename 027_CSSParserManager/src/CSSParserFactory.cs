@@ -69,9 +69,12 @@ namespace CSSParserManager
             }
 
             var parser = new AngleSharp.Css.Parser.CssParser();
-            // The stream is never disposed here, so the file handle stays open until the stream is
-            // finalized.
-            ICssStyleSheet styleSheet = parser.ParseStyleSheet(fileStream);
+            // The stream is disposed once parsing ends, so the file handle is released right away.
+            ICssStyleSheet styleSheet;
+            using (fileStream)
+            {
+                styleSheet = parser.ParseStyleSheet(fileStream);
+            }
 
             return GetEntity(styleSheet);
         }

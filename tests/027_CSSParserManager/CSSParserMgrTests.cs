@@ -29,6 +29,7 @@ namespace Tests.CSSParserManager
             var path = Path.GetTempFileName();
             File.WriteAllText(path, "p { text-indent: 2em }");
             Assert.Equal("2em", CSSParserMgr.GetInstance().ReadCSSByPath(path).Style.GetDataByKey("p").GetItemByKey("text-indent").Value);
+            File.WriteAllText(path, "p { text-indent: 3em }");   // the read file is free to be written again
             File.Delete(path);
             Assert.Null(CSSParserMgr.GetInstance().ReadCSSByPath(path));
             Assert.Null(CSSParserMgr.GetInstance().ReadCSS(""));
