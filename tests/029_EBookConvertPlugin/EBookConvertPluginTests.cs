@@ -260,6 +260,7 @@ namespace Tests.EBookConvertPluginTests
             Sketchpad pad = root.GetComponentInChildren<Sketchpad>();
             Assert.Same(scenes[1], SceneManager.Instance.FindSceneNode(pad.gameObject).Scene);
             Assert.NotNull(root.GetComponent<GuiScaleAdapter>());
+            Assert.Same(root, format.GetPageData<GameObject>(1));
             Assert.Null(format.GetPageData<GameObject>(2));
 
             List<string> guids = format.GetChapterByIndex().GetElementByPage(1);

@@ -133,8 +133,13 @@ namespace EBookConvertPlugin.Scripts.BookFormat
                 return null;
             }
 
-            // A new root is made on every call, so asking twice for the same page builds a second
-            // root.
+            GameObject existingRoot;
+            if (pageDataDict.TryGetValue(pageNum, out existingRoot) && existingRoot != null)
+            {
+                return existingRoot as T;
+            }
+
+            // A new root is made only when the page has no live root yet.
             GameObject pageData = new GameObject("GUIPageData", typeof(RectTransform));
             pageData.AddComponent<GuiScaleAdapter>();
 
@@ -172,12 +177,8 @@ namespace EBookConvertPlugin.Scripts.BookFormat
                 }
             }
 
-            // Only the first root per page is recorded; roots from later calls for that page
-            // aren't tracked for cleanup.
-            if (!pageDataDict.ContainsKey(pageNum))
-            {
-                pageDataDict.Add(pageNum, pageData);
-            }
+            // The root is recorded so DestroyPage and DestroyAll clean it up.
+            pageDataDict[pageNum] = pageData;
            
             return pageData as T;
         }
