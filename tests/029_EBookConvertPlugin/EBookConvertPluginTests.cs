@@ -184,6 +184,10 @@ namespace Tests.EBookConvertPluginTests
             var sizes = Enumerable.Range(0, 2).Select(i => format.GetPageData<Texture2D>(i)).Select(t => t.width + "x" + t.height).OrderBy(s => s);
             Assert.Equal(new[] { "40x30", "50x20" }, sizes);
             Assert.Null(format.GetPageData<Texture2D>(2));
+            // loading again gives the folder's pictures once, not on top of the last load's
+            loader.LoadImagesByPath(folder, () => finished++);
+            Assert.True(Tests.GUISceneManagerTests.SceneTestBase.Frames(() => finished == 2));
+            Assert.Equal(2, format.GetPageAmount());
 
             var missing = new GameObject("atlas2").AddComponent<ImageAtlasLoader>();
             bool called = false;

@@ -50,6 +50,7 @@ namespace EBookConvertPlugin.Scripts.BookFormat
             }
 
             m_cbLoadFinish = cbLoadFinish;
+            m_listWWW.Clear();
             DirectoryInfo di = new DirectoryInfo(strFolder);
             // A missing folder leaves loading off, so the callback never fires.
             if (!di.Exists)
@@ -84,7 +85,7 @@ namespace EBookConvertPlugin.Scripts.BookFormat
 
                 // 这里没做 文件名的排序处理，请确保小册子文件的文件结构正确
                 var www = new WWW("file://" + fi.FullName);
-                // Requests pile up across calls, since this list is never cleared.
+                // This list is cleared at the start of each call.
                 m_listWWW.Add(www);
             }
 
