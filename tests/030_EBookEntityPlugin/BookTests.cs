@@ -240,5 +240,19 @@ namespace Tests.EBookEntityPlugin
             Assert.Null(BookMgr.GetInstance().GetBook(mId));
             Assert.Empty(SceneManager.Instance.SceneInfoList);
         }
+
+        // A resource the platform does not hold: the download fails and the book reports it, so its caller does not wait on.
+        [Fact]
+        public void ABookWhoseDownloadFailsReportsFailure()
+        {
+            string missing = Guid.NewGuid().ToString();
+            bool? created = null;
+            Assert.True(BookMgr.GetInstance().CreateBookByGuid(missing, p => { }, ok => created = ok, EBookViewType.View_1Page));
+            var watch = Stopwatch.StartNew();
+            while (created == null && watch.Elapsed.TotalSeconds < 20)
+                PlayerLoopRunner.RunFrame();
+            BookMgr.GetInstance().DelBook(missing);
+            Assert.False(created);
+        }
     }
 }

@@ -65,17 +65,17 @@ namespace EBookEntityPlugin
             }
             else if (BaseCode.IsPath(resId))
             {
-                // Extension checks on local paths are case-sensitive, and a path with another
+                // Extension checks on local paths ignore case, and a path with another
                 // extension loads nothing and never calls back.
-                if (resId.EndsWith(".3dp"))
+                if (resId.EndsWith(".3dp", StringComparison.OrdinalIgnoreCase))
                 {
                     Load3DP(resId, OnLoad3DPFinshed);
                 }
-                else if (resId.EndsWith(".epub"))
+                else if (resId.EndsWith(".epub", StringComparison.OrdinalIgnoreCase))
                 {
                     LoadBook(resId, OnLoad3DPFinshed, EBookFormat.EPUB);
                 }
-                else if (resId.EndsWith(".pdf"))
+                else if (resId.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
                 {
                     LoadBook(resId, OnLoad3DPFinshed, EBookFormat.PDF);
                 }
@@ -86,9 +86,10 @@ namespace EBookEntityPlugin
                 // the loader still gets the resource id, not the local path.
                 GarreLor.ResFactory.Instance.GetAssetFile(resId, delegate (GarreLor.DownloadData data)
                 {
-                    // A failed download returns silently, so OnCreateFinish is never called.
+                    // A failed download reports failure through the finish callbacks.
                     if (string.IsNullOrEmpty(data.LocalPath))
                     {
+                        OnLoad3DPFinshed(null, false);
                         return;
                     }
 
