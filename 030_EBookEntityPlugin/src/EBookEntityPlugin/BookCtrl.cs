@@ -44,10 +44,10 @@ namespace EBookEntityPlugin
 
             this.mBookProGo = mBookProGo;//book显示的物体
             this.mScene = scene;
-            // Both components are looked up on this object, not on the object passed in, so they
-            // must already sit on the same object.
-            mBookPro = base.gameObject.GetComponent<BookPro>();
-            mBookRect = base.gameObject.GetComponent<RectTransform>();
+            // Both components are looked up on the object passed in, so they must already sit on
+            // that object.
+            mBookPro = mBookProGo.GetComponent<BookPro>();
+            mBookRect = mBookProGo.GetComponent<RectTransform>();
         }
 
         public Camera Get3DPCamera()
