@@ -24,9 +24,13 @@ namespace EBookEntityPlugin
         
         public bool CreateBookByGuid(string resID, Action<float> OnLoadProgress, Action<bool> OnCreateFinish, EBookViewType eBookViewType = EBookViewType.View_2Pages)
         {
+            if (mDictBook.ContainsKey(resID))
+            {
+                Debug.LogError("mDictBook is contain this book,the guid is " + resID);
+                return false;
+            }
             Book book = new Book();
-            // A duplicate id is logged and not stored, yet the new book still loads, so it is
-            // never reachable through GetBook or DelBook.
+            // A duplicate id is logged and no second book is loaded.
             AddBook(resID, book);
             return book.LoadBookByGuid(resID, OnLoadProgress, OnCreateFinish, eBookViewType);
         }
@@ -67,7 +71,11 @@ namespace EBookEntityPlugin
 
         public void DelAllBook()
         {
-            // Only clears the map; unlike DelBook, no book is unloaded here.
+            // Unloads every book, like DelBook, then clears the map.
+            foreach (Book book in mDictBook.Values)
+            {
+                book.UnLoadBook();
+            }
             mDictBook.Clear();
         }
 
