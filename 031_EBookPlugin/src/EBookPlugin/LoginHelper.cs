@@ -9,6 +9,8 @@ namespace EBookPlugin {
     /// Login window setup that injects a fixed guest account and button.
     /// </summary>
     public class LoginHelper {
+        static readonly HashSet<Toggle> guestToggles = new HashSet<Toggle> ();
+
         public static void LogOut () {
             // OpenWnd is cast with as, so a different window type gives null and the guest setup
             // is skipped.
@@ -52,12 +54,14 @@ namespace EBookPlugin {
                 guestButton.transform.localRotation = Quaternion.identity;
 
                 var toggle = guestButton.GetComponent<Toggle> ();
-                if (toggle == null) {
+                if (toggle == null || !guestToggles.Add (toggle)) {
                     return;
                 }
-                // Fires on every toggle change, off as well as on. Calling this again adds another
-                // listener, so guest login would then run more than once.
+                // Starts guest login only when the toggle turns on. Each toggle gets one listener.
                 toggle.onValueChanged.AddListener ((changed) => {
+                    if (!changed) {
+                        return;
+                    }
                     loginContainer.OnGuestLoginClick ();
 
                 });
