@@ -431,7 +431,7 @@ namespace EBookPlugin.Scripts.AI
             {
                 foreach (T item in ListT)
                 {
-                    newList.Insert(random.Next(newList.Count), item);
+                    newList.Insert(random.Next(newList.Count + 1), item);
                 }
             }
             return newList;
