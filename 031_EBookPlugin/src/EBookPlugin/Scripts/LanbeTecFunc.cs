@@ -63,8 +63,8 @@ namespace EBookPlugin.Scripts
             // it in the callback.
             sb.Append( " -u ");
 
-            // Stored in a field because a second call before the first callback fires overwrites
-            // it, and the callback then appends to the newer string.
+            // Stored in a field; the download request keeps its own copy, so a second call before
+            // the first callback fires does not change the first launch's arguments.
             cmdExeStr = sb.ToString();
             GetDownLoadUrl(guid);
 
@@ -75,6 +75,7 @@ namespace EBookPlugin.Scripts
         private void GetDownLoadUrl(string guid)
         {
             //描述：获取vr的下载地址
+            string baseArgs = cmdExeStr;
 
             ResClassifyData.Instance.GetFrontCategoryResourcesUrl(guid, "", "")
                 .BindLifecycle()
@@ -86,7 +87,7 @@ namespace EBookPlugin.Scripts
                         if (info != null)
                         {
                             downLoadurl = info.url;//包的下载url
-                            cmdExeStr = cmdExeStr + downLoadurl;//拼接运行参数
+                            cmdExeStr = baseArgs + downLoadurl;//拼接运行参数
                             ExecuteCmd();
                         }
                     },
