@@ -51,9 +51,15 @@ namespace EBookPlugin.Scripts.PhysicsLab
         {
            
             string strWorkingDirectory = Application.dataPath + "/../ThirdApp/PhysicsLab/";
-            // Double quotes are removed so the lab name cannot break the argument string, whose
-            // values are delimited with single quotes. Null becomes empty.
-            string safeLab = (lab ?? string.Empty).Replace("\"", string.Empty);
+            // Double and single quotes are removed so the lab name cannot break the argument string,
+            // whose values are delimited with single quotes. Null becomes empty.
+            string safeLab = (lab ?? string.Empty).Replace("\"", string.Empty).Replace("'", string.Empty);
+            // A lab path that resolves outside LabFiles is not opened.
+            string labRoot = Path.GetFullPath(strWorkingDirectory + "LabFiles/");
+            if (!Path.GetFullPath(labRoot + safeLab).StartsWith(labRoot, StringComparison.OrdinalIgnoreCase))
+            {
+                return;
+            }
             // Full paths are built from the player folder, so the lab name is a path relative to
             // LabFiles.
             string strOptionStr = string.Format("'FullScreen':0,'LabPath':'{0}','TargetUser':'teacher','LabObjPackagePath':'{1}'", (strWorkingDirectory + "LabFiles/" + safeLab), (strWorkingDirectory + "LabObjPackage/"));
