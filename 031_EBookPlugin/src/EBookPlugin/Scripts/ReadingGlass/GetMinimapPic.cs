@@ -13,6 +13,7 @@ namespace EBookPlugin.Scripts.ReadingGlass
         private bool isBookFlip = true; //是否试卷翻页
         private float widthRate;
         private float heightRate;
+        private Texture2D capturedTexture;
 
         // Use this for initialization
         void Start()
@@ -40,9 +41,22 @@ namespace EBookPlugin.Scripts.ReadingGlass
                 t.ReadPixels(new Rect(160 * widthRate, 115 * heightRate, 1600 * widthRate, 850 * heightRate), 0, 0, false);
                 t.Apply();
 
+                if (capturedTexture)
+                {
+                    Destroy(capturedTexture);
+                }
+                capturedTexture = t;
                 minimap.texture = t;
 
                 isBookFlip = false;
+            }
+        }
+
+        void OnDestroy()
+        {
+            if (capturedTexture)
+            {
+                Destroy(capturedTexture);
             }
         }
 
