@@ -146,12 +146,11 @@ namespace EBookPlugin.Scripts
             book.GetBookView().RegisterBeforeFilpActon(PauseAudio);
             book.GetBookView().RegisterBeforeFilpActon(num => PauseVideo());
             book.GetBookView().RegisterAfterFilpActon(ResetBookAnchor);
-            MessageHelper.AddListener("PageDragPageSuccess", () => PauseVideo());
-            MessageHelper.AddListener("PageDragPageSuccess", () => PauseAudio(0));
+            MessageHelper.AddListener("PageDragPageSuccess", OnPageDragPageSuccess);
             // After a page jump, a resize or a flip, the object roots and elements of the visible
             // pages are refreshed, so selection and annotations follow the current pages.
             book.OnGotoPageFinish += () => SetPageTarget();
-            MessageHelper.AddListener<float, float>("BookSizeChange", (width, height) => SetPageTarget());
+            MessageHelper.AddListener<float, float>("BookSizeChange", OnBookSizeChange);
             book.GetBookView().RegisterAfterFilpActon(OnFilpFinish);
             SetPageTarget();
         }
@@ -213,14 +212,13 @@ namespace EBookPlugin.Scripts
                 ObjectSelectMgr.Instance.selectTextHandler -= OnSelectUIText;
                 SelectObjectParse.Instance.clickUrlHandler -= HandleOpenUrl;
             }
-            MessageHelper.RemoveListener("BookSizeChange", SetPageTarget);
+            MessageHelper.RemoveListener<float, float>("BookSizeChange", OnBookSizeChange);
             var book = BookController.EBookController.GetInstance().Book;
             if (book != null)
             {
                 book.GetBookView().RemoveBeforeFilpActon(PauseAudio);
                 book.GetBookView().RemoveBeforeFilpActon(num => PauseVideo());
-                MessageHelper.RemoveListener("PageDragPageSuccess", () => PauseVideo());
-                MessageHelper.RemoveListener("PageDragPageSuccess", () => PauseAudio(0));
+                MessageHelper.RemoveListener("PageDragPageSuccess", OnPageDragPageSuccess);
                 if (book.GetBookType() == EBookFormat.EPUB)
                 {
                     CatalogueMgr.GetInstance().CloseCatalogue();
@@ -869,6 +867,17 @@ namespace EBookPlugin.Scripts
         private void AddSizeMonitor()
         {
             BookController.EPubController.GetInstance().AddSizeMonitor();
+        }
+
+        private void OnBookSizeChange(float width, float height)
+        {
+            SetPageTarget();
+        }
+
+        private void OnPageDragPageSuccess()
+        {
+            PauseVideo();
+            PauseAudio(0);
         }
 
         public bool HandlePointerDown(Vector3 mousePosition, MOUSE_BUTTON mouseButton)
