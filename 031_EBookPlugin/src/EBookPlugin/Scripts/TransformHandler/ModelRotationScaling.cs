@@ -180,13 +180,13 @@ namespace EBookPlugin.Scripts.TransformHandler
         }
 
         /// <summary>
-        /// Also set the Euler hint here if the next drag should start from the reset angle; as
-        /// written it continues from the last dragged angle.
+        /// Also sets the Euler hint here so the next drag starts from the reset angle.
         /// </summary>
         public void Reset()
         {
             transform.localPosition = mInitPosition;
             transform.localEulerAngles = mInitRotation;
+            mLocalEulerAngleHint = mInitRotation;
             transform.localScale = mInitScale;
         }
 
