@@ -116,6 +116,13 @@ namespace EBookPlugin.Scripts.Utils
             {
                 return;
             }
+            if (_instance == this)
+                _instance = null;
+        }
+
+        //This function is called when the application really quits, before objects are destroyed
+        protected virtual void OnApplicationQuit()
+        {
             _applicationIsQuitting = true;
         }
     }
