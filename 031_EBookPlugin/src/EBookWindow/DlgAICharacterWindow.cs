@@ -117,7 +117,7 @@ namespace EBookWindow
 
         private void OnClickCloseButton()
         {
-            FrameworkUIManager.GetInstance().CloseWnd<DlgAICharacterWindowV2>();
+            FrameworkUIManager.GetInstance().CloseWnd(GetType());
         }
 
         private void OnClickNextBtn()
