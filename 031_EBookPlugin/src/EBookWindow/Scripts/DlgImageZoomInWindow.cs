@@ -300,10 +300,13 @@ namespace EBookWindow.Scripts
                     float scale = (mNewDistance - mOldDistance) / mRatio;//计算出当前两点距离与移动之前的两点距离之间的差，以此当做物体缩放比例  
                     //放大
                     SetScale(targetObj.transform, scale, mMinSize, mMaxSize);
-                    // Old positions are stored every frame, so each step measures only this
-                    // frame's movement and the steps compound.
-                    mTouchOldPos1 = Input.GetTouch(0).position;//更新坐标  
-                    mTouchOldPos2 = Input.GetTouch(1).position;
+                    // Old positions are stored only when a step was applied, so movement too
+                    // small for one rounded step builds up and the steps compound.
+                    if (Math.Round(scale, 1) != 0)
+                    {
+                        mTouchOldPos1 = Input.GetTouch(0).position;//更新坐标  
+                        mTouchOldPos2 = Input.GetTouch(1).position;
+                    }
                 }
                 else if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(1).phase == TouchPhase.Ended)
                 {
@@ -589,6 +592,13 @@ namespace EBookWindow.Scripts
             {
                 if (IsMultiTouch())
                 {
+                    if (mIsZoomIn)
+                    {
+                        mIsZoomIn = false;
+                        TweenBack();
+                    }
+                    mIsDragMove = false;
+                    mDragOffset = Vector3.zero;
                     return;
                 }
                 if (mIsZoomIn)
