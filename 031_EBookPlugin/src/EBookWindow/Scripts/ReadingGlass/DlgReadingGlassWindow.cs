@@ -86,8 +86,8 @@ namespace EBookWindow.Scripts.ReadingGlass
                 glassAreaSelector = mIGAreaSelsect.gameObject.AddComponent<GlassAreaSelector>();
             }
 
-            // GetMinimapPic is added on every OnEnter, so reopening the window on the same camera
-            // stacks another component on it.
+            // GetMinimapPic is added on every OnEnter and removed in OnExit, so reopening the window
+            // does not stack another one on the camera.
             bookCamera = EBookCamera.Instance.Get(CameraType.Book);
             if (bookCamera)
             {
@@ -274,6 +274,10 @@ namespace EBookWindow.Scripts.ReadingGlass
         public override void OnExit()
         {
             base.OnExit();
+            if (getMinimapPic)
+            {
+                Destroy(getMinimapPic);
+            }
 
             if (mode == ReadingMode.normal)
             {
