@@ -41,6 +41,8 @@ namespace EBookViewPlugin
         /// jitter does not rescale every frame.
         /// </summary>
         int degree = 10;
+        /// <summary>Set while OnStardardScale holds the book stretched along X.</summary>
+        bool stretched;
 
         void Awake()
         {
@@ -186,6 +188,13 @@ namespace EBookViewPlugin
                 // Only X is scaled, so the book stretches horizontally with the canvas width and
                 // keeps its height.
                 transform.localScale = new Vector3(scaleX, 1, 1);
+                stretched = true;
+            }
+            else if (stretched)
+            {
+                // Only a stretch set here is undone, once, so a zoom of the book stays.
+                transform.localScale = Vector3.one;
+                stretched = false;
             }
         }
         void OnExpandWidthHeight()
