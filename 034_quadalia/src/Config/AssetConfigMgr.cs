@@ -34,10 +34,10 @@ namespace quadalia.Config
         {
             try
             {
-                jonsFilePath = jsonfile;
-
-                string bodyJson = File.ReadAllText(jonsFilePath);
+                string bodyJson = File.ReadAllText(jsonfile);
                 fileJObject = JObject.Parse(bodyJson);
+
+                jonsFilePath = jsonfile;
             }
             catch (Exception e)
             {
