@@ -34,10 +34,9 @@ namespace quadalia.Config
         {
             try
             {
-                jonsFilePath = jsonfile;
-
-                string bodyJson = File.ReadAllText(jonsFilePath, Encoding.UTF8);
+                string bodyJson = File.ReadAllText(jsonfile, Encoding.UTF8);
                 fileJObject = JObject.Parse(bodyJson);
+                jonsFilePath = jsonfile;
             }
             catch (Exception e)
             {
