@@ -47,6 +47,10 @@ namespace quadalia.Main
                 _lastBeatTime = DateTime.MinValue;
                
             }
+            else
+            {
+                _beatSeconds = -1;
+            }
         }
 
  
