@@ -122,7 +122,7 @@ namespace ElementObjectManager
             // are removed.
             content = System.Text.RegularExpressions.Regex.Replace(content, @"<a.*?>.*?</a>", "");
             //svg块
-            content = System.Text.RegularExpressions.Regex.Replace(content, @"\s*<svg.*?>[\s\S]*</svg>\s*", "");
+            content = System.Text.RegularExpressions.Regex.Replace(content, @"\s*<svg.*?>[\s\S]*?</svg>\s*", "");
             content = System.Text.RegularExpressions.Regex.Replace(content, @"<div.*?>.*?</div>\n", "");
             if (content.Contains(@"<br/>"))
             {
