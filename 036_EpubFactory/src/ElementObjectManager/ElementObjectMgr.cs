@@ -127,7 +127,7 @@ namespace ElementObjectManager
                         endIndex = htmlContent.IndexOf(childFileData.GetOiginal(), startIndex,
                             StringComparison.Ordinal);
                         // Text made only of trailing whitespace before a child is dropped.
-                        if (startIndex != endIndex &&
+                        if (endIndex >= 0 && startIndex != endIndex &&
                                  !string.IsNullOrEmpty(htmlContent.Substring(startIndex, endIndex - startIndex)
                                     .TrimEnd()))
                         {
@@ -144,9 +144,9 @@ namespace ElementObjectManager
                         }
                         RecursiveSolution(childFileData);
                         // The search goes on after this child's markup; if the child's markup was
-                        // not found, IndexOf gave -1 and this step is wrong for the remaining
-                        // text.
-                        startIndex = endIndex + childFileData.GetOiginal().Length;
+                        // not found, the search position stays where it was.
+                        if (endIndex >= 0)
+                            startIndex = endIndex + childFileData.GetOiginal().Length;
                     }
 
                     // Remaining text of a single character is not turned into an element.
