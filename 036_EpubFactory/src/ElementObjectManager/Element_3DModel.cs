@@ -55,7 +55,13 @@ namespace ElementObjectManager
                 Destroy(mModelGo);
 
             if (mCameraTemp)
+            {
+                var rt = mCameraTemp.targetTexture;
+                mCameraTemp.targetTexture = null;
+                if (rt)
+                    RenderTexture.ReleaseTemporary(rt);
                 Destroy(mCameraTemp);
+            }
         }
 
 
@@ -80,8 +86,8 @@ namespace ElementObjectManager
                 return;
             }
 
-            // The callback can arrive after Init returns; a null result or a model already made
-            // ends it without creating a second copy.
+            // The callback can arrive after Init returns; a null result, a model already made or
+            // an element destroyed meanwhile ends it without creating a model.
             ResLoader.GetInstance().GetRes<GameObject>(mUrl, resType, (go) =>
             {
                 if (go == null)
@@ -90,7 +96,7 @@ namespace ElementObjectManager
                     return;
                 }
 
-                if (mModelGo != null)
+                if (mModelGo != null || this == null)
                     return;
 
                 mModelGo = Instantiate(go);
