@@ -212,6 +212,27 @@ namespace Tests.EpubFactoryTests
         }
 
         [Fact]
+        public void PageAudiosOfOneFileNameInTwoFoldersPlayTheirOwnFiles()
+        {
+            PlayerLoopRunner.ClearScene();
+            var parts = new[] { typeof(AudioPlayerControl.AudioPlayerControl), typeof(PlayProgressControl.PlayProgressControl), typeof(VolumeControl.VolumeControl),
+                typeof(UnityButton.UnityButton), typeof(UnityImage.UnityImage), typeof(UnityText.UnityText) };
+            Autofac.DependencyInjection.Build(null);
+            GarreLor.ResFactory.Instance.Init("localhost:1/cs", "http://localhost:1/res", Path.Combine(mDir, "cache"), false, "tests");
+            string name = Guid.NewGuid().ToString("N") + ".wav";
+            string path = MakeBook(new Dictionary<string, string>
+            {
+                { "OPS/Text/c3.xhtml", "<html><body><audio src=\"../A/" + name + "\"></audio><audio src=\"../B/" + name + "\"></audio></body></html>" },
+                { "OPS/A/" + name, "RIFF a" },
+                { "OPS/B/" + name, "RIFF b" },
+            });
+            EPubChapterObj chapter = Load(path).ReadChapterByIndex(2);
+            var sounds = Enumerable.Range(0, chapter.GetAmountPage()).SelectMany(p => chapter.GetGameObjectByPage(p).GetComponentsInChildren<Element_Audio>())
+                .OrderBy(e => e.strAnchor).Select(e => File.ReadAllText(e.GetComponentInChildren<global::MeldeLor.UI.AudioPlayer>().FilePath));
+            Assert.Equal(new[] { "RIFF a", "RIFF b" }, sounds);
+        }
+
+        [Fact]
         public void BookWithoutPackageDocumentIsNotOpened()
         {
             Assert.Null(EpubParser.EpubParserMgr.GetInstance().ReadEPubByPath(MakeBook(new Dictionary<string, string> { { "META-INF/container.xml", null } })));

@@ -52,11 +52,11 @@ namespace ElementObjectManager
                 mPlayer.GetComponent<MeldeLor.UI.AudioPlayer>().OnPlayStausValueChanged.Invoke(MeldeLor.UI.PlayStaus.Stop);
             }
 
-            // A path with "../" is treated as a book resource; its file name is used as the cache
-            // key, so two files with the same name in different folders share one cache entry.
+            // A path with "../" is treated as a book resource; its escaped full path is used as the
+            // cache key, so two files with the same name in different folders keep separate entries.
             if (mResDes.Contains("../"))
             {
-                string fileName = mResDes.Substring(mResDes.LastIndexOf("/", StringComparison.Ordinal) + 1);
+                string fileName = Uri.EscapeDataString(mResDes);
                 //本地资源，会有加密，读取到Byte[]，再保存为文件本地地址
                 ResLoader.GetInstance().GetRes<byte[]>(mResDes, ResLoader.ResType.AUDIO, (data) =>
                 {
