@@ -237,6 +237,9 @@ namespace Tests.EpubFactoryTests
         {
             Assert.Null(EpubParser.EpubParserMgr.GetInstance().ReadEPubByPath(MakeBook(new Dictionary<string, string> { { "META-INF/container.xml", null } })));
             Assert.Null(EpubParser.EpubParserMgr.GetInstance().ReadEPubByPath(Path.Combine(mDir, "missing.epub")));
+            bool? loaded = null;
+            new EpubFactory.EpubFactory().Load(Path.Combine(mDir, "missing.epub"), (ok, go) => loaded = ok, null);
+            Assert.False(loaded);
         }
 
         [Fact]

@@ -52,8 +52,15 @@ namespace EpubFactory
                 bStyle.width = 960;
                 bStyle.height = 1080;
                 EPubBookObj bookObj = LoadEPub(buildParam, bStyle);
-                // LoadEPub returns null on any parse failure, so this throws instead of reporting
-                // failure to the callbacks.
+                // LoadEPub returns null on any parse failure, which is reported as a failed load.
+                if (bookObj == null)
+                {
+                    if (cbLoadFinish != null)
+                    {
+                        cbLoadFinish.Invoke(false, null);
+                    }
+                    return;
+                }
                 bookObj.resId = buildParam;
 
                 if (loadProgress != null)
@@ -88,6 +95,14 @@ namespace EpubFactory
                     bStyle.width = 960;
                     bStyle.height = 1080;
                     EPubBookObj bookObj = LoadEPub(epubCfgPath, bStyle);
+                    if (bookObj == null)
+                    {
+                        if (cbLoadFinish != null)
+                        {
+                            cbLoadFinish(false, null);
+                        }
+                        return;
+                    }
                     bookObj.resId = buildParam;
 
                     if (cbLoadFinish != null)
