@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography;
 using EpubFactory.Scripts.ResLoader;
 using MeldeLor.UI;
 using QCustom;
@@ -65,21 +66,30 @@ namespace EpubFactory.Scripts.ElementObject {
             // while other sources resolve to a path.
             if (mResDes.Contains("../"))
             {
-                // The cache key is only the last path part, so two book videos with the same file
-                // name in different folders share one cached file.
+                // The cache key joins a hash of the video bytes with the last path part, so videos
+                // with the same file name but different content get separate cached files.
                 string fileName = mResDes.Substring(mResDes.LastIndexOf("/", StringComparison.Ordinal) + 1);
                 ResLoader.ResLoader.GetInstance().GetRes<byte[]>(mResDes, ResLoader.ResLoader.ResType.VIDEO, delegate (byte[] data) {
 
-                    string filePath;
-                    // A cached file is reused without checking its content, and then the
-                    // downloaded bytes are ignored.
-                    if (EpubVideoCacheManager.Instance.IsExistFile(fileName))
+                    string cacheName = fileName;
+                    if (data != null)
                     {
-                        filePath = EpubVideoCacheManager.Instance.GetFilePath(fileName);
+                        using (MD5 md5 = MD5.Create())
+                        {
+                            cacheName = BitConverter.ToString(md5.ComputeHash(data)).Replace("-", string.Empty) + "_" + fileName;
+                        }
+                    }
+
+                    string filePath;
+                    // A cached file is reused only when it holds the same content as the
+                    // received bytes.
+                    if (EpubVideoCacheManager.Instance.IsExistFile(cacheName))
+                    {
+                        filePath = EpubVideoCacheManager.Instance.GetFilePath(cacheName);
                     }
                     else
                     {
-                        filePath = EpubVideoCacheManager.Instance.CreateFile(data,fileName);
+                        filePath = EpubVideoCacheManager.Instance.CreateFile(data,cacheName);
                     }
                     SetVideo(filePath);
                 });
