@@ -12,7 +12,7 @@ public class GuiControlCreator
         DependencyInjection.Init();
         // ResFactory is initialised after the container, so the container is ready before any
         // resource work starts.
-        ResFactory.Instance.Init(System.IO.Path.Combine(Application.streamingAssetsPath, "/"), false, "ResManagerCache", 0);
+        ResFactory.Instance.Init(Application.streamingAssetsPath + "/", false, "ResManagerCache", 0);
     }
 
     public static Common._3dpControl.IControl Example()
