@@ -187,7 +187,7 @@ namespace UnityEngine.UI
                 float negW = 0;
                 float posW = 0;
                 float dx;
-                if (min.x >= 0 || max.y <= Screen.width)
+                if (min.x >= 0 || max.x <= Screen.width)
                 {
                     if (min.x < 0)
                     {
