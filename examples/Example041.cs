@@ -6,7 +6,8 @@ namespace Examples
 {
     // mono out/Examples.exe 041 GREETING WAVEHAND! READ_POEM
     // Switches to each state in turn (printing the enter/update/leave events), then queues them all
-    // and plays the queue; a name ending in '!' is marked done, which ends the queue there.
+    // and plays the queue, marking each state done once it has played a frame, as a caller does when
+    // its animation ends; a name ending in '!' is marked done beforehand.
     public static class Example041
     {
         public static int Run(string[] args)
@@ -30,7 +31,10 @@ namespace Examples
             states.ForEach(sm.AddState);
             var queue = sm.PlayStateQueue();
             while (queue.MoveNext())
+            {
                 Console.WriteLine("playing " + sm.CurState.Type);
+                sm.SetStateDone(sm.CurState.Type, true);
+            }
             Console.WriteLine("stopped at " + sm.CurState.Type + (sm.CurState.IsDone ? " (done)" : ""));
             sm.Reset();
             Console.WriteLine("-- Reset: " + sm.CurState.Type);

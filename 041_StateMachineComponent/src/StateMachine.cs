@@ -94,18 +94,21 @@ namespace StateMachineComponent
 
         /// <summary>
         /// Requires a non-empty queue, and every queued type must already exist through Switch or
-        /// Reset. Otherwise Dequeue throws or FindState returns null. Each pass moves to the next
-        /// queued state one frame later, as long as the current one is not done.
+        /// Reset. Otherwise Dequeue throws or FindState returns null. Waits a frame at a time until
+        /// the current state is done, then moves to the next queued state, ending once the queue is empty.
         /// </summary>
         public IEnumerator PlayStateQueue()
         {
             var stateType = _stateQueue.Dequeue();
             CurState = FindState(stateType);
-            while (!CurState.IsDone)
+            while (!CurState.IsDone || _stateQueue.Count > 0)
             {
                 yield return null;
-                stateType = _stateQueue.Dequeue();
-                CurState = FindState(stateType);
+                if (CurState.IsDone && _stateQueue.Count > 0)
+                {
+                    stateType = _stateQueue.Dequeue();
+                    CurState = FindState(stateType);
+                }
             }
         }
 

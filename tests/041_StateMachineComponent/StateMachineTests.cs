@@ -45,7 +45,7 @@ namespace Tests.StateMachineComponent
         }
 
         [Fact]
-        public void QueuePlaysInOrderUntilADoneState()
+        public void QueuePlaysInOrderEachStateUntilItIsDone()
         {
             var sm = new StateMachine();
             foreach (var s in new[] { StateEnum.STATE_WAVEHAND, StateEnum.STATE_READ_POEM, StateEnum.STATE_TAKE_EARTH })
@@ -53,22 +53,28 @@ namespace Tests.StateMachineComponent
                 sm.Switch(s);
                 sm.AddState(s);
             }
-            sm.SetStateDone(StateEnum.STATE_READ_POEM, true);
             var seen = new List<StateEnum>();
             var run = sm.PlayStateQueue();
             while (run.MoveNext())
+            {
                 seen.Add(sm.CurState.Type);
-            seen.Add(sm.CurState.Type);
-            Assert.Equal(new List<StateEnum> { StateEnum.STATE_WAVEHAND, StateEnum.STATE_READ_POEM }, seen);
+                if (seen.Count % 2 == 0)
+                    sm.SetStateDone(sm.CurState.Type, true);
+            }
+            Assert.Equal(new List<StateEnum> { StateEnum.STATE_WAVEHAND, StateEnum.STATE_WAVEHAND, StateEnum.STATE_READ_POEM,
+                StateEnum.STATE_READ_POEM, StateEnum.STATE_TAKE_EARTH, StateEnum.STATE_TAKE_EARTH }, seen);
         }
 
         [Fact]
-        public void QueueRunningOutOfStatesThrows()
+        public void QueueWaitsOnItsLastStateAndEndsWhenItIsDone()
         {
             var sm = new StateMachine(StateEnum.STATE_CLAP);
             sm.AddState(StateEnum.STATE_CLAP);
             var run = sm.PlayStateQueue();
-            Assert.Throws<InvalidOperationException>(() => { while (run.MoveNext()) { } });
+            Assert.True(run.MoveNext());
+            Assert.True(run.MoveNext());
+            sm.SetStateDone(StateEnum.STATE_CLAP, true);
+            Assert.False(run.MoveNext());
         }
 
         [Fact]
