@@ -55,7 +55,7 @@ namespace SpineTouchComponent
             {
                 // Inactive characters are skipped, but every active one is tested, so one ray may
                 // fire callbacks on several characters.
-                if (characterColliderList[i].gameObject.activeInHierarchy)
+                if (characterColliderList[i] != null && characterColliderList[i].gameObject.activeInHierarchy)
                     characterColliderList[i].HandleTouchEvent(ray);
             }
         }
