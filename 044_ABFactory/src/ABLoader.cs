@@ -194,6 +194,8 @@ namespace ABFactory
                 if (m_Ab == null)
                 {
                     MyDebug.Log(string.Format("[{0}] 无法加载出 AssetBundle 对象", path), LogType.ERROR);
+                    resLoaderData.errorMsg = string.Format("[{0}] 无法加载出 AssetBundle 对象", path);
+                    ExecuteDelegate();
                     yield break;
                 }
                 AssetBundleMgr.GetInstance().AddAssetBundle(path, m_Ab);
@@ -204,6 +206,12 @@ namespace ABFactory
                 // entry.
                 yield return CoroutineMgr.StartCoroutine(new AssetBundleMgr.ABIEnumerator(abGet.abcr));
                 m_Ab = abGet.ab;
+                if (m_Ab == null)
+                {
+                    resLoaderData.errorMsg = string.Format("[{0}] 无法加载出 AssetBundle 对象", path);
+                    ExecuteDelegate();
+                    yield break;
+                }
             }
 
             if (abLoaderFinish != null)
