@@ -19,7 +19,7 @@ namespace ABFactory
 
         /// <summary>
         /// Lets a second coroutine wait on a request that another loader started. MoveNext keeps
-        /// returning true until the request's bundle is non-null. Current is null, so each step
+        /// returning true until the request is done or its bundle is non-null. Current is null, so each step
         /// waits one frame.
         /// </summary>
         public class ABIEnumerator : IEnumerator
@@ -33,7 +33,7 @@ namespace ABFactory
             #region IEnumerator implementation
             public bool MoveNext()
             {
-                if (m_ab.assetBundle != null)
+                if (m_ab.isDone || m_ab.assetBundle != null)
                     return false;
                 else
                     return true;
@@ -75,7 +75,7 @@ namespace ABFactory
 
         /// <summary>
         /// Each hit increments the reference count and must be matched by an UnLoadAssetBundle
-        /// call. An entry without a bundle is dropped and null is returned.
+        /// call. An entry without a bundle or pending request is dropped; null is returned.
         /// </summary>
         public AssetBundle GetAssetbundle(string path)
         {
@@ -89,7 +89,8 @@ namespace ABFactory
             if (ab == null || ab.ab == null)
             {
                 // 此时列表中的 ab byte不存在  把当前 path从列表中删除
-                m_AbCaches.Remove(path);
+                if (ab == null || ab.abcr == null)
+                    m_AbCaches.Remove(path);
                 return null;
             }
             ab.m_RefCount++;
@@ -109,7 +110,10 @@ namespace ABFactory
 
             if (ab == null || ab.ab == null)
             {
-                m_AbCaches.Remove(path);
+                if (ab == null || ab.abcr == null || unload)
+                    m_AbCaches.Remove(path);
+                else
+                    ab.m_RefCount--;
                 return;
             }
 
@@ -202,6 +206,7 @@ namespace ABFactory
                 // 不存在则新建 AssetBundle 对象
                 abc = new AssetBundleMgr.AssetBundleCache();
                 abc.path = path;
+                m_AbCaches.Add(path, abc);
             }
             else
                 abc = m_AbCaches[path];
