@@ -255,11 +255,12 @@ namespace ABFactory
                         loadData.ProgressAction(1);
                     }
                     ABLoaderData _abDatas = loadResult as ABLoaderData;//获得解析成功的数据
-                    // Failure is only logged; the callback below still runs with the null or empty
-                    // result, so callers must check it.
+                    // Failure is logged and the path's cache status reset to Waiting; the callback
+                    // below still runs with the null or empty result, so callers must check it.
                     if (_abDatas == null || _abDatas.Get() == null)
                     {
                         MyDebug.Log("加载失败", LogType.NONE);
+                        m_AssetsCacheMgr.SaveAssetCache(loadData.Path, null, LoadStatus.Waiting);
                     }
                     else
                     {
@@ -321,6 +322,8 @@ namespace ABFactory
             if (ab == null)
             {
                 MyDebug.Log(string.Format("[{0}] 无法加载出 AssetBundle 对象", loadData.Path), LogType.ERROR);
+                loadData.LoaderType = AssetBundleType.None;
+                abLoaderFinish(loadData);
                 yield break;
             }
             AssetBundleMgr.GetInstance().AddAssetBundle(loadData.Path, ab);

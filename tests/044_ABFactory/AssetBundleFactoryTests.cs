@@ -90,6 +90,8 @@ namespace Tests.ABFactoryTests
         {
             Assert.Equal("加载资源路径不能为空", Load((f, p) => AssetBundleFactory.Instance.LoadAssetBundleByPath("", f, p)).errorMsg);
             Assert.Equal("加载资源路径不存在！", Load((f, p) => AssetBundleFactory.Instance.LoadAssetBundleByPath(_folder + "none.assetbundle", f, p)).errorMsg);
+            string broken = Write("broken.assetbundle", new byte[] { 1, 2, 3 });
+            Assert.Equal("此AB包无法解析到对应的类型", Load((f, p) => AssetBundleFactory.Instance.LoadAssetBundleByPath(broken, f, p)).errorMsg);
             GarreLor.ResFactory.Instance.Init(_platform.CsHost, _platform.ResHost, _folder + "cache/", false, "tests");
             Assert.Equal("查找不到对应的资源", Load((f, p) => AssetBundleFactory.Instance.LoadAssetBundleById(Guid.NewGuid().ToString(), f, p)).errorMsg);
         }
