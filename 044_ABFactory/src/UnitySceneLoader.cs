@@ -129,13 +129,14 @@ namespace ABFactory
 
                 foreach (var scene in allScenes)
                 {
-                    if (scene.name.Equals(scName))
+                    if (scene != acScene && scene.name.Equals(scName))
                     {
                         // MergeScenes moves every object of the previously active scene into the
                         // loaded scene and unloads the source scene.
                         destScene = scene;
                         // 合并场景，有信息显示异步解析的时候参数变更了
                         SceneManager.MergeScenes(acScene, destScene);
+                        break;
                     }
                 }
                 // Once it is active, objects created afterwards go into the loaded scene.
