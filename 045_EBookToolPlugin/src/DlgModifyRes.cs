@@ -112,6 +112,7 @@ namespace EBookToolPlugin
                 if (data.IsSuccess)
                 {
                     // The thumbnail loads on its own request and may appear after the text fields.
+                    _iconFilePath = null;
                     UpdateIco();
                     _titleInput.text = data.title;
                     _anchorInput.text = data.lifeCycle.creator;
@@ -245,7 +246,7 @@ namespace EBookToolPlugin
                 return;
             }
             // _iconFilePath keeps its value after an update, so each later click uploads the same
-            // picture again until another is chosen.
+            // picture again until another is chosen or a book is looked up.
             LogoInfoItem logo = new LogoInfoItem(_iconFilePath, LogoType.KEY_FRAME, CamPosition.UP_LEFT, LogoSize.NORMAL);
             ResTransferCompontent.Instance.UpdateResLogoItem(guid, logo, (result,errMsg)=>
             {
