@@ -126,7 +126,7 @@ namespace EBookToolPlugin
             ofn.title = "";
             //注意 一下项目不一定要全选 但是0x00000008项不要缺少
             ofn.defExt = "WAV";
-            ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000200 | 0x00000008;//OFN_EXPLORER|OFN_FILEMUSTEXIST|OFN_PATHMUSTEXIST| OFN_ALLOWMULTISELECT|OFN_NOCHANGEDIR
+            ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000008;//OFN_EXPLORER|OFN_FILEMUSTEXIST|OFN_PATHMUSTEXIST|OFN_NOCHANGEDIR
             return ofn;
         }
 
@@ -149,8 +149,8 @@ namespace EBookToolPlugin
 
         private string GenerateAllFileFilter()
         {
-            // A single description with no pattern after it.
-            return string.Format("{0} (*.*,*.*)\0", "配置文件");
+            // A single description followed by its pattern.
+            return string.Format("{0} (*.*,*.*)\0*.*\0", "配置文件");
         }
 
     }
