@@ -306,7 +306,7 @@ namespace ObjectSelectPlugin.Scripts
             {
                 // Several elements may share an anchor; their objects are merged and duplicates
                 // removed.
-                if (mCurDataList[i].GetAnchor().Equals(strAnchor))
+                if (mCurDataList[i] != null && strAnchor.Equals(mCurDataList[i].GetAnchor()))
                 {
                     var dataList = mCurDataList[i].GetElementObj();
                     if (dataList != null && dataList.Count > 0)
