@@ -410,8 +410,9 @@ namespace ObjectSelectPlugin.Utils
 				return false;
 			}
 
-			// Unlike the other pointer methods, the position is not multiplied by scaleFactor
+			// Like the other pointer methods, the position is multiplied by scaleFactor
 			// before the line lookup.
+			localMousePos = text.canvas.scaleFactor * localMousePos;
 			var lineIndex = GetLineIndex(textGen, localMousePos);
 			// 点击没有内容地方
 			if (lineIndex == -1 || lineIndex == -2)
