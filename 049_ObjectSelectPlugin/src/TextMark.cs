@@ -198,7 +198,7 @@ public class TextMark : MaskableGraphic
 		// The bound grows as zero-width characters are counted, turning a visible index into a
 		// generator index: with two zero-width markup characters before visible index 5,
 		// startCharIdx becomes 7.
-		for (int j = 0; j < startChar + invisiableCharCount; ++j)
+		for (int j = 0; j < startChar + invisiableCharCount && j < textGen.characterCount; ++j)
 		{
 			if (textGen.characters[j].charWidth == 0)
 				invisiableCharCount++;
@@ -283,7 +283,7 @@ public class TextMark : MaskableGraphic
 
 		// 计算之前的不可见字符
 		var invisiableCharCount = 0;
-		for (int j = 0; j < startChar + invisiableCharCount; ++j)
+		for (int j = 0; j < startChar + invisiableCharCount && j < textGen.characterCount; ++j)
 		{
 			if (textGen.characters[j].charWidth == 0)
 				invisiableCharCount++;
