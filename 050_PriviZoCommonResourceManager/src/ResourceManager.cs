@@ -108,6 +108,7 @@ namespace PriviZo.Common.ResourceManager
                 }
 
                 image.Save(destPath, newFormat);
+                image.Dispose();
                 isSuccess = true;
             }
 
@@ -157,6 +158,7 @@ namespace PriviZo.Common.ResourceManager
                         newImageBytes = new byte[ms2.Length];
                         newImageBytes = ms2.ToArray();
                     }
+                    image.Dispose();
                 }
             }
 
