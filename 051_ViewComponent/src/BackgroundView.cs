@@ -16,8 +16,8 @@ namespace ViewComponent
 
         public List<ModelBase> ChildItems
         {
-            // Clear empties the old list before it is replaced; passing the current list back in
-            // would render nothing.
+            // Clear disposes the old views and detaches the old list, without emptying it,
+            // before it is replaced.
             set { Clear(); models = value; RenderItems(); }
             get { return models; }
         }
@@ -29,7 +29,7 @@ namespace ViewComponent
 
         private void Clear()
         {
-            models.Clear();
+            models = new List<ModelBase>();
             for (int i = 0; i < views.Count; i++)
             {
                 ViewManager.Instance.Dispose(views[i]);
