@@ -31,8 +31,8 @@ namespace ViewComponent
             }
             set
             {
-                // Clear empties the current list before it is replaced, so a caller passing the
-                // same list instance back gets an empty list and nothing renders.
+                // Clear drops the current list reference before it is replaced; the list itself
+                // is left intact, so the same instance can be passed back.
                 Clear();
                 models = value;
                 RenderItems();
@@ -54,7 +54,7 @@ namespace ViewComponent
         /// </summary>
         private void Clear()
         {
-            models.Clear();
+            models = new List<ModelBase>();
             for (int i = 0; i < views.Count; i++)
             {
                 ViewManager.Instance.Dispose(views[i]);
