@@ -116,16 +116,17 @@ namespace AnimalEditor.Avatar
                 for (var i = 0; i < _nowAudioInfos.Count; i++)
                 {
                     var audioClip = _nowAudioInfos[i];
+                    var audioSource = _audioSources[_nowAudioSourceIndices[i]];
                     
                     // Zero means outside the sound's window, so a source is started only when its
                     // time falls inside it and it is not already playing.
-                    if (CalcAudioTime(length, audioClip) != 0 && !_audioSources[_nowAudioSourceIndices[i]].isPlaying) 
+                    if (CalcAudioTime(length, audioClip) != 0 && !audioSource.isPlaying) 
                     {
-                        _audioSources[_nowAudioSourceIndices[i]].time = CalcAudioTime(length, audioClip);
-                        _audioSources[_nowAudioSourceIndices[i]].Play();
+                        audioSource.time = CalcAudioTime(length, audioClip);
+                        audioSource.Play();
                     }
 
-                    _audioSources[_nowAudioSourceIndices[i]].volume = CalcAudioVolume(length, audioClip);
+                    audioSource.volume = CalcAudioVolume(length, audioClip);
                 }
             }
 

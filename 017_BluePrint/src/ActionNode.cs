@@ -121,9 +121,7 @@ namespace BluePrint
                 for(int i = 0; i < parameters.Length; i++)
                 {
 
-                    Type parameterType = parameterInfos[i].ParameterType.IsByRef ? parameterInfos[i].ParameterType.GetElementType() : parameterInfos[i].ParameterType;
-                    if (parameters[i] != null && !parameterType.IsInstanceOfType(parameters[i]) &&
-                     !((parameterType.IsPrimitive || parameterType.IsEnum) && (parameters[i].GetType().IsPrimitive || parameters[i] is Enum)))
+                    if (!BPUtils.FitsParameter(parameterInfos[i], parameters[i]))
                     {
                         warnings = "Improper parameter(action node).";
                         MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", new object[] { warnings });

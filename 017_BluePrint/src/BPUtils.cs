@@ -68,6 +68,17 @@ namespace BluePrint
             return val;
         }
 
+        /// <summary>
+        /// Whether an argument may be passed for a parameter: null, an instance of its type, or a
+        /// primitive or enum for a primitive or enum parameter, which Invoke widens (an int feeds a float).
+        /// </summary>
+        internal static bool FitsParameter(ParameterInfo parameter, object argument)
+        {
+            Type parameterType = parameter.ParameterType.IsByRef ? parameter.ParameterType.GetElementType() : parameter.ParameterType;
+            return argument == null || parameterType.IsInstanceOfType(argument) ||
+                ((parameterType.IsPrimitive || parameterType.IsEnum) && (argument.GetType().IsPrimitive || argument is Enum));
+        }
+
         public static List<GameObject> FindGosByName(string name)
         {
             List<GameObject> gameObjects = new List<GameObject>();

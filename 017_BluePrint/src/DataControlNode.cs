@@ -131,9 +131,7 @@ namespace BluePrint
                 var paramInfos = method.GetParameters();
                 for (int i = 0; i < parameters.Length; i++)
                 {
-                    Type parameterType = paramInfos[i].ParameterType.IsByRef ? paramInfos[i].ParameterType.GetElementType() : paramInfos[i].ParameterType;
-                    if (parameters[i] != null && !parameterType.IsInstanceOfType(parameters[i]) &&
-                        !((parameterType.IsPrimitive || parameterType.IsEnum) && (parameters[i].GetType().IsPrimitive || parameters[i] is Enum)))
+                    if (!BPUtils.FitsParameter(paramInfos[i], parameters[i]))
                     {
                         string warnv = "Improper parameter(action node).";
                         MessageHelper.BroadcastMsg("Debug_PrintWarning2Console", warnv);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using Newtonsoft.Json;
 
 namespace ViewComponent
 {
@@ -141,28 +142,6 @@ namespace ViewComponent
             return ret.ToString();
         }
 
-        private static string EscapeJson(string s)
-        {
-            if (s == null) return string.Empty;
-            var sb = new StringBuilder(s.Length);
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        else sb.Append(c);
-                        break;
-                }
-            }
-            return sb.ToString();
-        }
-
         public string GetFeedList()
         {
             // String.Format is not used because the JSON braces would clash with its placeholders.
@@ -198,7 +177,7 @@ namespace ViewComponent
                     case 4:
                         result = result.Replace("{label}", "24");
                         // The free text is escaped before it is inserted as a JSON string.
-                        result = result.Replace("{describe}", "\"" + EscapeJson(InputFiledValue) + "\"");
+                        result = result.Replace("{describe}", JsonConvert.ToString(InputFiledValue ?? string.Empty));
                         break;
                 }
                 ret.Append(result);

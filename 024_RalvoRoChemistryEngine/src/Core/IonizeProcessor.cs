@@ -112,14 +112,7 @@ namespace RalvoRo.ChemistryEngine.Core
 
                 // Ions are replaced every update, so a solution without ionic solutes ends up
                 // with an empty ion list.
-                if (newIons.Count > 0)
-                {
-                    solutions[solutionIdx].UpdateIons(newIons.Values.ToList());
-                }
-                else
-                {
-                    solutions[solutionIdx].UpdateIons(new List<ChemicalIons>());
-                }
+                solutions[solutionIdx].UpdateIons(newIons.Values.ToList());
             }
         }
     }
