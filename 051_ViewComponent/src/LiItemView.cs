@@ -8,6 +8,7 @@ namespace ViewComponent
         private LayoutElement _layoutElement;
         private ModelBase _model;
         private ViewBase _view;
+        private int _renderVersion;
 
         /// <summary>
         /// 渲染的Model
@@ -22,6 +23,7 @@ namespace ViewComponent
             {
                 //先清除之前的视图
                 ViewManager.Instance.Dispose(_view);
+                _view = null;
 
                 _model = value;
                 RenderItem();
@@ -42,10 +44,16 @@ namespace ViewComponent
         /// </summary>
         private void RenderItem()
         {
-            // The child is attached asynchronously; _view stays at the disposed view until the
+            // The child is attached asynchronously; _view stays null until the
             // callback runs.
+            int version = ++_renderVersion;
             ViewManager.Instance.AutoSetUpView(_model, delegate (ViewBase view)
             {
+                if (version != _renderVersion)
+                {
+                    ViewManager.Instance.Dispose(view);
+                    return;
+                }
                 view.SetParent(this.transform, false);
                 _view = view;
             });
