@@ -107,9 +107,8 @@ namespace ViewComponent
             // view's earlier animation on the same axis.
             var scrollPhysicsTag = _guid + "veritcal";
             Common.Timing.KillCoroutines(scrollPhysicsTag);
-            // Started with no tag argument, so the KillCoroutines call above has only the tag to
-            // match.
-            Common.Timing.RunCoroutine(_LerpScrollBar(_scrollRect.verticalScrollbar, target, speed));
+            // Started with the tag, so the KillCoroutines call above can match it next time.
+            Common.Timing.RunCoroutine(_LerpScrollBar(_scrollRect.verticalScrollbar, target, speed), scrollPhysicsTag);
         }
 
         /// <summary>
@@ -121,7 +120,7 @@ namespace ViewComponent
         {
             var scrollPhysicsTag = _guid + "horizontal";
             Common.Timing.KillCoroutines(scrollPhysicsTag);
-            Common.Timing.RunCoroutine(_LerpScrollBar(_scrollRect.horizontalScrollbar, target, speed));
+            Common.Timing.RunCoroutine(_LerpScrollBar(_scrollRect.horizontalScrollbar, target, speed), scrollPhysicsTag);
         }
 
         /// <summary>
