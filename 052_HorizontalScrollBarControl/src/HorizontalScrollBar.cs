@@ -257,7 +257,9 @@ namespace HorizontalScrollBarControl
 			Common.Common.ObjectStatus objectStatus = null;
 			// BackGround组件
 			if (null != _background) {
-				_background.GetComponent<Button> ().onClick.RemoveAllListeners ();
+				Button bgButton = _background.GetComponent<Button> ();
+				if (null != bgButton)
+					bgButton.onClick.RemoveAllListeners ();
 
 				objectStatus = _background.GetComponent<Common.Common.ObjectStatus> ();
 				objectStatus.OnPointerDwon.RemoveAllListeners ();
@@ -309,7 +311,8 @@ namespace HorizontalScrollBarControl
 
 			// The relative position is kept across the range change. For example, 25 in 0..100 is
 			// 0.25, which becomes 50 in a new range of 0..200.
-			float fScrollValue = (_scrollValue - _minScrollValue) / (_maxScrollValue - _minScrollValue);
+			float fScrollValue = (_maxScrollValue != _minScrollValue) ?
+				(_scrollValue - _minScrollValue) / (_maxScrollValue - _minScrollValue) : 0;
 
 			_minScrollValue = minValue;
 			_maxScrollValue = maxValue;

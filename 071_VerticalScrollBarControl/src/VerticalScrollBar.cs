@@ -429,7 +429,9 @@ namespace VerticalScrollBarControl
             Common.Common.ObjectStatus objSTatus = null;
             if (null != _background)
             {
-                _background.GetComponent<Button>().onClick.RemoveAllListeners();
+                Button bgButton = _background.GetComponent<Button>();
+                if (null != bgButton)
+                    bgButton.onClick.RemoveAllListeners();
 
                 objSTatus = _background.GetComponent<Common.Common.ObjectStatus>();
                 objSTatus.OnPointerDwon.RemoveAllListeners();
@@ -493,7 +495,8 @@ namespace VerticalScrollBarControl
             }
 
             /// 等比设置指示位置
-            float relativePos = (_scrollValue - _minScrollValue) / (_maxScrollValue - _minScrollValue);
+            float relativePos = (_maxScrollValue != _minScrollValue) ?
+                (_scrollValue - _minScrollValue) / (_maxScrollValue - _minScrollValue) : 0;
 
             _minScrollValue = minValue;
             _maxScrollValue = maxValue;
