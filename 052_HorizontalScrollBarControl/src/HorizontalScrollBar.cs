@@ -325,11 +325,11 @@ namespace HorizontalScrollBarControl
 
 		private int SetScrollValue(float scrollValue)
 		{
-			// Returns 4 while the track or handle is missing, so calls made before Start finds
-			// them change nothing.
+			// Returns 4 while the track or handle is missing; a value set before Start finds them
+			// is kept, and Start applies it.
+			_scrollValue = scrollValue;
 			if (null == _background || null == _scrollHandler)
 				return 4;
-			_scrollValue = scrollValue;
 
 			if(_scrollValue < _minScrollValue)
 				_scrollValue = _minScrollValue;

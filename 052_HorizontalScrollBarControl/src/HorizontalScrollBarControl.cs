@@ -30,47 +30,47 @@ namespace HorizontalScrollBarControl
         /// <summary>
         /// 滑块高亮的精灵资源
         /// </summary>
-        private const int HANDLER_HIGH_LIGHTED = 0;
+        private const int HANDLER_HIGH_LIGHTED = 3;
 
         /// <summary>
         /// 滑块已按下的精灵资源
         /// </summary>
-        private const int HANDLER_PRESSED = 1;
+        private const int HANDLER_PRESSED = 4;
 
         /// <summary>
         /// 滑块禁用的精灵资源
         /// </summary>
-        private const int HANDLER_DISABLED = 2;
+        private const int HANDLER_DISABLED = 5;
 
         /// <summary>
         /// 减按钮高亮的精灵资源
         /// </summary>
-        private const int LEFT_HIGH_LIGHTED = 0;
+        private const int LEFT_HIGH_LIGHTED = 6;
 
         /// <summary>
         /// 减按钮已按下的精灵资源
         /// </summary>
-        private const int LEFT_PRESSED = 1;
+        private const int LEFT_PRESSED = 7;
 
         /// <summary>
         /// 减按钮禁用的精灵资源
         /// </summary>
-        private const int LEFT_DISABLED = 2;
+        private const int LEFT_DISABLED = 8;
 
         /// <summary>
         /// 加按钮高亮的精灵资源
         /// </summary>
-        private const int RIGHT_HIGH_LIGHTED = 0;
+        private const int RIGHT_HIGH_LIGHTED = 9;
 
         /// <summary>
         /// 加按钮已按下的精灵资源
         /// </summary>
-        private const int RIGHT_PRESSED = 1;
+        private const int RIGHT_PRESSED = 10;
 
         /// <summary>
         /// 加按钮禁用的精灵资源
         /// </summary>
-        private const int RIGHT_DISABLED = 2;
+        private const int RIGHT_DISABLED = 11;
 
         /// <summary>
         /// 滚动条最小值
@@ -290,7 +290,7 @@ namespace HorizontalScrollBarControl
         /// </summary>
         public float ScrollValue
         {
-            get { return _scrollValue; }
+            get { return null == _horizontalScrollBar ? _scrollValue : _horizontalScrollBar.ScrollValue; }
             set
             {
                 // It is stored first so a value set before Awake is forwarded later by

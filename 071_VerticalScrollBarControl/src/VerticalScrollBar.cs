@@ -514,13 +514,13 @@ namespace VerticalScrollBarControl
         private int SetScrollValue(float scrollValue)
         {
             // Returns 4 while the background or handle has not been found, for example before
-            // Start runs. In that case nothing is stored.
+            // Start runs. The value is still stored, and Start applies it.
+            _scrollValue = scrollValue;
             if (null == _background || null == _scrollHandler)
             {
                 return 4;
             }
 
-            _scrollValue = scrollValue;
             // The value is clamped and stored before the range check. With an invalid range the
             // handle does not move and listeners are not told.
             if (_scrollValue < _minScrollValue)

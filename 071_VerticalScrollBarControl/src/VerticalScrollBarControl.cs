@@ -13,21 +13,21 @@ namespace VerticalScrollBarControl
     public class VerticalScrollBarControl : Common._3dpControl.Control
     {
         /// <summary>
-        /// Integer keys passed to Bind for the state sprites. They are 0 for highlighted, 1 for
-        /// pressed and 2 for disabled, and each part reuses the same three values.
+        /// Integer keys passed to Bind for the state sprites, one per part and state, so no two
+        /// bindings on the holder share a key.
         /// </summary>
         private const int BACK_GROUND_HIGH_LIGHTED = 0;
         private const int BACK_GROUND_PRESSED = 1;
         private const int BACK_GROUND_DISABLED = 2;
-        private const int HANDLER_HIGH_LIGHTED = 0;
-        private const int HANDLER_PRESSED = 1;
-        private const int HANDLER_DISABLED = 2;
-        private const int UP_HIGH_LIGHTED = 0;
-        private const int UP_PRESSED = 1;
-        private const int UP_DISABLED = 2;
-        private const int DOWN_HIGH_LIGHTED = 0;
-        private const int DOWN_PRESSED = 1;
-        private const int DOWN_DISABLED = 2;
+        private const int HANDLER_HIGH_LIGHTED = 3;
+        private const int HANDLER_PRESSED = 4;
+        private const int HANDLER_DISABLED = 5;
+        private const int UP_HIGH_LIGHTED = 6;
+        private const int UP_PRESSED = 7;
+        private const int UP_DISABLED = 8;
+        private const int DOWN_HIGH_LIGHTED = 9;
+        private const int DOWN_PRESSED = 10;
+        private const int DOWN_DISABLED = 11;
 
 
         /// <summary>
@@ -134,14 +134,12 @@ namespace VerticalScrollBarControl
         {
             get
             {
-                return _scrollValue;
+                return null == _verticalScrollBar ? _scrollValue : _verticalScrollBar.ScrollValue;
             }
 
             set
             {
                 _scrollValue = value;
-                // The getter always returns the cached field, not the scroll bar's value. A change
-                // made on the VerticalScrollBar itself is not reflected here.
                 if (null == gameObject || null == _verticalScrollBar)
                 {
                     return;

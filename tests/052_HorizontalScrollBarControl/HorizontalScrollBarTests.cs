@@ -69,6 +69,7 @@ namespace Tests.HorizontalScrollBarTests
             EventSystem.SimulateDrag(handle.gameObject, new Vector2(40, 0), 4);
             Assert.True(handle.anchoredPosition.x > 28f);
             Assert.Equal((handle.anchoredPosition.x - 20f) / 80f * 100f, _values[_values.Count - 1], 3);
+            Assert.Equal(_values[_values.Count - 1], control.ScrollValue);
         }
 
         [Fact]
