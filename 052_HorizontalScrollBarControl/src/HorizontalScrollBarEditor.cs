@@ -91,10 +91,11 @@ namespace HorizontalScrollBarControl
            
             //背景(norml常规)精灵图路径
             GameObject spriteGameObject = rootTrans.Find("BackgroundNormalSprite").gameObject;
-            // AddComponent runs on every call, so opening the inspector again on the same object
-            // adds another binder and another OnBindEvent handler.
-            NAssetResBinder nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            // Each row keeps one binder across calls, and its OnBindEvent handler is removed
+            // before it is added, so opening the inspector again does not stack them.
+            NAssetResBinder nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnBackgroundNormalSpriteChanged;
             nAssetResBinder.OnBindEvent += OnBackgroundNormalSpriteChanged;
 
             InputField inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
@@ -106,8 +107,9 @@ namespace HorizontalScrollBarControl
 
             //背景(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("BackgroundHighlightedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnBackgroundHighlightedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnBackgroundHighlightedSpriteChanged;
 
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
@@ -117,8 +119,9 @@ namespace HorizontalScrollBarControl
 
             //背景(begingDrag拖拽)精灵图路径
             spriteGameObject = rootTrans.Find("BackgroundPressedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnBackgroundPressedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnBackgroundPressedSpriteChanged;
 
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
@@ -128,8 +131,9 @@ namespace HorizontalScrollBarControl
 
             //背景(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("BackgroundDisabledSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnBackgroundDisabledSpriteChanged;
             nAssetResBinder.OnBindEvent += OnBackgroundDisabledSpriteChanged;
 
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
@@ -139,8 +143,9 @@ namespace HorizontalScrollBarControl
 
             //Handler(norml常规)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerNormalSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnHandlerNormalSpriteChanged;
             nAssetResBinder.OnBindEvent += OnHandlerNormalSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -149,8 +154,9 @@ namespace HorizontalScrollBarControl
 
             //Handler(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerHighlightedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnHandlerHighlightedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnHandlerHighlightedSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -159,8 +165,9 @@ namespace HorizontalScrollBarControl
 
             //Handler(begingDrag拖拽#)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerPressedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnHandlerPressedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnHandlerPressedSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -169,8 +176,9 @@ namespace HorizontalScrollBarControl
 
             //Handler(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerDisabledSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnHandlerDisabledSpriteChanged;
             nAssetResBinder.OnBindEvent += OnHandlerDisabledSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -179,8 +187,9 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(norml常规)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonNormalSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnLeftButtonNormalSpriteChanged;
             nAssetResBinder.OnBindEvent += OnLeftButtonNormalSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -189,8 +198,9 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonHighlightedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnLeftButtonHighlightedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnLeftButtonHighlightedSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -199,8 +209,9 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(begingDrag拖拽)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonPressedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnLeftButtonPressedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnLeftButtonPressedSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -211,8 +222,9 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonDisabledSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnLeftButtonDisabledSpriteChanged;
             nAssetResBinder.OnBindEvent += OnLeftButtonDisabledSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -221,8 +233,9 @@ namespace HorizontalScrollBarControl
 
             //RightButton(norml常规)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonNormalSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnRightButtonNormalSpriteChanged;
             nAssetResBinder.OnBindEvent += OnRightButtonNormalSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -231,8 +244,9 @@ namespace HorizontalScrollBarControl
 
             //RightButton(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonHighlightedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnRightButtonHighlightedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnRightButtonHighlightedSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -241,8 +255,9 @@ namespace HorizontalScrollBarControl
 
             //RightButton(begingDrag#拖拽)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonPressedSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnRightButtonPressedSpriteChanged;
             nAssetResBinder.OnBindEvent += OnRightButtonPressedSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -251,8 +266,9 @@ namespace HorizontalScrollBarControl
 
             //RightButton(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonDisabledSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnRightButtonDisabledSpriteChanged;
             nAssetResBinder.OnBindEvent += OnRightButtonDisabledSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -261,8 +277,9 @@ namespace HorizontalScrollBarControl
 
             //左箭头精灵图路径
             spriteGameObject = rootTrans.Find("LeftArrowSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnLeftArrowSpriteChanged;
             nAssetResBinder.OnBindEvent += OnLeftArrowSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -271,8 +288,9 @@ namespace HorizontalScrollBarControl
 
             //右箭头精灵图路径
             spriteGameObject = rootTrans.Find("RightArrowSprite").gameObject;
-            nAssetResBinder = spriteGameObject.AddComponent<NAssetResBinder>();
+            nAssetResBinder = GetOrAddBinder(spriteGameObject);
             nAssetResBinder.SetTarget(_3DpControl);
+            nAssetResBinder.OnBindEvent -= OnRightArrowSpriteChanged;
             nAssetResBinder.OnBindEvent += OnRightArrowSpriteChanged;
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -431,6 +449,12 @@ namespace HorizontalScrollBarControl
         private void OnRightArrowSpriteChanged(string path)
         {
             _horizontalScrollBarProxy.RightArrowSpritePath = path;
+        }
+
+        private static NAssetResBinder GetOrAddBinder(GameObject go)
+        {
+            NAssetResBinder binder = go.GetComponent<NAssetResBinder>();
+            return binder != null ? binder : go.AddComponent<NAssetResBinder>();
         }
     }
 }

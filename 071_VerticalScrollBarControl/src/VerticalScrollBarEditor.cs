@@ -84,10 +84,11 @@ namespace VerticalScrollBarControl
             // Every image row follows the same steps: attach a binder, point it at the control,
             // subscribe the setter, then show the stored path.
             GameObject go = rootTrans.Find("BackgroundNormalSprite").gameObject;
-            // AddComponent runs each time the inspector is built, so a reused row GameObject
-            // collects one more binder and handler per build.
-            NAssetsDatabase.Control.NAssetResBinder binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            // Each row keeps one binder across builds, and its OnBindEvent handler is removed
+            // before it is added, so building the inspector again does not stack them.
+            NAssetsDatabase.Control.NAssetResBinder binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnBackgroundNormalSpriteChanged;
             binder.OnBindEvent += OnBackgroundNormalSpriteChanged;
             var inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             // The field is unlocked only long enough to show the stored path, then locked again so
@@ -98,8 +99,9 @@ namespace VerticalScrollBarControl
 
 
             go = rootTrans.Find("BackgroundHighlightedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnBackgroundHighlightedSpriteChanged;
             binder.OnBindEvent += OnBackgroundHighlightedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -107,8 +109,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("BackgroundPressedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnBackgroundPressedSpriteChanged;
             binder.OnBindEvent += OnBackgroundPressedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -116,8 +119,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("BackgroundDisabledSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnBackgroundDisabledSpriteChanged;
             binder.OnBindEvent += OnBackgroundDisabledSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -129,8 +133,9 @@ namespace VerticalScrollBarControl
             #region Handler
 
             go = rootTrans.Find("HandlerNormalSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnHandlerNormalSpriteChanged;
             binder.OnBindEvent += OnHandlerNormalSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -138,8 +143,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("HandlerHighlightedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnHandlerHighlightedSpriteChanged;
             binder.OnBindEvent += OnHandlerHighlightedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -147,8 +153,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("HandlerPressedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnHandlerPressedSpriteChanged;
             binder.OnBindEvent += OnHandlerPressedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -156,8 +163,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("HandlerDisabledSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnHandlerDisabledSpriteChanged;
             binder.OnBindEvent += OnHandlerDisabledSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -169,8 +177,9 @@ namespace VerticalScrollBarControl
             #region  Up button
 
             go = rootTrans.Find("UpButtonNormalSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnUpButtonNormalSpriteChanged;
             binder.OnBindEvent += OnUpButtonNormalSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -178,8 +187,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("UpButtonHighlightedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnUpButtonHighlightedSpriteChanged;
             binder.OnBindEvent += OnUpButtonHighlightedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -187,8 +197,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("UpButtonPressedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnUpButtonPressedSpriteChanged;
             binder.OnBindEvent += OnUpButtonPressedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -198,8 +209,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("UpButtonDisabledSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnUpButtonDisabledSpriteChanged;
             binder.OnBindEvent += OnUpButtonDisabledSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -211,8 +223,9 @@ namespace VerticalScrollBarControl
             #region  Dwon button
 
             go = rootTrans.Find("DownButtonNormalSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnDownButtonNormalSpriteChanged;
             binder.OnBindEvent += OnDownButtonNormalSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -220,8 +233,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownButtonHighlightedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnDownButtonHighlightedSpriteChanged;
             binder.OnBindEvent += OnDownButtonHighlightedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -229,8 +243,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownButtonPressedSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnDownButtonPressedSpriteChanged;
             binder.OnBindEvent += OnDownButtonPressedSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -238,8 +253,9 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownButtonDisabledSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnDownButtonDisabledSpriteChanged;
             binder.OnBindEvent += OnDownButtonDisabledSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -252,8 +268,9 @@ namespace VerticalScrollBarControl
             #region Arrow
 
             go = rootTrans.Find("UpArrowSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= OnUpArrowSpriteChanged;
             binder.OnBindEvent += OnUpArrowSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -261,10 +278,11 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownArrowSprite").gameObject;
-            binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            binder = GetOrAddBinder(go);
             binder.SetTarget(_3DpControl);
             // The down arrow row is wired to OnRightArrowSpriteChanged, which sets
             // DownArrowSpritePath.
+            binder.OnBindEvent -= OnRightArrowSpriteChanged;
             binder.OnBindEvent += OnRightArrowSpriteChanged;
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -426,5 +444,11 @@ namespace VerticalScrollBarControl
         }
 
         #endregion
+
+        static NAssetsDatabase.Control.NAssetResBinder GetOrAddBinder(GameObject go)
+        {
+            NAssetsDatabase.Control.NAssetResBinder binder = go.GetComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            return binder != null ? binder : go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+        }
     }
 }
