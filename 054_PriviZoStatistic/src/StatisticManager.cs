@@ -216,6 +216,10 @@ namespace PriviZo.Statistic
                 // The count must equal the length of pSteps. With 3 attributes, 3 pointers are
                 // passed with count 3.
                 AddEventMap(eventId, pSteps, nAttrSize);
+                for (int idx = 0; idx < nAttrSize; ++idx)
+                {
+                    Marshal.FreeHGlobal(pSteps[idx]);
+                }
             }
         }
 
@@ -247,6 +251,10 @@ namespace PriviZo.Statistic
                 }
 
                 AddEventMapValue(eventId, pSteps, nAttrSize, value);
+                for (int idx = 0; idx < nAttrSize; ++idx)
+                {
+                    Marshal.FreeHGlobal(pSteps[idx]);
+                }
             }
         }
 
