@@ -21,7 +21,7 @@ namespace RichTextComponent
             {
                 for (int i = 0; i < firstSplitStrings.Length; i++)
                 {
-                    string[] splitStrs = firstSplitStrings[i].Split(new string[] { splitStr }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] splitStrs = firstSplitStrings[i].Split(new string[] { splitStr }, 2, StringSplitOptions.RemoveEmptyEntries);
                     if (splitStrs.Length > 1)
                     {
                         for (int j = 0; j < splitStrs.Length; j++)

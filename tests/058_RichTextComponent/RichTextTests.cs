@@ -56,6 +56,7 @@ namespace Tests.RichTextComponent
             Assert.Equal("x", data["href"]);
             Assert.Equal("v", data["k"]);
             Assert.Equal(2, data.Count);
+            Assert.Equal("http://x/?q=1", ((Tag_a)global::RichTextComponent.RichText.ParseRichText("<a href=\"http://x/?q=1\">l</a>")[0].tagDatas[0]).href);
         }
     }
 }
