@@ -66,7 +66,7 @@ namespace Tests.AgentComponentSequenceTests
             var luaTrack = seq.CreateTrack("SequenceTrack_DoLuaString", ref isNew);
             var luaKey = (global::SequenceExtension.Track_KeyFrame_ACString)luaTrack.CreateKeyFrame();
             luaKey.keyframe = 2;
-            luaKey.data = "self.keyRan = self.id";
+            luaKey.data = "keyRuns = (keyRuns or 0) + 1 self.keyRan = self.id";
             luaTrack.AddKeyFrame(luaKey);
             isNew = true;
             var evtTrack = seq.CreateTrack("SequenceTrack_Event", ref isNew);
@@ -91,6 +91,7 @@ namespace Tests.AgentComponentSequenceTests
                 agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(door.RealObject);
             }
             Assert.Equal(agent.id, Convert.ToInt32(agent.insTable["keyRan"]));
+            Assert.Equal(1, Convert.ToInt32(AgentSystem.AgentSystem.singleton._lua["keyRuns"]));
             Assert.Equal("wide", agent.insTable["opened"]);
             Assert.Equal(8, Convert.ToInt32(agent.insTable["over"]));
         }

@@ -86,9 +86,10 @@ namespace SequenceExtension
                 // line then throws on the null agent, which the catch below turns into a log line.
                 if (ag != null)
                     func.Call(ag.insTable);
-                // This runs the same snippet a second time, now in the agent's own Lua state and
-                // without self bound.
-                ag._lua.DoString(luaStr, "chunk");
+                // Only reached when there is no agent; it throws on the null agent before any
+                // snippet runs.
+                else
+                    ag._lua.DoString(luaStr, "chunk");
             }
             catch (Exception)
             {
