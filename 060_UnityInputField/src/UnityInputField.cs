@@ -152,7 +152,7 @@ namespace UnityInputField
         {
             // Restores the original active state afterwards; an inactive object ends inactive,
             // just cycled once.
-            var active = this._inputField.gameObject.activeInHierarchy;
+            var active = this._inputField.gameObject.activeSelf;
             this._inputField.gameObject.SetActive(false);
             this._inputField.gameObject.SetActive(true);
             this._inputField.gameObject.SetActive(active);
