@@ -13,7 +13,8 @@ namespace SequenceExtension
         {
             clip = In_clip;
             // Plays the clip on this object's Animator through a new PlayableGraph; a second Play
-            // creates a new graph without destroying the previous one.
+            // destroys the previous graph before creating a new one.
+            Stop();
             UnityEngine.Playables.AnimationPlayableUtilities.PlayClip(GetComponent<Animator>(), In_clip, out playableGraph);
         }
 
@@ -22,6 +23,11 @@ namespace SequenceExtension
         {
             if (!playableGraph.IsValid()) return;
             playableGraph.Destroy();
+        }
+
+        void OnDestroy()
+        {
+            Stop();
         }
 
         //暂停
