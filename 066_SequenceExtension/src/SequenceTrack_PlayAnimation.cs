@@ -235,14 +235,14 @@ namespace SequenceExtension
             {
                 PlayAnimation(key.animClip, () =>
                 {
-                    GameObject.Destroy(fake.GetComponent<AnimationPlayer>());
+                    GameObject.DestroyImmediate(fake.GetComponent<AnimationPlayer>());
                 });
             }
             else
             {
                 PlayAnimationByResId(key.guid, () =>
                 {
-                    GameObject.Destroy(fake.GetComponent<AnimationPlayer>());
+                    GameObject.DestroyImmediate(fake.GetComponent<AnimationPlayer>());
                 });
             }
         }
@@ -364,11 +364,12 @@ namespace SequenceExtension
             m_Animator = fake.GetComponentInChildren<Animator>();
 
             Animator gOjbAnimator = gObj.GetComponentInChildren<Animator>();
-            // If either side lacks an Animator, both get a new one so AnimationPlayer always finds
+            // Whichever side lacks an Animator gets a new one so AnimationPlayer always finds
             // a component to drive.
-            if (m_Animator == null || gOjbAnimator == null)
-            {
+            if (m_Animator == null)
                 m_Animator = fake.AddComponent<Animator>();
+            if (gOjbAnimator == null)
+            {
                 gOjbAnimator = gObj.AddComponent<Animator>(); // 添加一个空白的Animator组件，防止动画播放的时候缺少AnimatorController
             }
 
@@ -399,6 +400,13 @@ namespace SequenceExtension
                 gObj.GetComponent<Animator>().enabled = true;
             }
 
+            // Any callback still pending from a previous clip fires before it is replaced, so each
+            // callback runs once.
+            if (PlayEndEvent != null)
+            {
+                PlayEndEvent();
+            }
+
             if (animAction == null)
             {
                 animAction = fake.GetComponent<AnimationPlayer>();
@@ -415,14 +423,6 @@ namespace SequenceExtension
             }
             animAction.Play(clip);
             animAcObj.Play(clip);
-
-
-            // Any callback still pending from a previous clip fires before it is replaced, so each
-            // callback runs once.
-            if (PlayEndEvent != null)
-            {
-                PlayEndEvent();
-            }
 
             PlayEndEvent = null;
             PlayEndEvent = PlayEndCallBack;

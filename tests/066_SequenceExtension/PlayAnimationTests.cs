@@ -89,6 +89,11 @@ namespace Tests.PlayAnimation
             Assert.Equal("wave", seq.gObj.GetComponent<AnimationPlayer>().clip.name);
             GameObject fake = GameObject.Find("AnimationFake");
             Assert.NotNull(fake.GetComponent<AnimationPlayer>());
+            // The key played again before its clip ends: the new play goes on.
+            key.animClip = fake.GetComponent<AnimationPlayer>().clip;
+            ((SequenceTrack_PlayAnimation)track).PlaykeyFrame(key);
+            PlayerLoopRunner.RunFrame();
+            Assert.NotNull(fake.GetComponent<AnimationPlayer>());
             Assert.True(Frames(() => fake.GetComponent<AnimationPlayer>() == null, 30));
 
             Transform bone = seq.gObj.transform.Find("bone");
