@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UniRx;
@@ -125,7 +126,8 @@ namespace MessageCommandFrame
                             }
                             else//否则丢弃
                             {
-                                _commandQueue.Dequeue();
+                                _commandQueue = new Queue<MessageCommand>(_commandQueue.Take(_commandQueue.Count - 1));
+                                command.OnCommandComplete -= OnNext;
                                 return;
                             }
                         }

@@ -191,6 +191,16 @@ namespace Tests.MessageCommandFrameTests
                 invoker.CommandEnqueue(Command(new AppShowAction { Name = "show", Frames = 1 }));
                 RunFramesUntil(() => Steps.Taken().Contains("show ends"));
                 Assert.Equal(new[] { "hide begins", "hide cancelled", "show begins", "show ends" }, Steps.Taken());
+
+                // A command waiting behind the hiding one stays; the one dropped is the new one.
+                lock (Steps.Log) Steps.Log.Clear();
+                invoker.CommandEnqueue(Command(new Hold { Name = "busy", Frames = 1, Interruptable = false }));
+                invoker.CommandEnqueue(Command(new AppHideAction { Name = "hide", Frames = 5 }));
+                invoker.CommandEnqueue(Command(new Hold { Name = "queued", Frames = 1 }));
+                RunFramesUntil(() => Steps.Taken().Contains("hide begins"));
+                invoker.CommandEnqueue(Command(new Hold { Name = "new", Frames = 1 }));
+                RunFramesUntil(() => Steps.Taken().Any(s => s.EndsWith(" ends") && !s.StartsWith("busy") && !s.StartsWith("hide")));
+                Assert.Equal(new[] { "busy begins", "busy ends", "hide begins", "hide ends", "queued begins", "queued ends" }, Steps.Taken());
             }
         }
 
