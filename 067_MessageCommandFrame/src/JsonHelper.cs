@@ -56,9 +56,11 @@ namespace MessageCommandFrame
         //读取Json文件生成对象实体
         public static T ParseFromJsonFile<T>(string filePath)
         {
-            var streamReader = new StreamReader(filePath, System.Text.Encoding.UTF8);
-            T obj = JsonMapper.ToObject<T>(streamReader.ReadToEnd());
-            return obj;
+            using (var streamReader = new StreamReader(filePath, System.Text.Encoding.UTF8))
+            {
+                T obj = JsonMapper.ToObject<T>(streamReader.ReadToEnd());
+                return obj;
+            }
         }
 
         /// <summary>  
