@@ -15,6 +15,7 @@ namespace SequenceExtension
         bool bInitOk = false;
         bool _lastPlayState = false;
         Action PlayEndEvent;
+        int _playRequestId = 0;
 
 
         /// <summary>
@@ -107,6 +108,8 @@ namespace SequenceExtension
 
         public void StopAudio()
         {
+            // Pending loads started before this stop will not play.
+            _playRequestId++;
             // An inactive object is skipped as well, so its audio is not stopped here.
             if (gObj == null || !gObj.activeSelf)
             {
@@ -168,9 +171,16 @@ namespace SequenceExtension
 
             // The asset file is fetched first, and only in its callback is it loaded as an audio
             // clip, so playback is asynchronous and may start after later calls.
+            int requestId = _playRequestId;
             ResFactory.Instance.GetAssetFile(resId, (DownloadData x ) =>
              {
                  ResFactory.Instance.LoadRes(LoaderResType.Audio_Extend, resId, (baseData)=> {
+
+                     if (requestId != _playRequestId)
+                     {
+                         PlayEndCallBack?.Invoke();
+                         return;
+                     }
 
                      object obj = baseData.Get();
 

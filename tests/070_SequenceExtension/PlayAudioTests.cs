@@ -78,6 +78,13 @@ namespace Tests.PlayAudio
             Assert.False(source.isPlaying);
             Frames(() => false, 5);
             Assert.Equal(1, ended);
+
+            // Stopped while its clip loads: the clip does not play, and the call back still comes once.
+            bool played = false;
+            track.PlayAudio("beep-id", false, () => ended++);
+            track.Stop();
+            Assert.True(Wait(() => { played |= source.isPlaying; return ended == 2; }));
+            Assert.False(played);
         }
 
         [Fact]
