@@ -167,16 +167,20 @@ namespace GUIScene
         [Obsolete("此方法已更新为多文档调用: Scene.Save()", false)]
         public void Save(ResTransfer.ResourceInfoData resData, SaveFinished delegateSaveFinished = null)
         {
-            // Each call adds another handler and none is ever removed. After three saves, one
-            // SaveSceneFinishedEvent raise invokes all three callbacks.
-            scene.SaveSceneFinishedEvent += delegate (Scene desc, bool isSuccess)
+            // Each call adds a handler that removes itself on the next SaveSceneFinishedEvent
+            // raise.
+            LoadSaveSceneEvent handler = null;
+            Scene target = scene;
+            handler = delegate (Scene desc, bool isSuccess)
             {
+                target.SaveSceneFinishedEvent -= handler;
                 if (delegateSaveFinished != null)
                 {
                     // Reports the root's BuildParam, not the resData argument.
                     delegateSaveFinished(scene.Root.BuildParam, isSuccess);
                 }
             };
+            target.SaveSceneFinishedEvent += handler;
             scene.Save(null);
         }
 
@@ -184,15 +188,19 @@ namespace GUIScene
         [Obsolete("此方法已更新为多文档调用: Scene.SaveNew()", false)]
         public void SaveNew(string fileName, ResTransfer.ResourceInfoData resData = null, SaveFinished saveFinished = null, bool isForce = false, bool isUniqueResName = true)
         {
-            // Handlers pile up across calls here too. The callback reports the ResID of the saved
+            // The handler removes itself here too. The callback reports the ResID of the saved
             // scene, so it reflects the new resource.
-            scene.SaveSceneFinishedEvent += delegate (Scene desc, bool isSuccess)
+            LoadSaveSceneEvent handler = null;
+            Scene target = scene;
+            handler = delegate (Scene desc, bool isSuccess)
             {
+                target.SaveSceneFinishedEvent -= handler;
                 if (saveFinished != null)
                 {
                     saveFinished(desc.ResID, isSuccess);
                 }
             };
+            target.SaveSceneFinishedEvent += handler;
             scene.SaveAs(resData, null);
         }
 
@@ -660,17 +668,15 @@ namespace GUIScene
             }
             var children = new List<SceneNodeDescriptor>();
 
-            // The loop runs once per Transform under the object, including the object itself, but
-            // every pass reads only the first child node. With 3 transforms and one child node,
-            // the same child is added 3 times.
+            // The loop runs once per child node and reads each child node in turn.
             var trans = node.RealObject.GetComponentsInChildren<UnityEngine.Transform>(false);
-            for (int i = 0; i < trans.Length; i++)
+            for (int i = 0; i < node.Children.Count; i++)
             {
                 var nodes = node.Children;
                 GUISceneManager.SceneNode cnode = null;
-                if (nodes.Count > 0)
+                if (nodes.Count > i)
                 {
-                    cnode = nodes[0];
+                    cnode = nodes[i];
                 }
                 // Skips a child node whose Guid equals this node's own.
                 if (cnode != null && cnode.Guid != Guid)
