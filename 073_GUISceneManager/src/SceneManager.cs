@@ -205,6 +205,7 @@ namespace GUISceneManager
             foreach (var packageInstance in PackageInsts)
             {
                 var parentNode = packageInstance.FindSceneNode(parent);
+                if (parentNode == null) continue;
                 var childSceneNode = SearchSceneNode(parentNode.SceneRoot, childGuid);
                 if (childSceneNode != null) return childSceneNode.RealObject;
             }
@@ -396,9 +397,9 @@ namespace GUISceneManager
                 {
                     if (scene.Root.RealObject == GUIRoot)
                     {
-                        // Deletion always goes through the first package, whichever package held
-                        // the scene. The break leaves only the inner loop.
-                        PackageInsts[0].DeleteScene(scene);
+                        // Deletion goes through the package that held the scene. The break leaves
+                        // only the inner loop.
+                        packageInstance.DeleteScene(scene);
                         break;
                     }
                 }
@@ -420,7 +421,7 @@ namespace GUISceneManager
                 {
                     if (scene.SceneID == sceneID)
                     {
-                        PackageInsts[0].DeleteScene(scene);
+                        packageInstance.DeleteScene(scene);
                         break;
                     }
                 }

@@ -202,6 +202,14 @@ namespace Tests.GUISceneManagerTests
             {
                 SceneManager.Instance.SceneNodeBeforeDeleteEvent -= before;
             }
+
+            // A scene of a second package is deleted from that package, by its id or by its root.
+            var other = SceneManager.Instance.GetPackageInst(SceneManager.Instance.CreatePackage());
+            var byId = other.CreateScene();
+            var byRoot = other.CreateScene();
+            SceneManager.Instance.DeleteScene(byId.SceneID);
+            SceneManager.Instance.DeleteScene(byRoot.Root.RealObject);
+            Assert.Empty(other.Scenes);
         }
 
         [Fact]
