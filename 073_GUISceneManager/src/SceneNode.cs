@@ -220,6 +220,7 @@ namespace GUISceneManager
       else
       {
         // Detach
+        parentID = "";
         this.RealObject.transform.SetParent(null);
       }
     }
@@ -370,7 +371,7 @@ namespace GUISceneManager
         child.Destroy();
       }
 
-      if (realObject != null)
+      if (realObject != null && !isDeletedLater)
       {
         realObject.GetComponent<SceneNodeTagComponent>().DestroySafely();
         realObject = null;
