@@ -214,9 +214,10 @@ namespace GUISceneManager
 
         public override int GetHashCode()
         {
-            // Hashes the Guid, which is null once the node is collected, so GetHashCode then
-            // throws.
-            return Guid.GetHashCode();
+            // Hashes the Guid, which is null once the node is collected; such descriptors then
+            // hash to zero.
+            string guid = Guid;
+            return guid != null ? guid.GetHashCode() : 0;
         }
 
         protected WeakReference sceneNode = null;
