@@ -46,11 +46,16 @@ namespace GUISceneManager
             //解压得到temp
             GameObject go = new GameObject("ZipController");
             ZipController zipUtil = go.AddComponent<ZipController>();
-            // Runs when the ZipController reports that unzipping is done. The success flag is not
-            // checked here.
+            // Runs when the ZipController reports that unzipping is done. A failed unzip ends the
+            // load with a failure result.
             zipUtil.UnZipPackageEvent += delegate (bool success)
             {
                 MonoBehaviour.Destroy(go);
+                if (!success)
+                {
+                    loadFinished?.Invoke(false);
+                    return;
+                }
                 ImportResToCache(TEMP_DIR, (List<string> sourceIDs, string errMsg) =>
                 {
                     // An import error counts as failure only when index.ui listed at least one
@@ -200,10 +205,10 @@ namespace GUISceneManager
 
             SetSceneRootParent(sceneNode);
 
-            // loadProgress and loadFinished are called without a null check on this path.
-            loadProgress(1);
+            // loadProgress and loadFinished may be null on this path.
+            loadProgress?.Invoke(1);
 
-            loadFinished(true);
+            loadFinished?.Invoke(true);
 
             // The index node is a temporary holder for the info entries and is destroyed once
             // nesting is applied.
@@ -254,6 +259,9 @@ namespace GUISceneManager
                             keys1 = item;
                         }
                     }
+
+                    if (keys1 == null || values0 == null)
+                        continue;
 
                     // When the node guid equals the scene guid, the parent is the scene root
                     // itself. Otherwise the parent is a named node inside that scene.
