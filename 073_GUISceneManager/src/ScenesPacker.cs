@@ -90,6 +90,13 @@ namespace GUISceneManager
                                     sceneInfo.ResourceID = source.Key;
                                 }
                             }
+                            else
+                            {
+                                if (count > 0)
+                                    packFinished?.Invoke(false);
+                                count = -1;
+                                return;
+                            }
 
 
                             count--;
@@ -154,6 +161,11 @@ namespace GUISceneManager
             List<string> listGuid = GetAllListResIDS();
             ExportResFromCache(listGuid, TEMP_DIR, (List<string> listGuids, string errMsg) =>
             {
+                if (!string.IsNullOrEmpty(errMsg))
+                {
+                    packFinished?.Invoke(false);
+                    return;
+                }
                 GameObject go = new GameObject("ZipController");
                 ZipController zipUtil = go.AddComponent<ZipController>();
 
@@ -164,12 +176,13 @@ namespace GUISceneManager
                     // ZipController object are both kept.
                     if (packFinished != null)
                     {
-                        loadProgress(1);
-                        packFinished(true);
+                        loadProgress?.Invoke(1);
+                        packFinished(success);
 
                         // Deletes temp and save together, because both sit under
                         // packageInst.Directory.
-                        Directory.Delete(packageInst.Directory, recursive: true);
+                        if (success)
+                            Directory.Delete(packageInst.Directory, recursive: true);
 
                         MonoBehaviour.Destroy(go);
                     }
