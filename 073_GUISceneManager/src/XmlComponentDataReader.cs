@@ -1,4 +1,5 @@
 using ActionSystemShell;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -13,8 +14,8 @@ namespace GUISceneManager
         }
 
         /// <summary>
-        /// Returns null for an empty attribute. The callers below read .Length directly, so a
-        /// missing attribute throws.
+        /// Returns null for an empty attribute. The callers below check for null before reading
+        /// .Length, so a missing attribute is skipped.
         /// </summary>
         public string[] AnalysisString(string component)
         {
@@ -58,54 +59,54 @@ namespace GUISceneManager
             string anchormax = element.GetAttribute("anchormax");
             string[] anchormaxList = AnalysisString(anchormax);
 
-            if (anchormaxList.Length == 2)
+            if (anchormaxList != null && anchormaxList.Length == 2)
             {
-                // float.Parse uses the current culture, so under a comma-decimal locale values
-                // such as "0.5" fail or parse wrongly.
-                uiNode.anchorMax = new Vector2(float.Parse(anchormaxList[0]), float.Parse(anchormaxList[1]));
+                // float.Parse uses the invariant culture, so values such as "0.5" parse the same
+                // under any locale.
+                uiNode.anchorMax = new Vector2(float.Parse(anchormaxList[0], CultureInfo.InvariantCulture), float.Parse(anchormaxList[1], CultureInfo.InvariantCulture));
             }
 
             string anchormin = element.GetAttribute("anchormin");
             string[] anchorminList = AnalysisString(anchormin);
 
 
-            if (anchorminList.Length == 2)
+            if (anchorminList != null && anchorminList.Length == 2)
             {
-                uiNode.anchorMin = new Vector2(float.Parse(anchorminList[0]), float.Parse(anchorminList[1]));
+                uiNode.anchorMin = new Vector2(float.Parse(anchorminList[0], CultureInfo.InvariantCulture), float.Parse(anchorminList[1], CultureInfo.InvariantCulture));
             }
 
             string pivot = element.GetAttribute("pivot");
             string[] pivotList = AnalysisString(pivot);
 
-            if (pivotList.Length == 2)
+            if (pivotList != null && pivotList.Length == 2)
             {
-                uiNode.pivot = new Vector2(float.Parse(pivotList[0]), float.Parse(pivotList[1]));
+                uiNode.pivot = new Vector2(float.Parse(pivotList[0], CultureInfo.InvariantCulture), float.Parse(pivotList[1], CultureInfo.InvariantCulture));
             }
 
             string position = element.GetAttribute("position");
             string[] list2 = AnalysisString(position);
 
-            if (list2.Length == 3)
+            if (list2 != null && list2.Length == 3)
             {
                 // Position and rotation are set in world space, so they depend on the current
                 // parent's transform.
-                uiNode.transform.position = new Vector3(float.Parse(list2[0]), float.Parse(list2[1]), float.Parse(list2[2]));
+                uiNode.transform.position = new Vector3(float.Parse(list2[0], CultureInfo.InvariantCulture), float.Parse(list2[1], CultureInfo.InvariantCulture), float.Parse(list2[2], CultureInfo.InvariantCulture));
             }
 
             string sizedelta = element.GetAttribute("sizedelta");
             string[] sizedeltaList = AnalysisString(sizedelta);
 
-            if (sizedeltaList.Length == 2)
+            if (sizedeltaList != null && sizedeltaList.Length == 2)
             {
-                uiNode.sizeDelta = new Vector2(float.Parse(sizedeltaList[0]), float.Parse(sizedeltaList[1]));
+                uiNode.sizeDelta = new Vector2(float.Parse(sizedeltaList[0], CultureInfo.InvariantCulture), float.Parse(sizedeltaList[1], CultureInfo.InvariantCulture));
             }
 
             string rotation = element.GetAttribute("rotation");
             string[] rotationList = AnalysisString(rotation);
 
-            if (rotationList.Length == 4)
+            if (rotationList != null && rotationList.Length == 4)
             {
-                uiNode.transform.rotation = new Quaternion(float.Parse(rotationList[0]), float.Parse(rotationList[1]), float.Parse(rotationList[2]), float.Parse(rotationList[3]));
+                uiNode.transform.rotation = new Quaternion(float.Parse(rotationList[0], CultureInfo.InvariantCulture), float.Parse(rotationList[1], CultureInfo.InvariantCulture), float.Parse(rotationList[2], CultureInfo.InvariantCulture), float.Parse(rotationList[3], CultureInfo.InvariantCulture));
             }
 
             Transform parent = obj.transform.parent;
@@ -117,9 +118,9 @@ namespace GUISceneManager
             string scale = element.GetAttribute("scale");
             string[] scaleList = AnalysisString(scale);
 
-            if (scaleList.Length == 3)
+            if (scaleList != null && scaleList.Length == 3)
             {
-                uiNode.localScale = new Vector3(float.Parse(scaleList[0]), float.Parse(scaleList[1]), float.Parse(scaleList[2]));
+                uiNode.localScale = new Vector3(float.Parse(scaleList[0], CultureInfo.InvariantCulture), float.Parse(scaleList[1], CultureInfo.InvariantCulture), float.Parse(scaleList[2], CultureInfo.InvariantCulture));
             }
 
             obj.transform.SetParent(parent);
