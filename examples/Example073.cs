@@ -141,7 +141,7 @@ namespace Examples
             if (parent != null) scene.SetHierarchy(byName[parent], go, true);
             if (place != null)
             {
-                var v = place.Split(',').Select(float.Parse).ToArray();
+                var v = place.Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                 go.transform.position = new Vector3(v[0], v[1], v[2]);
             }
             if (script != null) ActionSystemShell.AgentScriptBinder.AddBinder(go, script);

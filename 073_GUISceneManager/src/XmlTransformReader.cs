@@ -1,4 +1,5 @@
 using GUIScene;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -6,7 +7,7 @@ using UnityEngine;
 namespace GUISceneManager
 {
     /// <summary>
-    /// Applies a saved "transform" component. Values are parsed with float.Parse under the current
+    /// Applies a saved "transform" component. Values are parsed with float.Parse under the invariant
     /// culture, and any attribute whose part count is wrong is skipped.
     /// </summary>
     class XmlTransformReader : XmlComponentDataReader
@@ -19,7 +20,7 @@ namespace GUISceneManager
                 string[] parts = positionStr.Split(new char[] { ',' },System.StringSplitOptions.RemoveEmptyEntries);
                 if(parts.Length==3)
                 {
-                    obj.transform.position = new Vector3(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]));
+                    obj.transform.position = new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
                 }
             }
 
@@ -29,7 +30,7 @@ namespace GUISceneManager
                 string[] parts = rotationStr.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
                 if (parts.Length == 4)
                 {
-                    obj.transform.rotation = new Quaternion(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
+                    obj.transform.rotation = new Quaternion(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
                 }
             }
 
@@ -43,7 +44,7 @@ namespace GUISceneManager
                 string[] parts = scaleStr.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
                 if (parts.Length == 3)
                 {
-                    obj.transform.localScale = new Vector3(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]));
+                    obj.transform.localScale = new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
                 }
             }
             obj.transform.SetParent(parent);

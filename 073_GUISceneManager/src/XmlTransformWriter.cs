@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -24,9 +25,9 @@ namespace GUISceneManager
             Vector3 lovssyScale = transform.lossyScale;
             scale = new float[] { lovssyScale.x, lovssyScale.y, lovssyScale.z };
 
-            string positionStr = string.Format("{0},{1},{2}", pos[0], pos[1], pos[2]);
-            string rotationStr = string.Format("{0},{1},{2},{3}", ros[0], ros[1], ros[2], ros[3]);
-            string scaleStr = string.Format("{0},{1},{2}", scale[0], scale[1], scale[2]);
+            string positionStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", pos[0], pos[1], pos[2]);
+            string rotationStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", ros[0], ros[1], ros[2], ros[3]);
+            string scaleStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", scale[0], scale[1], scale[2]);
             element.SetAttribute("type", "transform");
             element.SetAttribute("position", positionStr);
             element.SetAttribute("rotation", rotationStr);

@@ -87,22 +87,32 @@ namespace Tests.GUISceneManagerTests
             var scene = SceneManager.Instance.CreateScene(true);
             var table = Node(scene, SceneNodeType.Empty, "Table", new Vector3(1, 0, 2));
             table.RealObject.transform.rotation = Quaternion.Euler(0, 90, 0);
-            var cup = Node(scene, SceneNodeType.Empty, "Cup", new Vector3(1, 1, 2), table.RealObject);
+            var cup = Node(scene, SceneNodeType.Empty, "Cup", new Vector3(1, 1.5f, 2), table.RealObject);
             AgentScriptBinder.AddBinder(cup.RealObject, "cup.lua");
             var eye = Node(scene, SceneNodeType.Camera, "Eye", new Vector3(0, 1, -5));
             eye.RealObject.SetActive(false);
             var button = Node(scene, SceneNodeType.GUI, "UnityButton", Vector3.zero);
             scene.SetInfo("seq", "<SequenceData/>");
             string file = Path.Combine(Folder, "scene.ui");
-            scene.SaveToLocalFile(file);
+            // Saved and read back on a machine whose culture writes decimal commas.
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            Scene loaded;
+            try
+            {
+                scene.SaveToLocalFile(file);
+                loaded = SceneManager.Instance.CreateScene(false);
+                loaded.LoadFromLocalFile(file);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             var xml = new XmlDocument();
             xml.Load(file);
             Assert.Equal("obj", xml.DocumentElement.Name);
             Assert.Equal(scene.Root.Guid, xml.DocumentElement.GetAttribute("guid"));
-
-            var loaded = SceneManager.Instance.CreateScene(false);
-            loaded.LoadFromLocalFile(file);
 
             Assert.Equal(scene.Root.Guid, loaded.Root.Guid);
             Assert.Equal(new[] { table.Guid, cup.Guid, eye.Guid, button.Guid }.OrderBy(g => g), loaded.Root.SceneNodes.Select(n => n.Guid).OrderBy(g => g));
@@ -112,7 +122,7 @@ namespace Tests.GUISceneManagerTests
             Assert.Same(table2.RealObject.transform, cup2.RealObject.transform.parent);
             Near(new Vector3(1, 0, 2), table2.RealObject.transform.position);
             Near(new Vector3(0, 90, 0), table2.RealObject.transform.rotation.eulerAngles);
-            Near(new Vector3(1, 1, 2), cup2.RealObject.transform.position);
+            Near(new Vector3(1, 1.5f, 2), cup2.RealObject.transform.position);
             Assert.Equal("cup.lua", cup2.RealObject.GetComponent<AgentScriptBinder>().luaScript);
             Assert.False(loaded.Root.GetSceneNode(eye.Guid).RealObject.activeSelf);
             Assert.NotNull(loaded.Root.GetSceneNode(eye.Guid).RealObject.GetComponent<Camera>());
