@@ -23,14 +23,16 @@ namespace GUISceneManager
         // Update is called once per frame
         void Update()
         {
-            // While a flag stays true, its event fires again every frame, always reporting
+            // Each flag is cleared when its event fires, always reporting
             // success.
             if(IsLoadPackageFinished && UnZipPackageEvent != null)
             {
+                IsLoadPackageFinished = false;
                 UnZipPackageEvent(true);
             }
             if (IsSavePackageFinished && CompressPackageEvent != null)
             {
+                IsSavePackageFinished = false;
                 CompressPackageEvent(true);
             }
         }
