@@ -55,7 +55,7 @@ namespace GUISceneManager
             List<Type> subTypes = AssemblyMgr.Instance.GetTypeFromAssembly(AppDomain.CurrentDomain.GetAssemblies().ToList(), typeof(IPlayable));
             foreach (var type in subTypes)
             {
-                if (type.IsInterface)
+                if (type.IsInterface || type.IsAbstract)
                 {
                     continue;
                 }
