@@ -177,10 +177,23 @@ namespace GUISceneManager
             {
                 sceneInsts[i].SceneCreatedEvent -= SceneCreatedEvent;
             }
+            foreach (string createdGuid in this.loadedWhenPlaying)
+            {
+                Scene createdScene;
+                if (TryGetSceneByGuid(createdGuid, out createdScene))
+                {
+                    createdScene.LoadSceneFinishedEvent -= LoadSceneFinishedEvent;
+                }
+            }
+            this.loadedWhenPlaying.Clear();
             // Keys are copied first because Stop(scene) removes entries while the loop runs.
             string[] guidsToBeStopped = this.sceneStates.Keys.ToArray();
             if (this.sceneStates.Count == 0)
             {
+                foreach (var playableObject in PlayableTypeLoader.Instance.LoadedPlayableObjects)
+                {
+                    playableObject.Stop();
+                }
                 return;
             }
 

@@ -124,12 +124,21 @@ namespace Tests.ScenePlayerTests
         [Fact]
         public void PauseResumeAndStopChangeTheStateAndStopRestoresTheView()
         {
+            // With no scene to play, Stop still stops what Play started.
+            ScenePlayer.Instance.Play();
+            ScenePlayer.Instance.Stop();
+            Assert.Equal(new[] { "Play", "Stop" }, CountingPlayable.Calls);
+            CountingPlayable.Calls.Clear();
+
             GameObject eye;
             AgentScriptBinder script;
             var scene = SceneWithCameraAndScript(out eye, out script);
+            string file = Path.Combine(Folder, "later.ui");
+            scene.SaveToLocalFile(file);
             _view.transform.position = new Vector3(9, 9, 9);
             ScenePlayer.Instance.Play();
             PlayerLoopRunner.RunFrame();
+            var later = SceneManager.Instance.CreateScene(false);
 
             ScenePlayer.Instance.Pause();
             Assert.Equal(PlayState.Paused, ScenePlayer.Instance.GetScenePlayState(scene.SceneID));
@@ -143,6 +152,10 @@ namespace Tests.ScenePlayerTests
             Near(new Vector3(9, 9, 9), _view.transform.position);
             Assert.Equal(60, _view.GetComponent<Camera>().fieldOfView);
             Assert.Equal(new[] { "Play", "Pause", "Resume", "Stop" }, CountingPlayable.Calls);
+
+            // A scene created while playing that loads after Stop stays stopped.
+            later.LoadFromLocalFile(file);
+            Assert.Equal(PlayState.Unknown, ScenePlayer.Instance.GetScenePlayState(later.SceneID));
         }
     }
 }

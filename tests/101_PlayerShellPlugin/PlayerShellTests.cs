@@ -36,6 +36,8 @@ namespace Tests.PlayerShellTests
         public PlayerShellTests()
         {
             PlayerLoopRunner.ClearScene();
+            // The program's start builds the container (the playables' Stop resolves the input system from it).
+            Autofac.DependencyInjection.Build(null);
             Directory.CreateDirectory(_folder);
             _originalConfig = File.ReadAllText(_config);
             File.WriteAllText(_config, "<FactoryConfig><Assemblies><AssemblyInfo><Type>ROOT_3DGEOMETRY_HDP_PANORAMA</Type><ModuleName>PanoramaFactory</ModuleName>"
