@@ -335,7 +335,7 @@ namespace HDAvatarEditer
                 {
                     List<Vector3> deltaNormals1 = new List<Vector3>();
                     deltaNormals1.AddRange(deltaNormals);
-                    if (normalinfos.Count != verticesinfos.Count || verticesinfos.Count != skin.sharedMesh.vertexCount)
+                    if (normalinfos.Count + 1 != verticesinfos.Count || deltaNormals1.Count != skin.sharedMesh.vertexCount)
                     {
                         continue;
                     }
@@ -390,7 +390,7 @@ namespace HDAvatarEditer
                         }
                         else
                         {
-                            Debug.LogWarningFormat("[ApplyMesh] morph 条件不符合 {0} ", blendshape.Value.Name);
+                            Debug.LogWarningFormat("[ApplyMesh] morph 条件不符合 {0} ", blendshape.HasValue ? blendshape.Value.Name : string.Empty);
                             continue;
                         }
                     }
@@ -582,15 +582,15 @@ namespace HDAvatarEditer
                         Array.Clear(AddedVertex, 0, AddedVertex.Length);
 
                         float[] persentages = new float[realPersentLength];
-                        for (int j = i * loopCount; j < realPersentLength; j++)
+                        for (int j = 0; j < realPersentLength; j++)
                         {
-                            int realIndex = i * loopCount + j;
+                            int realIndex = i * persentlengthCout + j;
                             int arrayindex = j * deltavecs[realIndex].DeltaVecs.Length;
                             Array.Copy(deltavecs[realIndex].DeltaVecs, 0, AddedVertex, arrayindex, deltavecs[realIndex].DeltaVecs.Length);
                         }
                         for (int m = 0; m < realPersentLength; m++)
                         {
-                            persentages[m] = deltavecs[m].persentage;
+                            persentages[m] = deltavecs[i * persentlengthCout + m].persentage;
                         }
 
                         OldVertexBuffer.SetData(finalvertics); //初始化原始顶点buffer
@@ -708,13 +708,15 @@ namespace HDAvatarEditer
                 {
                     for (int i = 0; i < loopCount; i++)
                     {
+                        realPersentLength = indeltavercout > realPersentLength ? realPersentLength : indeltavercout;
+                        indeltavercout -= realPersentLength;
                         Array.Clear(AddedNormalArray, 0, AddedNormalArray.Length);
 
                         float[] paresenatages = new float[realPersentLength];
 
                         for (int j = 0; j < realPersentLength; j++)
                         {
-                            int realIndex = i * loopCount + j;
+                            int realIndex = i * persentlengthCout + j;
 
                             int arrayindex = j * deltavecs[realIndex].DeltaVecs.Length;
                             Array.Copy(deltavecs[realIndex].DeltaVecs, 0, AddedNormalArray, arrayindex, deltavecs[realIndex].DeltaVecs.Length);
@@ -722,9 +724,6 @@ namespace HDAvatarEditer
                         }
 
                         FinalNormalBuff.SetData(finalNormals); //初始化原始顶点buffer
-
-                        realPersentLength = indeltavercout > realPersentLength ? realPersentLength : indeltavercout;
-                        indeltavercout -= realPersentLength;
 
                         AddNormalPersentage.SetData(paresenatages.ToArray());
                         AddedNormalVecBuff.SetData(AddedNormalArray);
@@ -1802,6 +1801,7 @@ namespace HDAvatarEditer
             {
                 return PartsToRemoveApply.Exists((part) => part.Value.part.PartName.Equals(data.Value.part.PartName, StringComparison.Ordinal));
             });
+            ApplyDatas = OldDatas.ToArray();
             RemoveUnusedByParts(C, PartsToRemoveApply.ToArray());
 
             //修改apply实例
@@ -1933,6 +1933,7 @@ namespace HDAvatarEditer
 
             //如果root在变动后的骨骼中不存在，那么向上查找新的root
             skin.rootBone = FindSkinRootBone(newRootBone, newskinbones);
+            Transform[] oldSkinBones = skin.bones;
             skin.bones = newskinbones.ToArray();
 
             //第二步：对所有顶点的mapping 进行计算---------------------------------------------
@@ -1941,10 +1942,10 @@ namespace HDAvatarEditer
             List<BoneWeight> newvertexsBoneWeights = new List<BoneWeight>();
             foreach (var BoneWeight in vertexesBoneWeights)
             {
-                Transform bone_index0 = skin.bones[BoneWeight.boneIndex0];
-                Transform bone_index1 = skin.bones[BoneWeight.boneIndex1];
-                Transform bone_index2 = skin.bones[BoneWeight.boneIndex2];
-                Transform bone_index3 = skin.bones[BoneWeight.boneIndex3];
+                Transform bone_index0 = oldSkinBones[BoneWeight.boneIndex0];
+                Transform bone_index1 = oldSkinBones[BoneWeight.boneIndex1];
+                Transform bone_index2 = oldSkinBones[BoneWeight.boneIndex2];
+                Transform bone_index3 = oldSkinBones[BoneWeight.boneIndex3];
 
                 //每个顶点的boneindex可能都在变化
                 int[] NewBoneindex = new int[4] {
