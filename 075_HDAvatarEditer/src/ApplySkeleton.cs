@@ -684,11 +684,14 @@ namespace HDAvatarEditer
                         else
                         {
                             var parent = currentSkelotens[index].parent;
-                            // ResetSkeleton detaches the subpart root, so its parent and zero
-                            // offset are restored afterwards.
+                            // ResetSkeleton detaches the subpart root, so its parent and plugin
+                            // offset (zero without a plugin config) are restored afterwards.
                             ResetSkeleton(subpart.Value.DynamicRootBone, currentSkelotens[index]);
                             currentSkelotens[index].parent = parent;
-                            currentSkelotens[index].localPosition = Vector3.zero;
+                            if (subpart.Value.PluginConfig != null && subpart.Value.PluginConfig.pluginInfo != null)
+                                currentSkelotens[index].localPosition = subpart.Value.PluginConfig.pluginInfo.Position;
+                            else
+                                currentSkelotens[index].localPosition = Vector3.zero;
                         }
 
                     }
@@ -771,8 +774,8 @@ namespace HDAvatarEditer
 
         /// <summary>
         /// Destroys all subpart roots for the name and drops null bones from the attach part's
-        /// renderer. Because Destroy is deferred, the destroyed bones may still be non-null in that
-        /// pass.
+        /// renderer. Because Destroy is deferred, bones under the removed roots are also dropped in
+        /// that pass.
         /// </summary>
         public void RemoveSubpartBone(string subpartName, string attachPartName)
         {
@@ -810,7 +813,7 @@ namespace HDAvatarEditer
 
                 for (int i = 0; i < boneRenderer.bones.Length; i++)
                 {
-                    if (boneRenderer.bones[i] != null)
+                    if (boneRenderer.bones[i] != null && !removelist.Any(r => boneRenderer.bones[i].IsChildOf(r)))
                     {
                         newbones.Add(boneRenderer.bones[i]);
                     }
