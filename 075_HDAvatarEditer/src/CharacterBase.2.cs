@@ -100,7 +100,7 @@ namespace HDAvatarEditer
             if (part == null || !part.HasValue)
             {
                 Debug.LogWarningFormat("the BodyPartData is null!!! {0} ", PartName);
-                callback(string.Format("the BodyPartData is null!!! {0} ", PartName));
+                callback?.Invoke(string.Format("the BodyPartData is null!!! {0} ", PartName));
                 return;
             }
 
@@ -122,14 +122,14 @@ namespace HDAvatarEditer
             if (curColorInfo == null)
             {
                 Debug.LogWarningFormat("the CurColorInfo is null!!! {0}", PartName);
-                callback(string.Format("the CurColorInfo is null!!! {0}", PartName));
+                callback?.Invoke(string.Format("the CurColorInfo is null!!! {0}", PartName));
                 return;
             }
             int Maskindex = curColorInfo.maskInfo.MaskInfolist.FindIndex(p => p.ID == finalID);
             if (Maskindex == -1)
             {
                 Debug.LogWarningFormat("传入的区域ID不存在！！ 请检查 ！PartName {0} ID ：{1} ", PartName, ID);
-                callback(string.Format("传入的区域ID不存在！！ 请检查 ！PartName {0} ID ：{1} ", PartName, ID));
+                callback?.Invoke(string.Format("传入的区域ID不存在！！ 请检查 ！PartName {0} ID ：{1} ", PartName, ID));
                 return;
             }
             //根据中间颜色遮罩层数计算最后颜色的结果
@@ -138,7 +138,7 @@ namespace HDAvatarEditer
             if (index == -1)
             {
                 Debug.LogWarningFormat("传入的部件不存在！！ 请检查 ！PartName {0} ID ：{1} ", PartName, ID);
-                callback(string.Format("传入的部件不存在！！ 请检查 ！PartName {0} ID ：{1} ", PartName, ID));
+                callback?.Invoke(string.Format("传入的部件不存在！！ 请检查 ！PartName {0} ID ：{1} ", PartName, ID));
                 return;
             }
             var curPart = CharacterSerializedata.RoleParts[index];
@@ -589,7 +589,7 @@ namespace HDAvatarEditer
                                 if (part.Value.part.model != null)
                                 {
                                     // 记录装备遮罩Id列表
-                                    string ResName = CharacterInfo.GetColorMaskTextureName(part.Value.part.model.name, loadResult.Resid.Referer.ToString());
+                                    string ResName = CharacterInfo.GetColorMaskTextureName(part.Value.part.model.name, ColorMaskAssetInfo.MatIndex);
                                     var texResult = CacheData.TexMaskReses.FindData(info => info.HasValue && info.Value.Resid.LocalResName == ResName);
                                     // A mask already cached under the same name wins. The new
                                     // copy's texture is destroyed, and its asset-bundle reference
