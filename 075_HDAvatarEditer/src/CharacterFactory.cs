@@ -83,7 +83,7 @@ namespace HDAvatarEditer
 
             var component = characterobj.AddComponent<Character>();
             component.CharacterSerializedata.RoleName = RoleName;/// 人物名字： 默认 m_nameguid;
-            // The callback is invoked without a null check on either path, even though its
+            // The callback is invoked on either path only when it is set, since its
             // parameter defaults to null.
             return component.CreateCharacterRole(fileguid, lod, isSupportEdit, (bool isSuccess, CharacterBase r, List<string> errorMsg) =>
             {
@@ -92,7 +92,8 @@ namespace HDAvatarEditer
                     // On failure the half-built object is destroyed, so the caller only ever
                     // receives a null role.
                     GameObject.Destroy(characterobj);
-                    callback(isSuccess, null, errorMsg);
+                    if (callback != null)
+                        callback(isSuccess, null, errorMsg);
                 }
                 else
                 {
@@ -106,7 +107,8 @@ namespace HDAvatarEditer
                         HDAvartarModule.HDModuleHandle.ModuleTime.PrintModuleInitTime_NextFrame(RoleName);
                     }
 
-                    callback(isSuccess, r, errorMsg);
+                    if (callback != null)
+                        callback(isSuccess, r, errorMsg);
                 }
             });
         }
@@ -125,7 +127,8 @@ namespace HDAvatarEditer
                 List<string> ErrorMsg = new List<string>();
 
                 ErrorMsg.Add("XMlPath is null!!");
-                Callback(false, null, ErrorMsg);
+                if (Callback != null)
+                    Callback(false, null, ErrorMsg);
                 return null;
             }
 
@@ -150,7 +153,8 @@ namespace HDAvatarEditer
                 if (!isSuccess)
                 {
                     GameObject.Destroy(characterobj);
-                    Callback(isSuccess, null, errorMsg);
+                    if (Callback != null)
+                        Callback(isSuccess, null, errorMsg);
 
                 }
                 else
@@ -170,7 +174,8 @@ namespace HDAvatarEditer
                         HDAvartarModule.HDModuleHandle.ModuleTime.PrintModuleInitTime_NextFrame(nameguid);
                     }
 
-                    Callback(isSuccess, r, errorMsg);
+                    if (Callback != null)
+                        Callback(isSuccess, r, errorMsg);
                 }
             });
         }
@@ -208,7 +213,8 @@ namespace HDAvatarEditer
                 List<string> ErrorMsg = new List<string>();
 
                 ErrorMsg.Add("CharacterInfo is null!!");
-                Callback(false, null, ErrorMsg);
+                if (Callback != null)
+                    Callback(false, null, ErrorMsg);
 
                 return null;
             }
@@ -232,7 +238,8 @@ namespace HDAvatarEditer
                 if (!isSuccess)
                 {
                     GameObject.Destroy(characterobj);
-                    Callback(isSuccess, null, errorMsg);
+                    if (Callback != null)
+                        Callback(isSuccess, null, errorMsg);
                 }
                 else
                 {
@@ -247,7 +254,8 @@ namespace HDAvatarEditer
                         loadRoleTime.TotalTime = x;
                         HDAvartarModule.HDModuleHandle.ModuleTime.PrintModuleInitTime_NextFrame(nameguid);
                     }
-                    Callback(isSuccess, r, errorMsg);
+                    if (Callback != null)
+                        Callback(isSuccess, r, errorMsg);
                 }
             });
         }
@@ -395,10 +403,11 @@ namespace HDAvatarEditer
         /// <param name="info"></param>
         public static void RoleTempalteRecover(CharacterBase OrginRole, ResId templateinfoid, bool isRecover, OnCreateCharacterFinished Callback = null)
         {
-            // Callback is invoked here without a null check.
+            // Callback is invoked here only when it is set.
             if (templateinfoid.isEmpty())
             {
-                Callback(false, null, new List<string>() { "templateinfo id  is empty!!" });
+                if (Callback != null)
+                    Callback(false, null, new List<string>() { "templateinfo id  is empty!!" });
                 return;
             }
 
@@ -408,7 +417,8 @@ namespace HDAvatarEditer
             {
                 if (!string.IsNullOrEmpty(result.error))
                 {
-                    Callback(false, null, new List<string>() { result.error });
+                    if (Callback != null)
+                        Callback(false, null, new List<string>() { result.error });
                 }
                 else
                 {
@@ -431,7 +441,8 @@ namespace HDAvatarEditer
 
             if (!string.IsNullOrEmpty(XMLErr))
             {
-                Callback(false, null, new List<string>() { XMLErr });
+                if (Callback != null)
+                    Callback(false, null, new List<string>() { XMLErr });
                 return;
             }
 
