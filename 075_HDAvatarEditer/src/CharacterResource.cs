@@ -41,9 +41,9 @@ namespace HDAvatarEditer
             if (avatar != null)
             {
                 float a = avatar.localEulerAngles.y;
-                // Applies the avatar's y angle as a rotation, using the avatar position as the
+                // Applies the avatar's y angle as a rotation, using the up axis as the
                 // axis argument of Transform.Rotate.
-                LoadObject.Rotate(avatar.position, a);
+                LoadObject.Rotate(Vector3.up, a);
             }
             // NameToLayer returns -1 if no "Pendant" layer exists, and setting the tag throws if
             // "pendant" is not defined in the tag settings.
