@@ -157,7 +157,7 @@ namespace HDAvatarEditer
                 var partdes = styleconfig.QueryPartDescriptor(InputData.BodypartCate);
                 // The bone weights are copied into a new list, so the result does not share the
                 // cached array.
-                if (partdes.HasValue && partdes.HasValue && partdes.Value.RPartInfos != null)
+                if (partdes.HasValue && partdes.HasValue && partdes.Value.RPartInfos != null && partdes.Value.RPartInfos.Length > 0)
                 {
                     var relp = partdes.Value.RPartInfos[0];
                     var resid = new ResId("", relp.RealtivePartInfoFilePath, RESTYPE.txt.ToString());
