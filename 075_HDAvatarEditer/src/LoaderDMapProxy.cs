@@ -131,7 +131,7 @@ namespace HDAvatarEditer
                                     if (dmapbytes != null)
                                     {
                                         dmapvectices = RetargetAvatar.BytesToVector3List(dmapbytes);
-                                        GetDmapDeltaVertices(Bodyparttype, dmapid, dmapvectices, null, out FinalDmapVectices, out FinalDmapNormals);                                        
+                                        GetDmapDeltaVertices(Bodyparttype, dmapName, dmapvectices, null, out FinalDmapVectices, out FinalDmapNormals);                                        
                                     }
                                 }
                                 else
@@ -172,7 +172,7 @@ namespace HDAvatarEditer
                                     if (normalbytes != null)
                                     {
                                         normalvectices = RetargetAvatar.BytesToVector3List(normalbytes);
-                                        GetDmapDeltaVertices(Bodyparttype, dmapid,null,normalvectices, out FinalDmapVectices,out FinalDmapNormals);                                        
+                                        GetDmapDeltaVertices(Bodyparttype, dmapName,null,normalvectices, out FinalDmapVectices,out FinalDmapNormals);                                        
                                     }
                                 }
                                 else
@@ -254,6 +254,7 @@ namespace HDAvatarEditer
                 {
                     Debug.LogWarningFormat("dmap 骨骼调节表为空！！！！ 请检查！");
                     p.Resolve(null);
+                    return;
                 }
 
                 /*备案日志——当前角色time*/
@@ -388,8 +389,8 @@ namespace HDAvatarEditer
                                 boneinfo.minValue = rangeValue.minValue;
                                 boneinfo.modifyType = (int)rangeValue.type;
                                 dmapresult.AdjustBonesInDmap.Add(boneinfo);
-                                thenp.Resolve(null);
                             }
+                            thenp.Resolve(null);
                         }
                     }
                 }
