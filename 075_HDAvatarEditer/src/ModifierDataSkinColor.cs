@@ -73,8 +73,8 @@ namespace HDAvatarEditer
             // 当Unity中的数值在0~1之间   ：参照ShaderEnum 属性面板中的颜色显示
             // 显示的RGB值 范围为 0~255 ：参照AvatarEditor 角色编辑器中的颜色显示
             //所以要乘255
-            modCol *= 255;
-            modColorItem.SetAttribute("color",VariableConvert.ChangeColorToStr(modCol) );
+            var scaledCol = modCol * 255;
+            modColorItem.SetAttribute("color",VariableConvert.ChangeColorToStr(scaledCol) );
             skincolordata.AppendChild(modColorItem);
 
             parentnode.AppendChild(skincolordata);

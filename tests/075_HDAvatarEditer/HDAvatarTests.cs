@@ -188,6 +188,16 @@ namespace Tests.HDAvatar
             Assert.Equal(Color.red, role.GetSubpartDiffuseColorByPartname("Eyebrow"));
             var recorded = role.CharacterSerializedata.Modifierdatalist.OfType<ModifierDataSubpartColor>().Single();
             Assert.Equal(Color.red, recorded.DiffuseColor);
+
+            // The description saved twice keeps its skin colour.
+            role.CharacterSerializedata.Modifierdatalist.Add(new ModifierDataSkinColor(new Color(1, 0.5f, 0, 1)));
+            string saved = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+            _styleFiles.Add(saved);
+            role.CharacterSerializedata.SerializeCharacterInfo(saved);
+            role.CharacterSerializedata.SerializeCharacterInfo(saved);
+            HDAvatarEditer.CharacterInfo back = null;
+            Assert.Null(HDAvatarEditer.CharacterInfo.DeserializeCharacterInfo(saved, ref back));
+            Assert.Equal(new Color(1, 0.5f, 0, 1), back.Modifierdatalist.OfType<ModifierDataSkinColor>().Single().modCol);
         }
 
         // Job 2 and its rule: a shoe swap puts the new shoes on in place of the old (one shoe part, the old model gone),
