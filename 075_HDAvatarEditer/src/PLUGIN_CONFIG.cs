@@ -29,9 +29,8 @@ namespace HDAvatarEditer
                 return;
             }
 
-           // Entries are read from the children of the first child under PluginConfig, not from
-           // PluginConfig itself.
-           XmlNode pluginConfig = xmlDoc.FirstChild.FirstChild;
+           // Entries are read from the children of PluginConfig itself.
+           XmlNode pluginConfig = xmlDoc.FirstChild;
            foreach (XmlNode node in pluginConfig.ChildNodes)
             {
                 switch (node.Name)
