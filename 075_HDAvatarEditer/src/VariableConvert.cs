@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,21 +54,21 @@ namespace HDAvatarEditer
 
         public static string ChangeVec3ToStr(Vector3 vec)
         {
-            // float.ToString uses the current culture, so under a comma-decimal culture the output
-            // no longer splits back into three parts.
-            string str = vec.x.ToString() + "," + vec.y.ToString() + "," + vec.z.ToString();
+            // Values are written with the invariant culture so the output always splits back into
+            // three parts.
+            string str = vec.x.ToString(CultureInfo.InvariantCulture) + "," + vec.y.ToString(CultureInfo.InvariantCulture) + "," + vec.z.ToString(CultureInfo.InvariantCulture);
             return str;
         }
 
         public static string ChangeVec2ToStr(Vector2 vec)
         {
-            string str = vec.x.ToString() + "," + vec.y.ToString();
+            string str = vec.x.ToString(CultureInfo.InvariantCulture) + "," + vec.y.ToString(CultureInfo.InvariantCulture);
             return str;
         }
 
         public static string ChangeColorToStr(Color c)
         {
-            string str = c.r.ToString() + "," + c.g.ToString() + "," + c.b.ToString() + "," + c.a.ToString();
+            string str = c.r.ToString(CultureInfo.InvariantCulture) + "," + c.g.ToString(CultureInfo.InvariantCulture) + "," + c.b.ToString(CultureInfo.InvariantCulture) + "," + c.a.ToString(CultureInfo.InvariantCulture);
             return str;
         }
 
@@ -82,7 +83,7 @@ namespace HDAvatarEditer
             {
                 Vector3 vt = new Vector3()
                 {
-                    x = float.Parse(splitstr[0]), y = float.Parse(splitstr[1]), z = float.Parse(splitstr[2])
+                    x = float.Parse(splitstr[0], CultureInfo.InvariantCulture), y = float.Parse(splitstr[1], CultureInfo.InvariantCulture), z = float.Parse(splitstr[2], CultureInfo.InvariantCulture)
                 };
 
                 return vt;
@@ -98,8 +99,8 @@ namespace HDAvatarEditer
             {
                 Vector2 vt = new Vector2()
                 {
-                    x = float.Parse(splitstr[0]),
-                    y = float.Parse(splitstr[1]),
+                    x = float.Parse(splitstr[0], CultureInfo.InvariantCulture),
+                    y = float.Parse(splitstr[1], CultureInfo.InvariantCulture),
                 };
 
                 return vt;
@@ -118,10 +119,10 @@ namespace HDAvatarEditer
             {
                 Color vt = new Color()
                 {
-                    r = float.Parse(splitstr[0]),
-                    g = float.Parse(splitstr[1]),
-                    b = float.Parse(splitstr[2]),
-                    a = float.Parse(splitstr[3]),
+                    r = float.Parse(splitstr[0], CultureInfo.InvariantCulture),
+                    g = float.Parse(splitstr[1], CultureInfo.InvariantCulture),
+                    b = float.Parse(splitstr[2], CultureInfo.InvariantCulture),
+                    a = float.Parse(splitstr[3], CultureInfo.InvariantCulture),
                 };
 
                 return vt;
@@ -141,16 +142,16 @@ namespace HDAvatarEditer
             color = new Color();
             if (splitstr.Length > 3)
             {
-                color.r = float.Parse(splitstr[0]) / 255f;
-                color.g = float.Parse(splitstr[1]) / 255f;
-                color.b = float.Parse(splitstr[2]) / 255f;
-                color.a = float.Parse(splitstr[3]) / 255f;
+                color.r = float.Parse(splitstr[0], CultureInfo.InvariantCulture) / 255f;
+                color.g = float.Parse(splitstr[1], CultureInfo.InvariantCulture) / 255f;
+                color.b = float.Parse(splitstr[2], CultureInfo.InvariantCulture) / 255f;
+                color.a = float.Parse(splitstr[3], CultureInfo.InvariantCulture) / 255f;
             }
             else if (splitstr.Length > 2)
             {
-                color.r = float.Parse(splitstr[0]) / 255f;
-                color.g = float.Parse(splitstr[1]) / 255f;
-                color.b = float.Parse(splitstr[2]) / 255f;
+                color.r = float.Parse(splitstr[0], CultureInfo.InvariantCulture) / 255f;
+                color.g = float.Parse(splitstr[1], CultureInfo.InvariantCulture) / 255f;
+                color.b = float.Parse(splitstr[2], CultureInfo.InvariantCulture) / 255f;
                 color.a = 1;
             }
 
