@@ -64,13 +64,12 @@ namespace HDAvatarEditer
                     || Owner.CharacterSerializedata.SlotsMatRelatives.Count == 0
                     && name != CharacterBase.HairPluginShaderName)
                 {
-                    // Assignment replaces the list, dropping ids added by earlier materials in
-                    // this loop.
-                    texids = InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                    // Appends to ids gathered from earlier materials.
+                    texids.AddRange(InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata));
                 }
                 else if (name == CharacterBase.HairPluginShaderName)
                 {
-                    texids = InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                    texids.AddRange(InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata));
                 }
                 else
                 {

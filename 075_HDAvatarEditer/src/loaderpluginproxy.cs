@@ -108,12 +108,12 @@ namespace HDAvatarEditer
                     || Owner.CharacterSerializedata.SlotsMatRelatives.Count == 0
                     && name != CharacterBase.HairPluginShaderName)
                 {
-                    // Assignment drops ids gathered from earlier materials.
-                    texids = InputData.GetPluginTexes(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                    // Appends to ids gathered from earlier materials.
+                    texids.AddRange(InputData.GetPluginTexes(Owner.CharacterStyle, Owner.CharacterSerializedata));
                 }
                 else if (name == CharacterBase.HairPluginShaderName)
                 {
-                    texids = InputData.GetPluginTexes(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                    texids.AddRange(InputData.GetPluginTexes(Owner.CharacterStyle, Owner.CharacterSerializedata));
                 }
                 else
                 {
