@@ -55,7 +55,7 @@ namespace HierarchyPlugin.HierarchyPlugin
             if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
             {
                 UIDragArea uiOther = EventSystem.current.currentSelectedGameObject.GetComponent<UIDragArea>();
-                return false;
+                return uiOther != null;
             }
             return false;
         }
