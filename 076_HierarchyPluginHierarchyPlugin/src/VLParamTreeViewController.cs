@@ -67,8 +67,8 @@ namespace HierarchyPlugin.HierarchyPlugin
         }
 
         /// <summary>
-        /// The state comes from the node's IsGroupCkeckd flag as it is before SetGroupSelect runs,
-        /// not from the isSelected argument. Nodes that are already selected are not added again.
+        /// The state comes from the isSelected argument passed to SetGroupSelect.
+        /// Nodes that are already selected are not added again.
         /// </summary>
         public void MultiGroup(string id, bool Selectd)
         {
@@ -77,7 +77,7 @@ namespace HierarchyPlugin.HierarchyPlugin
             VLTreeViewSelectState state = VLTreeViewSelectState.NOSELECT;
 
             VLParamTreeViewDataNode p = parentNode as VLParamTreeViewDataNode;
-            if (p.IsGroupCkeckd)
+            if (Selectd)
             {
                 state = VLTreeViewSelectState.MULTISELECT;
             }
