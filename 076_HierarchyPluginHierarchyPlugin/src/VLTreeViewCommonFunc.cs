@@ -302,7 +302,10 @@ namespace HierarchyPlugin.HierarchyPlugin
         /// <param name="keyword"></param>
         private static void FilterGroup(VLTreeViewGroupNode group,string keyword,ref bool isEqual)
         {
-            FilterNodes(group.Data, keyword, ref isEqual);
+            if (group.Data != null)
+            {
+                FilterNodes(group.Data, keyword, ref isEqual);
+            }
         }
 
         /// <summary>
