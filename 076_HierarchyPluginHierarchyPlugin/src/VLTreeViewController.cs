@@ -287,16 +287,16 @@ namespace HierarchyPlugin.HierarchyPlugin
 			VLTreeViewNodeBase rootNode = treeViewDataMgr.GetDataById(rootId);
 
 			// If the target is expanded and has children, dropping below it places the selection
-			// inside it at index Index + 1 instead of after it as a sibling.
+			// inside it as its first children instead of after it as a sibling.
 			if(rootNode.IsExpand && rootNode.ChildNodes != null && rootNode.ChildNodes.Count > 0)
 			{
 				if(targetItem is VLTreeViewFolder)
 				{
-					this.AddToFolder(targetItem,srcs,rootNode.Index + 1);
+					this.AddToFolder(targetItem,srcs,0);
 				}
 				if(targetItem is VLTreeViewItem)
 				{
-					this.AddToObject(targetItem, srcs,rootNode.Index + 1);
+					this.AddToObject(targetItem, srcs,0);
 				}
 				multiSelectHandler.Clear();
 				return;

@@ -177,6 +177,11 @@ namespace Tests.HierarchyPlugin
             EventSystem.SimulateClick(Row("第一章 水"));
             DropOn(Row("第一章 水"), Row("第一节 水的性质"), 0);
             Assert.Equal("c1\n  c1-1\n  c1-2\nc2\nc3", Tree(list));
+
+            // Dropped on the bottom edge of an open chapter: its first section.
+            EventSystem.SimulateClick(Row("附录 习题"));
+            DropOn(Row("附录 习题"), Row("第一章 水"), 1);
+            Assert.Equal("c1\n  c3\n  c1-1\n  c1-2\nc2", Tree(list));
         }
 
         static List<string> Shown(HierarchyList list)
