@@ -276,8 +276,8 @@ namespace HierarchyPlugin.HierarchyPlugin
             }
 
             // Each child still points to this node as parent, so the recursive call removes it
-            // from this list while the loop walks forward, and every other child is skipped.
-            for (int i = 0; i < node.ChildNodes.Count; i++)
+            // from this list; the loop walks backward so every child is visited.
+            for (int i = node.ChildNodes.Count - 1; i >= 0; i--)
             {
                 RemoveObejct(node.ChildNodes[i].Id);
             }

@@ -116,6 +116,11 @@ namespace Tests.HierarchyPlugin
             Assert.True(list.OnAddObject(Node("c2-1", "c2", "第一节 空气的成分")));
             Assert.True(list.SetNodeParent("c1-2", ""));
             Assert.Equal("c1\n  c1-1\nc2\n  c2-1\nc3\nc1-2", Tree(list));
+
+            // Removing a chapter removes all its sections with it.
+            Assert.True(list.OnAddObject(Node("c2-2", "c2", "第二节 空气的用途")));
+            Assert.True(list.OnRemoveObject("c2"));
+            Assert.True(list.OnAddObject(Node("c2-2", "", "again")));
         }
 
         [Fact]
