@@ -28,7 +28,7 @@ namespace HierarchyPlugin.HierarchyPlugin
             // being offset by the content's transform.
             go.transform.SetParent (ContentNode, false);
             go.transform.localPosition = Vector2.zero;
-            go.transform.localScale = Vector2.one;
+            go.transform.localScale = Vector3.one;
         }
     }
 }
