@@ -127,13 +127,13 @@ namespace HierarchyPlugin.HierarchyPlugin
         }
 
         /// <summary>
-        /// The icon is reapplied only when the node's sprite has changed since the last apply,
-        /// which avoids setting the same sprite on every refresh.
+        /// The node's current sprite is recorded as the cache, and any cached icon is applied to
+        /// the display, so a freshly rented display always shows it.
         /// </summary>
         public override void UpdateDisplay()
         {
             base.UpdateDisplay();
-            if (HasSpriteCache())
+            if (HasSpriteCache() || spriteCache != null)
             {
                 ApplySpriteCache2View();
             }
