@@ -165,7 +165,7 @@ namespace HierarchyPlugin.HierarchyPlugin
                 // row when dropping.
                 if (eventData.pointerEnter != null)
                 {
-                    VLTreeViewUIHandler handler = eventData.pointerEnter.GetComponent<VLTreeViewUIHandler>();
+                    VLTreeViewUIHandler handler = eventData.pointerEnter.GetComponentInParent<VLTreeViewUIHandler>();
 
                     VLTreeViewUIHandlerEventData.VLTreeViewHandlerPosType posType;
                     // A release on another row is reported to that row, not to this one, as a drop
@@ -258,7 +258,7 @@ namespace HierarchyPlugin.HierarchyPlugin
         {
             if (eventData.pointerEnter != null)
             {
-                // Unlike OnPointerUp, this searches parents, so hovering a row's child graphic
+                // Like OnPointerUp, this searches parents, so hovering a row's child graphic
                 // still finds the row.
                 VLTreeViewUIHandler handler = eventData.pointerEnter.GetComponentInParent<VLTreeViewUIHandler>();
 

@@ -141,11 +141,11 @@ namespace Tests.HierarchyPlugin
         }
 
         /// <summary>The pointer is released over target's band (-1 top edge, 0 middle, 1 bottom edge), as the input module reports a drop.</summary>
-        static void DropOn(GameObject source, GameObject target, int band)
+        static void DropOn(GameObject source, GameObject target, int band, GameObject over = null)
         {
             var rect = (RectTransform)target.transform;
             Vector2 pos = EventSystem.ScreenPointOf(target) + new Vector2(0, -band * rect.rect.height * 0.45f);
-            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = pos, pointerEnter = target };
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = pos, pointerEnter = over ?? target };
             ExecuteEvents.Execute(source, data, ExecuteEvents.pointerUpHandler);
         }
 
@@ -161,8 +161,9 @@ namespace Tests.HierarchyPlugin
                 l.RootNodeAction = roots.Add;
             });
 
+            // Released over the row's label.
             EventSystem.SimulateClick(Row("附录 习题"));
-            DropOn(Row("附录 习题"), Row("第二章 空气"), 0);
+            DropOn(Row("附录 习题"), Row("第二章 空气"), 0, Row("第二章 空气").transform.Find("Content/TextContent/ObjectName").gameObject);
             Assert.Equal("c1\n  c1-1\n  c1-2\nc2\n  c3", Tree(list));
             Assert.Equal(new[] { "c2 <- c3" }, changes);
             Assert.Contains("node change c2 c3", messages);
