@@ -55,10 +55,13 @@ namespace Inspector.DataBind
 
     IEnumerator UpdateContext()
     {
-      // The first step returns before updating, so the context update runs only on the routine's
-      // second step.
-      yield return null;
-      _dataContext.Update();
+      // The first step returns before updating, so the context updates start on the routine's
+      // second step and repeat on every step after it.
+      while (true)
+      {
+        yield return null;
+        _dataContext.Update();
+      }
     }
 
   }
