@@ -77,7 +77,7 @@ namespace Inspector.UI
         public void CreateFloat(IInspectorProperty property, params LayoutOption[] options)
         {
             UFloat uFloat = CreateFloatField(property);
-            LayoutUtility.ApplyOptions(uFloat.Layout, DefaultControlOptions);
+            LayoutUtility.ApplyOptions(uFloat.Layout, options);
         }
         
         public void CreateFloat(IInspectorProperty property)
