@@ -120,6 +120,7 @@ namespace Inspector.UI
             _slider = transform.GetComponentInChildren<Slider>();
             _slider.minValue = Min;
             _slider.maxValue = Max;
+            ValueType = _valueType;
             Register();
         }
 
