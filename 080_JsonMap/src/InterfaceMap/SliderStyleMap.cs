@@ -23,7 +23,7 @@ namespace JsonMap.InterfaceMap
         public object InterfacePopulateObject(object obj, JSONNode jsonNode)
         {
             // The cast throws when "Style" exists but is not an object.
-            JSONObject jsonObj = (JSONObject)jsonNode[Style];
+            JSONObject jsonObj = jsonNode.HasKey(Style) ? (JSONObject)jsonNode[Style] : null;
             if (jsonObj != null)
             {
                 // Every other node setting is applied only when NodeSegment is present; without
