@@ -139,7 +139,7 @@ namespace LoginModule
 
 
                 });
-            request.AddHeader("Authorization", VLAuthorization.Authorization.Instance.GetAuthorization("GET", uri.PathAndQuery, uri.Host));
+            request.AddHeader("Authorization", VLAuthorization.Authorization.Instance.GetAuthorization("POST", uri.PathAndQuery, uri.Host));
 
             WWWForm postData = new WWWForm();
             postData.headers["Content-Type"] = "multipart/form-data";
