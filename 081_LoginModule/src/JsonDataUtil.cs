@@ -37,11 +37,11 @@ namespace LoginModule
                     WWW strData = new WWW(realPath);
                     //wait
                     float overTime = 5;//5s
-                    float beginTime = Time.time;
-                    // Waits at most 5 seconds of Time.time, then logs and returns an empty object.
+                    float beginTime = Time.realtimeSinceStartup;
+                    // Waits at most 5 seconds of real time, then logs and returns an empty object.
                     while (!strData.isDone)
                     {
-                        if (Time.time - beginTime > overTime)
+                        if (Time.realtimeSinceStartup - beginTime > overTime)
                         {
                             Debug.LogError("ReadFromFile TimeOut! File:" + realPath);
                             return JsonData.CreateEmptyObj();
