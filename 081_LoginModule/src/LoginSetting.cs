@@ -169,13 +169,13 @@ namespace LoginModule
             //choice area
             if (LoginAreas.Count > 0)
             {
-                // A saved area name takes priority. If it matches no enabled area, CurrentArea
-                // becomes null.
+                // A saved area name takes priority. If it matches no enabled area, the first
+                // enabled area is used.
                 UserSettingConfig userSetting = UserSetting.GetInstance().GetUserSettingConfig();
                 LoginArea loginArea = LoginAreas[0];
                 if (userSetting != null && !String.IsNullOrEmpty(userSetting.CurrrentAreaName))
                 {
-                    loginArea = LoginAreas.FirstOrDefault(o => o.Name == userSetting.CurrrentAreaName);
+                    loginArea = LoginAreas.FirstOrDefault(o => o.Name == userSetting.CurrrentAreaName) ?? LoginAreas[0];
                 }
                 else
                 {
@@ -236,10 +236,14 @@ namespace LoginModule
                         }
                         if (!String.IsNullOrEmpty(areaName))
                         {
-                            // Becomes null if the mapped area is not among the enabled ones, yet
-                            // AreaChangeAction still fires. The choice is not saved to user
-                            // settings here.
-                            CurrentArea = LoginAreas.FirstOrDefault(o => o.Name == areaName);
+                            // Nothing changes if the mapped area is not among the enabled ones.
+                            // The choice is not saved to user settings here.
+                            LoginArea ipArea = LoginAreas.FirstOrDefault(o => o.Name == areaName);
+                            if (ipArea == null)
+                            {
+                                return;
+                            }
+                            CurrentArea = ipArea;
                             if (AreaChangeAction != null)
                             {
                                 AreaChangeAction(areaName);
