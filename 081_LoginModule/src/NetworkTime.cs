@@ -104,6 +104,8 @@ namespace LoginModule
             lock (locker)
             {
                 if (TimeStampList == null) TimeStampList = new List<long>();
+                while (TimeStampList.Contains(result))
+                    result++;
                 if (!TimeStampList.Contains(result))
                 {
                     TimeStampList.Add(result);
@@ -114,7 +116,7 @@ namespace LoginModule
                     return result;
                 }
             }
-            // A duplicate retries recursively until the clock moves past an already issued value.
+            // Not reached in practice: a duplicate is advanced past already issued values above.
             return GetTimeStamp();
         }
 
