@@ -48,6 +48,11 @@ namespace LoginModule
                     {
                         GetUser(orgName, jsonResult["access_token"].AsString, delLoginResult);
                     }
+                    else
+                    {
+                        isLoging = false;
+                        delLoginResult(new InnerLoginResult(reponseData.DataAsText));
+                    }
                 }
             });
             request.Send();
@@ -85,6 +90,11 @@ namespace LoginModule
                                 delLoginResult(new InnerLoginResult(ucUser));
                             }
                         });
+                    }
+                    else
+                    {
+                        isLoging = false;
+                        delLoginResult(new InnerLoginResult(reponseData.DataAsText));
                     }
                 }
             });

@@ -88,6 +88,10 @@ namespace LoginModule
                                 }
                             });
                     }
+                    else
+                    {
+                        delLoginResult(new InnerLoginResult(reponseData.DataAsText));
+                    }
                 }
             });
             request.Send();

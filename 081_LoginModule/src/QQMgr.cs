@@ -41,6 +41,8 @@ namespace LoginModule
                     JsonData jsonResult = JsonMapper.ToObject(reponseData.DataAsText);
                     if(jsonResult.ContainsKey("access_token"))
                         GetUser(jsonResult["access_token"].AsString, delLoginResult);
+                    else
+                        delLoginResult(new InnerLoginResult(reponseData.DataAsText));
                 }
             });
             request.Send();
@@ -82,6 +84,10 @@ namespace LoginModule
                                     MergeUserInfo(accessToken, openid, ucUser, delLoginResult);
                                 }
                             });
+                    }
+                    else
+                    {
+                        delLoginResult(new InnerLoginResult(reponseData.DataAsText));
                     }
                 }
             });

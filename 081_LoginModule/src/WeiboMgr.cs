@@ -40,6 +40,8 @@ namespace LoginModule
                         JsonData jsonResult = JsonMapper.ToObject(reponseData.DataAsText);
                         if(jsonResult.ContainsKey("access_token"))
                             GetUser(jsonResult["access_token"].AsString, delLoginResult);
+                        else
+                            delLoginResult(new InnerLoginResult(reponseData.DataAsText));
                     }
                 });
             request.Send();
@@ -78,6 +80,10 @@ namespace LoginModule
                                     MergeUserInfo(accessToken, uid, ucUser, delLoginResult);
                                 }
                             });
+                    }
+                    else
+                    {
+                        delLoginResult(new InnerLoginResult(reponseData.DataAsText));
                     }
                 }
             });
