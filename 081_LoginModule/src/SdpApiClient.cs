@@ -67,7 +67,7 @@ namespace LoginModule
                 T t = ParseResult<T>(result);
                 param.finished(t);
             }
-            catch (WebException e)
+            catch (Exception e)
             {
                 Debug.LogError(e.ToString());
                 param.finished(null);
@@ -117,7 +117,7 @@ namespace LoginModule
                 T t = ParseResult<T>(result);
                 param.finished(t);
             }
-            catch (WebException e)
+            catch (Exception e)
             {
                 Debug.LogError(e.ToString());
                 param.finished(null);
