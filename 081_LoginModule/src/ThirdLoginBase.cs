@@ -28,14 +28,14 @@ namespace LoginModule
             {
                 StringBuilder builder = new StringBuilder();
                 int i = 0;
-                // Keys and values are joined as-is without URL encoding, so a value containing '&'
-                // or '=' splits into extra fields.
+                // Keys and values are URL encoded before joining, so '&', '=' and '+' stay inside
+                // their field.
                 foreach (var key in parameters.Keys)
                 {
                     if (i > 0)
-                        builder.AppendFormat("&{0}={1}", key, parameters[key]);
+                        builder.AppendFormat("&{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(parameters[key] ?? string.Empty));
                     else
-                        builder.AppendFormat("{0}={1}", key, parameters[key]);
+                        builder.AppendFormat("{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(parameters[key] ?? string.Empty));
                     i++;
                 }
                 byte[] data = charset.GetBytes(builder.ToString());
