@@ -89,9 +89,9 @@ namespace LoginModule
                         {
                             result[key] = value;
                         }
-                        if ((i == (count - 1)) && (queryString[i] == '&'))
+                        if ((value == null) && (i == (count - 1)) && (queryString[i] == '&'))
                         {
-                            result[key] = string.Empty;
+                            result[isEncoded ? MyUrlDeCode(key, encoding) : key] = string.Empty;
                         }
                     }
                 }
@@ -121,7 +121,7 @@ namespace LoginModule
                 string code = HttpUtility.UrlDecode(str.ToUpper(), utf8);
                 //将已经解码的字符再次进行编码.
                 string encode = HttpUtility.UrlEncode(code, utf8).ToUpper();
-                encoding = str == encode ? Encoding.UTF8 : Encoding.GetEncoding("gb2312");
+                encoding = str.ToUpper() == encode ? Encoding.UTF8 : Encoding.GetEncoding("gb2312");
             }
             return HttpUtility.UrlDecode(str, encoding);
         }
