@@ -54,6 +54,10 @@ namespace LoginModule
                                 }
                             });
                     }
+                    else
+                    {
+                        delLoginResult(new InnerLoginResult(reponseData.DataAsText));
+                    }
                 }
             });
             request.Send();
