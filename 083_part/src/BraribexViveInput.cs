@@ -84,6 +84,7 @@ public class BraribexViveInput :MinoLixInputBase
 
         var lst = SRVLInputManager.GetActiveDevicePartManager()?.GetDevicePartsByType<IMinoLixGamePad>();
         // lst is null when there is no active part manager.
+        if (lst != null)
         foreach (var item in lst)
         {
             ((IMinoLixGamePad)item).Process();

@@ -97,6 +97,7 @@ public class MinoLixOculusInput : MinoLixInputBase
         MinoLixOculus.MinoLixOculus.Instance.Update();
 
         var allparts = SRVLInputManager.GetActiveDevicePartManager()?.GetDevicePartsByType<IMinoLixGamePad>();
+        if (allparts != null)
         foreach (var part in allparts)
         {
             (part as IMinoLixGamePad).Process();

@@ -68,9 +68,11 @@ public class SRThreeGlassesInput : MinoLixInputBase
     {
         base.Update();
         SRThreeGlassesDevice.Instance.Update();
-        // GetDevicePartsByType is reached through ?., so with no active manager foreach gets null
-        // and throws.
-        foreach (IMinoLixGamePad pad in SRVLInputManager.GetActiveDevicePartManager()?.GetDevicePartsByType<IMinoLixGamePad>())
+        // GetDevicePartsByType is reached through ?., so with no active manager the list is null
+        // and no pad is processed.
+        var pads = SRVLInputManager.GetActiveDevicePartManager()?.GetDevicePartsByType<IMinoLixGamePad>();
+        if (pads != null)
+        foreach (IMinoLixGamePad pad in pads)
         {
             pad.Process();
         }
