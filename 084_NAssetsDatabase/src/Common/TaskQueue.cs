@@ -35,8 +35,8 @@ namespace NAssetsDatabase.Common
 
         public static void Remove(TaskInfo taskInfo)
         {
-            // Removing the head does not stop its running task, and its OnFinish will then drop
-            // whatever is next in line.
+            // Removing the head does not stop its running task; whatever is next in line starts
+            // once that task finishes.
             if (_listTask.Contains(taskInfo))
             {
                 _listTask.Remove(taskInfo);
@@ -72,7 +72,21 @@ namespace NAssetsDatabase.Common
         private static void Run(TaskInfo taskInfo)
         {
             taskInfo.task = new Task(taskInfo.c, true);
-            taskInfo.task.Finished += OnFinish;
+            taskInfo.task.Finished += manual =>
+            {
+                if (_listTask.Count == 0)
+                {
+                    return;
+                }
+                if (_listTask[0] == taskInfo)
+                {
+                    OnFinish(manual);
+                }
+                else if (_listTask[0].task == null)
+                {
+                    Run(_listTask[0]);
+                }
+            };
         }
     }
 }
