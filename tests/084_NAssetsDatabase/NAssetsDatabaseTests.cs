@@ -185,6 +185,10 @@ namespace Tests.NAssetsDatabaseTests
             picker.OnBindEvent = id => bound = id;
             EventSystem.SimulateClick(picker.transform.Find("Bind").gameObject);
             Assert.Equal("pack-1", bound);
+
+            // Another control's asset, of another category, shows its own pack in the panel.
+            register.SetAssetObject(new GameObject("Image2"), new AssetSprite { Category = Category.Source, PackIdentifier = "pack-2" });
+            Assert.Equal("pack-2", panel.transform.Find("AssetPack/InputField").GetComponent<InputField>().text);
         }
 
         [Fact]

@@ -111,8 +111,9 @@ namespace NAssetsDatabase.Editor
             OnOptionChange(optionIndex);
             SetPacketIdentifierText(_assetObj.PackIdentifier);
             SetAssetIdentifierText(_assetObj.Asset);
-            // While _curOptionIndex is still -1 the change handler treats this as initial setup
+            // While _curOptionIndex is -1 the change handler treats this as initial setup
             // and does not unload or clear.
+            _curOptionIndex = -1;
             _dropdown.value = optionIndex;
             // Set after the dropdown so later user changes are seen as real switches that unload
             // the current binding.
