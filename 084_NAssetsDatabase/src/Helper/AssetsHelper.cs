@@ -47,6 +47,7 @@ namespace NAssetsDatabase.Helper
 
         public static List<string> GetAssetExtensions(AssetType at)
         {
+            Initialize();
             List<string> result;
             Dicts.TryGetValue(at, out result);
 
@@ -67,6 +68,7 @@ namespace NAssetsDatabase.Helper
         /// </summary>
         public static List<string> GetAssetImportTypes()
         {
+            Initialize();
             List<string> imports = new List<string>();
             using (var ns = Dicts.GetEnumerator())
             {
