@@ -41,7 +41,7 @@ namespace NAssetsDatabase.NEditor
         public IAssetMeta GetMetax(string absolutePath)
         {
             IAssetMeta ret = null;
-            _dicts.TryGetValue(absolutePath, out ret);
+            _dicts.TryGetValue(ReplacePath(absolutePath), out ret);
             return ret;
         }
 
@@ -140,6 +140,7 @@ namespace NAssetsDatabase.NEditor
             // A null or default atlas leaves the meta file untouched.
             if (atls == null || atls.IsDefault) return;
             if (!File.Exists(metafile)) throw new FileNotFoundException("metafile");
+            metafile = ReplacePath(metafile);
             if (!_dicts.ContainsKey(metafile)) throw new NotSupportedException("metafile");
             _dicts[metafile].Asset.Atlas = atls;
             string metaContent = _serializer.Serialize(_dicts[metafile] as AssetMeta);
