@@ -62,9 +62,9 @@ namespace quadario.Weather.StaticSkybox
                     currentResourceData = StaticSkyboxData.LoadByJson(result.Object as string);
                     if (!Format.IsCompatible(currentResourceData.version))
                     {
-                        // The version error is thrown inside the load callback, so
-                        // loadFinishCallback is never invoked for it.
-                        throw new Exception(string.Format("版本不兼容：请使用{0}以上版本打开！", currentResourceData.version));
+                        // The version error is reported through loadFinishCallback.
+                        loadFinishCallback?.Invoke(AsyncResult<IWeatherControl>.GetFailed(string.Format("版本不兼容：请使用{0}以上版本打开！", currentResourceData.version)));
+                        return;
                     }
                     resourceBuilder.LoadResource(currentResourceData, result2 => {
                         // Checked again because resource loading is asynchronous and a Close or a
@@ -133,13 +133,13 @@ namespace quadario.Weather.StaticSkybox
             base.OnClose();
             // The control is cleared even when nothing finished loading.
             _currentControl = null; // 仅关闭
+            // Resetting the stamp makes any callback still pending fail the phase check instead of
+            // applying its result.
+            loadPhaseTime = 0;
             if (!_load) return;
             resourceBuilder?.UnloadAsset();
             _load = false;
             Collocation.Instance.ReSetData();
-            // Resetting the stamp makes any callback still pending fail the phase check instead of
-            // applying its result.
-            loadPhaseTime = 0;
         }
         public override void Close()
         {
