@@ -62,9 +62,8 @@ namespace quadario.Weather.StaticSkybox
         }
         public ReflectionProbeData ReflectionProbeData
         {
-            // Reads the backing field directly, not RefectionProbeCtrl, so this getter throws
-            // until RefectionProbeCtrl, EnableReflect or ReflectMode has created the controller.
-            get { return _refProbeCtrl.Data; }
+            // Reads through RefectionProbeCtrl, which creates the controller if it does not exist yet.
+            get { return RefectionProbeCtrl.Data; }
         }
 
         /// <summary>
