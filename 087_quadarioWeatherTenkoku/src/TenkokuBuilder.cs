@@ -71,6 +71,7 @@ namespace quadario.Weather.Tenkoku
                 if (currentControl.GetData().resourceGUID == resId)
                 {
                     Debug.Log("复用当前模板");
+                    loadPhaseTime = Time.time;
                     LoadFinish(loadFinishCallback,resId);
                     return;
                 }
@@ -151,6 +152,7 @@ namespace quadario.Weather.Tenkoku
         protected override void OnClose()
         {
             base.OnClose();
+            loadPhaseTime = 0;
             if (!_load)
             {
                 return;
@@ -158,8 +160,6 @@ namespace quadario.Weather.Tenkoku
             UnloadAsset();
             _load = false;
             Collocation.Instance.ReSetData();
-            
-            loadPhaseTime = 0;
         }
         
        
