@@ -35,14 +35,17 @@ namespace Tests.JaldaRexTests
                 File.WriteAllBytes(Path.Combine(server.Data, "cs", "files", "big.bin"), content);
 
                 string answer = null;
+                int errors = 0;
                 LoginModule.Instance.isLogin = true;
                 var request = new NetworkRequest(host, "/cs/v0.1/hosts", (response, args) => answer = response.DataAsText, HTTPMethods.Get);
+                request.onRequestFinishedError = (response, args) => errors++;
                 request.AddLoginHeader();
                 Assert.StartsWith("MAC id=\"", request.Headers["Authorization"]);
                 request.Connect();
                 RunFramesUntil(() => answer != null);
                 LoginModule.Instance.isLogin = false;
                 Assert.Contains("\"hosts\"", answer);
+                Assert.Equal(0, errors);
 
                 string saved = Path.Combine(server.Data, "download", "big.bin");
                 int completed = -1, last = 0, total = 0;
@@ -53,6 +56,15 @@ namespace Tests.JaldaRexTests
                 Assert.Equal(3, completed);
                 Assert.Equal(new[] { content.Length, content.Length }, new[] { last, total });
                 Assert.Equal(content, File.ReadAllBytes(saved));
+
+                // A file the server does not have: its error page is neither saved nor reported complete.
+                string missing = Path.Combine(server.Data, "download", "missing.bin");
+                bool finished = false;
+                var failed = NetworkModule.Instance.CDownloadBigFile(server.Url + "cs/v0.1/static/missing.bin", "", missing,
+                    index => finished = true, (index, done, length) => { }, 0, 4);
+                RunFramesUntil(() => failed.State >= HTTPRequestStates.Finished);
+                Assert.False(finished);
+                Assert.False(File.Exists(missing));
             }
         }
     }

@@ -22,15 +22,10 @@ namespace JaldaRex
         {
             string lurl = netRequest.scheme + netRequest.host + netRequest.url;
             System.Uri uri = new Uri(lurl);
-            // BestHTTP's finished callback here only reports to the error callback with a null
-            // response and logs; the success and error routing after the yield is what decides the
-            // outcome.
+            // BestHTTP's finished callback here only logs; the success and error routing after
+            // the yield is what decides the outcome.
             HTTPRequest request = new HTTPRequest(uri, netRequest.method, (req, resp) =>
             {
-                if (netRequest.onRequestFinishedError != null)
-                {
-                    netRequest.onRequestFinishedError(null, args);
-                }
                 NetworkException.Instance.CatchException(req, resp);
             });
             request.AddHeader("Accept", "application/json");
@@ -144,7 +139,7 @@ namespace JaldaRex
                 ///捕获异常信息
                 NetworkException.Instance.CatchException(req, resp);
 
-                if (req.State == HTTPRequestStates.Error)
+                if (req.State == HTTPRequestStates.Error || (resp != null && !resp.IsSuccess))
                 {
                     if (downloadProgress != null)
                     {
@@ -155,7 +150,7 @@ namespace JaldaRex
                     }
                 }
 
-                if (resp != null)
+                if (resp != null && resp.IsSuccess)
                 {
                     //反复检测是否获取到对应的数据。
                     if (!isGetDataLength)
