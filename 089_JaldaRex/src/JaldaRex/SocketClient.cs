@@ -50,7 +50,14 @@ namespace JaldaRex
 
         private void ConnectComplete(IAsyncResult asyncResult)
         {
-            tcpClient.EndConnect(asyncResult);
+            try
+            {
+                tcpClient.EndConnect(asyncResult);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             connectCompleteCallback();
             AsynRecive(tcpClient);
         }
@@ -87,11 +94,11 @@ namespace JaldaRex
                 int length = tcpClient.EndReceive(ar);
                 if (length > 0)
                 {
-                    AsynRecive(tcpClient);
                     Message message = new Message();
                     message.Data = data;
                     message.Length = length;
                     this.messageQueue.Enqueue(message);
+                    AsynRecive(tcpClient);
                 }
                 else
                 {
@@ -105,9 +112,9 @@ namespace JaldaRex
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                throw new System.Exception("exception:", e);
+                tcpClient.Close();
             }
         }
 
