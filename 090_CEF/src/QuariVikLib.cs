@@ -14,6 +14,7 @@ namespace CEF
 
         private bool _bLoaded = false;
         private bool _bInitialize = false;
+        private bool _bInitSucceeded = false;
         public bool LoadLibrary(string dllDir, string dllName)
         {
             // Only a successful load is kept; a failed load is tried again on the next call.
@@ -30,7 +31,7 @@ namespace CEF
         {
             // After a successful first call, repeat calls return true without calling native code
             // again.
-            var ret = _bLoaded && _bInitialize;
+            var ret = _bLoaded && _bInitialize && _bInitSucceeded;
 
             if (_bLoaded && !_bInitialize)
             {
@@ -40,6 +41,7 @@ namespace CEF
                 var func = GetLibraryDelegate<QuariVik_Init_Delegate>("QuariVik_Init");
                 if (func != null)
                     ret = func(hWnd, independentWndProc, withConsole);
+                _bInitSucceeded = ret;
             }
 
             LogUtil.Info("QuariVik_Init_Delegate succ: " + ret);
