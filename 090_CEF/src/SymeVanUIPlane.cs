@@ -174,7 +174,7 @@ namespace CEF
         {
             RaycastHit hit;
             Ray ray = Camera.main.ScreenPointToRay(screenPos);
-           return Physics.Raycast(ray, out hit, 1000);
+           return Physics.Raycast(ray, out hit, 1000) && hit.collider.transform == transform;
         }
 
         private Vector2 ScreenPositionToUV(Vector3 screenPos)
