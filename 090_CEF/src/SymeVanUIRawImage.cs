@@ -174,9 +174,8 @@ namespace CEF
                 {
                     if (canvas.renderMode == RenderMode.WorldSpace)
                     {
-                        // With no camera on this canvas, a canvas object named "Canvas" that has a
-                        // camera only chooses the path; the ray is still cast from the main
-                        // camera.
+                        // With no camera on this canvas, the ray is cast from the camera of a canvas
+                        // object named "Canvas" if it has one, else from the main camera.
                         GameObject canvasObj = GameObject.Find("Canvas");
 
                         if (canvasObj == null && Camera.main == null)
@@ -189,7 +188,7 @@ namespace CEF
                             Canvas canvas1 = canvasObj.GetComponent<Canvas>();
                             if (canvas1 != null && canvas1.worldCamera != null)
                             {
-                                position = MappingMousePosToRawImagePos(Input.mousePosition, Camera.main);
+                                position = MappingMousePosToRawImagePos(Input.mousePosition, canvas1.worldCamera);
                                 return position;
                             }
                         }
