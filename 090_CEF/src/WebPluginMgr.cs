@@ -65,13 +65,13 @@ namespace CEF
                     }
                     return result;
                 }
-                // The flag is set before the core starts, so a failing core init still leaves the
-                // plugin marked as initialized.
-                _bInitialize = true;
+                // The flag is set only after the core starts successfully, so a failing core init
+                // lets a later Init try again.
                 _packageDir = packageDir;
                 InternalPluginHelper.Init();
                 KitProcessHandler.DefaultStartPackageNodeServer = defaultStartPackageNode;
                 result = WelneVia.Init(hAppWnd, webkitDir, packageDir, cefKitDir);
+                _bInitialize = result;
             }
             catch (Exception)
             {
