@@ -452,10 +452,10 @@ namespace CEF
         private void OnProcessStartupReady()
         {
             // The word card takes precedence when both URLs are set. The replay passes no refresh
-            // or language, so it uses "en-US".
+            // and reuses the stored language.
             if (!string.IsNullOrEmpty(_resUrl) && !string.IsNullOrEmpty(_toolUrl))
             {
-                LoadWordCard(_toolUrl, _resUrl, Width, Height);
+                LoadWordCard(_toolUrl, _resUrl, Width, Height, false, _language);
             }
             else if (!string.IsNullOrEmpty(_url))
             {
