@@ -245,7 +245,8 @@ namespace MeldeLor.UI.Calendar
         public void SetDateTime(int year, int month, int day)
         {
             if (year > MaxYear || year < MinYear) return;
-            SetDateTime(new CalendarDateTime(year, month, day));
+            _currentDateTime = new CalendarDateTime(year, month, day);
+            SetDateTime(_currentDateTime);
         }
 
         public void AddText(DateInfo info)
