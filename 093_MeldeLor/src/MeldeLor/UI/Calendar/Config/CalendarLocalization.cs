@@ -83,11 +83,17 @@ namespace MeldeLor.UI.Calendar.Config
         /// </summary>
         public void ClearCfg()
         {
-            // Restores only the built-in phrases. The cache stays empty until the language
-            // changes.
+            // Restores only the built-in phrases, then re-applies the current language so the
+            // cache is rebuilt.
+            string language = _localization.CurrentLanguage;
             _localization.ClearPhrase();
             List<Phrase> phrases = _parser.Parser(_defaultData);
             _localization.AddPhrase(phrases);
+            if (language != null)
+            {
+                _localization.CurrentLanguage = string.Empty;
+                _localization.CurrentLanguage = language;
+            }
         }
 
         /// <summary>
