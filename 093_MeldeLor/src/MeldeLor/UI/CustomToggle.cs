@@ -232,13 +232,13 @@ namespace MeldeLor.UI
         }
 
         /// <summary>
-        /// Captures reference sizes only in horizontal layout; in vertical the last horizontal
-        /// values stay in use. Example: 160 wide control, 135 wide label of 20 height gives offset
+        /// Captures reference sizes in horizontal layout, or once if none were captured yet; in
+        /// vertical the last captured values stay in use. Example: 160 wide control, 135 wide label of 20 height gives offset
         /// (25, 20).
         /// </summary>
         private void UpdateHorizontalContextSize()
         {
-            if (_layoutStyle == LayoutStyle.Horizontal)
+            if (_layoutStyle == LayoutStyle.Horizontal || _backgroundSize == Vector2.zero)
             {
                 _contextOffset = new Vector2(GetComponent<RectTransform>().rect.size.x - _textRects.rect.size.x, _textRects.rect.size.y);
                 _backgroundSize = _backgroundRects.rect.size;
