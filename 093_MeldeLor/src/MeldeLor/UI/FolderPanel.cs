@@ -60,8 +60,8 @@ namespace MeldeLor.UI
 
             _container = GetContainer();
             itemObj.transform.SetParent(_container);
-            // Re-runs setup for every child, including ones set up before, so older title buttons
-            // gain one more click listener on each call.
+            // Re-runs setup for every child, including ones set up before; each title button's
+            // click listeners are replaced, and its current fold state is kept.
             RefreshInspectorData();
         }
         /// <summary>
@@ -124,9 +124,11 @@ namespace MeldeLor.UI
                 //默认设置打开文件夹关闭的图标
                 var content = elementItem.transform.GetChild(1).gameObject;
                 
-                // Each section keeps its own fold state in this captured local; it starts as open,
-                // matching the open icon set above.
-                var hide = false;
+                // Each section keeps its own fold state in this captured local; it starts from the
+                // content's current visibility, and the icon is set to match.
+                var hide = !content.activeSelf;
+                img.sprite = hide ? _titleIconClose : _titleIconOpen;
+                buttonItem.onClick.RemoveAllListeners();
                 buttonItem.onClick.AddListener(() =>
                 {
                     hide = !hide;
