@@ -91,6 +91,7 @@ namespace MeldeLor.UI
             {
                 return;
             }
+            currentFramerate = scaledFramerate;
             float currentTime = ignoreTimeScale ? Time.unscaledTime : Time.time;
             float frameInterval = Mathf.Abs(1f / scaledFramerate);
             if (currentTime - timer > frameInterval)
@@ -118,7 +119,7 @@ namespace MeldeLor.UI
             }
 
             // When looping, an index equal to Count wraps to 0.
-            currentFrameIndex = (tmpIndex % _frames.Count);
+            currentFrameIndex = ((tmpIndex % _frames.Count) + _frames.Count) % _frames.Count;
 
             // The Image takes priority over the SpriteRenderer.
             if (image != null)
