@@ -41,9 +41,8 @@ namespace MeldeLor.UI
                     _nextBtn.interactable = true;
 
                     TabControl.CurrentSelectedIndex--;
-                    // Moves the horizontal scrollbar by one tab's Step even when the layout is
-                    // vertical.
-                    _scrollRect.horizontalScrollbar.value -= TabControl.Step;
+                    // Moves the scroll view back by one tab's Step along the current direction.
+                    ScrollBy(-TabControl.Step);
                 }
                 else
                 {
@@ -60,7 +59,7 @@ namespace MeldeLor.UI
                     _previousBtn.interactable = true;
 
                     TabControl.CurrentSelectedIndex++;
-                    _scrollRect.horizontalScrollbar.value += TabControl.Step;
+                    ScrollBy(TabControl.Step);
                 }
                 else
                 {
@@ -79,6 +78,18 @@ namespace MeldeLor.UI
             {
                 _previousBtn.interactable = true;
                 _nextBtn.interactable = false;
+            }
+        }
+
+        private void ScrollBy(float delta)
+        {
+            if (TabControl.Direction == Direction.Vertical)
+            {
+                _scrollRect.verticalNormalizedPosition -= delta;
+            }
+            else
+            {
+                _scrollRect.horizontalScrollbar.value += delta;
             }
         }
 
