@@ -300,7 +300,9 @@ namespace Tests.MeldeLor
                 PlayerLoopRunner.RunFrames(1);
                 EventSystem.SimulateClick(dialog);
                 var panel = Keep(GameObject.Find("SelectablePanel"));
-                PlayerLoopRunner.RunFrames(1);
+                // an image held open by a viewer is still listed
+                using (File.Open(Path.Combine(folder, "B.PNG"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                    PlayerLoopRunner.RunFrames(1);
 
                 var items = panel.GetComponentsInChildren<FileItem>().Select(i => i.transform.Find("Name").GetComponent<Text>().text).ToList();
                 Assert.Equal(new[] { "A.PNG", "B.PNG" }, items.Select(Path.GetFileName).OrderBy(n => n));

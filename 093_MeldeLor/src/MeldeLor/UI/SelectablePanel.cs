@@ -128,7 +128,7 @@ namespace MeldeLor.UI
         private static byte[] getImageByte(string imagePath)  //定义一个读取图片的函数
         {
             // Throws if the file cannot be opened; the file is read into memory in one pass.
-            FileStream files = new FileStream(imagePath, FileMode.Open);  //直接打开图片 FileStream是Read一个图片
+            FileStream files = new FileStream(imagePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);  //直接打开图片 FileStream是Read一个图片
 
             byte[] imgByte = new byte[files.Length];  //包含了所有的图片信息
 
