@@ -16,8 +16,8 @@ namespace MeldeLor.UI
         /// </summary>
         public GroupID groupID = GroupID.NoGroup;
         /// <summary>
-        /// Private and not serialized, so it is false when Start registers the toggle. Setting
-        /// GroupAllowAllOff before Start fails because the manager is only fetched in Start.
+        /// Private and not serialized, so it is false when Start registers the toggle unless set
+        /// earlier. Setting GroupAllowAllOff before Start only stores the flag for Start to pass on.
         /// </summary>
         private bool _groupAllowAllOff = false;
         public bool HideBkOnChecked = false;
@@ -41,6 +41,10 @@ namespace MeldeLor.UI
             set
             {
                 _groupAllowAllOff = value;
+                if (_singleSelectControlManager == null)
+                {
+                    return;
+                }
                 // Returns null for NoGroup, so only the local flag changes. An ID that no toggle
                 // has registered yet throws KeyNotFoundException.
                 SingleSelectControlManager.GroupData groupData = _singleSelectControlManager.GetGroup((int)groupID);
