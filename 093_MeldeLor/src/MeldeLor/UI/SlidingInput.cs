@@ -89,7 +89,7 @@ namespace MeldeLor.UI
                     // Listeners are detached while the text and slider are written, so those
                     // writes do not re-enter this setter. OnValueChanged fires on every set, even
                     // when the value is unchanged.
-                    _inputField.onValueChanged.RemoveListener(OnInputValueChanged);
+                    _inputField.onEndEdit.RemoveListener(OnInputValueChanged);
                     switch (_valueType)
                     {
                         case SlidingInputValueType.Int:
@@ -100,7 +100,7 @@ namespace MeldeLor.UI
                             _inputField.text = _value.ToString("F1");//保留小数点后一位
                             break;
                     }
-                    _inputField.onValueChanged.AddListener(OnInputValueChanged);
+                    _inputField.onEndEdit.AddListener(OnInputValueChanged);
 
                     _slider.onValueChanged.RemoveListener(OnSliderValueChange);
                     _slider.value = _value;
@@ -156,14 +156,15 @@ namespace MeldeLor.UI
             // The initial text uses invariant culture, not the F1 or integer formatting that the
             // Value setter uses.
             _inputField.text = _value.ToString(CultureInfo.InvariantCulture);
-            _inputField.onValueChanged.AddListener(OnInputValueChanged);
+            _inputField.onEndEdit.AddListener(OnInputValueChanged);
 
             _slider = transform.GetComponentInChildren<Slider>();
             if (_slider == null)
                 throw new NotSupportedException("滑动输入控件需要一个Slider滑动条");
-            _slider.onValueChanged.AddListener(OnSliderValueChange);
             _slider.minValue = Min;
             _slider.maxValue = Max;
+            _slider.value = _value;
+            _slider.onValueChanged.AddListener(OnSliderValueChange);
         }
 
         #endregion
@@ -198,8 +199,8 @@ namespace MeldeLor.UI
         {
             if (!float.TryParse(arg0, out var res))
             {
-                // Empty or partial input such as "-" fails to parse and is replaced by "0" at
-                // once. That write re-enters this handler with "0".
+                // Empty or partial input such as "-" fails to parse and is replaced by "0" when
+                // editing ends. That write does not re-enter this handler.
                 res = 0;
                 _inputField.text = "0";
             }
