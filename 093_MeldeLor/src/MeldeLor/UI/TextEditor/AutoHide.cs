@@ -5,6 +5,11 @@ namespace MeldeLor.UI.TextEditor {
     public class AutoHide : MonoBehaviour {
         bool _canCheck;
 
+        private void OnEnable() {
+            _canCheck = false;
+            StartCoroutine(Start());
+        }
+
         IEnumerator Start() {
             // The short delay keeps the click that opened the popup from closing it right away.
             yield return new WaitForSeconds(0.1f);
