@@ -26,7 +26,15 @@ namespace MeldeLor.UI.TextEditor {
             _removeBtn = GetComponentInChildren<Button>();
 
             _inputField.onValueChanged.AddListener(ValueChanged);
-            _inputField.onEndEdit.AddListener(EndEdit);
+            _inputField.onEndEdit.AddListener(hyperlink => {
+                // A press on the remove button takes the focus first; its click ends the edit instead.
+                if (Input.GetMouseButton(0) && RectTransformUtility.RectangleContainsScreenPoint(
+                        (RectTransform)_removeBtn.transform, Input.mousePosition,
+                        GetComponent<GraphicRaycaster>().eventCamera)) {
+                    return;
+                }
+                EndEdit(hyperlink);
+            });
             _removeBtn.onClick.AddListener(() => {
                 _inputField.text = string.Empty;
                 // Clearing the text goes through the same end-of-edit path, so listeners receive
