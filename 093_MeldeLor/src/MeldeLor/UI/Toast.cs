@@ -126,8 +126,12 @@ namespace MeldeLor.UI
 
             _labelLayout = Label.GetComponent<LayoutElement>();
 
-            _posAdaptor = gameObject.AddComponent<ToastInternal.PositionAdaptor>();
-            _sizeAdaptor = gameObject.AddComponent<ToastInternal.SizeAdaptor>();
+            _posAdaptor = gameObject.GetComponent<ToastInternal.PositionAdaptor>();
+            if (_posAdaptor == null)
+                _posAdaptor = gameObject.AddComponent<ToastInternal.PositionAdaptor>();
+            _sizeAdaptor = gameObject.GetComponent<ToastInternal.SizeAdaptor>();
+            if (_sizeAdaptor == null)
+                _sizeAdaptor = gameObject.AddComponent<ToastInternal.SizeAdaptor>();
 
             AnimRunner = new ToastAnimator();
             // Both animations start as None; callers replace them with SetInAnim or SetOutAnim.
