@@ -73,6 +73,7 @@ namespace MeldeLor.UI.ToastInternal {
             if (handle != null) {
                 StopCoroutine(handle);
             }
+            gameObject.SetActive(true);
             handle =StartCoroutine(Run(true));
         }
 
