@@ -134,7 +134,7 @@ namespace MeldeLor.UI
             UpdateSkinVisiable(isZeroVolume);
             UpdateMuteStaus(isZeroVolume ? 0 : _previousValue);
 
-            Icon.interactable = !isZeroVolume;
+            Icon.interactable = !isZeroVolume && _isInteractable;
 
             // The listener is detached while isOn is set, so OnIconValueChanged does not fire and
             // write the slider back.
