@@ -85,9 +85,8 @@ namespace MeldeLor.UI
             try
             {
                 var length = 0f;
-                // Opened with read-write access, so a read-only file or one locked by another
-                // process ends in the failure callback.
-                using (FileStream _fs = File.Open(url, FileMode.Open, FileAccess.ReadWrite))
+                // Opened for reading only, sharing read access with other readers.
+                using (FileStream _fs = File.Open(url, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     Mp3FileReader _mp3 = new Mp3FileReader(_fs);
                     length = (float)_mp3.TotalTime.TotalSeconds;
@@ -113,10 +112,18 @@ namespace MeldeLor.UI
             // a second call during or after conversion returns early.
             File.Create(savePath).Dispose();
 
-            using (FileStream _fs = File.Open(mp3Path, FileMode.Open, FileAccess.ReadWrite))
+            try
             {
-                Mp3FileReader _mp3 = new Mp3FileReader(_fs);
-                WaveFileWriter.CreateWaveFile(savePath, _mp3);
+                using (FileStream _fs = File.Open(mp3Path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Mp3FileReader _mp3 = new Mp3FileReader(_fs);
+                    WaveFileWriter.CreateWaveFile(savePath, _mp3);
+                }
+            }
+            catch
+            {
+                File.Delete(savePath);
+                throw;
             }
         }
     }
