@@ -41,10 +41,13 @@ namespace MeldeLor.UI
                 // path only fetches the length; the clip loads on the first Play.
                 if (_audioSource.clip)
                 {
+                    _audioSource.Stop();
                     var audioLcip = _audioSource.clip;
                     _audioSource.clip = null;
                     UnityEngine.Object.DestroyImmediate(audioLcip, true);
                 }
+                _isPlaying = false;
+                _progress = 0;
                 // DownLoading goes out first. The UI stays blocked until the length callback
                 // reports Ready or Error.
                 OnPlayStausValueChanged?.Invoke(PlayStaus.DownLoading);
@@ -247,13 +250,15 @@ namespace MeldeLor.UI
         {
             if (!_isPlaying)
                 return;
-            var seconds = _audioSource.time;
+            var stoppedAtEnd = !_audioSource.isPlaying;
+            var seconds = stoppedAtEnd ? Length : _audioSource.time;
             _progress = seconds / Length;
             OnProgressValueChanged?.Invoke(Progress);
-            // End is detected within 0.05 s because source time may never equal Length exactly,
+            // End is detected within 0.05 s, or when the source has stopped on its own, because
+            // source time may never equal Length exactly,
             // e.g. 29.96 of 30 s counts as ended. The order is stop, then PlayEndEvent, then
             // replay from 0 when looping.
-            if (Math.Abs(seconds - Length) < 0.05f)
+            if (stoppedAtEnd || Math.Abs(seconds - Length) < 0.05f)
             {
                 Stop();
                 PlayEndEvent?.Invoke();
