@@ -127,14 +127,14 @@ namespace MeldeLor.UI
             set
             {
                 // An empty or unsupported path clears the stored path and reports Error. The proxy
-                // is cleared only when its own path is empty.
+                // is cleared when it still holds a path.
                 if (string.IsNullOrEmpty(value) ||
                     (!string.IsNullOrEmpty(value) && _supportFormat.IsMatch(value) == null))
                 {
                     _filePath = string.Empty;
                     OnPlayStatusValueChanged(PlayStaus.Error);
 
-                    if (string.IsNullOrEmpty(_playerProxy.FilePath))
+                    if (!string.IsNullOrEmpty(_playerProxy.FilePath))
                     {
                         UnLoad();
                     }
@@ -414,8 +414,8 @@ namespace MeldeLor.UI
 
         private void PlayerEventRegister()
         {
-            // The proxy is chosen by platform: the Unity video player on mobile, the Easy Movie
-            // Texture player on Windows. Its texture is shown on Target.
+            // The proxy is chosen by platform: the Easy Movie Texture player on Windows, the Unity
+            // video player on mobile and other platforms. Its texture is shown on Target.
             switch (Application.platform)
             {
                 case RuntimePlatform.IPhonePlayer:
@@ -430,6 +430,10 @@ namespace MeldeLor.UI
                     break;
                 case RuntimePlatform.PS3:
                 case RuntimePlatform.XBOX360:
+                    break;
+                default:
+                    _playerProxy = new UnityVideoPlayerProxy(this);
+                    Target.texture = ((UnityVideoPlayerProxy) _playerProxy).Target;
                     break;
             }
 

@@ -338,6 +338,7 @@ namespace Tests.MeldeLorUI
 
             player.FilePath = Path.Combine(_dir, "clip.mkv");
             Assert.Equal(PlayStaus.Error, player.PlayStaus);
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.NOT_READY, player.GetComponent<MediaPlayerCtrl>().GetCurrentState());
             Assert.Equal(".....", player.Title.text);
             Assert.False(player.BtnPlay.interactable);
         }
