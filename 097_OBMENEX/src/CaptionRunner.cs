@@ -119,6 +119,7 @@ public class CaptionRunner : MonoBehaviour
 			List<LrcWord> words = _lineList[k].wordList;
 
 			_lineIdx = k;
+			_wordIdx = words.Count - 1;
 			// Picks the first line still running at newTime and its first unfinished word.
 			if (words[words.Count - 1].endTime > newTime)
 			{
