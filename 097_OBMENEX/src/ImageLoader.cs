@@ -73,7 +73,7 @@ public class ImageLoader
 			return null;
 		}
 
-		resultTexture = new Texture2D(width, height, textureFormat, false);
+		resultTexture = new Texture2D(width, height, textureFormat, true);
 
 		resultTexture.wrapMode = TextureWrapMode.Clamp;
 		resultTexture.filterMode = FilterMode.Bilinear;
