@@ -13,6 +13,8 @@ namespace OBMENEX
         // Use this for initialization
         void Start()
         {
+            orgLeftCullMask = left.cullingMask;
+            orgRightCullMask = right.cullingMask;
         }
 
         // Update is called once per frame
