@@ -8,6 +8,7 @@ namespace PanoramaFactory
     internal class AssetBundleLoader
     {
         static IDictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+        static IDictionary<string, AssetBundle> s_Bundles = new Dictionary<string, AssetBundle>();
 
         public static T Load<T>(string path, string name = null) where T : Object
         {
@@ -20,7 +21,13 @@ namespace PanoramaFactory
             if (s_Cache.TryGetValue(key, out obj))
                 return obj as T;
             // Returns null if the file cannot be opened, and the next bundle call then throws.
-            var bundle = AssetBundle.LoadFromFile(path);
+            AssetBundle bundle;
+            if (!s_Bundles.TryGetValue(path, out bundle))
+            {
+                bundle = AssetBundle.LoadFromFile(path);
+                if (bundle != null)
+                    s_Bundles.Add(path, bundle);
+            }
             T t = null;
             if(!string.IsNullOrEmpty(name))
             {
