@@ -153,6 +153,10 @@ namespace Tests.PanoramaTests
             // The highlight spans its line's text, so the fill maps onto the words.
             Assert.True(line1.preferredWidth > 0);
             Assert.Equal(line1.preferredWidth, over1.rectTransform.sizeDelta.x);
+
+            // On the sphere (layout 1) the song plays too, without the plane's captions.
+            Load(Param(90, 1, song), out bool onSphere);
+            Assert.True(onSphere);
         }
 
         // Job 3: the projection manager shows one shape at a time; a dual (top/bottom) sphere has an object per eye,

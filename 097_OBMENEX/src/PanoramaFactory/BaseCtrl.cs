@@ -71,9 +71,9 @@ namespace PanoramaFactory
 
         private void SetUpShader(MediaInfo info)
         {
-            // KTV is checked before the layout, so it needs imageProjectee, which only the PLANE
-            // branch assigns.
-            if(info.mediaType == MEDIA_TYPE.KTV)
+            // KTV is handled only with the PLANE layout, since it needs imageProjectee, which only
+            // the PLANE branch assigns.
+            if(info.mediaType == MEDIA_TYPE.KTV && info.mediaLayoutType == MEDIA_LAYOUT_TYPE.PLANE)
             {
                 imageProjectee.material = imageProjectee.defaultMaterial;
                 return;
