@@ -144,13 +144,12 @@ namespace PanoramaFactory
                     {
                         int temp2 = j * _width + i;
                         // Offsets 55 and 54 are the high and low bytes of each pixel after the
-                        // header, with no row padding; widths with width % 2 not 0 drift by 2
-                        // bytes per row.
-                        r = bytes[temp2 * 2 + 55] << 1;
+                        // header; widths with width % 2 not 0 skip 2 bytes of padding per row.
+                        r = bytes[temp2 * 2 + 55 + temp1 * 2 * j] << 1;
                         r = r >> 3;
-                        g = ((bytes[temp2 * 2 + 55] << 6) & 0xFF) >> 3;
-                        g = g + (bytes[temp2 * 2 + 54] >> 5);
-                        b = (bytes[temp2 * 2 + 54]) & 0x1F;
+                        g = ((bytes[temp2 * 2 + 55 + temp1 * 2 * j] << 6) & 0xFF) >> 3;
+                        g = g + (bytes[temp2 * 2 + 54 + temp1 * 2 * j] >> 5);
+                        b = (bytes[temp2 * 2 + 54 + temp1 * 2 * j]) & 0x1F;
 
                         // Dividing by 32 maps 31 to about 0.97, not 1.
                         Color c = new Color((float)r / (float)32, (float)g / (float)32, (float)b / (float)32);
@@ -167,11 +166,12 @@ namespace PanoramaFactory
                     for (int j = 0; j < _height; ++j)
                     {
                         int temp2 = j * _width + i;
-                        // Here the reads start at index 0, not 54, so they land inside the header.
-                        r = (bytes[temp2 * 2 + 1]) >> 3;
-                        g = ((bytes[temp2 * 2 + 1] << 5) & 0x3F) + (bytes[temp2 * 2] >> 5);
-                        b = (bytes[temp2 * 2]) & 0x1F;
-                        Color c = new Color((float)r / (float)32, (float)g / (float)32, (float)b / (float)32);
+                        // Here the reads start at index 54, right after the header, and skip the
+                        // same row padding.
+                        r = (bytes[temp2 * 2 + 55 + temp1 * 2 * j]) >> 3;
+                        g = ((bytes[temp2 * 2 + 55 + temp1 * 2 * j] << 3) & 0x3F) + (bytes[temp2 * 2 + 54 + temp1 * 2 * j] >> 5);
+                        b = (bytes[temp2 * 2 + 54 + temp1 * 2 * j]) & 0x1F;
+                        Color c = new Color((float)r / (float)32, (float)g / (float)63, (float)b / (float)32);
                         colors[temp2] = c;
                     }
                 }
