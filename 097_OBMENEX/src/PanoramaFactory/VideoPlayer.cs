@@ -380,7 +380,7 @@ namespace PanoramaFactory
             textureType = TextureFormat.RGBA32;
 #endif
 
-            frameLength = width * height * 3;
+            frameLength = width * height * (textureType == TextureFormat.RGBA32 ? 4 : 3);
             mOutputTexture2D = new Texture2D(Texture2D.blackTexture.width, Texture2D.blackTexture.height, Texture2D.blackTexture.format, false);
             mOutputTexture2D.LoadRawTextureData(Texture2D.blackTexture.GetRawTextureData());
             mOutputTexture2D.Resize(width, height, textureType, false);

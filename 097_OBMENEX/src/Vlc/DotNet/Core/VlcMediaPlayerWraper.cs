@@ -60,7 +60,12 @@ namespace Vlc.DotNet.Core
             // The renderer is tied to this player's native instance and writes frames at the
             // capped Width x Height.
             mMemoryRenderer = new MemoryRenderer(mMediaPlayer.Manager, (IntPtr)mMediaPlayer.VlcMediaPlayerInstance, Width, Height, OutOrginData);
+#if UNITY_ANDROID && !UNITY_EDITOR
+            // On Android VideoPlayer's texture is RGBA32, 4 bytes a pixel.
+            mMemoryRenderer.SetFormat(new BitmapFormat(Width, Height, ChromaType.RGBA));
+#else
             mMemoryRenderer.SetFormat(new BitmapFormat(Width, Height, ChromaType.RV24));
+#endif
             mMemoryRenderer.SetCallback(OnNewFrameCallback);
         }
 
