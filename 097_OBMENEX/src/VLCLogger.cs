@@ -65,9 +65,11 @@ public class VLCLogger
 
     /// <summary>
     /// Unity does not call this, because the class is not a MonoBehaviour. writer is still null if
-    /// nothing has been logged yet.
+    /// nothing has been logged yet, and then this does nothing.
     /// </summary>
     public static void OnApplicationQuit(){
+        if (writer == null)
+            return;
         writer.Close();
         writer.Dispose();
     }
