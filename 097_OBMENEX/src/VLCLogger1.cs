@@ -62,10 +62,12 @@ public class VLCLogger1
 	}
 
 	    /// <summary>
-	    /// Has to be called explicitly, because Unity sends no quit message to this class. It needs
-	    /// a prior log call, or writer is null.
+	    /// Has to be called explicitly, because Unity sends no quit message to this class. It does
+	    /// nothing if no log call has created the writer.
 	    /// </summary>
 	    public static void OnApplicationQuit(){
+			      if (writer == null)
+			          return;
 			      writer.Close();
 			      writer.Dispose();
 			  }
