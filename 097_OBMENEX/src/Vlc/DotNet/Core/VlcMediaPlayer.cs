@@ -152,6 +152,7 @@ namespace Vlc.DotNet.Core
         public void Stop() { Manager.Get<Interops.Signatures.Stop>()(Player); }
         public bool IsPlaying() { return Manager.Get<Interops.Signatures.IsPlaying>()(Player) != 0; }
         public bool IsPausable() { return Manager.Get<Interops.Signatures.IsPausable>()(Player) != 0; }
+        public bool IsSeekable { get { return Manager.Get<Interops.Signatures.IsSeekable>()(Player) != 0; } }
         public void NextFrame() { Manager.Get<Interops.Signatures.NextFrame>()(Player); }
         public IEnumerable<FilterModuleDescription> GetAudioFilters() { return Manager.GetFilters(Manager.Get<GetAudioFilterList>()(Manager.Instance)); }
         public IEnumerable<FilterModuleDescription> GetVideoFilters() { return Manager.GetFilters(Manager.Get<GetVideoFilterList>()(Manager.Instance)); }

@@ -59,6 +59,7 @@ namespace Vlc.DotNet.Core
             Height = Math.Min(height, (int)(Width / srcScale));
             // The renderer is tied to this player's native instance and writes frames at the
             // capped Width x Height.
+            if (mMemoryRenderer != null) mMemoryRenderer.Dispose();
             mMemoryRenderer = new MemoryRenderer(mMediaPlayer.Manager, (IntPtr)mMediaPlayer.VlcMediaPlayerInstance, Width, Height, OutOrginData);
 #if UNITY_ANDROID && !UNITY_EDITOR
             // On Android VideoPlayer's texture is RGBA32, 4 bytes a pixel.
@@ -105,7 +106,7 @@ namespace Vlc.DotNet.Core
 
             // No video track was found, for example with audio-only media or when no track details
             // are known yet, so a 2048x1024 output is used instead.
-            if (!bInit)
+            if (!bInit && !mFixedTextureSize)
             {
                 InitOutputTextureSize(2048, 1024);
                 bInit = true;
@@ -240,7 +241,7 @@ namespace Vlc.DotNet.Core
         public Interops.Signatures.MediaStates State { get { return mMediaPlayer.State; } }
 
         public float FramesPerSecond { get { return mMediaPlayer.FramesPerSecond; } }
-        public bool IsSeekable { get { return mMediaPlayer.IsPausable(); } }
+        public bool IsSeekable { get { return mMediaPlayer.IsSeekable; } }
 
         public void Navigate(Interops.Signatures.NavigateModes navigateMode)
         {

@@ -17,6 +17,7 @@ namespace Vlc.DotNet.Core.Interops.Signatures
     [LibVlcFunction("libvlc_media_player_stop")] [UnmanagedFunctionPointer(CallingConvention.Cdecl)] internal delegate void Stop(IntPtr mediaPlayerInstance);
     [LibVlcFunction("libvlc_media_player_is_playing")] [UnmanagedFunctionPointer(CallingConvention.Cdecl)] internal delegate int IsPlaying(IntPtr mediaPlayerInstance);
     [LibVlcFunction("libvlc_media_player_can_pause")] [UnmanagedFunctionPointer(CallingConvention.Cdecl)] internal delegate int IsPausable(IntPtr mediaPlayerInstance);
+    [LibVlcFunction("libvlc_media_player_is_seekable")] [UnmanagedFunctionPointer(CallingConvention.Cdecl)] internal delegate int IsSeekable(IntPtr mediaPlayerInstance);
     [LibVlcFunction("libvlc_media_player_next_frame")] [UnmanagedFunctionPointer(CallingConvention.Cdecl)] internal delegate void NextFrame(IntPtr mediaPlayerInstance);
     [LibVlcFunction("libvlc_media_player_get_length")] [UnmanagedFunctionPointer(CallingConvention.Cdecl)] internal delegate long GetLength(IntPtr mediaPlayerInstance);
     [LibVlcFunction("libvlc_media_player_get_time")] [UnmanagedFunctionPointer(CallingConvention.Cdecl)] internal delegate long GetTime(IntPtr mediaPlayerInstance);
