@@ -15,8 +15,8 @@ namespace PediaSearch
             if (s_Cache.TryGetValue(key, out obj))
                 return obj as T;
 
-            // Only loaded on a cache miss; the bundle is never unloaded, so the same file cannot
-            // be loaded again while it stays open.
+            // Only loaded on a cache miss; the bundle is unloaded after use (keeping the loaded asset),
+            // so the same file can be loaded again later.
             AssetBundle bundle = AssetBundle.LoadFromFile(path);
             T t = default(T);
 
@@ -32,6 +32,7 @@ namespace PediaSearch
                     t = bundle.LoadAsset<T>(names[0]);
                 }
             }
+            bundle.Unload(false);
             
             // Failed loads are not cached and are retried on the next call.
             if (t != null)
@@ -42,7 +43,7 @@ namespace PediaSearch
 
         public static void OnRelease()
         {
-            // Only drops references; loaded bundles remain open.
+            // Only drops references; bundles are already unloaded after each load.
             s_Cache.Clear();
         }
     }
