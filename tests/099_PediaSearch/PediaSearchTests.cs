@@ -100,6 +100,11 @@ namespace Tests.PediaSearchTests
             Assert.True(back.interactable);
             EventSystem.SimulateClick(back.gameObject);
             Assert.Equal("Water (Baike)", LoadedTitle(3));
+
+            // closed with its button, the result panel shows again on the next search
+            EventSystem.SimulateClick(result.transform.Find("ButtonClose").gameObject);
+            EventSystem.SimulateClick(panel.transform.Find("Background/ButtonSearch").gameObject);
+            Assert.True(result.gameObject.activeSelf);
         }
 
         [Fact]

@@ -47,6 +47,7 @@ namespace PediaSearch
             }
 
             search.transform.localPosition = Vector3.zero;
+            search.gameObject.SetActive(true);
 
             return search;
         }
@@ -82,6 +83,7 @@ namespace PediaSearch
             }
 
             pediaSearchResultPanelObj.transform.localPosition = Vector3.zero;
+            pediaSearchResultPanelObj.SetActive(true);
 
             return search;
         }
