@@ -44,8 +44,10 @@ namespace PersonResourcesPlugin.Scripts.Presenter
             {
                 iFrontCategoryResItem.SetItemName(bmi.name);
                 // The cover callback may arrive after the cell has been re-bound to another book.
+                var requestedBook = bmi;
                 SingleTon<ImageLoader>.Instance.LoadImageByGuid(bmi.bookId, delegate (Texture2D texture2D)
                 {
+                    if (bmi != requestedBook) return;
                     iFrontCategoryResItem.SetConverSprite(texture2D);
                 });
             }
@@ -59,7 +61,7 @@ namespace PersonResourcesPlugin.Scripts.Presenter
         /// </summary>
         public void OpenBook()
         {
-            // isOpening is never reset here, so each presenter opens a book at most once.
+            // isOpening guards against re-entry while this presenter is opening a book.
             if (bmi == null || isOpening) return;
 
             isOpening = true;
@@ -73,6 +75,8 @@ namespace PersonResourcesPlugin.Scripts.Presenter
 
                 dlg.OnResOpenAction(bmi);
             }
+
+            isOpening = false;
 
         }
     }
