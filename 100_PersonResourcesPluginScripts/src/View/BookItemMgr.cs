@@ -39,10 +39,10 @@ namespace PersonResourcesPlugin.Scripts.View
             if (string.IsNullOrEmpty(guid))
                 return;
 
-            // Duplicate ids are ignored, so the first cell added for an id stays registered.
-            if (myBookItem && !dicBookItem.ContainsKey(guid))
+            // Duplicate ids replace the earlier entry, so the last cell added for an id stays registered.
+            if (myBookItem)
             {
-                dicBookItem.Add(guid, myBookItem);
+                dicBookItem[guid] = myBookItem;
             }
         }
 

@@ -471,7 +471,7 @@ namespace PersonResourcesPlugin.Scripts.View
             if (item)
             {
                 item.SetPresenterData(itemData);
-                // The registry keeps the first cell added for each bookId; a recycled cell showing
+                // The registry keeps the last cell added for each bookId; a recycled cell showing
                 // another book is registered again under the new id.
                 BookItemMgr.GetInstance().AddBookItem(itemData.bookId, item);
                 // Sets the manage-mode toggle first; the branches below may override it for
