@@ -434,6 +434,7 @@ namespace PersonResourcesPlugin.Scripts.View
             // Clearing searches with the now-empty text, which reloads the unfiltered shelf.
             mIpfSearch.text = null;
             mBtnClear.gameObject.SetActive(false);
+            BookItemMgr.GetInstance().DelAllBookItem();
             frontCategoryPresenter.SearchBook(mIpfSearch.text);
         }
 
