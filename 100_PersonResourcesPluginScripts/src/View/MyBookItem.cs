@@ -381,6 +381,14 @@ namespace PersonResourcesPlugin.Scripts.View
             {
                 mTfProgressBg.gameObject.SetActive(true);
             }
+            if (ivProgress)
+            {
+                ivProgress.fillAmount = (float)progress;
+            }
+            if (tvProgress)
+            {
+                tvProgress.text = (progress * 100).ToString("F0") + "%";
+            }
         }
 
         /// <summary>
