@@ -58,8 +58,8 @@ namespace PlayerShellPlugin.Scripts.Widget.LoadingPanel
             if (GlobalValues.CurrentWindowInfo.playerWindowState == PlayerWindowState.InsetWindow)
             {
                 // With a width of at least 650, the factor is 650 / width, so 1300 gives 0.5 and a
-                // 400-unit bar. A narrower width sets the factor to 800, not to a ratio.
-                var tmp = (_defaultWidth - 150f) <= width ? (_defaultWidth - 150f) / width : _defaultWidth;
+                // 400-unit bar. A narrower width sets the factor to 1, not to a ratio.
+                var tmp = (_defaultWidth - 150f) <= width ? (_defaultWidth - 150f) / width : 1f;
                 _scaleFactor = tmp;
             }
             else
