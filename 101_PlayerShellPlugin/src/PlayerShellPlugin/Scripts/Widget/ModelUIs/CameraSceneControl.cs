@@ -128,8 +128,8 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
 		{
 			if (Input.GetKey(KeyCode.Mouse0) || IsMoveTouches())
 			{
-				float deltaX = Input.mouseScrollDelta.x;
-				float deltaY = Input.mouseScrollDelta.y;
+				float deltaX = Input.GetAxis("Mouse X");
+				float deltaY = Input.GetAxis("Mouse Y");
 				
 				_x += deltaX * _xSpeed * Time.deltaTime;
 				_y += deltaY * _ySpeed * Time.deltaTime;
