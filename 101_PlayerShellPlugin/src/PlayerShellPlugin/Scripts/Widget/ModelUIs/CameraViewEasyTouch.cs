@@ -73,6 +73,8 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
 			
 			// 360 - 40 = 320 is the same yaw as -40.
 			_moveQotation = Quaternion.Euler(_initAngle.x, 360 - _initAngle.y, _initAngle.z);
+			_m_x = _moveQotation.eulerAngles.y;
+			_m_y = Mathf.DeltaAngle(0f, _moveQotation.eulerAngles.x);
 			
 			
 			_distance = Mathf.Clamp(_distance, _minDistance, _maxDistance);
@@ -288,6 +290,8 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
 		{
 			_isBeginMove = true;
 			_moveQotation = Quaternion.Euler(_initAngle.x, 360 - _initAngle.y, _initAngle.z);
+			_m_x = _moveQotation.eulerAngles.y;
+			_m_y = Mathf.DeltaAngle(0f, _moveQotation.eulerAngles.x);
 		}
 
 		#region OperateControlCamera
@@ -298,6 +302,8 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
 			// The offset is added to the camera's current angles. LateUpdate then eases toward the
 			// result.
 			_moveQotation = Quaternion.Euler(_cameraTransform.rotation.eulerAngles + rot);
+			_m_x = _moveQotation.eulerAngles.y;
+			_m_y = Mathf.DeltaAngle(0f, _moveQotation.eulerAngles.x);
 		}
 
 		public void GestureRoation(Vector3 rot)
