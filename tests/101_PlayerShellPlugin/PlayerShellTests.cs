@@ -139,6 +139,7 @@ namespace Tests.PlayerShellTests
             Assert.NotNull(Node("ModelScene"));
             Assert.True(ResFactoryTests.Frames(() => RenderSettings.skybox != null, 5));
             Assert.Equal("sky1", RenderSettings.skybox.name);
+            Assert.True(Node("ModelScene").transform.Find("Env/skys/sky1").gameObject.activeSelf, "the chosen sky object is not shown");
             Assert.True(ResFactoryTests.Frames(() => HostCodes().Contains((int)CopyDataCode.PlayerOk), 5));
         }
 

@@ -70,7 +70,7 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
             // loaded asset untouched.
             RenderSettings.skybox = new Material(skyboxObj as Material);
 			Transform target = root.Find("sky" + index);
-			target.gameObject.SetActive(false);
+			target.gameObject.SetActive(true);
 		}
 
 		private void InitBackgroundPosition()
