@@ -68,8 +68,10 @@ void OnDrag(Gesture gesture)
                 return;
             }
 
-            // Unlike OnDrag, this path applies no pitch clamp.
-            cameraTrans.eulerAngles = cameraTrans.eulerAngles + new Vector3(rot.y, rot.x*-1, 0)*0.2f;
+            // Like OnDrag, pitch is clamped to ±90 after mapping x above 180 to negative degrees.
+            Vector3 rota = cameraTrans.eulerAngles + new Vector3(rot.y, rot.x*-1, 0)*0.2f;
+            float pitch = rota.x > 180 ? rota.x - 360 : rota.x;
+            cameraTrans.eulerAngles = new Vector3(Mathf.Clamp(pitch, -90, 90), rota.y, rota.z);
         }
 
 
