@@ -123,6 +123,10 @@ namespace PlayerShellPlugin.Scripts.Widget.PanoramaUIs
                     m_BufferRect = tr.GetComponent<RectTransform>();
                 }
             }
+            if (m_BufferRect == null)
+            {
+                return;
+            }
             if (isOpen)
             {
                 m_BufferRect.gameObject.SetActive(true);
