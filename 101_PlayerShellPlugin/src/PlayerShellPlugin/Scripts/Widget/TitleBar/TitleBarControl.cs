@@ -22,6 +22,8 @@ namespace PlayerShellPlugin.Scripts.Widget.TitleBar
 
         private float _hideTime;
 
+        private IDisposable _updateSubscription;
+
         /// <summary>
         /// ShowTitleBar does nothing until this is true; StartControl sets it back to false.
         /// </summary>
@@ -45,9 +47,9 @@ namespace PlayerShellPlugin.Scripts.Widget.TitleBar
             EasyTouch.On_SwipeEnd += OnSwipeEnd;
             EasyTouch.On_SimpleTap += OnSimpleTap;
 
-            // The per-frame check is never disposed, so ReleaseControl stops the gestures but not
-            // this countdown.
-            Observable.EveryUpdate().Subscribe(_ =>
+            // The per-frame check is disposed by ReleaseControl and replaced on each StartControl.
+            _updateSubscription?.Dispose();
+            _updateSubscription = Observable.EveryUpdate().Subscribe(_ =>
             {
                 // Hovering UI or dragging holds the timer at 3 seconds, so the bar never hides
                 // during either.
@@ -81,6 +83,8 @@ namespace PlayerShellPlugin.Scripts.Widget.TitleBar
             EasyTouch.On_Swipe -= OnSwipe;
             EasyTouch.On_SwipeEnd -= OnSwipeEnd;
             EasyTouch.On_SimpleTap -= OnSimpleTap;
+            _updateSubscription?.Dispose();
+            _updateSubscription = null;
             FrameworkUIManager.GetInstance().CloseWnd<TitleBar>();
         }
 
