@@ -63,6 +63,10 @@ namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
             string resId = "";
             bool isLoadFinish = false;
             yield return AddLocalResToMemory(scenePath, guid => { resId = guid; });
+            if (string.IsNullOrEmpty(resId))
+            {
+                yield break;
+            }
             // The loading bar is set to 0.49 once the file is cached, so later node progress can
             // start just below the halfway point.
             EventDispatcher.TriggerEvent<float, string>(MessageField.UpdateLoading, 0.49f, "");
@@ -78,8 +82,9 @@ namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
         protected IEnumerator AddLocalResToMemory(string filePath, Action<string> loadFinish)
         {
             // Only the key from the last entry in files is kept; an empty result leaves this
-            // empty, and the wait below never ends.
+            // empty.
             string sceneResId = "";
+            bool isCacheDone = false;
             GarreLor.ResFactory.Instance.SaveLocalResourceToCache(filePath, (files, msg) =>
             {
                 // A non-empty msg means the cache step failed, and loadFinish is never called in
@@ -93,9 +98,14 @@ namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
 
                     loadFinish?.Invoke(sceneResId);
                 }
+                else
+                {
+                    Debug.LogError(msg);
+                }
+                isCacheDone = true;
             }, progress => { });
-            // This wait returns only after the callback has set a non-empty id.
-            yield return new WaitUntil(() => !string.IsNullOrEmpty(sceneResId));
+            // This wait returns once the callback has run, whether or not the cache step succeeded.
+            yield return new WaitUntil(() => isCacheDone);
         }
         /// <summary>
         /// 背后资源加载结束后执行的逻辑

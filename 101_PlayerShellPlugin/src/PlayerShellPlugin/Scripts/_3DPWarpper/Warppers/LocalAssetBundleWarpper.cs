@@ -35,9 +35,12 @@ namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
 
             yield return AddLocalResToMemory(param, guid => { resId = guid; });
 
-            // AddLocalResToMemory already waits for a non-empty id, so this second wait returns at
-            // once.
-            yield return new WaitUntil(() => !string.IsNullOrEmpty(resId));
+            // AddLocalResToMemory returns once the cache step has run; a failed step leaves the id
+            // empty and nothing is loaded.
+            if (string.IsNullOrEmpty(resId))
+            {
+                yield break;
+            }
 
             CurrentScene.CreateSceneNode(resId, SceneNodeType.PLAIN_ASSET_BUNDLE, (node, success) =>
             {
