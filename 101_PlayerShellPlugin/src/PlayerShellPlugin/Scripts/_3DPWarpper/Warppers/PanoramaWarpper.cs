@@ -147,8 +147,10 @@ namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
         {
             var vlcKey = GetVlcKey();
             var path = GlobalValues.CurrentMediaInfo.path.Replace("\\", "/");
-            // Unlike GetVlcKey, this does not check ext for null, so a missing ext throws here.
-            var vlcPath = GlobalValues.CurrentMediaInfo.ext.module_lib_dir.Replace("\\", "/");
+            // A missing ext falls back to the default module library path.
+            var vlcPath = (GlobalValues.CurrentMediaInfo.ext != null
+                ? GlobalValues.CurrentMediaInfo.ext.module_lib_dir
+                : _vlcLibPath).Replace("\\", "/");
             var playParam = "{\"media_type\": " + _type;
             playParam += ",\"media_layout_type\": " + _layoutType;
             playParam += ",\"path\": \"" + path;
