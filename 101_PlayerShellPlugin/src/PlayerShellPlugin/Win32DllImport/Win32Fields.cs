@@ -26,7 +26,7 @@ namespace PlayerShellPlugin.Win32DllImport
         /// </summary>
         public const int GWL_STYLE = -16;
         public const int GWL_EXSTYLE = -20;
-        public const int WS_BORDER = 1;
+        public const int WS_BORDER = 0x800000;
         /// <summary>
         /// Declared uint because the high bit lies above int.MaxValue.
         /// </summary>
