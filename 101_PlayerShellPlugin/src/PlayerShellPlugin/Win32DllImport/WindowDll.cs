@@ -37,7 +37,7 @@ namespace PlayerShellPlugin.Win32DllImport
         public static extern IntPtr FindWindowEx(IntPtr hwndparent, IntPtr huwndChildAfter, string lpszClass, string lpszWindow);
         #region SetWindowLong
         [DllImport("user32.dll", EntryPoint = "SetWindowLongW")]
-        private static extern int SetWindowLong32(IntPtr hWnd, int nIndex, long dwNewLong);
+        private static extern int SetWindowLong32(IntPtr hWnd, int nIndex, int dwNewLong);
 
         [DllImport("user32.dll", EntryPoint = "SetWindowLongPtrW")]
         private static extern IntPtr SetWindowLongPtr64(IntPtr hWnd, int nIndex, long dwNewLong);
@@ -172,8 +172,13 @@ namespace PlayerShellPlugin.Win32DllImport
         [DllImport("kernel32.dll")]
         public static extern UInt64 GetCurrentThreadId();
 
-        [DllImport("user32.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
-        public static extern int SetWindowsHookEx(int idHook, HookProc lpfn, IntPtr hInstance, UInt64 dwThreadId);
+        [DllImport("user32.dll", EntryPoint = "SetWindowsHookEx", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
+        private static extern int SetWindowsHookExNative(int idHook, HookProc lpfn, IntPtr hInstance, uint dwThreadId);
+
+        public static int SetWindowsHookEx(int idHook, HookProc lpfn, IntPtr hInstance, UInt64 dwThreadId)
+        {
+            return SetWindowsHookExNative(idHook, lpfn, hInstance, (uint)dwThreadId);
+        }
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
         public static extern bool UnhookWindowsHookEx(int idHook);
@@ -330,7 +335,7 @@ namespace PlayerShellPlugin.Win32DllImport
             if (IntPtr.Size == 8)
                 value = SetWindowLongPtr64(hWnd, nIndex, dwNewLong);
             else
-                value = new IntPtr(SetWindowLong32(hWnd, nIndex, dwNewLong));
+                value = new IntPtr(SetWindowLong32(hWnd, nIndex, (int)dwNewLong));
 
             return value;
         }
