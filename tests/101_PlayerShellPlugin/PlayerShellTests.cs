@@ -195,6 +195,7 @@ namespace Tests.PlayerShellTests
             File.Copy(Video, Path.Combine(list, "b.mp4"));
             File.Copy(Video, Path.Combine(list, "a.mp4"));
             File.WriteAllText(Path.Combine(list, "notes.txt"), "");
+            File.WriteAllText(Path.Combine(list, "a.mp4.tc"), "{"); // a tag file that cannot be read is skipped
             Start(new MediaInfo { mediatype = MEDIA_TYPE.VIDEO_LIST, medialayouttype = MEDIA_LAYOUT_TYPE.NORMAL, path = list, title = "L", ndcloud = _folder, ext = new MediaExtInfo { module_lib_dir = "" } });
             Assert.True(ResFactoryTests.Frames(() => PanoramaVideo() != null && State(PanoramaVideo()) == "Play", 20));
             var center = Node("PanoramaPlayer").GetComponents<MonoBehaviour>().Single(c => c.GetType().Name == "MediaCenter");

@@ -305,7 +305,16 @@ namespace VideoTag
         {
             // A duplicate key is rejected after parsing. The first entry loaded for a name wins,
             // and the method returns null.
-            var value = JsonConvert.DeserializeObject<VideoTagInfo>(jsonStr);
+            VideoTagInfo value;
+            try
+            {
+                value = JsonConvert.DeserializeObject<VideoTagInfo>(jsonStr);
+            }
+            catch (JsonException)
+            {
+                PlayerLogger.LogError("ReadToCache parse failed," + fileName + ",jsonStr:" + jsonStr);
+                return null;
+            }
 
             VideoTagInfo tagInfo = null;
             _videoTagInfos.TryGetValue(fileName, out tagInfo);
