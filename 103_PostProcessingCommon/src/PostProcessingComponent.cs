@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -131,25 +132,35 @@ namespace PostProcessing.Common
                 // guarded against concurrent callers.
                 if (s_componentTypeDict == null)
                 {
-                    s_componentTypeDict = new Dictionary<string, Type>();
+                    var dict = new Dictionary<string, Type>();
                     var assemblies = AppDomain.CurrentDomain.GetAssemblies();
                     foreach (var item in assemblies)
                     {
-                        Type[] types = item.GetTypes();
+                        Type[] types;
+                        try
+                        {
+                            types = item.GetTypes();
+                        }
+                        catch (ReflectionTypeLoadException e)
+                        {
+                            types = e.Types;
+                        }
                         foreach (var type in types)
                         {
                             // IsSubclassOf excludes PostProcessingComponent itself but includes
                             // abstract subclasses, which CreateInstance cannot instantiate.
-                            if (type.IsSubclassOf(tCom))
+                            if (type != null && type.IsSubclassOf(tCom))
                             {
-                                // Add throws on a repeated key, so two subclasses with the same
-                                // short name in different namespaces or assemblies make the first
-                                // read of this property fail; the cache is then left partly filled
-                                // and is not rebuilt.
-                                s_componentTypeDict.Add(type.Name, type);
+                                // When two subclasses share a short name in different namespaces
+                                // or assemblies, the first one found is kept.
+                                if (!dict.ContainsKey(type.Name))
+                                {
+                                    dict.Add(type.Name, type);
+                                }
                             }
                         }
                     }
+                    s_componentTypeDict = dict;
                 }
                 return s_componentTypeDict;
             }
@@ -209,14 +220,13 @@ namespace PostProcessing.Common
             }
             else if (fieldInfo.FieldType == typeof(int))
             {
-                // ToString and Parse use the current culture, so a culture with a comma decimal
-                // separator writes "1,5" and breaks the comma-split formats for vectors and
-                // colours.
+                // Int values use the current culture; floats, vectors and colours are written and
+                // read with the invariant culture so the comma-split formats hold.
                 return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = fieldInfo.GetValue(target).ToString(), Type = FilterPropertyType.Int };
             }
             else if (fieldInfo.FieldType == typeof(float))
             {
-                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = fieldInfo.GetValue(target).ToString(), Type = FilterPropertyType.Float };
+                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = ((float)fieldInfo.GetValue(target)).ToString(CultureInfo.InvariantCulture), Type = FilterPropertyType.Float };
             }
             else if (fieldInfo.FieldType == typeof(bool))
             {
@@ -227,22 +237,22 @@ namespace PostProcessing.Common
                 Vector2 value = (Vector2)fieldInfo.GetValue(target);
                 // Vectors are always written as four comma-separated parts, e.g. (1.5, 2) becomes
                 // "1.5,2,0,0", so one reader handles every vector size.
-                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format("{0},{1},{2},{3}", value.x, value.y, 0, 0), Type = FilterPropertyType.Vector };
+                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", value.x, value.y, 0, 0), Type = FilterPropertyType.Vector };
             }
             else if (fieldInfo.FieldType == typeof(Vector3))
             {
                 Vector3 value = (Vector3)fieldInfo.GetValue(target);
-                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format("{0},{1},{2},{3}", value.x, value.y, value.z, 0), Type = FilterPropertyType.Vector };
+                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", value.x, value.y, value.z, 0), Type = FilterPropertyType.Vector };
             }
             else if (fieldInfo.FieldType == typeof(Vector4))
             {
                 Vector4 value = (Vector4)fieldInfo.GetValue(target);
-                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format("{0},{1},{2},{3}", value.x, value.y, value.z, value.w), Type = FilterPropertyType.Vector };
+                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", value.x, value.y, value.z, value.w), Type = FilterPropertyType.Vector };
             }
             else if (fieldInfo.FieldType == typeof(Color))
             {
                 Color value = (Color)fieldInfo.GetValue(target);
-                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format("{0},{1},{2},{3}", value.r, value.g, value.b, value.a), Type = FilterPropertyType.Color };
+                return new FilterPropertyData { PropertyName = string.Format("{0}{1}", prefix, fieldInfo.Name), Value = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", value.r, value.g, value.b, value.a), Type = FilterPropertyType.Color };
             }
             else if (fieldInfo.FieldType.IsEnum)
             {
@@ -271,7 +281,7 @@ namespace PostProcessing.Common
                     fieldInfo.SetValue(target, int.Parse(propertyData.Value));
                     break;
                 case FilterPropertyType.Float:
-                    fieldInfo.SetValue(target, float.Parse(propertyData.Value));
+                    fieldInfo.SetValue(target, float.Parse(propertyData.Value, CultureInfo.InvariantCulture));
                     break;
                 case FilterPropertyType.Bool:
                     fieldInfo.SetValue(target, bool.Parse(propertyData.Value));
@@ -282,7 +292,7 @@ namespace PostProcessing.Common
                         // All four components are always parsed, which is why the writer pads
                         // Vector2 and Vector3 with zeros; a value with fewer than four parts
                         // throws.
-                        Vector4 vec = new Vector4(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]), float.Parse(values[3]));
+                        Vector4 vec = new Vector4(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture), float.Parse(values[3], CultureInfo.InvariantCulture));
                         object vec2 = null;
                         if (fieldInfo.FieldType == typeof(Vector2))
                         {
@@ -302,7 +312,7 @@ namespace PostProcessing.Common
                 case FilterPropertyType.Color:
                     {
                         string[] values = propertyData.Value.Split(',');
-                        fieldInfo.SetValue(target, new Color(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]), float.Parse(values[3])));
+                        fieldInfo.SetValue(target, new Color(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture), float.Parse(values[3], CultureInfo.InvariantCulture)));
                     }
                     break;
                 case FilterPropertyType.Texture:

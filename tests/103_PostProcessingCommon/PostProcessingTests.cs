@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using PostProcessing.Common;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,7 @@ namespace Tests.PostProcessingTests
     public class PostProcessingTests : IDisposable
     {
         private readonly Camera _camera;
+        private readonly CultureInfo _culture = CultureInfo.CurrentCulture;
 
         public PostProcessingTests()
         {
@@ -58,6 +60,7 @@ namespace Tests.PostProcessingTests
 
         public void Dispose()
         {
+            CultureInfo.CurrentCulture = _culture;
             PlayerLoopRunner.ClearScene();
         }
 
@@ -81,10 +84,11 @@ namespace Tests.PostProcessingTests
         }
 
         // Jobs 1 and 2: a filter added to the camera is exported as a preset (XML, as saved); the preset loaded on the
-        // camera gives a product of that name with the filter's settings.
+        // camera gives a product of that name with the filter's settings, also where the decimal separator is a comma.
         [Fact]
         public void AFilterExportedAsAPresetLoadsBackWithItsSettings()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var manager = Manager();
             manager.Add(typeof(PostProcessingTestTint), new ResLoader());
             var tint = (PostProcessingTestTint)manager.ProductLst[0].PostProcessingComponentLst[0];
