@@ -143,7 +143,8 @@ namespace PostProcessing.Common
             {
                 return null;
             }
-            var cameraPostProcess = GetPostProcessFormCam(cam);
+            CameraPostProcess cameraPostProcess;
+            CameraPostProcessDic.TryGetValue(cam, out cameraPostProcess);
             if (cameraPostProcess == null)
             {
                 return null;
@@ -172,7 +173,8 @@ namespace PostProcessing.Common
 
             var lst = new List<PostProcessingFilterData>();
             var conig = new PostProcessingConfig { PostProcessingFilterDatas = lst };
-            var postProcessFormCam = GetPostProcessFormCam(camera);
+            CameraPostProcess postProcessFormCam;
+            CameraPostProcessDic.TryGetValue(camera, out postProcessFormCam);
             if (postProcessFormCam.postProcessingFilterController == null)
             {
                 return null;
@@ -190,7 +192,8 @@ namespace PostProcessing.Common
         {
             if (!IsContainsPostProcess(camera))
                 return;
-            var cameraPostProcess = GetPostProcessFormCam(camera);
+            CameraPostProcess cameraPostProcess;
+            CameraPostProcessDic.TryGetValue(camera, out cameraPostProcess);
             if (cameraPostProcess == null)
             {
                 return;
@@ -208,7 +211,8 @@ namespace PostProcessing.Common
             {
                 return;
             }
-            var cameraPostProcess = GetPostProcessFormCam(camera);
+            CameraPostProcess cameraPostProcess;
+            CameraPostProcessDic.TryGetValue(camera, out cameraPostProcess);
             if (cameraPostProcess == null)
             {
                 return;
@@ -251,7 +255,7 @@ namespace PostProcessing.Common
         /// <summary>
         /// A null camera falls back to Camera.main. A missing entry is created, and an entry of a
         /// different type is replaced by a new component of the requested type. The old component
-        /// is removed from the dictionary but not from the GameObject.
+        /// is cleared, removed from the dictionary and destroyed.
         /// </summary>
         private CameraPostProcess GetPostProcessFormCam(Camera camera, CameraPostProcess.CameraPostProcessType cameraPostProcessType = CameraPostProcess.CameraPostProcessType.Filter)
         {
@@ -274,6 +278,18 @@ namespace PostProcessing.Common
             if (!cameraPostProcess.IsCurType(cameraPostProcessType))
             {
                 CameraPostProcessDic.Remove(camera);
+                if (cameraPostProcess != null)
+                {
+                    cameraPostProcess.Clear();
+                    if (Application.isPlaying)
+                    {
+                        Destroy(cameraPostProcess);
+                    }
+                    else
+                    {
+                        DestroyImmediate(cameraPostProcess);
+                    }
+                }
                 cameraPostProcess = AddCameraFilter(camera, cameraPostProcessType);
             }
             return cameraPostProcess;
