@@ -120,7 +120,8 @@ namespace PostProcessing.Common
                 if (ab)
                 {
                     //从AssetBundle加载资源
-                    var bundleRequest = ab.LoadAllAssetsAsync<T>();
+                    var assetType = typeof (T).IsArray ? typeof (T).GetElementType() : typeof (T);
+                    var bundleRequest = ab.LoadAllAssetsAsync(assetType);
                     yield return bundleRequest;
                     // Unload(false) keeps the loaded assets alive while freeing the bundle, so the
                     // same bytes can be loaded again later without a clash.
@@ -135,7 +136,9 @@ namespace PostProcessing.Common
                         // receive every asset; any other type receives only the first one.
                         if (typeof (T).BaseType == typeof (Array))
                         {
-                            callback(bundleRequest.allAssets);
+                            var assets = Array.CreateInstance(typeof (T).GetElementType(), bundleRequest.allAssets.Length);
+                            Array.Copy(bundleRequest.allAssets, assets, assets.Length);
+                            callback(assets);
                         }
                         else
                         {

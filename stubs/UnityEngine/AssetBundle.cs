@@ -109,9 +109,10 @@ namespace UnityEngine
             return request;
         }
 
-        public AssetBundleRequest LoadAllAssetsAsync<T>()
+        public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAllAssetsAsync(typeof(T)); }
+        public AssetBundleRequest LoadAllAssetsAsync(Type type)
         {
-            var request = new AssetBundleRequest { allAssets = LoadAllAssets(typeof(T)) };
+            var request = new AssetBundleRequest { allAssets = LoadAllAssets(type) };
             request.Complete();
             return request;
         }
