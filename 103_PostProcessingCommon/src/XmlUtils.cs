@@ -38,12 +38,12 @@ namespace PostProcessing.Common
 		}
 
 		/// <summary>
-		/// Deep copy through XML: only members that XmlSerializer handles survive, and T must have
-		/// a parameterless constructor.
+		/// Deep copy through XML: only members that XmlSerializer handles survive, and the runtime
+		/// type must have a parameterless constructor.
 		/// </summary>
 		public static T CloneByXml<T>(this T obj)
 		{
-			return LoadFromXml<T>(ToXml(obj));
+			return (T)LoadFromXml(obj.GetType(), ToXml(obj));
 		}
 	}
 }
