@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace PublicResourcesPlugin.Scripts.Common.Mobile
 {
@@ -66,9 +67,19 @@ namespace PublicResourcesPlugin.Scripts.Common.Mobile
         {
             try
             {
-                // File.Exists works only where StreamingAssets is a plain directory, which is not
-                // the case on every platform.
+                // File.Exists works only where StreamingAssets is a plain directory; on Android it
+                // sits inside the package and is read through UnityWebRequest.
                 string path = Application.streamingAssetsPath + classifyValueConfig;
+
+                if (Application.platform == RuntimePlatform.Android)
+                {
+                    using (UnityWebRequest request = UnityWebRequest.Get(path))
+                    {
+                        var operation = request.SendWebRequest();
+                        while (!operation.isDone) { }
+                        return string.IsNullOrEmpty(request.error) ? request.downloadHandler.text : null;
+                    }
+                }
 
                 if (!File.Exists(path))
                 {
