@@ -270,7 +270,7 @@ namespace PublicResourcesPlugin.Scripts.Model{
             }
 
             //再创建请求数据
-            CollectBookBody collectBookBody = new CollectBookBody().SetBookIds(collectBookBodyIds).SetCategoryId(string.Empty);
+            CollectBookBody collectBookBody = new CollectBookBody().SetBookIds(collectBookBodyIds).SetCategoryId(classifyID);
 
             // BindLifecycle ties the subscription to its owner's lifetime; success reports true
             // regardless of the returned string, any error reports false.
