@@ -138,6 +138,14 @@ namespace Tests.PublicResourcesTests
                 Assert.True(ObservableWait.Frames(() => page.text == "2/2" && Tiles(dlg).Count == 2));
                 Assert.False(dlg.transform.Find("NextPageButton").GetComponent<Button>().interactable);
                 Assert.True(dlg.transform.Find("PrePageButton").GetComponent<Button>().interactable);
+
+                // A search's pages are its own: with two sharks added to Fish, "Fish" finds ten, and page 2 holds two.
+                File.WriteAllText(resources, File.ReadAllText(resources).TrimEnd().TrimEnd(']') + string.Concat(Enumerable.Range(11, 2).Select(i =>
+                    @",{""id"":""fish" + i + @""",""title"":""Shark " + i + @""",""author"":""Fa"",""tag_dimension_id"":""dim-opus"",""tag_ids"":[""fish""],""format_type"":""EBOOK""}")) + "]");
+                InputField.SimulateTyping(dlg.transform.Find("TopPanel/SearchInputField").GetComponent<InputField>(), "Fish");
+                Assert.True(ObservableWait.Frames(() => page.text == "1/2" && Tiles(dlg).Count == 8));
+                dlg.transform.Find("NextPageButton").GetComponent<Button>().onClick.Invoke();
+                Assert.True(ObservableWait.Frames(() => page.text == "2/2" && Tiles(dlg).Count == 2));
             }
             finally
             {

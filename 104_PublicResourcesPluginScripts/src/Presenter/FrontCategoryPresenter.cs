@@ -81,6 +81,7 @@ namespace PublicResourcesPlugin.Scripts.Presenter{
          // Anything other than a ClassifyInfo sets the selection to null, and a null selection
          // then makes GetBookListByPage fail on curClassifyInfo.ID.
          curClassifyInfo = data as ClassifyInfo;
+         searchWord = null;
 
          ClearCategoryRootById();
          curPage = First_PAGE;
@@ -200,7 +201,12 @@ namespace PublicResourcesPlugin.Scripts.Presenter{
          // The whole list is fetched and the current page is cut out locally in AfterGetItemList.
          iFrontCategoryShow.ClearContent();
          iFrontCategoryShow.BeforeLoading();
-         BookRequestApi.Instance.GetItemListById(curClassifyInfo.ID, AfterGetItemList, 0, SortType.None);
+         if (string.IsNullOrEmpty(searchWord)){
+             BookRequestApi.Instance.GetItemListById(curClassifyInfo.ID, AfterGetItemList, 0, SortType.None);
+         }
+         else{
+             BookRequestApi.Instance.Search(curClassifyInfo.ID, searchWord, AfterGetItemList, SortType.None);
+         }
      }
 
      public void SearchBook(string searchWord){
