@@ -73,6 +73,7 @@ namespace PublicResourcesPlugin.Scripts.Presenter
             {
                 if (dlg.OnResOpenAction != null)
                     dlg.OnResOpenAction(bmi);
+                isOpenning = false;
             }
             else
             {
@@ -83,6 +84,7 @@ namespace PublicResourcesPlugin.Scripts.Presenter
                     AfterCollectBook(isCollect);
                     if (dlg.OnResOpenAction != null)
                         dlg.OnResOpenAction(bmi);
+                    isOpenning = false;
                 });
             }
         }
