@@ -635,9 +635,13 @@ namespace PersonResourcesPlugin.Scripts.View
             {
                 if (info)
                 {
-                    // The service is added here without the presence check used in InitApiSerice,
-                    // and the language is set again once classification is ready.
-                    ResClassifyComponent.Instance.GetServerObj().AddComponent<CollectApiService>();
+                    // Like InitApiSerice, the service is added only when absent, and the language
+                    // is set again once classification is ready.
+                    var serverObj = ResClassifyComponent.Instance.GetServerObj();
+                    if (serverObj.GetComponent<CollectApiService>() == null)
+                    {
+                        serverObj.AddComponent<CollectApiService>();
+                    }
                     ResInfoConfig.Instance.SetLanguage(LocalizationManager.CurrentLanguageCode);
                 }
                 else

@@ -129,7 +129,11 @@ namespace PublicResourcesPlugin
                     {
                         // CollectApiService is attached and the language set before OnNext, so
                         // they are in place once the plugin reports ready.
-                        ResClassifyComponent.Instance.GetServerObj().AddComponent<CollectApiService>();
+                        var serverObj = ResClassifyComponent.Instance.GetServerObj();
+                        if (serverObj.GetComponent<CollectApiService>() == null)
+                        {
+                            serverObj.AddComponent<CollectApiService>();
+                        }
                         ResInfoConfig.Instance.SetLanguage(LocalizationManager.CurrentLanguageCode);
                         
                         x.OnNext(info);

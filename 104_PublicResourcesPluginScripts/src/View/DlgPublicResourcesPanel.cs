@@ -630,9 +630,13 @@ namespace PublicResourcesPlugin.Scripts.View
             {
                 if (info)
                 {
-                    // Unlike InitApiSerice, this adds the service with no existing-component
-                    // check, so a successful init can leave a second copy.
-                    ResClassifyComponent.Instance.GetServerObj().AddComponent<CollectApiService>();
+                    // Like InitApiSerice, this adds the service only when no such component
+                    // is already there, so a repeated init does not leave a second copy.
+                    var serverObj = ResClassifyComponent.Instance.GetServerObj();
+                    if (serverObj.GetComponent<CollectApiService>() == null)
+                    {
+                        serverObj.AddComponent<CollectApiService>();
+                    }
                     ResInfoConfig.Instance.SetLanguage(LocalizationManager.CurrentLanguageCode);
                 }
                 else
