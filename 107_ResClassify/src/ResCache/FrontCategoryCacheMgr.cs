@@ -193,8 +193,8 @@ namespace ResCache
         /// <summary>
         /// A resource is identified by ResId plus FormatType. TagId and DimensionId hold
         /// comma-joined lists that grow across calls. For example, cached "t1,t2" plus incoming
-        /// "t3" gives "t1,t2,t3". Membership is a substring test, so an incoming "t1" is treated as
-        /// present in "t10".
+        /// "t3" gives "t1,t2,t3". Tag membership is tested per comma-separated entry, so an incoming
+        /// "t1" is not treated as present in "t10".
         /// </summary>
         public void CreateResources(List<TbResource> resources)
         {
@@ -213,7 +213,7 @@ namespace ResCache
                     // append sets IsUpdate.
                     if (!string.IsNullOrEmpty(cacheItem.TagId))
                     {
-                        if(string.IsNullOrEmpty(resourceItem.TagId) || cacheItem.TagId.Contains(resourceItem.TagId))
+                        if(string.IsNullOrEmpty(resourceItem.TagId) || cacheItem.TagId.Split(',').Contains(resourceItem.TagId))
                         {
                             resourceItem.TagId = cacheItem.TagId;
                         }
