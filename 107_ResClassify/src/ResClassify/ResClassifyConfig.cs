@@ -55,6 +55,10 @@ namespace ResClassify
                 WWW www = new WWW(url);
                 while (!www.isDone) { };
                 jsonData = www.text;
+                if (string.IsNullOrEmpty(jsonData))
+                {
+                    return;
+                }
             }
             else
             {
