@@ -605,7 +605,7 @@ namespace ResClassify
                                 // Errors of any other type are passed on through OnError without
                                 // being logged.
                                 var _errorInfo = error as ErrorMsgInfo;
-                                if(_errorInfo != null)
+                                if(_errorInfo != null && _errorInfo.responseErrorMsgInfo != null)
                                 {
                                     Debug.Log("GetAppResInfo error!!!" + _errorInfo.responseErrorMsgInfo.message);
                                 }
