@@ -182,7 +182,19 @@ namespace ResClassify
 
         public UniRx.IObservable<List<FrontCategoryTagItem>> GetTagDimensionByProject()
         {
-            return ((IFrontCategory)instance).GetTagDimensionByProject();
+            return Observable.Create<List<FrontCategoryTagItem>>(delegate (UniRx.IObserver<List<FrontCategoryTagItem>> x)
+            {
+                try
+                {
+                    x.OnNext(null);
+                    x.OnCompleted();
+                }
+                catch (Exception exception)
+                {
+                    x.OnError(exception);
+                }
+                return Disposable.Empty;
+            });
         }
 
         /// <summary>
