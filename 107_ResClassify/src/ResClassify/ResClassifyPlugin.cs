@@ -661,8 +661,8 @@ namespace ResClassify
         /// </summary>
         public void Init( bool isInit = false)
         {
-            // This overload only ensures the object exists. It adds no service components and
-            // loads no dimensions.
+            // This overload ensures the object exists with its service components. It loads no
+            // dimensions.
             if (!isInit)
             {
                 ResClassifyConfig.Instance.ReadData();
@@ -672,6 +672,9 @@ namespace ResClassify
             {
                 ServerObj = new GameObject("ServerObj");
                 GameObject.DontDestroyOnLoad(ServerObj);
+                ServerObj.AddComponent<FrontCategoryApiService>();
+                ServerObj.AddComponent<GameLobbyApiService>();
+                ServerObj.AddComponent<CollectApiService>();
             }
             else
             {
@@ -843,14 +846,18 @@ namespace ResClassify
                             var list = info;
                             if (list != null)
                             {
+                                lists = list;
                                 ResInfoConfig.Instance.SetCurrentTag(list);
                             }
                             isResClassifyInit = true;
-                            // The loaded list goes to the caller directly, and lists is not
-                            // assigned here. A later shortcut call therefore returns the
-                            // previously cached value.
+                            // The loaded list goes to the caller directly and is also cached in
+                            // lists, so a later shortcut call returns the same list.
                             finished(true,list);
 
+                        }
+                        else
+                        {
+                            finished(false,null);
                         }
                     }, (error) =>
                     {
@@ -861,6 +868,10 @@ namespace ResClassify
                         // On failure the caller gets null instead of a list.
                         finished(false,null);
                     });
+            }
+            else
+            {
+                finished(false,null);
             }
         }
 
