@@ -209,7 +209,7 @@ namespace ResClassify.Scripts.Service
         /// </summary>
         public IObservable<List<string>> GetHotSearchList([Query("days_before")] string daysBefore, [Query("max_return_number")] string maxReturnNum)
         {
-            return SendRequest() as IObservable<List<string>>;
+            return SendRequest(daysBefore, maxReturnNum) as IObservable<List<string>>;
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace ResClassify.Scripts.Service
         /// </summary>
         public IObservable<List<string>> GetAssociateContent([Query("keyword")] string keyword, [Query("max_return_number")] string maxReturnNum)
         {
-            return SendRequest() as IObservable<List<string>>;
+            return SendRequest(keyword, maxReturnNum) as IObservable<List<string>>;
         }
 
         /// <summary>
