@@ -38,6 +38,7 @@ namespace SqliteClient
 
         static SqlServer instance = null;
         static object locker = new object();
+        private static readonly object queueLocker = new object();
 
         public static SqlServer Instance
         {
@@ -72,6 +73,14 @@ namespace SqliteClient
 
         public void ResetDbPath(string dbPath, string dbName)
         {
+            lock (locker)
+            {
+                if (dbConnection != null)
+                {
+                    dbConnection.Close();
+                }
+                isDbOpen = false;
+            }
             Init(dbPath, dbName);
         }
 
@@ -134,7 +143,7 @@ namespace SqliteClient
                     }
                     else
                     {
-                        value = property.GetValue(model, null).ToString();
+                        value = Convert.ToString(property.GetValue(model, null));
                     }
                     dic.Add(col.column, value);
                 }
@@ -192,7 +201,7 @@ namespace SqliteClient
                         }
                         else
                         {
-                            value = property.GetValue(item, null).ToString();
+                            value = Convert.ToString(property.GetValue(item, null));
                         }
                         dic.Add(col.column, value);
                     }
@@ -259,10 +268,13 @@ namespace SqliteClient
             }
             try
             {
-                dbCommand = dbConnection.CreateCommand();
-                dbCommand.CommandText = queryString;
-                dataReader = dbCommand.ExecuteReader();
-                return dataReader;
+                lock (locker)
+                {
+                    dbCommand = dbConnection.CreateCommand();
+                    dbCommand.CommandText = queryString;
+                    dataReader = dbCommand.ExecuteReader();
+                    return dataReader;
+                }
             }
             catch (Exception e)
             {
@@ -272,27 +284,33 @@ namespace SqliteClient
 
         internal void AddCommand(string command)
         {
-            Commands.Add(command);
+            lock (queueLocker)
+            {
+                Commands.Add(command);
+            }
             DoNext();
         }
 
         internal void DoNext()
         {
-            if (CurrentCount < MaxCount)
+            lock (queueLocker)
             {
-                if (Commands.Count > 0)
+                if (CurrentCount < MaxCount)
                 {
-                    string command = Commands[0];
-                    Commands.RemoveAt(0);
-                    CurrentCount++;
-                    if (command.Contains(";[SQL Spilit]"))
+                    if (Commands.Count > 0)
                     {
-                        command = command.Replace(";[SQL Spilit]", ";");
-                        ExecuteCommandTransactionAsync(command);
-                    }
-                    else
-                    {
-                        ExecuteCommandAsync(command);
+                        string command = Commands[0];
+                        Commands.RemoveAt(0);
+                        Interlocked.Increment(ref CurrentCount);
+                        if (command.Contains(";[SQL Spilit]"))
+                        {
+                            command = command.Replace(";[SQL Spilit]", ";");
+                            ExecuteCommandTransactionAsync(command);
+                        }
+                        else
+                        {
+                            ExecuteCommandAsync(command);
+                        }
                     }
                 }
             }
@@ -330,23 +348,24 @@ namespace SqliteClient
             string sql = _command as string;
             if (string.IsNullOrEmpty(sql))
             {
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
                 return;
             }
             try
             {
                 ExcuteCommand(sql);
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
             }
             catch (Exception e)
             {
+                Interlocked.Decrement(ref CurrentCount);
                 if (e.Message.Contains("The database file is locked"))
                 {
                     AddCommand(sql);
-                    DoNext();
                 }
+                DoNext();
             }
             finally
             {
@@ -405,7 +424,7 @@ namespace SqliteClient
             string sql = _command as string;
             if (string.IsNullOrEmpty(sql))
             {
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
                 return;
             }
@@ -413,17 +432,18 @@ namespace SqliteClient
             try
             {
                 ExcuteCommandTransaction(sql);
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
             }
             catch (Exception e)
             {
+                Interlocked.Decrement(ref CurrentCount);
                 if (e.Message.Contains("The database file is locked"))
                 {
                     AddCommand(sql);
-                    DoNext();
                 }
-                throw e;
+                DoNext();
+                Debug.LogException(e);
             }
             finally
             {
@@ -443,7 +463,7 @@ namespace SqliteClient
                         using (SqliteCommand cmd = dbCommand = dbConnection.CreateCommand())
                         {
                             dbCommand.Transaction = transaction;
-                            string[] sqls = command.Split(new char[] { ';' });
+                            string[] sqls = SplitStatements(command);
                             if (sqls.Length != 0)
                             {
                                 for (int i = 0; i < sqls.Length; i++)
@@ -463,9 +483,37 @@ namespace SqliteClient
             }
         }
 
+        private static string[] SplitStatements(string command)
+        {
+            List<string> parts = new List<string>();
+            StringBuilder sb = new StringBuilder();
+            bool inQuote = false;
+            foreach (char c in command)
+            {
+                if (c == '\'')
+                {
+                    inQuote = !inQuote;
+                }
+                if (c == ';' && !inQuote)
+                {
+                    parts.Add(sb.ToString());
+                    sb.Length = 0;
+                }
+                else
+                {
+                    sb.Append(c);
+                }
+            }
+            parts.Add(sb.ToString());
+            return parts.ToArray();
+        }
+
         public void CloseConnection()
         {
-            Commands.Clear();
+            lock (queueLocker)
+            {
+                Commands.Clear();
+            }
             if (dbConnection == null) return;
             lock (locker)
             {
@@ -622,6 +670,10 @@ namespace SqliteClient
                             else if (property.PropertyType == typeof(DateTime))
                             {
                                 property.SetValue(model, reader.GetDateTime(index), null);
+                            }
+                            else if (property.PropertyType == typeof(float))
+                            {
+                                property.SetValue(model, reader.GetFloat(index), null);
                             }
                             else
                             {
