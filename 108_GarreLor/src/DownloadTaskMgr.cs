@@ -49,16 +49,22 @@ namespace GarreLor
             // a null key.
             if (!string.IsNullOrEmpty(taskID))
             {
-                dicTask.TryGetValue(taskID, out task);
+                lock (locker)
+                {
+                    dicTask.TryGetValue(taskID, out task);
+                }
             }
             return task;
         }
 
         public bool CheckDownloadTask(string taskID)
         {
-            if (dicTask.ContainsKey(taskID))
+            lock (locker)
             {
-                return true;
+                if (dicTask.ContainsKey(taskID))
+                {
+                    return true;
+                }
             }
             return false;
         }
