@@ -103,9 +103,11 @@ namespace ResourceComponent
                 }
                 if (abLoadEndEvent.ContainsKey(name))
                 {
-                    if (abLoadEndEvent[name] != null)
+                    System.Action<string, ExtendAB> waiters = abLoadEndEvent[name];
+                    abLoadEndEvent.Remove(name);
+                    if (waiters != null)
                     {
-                        abLoadEndEvent[name](name, exAB);
+                        waiters(name, exAB);
                     }
                 }
                 if (!Application.isPlaying)

@@ -61,6 +61,12 @@ namespace Tests.ResourceComponentTests
             Assert.Equal(5, ((Texture2D)answers[1]).height);
             Assert.Same(answers[0], answers[2]);
             Assert.Single(ABManager.Instance.ABDic);
+
+            // Loaded again after UnloadAll, the bundle answers the new request only, not the first load's waiters again.
+            ABManager.Instance.UnloadAll(true);
+            ABManager.Instance.GetAssetFromAB<GameObject>(_folder, _name, "Panel", (asset, info) => answers.Add(asset));
+            Assert.True(ResFactoryTests.Frames(() => answers.Count > 3));
+            Assert.Equal(4, answers.Count);
         }
 
         // Job 3: UnloadAll forgets every bundle and frees their assets.
