@@ -29,7 +29,7 @@ namespace ResTransfer.Common.HttpClient
             {
                 return;
             }
-            var val = "&" + key + "=" + value;
+            var val = "&" + key + "=" + Uri.EscapeDataString(value ?? "");
             m_listParam.Add(val);
         }
         public void AddHead(string key, string value)
