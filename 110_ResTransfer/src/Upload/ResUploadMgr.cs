@@ -527,6 +527,10 @@ namespace ResTransfer.Upload
 
 
             List<string> listReplaceTechKeys = new List<string>(); ;
+            // Location of the record's source entry before any change, and the replaced keys that
+            // shared it.
+            string strOldSourceLocation = (listTechKey != null && listTechKey.Contains("source")) ? resData.techInfoData["source"].location : null;
+            List<string> listSourceLinkedKeys = new List<string>();
             List<string> listReplacePreviewKeys = new List<string>();
             for (int i = 0; i < uploadResult.uploadFileResults.Count; i++)
             {
@@ -545,6 +549,10 @@ namespace ResTransfer.Upload
                                  // These fields are written on the existing TechInfoItem object.
                                  // Any other key referencing the same object, such as href or
                                  // source, sees the change too.
+                                 if (resData.techInfoData[techInfo.FileTag].location == strOldSourceLocation)
+                                 {
+                                     listSourceLinkedKeys.Add(techInfo.FileTag);
+                                 }
                                  resData.techInfoData[techInfo.FileTag].location = techInfo.FileServerPath;
                                  resData.techInfoData[techInfo.FileTag].md5 = techInfo.FileMD5;
                                  resData.techInfoData[techInfo.FileTag].size = techInfo.FileSize;
@@ -651,15 +659,18 @@ namespace ResTransfer.Upload
                 }
 
             // Only replaced keys repoint href and source; a main file newly added in the second
-            // pass leaves them as they were. Both keys then share one object, and the last
-            // qualifying key wins. For example, replaced "pc" then "source" leave both pointing at
-            // the source item.
+            // pass leaves them as they were. href follows the last qualifying key; source follows
+            // it only when it is "source", when source was absent, or when source shared that
+            // key's old location, so a separate source file entry is kept.
             for (int i = 0; i < listReplaceTechKeys.Count; i++)
             {
                 String key = listReplaceTechKeys[i];
                 if (key == "pc" || key == "pc_LOD0" || key == "config" || key == "source")
                 {
-                        resData.techInfoData["source"] = resData.techInfoData[key];
+                        if (key == "source" || strOldSourceLocation == null || listSourceLinkedKeys.Contains(key))
+                        {
+                            resData.techInfoData["source"] = resData.techInfoData[key];
+                        }
                         resData.techInfoData["href"] = resData.techInfoData[key];
                 }
             }
