@@ -169,6 +169,10 @@ namespace Tests.ResTransferTests
             Assert.False(string.IsNullOrEmpty(done.CoverData.DentryId));
             using (var web = new WebClient())
                 Assert.Equal(b, web.DownloadData(ResTransferCompontent.Instance.GetURLByFilePath(done.Files[1].FileServerPath)));
+
+            // A job with no cover and no files is answered too.
+            var empty = new UploadFilesData { UserID = "tester", Coverage = CoverageType.ORG_ND_OWNER };
+            Assert.Equal("Success", JsonConvert.DeserializeObject<UploadFilesData>(UploadJob(empty)).UploadStatus);
         }
 
         // Job 2: a resource is created with its file and cover, updated with new files, and given and relieved of a logo.

@@ -304,6 +304,8 @@ namespace ResTransfer.Upload
         /// </summary>
         private void PreUploadToCs(UploadFilesData data, UploadFilesFinish finished)
         {
+            if (finished == null)
+                finished = delegate { };
             if (string.IsNullOrEmpty(data.SessionId))
             {
                 data.UploadStatus = UploadStatus.Failded.ToString();
@@ -384,6 +386,12 @@ namespace ResTransfer.Upload
         {
             List<UploadInfo> list = new List<UploadInfo>();
             var filesCount = data.Files.Count;
+            if (filesCount == 0)
+            {
+                data.UploadStatus = UploadStatus.Success.ToString();
+                finished(GetJson(data));
+                return;
+            }
             for (int i = 0; i < filesCount; i++)
             {
                 var item = data.Files[i];
@@ -428,7 +436,7 @@ namespace ResTransfer.Upload
                             v.FileMime = o.FileMime;
                         }
                     }
-                    if (index == filesCount)
+                    if (index == filesCount && nErrorCount == 0)
                     {
                         data.UploadStatus = UploadStatus.Success.ToString();
                         finished(GetJson(data));
