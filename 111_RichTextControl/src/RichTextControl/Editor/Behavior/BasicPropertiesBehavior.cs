@@ -52,6 +52,7 @@ namespace RichTextControl.Editor.Behavior
         private GameObject _hyperlinkPanel;
 
         private List<string> _fontNames;
+        private bool _updatingUi;
 
         protected override void ApplyInfoInitialize()
         {
@@ -95,11 +96,13 @@ namespace RichTextControl.Editor.Behavior
             var fontNameIndex = _fontNames.IndexOf(richText.Font);
             // Leaves the dropdown unchanged when the font is not in the list, rather than showing
             // a wrong entry.
+            _updatingUi = true;
             if (fontNameIndex >= 0) _fontStyleDropdown.value = fontNameIndex;
 
             //字体大小
             var fontSizeIndex = CommonDefine.FontSizes.ToList().IndexOf(richText.FontSize);
             if (fontSizeIndex >= 0) _fontSizeDropdown.value = fontSizeIndex;
+            _updatingUi = false;
 
             //是否粗体, 斜体
             _boldFrame.SetActive(richText.IsBold);
@@ -114,8 +117,8 @@ namespace RichTextControl.Editor.Behavior
             _imageBackgroundColorApply.color = richText.BackgroundColor;
 
             //上标下标
-            _topMarkFrame.SetActive(richText.IsSubMark);
-            _downMarkFrame.SetActive(richText.IsSupMark);
+            _topMarkFrame.SetActive(richText.IsSupMark);
+            _downMarkFrame.SetActive(richText.IsSubMark);
         }
 
         public void ColorPickerRegister(GameObject colorPanel)
@@ -149,8 +152,8 @@ namespace RichTextControl.Editor.Behavior
         private void ComponentRegister()
         {
             _fontStyleDropdown = transform.Find("Top/UITextFontStyle/DropdownFontStyle").GetComponent<Dropdown>();
-            // Setting the dropdown value in code also fires onValueChanged, so OnUpdateUi and the
-            // size step buttons both apply the font again.
+            // Setting the dropdown value in code also fires onValueChanged; OnUpdateUi suppresses
+            // it, while the size step buttons rely on it to apply the value.
             _fontStyleDropdown.onValueChanged.AddListener(OnFontStyle);
 
             _fontSizeDropdown = transform.Find("Top/UITextFontSize/DropdownFontSize").GetComponent<Dropdown>();
@@ -234,12 +237,14 @@ namespace RichTextControl.Editor.Behavior
         /// </summary>
         private void OnFontStyle(int index)
         {
+            if (_updatingUi) return;
             var fontName = _fontNames[index];
             (_applyInfo as ApplyRichText).OnFontStyle(fontName);
         }
 
         private void OnFontSize(int index)
         {
+            if (_updatingUi) return;
             float fontSize;
             // The size comes from the option label, which must be a number. A fractional label is
             // cut down to an integer.
