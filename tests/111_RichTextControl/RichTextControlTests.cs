@@ -94,6 +94,12 @@ namespace Tests.RichTextControlTests
             window.transform.Find("TextEditor/Top/FontSize").GetComponent<Dropdown>().value = 7;
             Assert.Equal("<b>Hello</b> <size value=20>world</size>", control.text);
             Assert.False(window.transform.Find("TextEditor/Buttom/SupMark").gameObject.activeSelf);
+
+            // The toolbar shows the styles of the selected characters: here the one bold "o".
+            panel.InputField.SelectionAnchorPosition = 4;
+            panel.InputField.SelectionFocusPosition = 5;
+            panel.Update();
+            Assert.True(window.transform.Find("TextEditor/Top/Group/Bold/Button/Check").gameObject.activeSelf);
         }
     }
 }

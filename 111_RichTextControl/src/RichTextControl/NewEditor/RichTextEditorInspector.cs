@@ -63,8 +63,8 @@ namespace RichTextControl.NewEditor
             // With no selection, this shows the formatting just before the caret; otherwise it
             // merges the formatting of the selected range.
             var info = InputField.SelectionAnchorPosition == InputField.CaretPosition ? GetCaretCharInfo( InputField.CaretPosition ) : GetSelectedInfo( InputField.SelectionAnchorPosition , InputField.CaretPosition );
-            // Null at the start of the text or for a selection too short to sample; the toolbar
-            // then keeps its last state.
+            // Null with the caret at the start of the text; the toolbar then keeps its last
+            // state.
             if( info == null )
                 return;
             TextEditor.UpdateRichTextUi( info );
@@ -170,14 +170,12 @@ namespace RichTextControl.NewEditor
         {
             TextInfo ret = null;
             var infos = GetRangeCharInfos( startIndex , endIndex );
-            if( infos.Count <= 1 )
+            if( infos.Count == 0 )
                 return ret;
-            // Starts from the second entry. GetRangeCharInfos drops the null from index 0 only
-            // when start is 0, so for other starts the first selected character is left out of the
-            // merge.
-            ret = infos[1];
+            // Starts from the first selected character and merges the rest into it.
+            ret = infos[0];
 
-            for( int i = 2 ; i < infos.Count ; i++ )
+            for( int i = 1 ; i < infos.Count ; i++ )
             {
                 // Flags stay true only if every merged character has them. Font, size and colours
                 // keep the values of the first merged character.
@@ -204,9 +202,9 @@ namespace RichTextControl.NewEditor
                 startIndex = t;
             }
             ret = new List<TextInfo>();
-            // GetCaretCharInfo(i) reads character i - 1, so this covers characters start - 1
-            // through end - 2.
-            for( int i = startIndex ; i < endIndex ; i++ )
+            // GetCaretCharInfo(i) reads character i - 1, so this covers characters start
+            // through end - 1.
+            for( int i = startIndex + 1 ; i <= endIndex ; i++ )
             {
                 var info = GetCaretCharInfo( i );
                 if( info != null )
