@@ -219,7 +219,7 @@ namespace RichTextControl
             // they get the event and the URL still opens.
             if( UrlClickedEvent == null || UrlClickedEvent.GetPersistentEventCount() == 0 )
                 Application.OpenURL( url );
-            else if( UrlClickedEvent != null )
+            if( UrlClickedEvent != null )
                 UrlClickedEvent.Invoke( url );
         }
 
