@@ -420,7 +420,7 @@ namespace SceneMgr
                 ResTransfer.ResFileType.Configuration, ResTransfer.ResLod.PC, "",
                 ResTransfer.ResStyle.Default);
             fileList.Add(fileInfo);
-            // If GetResDetail fails, saveFinished is never called.
+            // If GetResDetail fails, saveFinished is called with failure.
             ResTransfer.ResTransferCompontent.Instance.GetResDetail(BuildParam, (resourceData) =>
             {
                 if (resourceData.IsSuccess)
@@ -435,6 +435,11 @@ namespace SceneMgr
                         }
                         FireSaveFinishedEvent(saveFinished, result.IsSuccess);
                     },"Org/nd");//存储到机构目录下
+                }
+                else
+                {
+                    Logger.LogWarning("Get Remote Resource Detail Failed!");
+                    FireSaveFinishedEvent(saveFinished, false);
                 }
             });
 
