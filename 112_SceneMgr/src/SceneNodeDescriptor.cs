@@ -287,7 +287,7 @@ namespace SceneMgr
                     return children;
                 }
                 // Null, not an empty list, when the node is gone; Load and Unload with isRecursive
-                // then fail on children.Count.
+                // then visit no children.
                 return null;
             }
         }
@@ -352,8 +352,9 @@ namespace SceneMgr
 
         public override int GetHashCode()
         {
-            // Hashes by Guid, which is null when the node is gone, and then this call throws.
-            return Guid.GetHashCode();
+            // Hashes by Guid, which is null when the node is gone, and then 0 is returned.
+            string guid = Guid;
+            return guid != null ? guid.GetHashCode() : 0;
         }
 
         /// <summary>
@@ -416,12 +417,12 @@ namespace SceneMgr
                 node.Load();
             }
 
-            // The recursion runs even when this node is gone, and then it reaches Children, which
-            // is null.
+            // The recursion runs even when this node is gone, and then Children is null and no
+            // child is visited.
             if (isRecursive)
             {
                 List<SceneNodeDescriptor> children = Children;
-                for (int i = 0; i < children.Count; ++i)
+                for (int i = 0; children != null && i < children.Count; ++i)
                 {
                     children[i].Load(isRecursive);
                 }
@@ -443,7 +444,7 @@ namespace SceneMgr
             if (isRecursive)
             {
                 List<SceneNodeDescriptor> children = Children;
-                for (int i = 0; i < children.Count; ++i)
+                for (int i = 0; children != null && i < children.Count; ++i)
                 {
                     children[i].Unload(isRecursive);
                 }
