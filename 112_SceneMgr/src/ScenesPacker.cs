@@ -131,6 +131,13 @@ namespace SceneMgr {
             rootNode.SaveToLocalFile(localFile, null, false);
             rootNode.Destroy();
             ExportResFromCache(resIDs, tempFolder, (List<string> listGuids, string errMsg) => {
+                if (!string.IsNullOrEmpty(errMsg))
+                {
+                    Debug.Log(errMsg);
+                    if (packFinished != null)
+                        packFinished(false);
+                    return;
+                }
                 GameObject zipController = new GameObject("ZipController");
                 ZipController controller = zipController.AddComponent<ZipController>();
                 controller.CompressPackageEvent += (bool success) =>
