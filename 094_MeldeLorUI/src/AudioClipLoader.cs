@@ -25,6 +25,7 @@ namespace MeldeLor.UI
 
         private readonly Dictionary<GameObject, LoaderTask> _loaderInfo;
         private UnityEngine.WWW _audioRequest;
+        private GameObject _audioRequestTarget;
 
         private AudioClipLoader()
         {
@@ -68,8 +69,8 @@ namespace MeldeLor.UI
         /// <param name="url"></param>
         public void Abort(GameObject target, string url)
         {
-            // The current request is disposed even when the target has no entry in the table.
-            AbortRequest();
+            // The current request is disposed only when it belongs to this target.
+            if (ReferenceEquals(target, _audioRequestTarget)) AbortRequest();
             if (target != null && _loaderInfo.ContainsKey(target))
             {
                 _loaderInfo[target].Task?.Stop();
@@ -143,8 +144,9 @@ namespace MeldeLor.UI
                 NAudioPlayer.CreateWaveFromMp3(wwwURL, filePath);
             }
             // Only one request is held in this field at a time; a newer load overwrites it, and
-            // AbortRequest disposes whichever request is current, whatever target it belongs to.
+            // Abort disposes the current request only for the target that owns it.
             _audioRequest = new WWW(new Uri(wwwURL).AbsoluteUri);
+            _audioRequestTarget = target;
             yield return _audioRequest;
             AudioClip clip = null;
             if (_audioRequest.isDone && string.IsNullOrEmpty(_audioRequest.error))
@@ -181,7 +183,7 @@ namespace MeldeLor.UI
                 // callback.
                 UnityEngine.Object.DestroyImmediate(clip, true);
             }
-            else
+            else if (string.IsNullOrEmpty(www.error))
             {
                 callback.Invoke(string.Empty, 0f);
             }

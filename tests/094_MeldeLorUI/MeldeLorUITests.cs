@@ -397,6 +397,10 @@ namespace Tests.MeldeLorUI
             AudioClipLoader.Instance.GetAudioLength(wav, (e, l) => waveLength = l);
             Frames(2);
             Assert.Equal(length, waveLength, 3);
+            var missing = new List<string>();
+            AudioClipLoader.Instance.GetAudioLength(Path.Combine(_dir, "none.wav"), (e, l) => missing.Add(e));
+            Frames(2);
+            Assert.NotEmpty(Assert.Single(missing));
 
             NAudioPlayer.GetMp3Length(Path.Combine(_dir, "none.mp3"), (e, l) => { error = e; length = l; });
             Assert.NotEmpty(error);
