@@ -182,19 +182,8 @@ namespace ResClassify
 
         public UniRx.IObservable<List<FrontCategoryTagItem>> GetTagDimensionByProject()
         {
-            return Observable.Create<List<FrontCategoryTagItem>>(delegate (UniRx.IObserver<List<FrontCategoryTagItem>> x)
-            {
-                try
-                {
-                    x.OnNext(null);
-                    x.OnCompleted();
-                }
-                catch (Exception exception)
-                {
-                    x.OnError(exception);
-                }
-                return Disposable.Empty;
-            });
+            // Offline, no project has tag dimensions either: the same empty answer as by area.
+            return GetTagDimensionByArea();
         }
 
         /// <summary>
