@@ -1264,7 +1264,8 @@ namespace AnimalEditor.Avatar
                             // A SkinnedMeshRenderer whose parent is named after the model root is
                             // preferred. Otherwise the one on the root itself is used, and if that
                             // is absent the load fails.
-                            skinAsset.skinMesh = skinGo2.Where(x => x.transform.parent != null && x.transform.parent.name == skinGo.name).ToArray().Length > 0 ? skinGo2.Where(x => x.transform.parent != null && x.transform.parent.name == skinGo.name).ToArray()[0] : skinGo.GetComponent<SkinnedMeshRenderer>();
+                            var preferred = skinGo2.FirstOrDefault(x => x.transform.parent != null && x.transform.parent.name == skinGo.name);
+                            skinAsset.skinMesh = preferred != null ? preferred : skinGo.GetComponent<SkinnedMeshRenderer>();
                             if (skinAsset.skinMesh)
                             {
                                 cb(AsyncResult.Success);

@@ -18,10 +18,7 @@ namespace AnimalEditor.Common
                 ImageConversion.LoadImage(t, File.ReadAllBytes(source));
                 var resized = t.ResizeBilinear(w, h);
                 File.WriteAllBytes(dest, resized.EncodeToJPG());
-                if (!ReferenceEquals(resized, t))
-                {
-                    UnityEngine.Object.DestroyImmediate(resized);
-                }
+                UnityEngine.Object.DestroyImmediate(resized);
                 UnityEngine.Object.DestroyImmediate(t);
                 return;
             }

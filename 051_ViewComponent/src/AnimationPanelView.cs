@@ -41,8 +41,8 @@ namespace ViewComponent
         {
             base.SetChilds(childs);
 
-            // Clearing runs before the new list is taken; the old list is released rather than
-            // emptied, so the same list instance may be passed in.
+            // Clearing runs before the new list is taken; the old list is not emptied, so the same
+            // list instance may be passed in.
             ClearChilds();
 
             _childDatas = childs;
@@ -124,7 +124,6 @@ namespace ViewComponent
 
         private void ClearChilds()
         {
-            _childDatas = new List<ModelBase>();
             for (int i = 0; i < _childViews.Count; ++i)
             {
                 // Child views go back to the pool rather than being destroyed.

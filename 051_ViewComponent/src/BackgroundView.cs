@@ -16,8 +16,7 @@ namespace ViewComponent
 
         public List<ModelBase> ChildItems
         {
-            // Clear disposes the old views and detaches the old list, without emptying it,
-            // before it is replaced.
+            // Clear disposes the old views, without emptying the old list, before it is replaced.
             set { Clear(); models = value; RenderItems(); }
             get { return models; }
         }
@@ -29,7 +28,6 @@ namespace ViewComponent
 
         private void Clear()
         {
-            models = new List<ModelBase>();
             for (int i = 0; i < views.Count; i++)
             {
                 ViewManager.Instance.Dispose(views[i]);

@@ -31,7 +31,7 @@ namespace ViewComponent
             }
             set
             {
-                // Clear drops the current list reference before it is replaced; the list itself
+                // Clear disposes the current views before the list is replaced; the list itself
                 // is left intact, so the same instance can be passed back.
                 Clear();
                 models = value;
@@ -54,7 +54,6 @@ namespace ViewComponent
         /// </summary>
         private void Clear()
         {
-            models = new List<ModelBase>();
             for (int i = 0; i < views.Count; i++)
             {
                 ViewManager.Instance.Dispose(views[i]);

@@ -188,15 +188,6 @@ namespace GUISceneManager
             this.loadedWhenPlaying.Clear();
             // Keys are copied first because Stop(scene) removes entries while the loop runs.
             string[] guidsToBeStopped = this.sceneStates.Keys.ToArray();
-            if (this.sceneStates.Count == 0)
-            {
-                foreach (var playableObject in PlayableTypeLoader.Instance.LoadedPlayableObjects)
-                {
-                    playableObject.Stop();
-                }
-                return;
-            }
-
             foreach (string guid in guidsToBeStopped)
             {
                 Stop(guid);

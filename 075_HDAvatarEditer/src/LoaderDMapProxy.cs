@@ -73,7 +73,7 @@ namespace HDAvatarEditer
         /// <summary>
         /// Load data form file~
         /// </summary>
-        void LoadDmapBytesInfo(string Bodyparttype, string dmapName, string normalName, string dmapid, Action<DmapVerticesInfo?> callback)
+        void LoadDmapBytesInfo(string Bodyparttype, string dmapName, string normalName, Action<DmapVerticesInfo?> callback)
         {
             // Only the resources for these two file names are collected and downloaded.
             List<ResId> Resguids = InputData.CollectDmapBytesResources(Owner.CharacterSerializedata, new List<string> { dmapName, normalName });
@@ -489,7 +489,7 @@ namespace HDAvatarEditer
                      {
                          Promise<object> btsPromise = new Promise<object>((p, pdata) =>
                          {
-                             LoadDmapBytesInfo(item.Value.part.PartName, dmapName, normalName, InputData.DmapId, LoadResult =>
+                             LoadDmapBytesInfo(item.Value.part.PartName, dmapName, normalName, LoadResult =>
                              {
                                  if (LoadResult != null)
                                  {

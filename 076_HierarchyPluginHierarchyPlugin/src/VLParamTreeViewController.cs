@@ -76,7 +76,6 @@ namespace HierarchyPlugin.HierarchyPlugin
 
             VLTreeViewSelectState state = VLTreeViewSelectState.NOSELECT;
 
-            VLParamTreeViewDataNode p = parentNode as VLParamTreeViewDataNode;
             if (Selectd)
             {
                 state = VLTreeViewSelectState.MULTISELECT;

@@ -106,18 +106,13 @@ namespace LoginModule
                 if (TimeStampList == null) TimeStampList = new List<long>();
                 while (TimeStampList.Contains(result))
                     result++;
-                if (!TimeStampList.Contains(result))
-                {
-                    TimeStampList.Add(result);
-                    // Only the last 100 stamps are remembered, so a value older than that window
-                    // could be issued again.
-                    if (TimeStampList.Count > 100)
-                        TimeStampList.RemoveAt(0);
-                    return result;
-                }
+                TimeStampList.Add(result);
+                // Only the last 100 stamps are remembered, so a value older than that window
+                // could be issued again.
+                if (TimeStampList.Count > 100)
+                    TimeStampList.RemoveAt(0);
+                return result;
             }
-            // Not reached in practice: a duplicate is advanced past already issued values above.
-            return GetTimeStamp();
         }
 
         /// <summary>

@@ -33,9 +33,8 @@ namespace LoginModule
                 foreach (var key in parameters.Keys)
                 {
                     if (i > 0)
-                        builder.AppendFormat("&{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(parameters[key] ?? string.Empty));
-                    else
-                        builder.AppendFormat("{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(parameters[key] ?? string.Empty));
+                        builder.Append('&');
+                    builder.AppendFormat("{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(parameters[key] ?? string.Empty));
                     i++;
                 }
                 byte[] data = charset.GetBytes(builder.ToString());

@@ -258,7 +258,7 @@ namespace MeldeLor.UI
             // source time may never equal Length exactly,
             // e.g. 29.96 of 30 s counts as ended. The order is stop, then PlayEndEvent, then
             // replay from 0 when looping.
-            if (stoppedAtEnd || Math.Abs(seconds - Length) < 0.05f)
+            if (Math.Abs(seconds - Length) < 0.05f)
             {
                 Stop();
                 PlayEndEvent?.Invoke();

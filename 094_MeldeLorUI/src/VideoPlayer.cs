@@ -420,6 +420,7 @@ namespace MeldeLor.UI
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
+                default:
                     _playerProxy = new UnityVideoPlayerProxy(this);
                     Target.texture = ((UnityVideoPlayerProxy) _playerProxy).Target;
                     break;
@@ -430,10 +431,6 @@ namespace MeldeLor.UI
                     break;
                 case RuntimePlatform.PS3:
                 case RuntimePlatform.XBOX360:
-                    break;
-                default:
-                    _playerProxy = new UnityVideoPlayerProxy(this);
-                    Target.texture = ((UnityVideoPlayerProxy) _playerProxy).Target;
                     break;
             }
 

@@ -70,18 +70,7 @@ namespace ASEInteractive
 
         public int AddPerformanceAutoReleaseInteractive<T>(ILuaInteractiveInfo info) where T : ISRPerformance
         {
-            Transform interactiveTrans;
-            if (info.objPath == null || info.objPath == "")
-            {
-                interactiveTrans = info.root.transform;
-            }
-            else
-            {
-                interactiveTrans = info.root.transform.FindChild(info.objPath);
-            }
-            int nPerformaceId;
-            SRPerformanceFacade.CreatePerformance<T>(interactiveTrans.gameObject, info.objPath, info.strParam, out nPerformaceId);
-            return nPerformaceId;
+            return AddPerformanceInteractive<T>(info);
         }
 
         Dictionary<string, Action<SRInteractiveData>> dataDict = new Dictionary<string, Action<SRInteractiveData>>();

@@ -67,9 +67,10 @@ namespace RalvoRo.ChemistryEngine.Core
                 var maxAdsorb = adsorbArtifact.FindMatter(rule.AdsorbMatter.name, rule.AdsorbMatter.type).mol * rule.Record.coefficient;
                 var adsorbDelta = Math.Min(maxAdsorb, speed * EngineConfig.TimeStep);
 
-                if (adsorbArtifact.FindMatter(beAdsorbedMatter.name, beAdsorbedMatter.type) != null)
+                var adsorbed = adsorbArtifact.FindMatter(beAdsorbedMatter.name, beAdsorbedMatter.type);
+                if (adsorbed != null)
                 {
-                    var deltaMatter = maxAdsorb - adsorbArtifact.FindMatter(beAdsorbedMatter.name, beAdsorbedMatter.type).mol;
+                    var deltaMatter = maxAdsorb - adsorbed.mol;
                     adsorbDelta = Math.Min(adsorbDelta, deltaMatter);
                     if (adsorbDelta <= 0)
                     {

@@ -86,7 +86,7 @@ namespace RalvoRo.ChemistryEngine.Core
                         // A matter with no chemical data is treated as not soluble and is skipped.
                         var chemicalData = chem.GetChemical();
                         var isSoluble = null != chemicalData && ChemDataInstance.Instance.DissolveInstance.CheckSoluble(chemicalData.Record.inChi);
-                        if (null != chemicalData && isSoluble && art.CheckMatterIsExposed(chem.inchi, chem.phyType))
+                        if (isSoluble && art.CheckMatterIsExposed(chem.inchi, chem.phyType))
                         {
                             dissolveObjList.Add(new DissolveObject { obj = chem, artifact = art });
                         }

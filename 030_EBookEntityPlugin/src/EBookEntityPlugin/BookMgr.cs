@@ -30,7 +30,6 @@ namespace EBookEntityPlugin
                 return false;
             }
             Book book = new Book();
-            // A duplicate id is logged and no second book is loaded.
             AddBook(resID, book);
             return book.LoadBookByGuid(resID, OnLoadProgress, OnCreateFinish, eBookViewType);
         }
@@ -51,11 +50,6 @@ namespace EBookEntityPlugin
 
         private void AddBook(string mGuid, Book mBook)
         {
-            if (mDictBook.ContainsKey(mGuid))
-            {
-                Debug.LogError("mDictBook is contain this book,the guid is " + mGuid);
-                return;
-            }
             mDictBook.Add(mGuid, mBook);
         }
 

@@ -82,14 +82,12 @@ namespace SequenceExtension
                 object[] args = AgentSystem.AgentSystem.singleton._lua.DoString(chunk, "chunk");
                 LuaFunction func = args[0] as LuaFunction;
                 Agent ag = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(obj);
-                // When no agent belongs to this object the function is never called, and the next
-                // line then throws on the null agent, which the catch below turns into a log line.
+                // When no agent belongs to this object the function is never called; the same line
+                // as the catch below is logged.
                 if (ag != null)
                     func.Call(ag.insTable);
-                // Only reached when there is no agent; it throws on the null agent before any
-                // snippet runs.
                 else
-                    ag._lua.DoString(luaStr, "chunk");
+                    Debug.Log("脚本参数报错，请找王小明");
             }
             catch (Exception)
             {

@@ -669,15 +669,8 @@ namespace GUIScene
             var children = new List<SceneNodeDescriptor>();
 
             // The loop runs once per child node and reads each child node in turn.
-            var trans = node.RealObject.GetComponentsInChildren<UnityEngine.Transform>(false);
-            for (int i = 0; i < node.Children.Count; i++)
+            foreach (GUISceneManager.SceneNode cnode in node.Children)
             {
-                var nodes = node.Children;
-                GUISceneManager.SceneNode cnode = null;
-                if (nodes.Count > i)
-                {
-                    cnode = nodes[i];
-                }
                 // Skips a child node whose Guid equals this node's own.
                 if (cnode != null && cnode.Guid != Guid)
                 {

@@ -226,15 +226,10 @@ namespace PriviZo.MediaComponent
 
         /// <summary>
         /// Hiding is deferred one frame while this object is active, so a pointer that has just
-        /// entered keeps the panel up. The first SetActive call only ever switches the object on.
+        /// entered keeps the panel up.
         /// </summary>
         public void ShowControlPanel(bool isShow)
         {
-            if (ControlPanel != null)
-            {
-                if (isShow) ControlPanel.SetActive(true);
-            }
-
             _isPanelShow = isShow;
             if (ControlPanel != null)
             {

@@ -72,9 +72,7 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
 			Camera.main.farClipPlane = Camera.main.farClipPlane + _distance *2;
 			
 			// 360 - 40 = 320 is the same yaw as -40.
-			_moveQotation = Quaternion.Euler(_initAngle.x, 360 - _initAngle.y, _initAngle.z);
-			_m_x = _moveQotation.eulerAngles.y;
-			_m_y = Mathf.DeltaAngle(0f, _moveQotation.eulerAngles.x);
+			RestRotation();
 			
 			
 			_distance = Mathf.Clamp(_distance, _minDistance, _maxDistance);
