@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using ActionSystemShell;
 using UnityEngine;
@@ -56,23 +57,23 @@ namespace SceneMgr
             string[] anchorMax = AnalysisString( anchorMaxStr);
             if (anchorMax != null && anchorMax.Length == 2)
             {
-                // float.Parse follows the current culture, so a comma used as the decimal mark
-                // would change the parse.
-                rect.anchorMax = new Vector2(float.Parse(anchorMax[0]), float.Parse(anchorMax[1]));
+                // Values are parsed with the invariant culture, so a point is always the decimal
+                // mark.
+                rect.anchorMax = new Vector2(float.Parse(anchorMax[0], CultureInfo.InvariantCulture), float.Parse(anchorMax[1], CultureInfo.InvariantCulture));
             }
             //锚点最小
             string anchorMinStr = element.GetAttribute("anchormin");
             string[] anchorMin = AnalysisString(anchorMinStr);
             if (anchorMin != null && anchorMin.Length == 2)
             {
-                rect.anchorMin = new Vector2(float.Parse(anchorMin[0]), float.Parse(anchorMin[1]));
+                rect.anchorMin = new Vector2(float.Parse(anchorMin[0], CultureInfo.InvariantCulture), float.Parse(anchorMin[1], CultureInfo.InvariantCulture));
             }
             //中心点
             string pivotStr = element.GetAttribute("pivot");
             string[] pivote= AnalysisString(pivotStr);
             if (pivote != null && pivote.Length == 2)
             {
-                rect.pivot = new Vector2(float.Parse(pivote[0]), float.Parse(pivote[1]));
+                rect.pivot = new Vector2(float.Parse(pivote[0], CultureInfo.InvariantCulture), float.Parse(pivote[1], CultureInfo.InvariantCulture));
             }
             //位置
             string position = element.GetAttribute("position");
@@ -81,21 +82,21 @@ namespace SceneMgr
             // attribute is skipped.
             if (positions != null && positions.Length == 3)
             {
-                rect.transform.position = new Vector3(float.Parse(positions[0]), float.Parse(positions[1]), float.Parse(positions[2]));
+                rect.transform.position = new Vector3(float.Parse(positions[0], CultureInfo.InvariantCulture), float.Parse(positions[1], CultureInfo.InvariantCulture), float.Parse(positions[2], CultureInfo.InvariantCulture));
             }
             //大小 偏移值
             string sizedelta = element.GetAttribute("sizedelta");
             string[] sizedeltas = AnalysisString(sizedelta);
             if (sizedeltas != null && sizedeltas.Length == 2)
             {
-                rect.sizeDelta = new Vector2(float.Parse(sizedeltas[0]), float.Parse(sizedeltas[1]));
+                rect.sizeDelta = new Vector2(float.Parse(sizedeltas[0], CultureInfo.InvariantCulture), float.Parse(sizedeltas[1], CultureInfo.InvariantCulture));
             }
             //旋转
             string rotationStr = element.GetAttribute("rotation");
             string[] rotations = AnalysisString(rotationStr);
             if (rotations != null && rotations.Length == 4)
             {
-                rect.transform.rotation = new Quaternion(float.Parse(rotations[0]), float.Parse(rotations[1]), float.Parse(rotations[2]), float.Parse(rotations[3]));
+                rect.transform.rotation = new Quaternion(float.Parse(rotations[0], CultureInfo.InvariantCulture), float.Parse(rotations[1], CultureInfo.InvariantCulture), float.Parse(rotations[2], CultureInfo.InvariantCulture), float.Parse(rotations[3], CultureInfo.InvariantCulture));
             }
             // The object is detached before scaling, so localScale applies without a parent and is
             // then kept in world space when it is reattached.
@@ -106,7 +107,7 @@ namespace SceneMgr
             string[] scales = AnalysisString(scaleStr);
             if (scales != null && scales.Length == 3)
             {
-                rect.localScale = new Vector3(float.Parse(scales[0]), float.Parse(scales[1]), float.Parse(scales[2]));
+                rect.localScale = new Vector3(float.Parse(scales[0], CultureInfo.InvariantCulture), float.Parse(scales[1], CultureInfo.InvariantCulture), float.Parse(scales[2], CultureInfo.InvariantCulture));
             }
             obj.transform.SetParent(tf);
         }

@@ -19,19 +19,19 @@ namespace SceneMgr
         {
 
             //坐标
-            string position = String.Format("{0},{1},{2}", rectTransform.position.x, rectTransform.position.y, rectTransform.position.z);
+            string position = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", rectTransform.position.x, rectTransform.position.y, rectTransform.position.z);
             //旋转
-            string rotation = String.Format("{0},{1},{2},{3}", rectTransform.rotation.x, rectTransform.rotation.y, rectTransform.rotation.z, rectTransform.rotation.w);
+            string rotation = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", rectTransform.rotation.x, rectTransform.rotation.y, rectTransform.rotation.z, rectTransform.rotation.w);
             //缩放
-            string localScale = String.Format("{0},{1},{2}", rectTransform.lossyScale.x, rectTransform.lossyScale.y, rectTransform.lossyScale.z);
+            string localScale = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", rectTransform.lossyScale.x, rectTransform.lossyScale.y, rectTransform.lossyScale.z);
 
 
             // These anchor, pivot and size attributes use the lowercase names the RectTransform
             // reader expects.
-            string anchorMax = String.Format("{0},{1}", rectTransform.anchorMax.x, rectTransform.anchorMax.y);
-            string anchorMin = String.Format("{0},{1}", rectTransform.anchorMin.x, rectTransform.anchorMin.y);
-            string pivot = String.Format("{0},{1}", rectTransform.pivot.x, rectTransform.pivot.y);
-            string sizeDelta = String.Format("{0},{1}", rectTransform.sizeDelta.x, rectTransform.sizeDelta.y);
+            string anchorMax = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", rectTransform.anchorMax.x, rectTransform.anchorMax.y);
+            string anchorMin = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", rectTransform.anchorMin.x, rectTransform.anchorMin.y);
+            string pivot = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", rectTransform.pivot.x, rectTransform.pivot.y);
+            string sizeDelta = String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", rectTransform.sizeDelta.x, rectTransform.sizeDelta.y);
 
             //属性赋值
             element.SetAttribute("type", "recttransform");
