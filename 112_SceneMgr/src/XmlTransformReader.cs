@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace SceneMgr
@@ -13,13 +14,13 @@ namespace SceneMgr
             : base(element, obj)
         {
             // Values that are missing or don't have exactly 3 (or 4) parts are skipped;
-            // float.Parse uses the current culture and throws on bad text.
+            // float.Parse uses the invariant culture and throws on bad text.
             string position = element.GetAttribute("position");
             if (!string.IsNullOrEmpty(position))
             {
                 string[] pos = position.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (pos.Length == 3)
-                    obj.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), float.Parse(pos[2]));
+                    obj.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), float.Parse(pos[2], CultureInfo.InvariantCulture));
             }
 
             string rotation = element.GetAttribute("rotation");
@@ -27,7 +28,7 @@ namespace SceneMgr
             {
                 string[] rot = rotation.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (rot.Length == 4)
-                    obj.transform.rotation = new Quaternion(float.Parse(rot[0]), float.Parse(rot[1]), float.Parse(rot[2]), float.Parse(rot[3]));
+                    obj.transform.rotation = new Quaternion(float.Parse(rot[0], CultureInfo.InvariantCulture), float.Parse(rot[1], CultureInfo.InvariantCulture), float.Parse(rot[2], CultureInfo.InvariantCulture), float.Parse(rot[3], CultureInfo.InvariantCulture));
             }
 
             // Detaching from the parent makes localScale equal to world scale, matching the
@@ -40,7 +41,7 @@ namespace SceneMgr
             {
                 string[] sc = scale.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (sc.Length == 3)
-                    obj.transform.localScale = new Vector3(float.Parse(sc[0]), float.Parse(sc[1]), float.Parse(sc[2]));
+                    obj.transform.localScale = new Vector3(float.Parse(sc[0], CultureInfo.InvariantCulture), float.Parse(sc[1], CultureInfo.InvariantCulture), float.Parse(sc[2], CultureInfo.InvariantCulture));
             }
 
             obj.transform.SetParent(parentTransform);

@@ -32,11 +32,11 @@ namespace SceneMgr
             Vector3 s = transform.lossyScale;
             scale = new float[] { s.x, s.y, s.z };
 
-            // Floats are formatted with the current culture, so the file must be read under a
-            // culture with the same decimal separator.
-            string posString = string.Format("{0},{1},{2}", pos[0], pos[1], pos[2]);
-            string rotString = string.Format("{0},{1},{2},{3}", ros[0], ros[1], ros[2], ros[3]);
-            string scaleString = string.Format("{0},{1},{2}", scale[0], scale[1], scale[2]);
+            // Floats are formatted with the invariant culture, so the file must be read with
+            // the invariant culture's decimal separator.
+            string posString = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", pos[0], pos[1], pos[2]);
+            string rotString = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", ros[0], ros[1], ros[2], ros[3]);
+            string scaleString = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", scale[0], scale[1], scale[2]);
 
             element.SetAttribute("type", "transform");
             element.SetAttribute("position", posString);
