@@ -119,8 +119,10 @@ namespace ScrollBarControl
         private void ShowButtonControl()
         {
             GetBtnRefrence();
-            // In Normal style the arrows are visible and not internal; nothing here reactivates
-            // them after a Level style has hidden them.
+            // In Normal style the arrows are visible and not internal; they are reactivated here
+            // after a Level style has hidden them.
+            btnup?.gameObject.SetActive(true);
+            btndown?.gameObject.SetActive(true);
             SetInternal(btnup?.gameObject, false);
             SetInternal(btndown?.gameObject, false);
             SetInternal(LeftImageControl.gameObject, false);
