@@ -148,9 +148,9 @@ namespace NS_Sequence
             ChangeManagers.Clear();
 
             // A zero scale is read as "origin never captured", so the transform is sampled once;
-            // data loaded with a non-zero scale keeps its stored origin. If gObj is null here this
-            // throws before the warning below is reached.
-            if(origionScale == Vector3.zero)
+            // data loaded with a non-zero scale keeps its stored origin. If gObj is null here the
+            // sampling is skipped.
+            if(origionScale == Vector3.zero && gObj != null)
             {
                 origionPosition = gObj.transform.position;
                 origionRotation = gObj.transform.rotation;
