@@ -235,7 +235,9 @@ namespace NS_Sequence
             for (int i = this.listKeyFrame.Count - 1; i >= 0; --i)
             {
                 // Stops once every requested frame has been matched. Requested frames with no key
-                // are not skipped, so a miss blocks matching of all smaller frames.
+                // are skipped so that smaller frames can still be matched.
+                while (keyframeindex >= 0 && keyframes[keyframeindex] > this.listKeyFrame[i].keyframe)
+                    keyframeindex--;
                 if (keyframeindex < 0) return;
 
                 if (this.listKeyFrame[i].keyframe == keyframes[keyframeindex])
@@ -261,19 +263,19 @@ namespace NS_Sequence
             // Clears the target frames first so that moved keys never share a frame with a key
             // already there. For example, with keys 1, 2, 3, moving {1} by +1 drops key 2, then
             // renames 1 to 2.
-            RemoveKeyFrames(newkeyframes);
+            RemoveKeyFrames(newkeyframes.Except(keyframes).ToList());
             int curKeyIndex = 0;
             for (int i = 0; i < this.listKeyFrame.Count; i++)
             {
-                if (curKeyIndex >= keyframes.Count()) return;
+                if (curKeyIndex >= keyframes.Count()) break;
                 if (keyframes[curKeyIndex] == this.listKeyFrame[i].keyframe)
                 {
-                    // Keys are renamed in place without re-sorting, so listKeyFrame order is
-                    // preserved only if the move does not carry a key past its neighbours.
+                    // Keys are renamed in place; listKeyFrame is re-sorted by frame afterwards.
                     this.listKeyFrame[i].keyframe = newkeyframes[curKeyIndex];
                     curKeyIndex++;
                 }
             }
+            this.listKeyFrame.Sort((a, b) => a.keyframe.CompareTo(b.keyframe));
         }
 
         public virtual int GetKeyFrameIndex(int frame)

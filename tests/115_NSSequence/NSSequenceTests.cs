@@ -57,6 +57,25 @@ namespace Tests.NSSequence
             Assert.False(seq.gObj.activeSelf);
         }
 
+        // The editor's key moves and removal: keys moved onto frames the moved keys leave keep their values, a key moved
+        // past its neighbour leaves the list in frame order, and a removal skips a requested frame that has no key.
+        [Fact]
+        public void MovedKeysKeepTheirValuesAndOrder()
+        {
+            SequenceMgr mgr = Init();
+            Sequence seq = Add(mgr, "ball", Vector3.zero);
+            mgr.Load();
+            SequenceTrackBase loc = Track(seq, "SequenceTrack_Location");
+            for (int f = 1; f <= 3; f++) Key(loc, f, new Vector3(f, 0, 0));
+            loc.MoveFrames(new List<int> { 1, 2 }, 1);
+            Assert.Equal(new[] { 2, 3 }, loc.listKeyFrame.Select(k => k.keyframe));
+            Assert.Equal(new[] { 1f, 2f }, loc.listKeyFrame.Select(k => ((Track_KeyFrame_Vector3)k).data.x));
+            loc.MoveFrames(new List<int> { 2 }, 5);
+            Assert.Equal(new[] { 3, 7 }, loc.listKeyFrame.Select(k => k.keyframe));
+            loc.RemoveKeyFrames(new List<int> { 3, 5 });
+            Assert.Equal(new[] { 7 }, loc.listKeyFrame.Select(k => k.keyframe));
+        }
+
         [Fact]
         public void ChangesOfOneTypeFromSeveralTracksAddUp()
         {
