@@ -13,8 +13,8 @@ namespace SequenceExtension
         {
             base.Init();
             gObjactivestate = gObj.activeSelf;
-            // Kept so the state from before the sequence is known, though Destroy always sets the
-            // object active.
+            // Kept so the state from before the sequence is known; Destroy restores the object to
+            // it.
             defualtactive = gObj.activeSelf;
         }
         public override void AddKeyFrame(Track_KeyFrame key)
@@ -101,10 +101,10 @@ namespace SequenceExtension
         {
             // 要将active勾选放回去
             base.Destroy();
-            // The object may already be destroyed with the scene, so check before reactivating it.
+            // The object may already be destroyed with the scene, so check before restoring it.
             if( gObj != null)
             {
-                gObj.SetActive(true);
+                gObj.SetActive(defualtactive);
             }
         }
     }
