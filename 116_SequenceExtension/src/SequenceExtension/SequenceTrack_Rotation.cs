@@ -87,9 +87,9 @@ namespace SequenceExtension
         public override void UIInputChangeValue(Object newValue)
         {
             base.UIInputChangeValue(newValue);
-            // The inverse is multiplied on the right here, unlike CaculateNewOffset, so the two
-            // give different offsets unless the rotations commute.
-            list_changes[0].offset = (Quaternion)newValue * Quaternion.Inverse(Owner.origionRotation);
+            // The inverse is multiplied on the left here, as in CaculateNewOffset, so the two
+            // give the same offset.
+            list_changes[0].offset = Quaternion.Inverse(Owner.origionRotation) * (Quaternion)newValue;
         }
         // 合并关键帧，用来压缩数据
         public override void MergeKeyframe(int begin = 0, float Tolerance = 0.01f)
