@@ -326,9 +326,14 @@ namespace SequenceExtension
                 }
                 else
                 {
-                    // An existing controller that is not an AnimatorOverrideController leaves
-                    // ovController null.
+                    // An existing controller that is not an AnimatorOverrideController is wrapped
+                    // in one.
                     ovController = m_Animator.runtimeAnimatorController as AnimatorOverrideController;
+                    if (ovController == null)
+                    {
+                        ovController = new AnimatorOverrideController(m_Animator.runtimeAnimatorController);
+                        m_Animator.runtimeAnimatorController = ovController;
+                    }
                 }
 
                 bInitOk = true;

@@ -217,6 +217,11 @@ namespace SequenceExtension
             else
             {
                 ovController = m_Animator.runtimeAnimatorController as AnimatorOverrideController;
+                if (ovController == null)
+                {
+                    ovController = new AnimatorOverrideController(m_Animator.runtimeAnimatorController);
+                    m_Animator.runtimeAnimatorController = ovController;
+                }
             }
 
             bInitOk = true;
