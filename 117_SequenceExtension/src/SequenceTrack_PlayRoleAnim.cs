@@ -122,12 +122,13 @@ namespace SequenceExtension
             {
                 /// summary: 
                 ///增加判断当前帧小于第一个关键帧时的动画采样
-                if (NowFrame < key.keyframe)
+                if (NowFrame <= key.keyframe)
                 {
-                    // Before a keyframe the frame samples that key at 0 s, unless the previous
-                    // call chose the base pose.
+                    // Before or at a keyframe the frame samples that key at 0 s, unless the
+                    // previous call chose the base pose.
                     if (!bBaseAnim && !bSet)
                     {
+                        bSet = true;
                         animationSec = 0;
                         FramePre = key.keyframe;
                     }
