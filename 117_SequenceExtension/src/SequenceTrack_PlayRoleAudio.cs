@@ -266,8 +266,8 @@ namespace SequenceExtension
         /// </summary>
         public override void Destroy()
         {
-            // Owner?. guards only Owner. A null gObj would throw at this point.
-            var character = Owner?.gObj.GetComponentInChildren<HDAvatarEditer.Character>();
+            // Both Owner and gObj are checked before the lookup.
+            var character = (Owner != null && Owner.gObj != null) ? Owner.gObj.GetComponentInChildren<HDAvatarEditer.Character>() : null;
             if (character != null)
             {
                 Debug.Log("Character not find");
