@@ -49,6 +49,12 @@ namespace SequenceMasterMain
             // The count must be set before any load starts, since subclasses decrement it in
             // SeqMgrLoadFinish and finish at zero.
             leftcount = nodeAllSequence.Count;
+            if (leftcount == 0)
+            {
+                if (cbAllSequenceLoadFinish != null)
+                    cbAllSequenceLoadFinish(true);
+                return;
+            }
             foreach (var item in nodeAllSequence)
             {
                 // Each child's text is the value written by GetCurrentSequenceData from listXml;
