@@ -100,6 +100,31 @@ namespace Tests.SequenceMasterMainTests
             PlayerLoopRunner.ClearScene();
         }
 
+        // Saving all scenes stores in each scene's info its own managers only, whichever scene is being edited.
+        [Fact]
+        public void SavingAllScenesKeepsEachScenesOwnSequences()
+        {
+            SceneManager.Instance.CreatePackage();
+            var first = SceneManager.Instance.CreateScene(true);
+            var second = SceneManager.Instance.CreateScene(false);
+            var master = SequenceMasterMain.SequenceMasterMain.singleton;
+            master.Init();
+            var control = SequenceControl.singleton;
+            foreach (var scene in new[] { first, second })
+            {
+                var sequences = control.CreateSceneSequences();
+                sequences.guid = scene.Root.Guid;
+                sequences.RefreshOneSequenceMgr(new SequenceMgr { name = scene == first ? "Intro" : "Outro" });
+            }
+            control.curEditScene = control.GetSceneSequencesByGuid(first.Root.Guid);
+            master.SaveAllSceneSequence();
+
+            Assert.Contains("File=\"Intro\"", first.Root.GetInfo("seq"));
+            Assert.DoesNotContain("File=\"Outro\"", first.Root.GetInfo("seq"));
+            Assert.Contains("File=\"Outro\"", second.Root.GetInfo("seq"));
+            Assert.DoesNotContain("File=\"Intro\"", second.Root.GetInfo("seq"));
+        }
+
         // Job 2 with 119's job 3: a scene's sequence saved with the scene, loaded for play and played finds its object by
         // the node's guid, also on a node with children (a Panel holding a Crate).
         [Fact]

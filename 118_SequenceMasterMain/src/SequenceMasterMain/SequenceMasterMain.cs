@@ -205,10 +205,21 @@ namespace SequenceMasterMain
         {
             Debug.Log("SaveScene Delegate Work!");
             var sceneDisc = SceneManager.Instance.Scenes;
+            var editScene = SequenceControl.singleton.curEditScene;
+            var editXml = SequenceControl.singleton.listXml;
             foreach (var sd in sceneDisc)
             {
+                var sceneSequences = SequenceControl.singleton.listScene.Find(x => x.guid == sd.Root.Guid);
+                if (sceneSequences == null)
+                    continue;
+                SequenceControl.singleton.curEditScene = sceneSequences;
+                // Another scene's managers are written to a list of their own, so its info holds
+                // none of the edit scene's.
+                SequenceControl.singleton.listXml = sceneSequences == editScene ? editXml : new Dictionary<string, string>();
                 SaveSequenceData(sd);
             }
+            SequenceControl.singleton.curEditScene = editScene;
+            SequenceControl.singleton.listXml = editXml;
         }
 
         /// <summary>
