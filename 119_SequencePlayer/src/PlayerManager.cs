@@ -86,10 +86,9 @@ namespace SequencePlayer
 			// The manager's own MgrRunOver is passed in, not the caller's callback, so it can
 			// remove the list entry before forwarding.
 			SequenceMgrRunnner runner = new SequenceMgrRunnner(mgr, secionOrder, MgrRunOver, beginframe);
-			runner.Run();
-			// If the run ends during runner.Run(), MgrRunOver fires before this Add, finds no
-			// entry, and the entry added here stays in the list.
+			// Added before Run, so a run that ends inside Run finds its entry in MgrRunOver.
 			listmgr.Add(new Stu_Mgr_CB(runner, runOver));
+			runner.Run();
 			Debug.Log("Player Sequencemgr:" + mgr.name);
 		}
 
@@ -152,8 +151,8 @@ namespace SequencePlayer
 		public void PlaySequence(Sequence seq, SequenceRunner.RunOver runOver = null, int begin = 0, int end = 0)
 		{
 			SequenceRunner runner = new SequenceRunner(seq, SequenceRunOver, begin, end);
-			runner.Run();
 			listseq.Add(new Stu_Seq_CB(runner, runOver));
+			runner.Run();
 			Debug.Log("Player Sequence:" + seq.name);
 		}
 
@@ -209,8 +208,8 @@ namespace SequencePlayer
 		public void PlaySection(SequenceMgr mgr, Section section, SectionRunner.SectionRunOver runOver = null, int begin = 0)
 		{
 			SectionRunner runner = new SectionRunner(mgr, section, SectionRunOver, begin);
-			runner.Run();
 			listsec.Add(new Stu_Sec_CB(runner, runOver));
+			runner.Run();
 			Debug.Log("Player Section:" + mgr.name + "," + section.name);
 		}
 

@@ -55,19 +55,21 @@ namespace SequencePlayer
             // reach it.
             runner = new SequenceRunner(sequence, SequnceRunOver, curSection.beginFrame, curSection.endFrame); 
             listRunner.Add(runner);
+            sequenceCount++;    // 序列运行数加1
             bool bRun = runner.Run();
-            if(bRun)
-                sequenceCount++;    // 序列运行数加1
+            if(!bRun)
+                sequenceCount--;
         }
 
 
         // 序列运行完成回调
         public void SequnceRunOver(Sequence seq, int OverFrame)
         {
-            // The section ends only when the last started sequence reports over; the final
-            // sequence's frame is passed on.
+            // The section ends only when the last started sequence reports over, and only once
+            // (sequences that end inside Run each bring the count to 0); the final sequence's
+            // frame is passed on.
             sequenceCount--;    // 序列运行数减1
-            if (sequenceCount == 0)
+            if (sequenceCount == 0 && !bRunOver)
             {
                
                 bRunOver = true;

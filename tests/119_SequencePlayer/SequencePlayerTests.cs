@@ -67,6 +67,28 @@ namespace Tests.SequencePlayer
             Assert.Equal(-1, Player.GetRunFrame(mgr));
         }
 
+        // A manager without frames ends inside the play call: both its sequences end at once and the caller hears it once.
+        [Fact]
+        public void ManagerWithoutFramesCallsBackOnce()
+        {
+            SequenceMgr mgr = Init();
+            mgr.maxFrame = 0;
+            Add(mgr, "a", Vector3.zero);
+            Add(mgr, "b", Vector3.zero);
+            mgr.Load();
+            int calls = 0;
+            try
+            {
+                Player.PlaySequenceMgr(mgr, null, (m, f) => calls++);
+                Assert.Equal(1, calls);
+                Assert.Equal(-1, Player.GetRunFrame(mgr));
+            }
+            finally
+            {
+                Player.StopAll();
+            }
+        }
+
         [Fact]
         public void OneSequenceOrOneSectionPlaysOverItsFrames()
         {
