@@ -102,6 +102,7 @@ namespace SequencePlayer
 
 		public void Stop()
 		{
+			order.Clear();
 			if (sectionRunner != null)
 				sectionRunner.Stop();
 			// Stop flags the run over even if the section's end callback never fires, so
