@@ -88,13 +88,14 @@ namespace SequencePlayer
         // 停止执行
         public void Stop()
         {
+            bool wasRun = bRun;
             bRun = false;
 
 			if (curSequence != null)
             {
                 curSequence.Stop();
             }
-            if (delRunOver != null)
+            if (wasRun && delRunOver != null)
             {
                 delRunOver(curSequence,curFrame);
             }
