@@ -286,6 +286,7 @@ namespace SmashPlayer.Src.Core.Video
 
                 this.playTimeS = playTimeS;
                 startTime = playTimeS;
+                elapsedTime = 0;
                 PlayAtTime(playTimeS);
 
                 CheckPlayEnd_Normal(database.hasEndPts, database.endPts);
