@@ -31,9 +31,10 @@ namespace SmashPlayer.Src.UnityComponent
             this.playerAttached = playerAttached;
 
             if (playerAttached != null)
+            {
                 playerAttached.Register(this);
-
-            player.Attach(playerAttached.player);
+                player.Attach(playerAttached.player);
+            }
         }
         public void Detach()
         {
