@@ -622,6 +622,8 @@ public class GearCamera : IMinoLixMainInput
     /// </summary>
     void SetRaycasterEnable(bool enable)
     {
+        if (m_culCamera == null)
+            return;
         // Raycasters are created lazily on first use and reused afterwards. Only their enabled
         // flag follows later calls.
         if (!dicraycast.ContainsKey(SRRaycastMode.COLLIDER))

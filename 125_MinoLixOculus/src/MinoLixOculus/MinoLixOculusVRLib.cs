@@ -326,6 +326,10 @@ namespace MinoLixOculus
             m_Scaler = m_rotator;
             m_Slider = m_root.transform.Find("Rotater").transform.Find("Slider").gameObject;
             m_cameraObject = m_culCamera.gameObject;
+            if (enableRaycaster)
+            {
+                SetRaycasterEnable(true);
+            }
 
             // Clears the camera's local transform so head tracking starts from the anchor's
             // origin.
@@ -1035,6 +1039,10 @@ namespace MinoLixOculus
         /// <param name="enable"></param>
         private void SetRaycasterEnable(bool enable)
         {
+            if (m_culCamera == null)
+            {
+                return;
+            }
             if (!dicraycast.ContainsKey(SRRaycastMode.Single))
             {
                 dicraycast[SRRaycastMode.Single] = SRRaycasterFactory.createRay(SRRaycastMode.Single, m_culCamera.gameObject, () =>
