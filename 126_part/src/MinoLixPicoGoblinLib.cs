@@ -37,8 +37,8 @@ public class PicoGoblinDevice
     private int GetMainHandeIndex()
     {
         // The scene search repeats each call while fewer than two controllers are cached. Once two
-        // are found, the cached array is reused and only scanned by name.
-        if (m_TrackObj == null||m_TrackObj.Length<2)
+        // are found, the cached array is reused and only scanned by name until one is destroyed.
+        if (m_TrackObj == null||m_TrackObj.Length<2||Array.Exists(m_TrackObj, t => t == null))
         {
             m_TrackObj = GameObject.FindObjectsOfType<Pvr_Controller>();
             // Reset before a fresh search so a transform from an earlier scan is not kept when no
