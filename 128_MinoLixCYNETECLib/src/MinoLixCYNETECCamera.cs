@@ -198,6 +198,7 @@ internal class MinoLixCYNETECCamera : IMinoLixMainInput
         //创建主相机
         _cameraObject = new GameObject("Main Camera");
         _culCamera = _cameraObject.AddComponent<Camera>();
+        _isSelfCreate = true;
 
         if (SRZTVRDevice.Inst.hmd != null)
         {
@@ -320,15 +321,15 @@ internal class MinoLixCYNETECCamera : IMinoLixMainInput
 
     public UnityEngine.Vector3 GetRootEulerAngles(bool isLocal = false)
     {
-        if (_slider != null)
+        if (_root != null)
         {
             if (!isLocal)
             {
-                return _rotater.transform.eulerAngles;
+                return _root.transform.eulerAngles;
             }
             else
             {
-                return _rotater.transform.localEulerAngles;
+                return _root.transform.localEulerAngles;
             }
         }
         return new UnityEngine.Vector3(0, 0);
@@ -538,7 +539,7 @@ internal class MinoLixCYNETECCamera : IMinoLixMainInput
 
     /// <summary>
     /// Replaces the current camera with the given object, using its own Camera or one in its
-    /// children. The old camera object is destroyed before the Camera lookup. If no Camera is
+    /// children. A self-made old camera object is destroyed before the Camera lookup. If no Camera is
     /// found, it returns false and the callback gets false.
     /// </summary>
     public bool SetCamera(GameObject cameraObject, System.Action<bool> callback = null, bool isTransformNode = true)
@@ -547,7 +548,9 @@ internal class MinoLixCYNETECCamera : IMinoLixMainInput
         {
             return false;
         }
-        GameObject.Destroy(_cameraObject);
+        if (_isSelfCreate)
+            GameObject.Destroy(_cameraObject);
+        _dicraycast.Clear();
 
         _cameraObject = cameraObject;
         _culCamera = _cameraObject.GetComponent<Camera>();
@@ -693,10 +696,13 @@ internal class MinoLixCYNETECCamera : IMinoLixMainInput
 
         if (!_dicraycast.ContainsKey(SRRaycastMode.RAYCAST_CONTROLLER))
         {
-            _dicraycast[SRRaycastMode.RAYCAST_CONTROLLER] = SRRaycasterFactory.createRay(SRRaycastMode.RAYCAST_CONTROLLER, _culCamera.gameObject, delegate ()
+            ISRRaycaster controllerRay = null;
+            controllerRay = SRRaycasterFactory.createRay(SRRaycastMode.RAYCAST_CONTROLLER, _culCamera.gameObject, delegate ()
             {
-                _dicraycast.Remove(SRRaycastMode.RAYCAST_CONTROLLER);
+                if (Raycaster(SRRaycastMode.RAYCAST_CONTROLLER) == controllerRay)
+                    _dicraycast.Remove(SRRaycastMode.RAYCAST_CONTROLLER);
             });
+            _dicraycast[SRRaycastMode.RAYCAST_CONTROLLER] = controllerRay;
             _dicraycast[SRRaycastMode.RAYCAST_CONTROLLER].Init();
 
             // The controller ray tests 3D colliders and channels, while the pointer ray below
@@ -709,10 +715,13 @@ internal class MinoLixCYNETECCamera : IMinoLixMainInput
 
         if (!_dicraycast.ContainsKey(SRRaycastMode.RAYCAST_POINT))
         {
-            _dicraycast[SRRaycastMode.RAYCAST_POINT] = SRRaycasterFactory.createRay(SRRaycastMode.RAYCAST_POINT, _culCamera.gameObject, delegate ()
+            ISRRaycaster pointRay = null;
+            pointRay = SRRaycasterFactory.createRay(SRRaycastMode.RAYCAST_POINT, _culCamera.gameObject, delegate ()
             {
-                _dicraycast.Remove(SRRaycastMode.RAYCAST_POINT);
+                if (Raycaster(SRRaycastMode.RAYCAST_POINT) == pointRay)
+                    _dicraycast.Remove(SRRaycastMode.RAYCAST_POINT);
             });
+            _dicraycast[SRRaycastMode.RAYCAST_POINT] = pointRay;
             _dicraycast[SRRaycastMode.RAYCAST_POINT].Init();
             _dicraycast[SRRaycastMode.RAYCAST_POINT].raycastMethodContainer.Add(SRRaycastMethodMode.RAYCASTMETHOD_UI);
         }
