@@ -111,7 +111,7 @@ namespace MinoLixCYNETECLib
             for (int i = 0; i < keyCodes.Count; i++)
             {
                 SRInputDeviceLib.VLKeyCode keyCode = keyCodes[i];
-                if (SRZTVRDevice.Inst.GetKey(keyCode))
+                if (SRZTVRDevice.Inst.GetKeyDown(keyCode))
                 {
                     return true;
                 }
@@ -269,7 +269,7 @@ namespace MinoLixCYNETECLib
                 raycasterGoLa.Init();
             }
 
-            return null;
+            return raycasterGoLa;
         }
 
         /// <summary>
