@@ -272,6 +272,8 @@ namespace MinoLixCYNETECLib
                         BoundaryRegion_Manager brm = baseStation.AddComponent<BoundaryRegion_Manager>();
                         brm.baseStation = boundaryRegionManager.transform.Find("base").gameObject;
                     }
+
+                    _blInit = true;
                 }
                 catch (Exception e)
                 {
@@ -279,15 +281,18 @@ namespace MinoLixCYNETECLib
                     callback?.Invoke(null);
                     OnResInitFinish?.Invoke(null);
 
+                    UnityEngine.Object.Destroy(noloResourceObj);
+                    noloResourceObj = null;
                     _blInit = false;
                 }
                 finally
                 {
-                    callback?.Invoke(noloResourceObj);
-                    OnResInitFinish?.Invoke(noloResourceObj);
-
-                    _blInit = true;
                     _blLoadingCamera = false;
+                    if (_blInit)
+                    {
+                        callback?.Invoke(noloResourceObj);
+                        OnResInitFinish?.Invoke(noloResourceObj);
+                    }
                 }
             });
             _blLoadingCamera = true;
