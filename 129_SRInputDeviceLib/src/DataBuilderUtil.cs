@@ -4,6 +4,7 @@ using System.Linq;
 using LitJson;
 using System.Reflection;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 namespace SRInputDeviceLib
@@ -50,14 +51,14 @@ namespace SRInputDeviceLib
                     }
                     else if (item.PropertyType == typeof(Int32) || item.PropertyType == typeof(short))
                     {
-                        // A short property lands here too, but SetValue is handed a boxed int,
-                        // which a short property does not accept at run time.
-                        item?.SetValue(obj, ReadInteger(record, attr.Name ?? item.Name, Convert.ToInt32(attr.DefaultValue)), null);
+                        // A short property lands here too, so the int is converted to the
+                        // property type before SetValue.
+                        item?.SetValue(obj, Convert.ChangeType(ReadInteger(record, attr.Name ?? item.Name, Convert.ToInt32(attr.DefaultValue)), item.PropertyType), null);
                     }
                     else if (item.PropertyType == typeof(UInt32) || item.PropertyType == typeof(ushort))
                     {
-                        // Same with ushort: the value is a boxed uint, not a ushort.
-                        item?.SetValue(obj, ReadUint(record, attr.Name ?? item.Name, Convert.ToUInt32(attr.DefaultValue)), null);
+                        // Same with ushort: the uint is converted to the property type.
+                        item?.SetValue(obj, Convert.ChangeType(ReadUint(record, attr.Name ?? item.Name, Convert.ToUInt32(attr.DefaultValue)), item.PropertyType), null);
                     }
                     else if (item.PropertyType == typeof(Int64))
                     {
@@ -81,9 +82,8 @@ namespace SRInputDeviceLib
                     }
                     else if (item.PropertyType == typeof(Vector3))
                     {
-                        // Unboxing a null DefaultValue into Vector3 throws, so Vector3 members
-                        // need an explicit default.
-                        item?.SetValue(obj, ReadVector3(record, attr.Name ?? item.Name, (Vector3)attr.DefaultValue), null);
+                        // A DefaultValue that is not a Vector3 falls back to Vector3.zero.
+                        item?.SetValue(obj, ReadVector3(record, attr.Name ?? item.Name, attr.DefaultValue is Vector3 ? (Vector3)attr.DefaultValue : default(Vector3)), null);
                     }
                     else if (item.PropertyType.Name == "List`1")
                     {
@@ -113,8 +113,7 @@ namespace SRInputDeviceLib
                 }
             }
 
-            // Fields are handled after properties with the same type rules, except that bool
-            // fields fall through to the nested-object branch.
+            // Fields are handled after properties with the same type rules.
             var fields = objType.GetFields();
             foreach (var item in fields)
             {
@@ -128,11 +127,11 @@ namespace SRInputDeviceLib
                     }
                     else if (item.FieldType == typeof(Int32) || item.FieldType == typeof(short))
                     {
-                        item.SetValue(obj, ReadInteger(record, attr.Name ?? item.Name, Convert.ToInt32(attr.DefaultValue)));
+                        item.SetValue(obj, Convert.ChangeType(ReadInteger(record, attr.Name ?? item.Name, Convert.ToInt32(attr.DefaultValue)), item.FieldType));
                     }
                     else if (item.FieldType == typeof(UInt32) || item.FieldType == typeof(ushort))
                     {
-                        item.SetValue(obj, ReadUint(record, attr.Name ?? item.Name, Convert.ToUInt32(attr.DefaultValue)));
+                        item.SetValue(obj, Convert.ChangeType(ReadUint(record, attr.Name ?? item.Name, Convert.ToUInt32(attr.DefaultValue)), item.FieldType));
                     }
                     else if (item.FieldType == typeof(Int64))
                     {
@@ -150,9 +149,13 @@ namespace SRInputDeviceLib
                     {
                         item.SetValue(obj, ReadString(record, attr.Name ?? item.Name, Convert.ToString(attr.DefaultValue)));
                     }
+                    else if (item.FieldType == typeof(bool))
+                    {
+                        item.SetValue(obj, ReadBoolean(record, attr.Name ?? item.Name, Convert.ToBoolean(attr.DefaultValue)));
+                    }
                     else if (item.FieldType == typeof(Vector3))
                     {
-                        item.SetValue(obj, ReadVector3(record, attr.Name ?? item.Name, (Vector3)attr.DefaultValue));
+                        item.SetValue(obj, ReadVector3(record, attr.Name ?? item.Name, attr.DefaultValue is Vector3 ? (Vector3)attr.DefaultValue : default(Vector3)));
                     }
                     else if (item.FieldType.Name == "List`1")
                     {
@@ -436,9 +439,9 @@ namespace SRInputDeviceLib
             }
             try
             {
-                // float.Parse uses the current culture, so a comma decimal separator would clash
+                // float.Parse uses the invariant culture, so the decimal separator never clashes
                 // with the comma splitter.
-                return new Vector3(float.Parse(posArr[0]), float.Parse(posArr[1]), float.Parse(posArr[2]));
+                return new Vector3(float.Parse(posArr[0], CultureInfo.InvariantCulture), float.Parse(posArr[1], CultureInfo.InvariantCulture), float.Parse(posArr[2], CultureInfo.InvariantCulture));
             }
             catch (Exception ex)
             {
@@ -705,7 +708,7 @@ namespace SRInputDeviceLib
         public static void WriteVector3FrString(JsonData json, string strKey, Vector3 value)
         {
             // Writes the text form that ReadVector3FrString reads back.
-            json[strKey] = "[" + value.x + "," + value.y + "," + value.z + "]";
+            json[strKey] = "[" + value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture) + "," + value.z.ToString(CultureInfo.InvariantCulture) + "]";
         }
 
         /// <summary>
@@ -740,9 +743,9 @@ namespace SRInputDeviceLib
             json[strKey] = new JsonData();
             foreach (Vector3 v in vList)
             {
-                // ToString uses the current culture, which must match the culture used when
+                // ToString uses the invariant culture, matching the culture used when
                 // reading.
-                var tmpStr = "[" + v.x.ToString() + "," + v.y.ToString() + "," + v.z.ToString() + "]";
+                var tmpStr = "[" + v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture) + "," + v.z.ToString(CultureInfo.InvariantCulture) + "]";
                 json[strKey].Add(tmpStr);
             }
         }
@@ -759,7 +762,7 @@ namespace SRInputDeviceLib
             json[strKey] = new JsonData();
             foreach (Vector2 v in vList)
             {
-                var tmpStr = "[" + v.x.ToString() + "," + v.y.ToString() + "]";
+                var tmpStr = "[" + v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture) + "]";
                 json[strKey].Add(tmpStr);
             }
         }
