@@ -41,7 +41,8 @@ public class LaserPointer : MonoBehaviour
 
 	private void Update()
 	{
-		if (Physics.Raycast(base.transform.position, base.transform.forward, out hit))
+		Vector3 origin = (base.transform.parent != null) ? base.transform.parent.position : Vector3.zero;
+		if (Physics.Raycast(origin, base.transform.forward, out hit))
 		{
 			// With the line in local space, starting at 0.1 of the hit distance and spanning 0.9
 			// ends exactly at it: a 5 m hit gives 0.5 + 4.5.
