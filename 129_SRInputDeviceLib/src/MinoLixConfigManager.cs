@@ -138,8 +138,8 @@ namespace SRInputDeviceLib
             }
             LoadData<MinoLixSetEntityConfig, IMinoLixSetEntityConfig>(typeof(IMinoLixSetEntityConfig), path);
             deviceSetEntityConfig = GetData<IMinoLixSetEntityConfig>(typeof(IMinoLixSetEntityConfig));
-            // Set even if a file was missing and a config is left null.
-            _initSucceed = true;
+            // Set only when every config was loaded.
+            _initSucceed = deviceDefaultConfig != null && deviceResPackageConfig != null && deviceSetEntityConfig != null;
         }
 
         public void ChangeDeviceParts(string deviceName)
