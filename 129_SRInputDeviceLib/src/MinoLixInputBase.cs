@@ -473,8 +473,7 @@ namespace SRInputDeviceLib
             var mId = SRVLInputManager.GetActiveDevicePartManager();
             List<IMinoLixPart> idList = mId?.GetDevicePartsByType<IMinoLixKeyCode>();
 
-            // Unlike GetKey, the part list is not null-checked here.
-            foreach (IMinoLixKeyCode item in idList)
+            foreach (IMinoLixKeyCode item in idList ?? new List<IMinoLixPart>())
             {
                 foreach (VLKeyCode key in keyList)
                 {
@@ -535,7 +534,7 @@ namespace SRInputDeviceLib
             var mId = SRVLInputManager.GetActiveDevicePartManager();
             List<IMinoLixPart> idList = mId?.GetDevicePartsByType<IMinoLixKeyCode>();
             
-            foreach (IMinoLixKeyCode item in idList)
+            foreach (IMinoLixKeyCode item in idList ?? new List<IMinoLixPart>())
             {
                 foreach (VLKeyCode key in keyList)
                 {
@@ -596,7 +595,7 @@ namespace SRInputDeviceLib
             var mId = SRVLInputManager.GetActiveDevicePartManager();
             List<IMinoLixPart> idList = mId?.GetDevicePartsByType<IMinoLixKeyCode>();
 
-            foreach (IMinoLixKeyCode item in idList)
+            foreach (IMinoLixKeyCode item in idList ?? new List<IMinoLixPart>())
             {
                 foreach (VLKeyCode key in keyList)
                 {
