@@ -203,9 +203,8 @@ namespace SRInputDeviceLib
                 {
                     Plane plane = new Plane(graphic.transform.forward, graphic.transform.position);
                     float enter;
-                    plane.Raycast(ray, out enter);
-                    // Only hits whose plane intersection is within the given distance are kept.
-                    if (enter <= distance)
+                    // Only hits whose plane intersection is ahead of the ray and within the given distance are kept.
+                    if (plane.Raycast(ray, out enter) && enter <= distance)
                     {
                         raycastResults.Add(
                             new RaycastResult
