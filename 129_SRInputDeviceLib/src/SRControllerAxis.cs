@@ -12,8 +12,8 @@ namespace SRInputDeviceLib
         private bool m_bLoading;
         private List<SRAxisInput> axisInputs;
         /// <summary>
-        /// Static, so every instance shares one config, and each new instance replaces it with a
-        /// fresh "axisinfo.json" config.
+        /// Static, so every instance shares one config, created from "axisinfo.json" by the first
+        /// instance.
         /// </summary>
         private static SRAxisConfig config;
 
@@ -33,7 +33,10 @@ namespace SRInputDeviceLib
             m_bUseLocalize  = true;
             m_bLoading      = false;
             axisInputs      = new List<SRAxisInput>();
-            config = new SRAxisConfig("axisinfo.json");
+            if (config == null)
+            {
+                config = new SRAxisConfig("axisinfo.json");
+            }
         }
         public void InitFromConfig(string strConfigPath)
         {
