@@ -123,8 +123,7 @@ namespace SRInputDeviceLib
                     // not find it.
                     FileManager.ResourceDownLoadAndDepressZip(guidList, fileManager.GetDepressZipPath, (bool bfinish) =>			//资源下载成功进入的流程
                     {
-                        // A failed download only logs; ResDownSucceed stays true and no callback
-                        // fires.
+                        // A failed download logs and clears ResDownSucceed; no callback fires.
                         if (bfinish)
                         {
                             fileManager.RInjectAssemblyByPath();
@@ -161,6 +160,7 @@ namespace SRInputDeviceLib
                         else
                         {
                             Debug.Log("外设资源下载失败  " + strDeviceName);
+                            ResDownSucceed = false;
                         }
                     }, null);
                 }
@@ -318,12 +318,13 @@ namespace SRInputDeviceLib
         /// </summary>
         public void RemoveDevice(string strDeviceName)
         {
-            // If no device is active, this returns before Remove, so the entry stays registered.
+            // If no device is active, the entry is removed and this returns early.
             if (m_dicDevices == null)
                 return;
 
             if (m_activeDeviceActor == null)
             {
+                m_dicDevices.Remove(strDeviceName);
                 return;
             }
             //卸载
@@ -337,7 +338,7 @@ namespace SRInputDeviceLib
                 mainInput?.Destroy(false);
             }
 
-            // Removing an inactive device is allowed only while some other device is active.
+            // The device is removed whether or not it was the active one.
             m_dicDevices.Remove(strDeviceName);
         }
 
@@ -346,6 +347,13 @@ namespace SRInputDeviceLib
         /// </summary>
         public void ClearDevice()
         {
+            if (m_activeDeviceActor != null)
+            {
+                m_activeDeviceActor.DeviceBase.UInit();
+                var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
+                m_activeDeviceActor = null;
+                mainInput?.Destroy(false);
+            }
             m_dicDevices.Clear();
         }
 
@@ -931,7 +939,7 @@ namespace SRInputDeviceLib
         /// </summary>
         public string GetcurrentAssetLoaderKey()
         {
-            return m_activeDeviceActor.AssetLoadName;
+            return m_activeDeviceActor != null ? m_activeDeviceActor.AssetLoadName : "";
         }
 
         #endregion
@@ -971,8 +979,8 @@ namespace SRInputDeviceLib
         /// <returns></returns>
         public IMinoLixPartsManager GetActiveDevicePartManager()
         {
-            // Throws when no device is active.
-            return m_activeDeviceActor.DevicePartsManager;
+            // Returns null when no device is active.
+            return m_activeDeviceActor?.DevicePartsManager;
         }
     }
 }
