@@ -30,6 +30,10 @@ namespace SRPCLib
 
 		private int POSY;
 
+		private float OFFX;
+
+		private float OFFY;
+
 		/// <summary>
 		/// Reads return the effective mode, which lags a newly requested lock until CursorUpdate
 		/// has run twice; unlocking applies at once.
@@ -57,6 +61,9 @@ namespace SRPCLib
 						GetCursorPos(ref lpPoint);
 						POSX = lpPoint.x;
 						POSY = lpPoint.y;
+						Vector3 mousePosition = Input.mousePosition;
+						OFFX = mousePosition.x - lpPoint.x;
+						OFFY = mousePosition.y + lpPoint.y;
 					}
 					else
 					{
@@ -94,9 +101,9 @@ namespace SRPCLib
 						y = 0
 					};
 					GetCursorPos(ref lpPoint);
-					// GetCursorPos gives desktop pixels with y growing downward; negating y makes
-					// it grow upward like Input.mousePosition.
-					mousePosition = new Vector3(lpPoint.x, -lpPoint.y, 0f);
+					// GetCursorPos gives desktop pixels with y growing downward; the offsets captured
+					// at lock time map it to window pixels growing upward like Input.mousePosition.
+					mousePosition = new Vector3(lpPoint.x + OFFX, OFFY - lpPoint.y, 0f);
 				}
 				return mousePosition;
 			}
