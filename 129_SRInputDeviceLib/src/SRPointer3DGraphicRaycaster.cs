@@ -73,7 +73,7 @@ namespace SRInputDeviceLib
 			}
 		}
 
-		public bool isVaild => m_canvas != null && m_enabled;
+		public bool isVaild => canvas != null && m_enabled;
 
 		public BlockingObjects blockingObjects
 		{
