@@ -219,6 +219,7 @@ namespace MinoLix.InputModule
             if (WasOffLine)
             {
                 DeltaValue = Vector2.zero;
+                lastPos = Position;
             }
             TouchSelectEventData.delta = DeltaValue;
             // lastPos advances only on movement, so stationary frames do not shift the reference
