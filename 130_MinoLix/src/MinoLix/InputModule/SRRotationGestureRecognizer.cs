@@ -185,6 +185,9 @@ namespace MinoLix.InputModule {
 
             TouchSelectEventData.position = touches[TouchSelectIndex].StartPosition;
 
+            totalRotation = 0;
+            TouchSelectEventData.ftotalDelta = totalRotation;
+
             this.RaiseOnRotationBegin();
             // A Move event follows Begin on the same frame.
             OnRotationMove?.Invoke(this);
