@@ -106,6 +106,21 @@ namespace Tests.MinoLixTests
             Assert.Equal(panel.GetInstanceID(), SRVLInputManager.GetActiveResponID());
         }
 
+        // Job 5: an event object with two handlers of the click passes it up once.
+        [Fact]
+        public void TwoHandlersPassTheClickUpOnce()
+        {
+            GameObject panel;
+            GameObject button = Scene(true, out panel);
+            SREventFacade.eventObjManager.GetEventObjectByGameObject(button).AddEventComponent(new SecondRecorder(_log));
+            Frames(2);
+            Input.SimulateMousePosition(EventSystem.ScreenPointOf(button));
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            Frames(3);
+
+            Assert.Equal(new[] { "Button click", "Button click", "Panel click" }, _log.FindAll(e => e.EndsWith("click")));
+        }
+
         // Job 5: an event object that does not pass events up keeps them; a click on nothing is a click on blank for the
         // common object and makes the default chain active.
         [Fact]
@@ -233,6 +248,13 @@ namespace Tests.MinoLixTests
             public void OnTwoFingerDragEnd(SRVLCustomEventData e) { Add("drag end"); }
             public void OnVRTriggerPointerEnter(SRVLCustomEventData e) { Add("controller enter " + e.handle); }
             public void OnVRTriggerPointerExit(SRVLCustomEventData e) { Add("controller exit " + e.handle); }
+        }
+
+        private class SecondRecorder : Recorder
+        {
+            public SecondRecorder(List<string> log) : base(log)
+            {
+            }
         }
     }
 }

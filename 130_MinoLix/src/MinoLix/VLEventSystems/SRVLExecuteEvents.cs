@@ -303,6 +303,16 @@ namespace MinoLix.VLEventSystems
 					{
 						functor(t, eventData);
 					}
+				}
+				catch (Exception exception)
+				{
+					Debug.LogException(exception);
+				}
+			}
+			if (list.Count > 0)
+			{
+				try
+				{
 					ISREventObject eventObjectByGameObject = SREventFacade.eventObjManager.GetEventObjectByGameObject(target);
 					if (eventObjectByGameObject != null && eventObjectByGameObject.AllowUpcast)
 					{
@@ -358,7 +368,7 @@ namespace MinoLix.VLEventSystems
 			for (int i = 0; i < SRVLExecuteEvents.s_InternalTransformList.Count; i++)
 			{
 				Transform transform = SRVLExecuteEvents.s_InternalTransformList[i];
-				if (SRVLExecuteEvents.ExcuteEvent<T>(transform.gameObject, (object)eventData as PointerEventData, callbackFunction, isExcute))
+				if (SRVLExecuteEvents.ExcuteEvent<T>(transform.gameObject, eventData, callbackFunction, isExcute))
 				{
 					return transform.gameObject;
 				}
@@ -658,7 +668,7 @@ namespace MinoLix.VLEventSystems
 			}
 			List<ISREventComponent> allComponent = eventObjectByGameObject.GetAllComponent();
 			// A copy, because the upcast below calls GetParentContain again and refills the shared
-			// targetCom while this loop still walks it.
+			// targetCom.
 			List<ISREventComponent> parentContain = new List<ISREventComponent>(SRVLExecuteEvents.GetParentContain<T>(target, allComponent));
 			num += parentContain.Count;
 			for (int i = 0; i < parentContain.Count; i++)
@@ -680,6 +690,16 @@ namespace MinoLix.VLEventSystems
 					{
 						functor(arg, pointerEventData);
 					}
+				}
+				catch (Exception exception)
+				{
+					Debug.LogException(exception);
+				}
+			}
+			if (parentContain.Count > 0)
+			{
+				try
+				{
 					// Same upcast rule as in Execute: the first entry is read before the recursive
 					// call overwrites the shared lists.
 					if (eventObjectByGameObject != null && eventObjectByGameObject.AllowUpcast)
