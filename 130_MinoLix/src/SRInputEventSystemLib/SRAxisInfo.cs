@@ -57,6 +57,7 @@ namespace SRInputEventSystemLib
             {
                 case (uint)InputType.axisKeyBoard:
                     {
+                        if (invert) { value = -value; }
                         MouseButton();
                     }
                     break;
@@ -232,6 +233,7 @@ namespace SRInputEventSystemLib
         private void MouseScroll()
         {
             value = SRVLInputManager.mouseScrollDelta.y;
+            rawValue = value;
         }
 
         /// <summary>
