@@ -20,6 +20,7 @@ namespace SRInputEventSystemLib
             if (!_listKeyCodes.Contains(keyCode))
             {
                 _listKeyCodes.Add(keyCode);
+                _arrayCode = null;
             }
             return true;
         }
@@ -32,11 +33,12 @@ namespace SRInputEventSystemLib
                     _listKeyCodes.Add(keyCode);
                 }
             }
+            _arrayCode = null;
             return true;
         }
         /// <summary>
-        /// The returned array is cached and shared between callers. It is rebuilt only when its
-        /// length differs from the set's count.
+        /// The returned array is cached and shared between callers. It is rebuilt after the
+        /// set of keys changes.
         /// </summary>
         public VLKeyCode[] GetKeyCodes()
         {
@@ -54,6 +56,7 @@ namespace SRInputEventSystemLib
             if (_listKeyCodes.Contains(keyCode))
             {
                 _listKeyCodes.Remove(keyCode);
+                _arrayCode = null;
             }
         }
         public void RemoveKeys(params VLKeyCode[] keyCodes)
@@ -63,6 +66,7 @@ namespace SRInputEventSystemLib
                 if(_listKeyCodes.Contains(keyCode))
                 _listKeyCodes.Remove(keyCode);
             }
+            _arrayCode = null;
         }
     }
 
