@@ -29,7 +29,7 @@ public class SRDefaultRPGRole : ISRRpgRole
     {
         get
         {
-            if (this == null)
+            if (RPGObject == null)
             {
                 return SRControlType.TRANSFORM;
             }
@@ -471,7 +471,7 @@ public class SRDefaultRPGRole : ISRRpgRole
         }
         else if (m_currentControlType == SRControlType.TRANSFORM)
         {
-            if (this != null)
+            if (this.RPGObject != null)
             {
                 // Translate defaults to the object's local space, so Vector3.forward here is the
                 // role's own forward.
