@@ -55,10 +55,14 @@ namespace SRInputInteractiveLib
         }
 
         /// <summary>
-        /// Unlike Move, does not check rigidbody, so it throws on an object with no Rigidbody.
+        /// Like Move, does nothing on an object with no Rigidbody.
         /// </summary>
         public void StopMove()
         {
+            if (rigidbody == null)
+            {
+                return;
+            }
             rigidbody.velocity = Vector3.zero;
             rigidbody.constraints = originalRigidbodyConstraints;
             rigidbody.useGravity = originalIsUseGravity;
