@@ -357,7 +357,7 @@ namespace SRInputInteractiveLib
                 return false;
             }
 
-            if (isDestroyPrev)
+            if (isDestroyPrev && m_srCamera?.CameraGameObject != cameraObject)
                 m_srCamera?.Destroy(true);
 
             // The object is reset before being handed to the shared device input. The component
@@ -413,7 +413,7 @@ namespace SRInputInteractiveLib
                 return false;
             }
 
-            if (isDestroyPrev)
+            if (isDestroyPrev && m_srCamera != camera)
                 m_srCamera?.Destroy(true);
 
             // Setting the same camera again returns without a reset and without invoking the

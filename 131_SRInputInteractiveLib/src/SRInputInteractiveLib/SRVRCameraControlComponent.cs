@@ -325,7 +325,7 @@ namespace SRInputInteractiveLib
       }
 
       //是否摧毁之前的相机
-      if (isDestroyPrev)
+      if (isDestroyPrev && m_srCamera != camera)
       {
         // The previous camera is destroyed only on request. Otherwise the old instance is dropped
         // without being cleaned up, and whoever owns it must release it.

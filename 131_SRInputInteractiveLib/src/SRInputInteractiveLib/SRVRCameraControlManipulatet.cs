@@ -132,7 +132,7 @@ namespace SRInputInteractiveLib
                 }
                 return false;
             }
-            if (isDestroyPrev)
+            if (isDestroyPrev && Agent.srCamera != camera)
             {
                 Agent.srCamera?.Destroy(true);
             }
