@@ -132,7 +132,7 @@ namespace SRInputInteractiveLib
 
             // The previous camera is destroyed only when a different object is supplied, so
             // passing the current camera object again keeps it alive.
-            if (isDestroyPrev && Agent.SRCamera.CameraGameObject != cameraObject)
+            if (isDestroyPrev && Agent.SRCamera?.CameraGameObject != cameraObject)
             {
                 Agent.SRCamera?.Destroy(true);
             }
