@@ -110,13 +110,19 @@ namespace SRInputInteractiveLib
             }
             foreach (var kv in _dicRemove)
             {
-                _crossHairItems.Remove(kv.Key);
+                UnBindItem(kv.Key);
             }
             _dicRemove.Clear();
         }
 
         public void UnBindItem(int id)
         {
+            if (_crossHairItems.TryGetValue(id, out SRCrossHairItem item) && (ISRCrossHairItem)item == _curItem)
+            {
+                _curItem = null;
+                _bPause = true;
+                _fSustainTime = 0f;
+            }
             _crossHairItems.Remove(id);
         }
 
@@ -197,12 +203,8 @@ namespace SRInputInteractiveLib
                 {
                     if (_curItem != null && _fSustainTime >= _curItem.ItemData.TriggerTime)
                     {
-                        // A frame that jumps past both limits at once doesn't pause, so the timer
-                        // keeps running.
-                        if (_fSustainTime < _curItem.ItemData.TriggerTime + _curItem.ItemData.SpaceTime)
-                        {
-                            _bPause = true;
-                        }
+                        // A frame that jumps past both limits at once pauses too, for that frame.
+                        _bPause = true;
                     }
                 }
                 else
