@@ -48,7 +48,7 @@ namespace SRInputInteractiveLib
         {
             Handle = eventData.handle;
             // With no interaction info, drags are tracked on the default button. Otherwise a drag
-            // is adopted only if its button is known; if not, the previous button stays tracked.
+            // is adopted only if its button is known; if not, it is ignored.
             if (_dicInteractiveInfo.Count == 0)
             {
                 _customAxisButton = "mastercontrol0";
@@ -58,6 +58,10 @@ namespace SRInputInteractiveLib
                 if (_dicInteractiveInfo.ContainsKey(eventData.customButton))
                 {
                     _customAxisButton = eventData.customButton;
+                }
+                else
+                {
+                    return;
                 }
             }
             ViewModel.CursorType = (int)CursorType.Drag;

@@ -30,8 +30,7 @@ namespace SRInputInteractiveLib {
     }
 
     /// <summary>
-    /// An unlisted button keeps the previous _customAxisButton, so OnDrag and OnEndDrag can still
-    /// follow an earlier button.
+    /// A drag from an unlisted button is ignored, as its OnDrag and OnEndDrag are.
     /// </summary>
     public void OnBeginDrag(SRVLCustomEventData eventData) {
       Agent.ViewModel.HandIndex = eventData.handle;
@@ -41,6 +40,8 @@ namespace SRInputInteractiveLib {
         _customAxisButton = "mastercontrol0";
       } else if (dicInteractiveInfo.ContainsKey(eventData.customButton)) {
         _customAxisButton = eventData.customButton;
+      } else {
+        return;
       }
       List<ActiveCursorInfo> activeCursorInfos = new List<ActiveCursorInfo>();
       // Only cursor kinds present in Dics are listed, so the list may be empty and then shows
