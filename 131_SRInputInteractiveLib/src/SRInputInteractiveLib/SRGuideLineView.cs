@@ -244,8 +244,8 @@ namespace SRInputInteractiveLib
 
 
         /// <summary>
-        /// The raycaster and material are set up only when the pad has no LineRenderer yet, so this
-        /// runs its setup once per pad.
+        /// The material is set up only when the pad has no LineRenderer yet; the raycaster is set up
+        /// whenever it is still missing.
         /// </summary>
         public void LoadRayResource(GameObject gamePad, bool enable)
         {
@@ -254,6 +254,10 @@ namespace SRInputInteractiveLib
                 return;
             }
             lineRenderer = gamePad.GetComponent<LineRenderer>();
+            if (lineRenderer != null && raycaster == null)
+            {
+                RaycastInit();
+            }
             if (lineRenderer == null)
             {
                 lineRenderer = gamePad.AddComponent<LineRenderer>();
