@@ -69,8 +69,8 @@ namespace SRInputInteractiveLib
     [Flags]
     public enum SRTransformProperty
     {
-        Position,
-        Rotation,
+        Position = 4,
+        Rotation = 1,
         Scale,
     }
 
