@@ -249,6 +249,27 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.Equal(new[] { "KeysDown", "KeysUp", "blank" }, _log);
         }
 
+        // Rule (held keys): two key callbacks held together are each told their own hold time.
+        [Fact]
+        public void TwoHeldKeysEachReportTheirOwnHoldTime()
+        {
+            var up = new Dictionary<VLKeyCode, float>();
+            foreach (VLKeyCode key in new[] { VLKeyCode.Space, VLKeyCode.B })
+                SRPerformanceFacade.AddKeysClick(new HashSet<VLKeyCode> { key }, d => { if (d.m_strType == "KeysUp") up[key] = d.m_fContinueTime; });
+            Frames(1);
+            // The input module tells one key going down (or up) a frame.
+            Input.SimulateKey(KeyCode.Space, true);
+            Frames(1);
+            Input.SimulateKey(KeyCode.B, true);
+            Frames(30);
+            Input.SimulateKey(KeyCode.Space, false);
+            Frames(1);
+            Input.SimulateKey(KeyCode.B, false);
+            Frames(2);
+            Assert.Equal(0.5f, up[VLKeyCode.Space], 1);
+            Assert.Equal(0.5f, up[VLKeyCode.B], 1);
+        }
+
         // Job 5: an axis-key callback (the axis config loaded by the input system's start) is silent until a key of its
         // axis goes down, then told of the press and the release.
         [Fact]

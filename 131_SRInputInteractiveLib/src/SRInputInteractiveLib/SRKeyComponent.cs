@@ -33,6 +33,8 @@ namespace SRInputInteractiveLib
         public bool bCanUp = false;
         public bool bKeysUp = false;
         public bool bIsAxis = false;
+        public float fKeysContinueTime = 0;
+        public float fTotalPressTime = 0;
 
         /// <summary>
         /// Set equality that ignores order: {A,B} matches {B,A} but not {A} or {A,B,C}.
@@ -80,13 +82,11 @@ namespace SRInputInteractiveLib
         public HashSet<string> _listAxisName = new HashSet<string>();
         public HashSet<VLKeyCode> _listKeyCodes = new HashSet<VLKeyCode>();
 
-        private float fKeysContinueTime = 0;
         /// <summary>
         /// A single trigger interval shared by all combinations. Each newly added combination
         /// overwrites it.
         /// </summary>
         private float fPressTriggerTime = 0;
-        private float fTotalPressTime = 0;
         /// <summary>
         /// Registering a combination already present only adds the handler, and that
         /// pressTriggerTime is ignored.
@@ -222,8 +222,8 @@ namespace SRInputInteractiveLib
                         m_cCallBackInfo.m_fContinueTime = 0;
                         m_cCallBackInfo.m_hashKeysCode = info._listKeyCodes;
                         m_cCallBackInfo.m_HashKeysName = info._listAxisName;
-                        fKeysContinueTime = 0;
-                        fTotalPressTime = 0;
+                        info.fKeysContinueTime = 0;
+                        info.fTotalPressTime = 0;
                         info._action?.Invoke(m_cCallBackInfo);
 
                         m_InteractiveAction?.Invoke(m_cCallBackInfo);
@@ -234,23 +234,23 @@ namespace SRInputInteractiveLib
                     }
                     else
                     {
-                        // These timers are shared by all combinations, not kept per combination.
-                        fKeysContinueTime += Time.deltaTime;
-                        fTotalPressTime += Time.deltaTime;
+                        // These timers are kept per combination.
+                        info.fKeysContinueTime += Time.deltaTime;
+                        info.fTotalPressTime += Time.deltaTime;
                         // Example: with a trigger time of 0.5 and 0.1 s frames, KeysContinue fires
                         // every fifth frame while m_fContinueTime keeps growing. With 0 it fires
                         // every frame.
-                        if (fTotalPressTime >= fPressTriggerTime)
+                        if (info.fTotalPressTime >= fPressTriggerTime)
                         {
                             m_cCallBackInfo.Reset();
                             m_cCallBackInfo.m_strInteractiveType = InteractiveType.KeysClick;
                             m_cCallBackInfo.m_hashKeysCode = info._listKeyCodes;
                             m_cCallBackInfo.m_HashKeysName = info._listAxisName;
                             m_cCallBackInfo.m_strType = "KeysContinue";
-                            m_cCallBackInfo.m_fContinueTime = fKeysContinueTime;
+                            m_cCallBackInfo.m_fContinueTime = info.fKeysContinueTime;
                             info._action?.Invoke(m_cCallBackInfo);
                             m_InteractiveAction?.Invoke(m_cCallBackInfo);
-                            fTotalPressTime = 0;
+                            info.fTotalPressTime = 0;
                         }
                     }
                 }
@@ -262,15 +262,15 @@ namespace SRInputInteractiveLib
                     m_cCallBackInfo.Reset();
                     m_cCallBackInfo.m_strInteractiveType = InteractiveType.KeysClick;
                     m_cCallBackInfo.m_strType = "KeysUp";
-                    m_cCallBackInfo.m_fContinueTime = fKeysContinueTime;
+                    m_cCallBackInfo.m_fContinueTime = info.fKeysContinueTime;
                     m_cCallBackInfo.m_hashKeysCode = info._listKeyCodes;
                     m_cCallBackInfo.m_HashKeysName = info._listAxisName;
 
                     info._action?.Invoke(m_cCallBackInfo);
                     m_InteractiveAction?.Invoke(m_cCallBackInfo);
 
-                    fKeysContinueTime = 0;
-                    fTotalPressTime = 0;
+                    info.fKeysContinueTime = 0;
+                    info.fTotalPressTime = 0;
                     info.bCanUp = false;
                     info.bKeysUp = false;
                     info.bIsKeyDown = true;
