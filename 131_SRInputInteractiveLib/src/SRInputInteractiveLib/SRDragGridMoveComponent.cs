@@ -171,12 +171,8 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            // The collider is captured once and kept for the whole lifetime of the component.
-            // Later drags reuse the first hit object.
-            if (m_objcurrentDragCollider == null)
-            {
-                m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            // The collider is taken anew at each drag's start.
+            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
                 // Returns without setting m_BeginDrag. Whatever value it had from an earlier event
@@ -241,10 +237,7 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            if (m_objcurrentDragCollider == null)
-            {
-                m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
                 if (GetIgnoreObject(m_objcurrentDragCollider))
@@ -302,10 +295,7 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            if (m_objcurrentDragCollider == null)
-            {
-                m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
                 if (GetIgnoreObject(m_objcurrentDragCollider))
@@ -754,10 +744,7 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            if (m_objcurrentDragCollider == null)
-            {
-                m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
                 if (GetIgnoreObject(m_objcurrentDragCollider))

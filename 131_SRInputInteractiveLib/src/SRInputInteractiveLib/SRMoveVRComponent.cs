@@ -120,10 +120,7 @@ namespace SRInputInteractiveLib
         {
             if (eventData == null || eventData.handle == 0)
                 return;
-            if (currentDragCollider == null)
-            {
-                currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
                 if (GetIgnoreObject(currentDragCollider))
