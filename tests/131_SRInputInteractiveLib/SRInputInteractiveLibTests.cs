@@ -123,6 +123,26 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.Contains(MoveType.EndMove, _log);
         }
 
+        // Rule (ignored part): a drag begun on an ignored part of the object leaves it, and a later drag on the object moves it.
+        [Fact]
+        public void DragOnAnIgnoredPartLeavesLaterDragsFree()
+        {
+            GameObject crate;
+            ISRMoveComponent move = Crate(out crate);
+            var handle = new GameObject("Handle", typeof(RectTransform));
+            handle.transform.SetParent(crate.transform, false);
+            ((RectTransform)handle.transform).sizeDelta = new Vector2(30, 30);
+            handle.AddComponent<Image>();
+            handle.transform.localPosition = new Vector2(35, 35);
+            move.AddIgnoreObject(handle);
+            Vector3 start = crate.transform.position;
+            Drag(EventSystem.ScreenPointOf(handle), new Vector2(20, 0), 5);
+            Assert.Equal(start, crate.transform.position);
+
+            Drag(EventSystem.ScreenPointOf(crate), new Vector2(20, 0), 5);
+            Assert.True(crate.transform.position.x - start.x > 0.5f, "moved " + (crate.transform.position - start));
+        }
+
         // Job 1 (rotate) and rule (angle range): a drag on a dial with a rotate performance on XY turns it about its Z axis
         // only, the way the pointer goes round it, and never past the range set.
         [Fact]

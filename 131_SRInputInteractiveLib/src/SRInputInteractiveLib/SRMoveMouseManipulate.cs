@@ -109,10 +109,7 @@ namespace SRInputInteractiveLib
             Agent._customAxisButton = eventData.customButton;
             Agent.isMouseBeginDrag = true;
 
-            if (Agent.currentDragCollider == null)
-            {
-                Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
 
             // Ignored colliders leave isMouseBeginDrag true but bBeginMove false, so drag and end
             // calls return early.

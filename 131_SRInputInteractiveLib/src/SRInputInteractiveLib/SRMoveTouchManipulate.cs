@@ -112,12 +112,9 @@ namespace SRInputInteractiveLib
             Agent._customAxisButton = eventData.customButton;
             Agent.isMouseBeginDrag = true;
 
-            // The first collider hit is kept until something else clears it. Ignore checks in
-            // later drag and end events test this same object.
-            if (Agent.currentDragCollider == null)
-            {
-                Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            // The collider hit when the drag begins. Ignore checks in its drag and end events test
+            // this same object.
+            Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
 
             // For an ignored collider, isMouseBeginDrag stays true but bBeginMove does not. Later
             // OnDrag and OnEndDrag calls then return early.

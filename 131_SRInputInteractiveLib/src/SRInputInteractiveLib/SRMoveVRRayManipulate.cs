@@ -115,10 +115,7 @@ namespace SRInputInteractiveLib
             {
                 return;
             }
-            if (Agent.currentDragCollider == null)
-            {
-                Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (Agent.GetIgnoreObjectCount() != 0)
             {
                 if (Agent.GetIgnoreObject(Agent.currentDragCollider))

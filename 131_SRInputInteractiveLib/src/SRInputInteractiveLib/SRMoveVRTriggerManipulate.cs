@@ -79,12 +79,9 @@ namespace SRInputInteractiveLib
             {
                 return;
             }
-            // The first collider hit is latched and kept for later events, so the ignore-list
+            // The drag's first collider hit is kept for its later events, so the ignore-list
             // check in OnDrag and OnEndDrag tests the same object that began the drag.
-            if (Agent.currentDragCollider == null)
-            {
-                Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
-            }
+            Agent.currentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (Agent.GetIgnoreObjectCount() != 0)
             {
                 if (Agent.GetIgnoreObject(Agent.currentDragCollider))
