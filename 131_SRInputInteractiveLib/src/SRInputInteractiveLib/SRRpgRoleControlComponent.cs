@@ -910,7 +910,7 @@ namespace SRInputInteractiveLib
             {
                 if (fAngle_Right > 0 && fAngle_Right < 90f)
                 {
-                    float fvalue_1 = (fDistance * Mathf.Sin(fAngle_Forward));
+                    float fvalue_1 = (fDistance * Mathf.Sin(fAngle_Forward * Mathf.Deg2Rad));
                     if (fvalue_1 > VRCAMERASENSITIVE)
                     {
                         fvalue = fvalue_1;
@@ -918,7 +918,7 @@ namespace SRInputInteractiveLib
                 }
                 else if (fAngle_Right > 90f && fAngle_Right < 180)
                 {
-                    float fvalue_2 = (fDistance * Mathf.Sin(fAngle_Forward));
+                    float fvalue_2 = (fDistance * Mathf.Sin(fAngle_Forward * Mathf.Deg2Rad));
                     if (fvalue_2 > VRCAMERASENSITIVE)
                     {
                         fvalue = -fvalue_2;
@@ -946,16 +946,16 @@ namespace SRInputInteractiveLib
             {
                 if (fAngle_Right > 0f && fAngle_Right < 90f)
                 {
-                    float fvalue_3 = (fDistance * Mathf.Sin(180 - fAngle_Forward));
-                    if ((fDistance * Mathf.Sin(180 - fAngle_Forward)) > VRCAMERASENSITIVE)
+                    float fvalue_3 = (fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad));
+                    if ((fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad)) > VRCAMERASENSITIVE)
                     {                        
                         fvalue = fvalue_3;
                     }
                 }
                 else if (fAngle_Right > 90f && fAngle_Right < 180f)
                 {
-                    float fvalue_4 = (fDistance * Mathf.Sin(180 - fAngle_Forward));
-                    if ((fDistance * Mathf.Sin(180 - fAngle_Forward)) > VRCAMERASENSITIVE)
+                    float fvalue_4 = (fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad));
+                    if ((fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad)) > VRCAMERASENSITIVE)
                     {
                         fvalue = -fvalue_4;
                     }
@@ -988,7 +988,7 @@ namespace SRInputInteractiveLib
             {
                 if (fAngle_Right > 0 && fAngle_Right < 90f)
                 {
-                    float fvalue_1 = (fDistance * Mathf.Sin(fAngle_Right));
+                    float fvalue_1 = (fDistance * Mathf.Sin(fAngle_Right * Mathf.Deg2Rad));
                     if (fvalue_1 > VRCAMERASENSITIVE)
                     {                        
                         fvalue = fvalue_1;
@@ -997,7 +997,7 @@ namespace SRInputInteractiveLib
                 }
                 else if (fAngle_Right > 90f && fAngle_Right < 180)
                 {
-                    float fvalue_2 = ((fDistance * Mathf.Sin(180 - fAngle_Right)));
+                    float fvalue_2 = ((fDistance * Mathf.Sin((180 - fAngle_Right) * Mathf.Deg2Rad)));
                     if (fvalue_2 > VRCAMERASENSITIVE)
                     {                        
                         fvalue = fvalue_2;
@@ -1008,7 +1008,7 @@ namespace SRInputInteractiveLib
             {
                 if (fAngle_Right > 0f && fAngle_Right < 90f)
                 {
-                    float fvalue_1 = (fDistance * Mathf.Sin(fAngle_Right));
+                    float fvalue_1 = (fDistance * Mathf.Sin(fAngle_Right * Mathf.Deg2Rad));
                     if (fvalue_1 > VRCAMERASENSITIVE)
                     {
                         fvalue = -fvalue_1;
@@ -1016,7 +1016,7 @@ namespace SRInputInteractiveLib
                 }
                 else if (fAngle_Right > 90f && fAngle_Right < 180f)
                 {
-                    float fvalue_2 = ((fDistance * Mathf.Sin(180f - fAngle_Right)));
+                    float fvalue_2 = ((fDistance * Mathf.Sin((180f - fAngle_Right) * Mathf.Deg2Rad)));
                     if (fvalue_2 > VRCAMERASENSITIVE)
                     {
                         fvalue = -fvalue_2;
