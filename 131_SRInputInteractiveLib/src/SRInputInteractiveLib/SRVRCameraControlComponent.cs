@@ -158,11 +158,11 @@ namespace SRInputInteractiveLib
     /// <summary>
     /// 相机仰角
     /// </summary>
-    public float Depression { get; set; }
+    public float Depression { get => m_depression; set => m_depression = value; }
     /// <summary>
     /// 相机俯角
     /// </summary>
-    public float Elevation { get; set; }
+    public float Elevation { get => m_elevation; set => m_elevation = value; }
     /// <summary>
     /// 缩放目标物体
     /// </summary>
