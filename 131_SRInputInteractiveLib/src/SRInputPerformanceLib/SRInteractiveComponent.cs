@@ -141,11 +141,11 @@ namespace SRInputPerformanceLib
 
       public void SetSupport(SupportDevice device)
       {
-          // The device argument is not used; every manipulate receives the agent's current support
-          // value.
+          // The agent and every manipulate it holds receive the requested device.
+          support = device;
           foreach (ISRRotateManipulate manipulate in manipulates.Values)
           {
-              manipulate.support = support;
+              manipulate.support = device;
           }
       }
 
