@@ -69,7 +69,7 @@ namespace SRInputPerformanceLib
             // Uses the backing field, not the CursorView property, so the previous view is never
             // lazily created just to be detached. The view it resolves is keyed by the "view"
             // string, and only one view holds the view model at a time.
-            cursorView.RemoveViewModel();
+            cursorView?.RemoveViewModel();
             // Setting the property replaces the cached view, so later calls to the CursorView
             // getter return this one instead of the "CursorView"-keyed default.
             CursorView = DependencyInjection.Container.ResolveKeyed<ISRCursorView>(view);
