@@ -246,13 +246,13 @@ namespace SRInteractiveBaseLib
                     if (member is PropertyInfo && ((PropertyInfo) member).CanWrite)
                     {
                         ((PropertyInfo) member).SetValue(source,
-                            Convert.ChangeType(value,
+                            ConvertTo(value,
                                 ((PropertyInfo) member).PropertyType), null);
                     }
                     else if (member is FieldInfo)
                     {
                         ((FieldInfo) member).SetValue(source,
-                            Convert.ChangeType(value,
+                            ConvertTo(value,
                                 ((FieldInfo) member).FieldType));
                     }
                     else
@@ -317,6 +317,20 @@ namespace SRInteractiveBaseLib
                 return false;
             }
             return true;
+        }
+
+        private static object ConvertTo(object value, Type type)
+        {
+            var underlying = Nullable.GetUnderlyingType(type);
+            if (value == null && underlying != null) return null;
+            var target = underlying ?? type;
+            if (target.IsEnum)
+            {
+                return value is string
+                    ? Enum.Parse(target, (string) value)
+                    : Enum.ToObject(target, value);
+            }
+            return Convert.ChangeType(value, target);
         }
 
         /// <summary>
