@@ -292,7 +292,11 @@ namespace SRTransitionsLib
             }
 
             // If no segment matched, for example because an ease overshoots past the total length,
-            // both ends stay at Vector3.zero and the target is placed at the origin.
+            // the target is placed at the last waypoint.
+            if (percent >= templen)
+            {
+                return m_paths[m_paths.Count - 1];
+            }
             return PointManager.GetCustomPoint(startPos, endPos, retVal);
         }
 
@@ -418,10 +422,13 @@ namespace SRTransitionsLib
         {
             base.Play();
 
-            // The fade starts from the image's current alpha at Play time. m_image must be set
-            // before Play, because a material-only target throws here.
-            m_startValue = m_image.color.a;
-            m_Delta = Mathf.Abs(m_endvalue - m_startValue);
+            // The fade starts from the image's current alpha at Play time. A material-only target
+            // has no image alpha to read here.
+            if (m_image != null)
+            {
+                m_startValue = m_image.color.a;
+                m_Delta = Mathf.Abs(m_endvalue - m_startValue);
+            }
         }
 
         public override void OnProcess()
@@ -440,7 +447,8 @@ namespace SRTransitionsLib
                 if (m_duringtime <= 0 )
                 {
                     m_image.color = new Color(m_image.color.r, m_image.color.g, m_image.color.b,m_endvalue);
-                   
+                    FinshAction();
+                    Finsh();
                     return;
                 }
 
@@ -572,8 +580,9 @@ namespace SRTransitionsLib
 
             if (actionBase != null)
             {
-                // The handler is added each time the head starts. An action that is played again
-                // within the same sequence accumulates duplicate handlers.
+                // The handler is added each time the head starts, after removing any earlier copy,
+                // so an action played again keeps a single handler.
+                actionBase.PlayNextAction -= PlayNext;
                 actionBase.PlayNextAction += PlayNext;
             }
 
