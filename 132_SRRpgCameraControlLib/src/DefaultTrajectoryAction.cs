@@ -102,6 +102,7 @@ namespace SRRpgCameraControlLib
                     break;
                 }
             }
+            if (tdistance >= total) return m_paths[m_paths.Count - 1];
             return PointManager.GetCustomPoint(start, end, distance);
         }
 

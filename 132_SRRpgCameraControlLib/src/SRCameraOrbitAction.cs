@@ -119,6 +119,7 @@ namespace SRRpgCameraControlLib
                     break;
                 }
             }
+            if (tdistance >= total) return GetPositionByOffset(m_paths[m_paths.Count - 1]);
             return PointManager.GetCustomPoint(start, end, distance);
         }
 

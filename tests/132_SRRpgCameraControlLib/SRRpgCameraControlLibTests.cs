@@ -158,6 +158,11 @@ namespace Tests.SRRpgCameraControlLibTests
             Frames(45);
             Assert.Equal("Box finished", box.name);
             Assert.Equal(new Vector3(4, 0, 0), box.transform.position);
+
+            // a path of no length holds its target where it is
+            GameObject still = Fly("Still", new Vector3(1, 2, 3), new Vector3(1, 2, 3));
+            Frames(15);
+            Assert.Equal(new Vector3(1, 2, 3), still.transform.position);
         }
     }
 }
