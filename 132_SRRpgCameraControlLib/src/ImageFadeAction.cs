@@ -48,12 +48,15 @@ namespace SRRpgCameraControlLib
         public override void Play()
         {
             base.Play();
-            // Requires an Image to be set before Play; the material overload leaves m_image null,
-            // and this line would then throw.
-            m_startValue = m_image.color.a;
-            // Absolute difference; the direction comes from the alpha comparison in ImageProcess.
-            // Fading from 1 to 0.25 gives a delta of 0.75.
-            m_Delta = Mathf.Abs( m_endvalue - m_startValue);
+            // The material overload leaves m_image null, so the start value is read only
+            // when an Image is set.
+            if (m_image != null)
+            {
+                m_startValue = m_image.color.a;
+                // Absolute difference; the direction comes from the alpha comparison in ImageProcess.
+                // Fading from 1 to 0.25 gives a delta of 0.75.
+                m_Delta = Mathf.Abs( m_endvalue - m_startValue);
+            }
         }
         public override void OnProcess()
         {
@@ -68,11 +71,14 @@ namespace SRRpgCameraControlLib
         {
             if (m_image != null)
             {
-                // With zero or negative duration, alpha snaps to the end value every frame and
-                // this branch never finishes the action.
+                // With zero or negative duration, alpha snaps to the end value and the action
+                // finishes at once.
                 if (m_duringtime <= 0)
                 {
                     m_image.color = new Color(m_image.color.r ,m_image.color.g ,m_image.color.b , m_endvalue);
+                    timer = 0;
+                    FinshAction();
+                    Finsh();
                 }else
                 {
                     timer += Time.deltaTime;
