@@ -447,6 +447,8 @@ namespace SRRpgCameraControlLib
             {
                 if (_characterCtrl == null)
                 {
+                    if (SRVLInputManager.deviceMainInput == null)
+                        return null;
                     _characterCtrl = SRCameraModuleFacade.characterControllerFactory.CreateCharacterController<ISRTransformCharacterController>();
                     _characterCtrl.SetControlObject(SRVLInputManager.deviceMainInput.CameraGameObject);
                     _characterCtrl.enabled = true;
@@ -478,8 +480,8 @@ namespace SRRpgCameraControlLib
             if (ctrl == null)
                 return;
 
-            // A controller with no control object gets bound to the device camera.
-            if (ctrl.gameObject == null)
+            // A controller with no control object gets bound to the device camera when it exists.
+            if (ctrl.gameObject == null && SRVLInputManager.deviceMainInput != null)
                 ctrl.SetControlObject(SRVLInputManager.deviceMainInput.CameraGameObject);
 
             _characterCtrl = ctrl;
@@ -570,6 +572,8 @@ namespace SRRpgCameraControlLib
             // When both rotation forms were cached, the later one wins.
             enable = _enable;
             cameraType = _cameraType;
+            if (_centerGameObject != null)
+                centerGameObject = _centerGameObject;
 
             if (_rootPosition != null)
                 rootPosition = _rootPosition.Value;
@@ -591,12 +595,10 @@ namespace SRRpgCameraControlLib
             if (_localScale != null)
                 localScale = _localScale.Value;
 
-            // The theory offset is replayed here again after the camera type. In first person it
-            // is added to the root a second time.
+            // The theory offset is replayed here again after the camera type and center object. In
+            // first person it is added once to the root that was placed above.
             if (_theoryPosition != null)
                 theoryPosition = _theoryPosition.Value;
-            if (_centerGameObject != null)
-                centerGameObject = _centerGameObject;
 
             // At most one of these two is set, because each LookAt overload clears the other.
             if (_lookAtPos != null)

@@ -624,7 +624,8 @@ namespace SRRpgCameraControlLib
 
         /// <summary>
         /// A null controller is ignored. A controller with no GameObject is bound to the global
-        /// device camera before it replaces the current one. Its enabled state is left unchanged.
+        /// device camera, when it exists, before it replaces the current one. Its enabled state is
+        /// left unchanged.
         /// </summary>
         public void SetCharacterController(ISRCharacterController ctrl)
         {
@@ -633,7 +634,7 @@ namespace SRRpgCameraControlLib
                 return;
             }
 
-            if (ctrl.gameObject == null)
+            if (ctrl.gameObject == null && SRVLInputManager.deviceMainInput != null)
             {
                 ctrl.SetControlObject(SRVLInputManager.deviceMainInput.CameraGameObject);
             }
@@ -657,9 +658,9 @@ namespace SRRpgCameraControlLib
 
         /// <summary>
         /// Resets the camera object, then reapplies the stored settings in a fixed order. Each
-        /// later setter can override an earlier one: the camera type sets the root and slider, the
-        /// explicit positions follow, the offset then stacks onto the root, and the centre object
-        /// resets the root last. Changing this order changes the final pose.
+        /// later setter can override an earlier one: the camera type and the centre object set the
+        /// root and slider, the explicit positions follow, and the offset then stacks onto the root.
+        /// Changing this order changes the final pose.
         /// </summary>
         void InitCameraRigOnCameraCreated()
         {
@@ -673,6 +674,11 @@ namespace SRRpgCameraControlLib
 
             enable = _enable;
             cameraType = _cameraType;
+            if (_centerGameObject != null)
+            {
+                centerGameObject = _centerGameObject;
+            }
+
             if (_rootPosition != null)
             {
                 rootPosition = (Vector3)_rootPosition;
@@ -721,11 +727,6 @@ namespace SRRpgCameraControlLib
             if (_theoryPosition != null)
             {
                 theoryPosition = (Vector3)_theoryPosition;
-            }
-
-            if (_centerGameObject != null)
-            {
-                centerGameObject = _centerGameObject;
             }
 
             // At most one of these two is non-null, because each LookAt overload clears the other
