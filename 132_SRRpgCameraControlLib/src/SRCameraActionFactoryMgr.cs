@@ -94,8 +94,8 @@ namespace SRRpgCameraControlLib
         }
 
         /// <summary>
-        /// Pool removal uses the given id, so it only matches a pool entry when that id equals the
-        /// GameObject instance id.
+        /// Pool removal uses the instance id of the event object's GameObject, so the pool entry
+        /// is removed for the given event-object id.
         /// </summary>
         public static void DelPlayer(int playerID)
         {
@@ -108,7 +108,7 @@ namespace SRRpgCameraControlLib
 
             eventObj.RemoveEventComponent<SRCameraActionPlayerComponent>();
 
-            playerObjectPool.Remove(playerID);
+            playerObjectPool.Remove(eventObj.gameobject.GetInstanceID());
 
             GameObject.Destroy(eventObj.gameobject);
         }
@@ -121,7 +121,7 @@ namespace SRRpgCameraControlLib
             playerObjectPool.Keys.CopyTo(sortAryKeys, 0);
             for (int i = 0; i < sortAryKeys.Length; i++)
             {
-                DelPlayer(sortAryKeys[i]);
+                DelPlayer(SREventFacade.eventObjManager.GetEventObjectId(playerObjectPool[sortAryKeys[i]]));
             }
         }
     }
