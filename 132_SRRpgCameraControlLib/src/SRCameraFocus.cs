@@ -147,14 +147,15 @@ namespace SRRpgCameraControlLib
             Vector3 movedPos = Vector3.zero;
             if (hits.Length != 0)
             {
-                // Walks the hits from the last index, skipping the shared move object, and takes
-                // the first other collider.
+                // Walks all the hits, skipping the shared move object, and takes the nearest
+                // other collider.
+                float nearest = float.MaxValue;
                 for(int i = hits.Length - 1; i >= 0 ;i--)
                 {
-                    if(hits[i].collider.gameObject != MoveObject)
+                    if(hits[i].collider.gameObject != MoveObject && hits[i].distance < nearest)
                     {
+                        nearest = hits[i].distance;
                         movedPos = hits[i].point;
-                        break;
                     }
                 }
             }
