@@ -92,7 +92,7 @@ namespace SRRpgCameraControlLib
 				// restricted.
 				if(!_cameraRig.restricted)
                 {
-                    _preDistance = Vector3.Distance(_cameraRig.position, _cameraRig.camera.transform.position);
+                    _preDistance = distance;
 				    _cameraRig.restricted = true;
                 }
             }
