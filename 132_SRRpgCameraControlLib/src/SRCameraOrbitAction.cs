@@ -47,7 +47,7 @@ namespace SRRpgCameraControlLib
         /// </summary>
         public void SetGlobalPath(List<Vector3> globalPos, float duringTime, Ease animationType = Ease.Unset)
         {
-            m_paths.Clear();
+            if (!ReferenceEquals(m_paths, globalPos)) m_paths.Clear();
             timer = 0;
             m_paths = globalPos;
             m_lenth = 0;
@@ -59,7 +59,7 @@ namespace SRRpgCameraControlLib
 
         public void SetLocalPath(List<Vector3> localPos, float duringTime, Ease animationType = Ease.Unset)
         {
-            m_paths.Clear();
+            if (!ReferenceEquals(m_paths, localPos)) m_paths.Clear();
             timer = 0;
             m_paths = localPos;
             m_lenth = 0;
