@@ -38,7 +38,11 @@ namespace SRRpgCameraControlLib
 
             // While the input keeps one sign, its values pile up into _zoomAxisValueSum; a sign
             // change resets the sum to 0.
-            if (_previousZoomAxisValue >= 0 && _zoomAxisValueSum >= 0)
+            if (GetZoomAxisValue(false) == 0)
+            {
+                _zoomAxisValueSum = 0;
+            }
+            else if (_previousZoomAxisValue >= 0 && _zoomAxisValueSum >= 0)
             {
                 _zoomAxisValueSum += GetZoomAxisValue(false);
             }
