@@ -773,6 +773,9 @@ public class MinoLixPCCamera : IMinoLixMainInput
             Debug.LogWarning("相机位移节点为空，可能是相机被删除导致，请检查");
             return;
         }
+        // The rotator takes the camera's world rotation and the puppet's local rotation is zero,
+        // so the puppet's world rotation equals the camera's.
+        m_rotator.transform.rotation = m_tansformNode.transform.rotation;
         //将最新相机相对于移动节点的偏移求出来
         m_root.transform.position = m_tansformNode.transform.position - Rotator.transform.right * Slider.transform.localPosition.x
                                                                     - Rotator.transform.up * Slider.transform.localPosition.y
@@ -780,9 +783,6 @@ public class MinoLixPCCamera : IMinoLixMainInput
 
         //暂时不同步这个属性，设定固定值
         m_CameraPuppet.transform.localPosition = Vector3.zero;
-        // The rotator takes the camera's world rotation and the puppet's local rotation is zero,
-        // so the puppet's world rotation equals the camera's.
-        m_rotator.transform.rotation = m_tansformNode.transform.rotation;
         m_CameraPuppet.transform.localEulerAngles = Vector3.zero;
 
         try
@@ -792,7 +792,7 @@ public class MinoLixPCCamera : IMinoLixMainInput
             // infinity rather than an exception.
             m_CameraPuppet.transform.localScale = new Vector3(m_tansformNode.transform.lossyScale.x / m_root.transform.localScale.x / m_Scaler.transform.localScale.x,
                                                                m_tansformNode.transform.lossyScale.y / m_root.transform.localScale.y / m_Scaler.transform.localScale.y,
-                                                               CameraGameObject.transform.lossyScale.z / m_root.transform.localScale.z / m_Scaler.transform.localScale.z);
+                                                               m_tansformNode.transform.lossyScale.z / m_root.transform.localScale.z / m_Scaler.transform.localScale.z);
 
         }
         catch (System.Exception)

@@ -440,10 +440,13 @@ namespace SRRpgCameraControlLib
             // will not delete it.
             if (cameraObject != _cameraObject)
             {
+                if (selfCreateCamera && _cameraRoot != null && _cameraRoot == _cameraObject)
+                {
+                    GameObject.DestroyImmediate(_cameraRoot);
+                }
                 selfCreateCamera = false;
             }
 
-            GameObject.DestroyImmediate(_cameraRoot);
             _cameraRoot = cameraObject;
             _culCamera = cameraObject.GetComponent<Camera>();
             if (_culCamera == null)
@@ -933,14 +936,14 @@ namespace SRRpgCameraControlLib
                     return;
                 }
 
+                // The rotator takes the node's world rotation. The zeroed puppet then matches the
+                // slider's pose.
+                _rotator.transform.rotation = _tansformNode.transform.rotation;
                 // Places the root so that the slider's local offset, taken along the rotator axes,
                 // lands on the node. Example: node at (0,2,0), rotator forward (0,0,1), slider
                 // local (0,0,-5) gives root (0,2,5).
                 _root.transform.position = _tansformNode.transform.position - Rotator.transform.right * Slider.transform.localPosition.x - Rotator.transform.up * Slider.transform.localPosition.y - Rotator.transform.forward * Slider.transform.localPosition.z;
                 _CameraPuppet.transform.localPosition = Vector3.zero;
-                // The rotator takes the node's world rotation. The zeroed puppet then matches the
-                // slider's pose.
-                _rotator.transform.rotation = _tansformNode.transform.rotation;
 
                 _CameraPuppet.transform.localEulerAngles = Vector3.zero;
 
@@ -948,7 +951,7 @@ namespace SRRpgCameraControlLib
                 // Example: node lossy 2, root 1, scaler 0.5 gives a puppet local scale of 4.
                 _CameraPuppet.transform.localScale = new Vector3(_tansformNode.transform.lossyScale.x / _root.transform.localScale.x / _Scaler.transform.localScale.x,
                                                                         _tansformNode.transform.lossyScale.y / _root.transform.localScale.y / _Scaler.transform.localScale.y,
-                                                                        CameraGameObject.transform.lossyScale.z / _root.transform.localScale.z / _Scaler.transform.localScale.z);
+                                                                        _tansformNode.transform.lossyScale.z / _root.transform.localScale.z / _Scaler.transform.localScale.z);
             }
             catch (Exception)
             {

@@ -164,5 +164,16 @@ namespace Tests.SRRpgCameraControlLibTests
             Frames(15);
             Assert.Equal(new Vector3(1, 2, 3), still.transform.position);
         }
+
+        // Job 2: a camera handed to the rig again stays alive as the rig's camera.
+        [Fact]
+        public void RigKeepsACameraGivenTwice()
+        {
+            var camera = new GameObject("Camera").AddComponent<Camera>();
+            _rig.SetCamera(camera.gameObject);
+            _rig.SetCamera(camera.gameObject);
+            Assert.True(camera != null);
+            Assert.Same(camera, _rig.camera);
+        }
     }
 }
