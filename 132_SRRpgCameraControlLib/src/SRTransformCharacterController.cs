@@ -74,10 +74,9 @@ namespace SRRpgCameraControlLib
             //向目标发射射线
             Vector3 motionDir = motion.normalized;
             float motionDistance = Vector3.Magnitude(motion);
-            // The ray is at least radius long, so a small step still detects an obstacle closer
-            // than radius and backs off from it.
-            if (_radius > motionDistance)
-                motionDistance = _radius;
+            // The ray reaches radius beyond the step end, so an obstacle closer than radius to
+            // the current position or to the target position is detected and backed off from.
+            motionDistance += _radius;
             Ray ray = new Ray() { origin = _ctrlGo.transform.position, direction = motionDir };
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit, motionDistance, _layermask))
