@@ -62,8 +62,8 @@ namespace SRRpgCameraControlLib
             var action = currentNode as CameraActionActionBase;
             if (action != null)
             {
-                // Subscribed on every play without unsubscribing, so replaying the same action
-                // adds PlayNext again.
+                // Removed before subscribing, so replaying the same action keeps a single PlayNext.
+                action.PlayNextAction -= PlayNext;
                 action.PlayNextAction += PlayNext;
             }
             currentNode?.Play();
