@@ -99,6 +99,13 @@ namespace Tests.TerrainEditPluginTests
             Assert.InRange(map.GetHeight(0, 32), 0f, 0.05f);
             Assert.InRange(map.GetHeight(63, 32), 0.95f, 1f);
             Assert.True(map.GetElevationBilinear(0.75f, 0.5f) > map.GetElevationBilinear(0.25f, 0.5f));
+
+            // 2000 m is less than one tile's 32 map pixels: one tile all the same
+            done = false;
+            _runner.StartCoroutine(TerrainEditPlugin.TerrainEdit.CreateInstance().LoadHeightMapFromBingMap(BingMapHelper.ElevationKey, new Vector2(10, 20), 11, Vector3.one * 2000f,
+                m => { map = m; done = true; }));
+            RunFramesUntil(() => done);
+            Assert.Equal(new[] { 32, 32 }, new[] { map.Width(), map.Depth() });
         }
     }
 }

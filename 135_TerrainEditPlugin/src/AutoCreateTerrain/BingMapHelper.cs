@@ -118,8 +118,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
         }
 
         /// <summary>
-        /// Only the key passed here goes into each tile request; ChangeKey on a failed request
-        /// changes the shared key, not this one, and the retried url is unchanged.
+        /// The key passed here goes into each tile request; ChangeKey on a failed request
+        /// changes the shared key, not this one, and the retried url carries the shared key.
         /// </summary>
         public static IEnumerator StartGetElevationHeightMap(string elevationKey, Vector2 longlat, float zoomLevel, Vector3 realMapSize,
             System.Action<string, float> onDownloadingEvent, ElevationCallBackHandler callback)
@@ -253,6 +253,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                         {
                             Debug.Log("url : " + url + "加载错误！尝试重新加载！ ");
                             ChangeKey();
+                            if (elevationKeys.Count > 0)
+                                url = url.Substring(0, url.LastIndexOf("&key=") + 5) + elevationKey;
                             yield return GetElevationHeightMap(url, rows, cols, retry + 1, offset, callback);
                         }
                         else
@@ -283,8 +285,8 @@ namespace TerrainEditPlugin.AutoCreateTerrain
             float map_resolution = 156543.05f * Mathf.Cos((longlat_center.y * Mathf.Deg2Rad)) / Mathf.Pow(2, zoomLevel);
             // Integer division by 32: a 10000 m width at 76.4 m/pixel is 130 pixels, so split is 4
             // and the area is cut into 4x4 tiles.
-            split = (int)(size.x * 1.0f / map_resolution) / 32;
-            Vector2 map_size = new Vector2(size.x / (map_resolution * 1.0f), size.y / (map_resolution * 1.0f));
+            split = Mathf.Max(1, (int)(size.x * 1.0f / map_resolution) / 32);
+            Vector2 map_size = new Vector2(size.x / (map_resolution * 1.0f), size.z / (map_resolution * 1.0f));
             Vector2 map_pixel_center = latlong_to_pixel2(longlat_center, zoomLevel);
 
             // Pixel y grows southward, so the smaller pixel corner is north-west and the larger
