@@ -502,6 +502,10 @@ namespace TerrainEditPlugin
             // filtered list.
             var all = jsonReosurceIds.FindAll(jsonResourceId => { return loadedDecorations.ContainsKey(jsonResourceId); });
             int jsonReosurceIdSize = all.Count;
+            if (jsonReosurceIdSize == 0)
+            {
+                return resultList;
+            }
 
             float r = size.x / 2;
             int addDecCount = (int)Math.Round(Math.PI * r * r * density);
@@ -549,6 +553,10 @@ namespace TerrainEditPlugin
                 };
 
                 DecorationObject decorationObject = terrain.AddDecorationNoLimit(decorationPlaceInfo, decorationTemplateAssetBundleResourceId, decorationTempleGameObject);
+                if (decorationObject == null)
+                {
+                    continue;
+                }
                 resultList.Add(decorationObject.Object);
             }
 
