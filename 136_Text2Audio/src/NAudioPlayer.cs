@@ -29,6 +29,7 @@ namespace Text2Audio
         {
             try
             {
+                CloseFile();
                 var inputStream = new AudioFileReader(fileName);
                 _fileStream = inputStream;
                 var sampleAggregator = new SampleAggregator(inputStream, 1024);
