@@ -282,9 +282,10 @@ namespace ToolbarControl
             {
                 for (int i = 0; i < buttons.Length; i++)
                 {
-                    // Adds a fresh LayoutElement on every start; a button that already has one
-                    // makes AddComponent return null here.
-                    var layouElement = buttons[i].gameObject.AddComponent<LayoutElement>();
+                    // Reuses the button's LayoutElement if it has one, else adds one.
+                    var layouElement = buttons[i].GetComponent<LayoutElement>();
+                    if (layouElement == null)
+                        layouElement = buttons[i].gameObject.AddComponent<LayoutElement>();
                     layouElement.minHeight = Heigh;
                     layouElement.minWidth = Width;
                 }
