@@ -101,9 +101,10 @@ namespace ToolbarControl
         {
             var slider = InspectorGameObject.transform.Find("Alpha/Horizontal/Progress").GetComponent<Slider>();
             var inputField = InspectorGameObject.transform.Find("Alpha/Horizontal/InputField").GetComponent<InputField>();
-            // float.Parse throws on text it cannot read, such as a single ".", which the input
-            // filter allows.
-            var value = string.IsNullOrEmpty(str) ? 0 : float.Parse(str);
+            // Text that float.TryParse cannot read, such as a single ".", which the input
+            // filter allows, is treated as 0.
+            float value;
+            if (string.IsNullOrEmpty(str) || !float.TryParse(str, out value)) value = 0;
             //字符为空即将value赋值为0；
             if (string.IsNullOrEmpty(str))
             {
