@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AgentAttributeInCSharp;
 using AgentSystem;
 using Scene;
@@ -65,9 +66,9 @@ namespace UIAction
                     if (sceneNode.Type == SceneNodeType.TREENODE)
                     {
                         var children = sceneNode.GetChildren();
-                        // Only the first child is read: if the list is non-null but empty,
-                        // indexing throws rather than falling through to the error branch.
-                        var obj = children?[0].gameObject;
+                        // Only the first child is read: a null or empty list falls through
+                        // to the error branch.
+                        var obj = children?.FirstOrDefault()?.gameObject;
                         if (obj != null)
                         {
                             curNS = SceneManager.Instance.GetNameSpace(obj);
