@@ -31,7 +31,10 @@ namespace UIEditor
 
             // With no instance to fill and no handler on the stack, the member is left null.
             if (existingValue == null && _handlerManager.Count == 0)
+            {
+                reader.Skip();
                 return null;
+            }
 
             var root = JObject.Load(reader);
 
