@@ -67,7 +67,8 @@ namespace UIEditor
                 
             // The default scene is switched before the old sketchpad is deactivated, so
             // deactivation handlers already see the new scene.
-            SetDefaultScene(value);
+            if (value != null)
+                SetDefaultScene(value);
             // DeactiveSketchpadEvent for the old sketchpad always fires before
             // ActiveSketchpadEvent for the new one.
             DeActive();
