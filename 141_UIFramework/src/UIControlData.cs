@@ -76,9 +76,9 @@ namespace UIFramework
                 JsonHelper.TryGetJsonVec2ByKey(jObj, "pivot", out pivot);
 
                 JsonHelper.TryGetJsonVec3ByKey(jObj, "rotation", out rotation);
-                JsonHelper.TryGetJsonVec3ByKey(jObj, "scale", out scale);
+                if (jObj["scale"] != null) JsonHelper.TryGetJsonVec3ByKey(jObj, "scale", out scale);
 
-                JsonHelper.TryGetJObjBoolValByKey(jObj, "active", out active);
+                if (jObj["active"] != null) JsonHelper.TryGetJObjBoolValByKey(jObj, "active", out active);
 
                 JsonHelper.TryGetJsonClsByKey(jObj, "contentSizeFitter", out contentSizeFitter);
                 JsonHelper.TryGetJsonClsByKey(jObj, "layoutElement", out layoutElement);
