@@ -10,7 +10,7 @@ namespace UIFramework
         UnityEngine.UI.Text _textCompl;
 
         /// <summary>
-        /// Gradient is a component on this object. It is added on demand but left in place when
+        /// Gradient is a component on this object. It is added on demand and removed when
         /// HasGradient is false.
         /// </summary>
         protected override void Apply(UIControlBase ctrl, Action callback = null)
@@ -33,6 +33,14 @@ namespace UIFramework
                     _textCompl.raycastTarget = textCtrl.RayCastTarget;
 
                     Gradient gradientCpl = textCtrl.HasGradient?this.GetComponent<Gradient>() ?? this.gameObject.AddComponent<Gradient>() : null;
+                    if (!textCtrl.HasGradient)
+                    {
+                        Gradient staleGradient = this.GetComponent<Gradient>();
+                        if (staleGradient != null)
+                        {
+                            DestroyImmediate(staleGradient);
+                        }
+                    }
 
                     if (gradientCpl != null)
                     {
