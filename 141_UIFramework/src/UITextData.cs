@@ -8,8 +8,7 @@ namespace UIFramework
     public class UITextData : UIControlData
     {
         /// <summary>
-        /// Without a fontSize key the text keeps 18 only if the getter leaves the field unchanged
-        /// on a miss.
+        /// Without a fontSize key the text keeps 18.
         /// </summary>
         public int fontSize = 18;
         /// <summary>
@@ -39,7 +38,8 @@ namespace UIFramework
         public override void Parse(JObject jObj)
         {
             base.Parse(jObj);
-            JsonHelper.TryGetJObjIntValByKey(jObj, "fontSize", out fontSize);
+            if (jObj["fontSize"] != null)
+                JsonHelper.TryGetJObjIntValByKey(jObj, "fontSize", out fontSize);
             JsonHelper.TryGetJsonFloatVec4ByKey(jObj, "fontColor", out fontColor);
             JsonHelper.TryGetJObjIntValByKey(jObj, "textAlignment", out textAlignment);
             JsonHelper.TryGetJObjStrValByKey(jObj, "font", out font);

@@ -136,6 +136,17 @@ namespace Tests.UIFrameworkTests
 
         }
 
+        // Layout reading: a text node without scale, active or fontSize keeps the defaults 1, true and 18.
+        [Fact]
+        public void ParseKeepsTheDefaultsOfMissingKeys()
+        {
+            var text = new UITextData();
+            text.Parse(JObject.Parse(@"{""name"": ""T"", ""content"": ""hi""}"));
+            Assert.Equal(new[] { 1f, 1f, 1f }, new[] { text.scale.x, text.scale.y, text.scale.z });
+            Assert.True(text.active);
+            Assert.Equal(18, text.fontSize);
+        }
+
         // Layout reading: a part named by its path under the window's root (a scroll rect's content) is found again.
         [Fact]
         public void PartPathsResolveUnderTheRoot()
