@@ -43,10 +43,10 @@ namespace RalvoRo.ForceEngine {
             string[] info;
             for (int i = 2; i < rows.Length; ++i) {//从排除表头的第二行开始读取
                 d.Clear();
-                // Empty cells are removed, which shifts later values onto earlier column names.
-                info = rows[i].Split(new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
-                for (int j = 0, length = info.Length; j < length; ++j) {
-                    // A row with more cells than column names runs past attrName and throws.
+                // Empty cells are kept, so each value stays under its own column name.
+                info = rows[i].Split(new string[] { "," }, System.StringSplitOptions.None);
+                for (int j = 0, length = System.Math.Min(info.Length, attrName.Length); j < length; ++j) {
+                    // Cells beyond the last column name are ignored.
                     d.Add(attrName[j], info[j]);
                 }
 
