@@ -36,7 +36,7 @@ namespace RalvoRo.ForceEngine
 
         /// <summary>
         /// Only entries whose IsMagnetObject is true match, and the last match wins. Entries with
-        /// the flag off are invisible to Remove, isExistMagnetObject and setIsMagnetObject.
+        /// the flag off are invisible to Remove and isExistMagnetObject.
         /// </summary>
         private MagnetObject FindMagnetObject(string objectId)
         {
@@ -121,7 +121,7 @@ namespace RalvoRo.ForceEngine
         /// </summary>
         public void setIsMagnetObject(string objectId,bool isMagnetObject)
         {
-            MagnetObject targetMagnetObject = FindMagnetObject(objectId);
+            MagnetObject targetMagnetObject = MagnetObjectList.FindLast(magnetObj => magnetObj.ObjectId == objectId);
             if (targetMagnetObject != null)
             {
                 MagnetObjectList.Remove(targetMagnetObject);
