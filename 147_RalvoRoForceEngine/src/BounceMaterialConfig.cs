@@ -23,22 +23,21 @@ namespace RalvoRo.ForceEngine {
                 prop.SetValue(item, System.Convert.ChangeType(pair.Value, prop.PropertyType), null);
             }
 
-            // Joined without a separator, pairs such as 1 and 12 and 11 and 2 both give "112"; Add
-            // throws on a duplicate key.
-            configData.Add(new StringBuilder().Append(item.Material1Type).Append(item.Material2Type).ToString(), item);
+            // Joined with a separator, so different pairs get different keys.
+            configData.Add(new StringBuilder().Append(item.Material1Type).Append('_').Append(item.Material2Type).ToString(), item);
         }
 
         /// <summary>
         /// Tries both orders, so a pair can be listed once; an unknown pair returns 0.
         /// </summary>
         public float GetBounce(int mat1, int mat2) {
-            var key = new StringBuilder().Append(mat1).Append(mat2);
+            var key = new StringBuilder().Append(mat1).Append('_').Append(mat2);
             var pen = this.GetDataById(key.ToString());
             if (pen != null) {
                 return pen.Bounce;
             }
 
-            key = new StringBuilder().Append(mat2).Append(mat1);
+            key = new StringBuilder().Append(mat2).Append('_').Append(mat1);
             pen = this.GetDataById(key.ToString());
             if (pen != null) {
                 return pen.Bounce;

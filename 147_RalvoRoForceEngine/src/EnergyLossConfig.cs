@@ -23,21 +23,21 @@ namespace RalvoRo.ForceEngine {
                 prop.SetValue(item, System.Convert.ChangeType(pair.Value, prop.PropertyType), null);
             }
 
-            // The joined key can collide for different pairs, and a duplicate throws.
-            configData.Add(new StringBuilder().Append(item.Material1Type).Append(item.Material2Type).ToString(), item);
+            // Joined with a separator, so different pairs get different keys.
+            configData.Add(new StringBuilder().Append(item.Material1Type).Append('_').Append(item.Material2Type).ToString(), item);
         }
 
         /// <summary>
         /// Looks the pair up in both orders; an unknown pair returns 0.
         /// </summary>
         public float GetEnergyLoss(int mat1, int mat2) {
-            var key = new StringBuilder().Append(mat1).Append(mat2);
+            var key = new StringBuilder().Append(mat1).Append('_').Append(mat2);
             var pen = this.GetDataById(key.ToString());
             if (pen != null) {
                 return pen.EnergyLoss;
             }
 
-            key = new StringBuilder().Append(mat2).Append(mat1);
+            key = new StringBuilder().Append(mat2).Append('_').Append(mat1);
             pen = this.GetDataById(key.ToString());
             if (pen != null) {
                 return pen.EnergyLoss;

@@ -23,9 +23,8 @@ namespace RalvoRo.ForceEngine {
                 prop.SetValue(item, System.Convert.ChangeType(pair.Value, prop.PropertyType), null);
             }
 
-            // IDs are joined without a separator, so different pairs can share a key and Add
-            // throws on a duplicate.
-            configData.Add(new StringBuilder().Append(item.Material1ID).Append(item.Material2ID).ToString(), item);
+            // IDs are joined with a separator, so different pairs get different keys.
+            configData.Add(new StringBuilder().Append(item.Material1ID).Append('_').Append(item.Material2ID).ToString(), item);
         }
     }
 
@@ -106,14 +105,14 @@ namespace RalvoRo.ForceEngine {
         /// 获取摩擦参数
         /// </summary>
         public static FrictionMaterial getMoCaXiShu(int contactObjMaterial, int thisMaterial) {
-            var key = new StringBuilder().Append(thisMaterial).Append(contactObjMaterial);
+            var key = new StringBuilder().Append(thisMaterial).Append('_').Append(contactObjMaterial);
             FrictionMaterial m = ForceEngineData.GetInstance().frictionConfig.GetDataById(key.ToString());
 
             if (m != null) {
                 return m;
             }
 
-            key = new StringBuilder().Append(contactObjMaterial).Append(thisMaterial);
+            key = new StringBuilder().Append(contactObjMaterial).Append('_').Append(thisMaterial);
             m = ForceEngineData.GetInstance().frictionConfig.GetDataById(key.ToString());
 
             return m;
