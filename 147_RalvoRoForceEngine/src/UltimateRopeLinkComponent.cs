@@ -226,6 +226,11 @@ namespace RalvoRo.ForceEngine
             // the rope picks up the new length and link count.
             rope.RopeNodes = new List<UltimateRope.RopeNode>() { endNode };
             rope.Regenerate(false);
+            var bodynodes = BodyObj.gameObject.GetComponentsInChildren<Collider>(true);
+            ForceEngineMgr.Instance.IgnoreCollisions(
+                _snodeRigi.gameObject.GetComponentsInChildren<Collider>(true), bodynodes, true);
+            ForceEngineMgr.Instance.IgnoreCollisions(
+                _enodeRigi.gameObject.GetComponentsInChildren<Collider>(true), bodynodes, true);
         }
         /// <summary>
         /// 设置绳索碰撞是否是触发器
