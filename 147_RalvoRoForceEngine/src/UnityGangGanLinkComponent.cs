@@ -32,6 +32,9 @@ namespace RalvoRo.ForceEngine
 
         System.Action<bool, float> callbackAngle;
 
+        /// <summary> 是否允许杠杆旋转 </summary>
+        bool isRotateEnabled = true;
+
         internal override void OnInit(ForceObject owner)
         {
             base.OnInit(owner);
@@ -157,6 +160,7 @@ namespace RalvoRo.ForceEngine
 
         public override void IsEnablePingHengRotate(bool isEnableRotate)
         {
+            isRotateEnabled = isEnableRotate;
             if (!isEnableRotate)
                 itweenStop();
             else
@@ -176,6 +180,8 @@ namespace RalvoRo.ForceEngine
         /// </summary>
         private void itweenRotate()
         {
+            if (!isRotateEnabled)
+                return;
             float targetAngle = 0;
             // Without weights the tilt scales with the summed nut distance; with weights it snaps
             // to a fixed limit by torque sign.
@@ -201,8 +207,8 @@ namespace RalvoRo.ForceEngine
 
         internal void itweenStop()
         {
-            // Stops every running iTween animation in the scene, not only this lever's rotation.
-            iTween.Stop();
+            // Stops the iTween animations running on this lever's rotating object.
+            iTween.Stop(gangGanProperty.GangGanChiObject.gameObject);
         }
         /// <summary>
         /// 获取目标点的最大偏转角度

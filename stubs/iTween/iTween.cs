@@ -1,6 +1,7 @@
 // Stand-in for the third-party tween script iTween, with the members 147 calls (RotateTo with a Hashtable of
 // "rotation", "time" and "easetype"; Stop; EaseType), written from those calls: RotateTo adds a tween component to
-// the object that turns its local euler angles to the target over the time with the ease; Stop ends every tween.
+// the object that turns its local euler angles to the target over the time with the ease; Stop ends every tween, or
+// those of one object.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,6 +36,12 @@ public class iTween : MonoBehaviour
     {
         foreach (var tween in running.ToArray()) if (tween != null) Destroy(tween);
         running.Clear();
+    }
+
+    /// <summary>Ends the tweens running on that object where they are.</summary>
+    public static void Stop(GameObject target)
+    {
+        foreach (var tween in target.GetComponents<iTween>()) { running.Remove(tween); Destroy(tween); }
     }
 
     void Update()
