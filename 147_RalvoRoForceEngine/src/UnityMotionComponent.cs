@@ -20,6 +20,7 @@ namespace RalvoRo.ForceEngine {
         }
 
         internal override void OnDestroy() {
+            DestroyMotor();
             if (UnityRigidbody != null) {
                 // Restores the kinematic state the rigidbody component expects, undoing the false
                 // set in SetMotion.
@@ -209,6 +210,9 @@ namespace RalvoRo.ForceEngine {
             if (motor_gameobject != null) {
                 GameObject.Destroy(motor_gameobject);
             }
+            motor_gameobject = null;
+            motor_rigidbody = null;
+            motor_joint = null;
         }
 
         private UnityEngine.Vector3 current_velocity = Vector3.zero;
