@@ -39,7 +39,8 @@ namespace RenlaVia
                 else
                 {
                     leftMechanicObjects.Add(mechanicObject, -distance);
-                    Owner.AddChild(mechanicObject);
+                    if (!rightMechanicObjects.Remove(mechanicObject))
+                        Owner.AddChild(mechanicObject);
                 }
             }
             else if (distance > 0)
@@ -51,7 +52,8 @@ namespace RenlaVia
                 else
                 {
                     rightMechanicObjects.Add(mechanicObject, distance);
-                    Owner.AddChild(mechanicObject);
+                    if (!leftMechanicObjects.Remove(mechanicObject))
+                        Owner.AddChild(mechanicObject);
                 }
             }
             Owner.SetDirty();
