@@ -7,7 +7,7 @@ namespace RenlaVia
 {
     /// <summary>
     /// Table of restitution values for material pairs, keyed by the two type numbers written one
-    /// after the other.
+    /// after the other with a separator between them.
     /// </summary>
     internal class BounceMaterialConfig : CsvConfig<BounceMaterial>
     {
@@ -23,7 +23,7 @@ namespace RenlaVia
                 PropertyInfo p1 = TmpData.GetType().GetProperty(TmpCol.Key);
                 p1.SetValue(TmpData, Convert.ChangeType(TmpCol.Value, p1.PropertyType), null);
             }
-            configData.Add(new StringBuilder().Append(TmpData.Material1Type).Append(TmpData.Material2Type).ToString(), TmpData);
+            configData.Add(new StringBuilder().Append(TmpData.Material1Type).Append('_').Append(TmpData.Material2Type).ToString(), TmpData);
         }
 
         /// <summary>
@@ -32,14 +32,14 @@ namespace RenlaVia
         /// </summary>
         public float GetBounce(int mat1, int mat2)
         {
-            StringBuilder TmpStr = new StringBuilder().Append(mat1).Append(mat2);
+            StringBuilder TmpStr = new StringBuilder().Append(mat1).Append('_').Append(mat2);
             BounceMaterial TmpData = GetDataById(TmpStr.ToString());
             if (TmpData != null)
             {
                 return TmpData.Bounce;
             }
 
-            TmpStr = new StringBuilder().Append(mat2).Append(mat1);
+            TmpStr = new StringBuilder().Append(mat2).Append('_').Append(mat1);
             TmpData = GetDataById(TmpStr.ToString());
             if (TmpData != null)
             {

@@ -7,7 +7,7 @@ namespace RenlaVia
 {
     /// <summary>
     /// Table of energy-loss coefficients for material pairs, keyed by the two material type numbers
-    /// written one after the other.
+    /// written one after the other with a separator between them.
     /// </summary>
     internal class EnergyLossConfig : CsvConfig<LinkMaterial>
     {
@@ -18,7 +18,7 @@ namespace RenlaVia
         /// <summary>
         /// Each column name must match a property of LinkMaterial, and the cell text is converted
         /// to that property's type. The key is Material1Type then Material2Type, so 2 and 5 give
-        /// "25".
+        /// "2_5".
         /// </summary>
         protected override void ConfigDataInit(Dictionary<string, string> d)
         {
@@ -28,7 +28,7 @@ namespace RenlaVia
                 PropertyInfo p1 = TmpData.GetType().GetProperty(TmpCol.Key);
                 p1.SetValue(TmpData, Convert.ChangeType(TmpCol.Value, p1.PropertyType), null);
             }
-            configData.Add(new StringBuilder().Append(TmpData.Material1Type).Append(TmpData.Material2Type).ToString(), TmpData);
+            configData.Add(new StringBuilder().Append(TmpData.Material1Type).Append('_').Append(TmpData.Material2Type).ToString(), TmpData);
         }
 
         /// <summary>
@@ -37,14 +37,14 @@ namespace RenlaVia
         /// </summary>
         public float GetEnergyLoss(int mat1, int mat2)
         {
-            StringBuilder TmpStr = new StringBuilder().Append(mat1).Append(mat2);
+            StringBuilder TmpStr = new StringBuilder().Append(mat1).Append('_').Append(mat2);
             LinkMaterial TmpData = GetDataById(TmpStr.ToString());
             if (TmpData != null)
             {
                 return TmpData.EnergyLoss;
             }
 
-            TmpStr = new StringBuilder().Append(mat2).Append(mat1);
+            TmpStr = new StringBuilder().Append(mat2).Append('_').Append(mat1);
             TmpData = GetDataById(TmpStr.ToString());
             if (TmpData != null)
             {

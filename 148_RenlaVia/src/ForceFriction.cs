@@ -125,16 +125,15 @@ namespace RenlaVia
 
         public FrictionMaterial getMoCaXiShu(int contactObjMaterial, int thisMaterial)
         {
-            // The key joins the two ids as digits in either order, e.g. 1 and 12 give "112", as do
-            // 11 and 2.
-            StringBuilder materialIdString = new StringBuilder().Append(thisMaterial).Append(contactObjMaterial);
+            // The key joins the two ids with a separator, in either order, e.g. 1 and 12 give "1_12".
+            StringBuilder materialIdString = new StringBuilder().Append(thisMaterial).Append('_').Append(contactObjMaterial);
             FrictionMaterial friction = MechanicEngineData.GetInstance().frictionConfig.GetDataById(materialIdString.ToString());
             if (friction != null)
             {
                 return friction;
             }
 
-            materialIdString = new StringBuilder().Append(contactObjMaterial).Append(thisMaterial);
+            materialIdString = new StringBuilder().Append(contactObjMaterial).Append('_').Append(thisMaterial);
             friction = MechanicEngineData.GetInstance().frictionConfig.GetDataById(materialIdString.ToString());
             // Returns null when neither ordering is configured.
             return friction;

@@ -6,7 +6,7 @@ using System.Text;
 namespace RenlaVia
 {
     /// <summary>
-    /// Friction coefficients per material pair, keyed by Material1ID then Material2ID.
+    /// Friction coefficients per material pair, keyed by Material1ID, "_" and Material2ID.
     /// </summary>
     internal class FrictionMaterialConfig : CsvConfig<FrictionMaterial>
     {
@@ -26,7 +26,7 @@ namespace RenlaVia
                 PropertyInfo p1 = TmpData.GetType().GetProperty(TmpCol.Key);
                 p1.SetValue(TmpData, Convert.ChangeType(TmpCol.Value, p1.PropertyType), null);
             }
-            configData.Add(new StringBuilder().Append(TmpData.Material1ID).Append(TmpData.Material2ID).ToString(), TmpData);
+            configData.Add(new StringBuilder().Append(TmpData.Material1ID).Append('_').Append(TmpData.Material2ID).ToString(), TmpData);
         }
     }
 }
