@@ -77,9 +77,10 @@ namespace RenlaVia
                 {
                     foreach (LinkData TmpData in colObj.GetLinkData())
                     {
-                        if (TmpData.GetLinkDirection() == -colDirection && TmpData.linkType == LinkType.Contact)
+                        ForceMotion tmpMotion = TmpData.linkObject.GetComponent<ForceMotion>();
+                        if (tmpMotion != null && TmpData.GetLinkDirection() == -colDirection && TmpData.linkType == LinkType.Contact)
                         {
-                            SetVelocity(TmpData.linkObject.GetComponent<ForceMotion>(), targetColVelocity);
+                            SetVelocity(tmpMotion, targetColVelocity);
                         }
                     }
                 }
