@@ -49,8 +49,8 @@ namespace RenlaVia
             for (int i = 2, count = strArray.Length; i < count; i++)
             {
                 d.Clear();
-                string[] TmpData = strArray[i].Split(new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
-                for (int k = 0, count1 = TmpData.Length; k < count1; k++)
+                string[] TmpData = strArray[i].Split(new string[] { "," }, System.StringSplitOptions.None);
+                for (int k = 0, count1 = System.Math.Min(TmpData.Length, strKey.Length); k < count1; k++)
                 {
                     d.Add(strKey[k], TmpData[k]);
                 }
