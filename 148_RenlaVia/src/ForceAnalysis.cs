@@ -177,6 +177,12 @@ namespace RenlaVia
 
         internal bool IsOnlyGravityDirecitonForce(MechanicObject toObject)
         {
+            return IsOnlyGravityDirecitonForce(toObject, new HashSet<MechanicObject>());
+        }
+
+        private bool IsOnlyGravityDirecitonForce(MechanicObject toObject, HashSet<MechanicObject> visited)
+        {
+            visited.Add(Owner);
             if (Owner.IsStatic())
             {
                 return false;
@@ -190,13 +196,13 @@ namespace RenlaVia
             // 取出当前力，判断是否具有除了当前link之外的其他force
             foreach(LinkData linkData in Owner.GetLinkData())
             {
-                if(linkData.linkObject == toObject)
+                if(linkData.linkObject == toObject || visited.Contains(linkData.linkObject))
                 {
                     continue;
                 }
-                // This recursion follows the links back away from the caller; a cycle of three or
-                // more links would keep recursing.
-                if(!linkData.linkObject.GetForceAnalysis().IsOnlyGravityDirecitonForce(Owner))
+                // This recursion follows the links back away from the caller; objects already
+                // visited are skipped, so a cycle of links ends.
+                if(!linkData.linkObject.GetForceAnalysis().IsOnlyGravityDirecitonForce(Owner, visited))
                 {
                     return false;
                 }
@@ -224,8 +230,8 @@ namespace RenlaVia
                 if (analysedLinkDataSet == null)
                 {
                     analysedLinkDataSet = new HashSet<LinkData>();
-                    analysedLinkDataSet.Add(linkData);
                 }
+                analysedLinkDataSet.Add(linkData);
                 forceMove = Owner.GetForceExceptLink();
                 foreach (var item in Owner.GetLinkData())
                 {
