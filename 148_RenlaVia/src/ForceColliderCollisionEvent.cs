@@ -46,6 +46,7 @@ namespace RenlaVia
             {
                 return;
             }
+            AddCollision(colForceObject, collision);
 
             // 记录一下当前下碰撞对象
             HaiMian duiXiang = colForceObject.GetComponent<HaiMian>();
