@@ -71,6 +71,10 @@ namespace RenlaVia
             int thisMaterial = GetSurfaceMaterial();
 
             var chaZhaoMoCaXiShu = getMoCaXiShu(contactObjMaterial, thisMaterial);
+            if (chaZhaoMoCaXiShu == null)
+            {
+                return friction;
+            }
 
             var moCaJinSishu = chaZhaoMoCaXiShu.JingMoCaXiShu; //静摩擦系数
             var moCaDongSishu = chaZhaoMoCaXiShu.DongMoCaXiShu;//动摩擦系数

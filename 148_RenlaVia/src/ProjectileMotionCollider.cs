@@ -471,7 +471,7 @@ public class MultiForceFriction
         //得到动摩擦系数显示最大静摩擦力
         int myMeteria = myMechanicObject.GetComponent<ForceFriction>().GetSurfaceMaterial();
         int otherMeteria = AllOrderLinkObject[downObjIndex].GetComponent<ForceFriction>().GetSurfaceMaterial();
-        FrictionMaterial material = forceFriction.getMoCaXiShu(myMeteria, otherMeteria);
+        FrictionMaterial material = forceFriction.getMoCaXiShu(myMeteria, otherMeteria) ?? new FrictionMaterial();
         Vector3 OuterForce = Vector3.Project(outerForceValue, Vector3.right);
         Donmoca = totalMass * MechanicEngineConfig.g * material.DongMoCaXiShu;
         float finalFriction = totalMass * MechanicEngineConfig.g * material.JingMoCaXiShu;//如果要计算滑动摩擦力这是最大静摩擦力 如果要计算作用到上一个物体受到的摩擦力就是小于最大静摩擦力的

@@ -132,6 +132,8 @@ public class SmallCar : ForceCollider
             if (ff == null || ffmain == null)
                 return Vector3.zero;
             FrictionMaterial myfricmate = ff.getMoCaXiShu(ff.GetSurfaceMaterial(), ffmain.GetSurfaceMaterial());
+            if (myfricmate == null)
+                return Vector3.zero;
             // Kinetic friction equals the pressing force times the coefficient, and it points
             // along the direction of motion.
             return dDistance.normalized * fricForce.magnitude* myfricmate.DongMoCaXiShu;
