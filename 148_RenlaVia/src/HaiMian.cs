@@ -80,11 +80,11 @@ namespace RenlaVia
                 if (Owner.GetLinkData(forceObject) != null)
                 {
                     // Force analysis is run again here so the link force read below is from this
-                    // step. If the link disappears, the whole loop stops, not just this object.
+                    // step. If the link disappears, only this object is skipped.
                     MechanicEngine.GetInstance().AnalysisForce(forceObject);            //这两行实现对力的强制更新， 从而在逻辑线程里做到与update函数下帧的准确判断
                     if (Owner.GetLinkData(forceObject) == null)
                     {
-                        break;
+                        continue;
                     }
                     else
                     {
@@ -143,9 +143,9 @@ namespace RenlaVia
         }
         private void CalculateForceDataFormUpObject(Dictionary<MechanicObject, UnityEngine.Vector3> finalForce)
         {
-            // Reads the entries for every object in otherCollider, so an object skipped in
-            // CalculateForceFormUpObject would throw KeyNotFoundException here.
-            foreach (var forceObject in otherCollider.Keys)
+            // Reads the entries only for objects that received a force in
+            // CalculateForceFormUpObject; skipped objects are not visited here.
+            foreach (var forceObject in finalForce.Keys)
             {
                 Vector3 forces = finalForce[forceObject]; //当前碰撞的Rigidbody的总力
                 List<FinalYaLiInformation> totalCollider = GetEachColliderInFor[forceObject];
