@@ -48,7 +48,7 @@ namespace RenlaVia
             // 修改_position
             UpdatePosition(position);
             // 重置位置
-            _transform.Translate(_position - _transform.position);
+            _transform.Translate(_position - _transform.position, Space.World);
         }
 
         internal override void SetVelocity(Vector3 velocity)
