@@ -444,22 +444,22 @@ namespace RenlaVia
                 if (objA == objB)
                 {
                     return 0;
-                } else if (objA.GetComponent<PulleyBase>() != null)
+                } else if (objA.GetComponent<PulleyBase>() != null && objB.GetComponent<PulleyBase>() == null)
                 {
                     return -1;
-                } else if (objB.GetComponent<PulleyBase>() != null)
+                } else if (objB.GetComponent<PulleyBase>() != null && objA.GetComponent<PulleyBase>() == null)
                 {
                     return 1;
-                } else if (objA.GetComponent<Leverage>() != null)
+                } else if (objA.GetComponent<Leverage>() != null && objB.GetComponent<Leverage>() == null)
                 {
                     return 1;
-                } else if (objB.GetComponent<Leverage>() != null)
+                } else if (objB.GetComponent<Leverage>() != null && objA.GetComponent<Leverage>() == null)
                 {
                     return -1;
-                } else if (objA.IsStatic())
+                } else if (objA.IsStatic() && !objB.IsStatic())
                 {
                     return -1;
-                } else if (objB.IsStatic())
+                } else if (objB.IsStatic() && !objA.IsStatic())
                 {
                     return 1;
                 }
@@ -564,12 +564,12 @@ namespace RenlaVia
                 {
                     if (y.linkType != LinkType.Contact)
                     {
-                        OuterForceObjectIndex = i;
                         outerobject = y.linkObject;
                         if (OuterForceObjectIndex != i || i == 0)
                         {
                             OuterForceCount++;
                         }
+                        OuterForceObjectIndex = i;
                     }
                 }
             }
@@ -613,7 +613,7 @@ namespace RenlaVia
                         }
                     }
 
-                    tempLinkObject_01 = tempLinkObject_02;
+                    tempLinkObject_01 = new List<MechanicObject>(tempLinkObject_02);
                 }
             }
 
