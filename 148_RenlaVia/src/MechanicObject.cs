@@ -410,6 +410,7 @@ namespace RenlaVia
             // Only the child's back-reference is set here; a child already under another parent
             // stays in that parent's set too.
             child.SetParent(this);
+            SetDirty();
         }
 
         /// <summary>
@@ -446,6 +447,7 @@ namespace RenlaVia
             // The child's parent field is cleared directly, so removal stays consistent whichever
             // side starts it.
             child._parent = null;
+            SetDirty();
         }
 
         internal HashSet<MechanicObject> GetChildren()
