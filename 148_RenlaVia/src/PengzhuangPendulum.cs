@@ -186,16 +186,16 @@ public class PengzhuangPendulum : ForceCollider
         if (colForceObject == pendulum1.xiaoQiu|| colForceObject == pendulum2.xiaoQiu)
         {
             //求碰撞前小球的速度
-            double vel2hook1 = Mathf.Sqrt(9.8f * pendulum1.lengthOfPendulum * (1 - Mathf.Cos(CalculateCurrentAngle(pendulum1) * Mathf.Deg2Rad)));
-            double vel2hook2 = Mathf.Sqrt(9.8f * pendulum2.lengthOfPendulum * (1 - Mathf.Cos(CalculateCurrentAngle(pendulum2) * Mathf.Deg2Rad)));
+            double vel2hook1 = Mathf.Sqrt(2 * 9.8f * pendulum1.lengthOfPendulum * (1 - Mathf.Cos(pendulum1.chuShiAngle * Mathf.Deg2Rad)));
+            double vel2hook2 = Mathf.Sqrt(2 * 9.8f * pendulum2.lengthOfPendulum * (1 - Mathf.Cos(pendulum2.chuShiAngle * Mathf.Deg2Rad)));
 
             Vector3 xinvec1 = (float)vel2hook1 * pendulum1.xianVelocityDirect;
             Vector3 xinvec2 = (float)vel2hook2 * pendulum2.xianVelocityDirect;
             //动量守恒定理得出碰撞后小球的速度。
             Vector3[] vecitys = getVectory(xinvec1, pendulum1.xiaoQiu.GetMass(), xinvec2, pendulum2.xiaoQiu.GetMass());
             //计算碰撞后两小球的角速度。
-            pendulum1.angularVelocity = vecitys[0].magnitude / pendulum1.lengthOfPendulum;
-            pendulum2.angularVelocity = vecitys[1].magnitude / pendulum2.lengthOfPendulum;
+            pendulum1.angularVelocity = Vector3.Dot(vecitys[0], Vector3.Cross(pendulum1.rotationAxis, CalculateVector(pendulum1).normalized)) / pendulum1.lengthOfPendulum;
+            pendulum2.angularVelocity = Vector3.Dot(vecitys[1], Vector3.Cross(pendulum2.rotationAxis, CalculateVector(pendulum2).normalized)) / pendulum2.lengthOfPendulum;
         }
     }
 
