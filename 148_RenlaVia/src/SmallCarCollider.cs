@@ -135,8 +135,8 @@ public class SmallCar : ForceCollider
             if (myfricmate == null)
                 return Vector3.zero;
             // Kinetic friction equals the pressing force times the coefficient, and it points
-            // along the direction of motion.
-            return dDistance.normalized * fricForce.magnitude* myfricmate.DongMoCaXiShu;
+            // against the direction of motion.
+            return -dDistance.normalized * fricForce.magnitude* myfricmate.DongMoCaXiShu;
         }
 
         return Vector3.zero;
