@@ -63,6 +63,7 @@ public class LabObjUnit : IComparable<LabObjUnit>
         this.ResourceName = other.ResourceName;
         this.type = other.type;
         this.Introduce = other.Introduce;
+        this.Classificate = other.Classificate;
         this.LuaAgent = other.LuaAgent;
         this.NumberName = other.NumberName;
         this.IsSlave = other.IsSlave;
