@@ -235,7 +235,7 @@ public static class OldLabDataAccessor
     {
         if (jsonData.ContainsKey(key))
         {
-            obj = (float)jsonData[key];
+            obj = jsonData[key].IsDouble ? (float)(double)jsonData[key] : (float)jsonData[key];
         }
     }
 

@@ -36,21 +36,21 @@ namespace RalvoRo.VLabDataManager {
             {
                 if (jsonDatas.ContainsKey(Key_VALUE))
                 {
-                    // LitJson reads fractional numbers as double; the explicit float cast narrows
-                    // them, e.g. 0.1 becomes about 0.1f.
-                    DisplayValue = (float)jsonDatas[Key_VALUE];
+                    // LitJson reads fractional numbers as double, which is narrowed to float, e.g.
+                    // 0.1 becomes about 0.1f.
+                    DisplayValue = jsonDatas[Key_VALUE].IsDouble ? (float)(double)jsonDatas[Key_VALUE] : (float)jsonDatas[Key_VALUE];
                 }
                 if (jsonDatas.ContainsKey(Key_MIN))
                 {
-                    MinValue = (float)jsonDatas[Key_MIN];
+                    MinValue = jsonDatas[Key_MIN].IsDouble ? (float)(double)jsonDatas[Key_MIN] : (float)jsonDatas[Key_MIN];
                 }
                 if (jsonDatas.ContainsKey(Key_MAX))
                 {
-                    MaxValue = (float)jsonDatas[Key_MAX];
+                    MaxValue = jsonDatas[Key_MAX].IsDouble ? (float)(double)jsonDatas[Key_MAX] : (float)jsonDatas[Key_MAX];
                 }
                 if (jsonDatas.ContainsKey(Key_STEP))
                 {
-                    StepValue = (float)jsonDatas[Key_STEP];
+                    StepValue = jsonDatas[Key_STEP].IsDouble ? (float)(double)jsonDatas[Key_STEP] : (float)jsonDatas[Key_STEP];
                 }
                 if (jsonDatas.ContainsKey(Key_FORMAT))
                 {
