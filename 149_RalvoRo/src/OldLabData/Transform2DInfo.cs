@@ -48,8 +48,7 @@ namespace OldLabData
             AnchorsMaxX = rectTransform.anchorMax.x;
             AnchorsMaxY = rectTransform.anchorMax.y;
 
-            // Position is taken as localPosition (isLocal true), while rotation in TransformInfo
-            // is always world rotation.
+            // Position and rotation are taken as local ones (isLocal true).
             transInfo = new TransformInfo(rectTransform, true);
         }
 

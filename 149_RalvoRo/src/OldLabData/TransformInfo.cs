@@ -60,8 +60,8 @@ namespace OldLabData
         public float RotateW;
 
         /// <summary>
-        /// isLocal chooses local or world position only; scale is always localScale and rotation
-        /// always world rotation, whatever the flag.
+        /// isLocal chooses local or world position and rotation; scale is always localScale,
+        /// whatever the flag.
         /// </summary>
         public TransformInfo(Transform t, bool isLocal = false)
         {
@@ -84,12 +84,12 @@ namespace OldLabData
             this.ScaleY = t.localScale.y;
             this.ScaleZ = t.localScale.z;
 
-            // World rotation is stored even when isLocal is true, yet ResetTransformInfo applies
-            // it as localRotation; under a rotated parent the two differ.
-            this.RotateX = t.rotation.x;
-            this.RotateY = t.rotation.y;
-            this.RotateZ = t.rotation.z;
-            this.RotateW = t.rotation.w;
+            // Local rotation is stored when isLocal is true, world rotation otherwise.
+            Quaternion rotation = isLocal ? t.localRotation : t.rotation;
+            this.RotateX = rotation.x;
+            this.RotateY = rotation.y;
+            this.RotateZ = rotation.z;
+            this.RotateW = rotation.w;
         }
 
         public Vector3 GetPos()
