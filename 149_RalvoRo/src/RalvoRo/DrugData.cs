@@ -93,9 +93,9 @@ namespace RalvoRo
                     }
                     if (jTData.ContainsKey(KEY_CONCENTRATION))
                     {
-                        // The explicit cast to double fails inside the try when the JSON holds
-                        // this value as an integer, and then the whole object is dropped.
-                        objData.Concentration = (double)jTData[KEY_CONCENTRATION];
+                        // The value is read with the cast matching its stored number type and
+                        // widened to double when the JSON holds it as an integer.
+                        objData.Concentration = jTData[KEY_CONCENTRATION].IsDouble ? (double)jTData[KEY_CONCENTRATION] : jTData[KEY_CONCENTRATION].IsLong ? (long)jTData[KEY_CONCENTRATION] : (int)jTData[KEY_CONCENTRATION];
                     }
                     if (jTData.ContainsKey(KEY_USEDSUBJECT))
                     {
@@ -123,9 +123,9 @@ namespace RalvoRo
                     }
                     if (jTData.ContainsKey(KEY_DRUGAMOUNT))
                     {
-                        // This is read as an int and widened to double, so a fractional amount in
-                        // the JSON makes the cast throw and ToObject returns null.
-                        objData.DrugAmount = (int)jTData[KEY_DRUGAMOUNT];
+                        // The value is read with the cast matching its stored number type and
+                        // widened to double when the JSON holds it as an integer.
+                        objData.DrugAmount = jTData[KEY_DRUGAMOUNT].IsDouble ? (double)jTData[KEY_DRUGAMOUNT] : jTData[KEY_DRUGAMOUNT].IsLong ? (long)jTData[KEY_DRUGAMOUNT] : (int)jTData[KEY_DRUGAMOUNT];
                     }
                     if (jTData.ContainsKey(KEY_UNITTYPE))
                     {
