@@ -34,13 +34,13 @@ namespace RalvoRo
                 JsonData data = jsonData[property.Name];
                 if (Match(property.DeclaringType, data.GetJsonType()))
                 {
-                    property.SetValue(data, LabObj, null);
+                    property.SetValue(LabObj, data, null);
                 }
                 else
                 {
                     // The non-matching branch casts the JSON value to string, so it expects a JSON
                     // string holding serialized data.
-                    property.SetValue(U3DUtil.JsonToObject(property.DeclaringType, (string) data), LabObj, null);
+                    property.SetValue(LabObj, U3DUtil.JsonToObject(property.PropertyType, (string) data), null);
                 }
             }
             else
@@ -51,11 +51,11 @@ namespace RalvoRo
                     JsonData data2 = jsonData[attribute.JsonKeyName];
                     if (Match(property.DeclaringType, data2.GetJsonType()))
                     {
-                        property.SetValue(data2, LabObj, null);
+                        property.SetValue(LabObj, data2, null);
                     }
                     else
                     {
-                        property.SetValue(U3DUtil.JsonToObject(property.DeclaringType, (string) data2), LabObj, null);
+                        property.SetValue(LabObj, U3DUtil.JsonToObject(property.PropertyType, (string) data2), null);
                     }
                 }
             }
@@ -68,11 +68,11 @@ namespace RalvoRo
                 JsonData data = jsonData[field.Name];
                 if (Match(field.DeclaringType, data.GetJsonType()))
                 {
-                    field.SetValue(data, LabObj);
+                    field.SetValue(LabObj, data);
                 }
                 else
                 {
-                    field.SetValue(U3DUtil.JsonToObject(field.DeclaringType, (string) data), LabObj);
+                    field.SetValue(LabObj, U3DUtil.JsonToObject(field.FieldType, (string) data));
                 }
             }
             else
@@ -83,11 +83,11 @@ namespace RalvoRo
                     JsonData data2 = jsonData[attribute.JsonKeyName];
                     if (Match(field.DeclaringType, data2.GetJsonType()))
                     {
-                        field.SetValue(data2, LabObj);
+                        field.SetValue(LabObj, data2);
                     }
                     else
                     {
-                        field.SetValue(U3DUtil.JsonToObject(field.DeclaringType, (string) data2), LabObj);
+                        field.SetValue(LabObj, U3DUtil.JsonToObject(field.FieldType, (string) data2));
                     }
                 }
             }
@@ -292,11 +292,19 @@ namespace RalvoRo
                 }
                 else if (obj2 is float)
                 {
-                    // A float member whose JSON is neither a double nor a string (an int, for
-                    // example) keeps its old value.
+                    // A float member whose JSON is neither a number nor a string keeps its old
+                    // value.
                     if (data.IsDouble)
                     {
                         obj2 = (float) ((double) data);
+                    }
+                    else if (data.IsInt)
+                    {
+                        obj2 = (float) ((int) data);
+                    }
+                    else if (data.IsLong)
+                    {
+                        obj2 = (float) ((long) data);
                     }
                     else if (data.IsString)
                     {
@@ -311,7 +319,7 @@ namespace RalvoRo
                     }
                     else if (data.IsString)
                     {
-                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), (string) data);
                     }
                 }
                 else if (obj2 is IDictionary)
@@ -321,7 +329,7 @@ namespace RalvoRo
                         obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
                     }
                 }
-                else if (obj2.GetType().IsClass)
+                else if ((obj2 != null) && obj2.GetType().IsClass)
                 {
                     if (data.IsString)
                     {
@@ -334,7 +342,7 @@ namespace RalvoRo
                         ToObjFromJson(data, obj2);
                     }
                 }
-                else if (obj2.GetType().IsValueType)
+                else if ((obj2 != null) && obj2.GetType().IsValueType)
                 {
                     if (data.IsString)
                     {
