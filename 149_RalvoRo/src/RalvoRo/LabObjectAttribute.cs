@@ -63,7 +63,15 @@ namespace RalvoRo {
                         jsonData[keyAtr.JsonKeyName] = (double)valueObj;
                     }
                     else if (objType.Name.StartsWith("Int", StringComparison.OrdinalIgnoreCase)) {
-                        jsonData[keyAtr.JsonKeyName] = (int)valueObj;
+                        if (objType.IsArray) {
+                            jsonData[keyAtr.JsonKeyName] = JsonMapper.ToJson(valueObj);
+                        }
+                        else if (valueObj is int) {
+                            jsonData[keyAtr.JsonKeyName] = (int)valueObj;
+                        }
+                        else {
+                            jsonData[keyAtr.JsonKeyName] = Convert.ToInt64(valueObj);
+                        }
                     }
                     else if (objType.Name.Equals("Boolean", StringComparison.OrdinalIgnoreCase)) {
                         jsonData[keyAtr.JsonKeyName] = (bool)valueObj;
@@ -108,7 +116,7 @@ namespace RalvoRo {
                 else if (objType.Namespace != null && objType.Namespace.Equals("System")) {
                     //使用Convert可能会出错：string to float 带小数，string to int带小数
                     if (objType.Name.Equals("Double", StringComparison.OrdinalIgnoreCase)) {
-                        convert2Orr = (double)jsonData[keyAtr.JsonKeyName];
+                        convert2Orr = jsonData[keyAtr.JsonKeyName].IsDouble ? (double)jsonData[keyAtr.JsonKeyName] : Convert.ToDouble(jsonData[keyAtr.JsonKeyName].ToString());
                     }
                     else if (objType.Name.Equals("Single", StringComparison.OrdinalIgnoreCase)) {
                         // Going through ToString accepts both a JSON number and a numeric string.
@@ -126,7 +134,7 @@ namespace RalvoRo {
                             convert = (bool)jsonData[keyAtr.JsonKeyName];
                         }
                         else {
-                            convert = ((int)jsonData[keyAtr.JsonKeyName] == 1);
+                            convert = (Convert.ToInt32(jsonData[keyAtr.JsonKeyName].ToString()) == 1);
                         }
 
                         convert2Orr = convert;
