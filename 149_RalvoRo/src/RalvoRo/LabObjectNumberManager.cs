@@ -85,12 +85,12 @@ namespace RalvoRo
 		}
 
 		/// <summary>
-		/// Sorts in place and returns the first gap in 1, 2, 3…; e.g. [1,2,4] gives 3, [2,3] gives
-		/// 1, [1,2,3] gives 4. A duplicate such as [1,1,2] makes the gap appear early and returns
-		/// 2, already taken.
+		/// Sorts the distinct numbers and returns the first gap in 1, 2, 3…; e.g. [1,2,4] gives 3,
+		/// [2,3] gives 1, [1,2,3] gives 4. Duplicates such as [1,1,2] count once and give 3.
 		/// </summary>
 		private static int GetNewNumberImpl(List<int> numberList)
 		{
+			numberList = numberList.Distinct().ToList();
 			numberList.Sort((int x, int y) => x.CompareTo(y));
 			for (int i = 0; i < numberList.Count; i++)
 			{
