@@ -58,6 +58,8 @@ namespace Tests.RalvoRo
             Assert.Equal(false, LabModelInstance.Instance.settingModelInstance.GetValue("XianShiDuShu"));
             // The save time is kept in its sortable form (e.g. 2024-05-01T14:30:00), as GetJson wrote it.
             Assert.Matches(@"^\d{4}-\d{2}-\d{2}T\d{2}:\d{2}:\d{2}$", LabModelInstance.Instance.data.createTime);
+            // A lab file that is not there fails to open, rather than reopening the lab unpacked before.
+            Assert.False(RaldeDor.LoadLabDataFromZip(Path.Combine(temp, "missing.raldedor")));
         }
 
         [Fact]

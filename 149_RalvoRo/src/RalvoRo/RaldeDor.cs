@@ -322,7 +322,10 @@ namespace RalvoRo
 
         public static bool LoadLabDataFromZip(string zipFilePath)
         {
-            UnPackageLabZip(zipFilePath);
+            if (!UnPackageLabZip(zipFilePath))
+            {
+                return false;
+            }
 
             return LoadLabDataFormMainFile();
         }
