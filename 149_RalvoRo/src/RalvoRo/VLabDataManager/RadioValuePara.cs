@@ -31,8 +31,8 @@ namespace RalvoRo.VLabDataManager {
             if (TypeValue != null) {
                 int index = 0;
                 for (; index < TypeValue.Length; index++) {
-                    // A null DisplayValue throws here whenever TypeValue is non-empty.
-                    if (DisplayValue.Equals(TypeValue[index])) {
+                    // A null DisplayValue matches no entry.
+                    if (DisplayValue != null && DisplayValue.Equals(TypeValue[index])) {
                         break;
                     }
                 }
