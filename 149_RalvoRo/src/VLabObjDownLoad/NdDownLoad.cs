@@ -46,17 +46,18 @@ namespace VLabObjDownLoad {
         /// m_www is shared, so starting another download changes what www returns.
         /// </summary>
         IEnumerator WWWDownLoadbytes(string UrlPath, DownLoadBytesHook FuncSucc, DownLoadFailHook FuncFail) {
-            m_www = new WWW(UrlPath);
-            yield return m_www;
+            WWW request = new WWW(UrlPath);
+            m_www = request;
+            yield return request;
 
-            if (!string.IsNullOrEmpty(m_www.error)) {
+            if (!string.IsNullOrEmpty(request.error)) {
                 if (FuncFail != null) {
-                    FuncFail(m_www.error);
+                    FuncFail(request.error);
                 }
             }
-            else if (m_www.bytes.Length > 0) {
+            else if (request.bytes.Length > 0) {
                 if (FuncSucc != null) {
-                    FuncSucc(m_www);
+                    FuncSucc(request);
                 }
             }
         }
