@@ -124,7 +124,7 @@ namespace VLabObjDownLoad {
             var args = System.Environment.GetCommandLineArgs();
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             if (args.Length > 1) {
-                for (int i = 1; i < args.Length - 1; ++i) {
+                for (int i = 1; i < args.Length; ++i) {
                     builder.AppendFormat("{0} ", args[i]);
                 }
             }
