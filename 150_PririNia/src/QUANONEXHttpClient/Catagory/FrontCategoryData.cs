@@ -22,8 +22,8 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                 return null;
             }
 
-            // Service errors are only logged here and never passed on, so a failed request leaves
-            // the subscriber with no value, no completion and no error.
+            // Service errors are logged here and passed on through OnError, so a failed request
+            // still reaches the subscriber.
             return Observable.Create<List<FrontCategoryItem>>(x =>
             {
                 try
@@ -39,6 +39,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetFrontCategory error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -71,6 +72,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetSpecialRecommendations error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -84,7 +86,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
 
         /// <summary>
         /// Unlike the first two methods, an exception thrown while starting the call reaches the
-        /// subscriber through OnError. An error reported by the service is still only logged.
+        /// subscriber through OnError. An error reported by the service is logged and forwarded too.
         /// </summary>
         public IObservable<BusinessEntry<FrontCategoryResItem>> GetFrontCategoryList(FrontCategoryCopyRequest request)
         {
@@ -109,6 +111,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetFrontCategoryList error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -148,6 +151,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetFrontCategoryList error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -183,6 +187,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetSpecialRecommendationsList error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -196,8 +201,8 @@ namespace PririNia.QUANONEXHttpClient.Catagory
         }
 
         /// <summary>
-        /// id, category and platform are passed through unchecked, and a service error is only
-        /// logged.
+        /// id, category and platform are passed through unchecked, and a service error is logged
+        /// and forwarded through OnError.
         /// </summary>
         public IObservable<FrontCategoryResUrl> GetSpecialRecommendationsResourcesUrl(string id,string category,string platform)
         {
@@ -215,6 +220,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetSpecialRecommendationsResourcesUrl error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -242,6 +248,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetFrontCategoryResourcesUrl error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -273,6 +280,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetFrontCategoryResInfo error!!! id = " + resId);
+                            x.OnError(error);
 
                         });
                 }
@@ -302,6 +310,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetSpecialRecommendationsResInfo error!!! id = " + resId);
+                            x.OnError(error);
                            
                         });
                 }
@@ -336,6 +345,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetTagDimensionByArea error!!! area = " + ResInfoConfig.Instance.GetArea());
+                            x.OnError(error);
 
                         });
                 }
@@ -376,6 +386,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetSpecialRecommendationsList error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -407,6 +418,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("GetSpecialRecommendationsResourcesUrl error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -420,8 +432,8 @@ namespace PririNia.QUANONEXHttpClient.Catagory
         }
 
         /// <summary>
-        /// keyword is logged under the label "id". Service errors are logged with their message but
-        /// not forwarded.
+        /// keyword is logged under the label "id". Service errors are logged with their message and
+        /// forwarded through OnError.
         /// </summary>
         public IObservable<SandboxWordItem> GetSandboxWord(string keyword)
         {
@@ -440,6 +452,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         {
                             UnityEngine.Debug.Log("GetSandboxWord error!!! id = " + keyword);
                             UnityEngine.Debug.Log(error.Message);
+                            x.OnError(error);
 
                         });
                 }
@@ -455,8 +468,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
         }
 
         /// <summary>
-        /// The only method here that forwards service errors through OnError, so subscribers can
-        /// react to a failed request.
+        /// Forwards service errors through OnError, so subscribers can react to a failed request.
         /// </summary>
         public IObservable<List<FrontCategoryResItem>> GetRelationList(string resId, string formatType)
         {
