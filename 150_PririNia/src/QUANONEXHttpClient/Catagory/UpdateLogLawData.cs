@@ -11,8 +11,8 @@ namespace PririNia.QUANONEXHttpClient.Catagory
     public class UpdateLogLawData : ISingleton<UpdateLogLawData>
     {
         /// <summary>
-        /// Returns null for a null version. Service errors are only logged, so the subscriber may
-        /// never get a value or completion.
+        /// Returns null for a null version. Service errors are logged and passed to the
+        /// subscriber.
         /// </summary>
         public IObservable<UpdateLogLawItem> GetUpdateLog(string version)
         {
@@ -35,6 +35,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("UpdateLog error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
@@ -69,6 +70,7 @@ namespace PririNia.QUANONEXHttpClient.Catagory
                         }, error =>
                         {
                             UnityEngine.Debug.Log("Law error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (System.Exception e)
