@@ -83,9 +83,8 @@ namespace PririNia.QUANONEXHttpClient
             public string png_240
             {
                 get {
-                    // Only an exact empty string triggers the fallback; a null png stays null and
-                    // the Contains call below then throws.
-                    if (this.png == string.Empty)
+                    // A null or empty png triggers the fallback to the thumbnail.
+                    if (string.IsNullOrEmpty(this.png))
                     {
                         // This getter writes the fallback back into png, so later reads see the
                         // thumbnail URL as png.
