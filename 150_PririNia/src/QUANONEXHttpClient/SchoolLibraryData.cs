@@ -34,6 +34,7 @@ namespace PririNia.QUANONEXHttpClient
                         }, error =>
                         {
                             Debug.Log("GetUserSchoolLibraryList error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (Exception ex)
@@ -66,6 +67,7 @@ namespace PririNia.QUANONEXHttpClient
                         }, error =>
                         {
                             Debug.Log("GetSchoolLibraryCategories error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (Exception ex)
@@ -101,6 +103,7 @@ namespace PririNia.QUANONEXHttpClient
                         }, error =>
                         {
                             Debug.Log("SchoolItem error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (Exception e)
@@ -138,6 +141,7 @@ namespace PririNia.QUANONEXHttpClient
                         }, error =>
                         {
                             Debug.Log("GetSchoolLibraryResList error!!!");
+                            x.OnError(error);
                         });
                 }
                 catch (Exception ex)
