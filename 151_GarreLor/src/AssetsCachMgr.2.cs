@@ -130,6 +130,7 @@ namespace GarreLor
             // what was loaded before.
             acCach.isAb = true;
             acCach.asset = null;
+            acCach.isLoadFinish = false;
             acCach.path = path;
             acCach.timeTick = Time.time;
             acCach.abcr = abcr;
@@ -161,6 +162,7 @@ namespace GarreLor
 
             acCach.isAb = true;
             acCach.asset = null;
+            acCach.isLoadFinish = false;
             acCach.path = path;
             acCach.timeTick = Time.time;
             acCach.abAssetR = abr;
@@ -199,10 +201,7 @@ namespace GarreLor
                 {
                     // Reusing an entry keeps its original timeTick; only a new entry gets the
                     // current time.
-                    if (!loading)
-                    {
-                        acCach.isLoadFinish = true;
-                    }
+                    acCach.isLoadFinish = !loading;
                     acCach.asset = t;
                 }
             }
