@@ -60,7 +60,7 @@ namespace GarreLor
         public bool MoveNext()
         {
             IAssetCach asset = AssetsCachMgr.GetInstance().GetAssetCach(m_path);
-            if (asset == null || !(asset is AbAssetCach<T>))
+            if (asset == null)
                 return false;
             if ((asset != null && asset is AbAssetCach<T>) || Time.time - timeTick > maxTime)
                 return false;
