@@ -250,6 +250,10 @@ namespace GarreLor
             {
                 string url = UrlDic[id];
                 var data = GetDownloadDataInner(url);
+                if (data == null)
+                {
+                    return;
+                }
                 data.IsTaskStop = true;
                 AllDownloadDic[GetKey(url)] = data;
                 RemoveQuene(url);
