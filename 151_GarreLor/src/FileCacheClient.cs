@@ -81,6 +81,7 @@ namespace GarreLor
 
         public void Clear()
         {
+            cacheAllData.Clear();
             SqlClient.Instance.Delete<FileCacheData>().DoCommandAsync();
         }
 
