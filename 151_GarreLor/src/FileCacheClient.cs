@@ -135,7 +135,7 @@ namespace GarreLor
             }
             
             var paramValueStr = string.Format("file_path='{0}', create_time='{1}', version='{2}'", 
-                EscapeSql(filePath), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), EscapeSql(version));
+                EscapeSql(filePath), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture), EscapeSql(version));
             SqlClient.Instance.Update<FileCacheData>()
                 .SetParamValue(paramValueStr)
                 .Where("id='" + EscapeSql(id) + "' AND lod='" + lod.ToString() + "'")

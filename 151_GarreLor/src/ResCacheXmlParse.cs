@@ -80,7 +80,7 @@ namespace GarreLor
 					SetDataNode(xmlDoc, xmlData, XMLKey.Version, data.m_Version);
                     // This format must match the pattern in GetDateTimeValue so the time reads
                     // back with its milliseconds.
-                    SetDataNode(xmlDoc, xmlData, XMLKey.CreateTime, data.m_CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff"));
+                    SetDataNode(xmlDoc, xmlData, XMLKey.CreateTime, data.m_CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture));
                     SetDataNode(xmlDoc, xmlData, XMLKey.MD5Code, data.m_MD5);
                     SetDataNode(xmlDoc, xmlData, XMLKey.IsLogo, data.m_IsLogo.ToString());
                     SetDataNode(xmlDoc, xmlData, XMLKey.IsLocal, data.m_IsLocal.ToString());

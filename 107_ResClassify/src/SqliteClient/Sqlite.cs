@@ -135,7 +135,7 @@ namespace SqliteClient
                     string value = "";
                     if (property.PropertyType == typeof(DateTime))
                     {
-                        value = ((DateTime)property.GetValue(model, null)).ToString("yyyy-MM-dd HH:mm:ss.fff");
+                        value = ((DateTime)property.GetValue(model, null)).ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (property.PropertyType == typeof(bool))
                     {
@@ -193,7 +193,7 @@ namespace SqliteClient
                         string value = "";
                         if (property.PropertyType == typeof(DateTime))
                         {
-                            value = ((DateTime)property.GetValue(item, null)).ToString("yyyy-MM-dd HH:mm:ss.fff");
+                            value = ((DateTime)property.GetValue(item, null)).ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
                         }
                         else if (property.PropertyType == typeof(bool))
                         {
