@@ -83,8 +83,8 @@ namespace GarreLor
         }
        
         /// <summary>
-        /// Request creation failures are caught, but a failed send is not; bytes then come from
-        /// whatever the handler holds.
+        /// Request creation failures are caught, and a failed send sets errorMsg; on success bytes
+        /// come from whatever the handler holds.
         /// </summary>
         protected IEnumerator AsycByteLoader(string path, System.Action byteLoderFinish)
         {
@@ -102,6 +102,20 @@ namespace GarreLor
                 yield break;
             }
             yield return m_ubr.Send();
+            if (!string.IsNullOrEmpty(m_ubr.error))
+            {
+                Debug.LogError("load: " + path + " error: " + m_ubr.error);
+                m_data = null;
+                if (resLoaderData != null)
+                {
+                    resLoaderData.errorMsg = m_ubr.error;
+                }
+                if (byteLoderFinish != null)
+                {
+                    byteLoderFinish();
+                }
+                yield break;
+            }
             DownloadHandlerBuffer dhb = (DownloadHandlerBuffer)m_ubr.downloadHandler;
             m_data = dhb.data;
 
