@@ -76,6 +76,7 @@ namespace GarreLor
                 AssetBundle ab = www.assetBundle;
                 texArray = ab.LoadAllAssets<Texture>();
                 m_data = www.bytes;
+                ab.Unload(false);
             }
             catch (System.Exception)
             {
