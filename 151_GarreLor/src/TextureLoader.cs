@@ -68,6 +68,10 @@ namespace GarreLor
             yield return www;
             try
             {
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    throw new System.Exception(www.error);
+                }
                 // The extension check is case-sensitive, so ".TGA" goes through the WWW decoder.
                 if (path.EndsWith(".tga"))
                 {

@@ -426,6 +426,7 @@ namespace Tests.GarreLorTests
             File.WriteAllBytes(file, new Texture2D(8, 2).EncodeToPNG());
             Assert.Same(a.Get(), Load(d => factory.LoadResByPath(LoaderResType.Texture2D, file, d)).Get());
             Assert.Equal(8, ((Texture2D)Load(d => factory.LoadResByPath(LoaderResType.Texture2D, file, d, null, true)).Get()).width);
+            Assert.Equal("m_Texture is null", Load(d => factory.LoadResByPath(LoaderResType.Texture2D, _cache + "missing.png", d)).errorMsg);
         }
 
         [Fact]
