@@ -113,7 +113,7 @@ namespace GarreLor
                 UnityEngine.SceneManagement.SceneManager.GetSceneByName(scName);
 
                 // Moves all objects of the new scene into the active scene and closes the new one.
-                UnityEngine.SceneManagement.SceneManager.MergeScenes(curScene, mergedCurScene);
+                UnityEngine.SceneManagement.SceneManager.MergeScenes(mergedCurScene, curScene);
 
                 tmpGameObj = GameObject.Find("SceneRoot");
 
