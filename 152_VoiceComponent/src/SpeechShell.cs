@@ -16,6 +16,7 @@ namespace VoiceComponent
         
         public override void Start(string path,string name, string args)
         {
+            mainHandles = null;
             base.Start(path,name,args);
         }
 
