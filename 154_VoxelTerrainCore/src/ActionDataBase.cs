@@ -480,11 +480,11 @@ namespace VoxelTerrainCore
             List < Bounds > bounds = AreaLockBoundsData.GetInatance.GetLockAreaBounds();
 
             DecorationObject[] objArray = terrainMap.GetInside(brushBound);
+            List<DecorationObject> removedList = new List<DecorationObject>();
 
             foreach (DecorationObject obj in objArray)
             {
-                // Objects whose scene object is already gone are skipped, yet the full array is
-                // still recorded.
+                // Objects whose scene object is already gone are skipped and are not recorded.
                 if(obj.Object != null)
                 {
                     bool isInObstacleBounds = false;
@@ -496,13 +496,16 @@ namespace VoxelTerrainCore
                     }
 
                     if (isInObstacleBounds == false)
+                    {
                         terrainMap.RemoveDecoration(obj);
+                        removedList.Add(obj);
+                    }
                 }
             }
 
-            // Records every object found in the brush bounds, including those kept because they
-            // sit in a locked area.
-            actionRecorder.Record(objArray, DecorateAction.Clear);
+            // Records only the objects removed; those kept because they sit in a locked area are
+            // left out.
+            actionRecorder.Record(removedList.ToArray(), DecorateAction.Clear);
         }
 
 
