@@ -249,10 +249,10 @@ namespace VoxelTerrainCore
             for (int i = 0; i < allHeightMap.Count; i++)
             {
                 Vector3 pos = allHeightMap[i];
-                // Maps the cell onto the stamp texture as a fraction of the radius. Only the part
+                // Maps the cell onto the stamp texture as a fraction of the diameter. Only the part
                 // of [0,1] that the cell offset reaches is used.
-                float fPercentX = (pos.x - minX) / 1f / radius;
-                float fPercentY = (pos.z - minZ) / 1f / radius;
+                float fPercentX = (pos.x - minX) / 1f / (radius * 2);
+                float fPercentY = (pos.z - minZ) / 1f / (radius * 2);
 
                 int nX = (int)(Mathf.Round(texture.width * fPercentX));
                 int nY = (int)(Mathf.Round(texture.height * fPercentY));
