@@ -236,7 +236,7 @@ namespace VoxelTerrainCore {
 
             Vector3i chunkPos = VoxelMap.BlockPosToChunkPos(nextPos);
             Vector3i blockPos = VoxelMap.BlockPosToLocalBlockPos(nextPos);
-            if(cacheCPos != chunkPos)
+            if(cacheCPos != chunkPos || !dic.ContainsKey(chunkPos))
             {
                 // A chunk gets its flag grid the first time one of its cells is seen, with that
                 // cell already marked.
@@ -259,8 +259,8 @@ namespace VoxelTerrainCore {
             }
             else
             {
-                // The ContainsKey guard matters on the first call, where cacheCPos starts at zero
-                // and may match a chunk that has no grid yet; such a cell is silently skipped.
+                // A cached chunk that has no grid yet, such as chunk zero on the first call, is
+                // handled by the branch above, so the grid exists here.
                 if(dic.ContainsKey(cacheCPos) &&  dic[cacheCPos][blockPos.x, blockPos.y, blockPos.z] == false)
                 {
                     dic[cacheCPos][blockPos.x, blockPos.y, blockPos.z] = true;

@@ -107,6 +107,17 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.True(chunk.renderObject.GetComponent<MeshFilter>().sharedMesh.vertices.Any(v => v.y < 3.5f));
         }
 
+        // Area water seeded in chunk (0, 0, 0) spreads over the dug pit, as it does in any other chunk.
+        [Fact]
+        public void AnAreaWaterInTheFirstChunkFillsThePit()
+        {
+            new ActionDataVoxel(new DummyActionRecorder(), new Vector3i(10, 7, 10), Vector3.one * 4, 0, ActionDataType.Dig, BrushShape.Sphere).Do(_terrain);
+            var water = new AreaWater();
+            Assert.Equal(AreaWaterHelper.GenerateAreaWaterResult.SUCCESS, new AreaWaterHelper().TryGenerateAreaWater(_terrain, new Vector3i(10, 6, 10), 1f, water));
+            AreaWaterManager._Instance.DelAllAreaWater();
+            Assert.Contains(new Vector3i(11, 6, 10), water._area);
+        }
+
         // Job 5: the cloud resources of a category are browsed a page at a time; only released ones are listed, and a page
         // of one still reaches each released resource behind unreleased ones.
         [Fact]
