@@ -38,9 +38,9 @@ namespace VoxelTerrainCore.AutoCreatedTerrainDataNew
             Dictionary<string, int> textureJsonGuidIndexMap, Dictionary<string, KeyValuePair<string, GameObject>> decorationDict, int offsetAngleOfNorth, bool useRandomSeed = false)
         {
             this.heightMap = heightMap;
-            // The y component holds the map depth in samples, not a height; x and z are both taken
-            // from the width, so the map is treated as square.
-            terrainSize = new Vector3i(heightMap.Width(), heightMap.Depth(), heightMap.Width());
+            // The y component holds the map depth in samples, not a height; x is taken from the
+            // width and z from the depth.
+            terrainSize = new Vector3i(heightMap.Width(), heightMap.Depth(), heightMap.Depth());
             Vector3 realSize = heightMap.GetRealSize();
 
             this.configuration = configuration;
@@ -84,12 +84,11 @@ namespace VoxelTerrainCore.AutoCreatedTerrainDataNew
             int width = heightMap.Width();
             int depth = heightMap.Depth();
 
-            // Both maps are width by width, yet the loop runs y up to depth, so a map whose depth
-            // exceeds its width would index past these textures and the plant grid.
-            controlMap1 = new Texture2D(width, width);
-            controlMap2 = new Texture2D(width, width);
+            // Both maps and the plant grid are width by depth, matching the cell loop below.
+            controlMap1 = new Texture2D(width, depth);
+            controlMap2 = new Texture2D(width, depth);
 
-            plantMatrix = new Plant[width, width];
+            plantMatrix = new Plant[width, depth];
 
             // rule为null 表示不想生成植被
             if (rule == null)
