@@ -22,7 +22,7 @@ namespace VoxelTerrainCore
         /// <summary>
         /// Range is kept as text; GetRange parses it back and returns 0 if parsing fails.
         /// </summary>
-        protected string Range = "10.0";
+        protected string Range = "10";
         protected float Intensity = 3;
         protected float SpotAngle = 30;
         protected LightHandleType lightHandleType = LightHandleType.Position;
