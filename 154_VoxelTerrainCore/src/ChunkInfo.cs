@@ -67,6 +67,11 @@ namespace VoxelTerrainCore
         
         public virtual void CopyDataToChunkData(ChunkData chunkData)
         {
+            if (blockInfos == null)
+            {
+                return;
+            }
+
             Vector3i vPos = Vector3i.zero;
             int index = 0;
             // Walks x, then y, then z, so the block order is x outermost and z innermost; e.g.
