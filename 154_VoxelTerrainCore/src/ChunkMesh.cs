@@ -64,7 +64,7 @@ namespace VoxelTerrainCore{
 
         /// <summary>
         /// Appends to a pooled object, so it depends on Free having emptied it. The float[] weight
-        /// arrays are shared with the source, and the new boundary dictionary holds the same lists.
+        /// arrays are shared with the source, while the boundary lists are copied.
         /// </summary>
         public ChunkMesh Clone(){
             var chunkMesh = Pool.Get();
@@ -73,7 +73,7 @@ namespace VoxelTerrainCore{
             chunkMesh.blendFactors.AddRange(blendFactors);
             chunkMesh.indices.AddRange(indices);
             chunkMesh.unsmoothedNormals.AddRange(unsmoothedNormals);
-            chunkMesh.boundarySurfaceIndices = new Dictionary<Vector3i, List<int>>(boundarySurfaceIndices);
+            chunkMesh.boundarySurfaceIndices = CopyBoundary(boundarySurfaceIndices);
             chunkMesh.textureIndexList.AddRange(textureIndexList);
             chunkMesh.needMatNumber = needMatNumber;
             chunkMesh.block2VerticeIndex = new Dictionary<Vector3i, int>(block2VerticeIndex);
@@ -87,14 +87,14 @@ namespace VoxelTerrainCore{
         
         /// <summary>
         /// Appends rather than replaces, so des should be empty first. The same sharing of arrays
-        /// and boundary lists applies.
+        /// applies, and the boundary lists are copied.
         /// </summary>
         public void CloneTo(ChunkMesh des){
             des.vertices.AddRange(vertices);
             des.blendFactors.AddRange(blendFactors);
             des.indices.AddRange(indices);
             des.unsmoothedNormals.AddRange(unsmoothedNormals);
-            des.boundarySurfaceIndices = new Dictionary<Vector3i, List<int>>(boundarySurfaceIndices);
+            des.boundarySurfaceIndices = CopyBoundary(boundarySurfaceIndices);
             des.textureIndexList.AddRange(textureIndexList);
             des.needMatNumber = needMatNumber;
             des.block2VerticeIndex = new Dictionary<Vector3i, int>(block2VerticeIndex);
@@ -102,6 +102,14 @@ namespace VoxelTerrainCore{
             des.dualBlockDatas = (DualBlockData[,,])dualBlockDatas.Clone();
             des.dualBlendFactors.AddRange(dualBlendFactors);
             des.dualVertices.AddRange(dualVertices);
+        }
+
+        private static Dictionary<Vector3i, List<int>> CopyBoundary(Dictionary<Vector3i, List<int>> src){
+            var copy = new Dictionary<Vector3i, List<int>>(src.Count);
+            foreach (var kvp in src){
+                copy.Add(kvp.Key, new List<int>(kvp.Value));
+            }
+            return copy;
         }
 
         /// <summary>
