@@ -405,8 +405,8 @@ namespace VoxelTerrainCore
 
         /// <summary>
         /// Writes the JSON config. m_strMapFile must begin with strRootPath. Its first
-        /// strRootPath.Length characters are cut off, and the field itself is overwritten with the
-        /// relative path. A second save with the same root would cut the string again.
+        /// strRootPath.Length characters are cut off for the file; the field itself keeps the
+        /// full path, so saving again with the same root writes the same relative path.
         /// </summary>
         public void Save(string strFilePath, string strRootPath)
         {
@@ -416,8 +416,7 @@ namespace VoxelTerrainCore
             {
                 int nRootPathLen = strRootPath.Length;
                 string strRelativePath = m_strMapFile.Substring(nRootPathLen);
-                m_strMapFile = strRelativePath;
-                josnConfig["strMapFile"] = m_strMapFile;
+                josnConfig["strMapFile"] = strRelativePath;
             }
             else
             {
@@ -458,7 +457,7 @@ namespace VoxelTerrainCore
                 josnConfig.Add("OceanConfigData", jsonOceanConfigData);
             }
             //保存水对象信息
-            if (AreaWaterManager._Instance._AreaWaters.Count > 0)
+            if (AreaWaterManager._Instance._AreaWaters.Count > 0 && m_AreaWaterConfigInfo != null)
             {
                 JsonData jsonAreaWaterData = SavaAreaWaterConfigData();
                 josnConfig.Add("AreaWaterConfig", jsonAreaWaterData);
