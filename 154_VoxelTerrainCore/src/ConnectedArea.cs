@@ -110,16 +110,23 @@ namespace VoxelTerrainCore
                     }
                 }
             }
-            //如果找到的联通块超过2个,那么需要将将他们合并
-            if (maybeConnected.Count > 2)
+            //如果找到的联通块超过1个,那么需要将将他们合并
+            if (maybeConnected.Count > 1)
             {
                 ConnectedAreaData data = new ConnectedAreaData();
                 data._blocks = new List<Vector3i>();
                 foreach (var item in maybeConnected)
                 {
                     data._blocks.AddRange(item._blocks);
-                    // The new blocks themselves are not added to the merged area here.
+                    // The new blocks themselves are added to the merged area after this loop.
                     _areas.Remove(item);
+                }
+                foreach (var item in currentBlocks)
+                {
+                    if (!data._blocks.Contains(item))
+                    {
+                        data._blocks.Add(item);
+                    }
                 }
                 _areas.Add(data);
             }
