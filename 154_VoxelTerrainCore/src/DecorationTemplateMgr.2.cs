@@ -435,8 +435,8 @@ namespace VoxelTerrainCore
                         return;
                     }
                     SetDicTemplate(resourceId, decorationObj);
-                    // Add throws if another load of the same path finished first.
-                    DecorationManager.Instance.m_dicLocalDecObj.Add(resourceId, decorationObj);
+                    // A later load of the same path replaces the stored object.
+                    DecorationManager.Instance.m_dicLocalDecObj[resourceId] = decorationObj;
                     callback(decorationObj);
                 });
             }
@@ -477,7 +477,7 @@ namespace VoxelTerrainCore
                     }
                     // ReSharper disable once PossibleNullReferenceException
                     disTantViewGameObj.name = distantName;
-                    DistanceViewManager._Instance.templateGameObjDic.Add(resourceId, disTantViewGameObj);
+                    DistanceViewManager._Instance.templateGameObjDic[resourceId] = disTantViewGameObj;
                     callback(disTantViewGameObj);
                 });
             }
