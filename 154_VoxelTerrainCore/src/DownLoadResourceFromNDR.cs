@@ -433,10 +433,14 @@ namespace VoxelTerrainCore
                     // as textures arrive.
                     dict.Add(lod, resourceIdList.ConvertAll((string _) => null as Texture));
                 }
-                // With duplicate ids IndexOf always finds the first slot, so later duplicates stay
-                // null and that level is never reported.
-                int index = resourceIdList.IndexOf(resourceId);
-                dict[lod][index] = texture;
+                // Every slot holding this id is filled, so duplicate ids complete together.
+                for (int index = 0; index < resourceIdList.Count; index++)
+                {
+                    if (resourceIdList[index] == resourceId)
+                    {
+                        dict[lod][index] = texture;
+                    }
+                }
                 if (!minLod.HasValue || lod < minLod.Value)
                 {
                     if (dict[lod].TrueForAll((Texture tex) => tex != null))
@@ -791,6 +795,15 @@ namespace VoxelTerrainCore
 
         private void CreateLocalFileStreamWithExtension(string strLocalPath, Action<Stream, string> onFinishedCallback)
         {
+            if (strLocalPath == null)
+            {
+                if (onFinishedCallback != null)
+                {
+                    onFinishedCallback(null, null);
+                }
+                return;
+            }
+
             string strExtension = strLocalPath;
 
             // LastIndexOf gives -1 when there is no slash, so the whole path is kept as the name.
@@ -799,7 +812,7 @@ namespace VoxelTerrainCore
             strExtension = strExtension.Substring(nExtensionIndex, strExtension.Length - nExtensionIndex);
 
             // FileMode.Open throws if the file is missing; a null path from a failed download
-            // throws here too.
+            // calls back null above.
             FileStream fileStream = new FileStream(strLocalPath, FileMode.Open);
 
             if (onFinishedCallback!=null)

@@ -194,5 +194,18 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.True(Iso(terrain, new Vector3i(2, 8, 2)) > 0);
             Assert.True(Vertices(terrain) > 0);
         }
+
+        // A map whose file cannot be downloaded ends its load with a failure rather than leaving it waiting.
+        [Fact]
+        public void AMapWhoseFileIsMissingFailsToLoad()
+        {
+            string id = Guid.NewGuid().ToString();
+            _platform.Publish(id, "gone.NewVoxelTerra", new byte[1], upload: false);
+            UsePlatform(_platform, _cache);
+            bool? ok = null;
+            TerrainMgr.Instance.LoadPlayModeTerrain(id, null, null, (success, go) => ok = success);
+            Assert.True(ResFactoryTests.Frames(() => ok != null));
+            Assert.False(ok);
+        }
     }
 }

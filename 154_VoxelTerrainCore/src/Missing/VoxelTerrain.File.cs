@@ -21,7 +21,7 @@ namespace VoxelTerrainCore
             SerialiableMap map;
             try { map = new MapSerializer().Parse(stream); }
             catch (Exception e) { Debug.LogError("LoadMapFile: " + e); return false; }
-            finally { stream.Dispose(); }
+            finally { if (stream != null) stream.Dispose(); }
             if (map == null) return false;
             LoadProgress?.Invoke(0.4f);
 
