@@ -1549,8 +1549,8 @@ namespace VoxelTerrainCore
             int j = heightMapPosX;
             int k = heightMapPosZ;
 
-            // Unlike the other normal routines, the grid spacing here is 1 and does not scale with
-            // m_terrainPrecision.
+            // Unlike the other normal routines, positions here use a grid spacing of 1; the Y
+            // component of the summed normal is scaled by m_terrainPrecision to match the real spacing.
             float vertexX = j + m_minPos.x;  //数组的下标 + 坐标的起始点
             float vertexZ = k + m_minPos.z;
             float vertexY = m_szHeightMap[j, k];
@@ -1683,6 +1683,7 @@ namespace VoxelTerrainCore
             }
             else
             {
+                newNormal.y *= m_terrainPrecision;
                 newNormal.Normalize();
             }
 
@@ -1705,46 +1706,55 @@ namespace VoxelTerrainCore
             {
                 return;
             }
-            m_szHighMapArea[areaIndexX, areaIndexZ].m_isEdited = true;
+            MarkAreaEdited(areaIndexX, areaIndexZ);
 
             if (areaIndexX - 1 >= 0 && areaIndexZ - 1 >= 0)
             {
-                m_szHighMapArea[areaIndexX - 1, areaIndexZ - 1].m_isEdited = true;
+                MarkAreaEdited(areaIndexX - 1, areaIndexZ - 1);
             }
 
             if (areaIndexX - 1 >= 0)
             {
-                m_szHighMapArea[areaIndexX - 1, areaIndexZ].m_isEdited = true;
+                MarkAreaEdited(areaIndexX - 1, areaIndexZ);
             }
 
             if (areaIndexZ - 1 >= 0)
             {
-                m_szHighMapArea[areaIndexX, areaIndexZ - 1].m_isEdited = true;
+                MarkAreaEdited(areaIndexX, areaIndexZ - 1);
             }
 
             if (areaIndexX - 1 >= 0 && areaIndexZ + 1 < m_szHighMapArea.GetLength(0))
             {
-                m_szHighMapArea[areaIndexX - 1, areaIndexZ + 1].m_isEdited = true;
+                MarkAreaEdited(areaIndexX - 1, areaIndexZ + 1);
             }
 
             if (areaIndexZ + 1 < m_szHighMapArea.GetLength(0))
             {
-                m_szHighMapArea[areaIndexX, areaIndexZ + 1].m_isEdited = true;
+                MarkAreaEdited(areaIndexX, areaIndexZ + 1);
             }
 
             if (areaIndexX + 1 < m_szHighMapArea.GetLength(0) && areaIndexZ + 1 < m_szHighMapArea.GetLength(0))
             {
-                m_szHighMapArea[areaIndexX + 1, areaIndexZ + 1].m_isEdited = true;
+                MarkAreaEdited(areaIndexX + 1, areaIndexZ + 1);
             }
 
             if (areaIndexX + 1 < m_szHighMapArea.GetLength(0))
             {
-                m_szHighMapArea[areaIndexX + 1, areaIndexZ].m_isEdited = true;
+                MarkAreaEdited(areaIndexX + 1, areaIndexZ);
             }
 
             if (areaIndexX + 1 < m_szHighMapArea.GetLength(0) && areaIndexZ - 1 >= 0)
             {
-                m_szHighMapArea[areaIndexX + 1, areaIndexZ - 1].m_isEdited = true;
+                MarkAreaEdited(areaIndexX + 1, areaIndexZ - 1);
+            }
+        }
+
+        private void MarkAreaEdited(int i, int j)
+        {
+            HeightMapArea area = m_szHighMapArea[i, j];
+            if (area != null)
+            {
+                area.m_isEdited = true;
             }
         }
 
@@ -1852,7 +1862,7 @@ namespace VoxelTerrainCore
             }
 
             //构成平面
-            Plane p = new Plane(pMin, pMax, p2);
+            Plane p = tmpValue > 1 ? new Plane(pMin, p2, pMax) : new Plane(pMin, pMax, p2);
 
             //计算当前点
             Vector3 newP = new Vector3(worldPosInTerrain.x, 1000.0f, worldPosInTerrain.z);
