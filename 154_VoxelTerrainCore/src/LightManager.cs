@@ -219,7 +219,10 @@ namespace VoxelTerrainCore
                     break;
             }
             // Add throws if this collider object is already registered.
-            allLights.Add(hitGo, lightAttribute);
+            if (lightAttribute != null)
+            {
+                allLights.Add(hitGo, lightAttribute);
+            }
         }
 
 
