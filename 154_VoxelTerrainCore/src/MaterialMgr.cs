@@ -458,7 +458,7 @@ namespace VoxelTerrainCore
                 RepeatTextureData data = new RepeatTextureData();
                 // Matching is done against the repeat records for uRepeatID, which here is the
                 // base ID passed by ApplyRepeatTextureFromTemp. The returned ID is that of the
-                // first repeat-ID slot found in texInfoList.
+                // matched repeat record.
                 if (m_funcIsRepeatID(item.uTextureID) && IsTheSameRepeatTextureData(uRepeatID, tilling, offset, rotation, ref data))
                 {
                     int nIndex = data.nTextureIndex;
@@ -468,7 +468,7 @@ namespace VoxelTerrainCore
                         return m_funcGetInvalidID();
                     }
                     m_nCurTextureIndex = nIndex;
-                    return item.uTextureID;
+                    return data.uID;
                 }
             }
             return m_funcGetInvalidID();
