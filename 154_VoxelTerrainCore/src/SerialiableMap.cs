@@ -57,7 +57,7 @@ namespace VoxelTerrainCore
             bool isOldDataVer=false;
 
             // Compate <MaterialInfo>
-            if(Materials.dicIndexTextureInfo.Count< 4)
+            if(Materials.dicIndexTextureInfo == null || Materials.dicIndexTextureInfo.Count< 4)
             {
                 foreach(var item in dicBlockDatas)
                 {
