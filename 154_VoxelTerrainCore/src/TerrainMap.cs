@@ -1855,6 +1855,15 @@ namespace VoxelTerrainCore
         #endregion
 
 
+        void OnEnable()
+        {
+            if (Application.platform == RuntimePlatform.Android && _OceanSystem != null && _MainCamera != null)
+            {
+                AddCausticsImageEffect();
+                _CausticsImageEffect.enabled = _IsShowOcean;
+            }
+        }
+
         /// <summary>
         /// The camera effects added for the ocean are removed when the map is disabled. The Ceto
         /// post effect is re-enabled rather than destroyed, because this class only toggles it.
