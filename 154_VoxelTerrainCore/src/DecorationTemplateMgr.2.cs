@@ -163,7 +163,8 @@ namespace VoxelTerrainCore
         /// </summary>
         private void LoadJsonGuidConfig()
         {
-            var jsonConfig = JsonMapper.ToObject(AssetUtils.LoadTextSync(FactoryConstants.DECORATION_RESOURCE_ID_TO_JSON_RESOURCE_ID_MAP));
+            var jsonText = AssetUtils.LoadTextSync(FactoryConstants.DECORATION_RESOURCE_ID_TO_JSON_RESOURCE_ID_MAP);
+            var jsonConfig = jsonText == null ? null : JsonMapper.ToObject(jsonText);
             if (jsonConfig != null && !jsonConfig.IsEmpty() && jsonConfig.IsArray)
             {
                 var jsonConfigArraySize = jsonConfig.Count;

@@ -21,8 +21,15 @@ namespace VoxelTerrainCore
         {
             var ndrIdToTextureDataMap = new List<TextureDataCommon>();
             // LoadTextSync returns null when the load reports an error, so an unreadable file
-            // reaches this parse step rather than the empty check below.
-            var json = JsonMapper.ToObject(AssetUtils.LoadTextSync(strFilePath));
+            // is logged and returns the empty list before this parse step.
+            var text = AssetUtils.LoadTextSync(strFilePath);
+            if (text == null)
+            {
+                Debug.LogError("json is Empty !");
+                return ndrIdToTextureDataMap;
+            }
+
+            var json = JsonMapper.ToObject(text);
             if (json.IsEmpty())
             {
                 Debug.LogError("json is Empty !");
