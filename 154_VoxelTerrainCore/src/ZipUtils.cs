@@ -187,7 +187,12 @@ namespace VoxelTerrainCore
                     {
                         //内存流有限制 2^31-1，所以数据流的长度不能超过 2^31-1
                         outPutBytes = new byte[entry.Size];
-                        zis.Read(outPutBytes, (int)entry.Offset, outPutBytes.Length);
+                        int offset = 0;
+                        int num;
+                        while (offset < outPutBytes.Length && (num = zis.Read(outPutBytes, offset, outPutBytes.Length - offset)) > 0)
+                        {
+                            offset += num;
+                        }
                     }
                 }
             }
@@ -412,7 +417,12 @@ namespace VoxelTerrainCore
                     {
                         //内存流有限制 2^31-1
                         outPutBytes = new byte[entry.Size];
-                        zipInput.Read(outPutBytes, (int)entry.Offset, outPutBytes.Length);
+                        int offset = 0;
+                        int num;
+                        while (offset < outPutBytes.Length && (num = zipInput.Read(outPutBytes, offset, outPutBytes.Length - offset)) > 0)
+                        {
+                            offset += num;
+                        }
                         break;
                     }
                 }
