@@ -29,11 +29,23 @@ namespace pririLor
                 // tests and passes through unchanged.
                 while (_value > _max)
                 {
-                    _value -= _max;
+                    float next = _value - _max;
+                    if (next == _value)
+                    {
+                        _value %= _max;
+                        break;
+                    }
+                    _value = next;
                 }
                 while (_value < _min)
                 {
-                    _value += _max;
+                    float next = _value + _max;
+                    if (next == _value)
+                    {
+                        _value %= _max;
+                        continue;
+                    }
+                    _value = next;
                 }
             }
         }
