@@ -350,6 +350,9 @@ namespace VoxTerrainLogic {
                         if (IsHitAreaWaterFrontTerain()) {
                             //按住Ctrl时为多选
                             if (Input.GetKey(KeyCode.LeftControl)) {
+                                if (_areaWaterEditor == null || _areaWaterEditor._areaWater == null) {
+                                    return;
+                                }
                                 if (!_currentWater.Contains(_areaWaterEditor._areaWater)) {
                                     _areaWaterEditor.SelecteSelf();
                                 } else {
@@ -604,6 +607,10 @@ namespace VoxTerrainLogic {
         /// 更新方法一(更新场景里所有的区域水),最简单粗暴的方式
         /// </summary>
         public void UpdateAllAreaWater() {
+            if (isUpdating) {
+                StartCoroutine(UpdateAllAreaWaterWhenIdle());
+                return;
+            }
             foreach (var kv in AreaWaterManager._Instance._AreaWaters) {
                 var water = kv.Key;
                 var area = kv.Value;
@@ -613,8 +620,7 @@ namespace VoxTerrainLogic {
                 }
             }
 
-            // The update is skipped while a batch is running, but the waters stay in _NeedToUpdate
-            // for the next batch.
+            // While a batch is running, the whole call waits and runs once that batch finishes.
             if (!isUpdating) {
                 if (_NeedToUpdate != null && _NeedToUpdate.Count > 0) {
                     isUpdating = true;
@@ -625,6 +631,10 @@ namespace VoxTerrainLogic {
                     UpdateAreaWaterByOrder(0, keys); //这句话是关键
                 }
             }
+        }
+        private IEnumerator UpdateAllAreaWaterWhenIdle() {
+            yield return new WaitUntil(() => !isUpdating);
+            UpdateAllAreaWater();
         }
         private List<Vector3i> _currentCreatePos = new List<Vector3i>(); //当前创建的区域水坐标列表，用于判断区域水是否重合
         private List<GameObject> _currentObjs = new List<GameObject>();//用于存储当前接触的区域水
@@ -690,10 +700,15 @@ namespace VoxTerrainLogic {
         /// <returns></returns>
         public void UpdateAreaWateForUnRedo(Dictionary<GameObject,AreaWater> needUpdateAreaWaters) {
             //_NeedToUpdate应为空
+            foreach (var kv in needUpdateAreaWaters) {
+                if (!_NeedToUpdate.ContainsKey(kv.Key)) {
+                    _NeedToUpdate.Add(kv.Key, kv.Value);
+                }
+            }
             isUpdating = true;
             int count = needUpdateAreaWaters.Count;
             _currentCreatePos.Clear();
-            List<GameObject> keys = new List<GameObject>(needUpdateAreaWaters.Keys);
+            List<GameObject> keys = new List<GameObject>(_NeedToUpdate.Keys);
             UpdateAreaWaterByOrder(0, keys); //这句话是关键
         }
         /// <summary>
