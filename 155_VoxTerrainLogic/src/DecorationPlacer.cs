@@ -342,13 +342,13 @@ namespace VoxTerrainLogic
 
         /// <summary>
         /// Accepts a hit only when its collider's layer matches a flag set in placeType. onLight is
-        /// not tested here, so a hit admitted only through onLight's Terrain bit is rejected. The
+        /// tested with onTerrrain, since both admit the Terrain layer. The
         /// pos parameter is unused.
         /// </summary>
         private bool Filter(Vector3 pos, int placeType, RaycastHit hitInfo)
         {
             int isFilter = 0;
-            if ((placeType & (int)PlaceType.onTerrrain) != 0)
+            if ((placeType & ((int)PlaceType.onTerrrain | (int)PlaceType.onLight)) != 0)
             {
                 if (hitInfo.collider.gameObject.layer == LayerManager.Instance.GetLayer(TerrainLayer.VoxelTerrain_Map))
                 {
