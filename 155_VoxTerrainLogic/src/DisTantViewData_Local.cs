@@ -149,14 +149,14 @@ namespace VoxTerrainLogic
             {
                 string path = "";
                 // Bundles are matched by the size.x text followed by ".assetbundle". For example,
-                // x = 50 matches a file name ending in "50.assetbundle". Contains also matches
-                // longer numbers that end the same way, such as "150.assetbundle". The first match
-                // in list order wins.
+                // x = 50 matches a file name ending in "50.assetbundle", but not longer numbers
+                // that end the same way, such as "150.assetbundle". The first match in list order
+                // wins.
                 string s = size.x.ToString();
                 s = s + ".assetbundle";
                 foreach (string info in CurZjData.m_lAssetBundlePath)
                 {
-                    if (info.Contains(s))
+                    if (MatchesSize(info, s))
                     {
                         path = info;
                         break;
@@ -222,6 +222,14 @@ namespace VoxTerrainLogic
             return t2d;
         }
 
+        private static bool MatchesSize(string path, string suffix)
+        {
+            string fileName = Path.GetFileName(path);
+            if (!fileName.EndsWith(suffix, StringComparison.Ordinal)) return false;
+            int i = fileName.Length - suffix.Length - 1;
+            return i < 0 || !char.IsDigit(fileName[i]);
+        }
+
         private ViewData AddNullFactor()
         {
             // The null bundle list makes GetYjPath and GetZjPath return "" for this entry.
@@ -246,7 +254,7 @@ namespace VoxTerrainLogic
                 s = s + ".assetbundle";
                 foreach (string info in listStrings)
                 {
-                    if (info.Contains(s))
+                    if (MatchesSize(info, s))
                     {
                         path = info;
                         break;
