@@ -406,6 +406,7 @@ namespace VoxTerrainLogic
                 }
             }
             currentUnRedoDataList.Clear();
+            currentUnRedoDataHeightMapList = new List<MaterialReplaceDataHeightMapUnRedo>();
             SetEditMode(OperationType.Cancel);
             ClearData();
             Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
@@ -515,20 +516,40 @@ namespace VoxTerrainLogic
                                                     // Each area holding the click gets its own undo
                                                     // command, built from the list as it stood before
                                                     // this removal.
-                                                    List<MaterialReplaceDataUnRedo> lists = new List<MaterialReplaceDataUnRedo>(currentUnRedoDataList);
-                                                    for(int j = 0; j < lists.Count; j++)
+                                                    if (TerrainMap.GetInstance().terrainType == TerrainType.Voxel_Terrain)
                                                     {
-                                                        if(lists[j].blocks.Contains(selectedBlockPos))
+                                                        List<MaterialReplaceDataUnRedo> lists = new List<MaterialReplaceDataUnRedo>(currentUnRedoDataList);
+                                                        for(int j = 0; j < lists.Count; j++)
                                                         {
-                                                            lists.RemoveAt(j);
-                                                            break;
+                                                            if(lists[j].blocks.Contains(selectedBlockPos))
+                                                            {
+                                                                lists.RemoveAt(j);
+                                                                break;
+                                                            }
                                                         }
-                                                    }
 
-                                                    UndoRedoMaterialReplaceAction action = new UndoRedoMaterialReplaceAction(lists, currentUnRedoDataList.GetRange(0, currentUnRedoDataList.Count));
-                                                    action.Init(EM_CommandSource.eCS_MaterialReplace, EM_CommandAction.eCA_Remove, "材质");
-                                                    UndoRedo.singleton.AddCommand(action);
-                                                    currentUnRedoDataList = new List<MaterialReplaceDataUnRedo>(lists);
+                                                        UndoRedoMaterialReplaceAction action = new UndoRedoMaterialReplaceAction(lists, currentUnRedoDataList.GetRange(0, currentUnRedoDataList.Count));
+                                                        action.Init(EM_CommandSource.eCS_MaterialReplace, EM_CommandAction.eCA_Remove, "材质");
+                                                        UndoRedo.singleton.AddCommand(action);
+                                                        currentUnRedoDataList = new List<MaterialReplaceDataUnRedo>(lists);
+                                                    }
+                                                    else
+                                                    {
+                                                        List<MaterialReplaceDataHeightMapUnRedo> hLists = new List<MaterialReplaceDataHeightMapUnRedo>(currentUnRedoDataHeightMapList);
+                                                        for (int j = 0; j < hLists.Count; j++)
+                                                        {
+                                                            if (hLists[j].area.Contains(selectedBlockPos))
+                                                            {
+                                                                hLists.RemoveAt(j);
+                                                                break;
+                                                            }
+                                                        }
+
+                                                        UnRedoMaterialReplaceHeightMapAction hAction = new UnRedoMaterialReplaceHeightMapAction(hLists, currentUnRedoDataHeightMapList);
+                                                        hAction.Init(EM_CommandSource.eCS_MaterialReplace, EM_CommandAction.eCA_Remove, "材质");
+                                                        UndoRedo.singleton.AddCommand(hAction);
+                                                        currentUnRedoDataHeightMapList = hLists;
+                                                    }
 
                                                     GameObject.Destroy(_Objs[i]);
                                                     _Objs.RemoveAt(i);
