@@ -157,7 +157,8 @@ namespace VoxTerrainLogic
             {
                 center += r.bounds.center;
             }
-            center /= meshRenders.Length;
+            if (meshRenders.Length > 0)
+                center /= meshRenders.Length;
 
             // Starting from the average center with zero size adds no extra area, since that
             // average lies inside the encapsulated box. For example, centers (0,0,0) and (4,0,0)
