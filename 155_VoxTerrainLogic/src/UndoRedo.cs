@@ -51,6 +51,7 @@ namespace VoxTerrainLogic
             }
 
             PushUndoCommand(cmd);
+            m_commandBuffer = null;
             // With redo entries pending, they are stashed before clearing. With none, a stale
             // stash from an earlier branch is dropped so that Undo cannot restore it.
             if (_Redocommands.Count > 0)

@@ -200,5 +200,20 @@ namespace Tests.VoxTerrainLogicTests
             Assert.Equal(new[] { "undo b", "undo c" }, Step.Log);
             Assert.Same(b, UndoRedo.singleton.redoCommands.Single());
         }
+
+        // A further edit after the new edit was undone replaces it: Redo does not replay the undone edit.
+        [Fact]
+        public void AnEditAfterUndoingTheNewEditIsNotFollowedByItsRedo()
+        {
+            Step.Log.Clear();
+            UndoRedo.singleton.AddCommand(new Step("a"));
+            UndoRedo.singleton.Undo(1);
+            UndoRedo.singleton.AddCommand(new Step("b"));
+            UndoRedo.singleton.Undo(1);
+            UndoRedo.singleton.AddCommand(new Step("c"));
+            UndoRedo.singleton.Redo(1);
+            Assert.Equal(new[] { "undo a", "undo b" }, Step.Log);
+            Assert.Single(UndoRedo.singleton.undoCommands);
+        }
     }
 }
