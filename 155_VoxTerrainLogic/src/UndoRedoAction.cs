@@ -287,6 +287,46 @@ namespace VoxTerrainLogic
                 // One rebuild runs after all samples are set, instead of one per sample.
                 TerrainMap.GetInstance<HeightMapTerrain>().ProcessImmediately(false,false);
                 GPUInstancer.GPUInstancerDecManager.GetInstance().ModifyDecoration(tempList);
+
+                //删除去掉的生成的装饰物
+                if (m_lRandomDeleteDecoObjs != null && m_lRandomDeleteDecoObjs.Count > 0)
+                {
+                    for (int i = 0, iMax = m_lRandomDeleteDecoObjs.Count; i < iMax; i++)
+                    {
+                        TerrainMap.GetInstance().RemoveDecoration(m_lRandomDeleteDecoObjs[i].ID);
+                    }
+                }
+
+                //重新生成去掉的装饰物
+                if (m_lRandomDecoObjs != null && m_lRandomDecoObjs.Count > 0)
+                {
+                    List<DecorationObject> tempObjs = new List<DecorationObject>();
+                    for (int i = 0, iMax = m_lRandomDecoObjs.Count; i < iMax; ++i)
+                    {
+                        DecorationObject decoObject = TerrainMap.GetInstance().AddDecorationById(m_lRandomDecoObjs[i].PlaceInfo, m_lRandomDecoObjs[i].Guid, DecorationTemplateMgr.GetInstance().GetTemplate(m_lRandomDecoObjs[i].Guid), m_lRandomDecoObjs[i].ID);
+                        tempObjs.Add(decoObject);
+                    }
+
+                    m_lRandomDecoObjs.Clear();
+                    m_lRandomDecoObjs.AddRange(tempObjs);
+                }
+
+                //修改区域影响的装饰物
+                if (m_DicEffectedDecoObjs.Count > 0)
+                {
+                    foreach (KeyValuePair<int, newOrold_DecorationInfo> kp in m_DicEffectedDecoObjs)
+                    {
+                        TerrainMap.GetInstance().ModifyDecorationPositionByID(kp.Key, kp.Value.newInfo.Position);
+                    }
+                }
+
+                if (m_lDeleteDecorations != null)
+                {
+                    foreach (DecorationActionData actionData in m_lDeleteDecorations)
+                    {
+                        TerrainMap.GetInstance().RemoveDecoration(actionData.id);
+                    }
+                }
             }
             RoadManager.GetInstance()?.UpdateRoad();
         }
