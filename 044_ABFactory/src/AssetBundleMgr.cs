@@ -19,7 +19,7 @@ namespace ABFactory
 
         /// <summary>
         /// Lets a second coroutine wait on a request that another loader started. MoveNext keeps
-        /// returning true until the request is done or its bundle is non-null. Current is null, so each step
+        /// returning true until the request is done. Current is null, so each step
         /// waits one frame.
         /// </summary>
         public class ABIEnumerator : IEnumerator
@@ -33,7 +33,7 @@ namespace ABFactory
             #region IEnumerator implementation
             public bool MoveNext()
             {
-                if (m_ab.isDone || m_ab.assetBundle != null)
+                if (m_ab.isDone)
                     return false;
                 else
                     return true;

@@ -172,7 +172,7 @@ namespace GarreLor
 
         }
         /// <summary>
-        /// Keeps a coroutine waiting until the request is done or its assetBundle is non-null.
+        /// Keeps a coroutine waiting while the request is still loading.
         /// Current is always null.
         /// </summary>
         public class ABIEnumerator:IEnumerator
@@ -184,7 +184,7 @@ namespace GarreLor
             }
             public bool MoveNext()
             {
-                if (m_ab.isDone || m_ab.assetBundle != null)
+                if (m_ab.isDone)
                     return false;
                 return true;
             }
