@@ -89,9 +89,10 @@ namespace BluePrint
                 }
                 // Objects with a "Type" field are rebuilt as Unity structs; names match in any case,
                 // as the converters write "type" and "x". An unknown Type value leaves the JObject.
-                if (jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase) != null)
+                JToken typeToken = jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase);
+                if (typeToken != null)
                 {
-                    string type = jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase).ToString();
+                    string type = typeToken.ToString();
                     if (type == "UnityEngine.Vector2")
                     {
                         value = Object2Vector2(jObj);
@@ -171,9 +172,10 @@ namespace BluePrint
             if (value != null && value.GetType() == typeof(JObject))
             {
                 JObject jObj = value as JObject;
-                if (jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase) != null)
+                JToken typeToken = jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase);
+                if (typeToken != null)
                 {
-                    string type = jObj.GetValue("Type", StringComparison.OrdinalIgnoreCase).ToString();
+                    string type = typeToken.ToString();
                     if (type == "UnityEngine.Vector2")
                     {
                         value = Object2Vector2(jObj);

@@ -193,8 +193,9 @@ namespace ABFactory
 
                 if (m_Ab == null)
                 {
-                    MyDebug.Log(string.Format("[{0}] 无法加载出 AssetBundle 对象", path), LogType.ERROR);
-                    resLoaderData.errorMsg = string.Format("[{0}] 无法加载出 AssetBundle 对象", path);
+                    string msg = string.Format("[{0}] 无法加载出 AssetBundle 对象", path);
+                    MyDebug.Log(msg, LogType.ERROR);
+                    resLoaderData.errorMsg = msg;
                     ExecuteDelegate();
                     yield break;
                 }

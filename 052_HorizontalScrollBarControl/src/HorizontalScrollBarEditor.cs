@@ -91,12 +91,7 @@ namespace HorizontalScrollBarControl
            
             //背景(norml常规)精灵图路径
             GameObject spriteGameObject = rootTrans.Find("BackgroundNormalSprite").gameObject;
-            // Each row keeps one binder across calls, and its OnBindEvent handler is removed
-            // before it is added, so opening the inspector again does not stack them.
-            NAssetResBinder nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnBackgroundNormalSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnBackgroundNormalSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnBackgroundNormalSpriteChanged);
 
             InputField inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             // The path field is read-only, so it is unlocked only long enough to show the current
@@ -107,10 +102,7 @@ namespace HorizontalScrollBarControl
 
             //背景(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("BackgroundHighlightedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnBackgroundHighlightedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnBackgroundHighlightedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnBackgroundHighlightedSpriteChanged);
 
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -119,10 +111,7 @@ namespace HorizontalScrollBarControl
 
             //背景(begingDrag拖拽)精灵图路径
             spriteGameObject = rootTrans.Find("BackgroundPressedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnBackgroundPressedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnBackgroundPressedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnBackgroundPressedSpriteChanged);
 
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -131,10 +120,7 @@ namespace HorizontalScrollBarControl
 
             //背景(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("BackgroundDisabledSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnBackgroundDisabledSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnBackgroundDisabledSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnBackgroundDisabledSpriteChanged);
 
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
@@ -143,10 +129,7 @@ namespace HorizontalScrollBarControl
 
             //Handler(norml常规)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerNormalSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnHandlerNormalSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnHandlerNormalSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnHandlerNormalSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.HandlerNormalSpritePath;
@@ -154,10 +137,7 @@ namespace HorizontalScrollBarControl
 
             //Handler(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerHighlightedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnHandlerHighlightedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnHandlerHighlightedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnHandlerHighlightedSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.HandlerHighlightedSpritePath;
@@ -165,10 +145,7 @@ namespace HorizontalScrollBarControl
 
             //Handler(begingDrag拖拽#)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerPressedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnHandlerPressedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnHandlerPressedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnHandlerPressedSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.HandlerPressedSpritePath;
@@ -176,10 +153,7 @@ namespace HorizontalScrollBarControl
 
             //Handler(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("HandlerDisabledSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnHandlerDisabledSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnHandlerDisabledSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnHandlerDisabledSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.HandlerDisabledSpritePath;
@@ -187,10 +161,7 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(norml常规)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonNormalSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnLeftButtonNormalSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnLeftButtonNormalSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnLeftButtonNormalSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.LeftButtonNormalSpritePath;
@@ -198,10 +169,7 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonHighlightedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnLeftButtonHighlightedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnLeftButtonHighlightedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnLeftButtonHighlightedSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.LeftButtonHighlightedSpritePath;
@@ -209,10 +177,7 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(begingDrag拖拽)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonPressedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnLeftButtonPressedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnLeftButtonPressedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnLeftButtonPressedSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             // The proxy property names carry the extra "r" in LeftButtonrPressedSpritePath and
@@ -222,10 +187,7 @@ namespace HorizontalScrollBarControl
 
             //LeftButton(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("LeftButtonDisabledSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnLeftButtonDisabledSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnLeftButtonDisabledSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnLeftButtonDisabledSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.LeftButtonDisabledSpritePath;
@@ -233,10 +195,7 @@ namespace HorizontalScrollBarControl
 
             //RightButton(norml常规)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonNormalSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnRightButtonNormalSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnRightButtonNormalSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnRightButtonNormalSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.RightButtonNormalSpritePath;
@@ -244,10 +203,7 @@ namespace HorizontalScrollBarControl
 
             //RightButton(highlight高亮)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonHighlightedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnRightButtonHighlightedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnRightButtonHighlightedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnRightButtonHighlightedSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.RightButtonHighlightedSpritePath;
@@ -255,10 +211,7 @@ namespace HorizontalScrollBarControl
 
             //RightButton(begingDrag#拖拽)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonPressedSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnRightButtonPressedSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnRightButtonPressedSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnRightButtonPressedSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.RightButtonrPressedSpritePath;
@@ -266,10 +219,7 @@ namespace HorizontalScrollBarControl
 
             //RightButton(不可用)精灵图路径
             spriteGameObject = rootTrans.Find("RightButtonDisabledSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnRightButtonDisabledSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnRightButtonDisabledSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnRightButtonDisabledSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.RightButtonDisabledSpritePath;
@@ -277,10 +227,7 @@ namespace HorizontalScrollBarControl
 
             //左箭头精灵图路径
             spriteGameObject = rootTrans.Find("LeftArrowSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnLeftArrowSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnLeftArrowSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnLeftArrowSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.LeftArrowSpritePath;
@@ -288,10 +235,7 @@ namespace HorizontalScrollBarControl
 
             //右箭头精灵图路径
             spriteGameObject = rootTrans.Find("RightArrowSprite").gameObject;
-            nAssetResBinder = GetOrAddBinder(spriteGameObject);
-            nAssetResBinder.SetTarget(_3DpControl);
-            nAssetResBinder.OnBindEvent -= OnRightArrowSpriteChanged;
-            nAssetResBinder.OnBindEvent += OnRightArrowSpriteChanged;
+            BindSpriteRow(spriteGameObject, OnRightArrowSpriteChanged);
             inputField = spriteGameObject.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _horizontalScrollBarProxy.RightArrowSpritePath;
@@ -451,10 +395,20 @@ namespace HorizontalScrollBarControl
             _horizontalScrollBarProxy.RightArrowSpritePath = path;
         }
 
-        private static NAssetResBinder GetOrAddBinder(GameObject go)
+        /// <summary>
+        /// Each row keeps one binder across calls, and its OnBindEvent handler is removed before
+        /// it is added, so opening the inspector again does not stack them.
+        /// </summary>
+        private void BindSpriteRow(GameObject go, Action<string> onChanged)
         {
             NAssetResBinder binder = go.GetComponent<NAssetResBinder>();
-            return binder != null ? binder : go.AddComponent<NAssetResBinder>();
+            if (binder == null)
+            {
+                binder = go.AddComponent<NAssetResBinder>();
+            }
+            binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= onChanged;
+            binder.OnBindEvent += onChanged;
         }
     }
 }

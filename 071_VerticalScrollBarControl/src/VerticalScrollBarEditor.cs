@@ -84,12 +84,7 @@ namespace VerticalScrollBarControl
             // Every image row follows the same steps: attach a binder, point it at the control,
             // subscribe the setter, then show the stored path.
             GameObject go = rootTrans.Find("BackgroundNormalSprite").gameObject;
-            // Each row keeps one binder across builds, and its OnBindEvent handler is removed
-            // before it is added, so building the inspector again does not stack them.
-            NAssetsDatabase.Control.NAssetResBinder binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnBackgroundNormalSpriteChanged;
-            binder.OnBindEvent += OnBackgroundNormalSpriteChanged;
+            BindSpriteRow(go, OnBackgroundNormalSpriteChanged);
             var inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             // The field is unlocked only long enough to show the stored path, then locked again so
             // the path can change only through the binder.
@@ -99,30 +94,21 @@ namespace VerticalScrollBarControl
 
 
             go = rootTrans.Find("BackgroundHighlightedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnBackgroundHighlightedSpriteChanged;
-            binder.OnBindEvent += OnBackgroundHighlightedSpriteChanged;
+            BindSpriteRow(go, OnBackgroundHighlightedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.BackgroundHighlightedSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("BackgroundPressedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnBackgroundPressedSpriteChanged;
-            binder.OnBindEvent += OnBackgroundPressedSpriteChanged;
+            BindSpriteRow(go, OnBackgroundPressedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.BackgroundPressedSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("BackgroundDisabledSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnBackgroundDisabledSpriteChanged;
-            binder.OnBindEvent += OnBackgroundDisabledSpriteChanged;
+            BindSpriteRow(go, OnBackgroundDisabledSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.BackgroundDisabledSpritePath;
@@ -133,40 +119,28 @@ namespace VerticalScrollBarControl
             #region Handler
 
             go = rootTrans.Find("HandlerNormalSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnHandlerNormalSpriteChanged;
-            binder.OnBindEvent += OnHandlerNormalSpriteChanged;
+            BindSpriteRow(go, OnHandlerNormalSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.HandlerNormalSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("HandlerHighlightedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnHandlerHighlightedSpriteChanged;
-            binder.OnBindEvent += OnHandlerHighlightedSpriteChanged;
+            BindSpriteRow(go, OnHandlerHighlightedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.HandlerHighlightedSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("HandlerPressedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnHandlerPressedSpriteChanged;
-            binder.OnBindEvent += OnHandlerPressedSpriteChanged;
+            BindSpriteRow(go, OnHandlerPressedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.HandlerPressedSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("HandlerDisabledSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnHandlerDisabledSpriteChanged;
-            binder.OnBindEvent += OnHandlerDisabledSpriteChanged;
+            BindSpriteRow(go, OnHandlerDisabledSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.HandlerDisabledSpritePath;
@@ -177,30 +151,21 @@ namespace VerticalScrollBarControl
             #region  Up button
 
             go = rootTrans.Find("UpButtonNormalSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnUpButtonNormalSpriteChanged;
-            binder.OnBindEvent += OnUpButtonNormalSpriteChanged;
+            BindSpriteRow(go, OnUpButtonNormalSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.UpButtonNormalSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("UpButtonHighlightedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnUpButtonHighlightedSpriteChanged;
-            binder.OnBindEvent += OnUpButtonHighlightedSpriteChanged;
+            BindSpriteRow(go, OnUpButtonHighlightedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.UpButtonHighlightedSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("UpButtonPressedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnUpButtonPressedSpriteChanged;
-            binder.OnBindEvent += OnUpButtonPressedSpriteChanged;
+            BindSpriteRow(go, OnUpButtonPressedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             // The property name UpButtonrPressedSpritePath is spelled this way on the control and
@@ -209,10 +174,7 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("UpButtonDisabledSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnUpButtonDisabledSpriteChanged;
-            binder.OnBindEvent += OnUpButtonDisabledSpriteChanged;
+            BindSpriteRow(go, OnUpButtonDisabledSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.UpButtonDisabledSpritePath;
@@ -223,40 +185,28 @@ namespace VerticalScrollBarControl
             #region  Dwon button
 
             go = rootTrans.Find("DownButtonNormalSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnDownButtonNormalSpriteChanged;
-            binder.OnBindEvent += OnDownButtonNormalSpriteChanged;
+            BindSpriteRow(go, OnDownButtonNormalSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.DownButtonNormalSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownButtonHighlightedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnDownButtonHighlightedSpriteChanged;
-            binder.OnBindEvent += OnDownButtonHighlightedSpriteChanged;
+            BindSpriteRow(go, OnDownButtonHighlightedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.DownButtonHighlightedSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownButtonPressedSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnDownButtonPressedSpriteChanged;
-            binder.OnBindEvent += OnDownButtonPressedSpriteChanged;
+            BindSpriteRow(go, OnDownButtonPressedSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.DownButtonrPressedSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownButtonDisabledSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnDownButtonDisabledSpriteChanged;
-            binder.OnBindEvent += OnDownButtonDisabledSpriteChanged;
+            BindSpriteRow(go, OnDownButtonDisabledSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.DownButtonDisabledSpritePath;
@@ -268,22 +218,16 @@ namespace VerticalScrollBarControl
             #region Arrow
 
             go = rootTrans.Find("UpArrowSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
-            binder.OnBindEvent -= OnUpArrowSpriteChanged;
-            binder.OnBindEvent += OnUpArrowSpriteChanged;
+            BindSpriteRow(go, OnUpArrowSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.UpArrowSpritePath;
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownArrowSprite").gameObject;
-            binder = GetOrAddBinder(go);
-            binder.SetTarget(_3DpControl);
             // The down arrow row is wired to OnRightArrowSpriteChanged, which sets
             // DownArrowSpritePath.
-            binder.OnBindEvent -= OnRightArrowSpriteChanged;
-            binder.OnBindEvent += OnRightArrowSpriteChanged;
+            BindSpriteRow(go, OnRightArrowSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.DownArrowSpritePath;
@@ -445,10 +389,20 @@ namespace VerticalScrollBarControl
 
         #endregion
 
-        static NAssetsDatabase.Control.NAssetResBinder GetOrAddBinder(GameObject go)
+        /// <summary>
+        /// Each row keeps one binder across builds, and its OnBindEvent handler is removed before
+        /// it is added, so building the inspector again does not stack them.
+        /// </summary>
+        void BindSpriteRow(GameObject go, System.Action<string> onChanged)
         {
             NAssetsDatabase.Control.NAssetResBinder binder = go.GetComponent<NAssetsDatabase.Control.NAssetResBinder>();
-            return binder != null ? binder : go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            if (binder == null)
+            {
+                binder = go.AddComponent<NAssetsDatabase.Control.NAssetResBinder>();
+            }
+            binder.SetTarget(_3DpControl);
+            binder.OnBindEvent -= onChanged;
+            binder.OnBindEvent += onChanged;
         }
     }
 }

@@ -14,8 +14,8 @@ namespace GUISceneManager
         }
 
         /// <summary>
-        /// Returns null for an empty attribute. The callers below check for null before reading
-        /// .Length, so a missing attribute is skipped.
+        /// Returns an empty array for an empty attribute, so the callers' Length checks skip a
+        /// missing attribute.
         /// </summary>
         public string[] AnalysisString(string component)
         {
@@ -26,7 +26,7 @@ namespace GUISceneManager
                 return sArray;
             }
             {
-                return null;
+                return new string[0];
             }
         }
     }
@@ -59,7 +59,7 @@ namespace GUISceneManager
             string anchormax = element.GetAttribute("anchormax");
             string[] anchormaxList = AnalysisString(anchormax);
 
-            if (anchormaxList != null && anchormaxList.Length == 2)
+            if (anchormaxList.Length == 2)
             {
                 // float.Parse uses the invariant culture, so values such as "0.5" parse the same
                 // under any locale.
@@ -70,7 +70,7 @@ namespace GUISceneManager
             string[] anchorminList = AnalysisString(anchormin);
 
 
-            if (anchorminList != null && anchorminList.Length == 2)
+            if (anchorminList.Length == 2)
             {
                 uiNode.anchorMin = new Vector2(float.Parse(anchorminList[0], CultureInfo.InvariantCulture), float.Parse(anchorminList[1], CultureInfo.InvariantCulture));
             }
@@ -78,7 +78,7 @@ namespace GUISceneManager
             string pivot = element.GetAttribute("pivot");
             string[] pivotList = AnalysisString(pivot);
 
-            if (pivotList != null && pivotList.Length == 2)
+            if (pivotList.Length == 2)
             {
                 uiNode.pivot = new Vector2(float.Parse(pivotList[0], CultureInfo.InvariantCulture), float.Parse(pivotList[1], CultureInfo.InvariantCulture));
             }
@@ -86,7 +86,7 @@ namespace GUISceneManager
             string position = element.GetAttribute("position");
             string[] list2 = AnalysisString(position);
 
-            if (list2 != null && list2.Length == 3)
+            if (list2.Length == 3)
             {
                 // Position and rotation are set in world space, so they depend on the current
                 // parent's transform.
@@ -96,7 +96,7 @@ namespace GUISceneManager
             string sizedelta = element.GetAttribute("sizedelta");
             string[] sizedeltaList = AnalysisString(sizedelta);
 
-            if (sizedeltaList != null && sizedeltaList.Length == 2)
+            if (sizedeltaList.Length == 2)
             {
                 uiNode.sizeDelta = new Vector2(float.Parse(sizedeltaList[0], CultureInfo.InvariantCulture), float.Parse(sizedeltaList[1], CultureInfo.InvariantCulture));
             }
@@ -104,7 +104,7 @@ namespace GUISceneManager
             string rotation = element.GetAttribute("rotation");
             string[] rotationList = AnalysisString(rotation);
 
-            if (rotationList != null && rotationList.Length == 4)
+            if (rotationList.Length == 4)
             {
                 uiNode.transform.rotation = new Quaternion(float.Parse(rotationList[0], CultureInfo.InvariantCulture), float.Parse(rotationList[1], CultureInfo.InvariantCulture), float.Parse(rotationList[2], CultureInfo.InvariantCulture), float.Parse(rotationList[3], CultureInfo.InvariantCulture));
             }
@@ -118,7 +118,7 @@ namespace GUISceneManager
             string scale = element.GetAttribute("scale");
             string[] scaleList = AnalysisString(scale);
 
-            if (scaleList != null && scaleList.Length == 3)
+            if (scaleList.Length == 3)
             {
                 uiNode.localScale = new Vector3(float.Parse(scaleList[0], CultureInfo.InvariantCulture), float.Parse(scaleList[1], CultureInfo.InvariantCulture), float.Parse(scaleList[2], CultureInfo.InvariantCulture));
             }

@@ -587,10 +587,7 @@ namespace HDAvatarEditer
                             int realIndex = i * persentlengthCout + j;
                             int arrayindex = j * deltavecs[realIndex].DeltaVecs.Length;
                             Array.Copy(deltavecs[realIndex].DeltaVecs, 0, AddedVertex, arrayindex, deltavecs[realIndex].DeltaVecs.Length);
-                        }
-                        for (int m = 0; m < realPersentLength; m++)
-                        {
-                            persentages[m] = deltavecs[i * persentlengthCout + m].persentage;
+                            persentages[j] = deltavecs[realIndex].persentage;
                         }
 
                         OldVertexBuffer.SetData(finalvertics); //初始化原始顶点buffer

@@ -102,17 +102,13 @@ namespace HDAvatarEditer
                 if (sharder == null)
                     continue;
                 string name = sharder.name;
-                // && binds tighter than ||, so a null list always takes this branch while an empty
-                // one takes it only for non-plugin shaders.
+                // A null or empty list, or the plugin shader, takes this branch whatever the
+                // material; otherwise the material's own slot entry is used below.
                 if (Owner.CharacterSerializedata.SlotsMatRelatives == null
                     || Owner.CharacterSerializedata.SlotsMatRelatives.Count == 0
-                    && name != CharacterBase.HairPluginShaderName)
+                    || name == CharacterBase.HairPluginShaderName)
                 {
                     // Appends to ids gathered from earlier materials.
-                    texids.AddRange(InputData.GetPluginTexes(Owner.CharacterStyle, Owner.CharacterSerializedata));
-                }
-                else if (name == CharacterBase.HairPluginShaderName)
-                {
                     texids.AddRange(InputData.GetPluginTexes(Owner.CharacterStyle, Owner.CharacterSerializedata));
                 }
                 else

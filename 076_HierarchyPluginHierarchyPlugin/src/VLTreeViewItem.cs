@@ -133,7 +133,10 @@ namespace HierarchyPlugin.HierarchyPlugin
         public override void UpdateDisplay()
         {
             base.UpdateDisplay();
-            if (HasSpriteCache() || spriteCache != null)
+            // Called for its side effect of recording the node's sprite; a true result always
+            // leaves spriteCache non-null, so the check below covers it.
+            HasSpriteCache();
+            if (spriteCache != null)
             {
                 ApplySpriteCache2View();
             }

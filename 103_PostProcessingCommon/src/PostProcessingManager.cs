@@ -138,13 +138,7 @@ namespace PostProcessing.Common
         /// </summary>
         public List<PostProcessingProduct> CurCamProductLst()
         {
-            var cam = Camera.main;
-            if (!IsContainsPostProcess(cam))
-            {
-                return null;
-            }
-            CameraPostProcess cameraPostProcess;
-            CameraPostProcessDic.TryGetValue(cam, out cameraPostProcess);
+            var cameraPostProcess = FindPostProcess(Camera.main);
             if (cameraPostProcess == null)
             {
                 return null;
@@ -185,15 +179,12 @@ namespace PostProcessing.Common
         }
 
         /// <summary>
-        /// A null camera fails the containment check here, so, unlike Add, this does nothing
-        /// instead of falling back to Camera.main.
+        /// A null camera finds no entry here, so, unlike Add, this does nothing instead of
+        /// falling back to Camera.main.
         /// </summary>
         public void ProductAble(string guid, bool isEnable, Camera camera = null)
         {
-            if (!IsContainsPostProcess(camera))
-                return;
-            CameraPostProcess cameraPostProcess;
-            CameraPostProcessDic.TryGetValue(camera, out cameraPostProcess);
+            var cameraPostProcess = FindPostProcess(camera);
             if (cameraPostProcess == null)
             {
                 return;
@@ -207,12 +198,7 @@ namespace PostProcessing.Common
 
         public void Remove(string guid, Camera camera = null)
         {
-            if (!IsContainsPostProcess(camera))
-            {
-                return;
-            }
-            CameraPostProcess cameraPostProcess;
-            CameraPostProcessDic.TryGetValue(camera, out cameraPostProcess);
+            var cameraPostProcess = FindPostProcess(camera);
             if (cameraPostProcess == null)
             {
                 return;
@@ -250,6 +236,26 @@ namespace PostProcessing.Common
                 return false;
             }
             return CameraPostProcessDic.ContainsKey(camera);
+        }
+
+        /// <summary>
+        /// The registered entry for the camera, or null when the camera is null or has no entry.
+        /// Unlike GetPostProcessFormCam, this never falls back to Camera.main and never creates
+        /// or replaces an entry.
+        /// </summary>
+        private CameraPostProcess FindPostProcess(Camera camera)
+        {
+            if (camera == null)
+            {
+                return null;
+            }
+            if (CameraPostProcessDic == null)
+            {
+                return null;
+            }
+            CameraPostProcess cameraPostProcess;
+            CameraPostProcessDic.TryGetValue(camera, out cameraPostProcess);
+            return cameraPostProcess;
         }
 
         /// <summary>

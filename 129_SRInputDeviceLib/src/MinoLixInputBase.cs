@@ -473,7 +473,11 @@ namespace SRInputDeviceLib
             var mId = SRVLInputManager.GetActiveDevicePartManager();
             List<IMinoLixPart> idList = mId?.GetDevicePartsByType<IMinoLixKeyCode>();
 
-            foreach (IMinoLixKeyCode item in idList ?? new List<IMinoLixPart>())
+            if (idList == null)
+            {
+                return false;
+            }
+            foreach (IMinoLixKeyCode item in idList)
             {
                 foreach (VLKeyCode key in keyList)
                 {
@@ -534,7 +538,11 @@ namespace SRInputDeviceLib
             var mId = SRVLInputManager.GetActiveDevicePartManager();
             List<IMinoLixPart> idList = mId?.GetDevicePartsByType<IMinoLixKeyCode>();
             
-            foreach (IMinoLixKeyCode item in idList ?? new List<IMinoLixPart>())
+            if (idList == null)
+            {
+                return false;
+            }
+            foreach (IMinoLixKeyCode item in idList)
             {
                 foreach (VLKeyCode key in keyList)
                 {
@@ -595,7 +603,11 @@ namespace SRInputDeviceLib
             var mId = SRVLInputManager.GetActiveDevicePartManager();
             List<IMinoLixPart> idList = mId?.GetDevicePartsByType<IMinoLixKeyCode>();
 
-            foreach (IMinoLixKeyCode item in idList ?? new List<IMinoLixPart>())
+            if (idList == null)
+            {
+                return false;
+            }
+            foreach (IMinoLixKeyCode item in idList)
             {
                 foreach (VLKeyCode key in keyList)
                 {

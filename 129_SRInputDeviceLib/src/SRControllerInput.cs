@@ -318,27 +318,17 @@ namespace SRInputDeviceLib
         /// </summary>
         public void RemoveDevice(string strDeviceName)
         {
-            // If no device is active, the entry is removed and this returns early.
             if (m_dicDevices == null)
                 return;
 
-            if (m_activeDeviceActor == null)
-            {
-                m_dicDevices.Remove(strDeviceName);
-                return;
-            }
             //卸载
-            if (m_activeDeviceActor.DeviceName == strDeviceName)
+            if (m_activeDeviceActor != null && m_activeDeviceActor.DeviceName == strDeviceName)
             {
-                m_activeDeviceActor.DeviceBase.UInit();
-                // Inactive first, as in SetDeviceActive, so a main input removing its device from
-                // Destroy finds nothing active.
-                var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
-                m_activeDeviceActor = null;
-                mainInput?.Destroy(false);
+                UnloadActiveDevice();
             }
 
-            // The device is removed whether or not it was the active one.
+            // The device is removed whether or not it was the active one, and whether or not any
+            // device is active.
             m_dicDevices.Remove(strDeviceName);
         }
 
@@ -349,12 +339,22 @@ namespace SRInputDeviceLib
         {
             if (m_activeDeviceActor != null)
             {
-                m_activeDeviceActor.DeviceBase.UInit();
-                var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
-                m_activeDeviceActor = null;
-                mainInput?.Destroy(false);
+                UnloadActiveDevice();
             }
             m_dicDevices.Clear();
+        }
+
+        /// <summary>
+        /// Unloads the active device, which must not be null.
+        /// </summary>
+        private void UnloadActiveDevice()
+        {
+            m_activeDeviceActor.DeviceBase.UInit();
+            // Inactive first, as in SetDeviceActive, so a main input removing its device from
+            // Destroy finds nothing active.
+            var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
+            m_activeDeviceActor = null;
+            mainInput?.Destroy(false);
         }
 
         /// <summary>

@@ -36,30 +36,31 @@ namespace SRRpgCameraControlLib
             if (_cameraRig == null)
                 return;
 
+            float zoomAxisValue = GetZoomAxisValue(false);
             // While the input keeps one sign, its values pile up into _zoomAxisValueSum; a sign
             // change resets the sum to 0.
-            if (GetZoomAxisValue(false) == 0)
+            if (zoomAxisValue == 0)
             {
                 _zoomAxisValueSum = 0;
             }
             else if (_previousZoomAxisValue >= 0 && _zoomAxisValueSum >= 0)
             {
-                _zoomAxisValueSum += GetZoomAxisValue(false);
+                _zoomAxisValueSum += zoomAxisValue;
             }
             else if (_previousZoomAxisValue <= 0 && _zoomAxisValueSum <= 0)
             {
-                _zoomAxisValueSum += GetZoomAxisValue(false);
+                _zoomAxisValueSum += zoomAxisValue;
             }
             else
             {
                 _zoomAxisValueSum = 0;
             }
-            _previousZoomAxisValue = GetZoomAxisValue(false);
+            _previousZoomAxisValue = zoomAxisValue;
             // Held input speeds zooming up; e.g. speed 2, ZoomAcceleratedSpeed 1, sum 3 gives 2 +
             // 6 = 8. Abs keeps the boost positive for either direction.
             _curSpeed = speed + Mathf.Abs((speed * ZoomAcceleratedSpeed * _zoomAxisValueSum));
 
-            _zoomValue = GetZoomAxisValue(false) * _curSpeed * (Time.deltaTime > MaxDeltaTime ? MaxDeltaTime : Time.deltaTime);
+            _zoomValue = zoomAxisValue * _curSpeed * (Time.deltaTime > MaxDeltaTime ? MaxDeltaTime : Time.deltaTime);
             if (_cameraRig.cameraType == SRECameraType.ThirdPerson)
             {
                 if (_limiteDistance)

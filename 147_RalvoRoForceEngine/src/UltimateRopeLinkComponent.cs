@@ -127,21 +127,7 @@ namespace RalvoRo.ForceEngine
             // The rope starts frozen; FreezeRope(false) releases it.
             rope.FreezeRope(true);
 
-            var snodes =
-             _snodeRigi.gameObject.GetComponentsInChildren<Collider>(true);
-            var enodes =
-                _enodeRigi.gameObject.GetComponentsInChildren<Collider>(true);
-            var bodynodes =
-                BodyObj.gameObject.GetComponentsInChildren<Collider>(true);
-
-            // Colliders of the start node, including inactive ones, are set to ignore every
-            // collider under the rope body, and the end node gets the same below, so the ends do
-            // not collide with their own links.
-            ForceEngineMgr.Instance.IgnoreCollisions(snodes,
-                bodynodes, true);
-
-            ForceEngineMgr.Instance.IgnoreCollisions(enodes,
-                bodynodes, true);
+            IgnoreEndNodeCollisions();
         }
         /// <summary>
         /// 删除绳索
@@ -226,11 +212,7 @@ namespace RalvoRo.ForceEngine
             // the rope picks up the new length and link count.
             rope.RopeNodes = new List<UltimateRope.RopeNode>() { endNode };
             rope.Regenerate(false);
-            var bodynodes = BodyObj.gameObject.GetComponentsInChildren<Collider>(true);
-            ForceEngineMgr.Instance.IgnoreCollisions(
-                _snodeRigi.gameObject.GetComponentsInChildren<Collider>(true), bodynodes, true);
-            ForceEngineMgr.Instance.IgnoreCollisions(
-                _enodeRigi.gameObject.GetComponentsInChildren<Collider>(true), bodynodes, true);
+            IgnoreEndNodeCollisions();
         }
         /// <summary>
         /// 设置绳索碰撞是否是触发器
@@ -442,6 +424,20 @@ namespace RalvoRo.ForceEngine
             rig.drag = 5;
             rig.angularDrag = 10;
             return rig;
+        }
+
+        /// <summary>
+        /// Colliders of the start node, including inactive ones, are set to ignore every collider
+        /// under the rope body, and then the end node's are, so the ends do not collide with their
+        /// own links.
+        /// </summary>
+        private void IgnoreEndNodeCollisions()
+        {
+            var bodynodes = BodyObj.gameObject.GetComponentsInChildren<Collider>(true);
+            ForceEngineMgr.Instance.IgnoreCollisions(
+                _snodeRigi.gameObject.GetComponentsInChildren<Collider>(true), bodynodes, true);
+            ForceEngineMgr.Instance.IgnoreCollisions(
+                _enodeRigi.gameObject.GetComponentsInChildren<Collider>(true), bodynodes, true);
         }
 
         private Material GetMaterials(string path)

@@ -77,10 +77,13 @@ namespace RenlaVia
                 {
                     foreach (LinkData TmpData in colObj.GetLinkData())
                     {
-                        ForceMotion tmpMotion = TmpData.linkObject.GetComponent<ForceMotion>();
-                        if (tmpMotion != null && TmpData.GetLinkDirection() == -colDirection && TmpData.linkType == LinkType.Contact)
+                        if (TmpData.GetLinkDirection() == -colDirection && TmpData.linkType == LinkType.Contact)
                         {
-                            SetVelocity(tmpMotion, targetColVelocity);
+                            ForceMotion tmpMotion = TmpData.linkObject.GetComponent<ForceMotion>();
+                            if (tmpMotion != null)
+                            {
+                                SetVelocity(tmpMotion, targetColVelocity);
+                            }
                         }
                     }
                 }

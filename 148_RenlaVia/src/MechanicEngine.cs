@@ -444,24 +444,28 @@ namespace RenlaVia
                 if (objA == objB)
                 {
                     return 0;
-                } else if (objA.GetComponent<PulleyBase>() != null && objB.GetComponent<PulleyBase>() == null)
+                }
+
+                // Each rule decides only when exactly one of the two objects matches it.
+                bool pulleyA = objA.GetComponent<PulleyBase>() != null;
+                bool pulleyB = objB.GetComponent<PulleyBase>() != null;
+                if (pulleyA != pulleyB)
                 {
-                    return -1;
-                } else if (objB.GetComponent<PulleyBase>() != null && objA.GetComponent<PulleyBase>() == null)
+                    return pulleyA ? -1 : 1;
+                }
+
+                bool leverageA = objA.GetComponent<Leverage>() != null;
+                bool leverageB = objB.GetComponent<Leverage>() != null;
+                if (leverageA != leverageB)
                 {
-                    return 1;
-                } else if (objA.GetComponent<Leverage>() != null && objB.GetComponent<Leverage>() == null)
+                    return leverageA ? 1 : -1;
+                }
+
+                bool staticA = objA.IsStatic();
+                bool staticB = objB.IsStatic();
+                if (staticA != staticB)
                 {
-                    return 1;
-                } else if (objB.GetComponent<Leverage>() != null && objA.GetComponent<Leverage>() == null)
-                {
-                    return -1;
-                } else if (objA.IsStatic() && !objB.IsStatic())
-                {
-                    return -1;
-                } else if (objB.IsStatic() && !objA.IsStatic())
-                {
-                    return 1;
+                    return staticA ? -1 : 1;
                 }
 
                 int countA = objA.GetLinkObjectCount();
@@ -588,11 +592,9 @@ namespace RenlaVia
                 List<MechanicObject> tempLinkObject_01 = new List<MechanicObject>();
                 tempLinkObject_01.AddRange(temp);
 
-                List<MechanicObject> tempLinkObject_02 = new List<MechanicObject>();
-
                 while (tempLinkObject_01.Count > 0)
                 {
-                    tempLinkObject_02.Clear();
+                    List<MechanicObject> tempLinkObject_02 = new List<MechanicObject>();
 
                     foreach (MechanicObject m in tempLinkObject_01)
                     {
@@ -613,7 +615,7 @@ namespace RenlaVia
                         }
                     }
 
-                    tempLinkObject_01 = new List<MechanicObject>(tempLinkObject_02);
+                    tempLinkObject_01 = tempLinkObject_02;
                 }
             }
 

@@ -110,14 +110,12 @@ namespace GarreLor
                 {
                     resLoaderData.errorMsg = m_ubr.error;
                 }
-                if (byteLoderFinish != null)
-                {
-                    byteLoderFinish();
-                }
-                yield break;
             }
-            DownloadHandlerBuffer dhb = (DownloadHandlerBuffer)m_ubr.downloadHandler;
-            m_data = dhb.data;
+            else
+            {
+                DownloadHandlerBuffer dhb = (DownloadHandlerBuffer)m_ubr.downloadHandler;
+                m_data = dhb.data;
+            }
 
             if (byteLoderFinish != null)
             {

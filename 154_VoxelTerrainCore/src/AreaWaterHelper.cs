@@ -126,7 +126,8 @@ namespace VoxelTerrainCore {
             Vector3i neigbor = new Vector3i(0, 0, 0);
             //判断水面大小，最大水面由maxAreaPercent决定
             int maxArea = (int)(maxAreaPercent * (terrainmaxxE - terrainmaxx + 1) * (terrainmaxzE - terrainmaxz + 1));
-            Vector3i cacheChunkPos = Vector3i.zero;
+            // No chunk cached yet: starting at chunk (0, 0, 0) would match that chunk before it has a flag grid.
+            Vector3i cacheChunkPos = new Vector3i(int.MinValue, int.MinValue, int.MinValue);
             //确定水面最大最小边界，为寻找水面中心点使用
             _bound_x.x = terrainmaxxE;
             _bound_x.y = terrainmaxx;
@@ -236,7 +237,7 @@ namespace VoxelTerrainCore {
 
             Vector3i chunkPos = VoxelMap.BlockPosToChunkPos(nextPos);
             Vector3i blockPos = VoxelMap.BlockPosToLocalBlockPos(nextPos);
-            if(cacheCPos != chunkPos || !dic.ContainsKey(chunkPos))
+            if(cacheCPos != chunkPos)
             {
                 // A chunk gets its flag grid the first time one of its cells is seen, with that
                 // cell already marked.
@@ -259,9 +260,8 @@ namespace VoxelTerrainCore {
             }
             else
             {
-                // A cached chunk that has no grid yet, such as chunk zero on the first call, is
-                // handled by the branch above, so the grid exists here.
-                if(dic.ContainsKey(cacheCPos) &&  dic[cacheCPos][blockPos.x, blockPos.y, blockPos.z] == false)
+                // cacheCPos is only set once its chunk has a grid, so the grid exists here.
+                if(dic[cacheCPos][blockPos.x, blockPos.y, blockPos.z] == false)
                 {
                     dic[cacheCPos][blockPos.x, blockPos.y, blockPos.z] = true;
                     query.Enqueue(nextPos);

@@ -68,20 +68,7 @@ namespace VoxelTerrainCore{
         /// </summary>
         public ChunkMesh Clone(){
             var chunkMesh = Pool.Get();
-            
-            chunkMesh.vertices.AddRange(vertices);
-            chunkMesh.blendFactors.AddRange(blendFactors);
-            chunkMesh.indices.AddRange(indices);
-            chunkMesh.unsmoothedNormals.AddRange(unsmoothedNormals);
-            chunkMesh.boundarySurfaceIndices = CopyBoundary(boundarySurfaceIndices);
-            chunkMesh.textureIndexList.AddRange(textureIndexList);
-            chunkMesh.needMatNumber = needMatNumber;
-            chunkMesh.block2VerticeIndex = new Dictionary<Vector3i, int>(block2VerticeIndex);
-            chunkMesh.vertice2BlockIndex = new Dictionary<int, Vector3i>(vertice2BlockIndex);
-            chunkMesh.dualBlockDatas = (DualBlockData[,,])dualBlockDatas.Clone();
-            chunkMesh.dualBlendFactors.AddRange(dualBlendFactors);
-            chunkMesh.dualVertices.AddRange(dualVertices);            
-
+            CloneTo(chunkMesh);
             return chunkMesh;
         }
         

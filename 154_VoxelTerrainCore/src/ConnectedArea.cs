@@ -121,13 +121,7 @@ namespace VoxelTerrainCore
                     // The new blocks themselves are added to the merged area after this loop.
                     _areas.Remove(item);
                 }
-                foreach (var item in currentBlocks)
-                {
-                    if (!data._blocks.Contains(item))
-                    {
-                        data._blocks.Add(item);
-                    }
-                }
+                AddMissingBlocks(data._blocks, currentBlocks);
                 _areas.Add(data);
             }
             //如果只找到了一个联通块,那么只需要扩充一下
@@ -137,13 +131,7 @@ namespace VoxelTerrainCore
                 // curData shares the found area's list, so adding to it grows the stored area in
                 // place.
                 curData._blocks = maybeConnected[0]._blocks;
-                foreach (var item in currentBlocks)
-                {
-                    if (!curData._blocks.Contains(item))
-                    {
-                        curData._blocks.Add(item);
-                    }
-                }
+                AddMissingBlocks(curData._blocks, currentBlocks);
             }
             //如果没有找到合法块,那么创建一个保存起来,避免重复计算
             else if (maybeConnected.Count == 0)
@@ -154,6 +142,20 @@ namespace VoxelTerrainCore
                 data._blocks = new List<Vector3i>();
                 data._blocks = currentBlocks;
                 _areas.Add(data);
+            }
+        }
+
+        /// <summary>
+        /// Appends each of blocks that target does not already hold, keeping their order.
+        /// </summary>
+        private static void AddMissingBlocks(List<Vector3i> target, List<Vector3i> blocks)
+        {
+            foreach (var item in blocks)
+            {
+                if (!target.Contains(item))
+                {
+                    target.Add(item);
+                }
             }
         }
 

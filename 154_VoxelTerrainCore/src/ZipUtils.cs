@@ -187,12 +187,7 @@ namespace VoxelTerrainCore
                     {
                         //内存流有限制 2^31-1，所以数据流的长度不能超过 2^31-1
                         outPutBytes = new byte[entry.Size];
-                        int offset = 0;
-                        int num;
-                        while (offset < outPutBytes.Length && (num = zis.Read(outPutBytes, offset, outPutBytes.Length - offset)) > 0)
-                        {
-                            offset += num;
-                        }
+                        ReadInto(zis, outPutBytes);
                     }
                 }
             }
@@ -417,17 +412,26 @@ namespace VoxelTerrainCore
                     {
                         //内存流有限制 2^31-1
                         outPutBytes = new byte[entry.Size];
-                        int offset = 0;
-                        int num;
-                        while (offset < outPutBytes.Length && (num = zipInput.Read(outPutBytes, offset, outPutBytes.Length - offset)) > 0)
-                        {
-                            offset += num;
-                        }
+                        ReadInto(zipInput, outPutBytes);
                         break;
                     }
                 }
             }
             return outPutBytes;
+        }
+
+        /// <summary>
+        /// Reads from s until buf is full or the stream ends; a single Read can return fewer bytes
+        /// than asked.
+        /// </summary>
+        private static void ReadInto(Stream s, byte[] buf)
+        {
+            int offset = 0;
+            int num;
+            while (offset < buf.Length && (num = s.Read(buf, offset, buf.Length - offset)) > 0)
+            {
+                offset += num;
+            }
         }
     }
 }

@@ -607,6 +607,7 @@ namespace VoxTerrainLogic {
         /// 更新方法一(更新场景里所有的区域水),最简单粗暴的方式
         /// </summary>
         public void UpdateAllAreaWater() {
+            // While a batch is running, the whole call waits and runs once that batch finishes.
             if (isUpdating) {
                 StartCoroutine(UpdateAllAreaWaterWhenIdle());
                 return;
@@ -620,16 +621,13 @@ namespace VoxTerrainLogic {
                 }
             }
 
-            // While a batch is running, the whole call waits and runs once that batch finishes.
-            if (!isUpdating) {
-                if (_NeedToUpdate != null && _NeedToUpdate.Count > 0) {
-                    isUpdating = true;
-                    int count = _NeedToUpdate.Count;
+            if (_NeedToUpdate != null && _NeedToUpdate.Count > 0) {
+                isUpdating = true;
+                int count = _NeedToUpdate.Count;
 
-                    _currentCreatePos.Clear();
-                    List<GameObject> keys = new List<GameObject>(_NeedToUpdate.Keys);
-                    UpdateAreaWaterByOrder(0, keys); //这句话是关键
-                }
+                _currentCreatePos.Clear();
+                List<GameObject> keys = new List<GameObject>(_NeedToUpdate.Keys);
+                UpdateAreaWaterByOrder(0, keys); //这句话是关键
             }
         }
         private IEnumerator UpdateAllAreaWaterWhenIdle() {

@@ -175,53 +175,12 @@ namespace VoxTerrainLogic
                     }
                 }
 
-                //删除去掉的生成的装饰物
-                if (m_lRandomDeleteDecoObjs != null && m_lRandomDeleteDecoObjs.Count > 0)
-                {
-                    // Removal happens before re-adding so that a decoration appearing in both
-                    // lists does not collide on its ID.
-                    for (int i = 0, iMax = m_lRandomDeleteDecoObjs.Count; i < iMax; i++)
-                    {
-                        TerrainMap.GetInstance().RemoveDecoration(m_lRandomDeleteDecoObjs[i].ID);
-                    }
-                }
-
-                //重新生成去掉的装饰物
-                if (m_lRandomDecoObjs != null && m_lRandomDecoObjs.Count > 0)
-                {
-                    List<DecorationObject> tempList = new List<DecorationObject>();
-                    for (int i = 0, iMax = m_lRandomDecoObjs.Count; i < iMax; ++i)
-                    {
-                        // Decorations are recreated with their stored ID so that later undo and
-                        // redo steps can address them by that ID. The list is then replaced with
-                        // the new objects so that the next UnExecute removes live instances.
-                        DecorationObject decoObject = TerrainMap.GetInstance().AddDecorationById(m_lRandomDecoObjs[i].PlaceInfo, m_lRandomDecoObjs[i].Guid, DecorationTemplateMgr.GetInstance().GetTemplate(m_lRandomDecoObjs[i].Guid), m_lRandomDecoObjs[i].ID);
-                        tempList.Add(decoObject);
-                    }
-
-                    m_lRandomDecoObjs.Clear();
-                    m_lRandomDecoObjs.AddRange(tempList);
-                }
+                RedoRandomDecorations();
 
                 //方块地形强制更新Chunk列表
                 TerrainMap.GetInstance<VoxelTerrain>().UpdateVoxelMap(false, false);
 
-                //修改区域影响的装饰物
-                if (m_DicEffectedDecoObjs.Count > 0)
-                {
-                    foreach (KeyValuePair<int, newOrold_DecorationInfo> kp in m_DicEffectedDecoObjs)
-                    {
-                        TerrainMap.GetInstance().ModifyDecorationPositionByID(kp.Key, kp.Value.newInfo.Position);
-                    }
-                }
-
-                if (m_lDeleteDecorations != null)
-                {
-                    foreach (DecorationActionData actionData in m_lDeleteDecorations)
-                    {
-                        TerrainMap.GetInstance().RemoveDecoration(actionData.id);
-                    }
-                }
+                RedoDecorationEdits();
 
                 //撤销重做的AreaWater更新 此种更新不重新检测方块AreaWater
                 if (AreaWaterManager._Instance != null)
@@ -288,47 +247,70 @@ namespace VoxTerrainLogic
                 TerrainMap.GetInstance<HeightMapTerrain>().ProcessImmediately(false,false);
                 GPUInstancer.GPUInstancerDecManager.GetInstance().ModifyDecoration(tempList);
 
-                //删除去掉的生成的装饰物
-                if (m_lRandomDeleteDecoObjs != null && m_lRandomDeleteDecoObjs.Count > 0)
-                {
-                    for (int i = 0, iMax = m_lRandomDeleteDecoObjs.Count; i < iMax; i++)
-                    {
-                        TerrainMap.GetInstance().RemoveDecoration(m_lRandomDeleteDecoObjs[i].ID);
-                    }
-                }
+                RedoRandomDecorations();
 
-                //重新生成去掉的装饰物
-                if (m_lRandomDecoObjs != null && m_lRandomDecoObjs.Count > 0)
-                {
-                    List<DecorationObject> tempObjs = new List<DecorationObject>();
-                    for (int i = 0, iMax = m_lRandomDecoObjs.Count; i < iMax; ++i)
-                    {
-                        DecorationObject decoObject = TerrainMap.GetInstance().AddDecorationById(m_lRandomDecoObjs[i].PlaceInfo, m_lRandomDecoObjs[i].Guid, DecorationTemplateMgr.GetInstance().GetTemplate(m_lRandomDecoObjs[i].Guid), m_lRandomDecoObjs[i].ID);
-                        tempObjs.Add(decoObject);
-                    }
-
-                    m_lRandomDecoObjs.Clear();
-                    m_lRandomDecoObjs.AddRange(tempObjs);
-                }
-
-                //修改区域影响的装饰物
-                if (m_DicEffectedDecoObjs.Count > 0)
-                {
-                    foreach (KeyValuePair<int, newOrold_DecorationInfo> kp in m_DicEffectedDecoObjs)
-                    {
-                        TerrainMap.GetInstance().ModifyDecorationPositionByID(kp.Key, kp.Value.newInfo.Position);
-                    }
-                }
-
-                if (m_lDeleteDecorations != null)
-                {
-                    foreach (DecorationActionData actionData in m_lDeleteDecorations)
-                    {
-                        TerrainMap.GetInstance().RemoveDecoration(actionData.id);
-                    }
-                }
+                RedoDecorationEdits();
             }
             RoadManager.GetInstance()?.UpdateRoad();
+        }
+
+        /// <summary>
+        /// Redo step shared by both terrain types: removes the deleted random decorations, then
+        /// recreates the generated ones.
+        /// </summary>
+        private void RedoRandomDecorations()
+        {
+            //删除去掉的生成的装饰物
+            if (m_lRandomDeleteDecoObjs != null && m_lRandomDeleteDecoObjs.Count > 0)
+            {
+                // Removal happens before re-adding so that a decoration appearing in both
+                // lists does not collide on its ID.
+                for (int i = 0, iMax = m_lRandomDeleteDecoObjs.Count; i < iMax; i++)
+                {
+                    TerrainMap.GetInstance().RemoveDecoration(m_lRandomDeleteDecoObjs[i].ID);
+                }
+            }
+
+            //重新生成去掉的装饰物
+            if (m_lRandomDecoObjs != null && m_lRandomDecoObjs.Count > 0)
+            {
+                List<DecorationObject> tempList = new List<DecorationObject>();
+                for (int i = 0, iMax = m_lRandomDecoObjs.Count; i < iMax; ++i)
+                {
+                    // Decorations are recreated with their stored ID so that later undo and
+                    // redo steps can address them by that ID. The list is then replaced with
+                    // the new objects so that the next UnExecute removes live instances.
+                    DecorationObject decoObject = TerrainMap.GetInstance().AddDecorationById(m_lRandomDecoObjs[i].PlaceInfo, m_lRandomDecoObjs[i].Guid, DecorationTemplateMgr.GetInstance().GetTemplate(m_lRandomDecoObjs[i].Guid), m_lRandomDecoObjs[i].ID);
+                    tempList.Add(decoObject);
+                }
+
+                m_lRandomDecoObjs.Clear();
+                m_lRandomDecoObjs.AddRange(tempList);
+            }
+        }
+
+        /// <summary>
+        /// Redo step shared by both terrain types: moves the decorations the area affected, then
+        /// removes the deleted decorations.
+        /// </summary>
+        private void RedoDecorationEdits()
+        {
+            //修改区域影响的装饰物
+            if (m_DicEffectedDecoObjs.Count > 0)
+            {
+                foreach (KeyValuePair<int, newOrold_DecorationInfo> kp in m_DicEffectedDecoObjs)
+                {
+                    TerrainMap.GetInstance().ModifyDecorationPositionByID(kp.Key, kp.Value.newInfo.Position);
+                }
+            }
+
+            if (m_lDeleteDecorations != null)
+            {
+                foreach (DecorationActionData actionData in m_lDeleteDecorations)
+                {
+                    TerrainMap.GetInstance().RemoveDecoration(actionData.id);
+                }
+            }
         }
 
         /// <summary>

@@ -26,6 +26,7 @@ namespace PriviZo.Network.Login
 
         private void OnLoginBearerCall(BestHTTP.HTTPRequest request, params object[] args)
         {
+            var callback = LoginTool.GetArg<UnityAction<LoginData>>(args, 0);
 
             if (request.Response != null && request.Response.IsSuccess)
             {
@@ -37,7 +38,6 @@ namespace PriviZo.Network.Login
                     loginData.ucHostVersion = 0;
                     loginData.ucHostEnvironment = LoginModule.Instance.GetUCEnvironmentType();
                     LoginTool.ParseLoginInfo(loginResponseData, loginData);
-                    var callback = LoginTool.GetArg<UnityAction<LoginData>>(args, 0);
                     if (callback != null)
                     {
                         callback(loginData);
@@ -51,7 +51,6 @@ namespace PriviZo.Network.Login
             }
             else
             {
-                var callback = LoginTool.GetArg<UnityAction<LoginData>>(args, 0);
                 if (callback != null)
                 {
                     callback(null);

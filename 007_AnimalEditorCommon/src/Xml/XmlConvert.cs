@@ -54,14 +54,7 @@ namespace AnimalEditor.Common.Xml
                     }
                     else
                     {
-                        if (constructingMember.InfoType == XmlInfoType.Array)
-                        {
-                            constructingMember.FieldInfo.SetValue(obj, CreateArray(constructingMember, constructingArrayList));
-                        }
-                        else
-                        {
-                            constructingMember.FieldInfo.SetValue(obj, CreateList(constructingMember, constructingArrayList));
-                        }
+                        constructingMember.FieldInfo.SetValue(obj, CreateCollection(constructingMember, constructingArrayList));
                         constructingArray = false;
                     }
 
@@ -88,15 +81,18 @@ namespace AnimalEditor.Common.Xml
                 }
             }
 
-            if (constructingArray && constructingMember.InfoType == XmlInfoType.Array)
+            if (constructingArray)
             {
-                constructingMember.FieldInfo.SetValue(obj, CreateArray(constructingMember, constructingArrayList));
-            }
-            else if (constructingArray && constructingMember.InfoType == XmlInfoType.List)
-            {
-                constructingMember.FieldInfo.SetValue(obj, CreateList(constructingMember, constructingArrayList));
+                constructingMember.FieldInfo.SetValue(obj, CreateCollection(constructingMember, constructingArrayList));
             }
             return obj;
+        }
+
+        private static object CreateCollection(XmlInfo member, List<object> list)
+        {
+            if (member.InfoType == XmlInfoType.Array)
+                return CreateArray(member, list);
+            return CreateList(member, list);
         }
 
         private static Array CreateArray(XmlInfo member, List<object> constructingList)

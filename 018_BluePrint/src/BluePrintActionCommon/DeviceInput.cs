@@ -83,9 +83,10 @@ namespace BluePrintActionCommon
 			// Entries from GetAxisRaw are kept in axisRawMessages and start with "GetAxisRaw".
 			foreach (var keyItem in axisRawMessages)
 			{
-				if(!Mathf.Approximately(SREventFacade.axisManager.GetAxisRaw(keyItem.Key.Replace("GetAxisRaw", ""),-1), 0f))
+				float raw = SREventFacade.axisManager.GetAxisRaw(keyItem.Key.Replace("GetAxisRaw", ""),-1);
+				if(!Mathf.Approximately(raw, 0f))
 				{
-					MessageHelper.BroadcastMsg(keyItem.Value, SREventFacade.axisManager.GetAxisRaw(keyItem.Key.Replace("GetAxisRaw", ""),-1));
+					MessageHelper.BroadcastMsg(keyItem.Value, raw);
 				}
 			}
 		}

@@ -140,10 +140,7 @@ namespace RalvoRo.ChemistryEngine.Data
 
         public double GetBalanceKc(double temperature)
         {
-            if (BalanceKc == null)
-                return 0;
-            else
-                return BalanceKc.GetValueAt(temperature);
+            return BalanceKc.GetValueAt(temperature);
         }
     }
 }

@@ -24,8 +24,8 @@ namespace NAssetsDatabase.Common
             var taskInfo = new TaskInfo();
             taskInfo.c = c;
             _listTask.Add(taskInfo);
-            // A task starts here only when the list was empty before this add; otherwise OnFinish
-            // starts it after the ones ahead of it finish.
+            // A task starts here only when the list was empty before this add; otherwise the
+            // Finished handler set in Run starts it after the ones ahead of it finish.
             if (_listTask.Count == 1)
             {
                 Run(_listTask[0]);
@@ -54,35 +54,18 @@ namespace NAssetsDatabase.Common
             _listTask.Clear();
         }
 
-        private static void OnFinish(bool manual)
-        {
-            if (_listTask.Count > 0)
-            {
-                // Index 0 is always the running task, so finishing removes it and starts the next
-                // one.
-                _listTask.RemoveAt(0);
-                
-                if (_listTask.Count > 0)
-                {
-                    Run(_listTask[0]);
-                }
-            }
-        }
-
         private static void Run(TaskInfo taskInfo)
         {
             taskInfo.task = new Task(taskInfo.c, true);
-            taskInfo.task.Finished += manual =>
+            taskInfo.task.Finished += _ =>
             {
-                if (_listTask.Count == 0)
+                // Only index 0 is ever started, so a finishing head is removed, and a head that
+                // has not started yet (the next in line) is started.
+                if (_listTask.Count > 0 && _listTask[0] == taskInfo)
                 {
-                    return;
+                    _listTask.RemoveAt(0);
                 }
-                if (_listTask[0] == taskInfo)
-                {
-                    OnFinish(manual);
-                }
-                else if (_listTask[0].task == null)
+                if (_listTask.Count > 0 && _listTask[0].task == null)
                 {
                     Run(_listTask[0]);
                 }

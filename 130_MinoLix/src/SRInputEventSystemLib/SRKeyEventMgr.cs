@@ -42,7 +42,7 @@ namespace SRInputEventSystemLib
         /// </summary>
         public VLKeyCode[] GetKeyCodes()
         {
-            if(_arrayCode==null||_arrayCode.Length!= _listKeyCodes.Count)
+            if(_arrayCode==null)
             {
                 _arrayCode = _listKeyCodes.ToArray<VLKeyCode>();
             }

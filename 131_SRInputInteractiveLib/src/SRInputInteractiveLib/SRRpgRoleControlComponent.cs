@@ -947,7 +947,7 @@ namespace SRInputInteractiveLib
                 if (fAngle_Right > 0f && fAngle_Right < 90f)
                 {
                     float fvalue_3 = (fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad));
-                    if ((fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad)) > VRCAMERASENSITIVE)
+                    if (fvalue_3 > VRCAMERASENSITIVE)
                     {                        
                         fvalue = fvalue_3;
                     }
@@ -955,7 +955,7 @@ namespace SRInputInteractiveLib
                 else if (fAngle_Right > 90f && fAngle_Right < 180f)
                 {
                     float fvalue_4 = (fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad));
-                    if ((fDistance * Mathf.Sin((180 - fAngle_Forward) * Mathf.Deg2Rad)) > VRCAMERASENSITIVE)
+                    if (fvalue_4 > VRCAMERASENSITIVE)
                     {
                         fvalue = -fvalue_4;
                     }

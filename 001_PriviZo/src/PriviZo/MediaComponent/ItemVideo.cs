@@ -82,7 +82,15 @@ namespace PriviZo.MediaComponent
                 _blur.OnEffect(_source);
                 tex = _source;
             }
-            else if (_source != null)
+            else
+            {
+                ReleaseSource();
+            }
+        }
+
+        private void ReleaseSource()
+        {
+            if (_source != null)
             {
                 RenderTexture.ReleaseTemporary(_source);
                 _source = null;
@@ -91,11 +99,7 @@ namespace PriviZo.MediaComponent
 
         protected override void OnDestroy()
         {
-            if (_source != null)
-            {
-                RenderTexture.ReleaseTemporary(_source);
-                _source = null;
-            }
+            ReleaseSource();
             base.OnDestroy();
         }
     }

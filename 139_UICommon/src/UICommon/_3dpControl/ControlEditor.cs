@@ -16,16 +16,12 @@ namespace UICommon._3dpControl
         {
             // Only components that derive from UIMonoBehaviour on the control's own GameObject are
             // collected.
-            var original = control.gameObject.GetComponents<UIMonoBehaviour>();
-            var components = new List<UIMonoBehaviour>(original);
+            var components = new List<UIMonoBehaviour>(control.gameObject.GetComponents<UIMonoBehaviour>());
             //由于控件是按照从上到下方式添加，先添加的组件先初始化，但是如果先添加的组件要依赖于后添加的组件，会导致依赖出错
             //这里要反过来
             //这里将会按照从上到下返回通用组件的编辑器
             //注意，这里仅返回通用组件的编辑器
-            components.Sort((x, y) =>
-            {
-                return Array.IndexOf(original, y).CompareTo(Array.IndexOf(original, x));
-            });
+            components.Reverse();
 
             return GetEditors(components);
         }

@@ -110,8 +110,7 @@ namespace EBookPlugin.Scripts.Utils
         //This function is called when the script is stopped, such as when the scene is switched
         protected virtual void OnDestroy()
         {
-            // Edit mode destruction must not set the flag, or Instance would return null in the
-            // next play session.
+            // Edit mode destruction leaves the instance as it is.
             if (!Application.isPlaying)
             {
                 return;

@@ -7,10 +7,10 @@ namespace MeldeLor.UI.TextEditor {
 
         private void OnEnable() {
             _canCheck = false;
-            StartCoroutine(Start());
+            StartCoroutine(EnableCheckLater());
         }
 
-        IEnumerator Start() {
+        IEnumerator EnableCheckLater() {
             // The short delay keeps the click that opened the popup from closing it right away.
             yield return new WaitForSeconds(0.1f);
             _canCheck = true;
