@@ -172,7 +172,7 @@ namespace VoxTerrainLogic
                 for (int z = _areaMin.z; z <= _areaMax.z; z++)
                 {
                     int i = 1;
-                    while (true)
+                    while (_areaMin.y - i >= VoxelTerrain.GetInstance<VoxelTerrain>().MinBY)
                     {
                         // i starts at 1, so the floor row of the area itself is not touched here;
                         // the area dig handles it.
@@ -182,7 +182,7 @@ namespace VoxTerrainLogic
                         Vector3i curBlockPos = VoxelMap.BlockPosToLocalBlockPos(curBase);
                         BlockData bData = new BlockData();
                         // When GetBlockData returns false the cell is skipped, but the walk still
-                        // goes on downward.
+                        // goes on downward, down to the terrain's bottom.
                         if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curChunkPos, curBlockPos, ref bData, false))
                         {
                             if (bData.isoValue > 0.0f)
@@ -254,7 +254,7 @@ namespace VoxTerrainLogic
                                 Vector3i curOffsetChunkPos = VoxelMap.BlockPosToChunkPos(posOffset);
                                 Vector3i curOffsetBlockPos = VoxelMap.BlockPosToLocalBlockPos(posOffset);
                                 BlockData curOffsetBaseData = new BlockData();
-                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curChunkPos, curBlockPos, ref curOffsetBaseData, false))
+                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curOffsetChunkPos, curOffsetBlockPos, ref curOffsetBaseData, false))
                                 {
                                     if (isIosValueok(iosvalue))
                                     {
@@ -325,7 +325,7 @@ namespace VoxTerrainLogic
                                 Vector3i curOffsetChunkPos = VoxelMap.BlockPosToChunkPos(posOffset);
                                 Vector3i curOffsetBlockPos = VoxelMap.BlockPosToLocalBlockPos(posOffset);
                                 BlockData curOffsetBaseData = new BlockData();
-                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curChunkPos, curBlockPos, ref curOffsetBaseData, false))
+                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curOffsetChunkPos, curOffsetBlockPos, ref curOffsetBaseData, false))
                                 {
                                     if (isIosValueok(iosvalue))
                                     {
@@ -388,7 +388,7 @@ namespace VoxTerrainLogic
                                 Vector3i curOffsetChunkPos = VoxelMap.BlockPosToChunkPos(posOffset);
                                 Vector3i curOffsetBlockPos = VoxelMap.BlockPosToLocalBlockPos(posOffset);
                                 BlockData curOffsetBaseData = new BlockData();
-                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curChunkPos, curBlockPos, ref curOffsetBaseData, false))
+                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curOffsetChunkPos, curOffsetBlockPos, ref curOffsetBaseData, false))
                                 {
                                     if (isIosValueok(iosvalue))
                                     {
@@ -451,7 +451,7 @@ namespace VoxTerrainLogic
                                 Vector3i curOffsetChunkPos = VoxelMap.BlockPosToChunkPos(posOffset);
                                 Vector3i curOffsetBlockPos = VoxelMap.BlockPosToLocalBlockPos(posOffset);
                                 BlockData curOffsetBaseData = new BlockData();
-                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curChunkPos, curBlockPos, ref curOffsetBaseData, false))
+                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curOffsetChunkPos, curOffsetBlockPos, ref curOffsetBaseData, false))
                                 {
                                     if (isIosValueok(iosvalue))
                                     {
@@ -521,7 +521,7 @@ namespace VoxTerrainLogic
                                 Vector3i curOffsetChunkPos = VoxelMap.BlockPosToChunkPos(posOffset);
                                 Vector3i curOffsetBlockPos = VoxelMap.BlockPosToLocalBlockPos(posOffset);
                                 BlockData curOffsetBaseData = new BlockData();
-                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curChunkPos, curBlockPos, ref curOffsetBaseData, false))
+                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curOffsetChunkPos, curOffsetBlockPos, ref curOffsetBaseData, false))
                                 {
                                     if (isIosValueok(iosvalue))
                                     {
@@ -584,7 +584,7 @@ namespace VoxTerrainLogic
                                 Vector3i curOffsetChunkPos = VoxelMap.BlockPosToChunkPos(posOffset);
                                 Vector3i curOffsetBlockPos = VoxelMap.BlockPosToLocalBlockPos(posOffset);
                                 BlockData curOffsetBaseData = new BlockData();
-                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curChunkPos, curBlockPos, ref curOffsetBaseData, false))
+                                if (VoxelTerrain.GetInstance<VoxelTerrain>().GetBlockData(curOffsetChunkPos, curOffsetBlockPos, ref curOffsetBaseData, false))
                                 {
                                     if (isIosValueok(iosvalue))
                                     {
