@@ -84,9 +84,9 @@ namespace VoxTerrainLogic
                         // Maps each new cell back to the original grid. Example: original x from 0
                         // to 4, new x from 10 to 18: x = 14 gives (4/8)*4 + 0 = 2, so it copies
                         // original column 2.
-                        curPos.x = ((x - areaMin.x) * 1.0f / newXSize) * baseXSize + _areaMin.x;
-                        curPos.y = ((y - areaMin.y) * 1.0f / newYSize) * baseYSize + _areaMin.y;
-                        curPos.z = ((z - areaMin.z) * 1.0f / newZSize) * baseZSize + _areaMin.z;
+                        curPos.x = (newXSize == 0 ? 0f : (x - areaMin.x) * 1.0f / newXSize) * baseXSize + _areaMin.x;
+                        curPos.y = (newYSize == 0 ? 0f : (y - areaMin.y) * 1.0f / newYSize) * baseYSize + _areaMin.y;
+                        curPos.z = (newZSize == 0 ? 0f : (z - areaMin.z) * 1.0f / newZSize) * baseZSize + _areaMin.z;
                         targetPos.x = Mathf.FloorToInt(curPos.x);
                         targetPos.y = Mathf.FloorToInt(curPos.y);
                         targetPos.z = Mathf.FloorToInt(curPos.z);
@@ -119,7 +119,7 @@ namespace VoxTerrainLogic
             {
                 // The X sample depends only on x, so it is worked out once per column instead of
                 // inside the inner loops.
-                curPos.x = ((x - areaMin.x) * 1.0f / newXSize) * baseXSize + _areaMin.x;
+                curPos.x = (newXSize == 0 ? 0f : (x - areaMin.x) * 1.0f / newXSize) * baseXSize + _areaMin.x;
                 for (int y = areaMin.y; y <= areaMax.y; y++)
                 {
                     for (int z = areaMin.z; z <= areaMax.z; z++)
@@ -150,9 +150,8 @@ namespace VoxTerrainLogic
             Vector3i curPosI = Vector3i.zero;
             for (int y = areaMin.y; y <= areaMax.y; y++)
             {
-                // Only Y is resampled; X and Z are read unchanged. A new size of 0 is never
-                // reached here because this branch needs a changed size.
-                curPos.y = ((y - areaMin.y) * 1.0f / newYSize) * baseYSize + _areaMin.y;
+                // Only Y is resampled; X and Z are read unchanged.
+                curPos.y = (newYSize == 0 ? 0f : (y - areaMin.y) * 1.0f / newYSize) * baseYSize + _areaMin.y;
                 for (int x = areaMin.x; x <= areaMax.x; x++)
                 {
                     for (int z = areaMin.z; z <= areaMax.z; z++)
@@ -184,7 +183,7 @@ namespace VoxTerrainLogic
             for (int z = areaMin.z; z <= areaMax.z; z++)
             {
                 // Only Z is resampled; X and Y are read unchanged.
-                curPos.z = ((z - areaMin.z) * 1.0f / newZSize) * baseZSize + _areaMin.z;
+                curPos.z = (newZSize == 0 ? 0f : (z - areaMin.z) * 1.0f / newZSize) * baseZSize + _areaMin.z;
                 for (int y = areaMin.y; y <= areaMax.y; y++)
                 {
                     for (int x = areaMin.x; x <= areaMax.x; x++)

@@ -285,6 +285,17 @@ namespace Tests.VoxTerrainLogicTests
             Assert.Equal(before, Row(16));
         }
 
+        // The scale handle: a box squeezed to one block along x keeps the ground of its first column there.
+        [Fact]
+        public void ScalingAnAreaToOneBlockKeepsItsGround()
+        {
+            Vector3i min = new Vector3i(13, 4, 13), max = new Vector3i(19, 11, 19);
+            var handle = new VoxAreaHandleControler();
+            handle.CreateHandle(VoxAreaHandleType.Scale, min, max, new List<DecorationObject>());
+            handle.HandleUpdate(Vector3.one, min, new Vector3i(13, 11, 19));
+            Assert.Equal(7f, Row(16)[13 - 4]);
+        }
+
         // The weather panel's data saved as a template: the numbers as they are, the colours as RRGGBBAA hex.
         [Fact]
         public void TheWeatherTemplateIsSavedWithHexColours()
