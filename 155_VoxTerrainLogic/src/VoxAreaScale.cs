@@ -65,6 +65,8 @@ namespace VoxTerrainLogic
             }
 
             RebuildChunks();
+            _curAreaMin = areaMin;
+            _curAreaMax = areaMax;
         }
 
         void ScaleXYZ(Vector3i areaMin, Vector3i areaMax,

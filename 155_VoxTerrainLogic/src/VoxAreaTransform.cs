@@ -40,6 +40,8 @@ namespace VoxTerrainLogic
 			}
 
 			_areaMinTemp = areaMin;
+			_curAreaMin = areaMin;
+			_curAreaMax = areaMax;
 		}
 	}
 }
