@@ -419,6 +419,8 @@ namespace WeatherModule
             // starting a coroutine.
             if (time <= 0)
             {
+                _tweenTask?.Break();
+                _tweenTask = null;
                 UpdateData(b);
                 if (onComplete != null)
                     onComplete();
@@ -473,6 +475,8 @@ namespace WeatherModule
 
             if (time <= 0)
             {
+                _tweenTask?.Break();
+                _tweenTask = null;
                 UpdateWeatherData(b);
                 if (onComplete != null)
                     onComplete();

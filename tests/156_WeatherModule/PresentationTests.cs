@@ -71,6 +71,19 @@ namespace Tests.WeatherModuleTests
         }
 
         [Fact]
+        public void ANoTimeTweenStopsARunningOne()
+        {
+            int first = 0;
+            _controller.TweenUpdateWeatherData(Look(0, 0, 0), Look(1, 0, 0), 1f, () => first++);
+            PlayerLoopRunner.RunFrame();
+            _controller.TweenUpdateWeatherData(Look(0, 0, 0), Look(0.8f, 0, 0), 0f);
+            for (int i = 0; i < 80; i++) PlayerLoopRunner.RunFrame();
+
+            Assert.Equal(0.8f, _controller.rain, 4);
+            Assert.Equal(0, first);
+        }
+
+        [Fact]
         public void WeatherLooksBlendPerValueWithTClamped()
         {
             var a = Look(0, 350, 0.2f);
