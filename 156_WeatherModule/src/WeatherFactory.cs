@@ -202,7 +202,7 @@ namespace WeatherModule {
                 (DownloadData res) => {
                     // An empty local path counts as a failed download, and the callback gets an
                     // empty path.
-                    if (!string.IsNullOrEmpty(res.LocalPath)) callback(true, res.LocalPath);
+                    if (res != null && !string.IsNullOrEmpty(res.LocalPath)) callback(true, res.LocalPath);
                     else callback(false, "");
                 }, null, false, "CONFIG_FILE");
         }

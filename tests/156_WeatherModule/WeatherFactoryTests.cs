@@ -130,6 +130,17 @@ namespace Tests.WeatherModuleTests
             Assert.False(ok1 || ok2);
         }
 
+        // Job 1's failure at the template: a weather config naming no style template gives false too.
+        [Fact]
+        public void AWeatherWithoutItsStyleTemplateGivesFalse()
+        {
+            string weather = Guid.NewGuid().ToString();
+            WeatherSamples.PublishConfig(_platform, weather, "weather.json", WeatherSamples.Weather(""));
+
+            Assert.Null(Load(weather, out bool ok));
+            Assert.False(ok);
+        }
+
         // The scene: a custom-type node whose type FactoryConfig.xml gives to the plug-in's assembly is built by it. 073
         // loads that assembly from its bytes, a second copy beside the one loaded here, so this runs in an application
         // domain of its own (the copy's [Module] would else stand twice in a later start's module catalogue).
