@@ -140,13 +140,11 @@ public class Dictionary :MonoBehaviour
 
             }
 
-            // Click listeners are attached only here, to the buttons that page one filled.
+            // Click listeners are attached here to every button, once each; empty slots stay disabled.
             for (int i = 0; i < Themes.Length; i++)
             {
-                if (Themes[i].transform.GetChild(0).GetComponent<Text>().text != "?" && Themes[i].transform.GetChild(1).gameObject.activeSelf)
-                {
-                    Themes[i].onClick.AddListener(delegate { ShowWords(); });
-                }
+                Themes[i].onClick.RemoveListener(ShowWords);
+                Themes[i].onClick.AddListener(ShowWords);
                  
             }
         }
