@@ -91,11 +91,11 @@ public class Download
 
             foreach (var assetData in assets)
             {
-                // The first entry with an empty Guid ends the loop, so later entries are never
-                // requested.
+                // An entry with an empty Guid is skipped but still counts toward progress.
                 if (string.IsNullOrEmpty(assetData.Guid))
                 {
-                    return;
+                    CurrentCount++;
+                    continue;
                 }
 
                 //加载资源
