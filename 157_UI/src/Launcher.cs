@@ -86,7 +86,7 @@ public class Launcher : MonoBehaviour
             GarreLor.ResFactory.Instance.Init(serCsHost, serGsHost, Application.persistentDataPath + "/", false, "lanbetec", 0);
 
             string userName = ebArgs.UserName;
-            Debug.Log("ebArgs :" + JsonMapper.ToJson(ebArgs));
+            Debug.Log("ebArgs : EbUserId=" + ebArgs.EbUserId + " AccountId=" + ebArgs.AccountId + " GameId=" + ebArgs.GameId);
             if (userName == null)
                 userName = "";
 
