@@ -94,8 +94,8 @@ public class Level_Info :MonoBehaviour {
             //判断该路径是否存在是否可以进入编辑器,如果可以则添加所有格子
             if (tempJD["GameSetting"][0]["EnterEditer"].ToString() == "true")
             {
-                // Twelve UseNameList entries are scanned here, regardless of Count.
-                for (int i = 0; i < 12; i++)
+                // Up to twelve UseNameList entries are scanned here, regardless of Count.
+                for (int i = 0; i < 12 && i < tempJD["ThemeMsg"]["UseNameList"].Count; i++)
                 {
                     if (tempJD["ThemeMsg"]["UseNameList"][i].ToString() == oDname)
                     {

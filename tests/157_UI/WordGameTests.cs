@@ -186,6 +186,26 @@ namespace Tests.WordSearch
         }
 
         [Fact]
+        public void APackageWithABlankPreloadEntryAndOnlyItsThemesListedStartsALevel()
+        {
+            PublishAssets();
+            string config = Path.Combine(_dir, "package/Config/");
+            var preload = JArray.Parse(File.ReadAllText(config + "PreloadAssetsConfig.json"));
+            preload.Insert(0, new JObject { ["Guid"] = "", ["ResType"] = "Texture2D" });
+            File.WriteAllText(config + "PreloadAssetsConfig.json", preload.ToString());
+            var words = JObject.Parse(File.ReadAllText(config + "WordConfig.json"));
+            foreach (var list in new[] { "UseNameList", "LevelCountList", "DisturbNameList" })
+                words["ThemeMsg"][list] = new JArray(words["ThemeMsg"][list].Take(2));
+            File.WriteAllText(config + "WordConfig.json", words.ToString());
+            Start(Arguments());
+            Until("Canvas/ScrollView/Viewport/Content/Button2/Text  [Text \"Animals\"]");
+            Send("click Canvas/ScrollView/Viewport/Content/Button1");
+            Until("Canvas/Words  [Text \"APPLE PEAR KIWI\"]");
+            Assert.DoesNotContain("KEY42", Output);
+            Send("quit");
+        }
+
+        [Fact]
         public void APublishedThemeReskinsTheMenuTheLevelAndTheDictionaries()
         {
             PublishAssets();
