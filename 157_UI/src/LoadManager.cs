@@ -102,6 +102,7 @@ public class LoadManager : MonoBehaviour
             // With LockIp set, no action server is requested.
             if (LockIp)
             {
+                InitAgentSystem(ServerIp, ServerPort, false, GetBundleValue("Lannerex.PackagePath") + "/Agent_Project");
                 return;
             }
 
