@@ -23,6 +23,7 @@ public class Select_Level : MonoBehaviour
                 //此处有弹框
                 Tips.gameObject.SetActive(true);
                 Invoke("StopTips", 3);
+                return;
             }
 
             Debug.Log(ConstInfo.dicNum);
