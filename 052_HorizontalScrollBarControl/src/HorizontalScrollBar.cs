@@ -317,8 +317,7 @@ namespace HorizontalScrollBarControl
 			_minScrollValue = minValue;
 			_maxScrollValue = maxValue;
 
-			_scrollValue = _minScrollValue + (_maxScrollValue - _minScrollValue) * fScrollValue;
-			SetScrollValue (_scrollValue);
+			SetScrollValue (_minScrollValue + (_maxScrollValue - _minScrollValue) * fScrollValue);
 
 			return 0;
 		}

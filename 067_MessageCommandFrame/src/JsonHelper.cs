@@ -56,11 +56,7 @@ namespace MessageCommandFrame
         //读取Json文件生成对象实体
         public static T ParseFromJsonFile<T>(string filePath)
         {
-            using (var streamReader = new StreamReader(filePath, System.Text.Encoding.UTF8))
-            {
-                T obj = JsonMapper.ToObject<T>(streamReader.ReadToEnd());
-                return obj;
-            }
+            return ParseFromJson<T>(File.ReadAllText(filePath, System.Text.Encoding.UTF8));
         }
 
         /// <summary>  

@@ -501,8 +501,7 @@ namespace VerticalScrollBarControl
             _minScrollValue = minValue;
             _maxScrollValue = maxValue;
 
-            _scrollValue = (_maxScrollValue - _minScrollValue) * relativePos + _minScrollValue;
-            SetScrollValue(_scrollValue);
+            SetScrollValue((_maxScrollValue - _minScrollValue) * relativePos + _minScrollValue);
 
             return 0;
         }

@@ -810,12 +810,14 @@ namespace HDAvatarEditer
                     return;
                 }
                 List<Transform> newbones = new List<Transform>();
+                Transform[] bones = boneRenderer.bones;
 
-                for (int i = 0; i < boneRenderer.bones.Length; i++)
+                for (int i = 0; i < bones.Length; i++)
                 {
-                    if (boneRenderer.bones[i] != null && !removelist.Any(r => boneRenderer.bones[i].IsChildOf(r)))
+                    Transform bone = bones[i];
+                    if (bone != null && !removelist.Any(r => bone.IsChildOf(r)))
                     {
-                        newbones.Add(boneRenderer.bones[i]);
+                        newbones.Add(bone);
                     }
 
                 }

@@ -80,18 +80,11 @@ namespace LoginModule
                     }
                     if (!string.IsNullOrEmpty(key))
                     {
-                        if (isEncoded)
-                        {
-                            result[MyUrlDeCode(key, encoding)] = MyUrlDeCode(value, encoding);
-
-                        }
-                        else
-                        {
-                            result[key] = value;
-                        }
+                        string name = isEncoded ? MyUrlDeCode(key, encoding) : key;
+                        result[name] = isEncoded ? MyUrlDeCode(value, encoding) : value;
                         if ((value == null) && (i == (count - 1)) && (queryString[i] == '&'))
                         {
-                            result[isEncoded ? MyUrlDeCode(key, encoding) : key] = string.Empty;
+                            result[name] = string.Empty;
                         }
                     }
                 }

@@ -95,6 +95,9 @@ namespace quadario.Weather.Common
                 _oldBuilder = null;
                 WeatherManager.instance.currentBuilder = null;
             }
+            // Resetting the stamp makes any load callback still pending fail its phase check
+            // instead of applying its result.
+            loadPhaseTime = 0;
         }
     }
 

@@ -133,9 +133,6 @@ namespace quadario.Weather.StaticSkybox
             base.OnClose();
             // The control is cleared even when nothing finished loading.
             _currentControl = null; // 仅关闭
-            // Resetting the stamp makes any callback still pending fail the phase check instead of
-            // applying its result.
-            loadPhaseTime = 0;
             if (!_load) return;
             resourceBuilder?.UnloadAsset();
             _load = false;

@@ -64,6 +64,11 @@ namespace quadario.Weather.Tenkoku
             Action<float> progressCallback = null)
         {
             OnOpen();
+            // Stamps this open with the current time, the reuse path included, so a load from an
+            // earlier Open still pending fails. Each callback compares the stamp with
+            // loadPhaseTime, so a later Open (new stamp) or OnClose (stamp set to 0) turns this
+            // load into a failure instead of building over the newer state.
+            var tmpPhaseTime = loadPhaseTime = Time.time;
             if (_tenkokuObj != null && currentControl != null)
             {
                 // Matching on resourceGUID skips all downloads. LoadFinish still wraps the
@@ -71,15 +76,10 @@ namespace quadario.Weather.Tenkoku
                 if (currentControl.GetData().resourceGUID == resId)
                 {
                     Debug.Log("复用当前模板");
-                    loadPhaseTime = Time.time;
                     LoadFinish(loadFinishCallback,resId);
                     return;
                 }
             }
-            // Stamps this load with the current time. Each callback compares the stamp with
-            // loadPhaseTime, so a later Open (new stamp) or OnClose (stamp set to 0) turns this
-            // load into a failure instead of building over the newer state.
-            var tmpPhaseTime = loadPhaseTime = Time.time;
             assetManager.Load(ResType.TextSource, resId,
                 result =>
                 {
@@ -146,13 +146,12 @@ namespace quadario.Weather.Tenkoku
         }
 
         /// <summary>
-        /// Teardown runs only after a successful load. Resetting loadPhaseTime to 0 makes any
-        /// callback still pending fail its stamp check.
+        /// Teardown runs only after a successful load. base.OnClose resets loadPhaseTime to 0,
+        /// which makes any callback still pending fail its stamp check.
         /// </summary>
         protected override void OnClose()
         {
             base.OnClose();
-            loadPhaseTime = 0;
             if (!_load)
             {
                 return;

@@ -188,14 +188,11 @@ namespace SRInputDeviceLib
                 }
 
                 //卸载相应资源
-                m_activeDeviceActor.DeviceBase.UInit();
                 // The device is no longer active when its main input is destroyed: a main input that
                 // removes its own device from Destroy (Gear, Oculus) would otherwise come back here.
                 // Destroy(true) here differs from Destroy(false) in RemoveDevice; the flag is
                 // passed through to the device's main input.
-                var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
-                m_activeDeviceActor = null;
-                mainInput?.Destroy(true);
+                UnloadActiveDevice(true);
 
                 // Runs after the field is cleared, so the null check inside OnDisactiveDeviceInput
                 // always fails here.
@@ -324,7 +321,7 @@ namespace SRInputDeviceLib
             //卸载
             if (m_activeDeviceActor != null && m_activeDeviceActor.DeviceName == strDeviceName)
             {
-                UnloadActiveDevice();
+                UnloadActiveDevice(false);
             }
 
             // The device is removed whether or not it was the active one, and whether or not any
@@ -339,22 +336,23 @@ namespace SRInputDeviceLib
         {
             if (m_activeDeviceActor != null)
             {
-                UnloadActiveDevice();
+                UnloadActiveDevice(false);
             }
             m_dicDevices.Clear();
         }
 
         /// <summary>
-        /// Unloads the active device, which must not be null.
+        /// Unloads the active device, which must not be null; isImmediate is passed to the main
+        /// input's Destroy.
         /// </summary>
-        private void UnloadActiveDevice()
+        private void UnloadActiveDevice(bool isImmediate)
         {
             m_activeDeviceActor.DeviceBase.UInit();
-            // Inactive first, as in SetDeviceActive, so a main input removing its device from
-            // Destroy finds nothing active.
+            // Inactive first, so a main input removing its device from Destroy finds nothing
+            // active.
             var mainInput = m_activeDeviceActor.DeviceBase.deviceMainInput;
             m_activeDeviceActor = null;
-            mainInput?.Destroy(false);
+            mainInput?.Destroy(isImmediate);
         }
 
         /// <summary>

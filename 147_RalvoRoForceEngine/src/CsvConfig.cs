@@ -17,6 +17,14 @@ namespace RalvoRo.ForceEngine {
         }
 
         /// <summary>
+        /// Key of a material pair: the two ids joined by '_', so 1 and 12 give "1_12" and
+        /// different pairs get different keys.
+        /// </summary>
+        protected static string PairKey(int first, int second) {
+            return first + "_" + second;
+        }
+
+        /// <summary>
         /// A missing file leaves the table empty. Row 0 is skipped, row 1 holds column names, data
         /// begins at row 2.
         /// </summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using System.Text;
 
 namespace RalvoRo.ForceEngine {
     /// <summary>
@@ -24,21 +23,19 @@ namespace RalvoRo.ForceEngine {
             }
 
             // Joined with a separator, so different pairs get different keys.
-            configData.Add(new StringBuilder().Append(item.Material1Type).Append('_').Append(item.Material2Type).ToString(), item);
+            configData.Add(PairKey(item.Material1Type, item.Material2Type), item);
         }
 
         /// <summary>
         /// Looks the pair up in both orders; an unknown pair returns 0.
         /// </summary>
         public float GetEnergyLoss(int mat1, int mat2) {
-            var key = new StringBuilder().Append(mat1).Append('_').Append(mat2);
-            var pen = this.GetDataById(key.ToString());
+            var pen = this.GetDataById(PairKey(mat1, mat2));
             if (pen != null) {
                 return pen.EnergyLoss;
             }
 
-            key = new StringBuilder().Append(mat2).Append('_').Append(mat1);
-            pen = this.GetDataById(key.ToString());
+            pen = this.GetDataById(PairKey(mat2, mat1));
             if (pen != null) {
                 return pen.EnergyLoss;
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using System.Text;
 
 namespace RalvoRo.ForceEngine {
     /// <summary>
@@ -24,7 +23,19 @@ namespace RalvoRo.ForceEngine {
             }
 
             // IDs are joined with a separator, so different pairs get different keys.
-            configData.Add(new StringBuilder().Append(item.Material1ID).Append('_').Append(item.Material2ID).ToString(), item);
+            configData.Add(PairKey(item.Material1ID, item.Material2ID), item);
+        }
+
+        /// <summary>
+        /// Looks the pair up as given, then reversed; null when neither order is configured.
+        /// </summary>
+        public FrictionMaterial GetFriction(int mat1, int mat2) {
+            var m = this.GetDataById(PairKey(mat1, mat2));
+            if (m != null) {
+                return m;
+            }
+
+            return this.GetDataById(PairKey(mat2, mat1));
         }
     }
 
@@ -105,17 +116,7 @@ namespace RalvoRo.ForceEngine {
         /// 获取摩擦参数
         /// </summary>
         public static FrictionMaterial getMoCaXiShu(int contactObjMaterial, int thisMaterial) {
-            var key = new StringBuilder().Append(thisMaterial).Append('_').Append(contactObjMaterial);
-            FrictionMaterial m = ForceEngineData.GetInstance().frictionConfig.GetDataById(key.ToString());
-
-            if (m != null) {
-                return m;
-            }
-
-            key = new StringBuilder().Append(contactObjMaterial).Append('_').Append(thisMaterial);
-            m = ForceEngineData.GetInstance().frictionConfig.GetDataById(key.ToString());
-
-            return m;
+            return ForceEngineData.GetInstance().frictionConfig.GetFriction(thisMaterial, contactObjMaterial);
         }
     }
 }

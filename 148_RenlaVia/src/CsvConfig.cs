@@ -24,6 +24,15 @@ namespace RenlaVia
         }
 
         /// <summary>
+        /// Key of a material pair: the two ids joined by '_', so 1 and 12 give "1_12" and
+        /// different pairs get different keys.
+        /// </summary>
+        protected static string PairKey(int first, int second)
+        {
+            return first + "_" + second;
+        }
+
+        /// <summary>
         /// A missing file leaves the table empty. Line 0 is skipped, line 1 holds the column names
         /// and data starts on line 2. Blank lines are dropped, and cells are matched to column
         /// names by position.

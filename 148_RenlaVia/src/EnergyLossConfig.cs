@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Text;
 
 namespace RenlaVia
 {
@@ -28,7 +27,7 @@ namespace RenlaVia
                 PropertyInfo p1 = TmpData.GetType().GetProperty(TmpCol.Key);
                 p1.SetValue(TmpData, Convert.ChangeType(TmpCol.Value, p1.PropertyType), null);
             }
-            configData.Add(new StringBuilder().Append(TmpData.Material1Type).Append('_').Append(TmpData.Material2Type).ToString(), TmpData);
+            configData.Add(PairKey(TmpData.Material1Type, TmpData.Material2Type), TmpData);
         }
 
         /// <summary>
@@ -37,15 +36,13 @@ namespace RenlaVia
         /// </summary>
         public float GetEnergyLoss(int mat1, int mat2)
         {
-            StringBuilder TmpStr = new StringBuilder().Append(mat1).Append('_').Append(mat2);
-            LinkMaterial TmpData = GetDataById(TmpStr.ToString());
+            LinkMaterial TmpData = GetDataById(PairKey(mat1, mat2));
             if (TmpData != null)
             {
                 return TmpData.EnergyLoss;
             }
 
-            TmpStr = new StringBuilder().Append(mat2).Append('_').Append(mat1);
-            TmpData = GetDataById(TmpStr.ToString());
+            TmpData = GetDataById(PairKey(mat2, mat1));
             if (TmpData != null)
             {
                 return TmpData.EnergyLoss;

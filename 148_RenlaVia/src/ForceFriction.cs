@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 using RenlaVia.LinkedFrames;
 
@@ -129,18 +128,9 @@ namespace RenlaVia
 
         public FrictionMaterial getMoCaXiShu(int contactObjMaterial, int thisMaterial)
         {
-            // The key joins the two ids with a separator, in either order, e.g. 1 and 12 give "1_12".
-            StringBuilder materialIdString = new StringBuilder().Append(thisMaterial).Append('_').Append(contactObjMaterial);
-            FrictionMaterial friction = MechanicEngineData.GetInstance().frictionConfig.GetDataById(materialIdString.ToString());
-            if (friction != null)
-            {
-                return friction;
-            }
-
-            materialIdString = new StringBuilder().Append(contactObjMaterial).Append('_').Append(thisMaterial);
-            friction = MechanicEngineData.GetInstance().frictionConfig.GetDataById(materialIdString.ToString());
-            // Returns null when neither ordering is configured.
-            return friction;
+            // Tried as (thisMaterial, contactObjMaterial) first, then reversed; null when neither
+            // ordering is configured.
+            return MechanicEngineData.GetInstance().frictionConfig.GetFriction(thisMaterial, contactObjMaterial);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Text;
 
 namespace RenlaVia
 {
@@ -26,7 +25,21 @@ namespace RenlaVia
                 PropertyInfo p1 = TmpData.GetType().GetProperty(TmpCol.Key);
                 p1.SetValue(TmpData, Convert.ChangeType(TmpCol.Value, p1.PropertyType), null);
             }
-            configData.Add(new StringBuilder().Append(TmpData.Material1ID).Append('_').Append(TmpData.Material2ID).ToString(), TmpData);
+            configData.Add(PairKey(TmpData.Material1ID, TmpData.Material2ID), TmpData);
+        }
+
+        /// <summary>
+        /// The pair is looked up as (mat1, mat2) first and then reversed. Returns null when
+        /// neither ordering is configured.
+        /// </summary>
+        public FrictionMaterial GetFriction(int mat1, int mat2)
+        {
+            FrictionMaterial friction = GetDataById(PairKey(mat1, mat2));
+            if (friction != null)
+            {
+                return friction;
+            }
+            return GetDataById(PairKey(mat2, mat1));
         }
     }
 }

@@ -21,16 +21,10 @@ namespace VoxelTerrainCore
         {
             var ndrIdToTextureDataMap = new List<TextureDataCommon>();
             // LoadTextSync returns null when the load reports an error, so an unreadable file
-            // is logged and returns the empty list before this parse step.
+            // skips the parse step and is logged and returns the empty list like an empty one.
             var text = AssetUtils.LoadTextSync(strFilePath);
-            if (text == null)
-            {
-                Debug.LogError("json is Empty !");
-                return ndrIdToTextureDataMap;
-            }
-
-            var json = JsonMapper.ToObject(text);
-            if (json.IsEmpty())
+            var json = text == null ? null : JsonMapper.ToObject(text);
+            if (JsonData.IsNullOrEmpty(json))
             {
                 Debug.LogError("json is Empty !");
                 return ndrIdToTextureDataMap;

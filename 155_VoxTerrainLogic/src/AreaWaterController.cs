@@ -622,12 +622,7 @@ namespace VoxTerrainLogic {
             }
 
             if (_NeedToUpdate != null && _NeedToUpdate.Count > 0) {
-                isUpdating = true;
-                int count = _NeedToUpdate.Count;
-
-                _currentCreatePos.Clear();
-                List<GameObject> keys = new List<GameObject>(_NeedToUpdate.Keys);
-                UpdateAreaWaterByOrder(0, keys); //这句话是关键
+                StartUpdateBatch();
             }
         }
         private IEnumerator UpdateAllAreaWaterWhenIdle() {
@@ -678,14 +673,7 @@ namespace VoxTerrainLogic {
 
             if (!isUpdating) {
                 if (_NeedToUpdate != null && _NeedToUpdate.Count > 0) {
-                    {
-                        isUpdating = true;
-                        int count = _NeedToUpdate.Count;
-
-                        _currentCreatePos.Clear();
-                        List<GameObject> keys = new List<GameObject>(_NeedToUpdate.Keys);
-                        UpdateAreaWaterByOrder(0, keys); //这句话是关键
-                    }
+                    StartUpdateBatch();
                 }
             }
         }
@@ -703,8 +691,13 @@ namespace VoxTerrainLogic {
                     _NeedToUpdate.Add(kv.Key, kv.Value);
                 }
             }
+            StartUpdateBatch();
+        }
+        /// <summary>
+        /// Marks a batch as running and updates every water in _NeedToUpdate in order.
+        /// </summary>
+        private void StartUpdateBatch() {
             isUpdating = true;
-            int count = needUpdateAreaWaters.Count;
             _currentCreatePos.Clear();
             List<GameObject> keys = new List<GameObject>(_NeedToUpdate.Keys);
             UpdateAreaWaterByOrder(0, keys); //这句话是关键

@@ -147,22 +147,7 @@ namespace VoxTerrainLogic
         {
             if (CurZjData != null && CurZjData.m_lAssetBundlePath != null && CurZjData.m_lAssetBundlePath.Count > 0)
             {
-                string path = "";
-                // Bundles are matched by the size.x text followed by ".assetbundle". For example,
-                // x = 50 matches a file name ending in "50.assetbundle", but not longer numbers
-                // that end the same way, such as "150.assetbundle". The first match in list order
-                // wins.
-                string s = size.x.ToString();
-                s = s + ".assetbundle";
-                foreach (string info in CurZjData.m_lAssetBundlePath)
-                {
-                    if (MatchesSize(info, s))
-                    {
-                        path = info;
-                        break;
-                    }
-                }
-                return path;
+                return FindBundleForSize(CurZjData.m_lAssetBundlePath, size);
             }
             return "";
         }
@@ -222,6 +207,26 @@ namespace VoxTerrainLogic
             return t2d;
         }
 
+        /// <summary>
+        /// Bundles are matched by the size.x text followed by ".assetbundle". For example, x = 50
+        /// matches a file name ending in "50.assetbundle", but not longer numbers that end the
+        /// same way, such as "150.assetbundle". The first match in list order wins, and "" is
+        /// returned when none matches.
+        /// </summary>
+        private static string FindBundleForSize(IEnumerable<string> paths, Vector3 size)
+        {
+            string s = size.x.ToString();
+            s = s + ".assetbundle";
+            foreach (string info in paths)
+            {
+                if (MatchesSize(info, s))
+                {
+                    return info;
+                }
+            }
+            return "";
+        }
+
         private static bool MatchesSize(string path, string suffix)
         {
             string fileName = Path.GetFileName(path);
@@ -250,16 +255,7 @@ namespace VoxTerrainLogic
             string path = "";
             if (listStrings != null)
             {
-                string s = size.x.ToString();
-                s = s + ".assetbundle";
-                foreach (string info in listStrings)
-                {
-                    if (MatchesSize(info, s))
-                    {
-                        path = info;
-                        break;
-                    }
-                }
+                path = FindBundleForSize(listStrings, size);
             }
             // Called even when no bundle matched, in which case the path passed on is "".
             DistanceViewManager._Instance.CreateViewByPath(path, false, nH,nR);

@@ -69,6 +69,15 @@ namespace VoxTerrainLogic
             _curAreaMax = areaMax;
         }
 
+        /// <summary>
+        /// Maps coordinate p of the new area (from newMin, size newSize) back onto the original
+        /// axis (from baseMin, size baseSize). A new size of 0 maps every p to baseMin.
+        /// </summary>
+        static float Resample(int p, int newMin, int newSize, int baseSize, int baseMin)
+        {
+            return (newSize == 0 ? 0f : (p - newMin) * 1.0f / newSize) * baseSize + baseMin;
+        }
+
         void ScaleXYZ(Vector3i areaMin, Vector3i areaMax,
             int baseXSize, int newXSize,
             int baseYSize, int newYSize,
@@ -86,9 +95,9 @@ namespace VoxTerrainLogic
                         // Maps each new cell back to the original grid. Example: original x from 0
                         // to 4, new x from 10 to 18: x = 14 gives (4/8)*4 + 0 = 2, so it copies
                         // original column 2.
-                        curPos.x = (newXSize == 0 ? 0f : (x - areaMin.x) * 1.0f / newXSize) * baseXSize + _areaMin.x;
-                        curPos.y = (newYSize == 0 ? 0f : (y - areaMin.y) * 1.0f / newYSize) * baseYSize + _areaMin.y;
-                        curPos.z = (newZSize == 0 ? 0f : (z - areaMin.z) * 1.0f / newZSize) * baseZSize + _areaMin.z;
+                        curPos.x = Resample(x, areaMin.x, newXSize, baseXSize, _areaMin.x);
+                        curPos.y = Resample(y, areaMin.y, newYSize, baseYSize, _areaMin.y);
+                        curPos.z = Resample(z, areaMin.z, newZSize, baseZSize, _areaMin.z);
                         targetPos.x = Mathf.FloorToInt(curPos.x);
                         targetPos.y = Mathf.FloorToInt(curPos.y);
                         targetPos.z = Mathf.FloorToInt(curPos.z);
@@ -121,7 +130,7 @@ namespace VoxTerrainLogic
             {
                 // The X sample depends only on x, so it is worked out once per column instead of
                 // inside the inner loops.
-                curPos.x = (newXSize == 0 ? 0f : (x - areaMin.x) * 1.0f / newXSize) * baseXSize + _areaMin.x;
+                curPos.x = Resample(x, areaMin.x, newXSize, baseXSize, _areaMin.x);
                 for (int y = areaMin.y; y <= areaMax.y; y++)
                 {
                     for (int z = areaMin.z; z <= areaMax.z; z++)
@@ -153,7 +162,7 @@ namespace VoxTerrainLogic
             for (int y = areaMin.y; y <= areaMax.y; y++)
             {
                 // Only Y is resampled; X and Z are read unchanged.
-                curPos.y = (newYSize == 0 ? 0f : (y - areaMin.y) * 1.0f / newYSize) * baseYSize + _areaMin.y;
+                curPos.y = Resample(y, areaMin.y, newYSize, baseYSize, _areaMin.y);
                 for (int x = areaMin.x; x <= areaMax.x; x++)
                 {
                     for (int z = areaMin.z; z <= areaMax.z; z++)
@@ -185,7 +194,7 @@ namespace VoxTerrainLogic
             for (int z = areaMin.z; z <= areaMax.z; z++)
             {
                 // Only Z is resampled; X and Y are read unchanged.
-                curPos.z = (newZSize == 0 ? 0f : (z - areaMin.z) * 1.0f / newZSize) * baseZSize + _areaMin.z;
+                curPos.z = Resample(z, areaMin.z, newZSize, baseZSize, _areaMin.z);
                 for (int y = areaMin.y; y <= areaMax.y; y++)
                 {
                     for (int x = areaMin.x; x <= areaMax.x; x++)

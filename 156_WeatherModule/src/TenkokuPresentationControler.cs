@@ -415,12 +415,15 @@ namespace WeatherModule
             if (b == null)
                 throw new ArgumentNullException("b");
 
+            // A new blend or an immediate update stops any running blend; that earlier blend's
+            // onComplete is then not called from here.
+            _tweenTask?.Break();
+            _tweenTask = null;
+
             // A time of zero or less applies b at once and completes synchronously without
             // starting a coroutine.
             if (time <= 0)
             {
-                _tweenTask?.Break();
-                _tweenTask = null;
                 UpdateData(b);
                 if (onComplete != null)
                     onComplete();
@@ -431,9 +434,6 @@ namespace WeatherModule
                 // affecting it.
                 a = a.Clone();
                 b = b.Clone();
-                // A new blend stops any running one; that earlier blend's onComplete is then not
-                // called from here.
-                _tweenTask?.Break();
                 var elapsed = 0f;
                 var lerpData = new TenkokuPresentationData();
                 // Applied at once so the first frame starts from a, not from the current state.
@@ -473,10 +473,11 @@ namespace WeatherModule
             if (b == null)
                 throw new ArgumentNullException("b");
 
+            _tweenTask?.Break();
+            _tweenTask = null;
+
             if (time <= 0)
             {
-                _tweenTask?.Break();
-                _tweenTask = null;
                 UpdateWeatherData(b);
                 if (onComplete != null)
                     onComplete();
@@ -485,7 +486,6 @@ namespace WeatherModule
             {
                 a = a.Clone();
                 b = b.Clone();
-                _tweenTask?.Break();
                 var elapsed = 0f;
                 var lerpData = new WeatherPresentationData();
                 UpdateWeatherData(a);

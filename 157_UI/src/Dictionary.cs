@@ -55,6 +55,12 @@ public class Dictionary :MonoBehaviour
 
         //加载前12个词库
         pageOne(true);
+        // Click listeners are attached here to every button, once each; the pages only refill
+        // them, and empty slots stay disabled.
+        for (int i = 0; i < Themes.Length; i++)
+        {
+            Themes[i].onClick.AddListener(ShowWords);
+        }
         PageOne.onValueChanged.AddListener(pageOne);//第一页
         PageTwo.onValueChanged.AddListener(pageTwo);//第二页
         PageThree.onValueChanged.AddListener(pageThree);//第三页
@@ -138,14 +144,6 @@ public class Dictionary :MonoBehaviour
                     }
                 }
 
-            }
-
-            // Click listeners are attached here to every button, once each; empty slots stay disabled.
-            for (int i = 0; i < Themes.Length; i++)
-            {
-                Themes[i].onClick.RemoveListener(ShowWords);
-                Themes[i].onClick.AddListener(ShowWords);
-                 
             }
         }
     }

@@ -127,6 +127,9 @@ namespace PersonResourcesPlugin.Scripts.Presenter
         /// </summary>
         public void SearchBook(string searchWord)
         {
+            // Existing shelf items are removed before searching so results replace, rather than
+            // add to, the current list.
+            BookItemMgr.GetInstance().DelAllBookItem();
             this.searchWord = searchWord;
             ShowMyBookInCurPage();
         }

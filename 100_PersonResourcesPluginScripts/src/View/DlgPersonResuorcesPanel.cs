@@ -407,15 +407,11 @@ namespace PersonResourcesPlugin.Scripts.View
         private void SearchClick()
         {
             if (!mIpfSearch) return;
-            // Existing shelf items are removed before searching so results replace, rather than
-            // add to, the current list.
-            BookItemMgr.GetInstance().DelAllBookItem();
             frontCategoryPresenter.SearchBook(mIpfSearch.text);
         }
 
         private void SearchInput(string input)
         {
-            BookItemMgr.GetInstance().DelAllBookItem();
             frontCategoryPresenter.SearchBook(input);
         }
 
@@ -434,7 +430,6 @@ namespace PersonResourcesPlugin.Scripts.View
             // Clearing searches with the now-empty text, which reloads the unfiltered shelf.
             mIpfSearch.text = null;
             mBtnClear.gameObject.SetActive(false);
-            BookItemMgr.GetInstance().DelAllBookItem();
             frontCategoryPresenter.SearchBook(mIpfSearch.text);
         }
 

@@ -365,7 +365,10 @@ namespace SqliteClient
                 {
                     AddCommand(sql);
                 }
-                DoNext();
+                else
+                {
+                    DoNext();
+                }
             }
             finally
             {
@@ -442,7 +445,10 @@ namespace SqliteClient
                 {
                     AddCommand(sql);
                 }
-                DoNext();
+                else
+                {
+                    DoNext();
+                }
                 Debug.LogException(e);
             }
             finally

@@ -15,7 +15,6 @@ namespace SRInputInteractiveLib
     class SRDragGridMoveComponent : SRInteractiveComponent, ISRDragGridMoveComponent
     {        
         #region DragRegion    
-        GameObject m_objcurrentDragCollider;
         Vector2 m_v2MinPoint;
         Vector2 m_v2MaxPoint;
         Vector2 m_v2OjbSize;
@@ -171,13 +170,11 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            // The collider is taken anew at each drag's start.
-            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
                 // Returns without setting m_BeginDrag. Whatever value it had from an earlier event
                 // stays in place.
-                if (GetIgnoreObject(m_objcurrentDragCollider))
+                if (GetIgnoreObject(eventData.pointerCurrentRaycast.gameObject))
                 {
                     return;
                 }
@@ -237,10 +234,9 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
-                if (GetIgnoreObject(m_objcurrentDragCollider))
+                if (GetIgnoreObject(eventData.pointerCurrentRaycast.gameObject))
                 {
                     return;
                 }
@@ -295,10 +291,9 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
-                if (GetIgnoreObject(m_objcurrentDragCollider))
+                if (GetIgnoreObject(eventData.pointerCurrentRaycast.gameObject))
                 {
                     return;
                 }
@@ -744,10 +739,9 @@ namespace SRInputInteractiveLib
                 m_BeginDrag = false;
                 return;
             }
-            m_objcurrentDragCollider = eventData.pointerCurrentRaycast.gameObject;
             if (GetIgnoreObjectCount() != 0)
             {
-                if (GetIgnoreObject(m_objcurrentDragCollider))
+                if (GetIgnoreObject(eventData.pointerCurrentRaycast.gameObject))
                 {
                     m_BeginDrag = false;
                     return;

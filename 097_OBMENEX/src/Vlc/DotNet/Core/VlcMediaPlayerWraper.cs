@@ -87,7 +87,8 @@ namespace Vlc.DotNet.Core
             Debug.LogFormat("VLC OnPlaying:{0}", bInit);
             // The output size is chosen only on the first Playing event of this wrapper. Later
             // Playing events, including those after SetMedia, keep the existing renderer and size.
-            if (bInit) return;
+            // After SetFixedTextureSize the size is already set and the tracks are not looked at.
+            if (bInit || mFixedTextureSize) return;
             var trackInfosStructure = mMediaPlayer.GetMedia().TracksInformations;
             foreach (var track in trackInfosStructure)
             {
@@ -97,7 +98,7 @@ namespace Vlc.DotNet.Core
                 }
                 // Each video track creates a new renderer, so with several video tracks the last
                 // one decides the output size.
-                if (track.Type == Interops.Signatures.MediaTrackTypes.Video && !mFixedTextureSize)
+                if (track.Type == Interops.Signatures.MediaTrackTypes.Video)
                 {
                     InitOutputTextureSize((int)track.Video.Width, (int)track.Video.Height);
                     bInit = true;
@@ -106,7 +107,7 @@ namespace Vlc.DotNet.Core
 
             // No video track was found, for example with audio-only media or when no track details
             // are known yet, so a 2048x1024 output is used instead.
-            if (!bInit && !mFixedTextureSize)
+            if (!bInit)
             {
                 InitOutputTextureSize(2048, 1024);
                 bInit = true;
