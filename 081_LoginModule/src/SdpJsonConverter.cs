@@ -61,7 +61,7 @@ namespace LoginModule
 
                 int length = input.Length;
                 StringBuilder stringBuilder = new StringBuilder(length * 2);
-                int num = 0;
+                int writtenCount = 0;
                 bool flag = false;
 
                 for (int index = 0; index < length; ++index)
@@ -74,10 +74,10 @@ namespace LoginModule
                         {
                             // An underscore goes only before the first of a run of capitals, so
                             // "UserID" becomes "user_id", not "user_i_d".
-                            if (!flag && num > 0 && stringBuilder[num - 1] != '_')
+                            if (!flag && writtenCount > 0 && stringBuilder[writtenCount - 1] != '_')
                             {
                                 stringBuilder.Append('_');
-                                ++num;
+                                ++writtenCount;
                             }
                             c = char.ToLower(c);
                             flag = true;
@@ -87,11 +87,11 @@ namespace LoginModule
                             flag = false;
                         }
                         stringBuilder.Append(c);
-                        ++num;
+                        ++writtenCount;
                     }
                 }
                 // If nothing was written, such as for "" or "_", the input is returned unchanged.
-                if (num <= 0)
+                if (writtenCount <= 0)
                     return input;
                 return stringBuilder.ToString();
             }
