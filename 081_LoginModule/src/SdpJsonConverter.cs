@@ -62,7 +62,7 @@ namespace LoginModule
                 int length = input.Length;
                 StringBuilder stringBuilder = new StringBuilder(length * 2);
                 int writtenCount = 0;
-                bool flag = false;
+                bool previousWasUpper = false;
 
                 for (int index = 0; index < length; ++index)
                 {
@@ -74,17 +74,17 @@ namespace LoginModule
                         {
                             // An underscore goes only before the first of a run of capitals, so
                             // "UserID" becomes "user_id", not "user_i_d".
-                            if (!flag && writtenCount > 0 && stringBuilder[writtenCount - 1] != '_')
+                            if (!previousWasUpper && writtenCount > 0 && stringBuilder[writtenCount - 1] != '_')
                             {
                                 stringBuilder.Append('_');
                                 ++writtenCount;
                             }
                             c = char.ToLower(c);
-                            flag = true;
+                            previousWasUpper = true;
                         }
                         else
                         {
-                            flag = false;
+                            previousWasUpper = false;
                         }
                         stringBuilder.Append(c);
                         ++writtenCount;
