@@ -90,18 +90,18 @@ namespace CEF
             // predicate if wordcard  is focus
             if (Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1) || Input.GetMouseButtonUp(2))
             {
-                bool flag = false;
+                bool focused = false;
                 var activelist = WebComponentsMgr.Instance.GetActiveInHierarchyComponents();
                 for (int n = 0; n < activelist.Count; ++n)
                 {
                     if (activelist[n].WebComponent.WebContent.IsMousePositionInRectangle())
                     {
-                        flag = true;
+                        focused = true;
                         break;
                         
                     }
                 }
-                InternalPluginHelper.ActiveFocus = flag;
+                InternalPluginHelper.ActiveFocus = focused;
             }
         }
 
