@@ -207,8 +207,8 @@ namespace JaldaRex
         private void OnPPTIDCallback(HTTPResponse response, params object[] args)
         {
             string result = response.DataAsText;
-            JToken jo2 = JToken.Parse(result);
-            pptShellId = ((JObject)jo2)["ppt_shell_id"].ToString();
+            JToken json = JToken.Parse(result);
+            pptShellId = ((JObject)json)["ppt_shell_id"].ToString();
             textForEncoding = string.Format(serverUrl, pptShellId);
             GetControllerID(machine_key, pptShellId);
         }
@@ -231,8 +231,8 @@ namespace JaldaRex
         private void OnControllerIDCallback(HTTPResponse response, params object[] args)
         {
             string result = response.DataAsText;
-            LitJson.JsonData jo2 = LitJson.JsonMapper.ToObject(result);
-            controllerId = ((LitJson.JsonData)jo2)["controller_id"].ToString();
+            LitJson.JsonData json = LitJson.JsonMapper.ToObject(result);
+            controllerId = ((LitJson.JsonData)json)["controller_id"].ToString();
             GetConnectionInfo(pptShellId);
         }
         //PC端房间服务器验证信息 Step7
@@ -253,12 +253,12 @@ namespace JaldaRex
         private void OnConnectionInfoCallback(HTTPResponse response, params object[] args)
         {
             string result = response.DataAsText;
-            JToken jo2 = JToken.Parse(result);
+            JToken json = JToken.Parse(result);
             connInfo = new RoomConnectionInfo();
-            connInfo.domain = ((JObject)jo2)["domain"].ToString();
-            connInfo.ip = ((JObject)jo2)["ip"].ToString();
-            connInfo.port = ((JObject)jo2)["port"].ToString();
-            connInfo.secureCode = ((JObject)jo2)["secure_code"].ToString();
+            connInfo.domain = ((JObject)json)["domain"].ToString();
+            connInfo.ip = ((JObject)json)["ip"].ToString();
+            connInfo.port = ((JObject)json)["port"].ToString();
+            connInfo.secureCode = ((JObject)json)["secure_code"].ToString();
             this.PPTShellRegister();
         }
 
