@@ -232,7 +232,7 @@ namespace JaldaRex
         {
             string result = response.DataAsText;
             LitJson.JsonData json = LitJson.JsonMapper.ToObject(result);
-            controllerId = ((LitJson.JsonData)json)["controller_id"].ToString();
+            controllerId = json["controller_id"].ToString();
             GetConnectionInfo(pptShellId);
         }
         //PC端房间服务器验证信息 Step7
