@@ -110,7 +110,7 @@ namespace Inspector.UI
 
         private void OnValueChanged(float value)
         {
-            Value = (float) value;
+            Value = value;
         }
     }
 }
