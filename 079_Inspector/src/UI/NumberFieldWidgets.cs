@@ -65,8 +65,7 @@ namespace Inspector.UI
         protected override void OnValueChanged(object value)
         {
             // The incoming value must be a boxed int; any other boxed type makes this cast throw.
-            int i = (int)value;
-            _slidingInput.Value = i;
+            _slidingInput.Value = (int)value;
         }
 
         private void OnValueChanged(float value)
@@ -104,8 +103,7 @@ namespace Inspector.UI
         {
             // The incoming value must be a boxed float; a boxed double or int makes this cast
             // throw.
-            float f = (float)value;
-            _slidingInput.Value = f;
+            _slidingInput.Value = (float)value;
         }
 
         private void OnValueChanged(float value)
