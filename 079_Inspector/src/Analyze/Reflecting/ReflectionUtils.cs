@@ -194,8 +194,7 @@ namespace Inspector.Analyze.Reflecting
 			if (type == null) throw new ArgumentNullException(nameof(type));
 
 			var fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
-			var list = new List<FieldInfo>(fields);
-			return list;
+			return new List<FieldInfo>(fields);
 		}
 
 		/// <summary>
@@ -207,8 +206,7 @@ namespace Inspector.Analyze.Reflecting
 			if (type == null) throw new ArgumentNullException(nameof(type));
 
 			var properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-			var list = new List<PropertyInfo>(properties);
-			return list;
+			return new List<PropertyInfo>(properties);
 		}
 
 		/// <summary>
