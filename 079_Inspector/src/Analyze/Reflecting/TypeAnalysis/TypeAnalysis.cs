@@ -14,8 +14,7 @@ namespace Inspector.Analyze.Reflecting.TypeAnalysis
 		{
 			if (type == null) throw new ArgumentNullException(nameof(type));
 
-			var typeInfos = GetTypeInfos(type);
-			return typeInfos;
+			return GetTypeInfos(type);
 		}
 
 		private List<TypeInfo> GetTypeInfos(Type type)
