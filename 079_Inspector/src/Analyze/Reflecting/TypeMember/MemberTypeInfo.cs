@@ -39,14 +39,12 @@ namespace Inspector.Analyze.Reflecting.TypeMember
 
 		public static IMemberTypeInfo CreateField(FieldInfo field)
 		{
-			var fieldMemberTypeInfo = new FieldTypeInfo(field) { Member = field };
-			return fieldMemberTypeInfo;
+			return new FieldTypeInfo(field) { Member = field };
 		}
 
 		public static IMemberTypeInfo CreateProperty(PropertyInfo property)
 		{
-			var fieldTypeInfo = new PropertyTypeInfo(property) { Member = property };
-			return fieldTypeInfo;
+			return new PropertyTypeInfo(property) { Member = property };
 		}
 
 		public static IMemberTypeInfo CreateMember(MemberInfo member)
