@@ -15,8 +15,7 @@ namespace Inspector.UI
 			var customPropertyDrawer = _customPropertyDrawerFinder.GetPropertyType(type);
 			if (customPropertyDrawer != null) return customPropertyDrawer;
 
-			var propertyDrawerType = _propertyDrawerFinder.GetPropertyType(type);
-			return propertyDrawerType;
+			return _propertyDrawerFinder.GetPropertyType(type);
 		}
 	}
 }
