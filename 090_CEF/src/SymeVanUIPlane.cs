@@ -141,8 +141,7 @@ namespace CEF
         private Vector3[] MeshWorldCorners(Mesh mesh, Transform trans)
         {
             Vector3[] meshLocalCorners = MeshLocalCorners(mesh);
-            Vector3[] worldCorners = LocalCornersToWorldCorners(meshLocalCorners, trans);
-            return worldCorners;
+            return LocalCornersToWorldCorners(meshLocalCorners, trans);
         }
 
         // 局部坐标转世界坐标
