@@ -667,15 +667,15 @@ namespace LoginModule
         /// <param name="lawInfo"></param>
         private void SetLawText(string lawInfo)
         {
-            string lawInfo1 = lawInfo;
+            string remainingText = lawInfo;
 
-            int count = lawInfo1.Length;
+            int count = remainingText.Length;
 
             int countTemp = count % _splitCharsCount == 0 ? count / _splitCharsCount : count / _splitCharsCount + 1;
 
             if (countTemp <= 1)
             {
-                _textLaw.text = lawInfo1;
+                _textLaw.text = remainingText;
                 return;
             }
 
@@ -687,9 +687,9 @@ namespace LoginModule
             }
 
             int index = 1;
-            while (lawInfo1.Length > _splitCharsCount)
+            while (remainingText.Length > _splitCharsCount)
             {
-                string sub = lawInfo1.Substring(0, _splitCharsCount);
+                string sub = remainingText.Substring(0, _splitCharsCount);
 
                 string lineStr = "\r\n";
 
@@ -702,7 +702,7 @@ namespace LoginModule
 
                 sub = sub.Remove(index2);
 
-                lawInfo1 = lawInfo1.Remove(0, index2 + lineStr.Length);
+                remainingText = remainingText.Remove(0, index2 + lineStr.Length);
 
                 Text tempText = Instantiate(_textLaw);
 
@@ -716,7 +716,7 @@ namespace LoginModule
 
                 index++;
             }
-            _textLaw.text = lawInfo1;
+            _textLaw.text = remainingText;
 
             _textLaw.name = _textLaw.name + string.Format("_{0}", index);
             _textLaw.transform.SetAsLastSibling();
