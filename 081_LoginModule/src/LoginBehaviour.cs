@@ -693,16 +693,16 @@ namespace LoginModule
 
                 string lineStr = "\r\n";
 
-                int index2 = sub.LastIndexOf(lineStr);
+                int lineBreakIndex = sub.LastIndexOf(lineStr);
 
-                if (index2 <= 0)
+                if (lineBreakIndex <= 0)
                 {
                     break;
                 }
 
-                sub = sub.Remove(index2);
+                sub = sub.Remove(lineBreakIndex);
 
-                remainingText = remainingText.Remove(0, index2 + lineStr.Length);
+                remainingText = remainingText.Remove(0, lineBreakIndex + lineStr.Length);
 
                 Text tempText = Instantiate(_textLaw);
 
