@@ -597,9 +597,9 @@ namespace LoginModule
                     _preCanvasWidth = width;
                     _preCanvasHeight = height;
 
-                    float width2 = _perfectWidth * _canvasRect.sizeDelta.x / Screen.width;
-                    float height2 = _perfectHeight * _canvasRect.sizeDelta.y / Screen.height;
-                    _tWebRect.sizeDelta = new Vector2(width2, height2);
+                    float webWidth = _perfectWidth * _canvasRect.sizeDelta.x / Screen.width;
+                    float webHeight = _perfectHeight * _canvasRect.sizeDelta.y / Screen.height;
+                    _tWebRect.sizeDelta = new Vector2(webWidth, webHeight);
 
                     _webView.ChangeRenderSize(_perfectWidth, _perfectHeight);
                 }
