@@ -1458,12 +1458,12 @@ namespace LoginModule
                                         var server_time = request.ContainsKey("server_time") ? request["server_time"].AsString : "";
                                         var user_id = request.ContainsKey("user_id") ? request["user_id"].AsString : "";
                                         var jsonDataN = LitJson.JsonData.CreateEmptyObj();
-                                        var request2 = LitJson.JsonData.CreateEmptyObj();
-                                        request2.Add("access_token", access_token);
-                                        request2.Add("mac_key", mac_key);
-                                        request2.Add("server_time", server_time);
-                                        request2.Add("user_id", user_id);
-                                        jsonDataN.Add("request", request2);
+                                        var requestData = LitJson.JsonData.CreateEmptyObj();
+                                        requestData.Add("access_token", access_token);
+                                        requestData.Add("mac_key", mac_key);
+                                        requestData.Add("server_time", server_time);
+                                        requestData.Add("user_id", user_id);
+                                        jsonDataN.Add("request", requestData);
                                         _edmodoToken = "http://token-bridge.example?lannerex-token=" + jsonDataN.ToJson();
                                     }
                                 }
