@@ -185,10 +185,10 @@ namespace CEF
                         }
                         if (canvasObj != null)
                         {
-                            Canvas canvas1 = canvasObj.GetComponent<Canvas>();
-                            if (canvas1 != null && canvas1.worldCamera != null)
+                            Canvas namedCanvas = canvasObj.GetComponent<Canvas>();
+                            if (namedCanvas != null && namedCanvas.worldCamera != null)
                             {
-                                position = MappingMousePosToRawImagePos(Input.mousePosition, canvas1.worldCamera);
+                                position = MappingMousePosToRawImagePos(Input.mousePosition, namedCanvas.worldCamera);
                                 return position;
                             }
                         }
