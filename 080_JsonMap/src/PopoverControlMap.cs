@@ -27,22 +27,22 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as PopoverControl.PopoverControl;
+			var popoverControl = obj as PopoverControl.PopoverControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
 			// Enum.Parse throws on a name that is not a member of the enum, and the match is
 			// case-sensitive, so a misspelt style aborts the rest of this mapping.
-			if(jsonObj.HasKey(PopoverStyle))obj1.PopoverStyle = (MeldeLor.UI.PopoverStyle)System.Enum.Parse(typeof(MeldeLor.UI.PopoverStyle),jsonObj[PopoverStyle].Value);
-			if(jsonObj.HasKey(ArrowPosition))obj1.ArrowPosition = (MeldeLor.UI.PositionType)System.Enum.Parse(typeof(MeldeLor.UI.PositionType),jsonObj[ArrowPosition].Value);
-			if(jsonObj.HasKey(Background))new UnityImageMap().PopulateObject(obj1.Background,jsonObj[Background]);
+			if(jsonObj.HasKey(PopoverStyle))popoverControl.PopoverStyle = (MeldeLor.UI.PopoverStyle)System.Enum.Parse(typeof(MeldeLor.UI.PopoverStyle),jsonObj[PopoverStyle].Value);
+			if(jsonObj.HasKey(ArrowPosition))popoverControl.ArrowPosition = (MeldeLor.UI.PositionType)System.Enum.Parse(typeof(MeldeLor.UI.PositionType),jsonObj[ArrowPosition].Value);
+			if(jsonObj.HasKey(Background))new UnityImageMap().PopulateObject(popoverControl.Background,jsonObj[Background]);
 			// The container is filled through the plain ControlMap, so only the base control
 			// fields are read for it.
-			if(jsonObj.HasKey(Container))new ControlMap().PopulateObject(obj1.Container,jsonObj[Container]);
-			if(jsonObj.HasKey(Arrow))new UnityImageMap().PopulateObject(obj1.Arrow,jsonObj[Arrow]);
-			if(jsonObj.HasKey(Context))new UnityTextMap().PopulateObject(obj1.Context,jsonObj[Context]);
-			if(jsonObj.HasKey(Title))new UnityTextMap().PopulateObject(obj1.Title,jsonObj[Title]);
-			if(jsonObj.HasKey(Icon))new UnityImageMap().PopulateObject(obj1.Icon,jsonObj[Icon]);
-			if(jsonObj.HasKey(OkButton))new UnityButtonMap().PopulateObject(obj1.OkButton,jsonObj[OkButton]);
-			if(jsonObj.HasKey(ContextText))obj1.ContextText = jsonObj[ContextText].Value;
+			if(jsonObj.HasKey(Container))new ControlMap().PopulateObject(popoverControl.Container,jsonObj[Container]);
+			if(jsonObj.HasKey(Arrow))new UnityImageMap().PopulateObject(popoverControl.Arrow,jsonObj[Arrow]);
+			if(jsonObj.HasKey(Context))new UnityTextMap().PopulateObject(popoverControl.Context,jsonObj[Context]);
+			if(jsonObj.HasKey(Title))new UnityTextMap().PopulateObject(popoverControl.Title,jsonObj[Title]);
+			if(jsonObj.HasKey(Icon))new UnityImageMap().PopulateObject(popoverControl.Icon,jsonObj[Icon]);
+			if(jsonObj.HasKey(OkButton))new UnityButtonMap().PopulateObject(popoverControl.OkButton,jsonObj[OkButton]);
+			if(jsonObj.HasKey(ContextText))popoverControl.ContextText = jsonObj[ContextText].Value;
 			// OnDeserialized runs last so the control sees every field already set; it is skipped
 			// for controls flagged Is3dpControl.
 			var p = obj as Common._3dpControl.Control;
