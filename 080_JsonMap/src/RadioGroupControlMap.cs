@@ -17,12 +17,12 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as RadioGroupControl.RadioGroupControl;
+			var radioGroupControl = obj as RadioGroupControl.RadioGroupControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
-			if(jsonObj.HasKey(AllowSwitchOff))obj1.AllowSwitchOff = jsonObj[AllowSwitchOff].AsBool;
+			if(jsonObj.HasKey(AllowSwitchOff))radioGroupControl.AllowSwitchOff = jsonObj[AllowSwitchOff].AsBool;
 			// ActiveRadio is filled in place through RadioControlMap, which also calls that
 			// radio's own OnDeserialized before the group's.
-			if(jsonObj.HasKey(ActiveRadio))new RadioControlMap().PopulateObject(obj1.ActiveRadio,jsonObj[ActiveRadio]);
+			if(jsonObj.HasKey(ActiveRadio))new RadioControlMap().PopulateObject(radioGroupControl.ActiveRadio,jsonObj[ActiveRadio]);
 			var p = obj as Common._3dpControl.Control;
 			if(p!=null&&!p.Is3dpControl)p.OnDeserialized();
 			return obj;
