@@ -28,25 +28,25 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as RichTextControl.RichTextControl;
+			var richTextControl = obj as RichTextControl.RichTextControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
-			if(jsonObj.HasKey(text))obj1.text = jsonObj[text].Value;
+			if(jsonObj.HasKey(text))richTextControl.text = jsonObj[text].Value;
 			// The font is stored and assigned as a plain string name, not a font asset.
-			if(jsonObj.HasKey(font))obj1.font = jsonObj[font].Value;
+			if(jsonObj.HasKey(font))richTextControl.font = jsonObj[font].Value;
 			// ColorMap builds a new Color from the node, so null is passed as the target and the
 			// result is cast back.
-			if(jsonObj.HasKey(color))obj1.color = (UnityEngine.Color)new ColorMap().PopulateObject(null,jsonObj[color]);
-			if(jsonObj.HasKey(size))obj1.size = jsonObj[size].AsInt;
+			if(jsonObj.HasKey(color))richTextControl.color = (UnityEngine.Color)new ColorMap().PopulateObject(null,jsonObj[color]);
+			if(jsonObj.HasKey(size))richTextControl.size = jsonObj[size].AsInt;
 			// Enum.Parse requires an exact member name of the target enum; an unknown name throws
 			// and stops the remaining keys from loading.
-			if(jsonObj.HasKey(TpcMode))obj1.TpcMode = (RichText.Core.TpcMode)System.Enum.Parse(typeof(RichText.Core.TpcMode),jsonObj[TpcMode].Value);
-			if(jsonObj.HasKey(alignment))obj1.alignment = (UnityEngine.TextAnchor)System.Enum.Parse(typeof(UnityEngine.TextAnchor),jsonObj[alignment].Value);
-			if(jsonObj.HasKey(HorizontalOverflow))obj1.HorizontalOverflow = (UnityEngine.HorizontalWrapMode)System.Enum.Parse(typeof(UnityEngine.HorizontalWrapMode),jsonObj[HorizontalOverflow].Value);
-			if(jsonObj.HasKey(VerticalOverflow))obj1.VerticalOverflow = (UnityEngine.VerticalWrapMode)System.Enum.Parse(typeof(UnityEngine.VerticalWrapMode),jsonObj[VerticalOverflow].Value);
-			if(jsonObj.HasKey(fontStyle))obj1.fontStyle = (UnityEngine.FontStyle)System.Enum.Parse(typeof(UnityEngine.FontStyle),jsonObj[fontStyle].Value);
-			if(jsonObj.HasKey(CharSpacing))obj1.CharSpacing = jsonObj[CharSpacing].AsFloat;
-			if(jsonObj.HasKey(lineSpacing))obj1.lineSpacing = jsonObj[lineSpacing].AsFloat;
-			if(jsonObj.HasKey(UrlTrigger))obj1.UrlTrigger = jsonObj[UrlTrigger].AsBool;
+			if(jsonObj.HasKey(TpcMode))richTextControl.TpcMode = (RichText.Core.TpcMode)System.Enum.Parse(typeof(RichText.Core.TpcMode),jsonObj[TpcMode].Value);
+			if(jsonObj.HasKey(alignment))richTextControl.alignment = (UnityEngine.TextAnchor)System.Enum.Parse(typeof(UnityEngine.TextAnchor),jsonObj[alignment].Value);
+			if(jsonObj.HasKey(HorizontalOverflow))richTextControl.HorizontalOverflow = (UnityEngine.HorizontalWrapMode)System.Enum.Parse(typeof(UnityEngine.HorizontalWrapMode),jsonObj[HorizontalOverflow].Value);
+			if(jsonObj.HasKey(VerticalOverflow))richTextControl.VerticalOverflow = (UnityEngine.VerticalWrapMode)System.Enum.Parse(typeof(UnityEngine.VerticalWrapMode),jsonObj[VerticalOverflow].Value);
+			if(jsonObj.HasKey(fontStyle))richTextControl.fontStyle = (UnityEngine.FontStyle)System.Enum.Parse(typeof(UnityEngine.FontStyle),jsonObj[fontStyle].Value);
+			if(jsonObj.HasKey(CharSpacing))richTextControl.CharSpacing = jsonObj[CharSpacing].AsFloat;
+			if(jsonObj.HasKey(lineSpacing))richTextControl.lineSpacing = jsonObj[lineSpacing].AsFloat;
+			if(jsonObj.HasKey(UrlTrigger))richTextControl.UrlTrigger = jsonObj[UrlTrigger].AsBool;
 			// The load notification is sent only after every text property is set.
 			var p = obj as Common._3dpControl.Control;
 			if(p!=null&&!p.Is3dpControl)p.OnDeserialized();
