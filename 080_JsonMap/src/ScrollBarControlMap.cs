@@ -27,28 +27,28 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as ScrollBarControl.ScrollBarControl;
+			var scrollBarControl = obj as ScrollBarControl.ScrollBarControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
 			// Qualified with the class name, but it resolves to the same key constant as the
 			// unqualified form.
-			if(jsonObj.HasKey(ScrollBarControlMap.ControlSelectable))new ControlSelectableMap().PopulateObject(obj1.ControlSelectable,jsonObj[ScrollBarControlMap.ControlSelectable]);
-			if(jsonObj.HasKey(StyleType))obj1.StyleType = (MeldeLor.UI.ScrollbarStyleType)System.Enum.Parse(typeof(MeldeLor.UI.ScrollbarStyleType),jsonObj[StyleType].Value);
+			if(jsonObj.HasKey(ScrollBarControlMap.ControlSelectable))new ControlSelectableMap().PopulateObject(scrollBarControl.ControlSelectable,jsonObj[ScrollBarControlMap.ControlSelectable]);
+			if(jsonObj.HasKey(StyleType))scrollBarControl.StyleType = (MeldeLor.UI.ScrollbarStyleType)System.Enum.Parse(typeof(MeldeLor.UI.ScrollbarStyleType),jsonObj[StyleType].Value);
 			// The up and down buttons, and the four images below, must already exist on the
 			// control, because the maps write into them in place.
-			if(jsonObj.HasKey(UpButtonControl))new UnityButtonMap().PopulateObject(obj1.UpButtonControl,jsonObj[UpButtonControl]);
-			if(jsonObj.HasKey(DownButtonControl))new UnityButtonMap().PopulateObject(obj1.DownButtonControl,jsonObj[DownButtonControl]);
-			if(jsonObj.HasKey(HandleImageControl))new UnityImageMap().PopulateObject(obj1.HandleImageControl,jsonObj[HandleImageControl]);
-			if(jsonObj.HasKey(BgImageControl))new UnityImageMap().PopulateObject(obj1.BgImageControl,jsonObj[BgImageControl]);
-			if(jsonObj.HasKey(LeftImageControl))new UnityImageMap().PopulateObject(obj1.LeftImageControl,jsonObj[LeftImageControl]);
-			if(jsonObj.HasKey(RightImageControl))new UnityImageMap().PopulateObject(obj1.RightImageControl,jsonObj[RightImageControl]);
-			if(jsonObj.HasKey(EnableButtonImage))obj1.EnableButtonImage = jsonObj[EnableButtonImage].AsBool;
+			if(jsonObj.HasKey(UpButtonControl))new UnityButtonMap().PopulateObject(scrollBarControl.UpButtonControl,jsonObj[UpButtonControl]);
+			if(jsonObj.HasKey(DownButtonControl))new UnityButtonMap().PopulateObject(scrollBarControl.DownButtonControl,jsonObj[DownButtonControl]);
+			if(jsonObj.HasKey(HandleImageControl))new UnityImageMap().PopulateObject(scrollBarControl.HandleImageControl,jsonObj[HandleImageControl]);
+			if(jsonObj.HasKey(BgImageControl))new UnityImageMap().PopulateObject(scrollBarControl.BgImageControl,jsonObj[BgImageControl]);
+			if(jsonObj.HasKey(LeftImageControl))new UnityImageMap().PopulateObject(scrollBarControl.LeftImageControl,jsonObj[LeftImageControl]);
+			if(jsonObj.HasKey(RightImageControl))new UnityImageMap().PopulateObject(scrollBarControl.RightImageControl,jsonObj[RightImageControl]);
+			if(jsonObj.HasKey(EnableButtonImage))scrollBarControl.EnableButtonImage = jsonObj[EnableButtonImage].AsBool;
 			// ScrollbarDirection is parsed by member name, so the stored text must exactly match a
 			// member of the ScrollbarDirection enum.
-			if(jsonObj.HasKey(ScrollbarDirection))obj1.ScrollbarDirection = (MeldeLor.UI.ScrollbarDirection)System.Enum.Parse(typeof(MeldeLor.UI.ScrollbarDirection),jsonObj[ScrollbarDirection].Value);
-			if(jsonObj.HasKey(SliderSize))obj1.SliderSize = jsonObj[SliderSize].AsFloat;
+			if(jsonObj.HasKey(ScrollbarDirection))scrollBarControl.ScrollbarDirection = (MeldeLor.UI.ScrollbarDirection)System.Enum.Parse(typeof(MeldeLor.UI.ScrollbarDirection),jsonObj[ScrollbarDirection].Value);
+			if(jsonObj.HasKey(SliderSize))scrollBarControl.SliderSize = jsonObj[SliderSize].AsFloat;
 			// AsInt reads the number as an integer, so a stored value such as 4 becomes 4 steps.
-			if(jsonObj.HasKey(SliderSteps))obj1.SliderSteps = jsonObj[SliderSteps].AsInt;
-			if(jsonObj.HasKey(SliderIncrement))obj1.SliderIncrement = jsonObj[SliderIncrement].AsFloat;
+			if(jsonObj.HasKey(SliderSteps))scrollBarControl.SliderSteps = jsonObj[SliderSteps].AsInt;
+			if(jsonObj.HasKey(SliderIncrement))scrollBarControl.SliderIncrement = jsonObj[SliderIncrement].AsFloat;
 			// All fields, including nested parts, are loaded before the control is notified.
 			var p = obj as Common._3dpControl.Control;
 			if(p!=null&&!p.Is3dpControl)p.OnDeserialized();
