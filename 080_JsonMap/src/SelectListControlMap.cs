@@ -23,17 +23,17 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SelectListControl.SelectListControl;
+			var selectListControl = obj as SelectListControl.SelectListControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
-			if(jsonObj.HasKey(Background))new UnityImageMap().PopulateObject(obj1.Background,jsonObj[Background]);
+			if(jsonObj.HasKey(Background))new UnityImageMap().PopulateObject(selectListControl.Background,jsonObj[Background]);
 			// The item template is loaded before Count and Labels, so it is in place when those
 			// are assigned.
-			if(jsonObj.HasKey(TemplateControl))new SelectListItemTemplateControlMap().PopulateObject(obj1.TemplateControl,jsonObj[TemplateControl]);
-			if(jsonObj.HasKey(Interactable))obj1.Interactable = jsonObj[Interactable].AsBool;
-			if(jsonObj.HasKey(CurrentStyle))obj1.CurrentStyle = (MeldeLor.UI.SelectList.SelectListStyle)System.Enum.Parse(typeof(MeldeLor.UI.SelectList.SelectListStyle),jsonObj[CurrentStyle].Value);
-			if(jsonObj.HasKey(Spacing))obj1.Spacing = jsonObj[Spacing].AsFloat;
+			if(jsonObj.HasKey(TemplateControl))new SelectListItemTemplateControlMap().PopulateObject(selectListControl.TemplateControl,jsonObj[TemplateControl]);
+			if(jsonObj.HasKey(Interactable))selectListControl.Interactable = jsonObj[Interactable].AsBool;
+			if(jsonObj.HasKey(CurrentStyle))selectListControl.CurrentStyle = (MeldeLor.UI.SelectList.SelectListStyle)System.Enum.Parse(typeof(MeldeLor.UI.SelectList.SelectListStyle),jsonObj[CurrentStyle].Value);
+			if(jsonObj.HasKey(Spacing))selectListControl.Spacing = jsonObj[Spacing].AsFloat;
 			// Count is taken as stored and is not checked against the number of labels.
-			if(jsonObj.HasKey(Count))obj1.Count = jsonObj[Count].AsInt;
+			if(jsonObj.HasKey(Count))selectListControl.Count = jsonObj[Count].AsInt;
 			if(jsonObj.HasKey(Labels)) {
 				// The cast assumes Labels holds a JSON array. An empty array yields an empty list,
 				// and each element is taken by its string value.
@@ -45,7 +45,7 @@ namespace JsonMap
 				}
 				// Assigns a new list rather than editing the existing one, so earlier labels are
 				// replaced wholesale.
-				obj1.Labels = new List<string>(items1);
+				selectListControl.Labels = new List<string>(items1);
 			}
 			var p = obj as Common._3dpControl.Control;
 			if(p!=null&&!p.Is3dpControl)p.OnDeserialized();
