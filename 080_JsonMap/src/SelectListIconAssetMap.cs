@@ -17,11 +17,11 @@ namespace JsonMap
 		{
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SelectListControl.SelectListIconAsset;
+			var selectListIconAsset = obj as SelectListControl.SelectListIconAsset;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
 			// Each sprite is filled in place and must already exist on the asset object.
-			if(jsonObj.HasKey(AssetRadio))new AssetSpriteMap().PopulateObject(obj1.AssetRadio,jsonObj[AssetRadio]);
-			if(jsonObj.HasKey(AssetCheckbox))new AssetSpriteMap().PopulateObject(obj1.AssetCheckbox,jsonObj[AssetCheckbox]);
+			if(jsonObj.HasKey(AssetRadio))new AssetSpriteMap().PopulateObject(selectListIconAsset.AssetRadio,jsonObj[AssetRadio]);
+			if(jsonObj.HasKey(AssetCheckbox))new AssetSpriteMap().PopulateObject(selectListIconAsset.AssetCheckbox,jsonObj[AssetCheckbox]);
 			return obj;
 		}
 	}
