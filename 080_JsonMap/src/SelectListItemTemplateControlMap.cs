@@ -18,12 +18,12 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SelectListControl.SelectListItemTemplateControl;
+			var selectListItemTemplateControl = obj as SelectListControl.SelectListItemTemplateControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
-			if(jsonObj.HasKey(Toggle))new UnityToggleMap().PopulateObject(obj1.Toggle,jsonObj[Toggle]);
+			if(jsonObj.HasKey(Toggle))new UnityToggleMap().PopulateObject(selectListItemTemplateControl.Toggle,jsonObj[Toggle]);
 			// The icon asset map sends no notification, so only this template's OnDeserialized
 			// below runs after it.
-			if(jsonObj.HasKey(ItemIconAsset))new SelectListIconAssetMap().PopulateObject(obj1.ItemIconAsset,jsonObj[ItemIconAsset]);
+			if(jsonObj.HasKey(ItemIconAsset))new SelectListIconAssetMap().PopulateObject(selectListItemTemplateControl.ItemIconAsset,jsonObj[ItemIconAsset]);
 			var p = obj as Common._3dpControl.Control;
 			if(p!=null&&!p.Is3dpControl)p.OnDeserialized();
 			return obj;
