@@ -17,10 +17,10 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SimpleButton.SimpleButton;
+			var simpleButton = obj as SimpleButton.SimpleButton;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
-			if(jsonObj.HasKey(Background))new UnityImageMap().PopulateObject(obj1.Background,jsonObj[Background]);
-			if(jsonObj.HasKey(ControlSelectable))new ControlSelectableMap().PopulateObject(obj1.ControlSelectable,jsonObj[ControlSelectable]);
+			if(jsonObj.HasKey(Background))new UnityImageMap().PopulateObject(simpleButton.Background,jsonObj[Background]);
+			if(jsonObj.HasKey(ControlSelectable))new ControlSelectableMap().PopulateObject(simpleButton.ControlSelectable,jsonObj[ControlSelectable]);
 			// The button is notified after both parts are loaded, and never when it is flagged
 			// Is3dpControl.
 			var p = obj as Common._3dpControl.Control;
