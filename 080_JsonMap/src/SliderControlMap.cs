@@ -34,44 +34,44 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SliderControl.SliderControl;
+			var sliderControl = obj as SliderControl.SliderControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
-			if(jsonObj.HasKey(Interactable))obj1.Interactable = jsonObj[Interactable].AsBool;
-			if(jsonObj.HasKey(Direction))obj1.Direction = (MeldeLor.UI.Direction)System.Enum.Parse(typeof(MeldeLor.UI.Direction),jsonObj[Direction].Value);
+			if(jsonObj.HasKey(Interactable))sliderControl.Interactable = jsonObj[Interactable].AsBool;
+			if(jsonObj.HasKey(Direction))sliderControl.Direction = (MeldeLor.UI.Direction)System.Enum.Parse(typeof(MeldeLor.UI.Direction),jsonObj[Direction].Value);
 			// The range is set before WholeNumbers and Value, so Value is assigned last against
 			// the loaded range.
-			if(jsonObj.HasKey(MaxValue))obj1.MaxValue = jsonObj[MaxValue].AsFloat;
-			if(jsonObj.HasKey(MinValue))obj1.MinValue = jsonObj[MinValue].AsFloat;
-			if(jsonObj.HasKey(WholeNumbers))obj1.WholeNumbers = jsonObj[WholeNumbers].AsBool;
-			if(jsonObj.HasKey(Value))obj1.Value = jsonObj[Value].AsFloat;
-			if(jsonObj.HasKey(ShowPopover))obj1.ShowPopover = jsonObj[ShowPopover].AsBool;
-			if(jsonObj.HasKey(ShowText))obj1.ShowText = jsonObj[ShowText].AsBool;
-			if(jsonObj.HasKey(ShowInputField))obj1.ShowInputField = jsonObj[ShowInputField].AsBool;
-			if(jsonObj.HasKey(ShowEnum))obj1.ShowEnum = (MeldeLor.UI.ShowEnum)System.Enum.Parse(typeof(MeldeLor.UI.ShowEnum),jsonObj[ShowEnum].Value);
-			if(jsonObj.HasKey(StyleEnum))obj1.StyleEnum = (MeldeLor.UI.SliderStyle)System.Enum.Parse(typeof(MeldeLor.UI.SliderStyle),jsonObj[StyleEnum].Value);
+			if(jsonObj.HasKey(MaxValue))sliderControl.MaxValue = jsonObj[MaxValue].AsFloat;
+			if(jsonObj.HasKey(MinValue))sliderControl.MinValue = jsonObj[MinValue].AsFloat;
+			if(jsonObj.HasKey(WholeNumbers))sliderControl.WholeNumbers = jsonObj[WholeNumbers].AsBool;
+			if(jsonObj.HasKey(Value))sliderControl.Value = jsonObj[Value].AsFloat;
+			if(jsonObj.HasKey(ShowPopover))sliderControl.ShowPopover = jsonObj[ShowPopover].AsBool;
+			if(jsonObj.HasKey(ShowText))sliderControl.ShowText = jsonObj[ShowText].AsBool;
+			if(jsonObj.HasKey(ShowInputField))sliderControl.ShowInputField = jsonObj[ShowInputField].AsBool;
+			if(jsonObj.HasKey(ShowEnum))sliderControl.ShowEnum = (MeldeLor.UI.ShowEnum)System.Enum.Parse(typeof(MeldeLor.UI.ShowEnum),jsonObj[ShowEnum].Value);
+			if(jsonObj.HasKey(StyleEnum))sliderControl.StyleEnum = (MeldeLor.UI.SliderStyle)System.Enum.Parse(typeof(MeldeLor.UI.SliderStyle),jsonObj[StyleEnum].Value);
 			// The Style key's contents are never read here. Its presence hands the whole node to
 			// the IInterfaceMap registered for the runtime type, if one exists. If none is
 			// registered, the key is ignored.
 			if(jsonObj.HasKey(SliderControlMap.Style)) {
-				if(DependencyInjection.Container.IsRegisteredWithKey<IInterfaceMap>(obj1.GetType()))
+				if(DependencyInjection.Container.IsRegisteredWithKey<IInterfaceMap>(sliderControl.GetType()))
 				{
-					// Keyed on obj1.GetType(), so a subclass needs its own registration to be
+					// Keyed on sliderControl.GetType(), so a subclass needs its own registration to be
 					// handled.
-					var mapObj = DependencyInjection.Container.ResolveKeyed<IInterfaceMap>(obj1.GetType());
+					var mapObj = DependencyInjection.Container.ResolveKeyed<IInterfaceMap>(sliderControl.GetType());
 					mapObj.InterfacePopulateObject(obj,jsonNode);
 				}
 			}
 			// The node icon and text template are filled after the interface map has run.
-			if(jsonObj.HasKey(NodeIconAsset))new SliderNodeIconAssetMap().PopulateObject(obj1.NodeIconAsset,jsonObj[NodeIconAsset]);
-			if(jsonObj.HasKey(TextTemplateControl))new SliderTextTemplateControlMap().PopulateObject(obj1.TextTemplateControl,jsonObj[TextTemplateControl]);
+			if(jsonObj.HasKey(NodeIconAsset))new SliderNodeIconAssetMap().PopulateObject(sliderControl.NodeIconAsset,jsonObj[NodeIconAsset]);
+			if(jsonObj.HasKey(TextTemplateControl))new SliderTextTemplateControlMap().PopulateObject(sliderControl.TextTemplateControl,jsonObj[TextTemplateControl]);
 			// These three images use the extended image map, while Popover below uses the plain
 			// image map.
-			if(jsonObj.HasKey(Background))new UnityImageExtendMap().PopulateObject(obj1.Background,jsonObj[Background]);
-			if(jsonObj.HasKey(Fill))new UnityImageExtendMap().PopulateObject(obj1.Fill,jsonObj[Fill]);
-			if(jsonObj.HasKey(Handle))new UnityImageExtendMap().PopulateObject(obj1.Handle,jsonObj[Handle]);
-			if(jsonObj.HasKey(InputField))new UnityInputFieldMap().PopulateObject(obj1.InputField,jsonObj[InputField]);
-			if(jsonObj.HasKey(Popover))new UnityImageMap().PopulateObject(obj1.Popover,jsonObj[Popover]);
-			if(jsonObj.HasKey(Label))new UnityTextMap().PopulateObject(obj1.Label,jsonObj[Label]);
+			if(jsonObj.HasKey(Background))new UnityImageExtendMap().PopulateObject(sliderControl.Background,jsonObj[Background]);
+			if(jsonObj.HasKey(Fill))new UnityImageExtendMap().PopulateObject(sliderControl.Fill,jsonObj[Fill]);
+			if(jsonObj.HasKey(Handle))new UnityImageExtendMap().PopulateObject(sliderControl.Handle,jsonObj[Handle]);
+			if(jsonObj.HasKey(InputField))new UnityInputFieldMap().PopulateObject(sliderControl.InputField,jsonObj[InputField]);
+			if(jsonObj.HasKey(Popover))new UnityImageMap().PopulateObject(sliderControl.Popover,jsonObj[Popover]);
+			if(jsonObj.HasKey(Label))new UnityTextMap().PopulateObject(sliderControl.Label,jsonObj[Label]);
 			// The notification runs after every part, including the interface-mapped style, has
 			// been applied.
 			var p = obj as Common._3dpControl.Control;
