@@ -20,14 +20,14 @@ namespace JsonMap
 			// nothing is changed.
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SliderControl.SliderNodeIconAsset;
+			var sliderNodeIconAsset = obj as SliderControl.SliderNodeIconAsset;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
 			// Each sprite is filled in place and must already exist; missing keys leave their
 			// sprite as it was.
-			if(jsonObj.HasKey(CircleNormal))new AssetSpriteMap().PopulateObject(obj1.CircleNormal,jsonObj[CircleNormal]);
-			if(jsonObj.HasKey(CircleDisable))new AssetSpriteMap().PopulateObject(obj1.CircleDisable,jsonObj[CircleDisable]);
-			if(jsonObj.HasKey(RectangleNormal))new AssetSpriteMap().PopulateObject(obj1.RectangleNormal,jsonObj[RectangleNormal]);
-			if(jsonObj.HasKey(RectangleDisable))new AssetSpriteMap().PopulateObject(obj1.RectangleDisable,jsonObj[RectangleDisable]);
+			if(jsonObj.HasKey(CircleNormal))new AssetSpriteMap().PopulateObject(sliderNodeIconAsset.CircleNormal,jsonObj[CircleNormal]);
+			if(jsonObj.HasKey(CircleDisable))new AssetSpriteMap().PopulateObject(sliderNodeIconAsset.CircleDisable,jsonObj[CircleDisable]);
+			if(jsonObj.HasKey(RectangleNormal))new AssetSpriteMap().PopulateObject(sliderNodeIconAsset.RectangleNormal,jsonObj[RectangleNormal]);
+			if(jsonObj.HasKey(RectangleDisable))new AssetSpriteMap().PopulateObject(sliderNodeIconAsset.RectangleDisable,jsonObj[RectangleDisable]);
 			return obj;
 		}
 	}
