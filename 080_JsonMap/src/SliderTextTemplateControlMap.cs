@@ -19,16 +19,16 @@ namespace JsonMap
 		{
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SliderControl.SliderTextTemplateControl;
+			var sliderTextTemplateControl = obj as SliderControl.SliderTextTemplateControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
 			// Vector2Map and ColorMap build new values from the node, so null is passed as the
 			// target and the result is cast back.
-			if(jsonObj.HasKey(TextOffset))obj1.TextOffset = (UnityEngine.Vector2)new Vector2Map().PopulateObject(null,jsonObj[TextOffset]);
-			if(jsonObj.HasKey(Font))obj1.Font = jsonObj[Font].Value;
+			if(jsonObj.HasKey(TextOffset))sliderTextTemplateControl.TextOffset = (UnityEngine.Vector2)new Vector2Map().PopulateObject(null,jsonObj[TextOffset]);
+			if(jsonObj.HasKey(Font))sliderTextTemplateControl.Font = jsonObj[Font].Value;
 			// Parsed by exact FontStyle member name; an unknown name throws.
-			if(jsonObj.HasKey(FontStyle))obj1.FontStyle = (UnityEngine.FontStyle)System.Enum.Parse(typeof(UnityEngine.FontStyle),jsonObj[FontStyle].Value);
-			if(jsonObj.HasKey(FontSize))obj1.FontSize = jsonObj[FontSize].AsInt;
-			if(jsonObj.HasKey(TextColor))obj1.TextColor = (UnityEngine.Color)new ColorMap().PopulateObject(null,jsonObj[TextColor]);
+			if(jsonObj.HasKey(FontStyle))sliderTextTemplateControl.FontStyle = (UnityEngine.FontStyle)System.Enum.Parse(typeof(UnityEngine.FontStyle),jsonObj[FontStyle].Value);
+			if(jsonObj.HasKey(FontSize))sliderTextTemplateControl.FontSize = jsonObj[FontSize].AsInt;
+			if(jsonObj.HasKey(TextColor))sliderTextTemplateControl.TextColor = (UnityEngine.Color)new ColorMap().PopulateObject(null,jsonObj[TextColor]);
 			return obj;
 		}
 	}
