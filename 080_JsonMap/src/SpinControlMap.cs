@@ -18,13 +18,13 @@ namespace JsonMap
 			base.PopulateObject (obj, jsonNode);
 			if(jsonNode.Tag!=SimpleJSON.JSONNodeType.Object||obj==null)
 				return obj;
-			var obj1 = obj as SpinControl.SpinControl;
+			var spinControl = obj as SpinControl.SpinControl;
 			var jsonObj = jsonNode as SimpleJSON.JSONObject;
 			// The image goes through ImageControlMap, a full control map, while the text uses the
 			// plain UnityTextMap.
-			if(jsonObj.HasKey(Image))new ImageControlMap().PopulateObject(obj1.Image,jsonObj[Image]);
-			if(jsonObj.HasKey(Text))new UnityTextMap().PopulateObject(obj1.Text,jsonObj[Text]);
-			if(jsonObj.HasKey(SpinStyle))obj1.SpinStyle = (MeldeLor.UI.Spin.SpinStyle)System.Enum.Parse(typeof(MeldeLor.UI.Spin.SpinStyle),jsonObj[SpinStyle].Value);
+			if(jsonObj.HasKey(Image))new ImageControlMap().PopulateObject(spinControl.Image,jsonObj[Image]);
+			if(jsonObj.HasKey(Text))new UnityTextMap().PopulateObject(spinControl.Text,jsonObj[Text]);
+			if(jsonObj.HasKey(SpinStyle))spinControl.SpinStyle = (MeldeLor.UI.Spin.SpinStyle)System.Enum.Parse(typeof(MeldeLor.UI.Spin.SpinStyle),jsonObj[SpinStyle].Value);
 			// Notified only after the image, text and style are loaded, and never for controls
 			// flagged Is3dpControl.
 			var p = obj as Common._3dpControl.Control;
