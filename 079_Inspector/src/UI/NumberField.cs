@@ -106,8 +106,8 @@ namespace Inspector.UI
         /// </summary>
         public void CreateRangeFloat(IInspectorProperty property, float min, float max, params LayoutOption[] options)
         {
-            RangeFloat uInt = CreateRangeFloatField(property, min, max);
-            LayoutUtility.ApplyOptions(uInt.Layout, options);
+            RangeFloat rangeFloat = CreateRangeFloatField(property, min, max);
+            LayoutUtility.ApplyOptions(rangeFloat.Layout, options);
         }
         
         public void CreateRangeFloat(IInspectorProperty property, float min, float max)
