@@ -53,8 +53,8 @@ namespace Inspector.UI
         /// </summary>
         public void CreateRangeInt(IInspectorProperty property, int min, int max, params LayoutOption[] options)
         {
-            RangeInt uInt = CreateRangeIntField(property, min, max);
-            LayoutUtility.ApplyOptions(uInt.Layout, options);
+            RangeInt rangeInt = CreateRangeIntField(property, min, max);
+            LayoutUtility.ApplyOptions(rangeInt.Layout, options);
         }
         
         public void CreateRangeInt(IInspectorProperty property, int min, int max)
