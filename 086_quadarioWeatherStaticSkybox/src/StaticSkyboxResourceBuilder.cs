@@ -36,7 +36,7 @@ namespace quadario.Weather.StaticSkybox
             }
 
             // 异步排队加载，完全加载完成再返回
-            var cup = new AsyncSpawn(result => {
+            var spawn = new AsyncSpawn(result => {
                 if (result.IsSuccess) loadFinish?.Invoke(AsyncResult<StaticSkyboxModule>.GetSuccess(module));
                 else
                 {
@@ -47,7 +47,7 @@ namespace quadario.Weather.StaticSkybox
             // 环境反射
             if (resData.enableRef) // 启动环境反射
             {
-                cup.Add(cb => {
+                spawn.Add(cb => {
                     module.RefectionProbeCtrl.SetData(resData.reflectionProbeData, _assetManager, result =>
                     {
                         if (result.IsSuccess)
@@ -62,7 +62,7 @@ namespace quadario.Weather.StaticSkybox
                 });
             }
             // 天空盒
-            cup.Add(cb => {
+            spawn.Add(cb => {
                 _assetManager.Load(ResType.STATIC_SKY_CUBEMAP, resData.hdr, result =>
                 {
                     if (!result.IsSuccess)
@@ -102,7 +102,7 @@ namespace quadario.Weather.StaticSkybox
                 // A null effects list throws here, before any loading starts.
                 foreach (var effect in effects)
                 {
-                    cup.Add(cb => {
+                    spawn.Add(cb => {
                         LoadAsset(ResType.STATIC_SKY_EFFECT, effect.guid, obj => {
                             if (obj == null || !obj.IsSuccess)
                             {
@@ -122,7 +122,7 @@ namespace quadario.Weather.StaticSkybox
                 
             }
             // Nothing is loaded until Do is called; every step must be added before this point.
-            cup.Do();
+            spawn.Do();
         }
 
         public void UnloadAsset()
