@@ -292,14 +292,14 @@ namespace quadario.Weather.Tenkoku
                 // is not shared between builds.
                 blur.material = new Material(blur.blurShader);
 
-                var camera_1 = objectBind.GetGameObject("Tenkoku_Sky").AddComponent<global::Tenkoku.Core.TenkokuCameraTools>();
+                var skyCameraTools = objectBind.GetGameObject("Tenkoku_Sky").AddComponent<global::Tenkoku.Core.TenkokuCameraTools>();
                 // Reuses the render texture already on the prefab's camera. No new texture is
                 // created.
                 var render = objectBind.GetGameObject("Tenkoku_Sky").GetComponent<Camera>().targetTexture;//直接引用
-                camera_1.renderTexDiff = render;
+                skyCameraTools.renderTexDiff = render;
                 // The Tenkoku_Sky camera gets the skybox type and Tenkoku_SkyFog gets the sky
                 // type. Swapping them would wire each tool to the other camera's texture.
-                camera_1.cameraType = global::Tenkoku.Core.TenkokuCameraTools.tenCamToolType.skybox;
+                skyCameraTools.cameraType = global::Tenkoku.Core.TenkokuCameraTools.tenCamToolType.skybox;
 
                 var camera_2 = objectBind.GetGameObject("Tenkoku_SkyFog").AddComponent<global::Tenkoku.Core.TenkokuCameraTools>();
                 var render_2 = objectBind.GetGameObject("Tenkoku_SkyFog").GetComponent<Camera>().targetTexture;//直接引用
