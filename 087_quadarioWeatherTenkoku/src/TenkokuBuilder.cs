@@ -301,10 +301,10 @@ namespace quadario.Weather.Tenkoku
                 // type. Swapping them would wire each tool to the other camera's texture.
                 skyCameraTools.cameraType = global::Tenkoku.Core.TenkokuCameraTools.tenCamToolType.skybox;
 
-                var camera_2 = objectBind.GetGameObject("Tenkoku_SkyFog").AddComponent<global::Tenkoku.Core.TenkokuCameraTools>();
+                var skyFogCameraTools = objectBind.GetGameObject("Tenkoku_SkyFog").AddComponent<global::Tenkoku.Core.TenkokuCameraTools>();
                 var render_2 = objectBind.GetGameObject("Tenkoku_SkyFog").GetComponent<Camera>().targetTexture;//直接引用
-                camera_2.renderTexDiff = render_2;
-                camera_2.cameraType = global::Tenkoku.Core.TenkokuCameraTools.tenCamToolType.sky;
+                skyFogCameraTools.renderTexDiff = render_2;
+                skyFogCameraTools.cameraType = global::Tenkoku.Core.TenkokuCameraTools.tenCamToolType.sky;
 
                 // Clears the name lookup and rebuilds it after the components above were added, so
                 // the GetComponent calls below read from the current hierarchy.
