@@ -302,8 +302,8 @@ namespace quadario.Weather.Tenkoku
                 skyCameraTools.cameraType = global::Tenkoku.Core.TenkokuCameraTools.tenCamToolType.skybox;
 
                 var skyFogCameraTools = objectBind.GetGameObject("Tenkoku_SkyFog").AddComponent<global::Tenkoku.Core.TenkokuCameraTools>();
-                var render_2 = objectBind.GetGameObject("Tenkoku_SkyFog").GetComponent<Camera>().targetTexture;//直接引用
-                skyFogCameraTools.renderTexDiff = render_2;
+                var skyFogRender = objectBind.GetGameObject("Tenkoku_SkyFog").GetComponent<Camera>().targetTexture;//直接引用
+                skyFogCameraTools.renderTexDiff = skyFogRender;
                 skyFogCameraTools.cameraType = global::Tenkoku.Core.TenkokuCameraTools.tenCamToolType.sky;
 
                 // Clears the name lookup and rebuilds it after the components above were added, so
