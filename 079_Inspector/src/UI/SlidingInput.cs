@@ -148,11 +148,11 @@ namespace Inspector.UI
             Register();
         }
 
-        private void OnInputValueChanged(string arg0)
+        private void OnInputValueChanged(string text)
         {
             if (_valueType == SlidingInputValueType.Float)
             {
-                float v = StringUtils.ToFloat(arg0);
+                float v = StringUtils.ToFloat(text);
                 float _v = Mathf.Clamp(v, Min, Max);
                 // Typed text outside the range that clamps to the current value raises no event,
                 // but the box is rewritten. For example, with Max 100 and Value 100, typing 150
@@ -181,7 +181,7 @@ namespace Inspector.UI
             }
             else
             {
-                int v = StringUtils.ToInt(arg0);
+                int v = StringUtils.ToInt(text);
                 float _v = Mathf.Clamp(v, Min, Max);
                 if (_value == _v)
                 {
