@@ -34,9 +34,9 @@ namespace RallaTor.UnityWnd
             /// Runs once for each matching window the search reports. Each call replaces the handle
             /// and hooks that window again.
             /// </summary>
-            private void OnFindHandler(int arg1, IntPtr arg2)
+            private void OnFindHandler(int arg1, IntPtr hWnd)
             {
-                _mainWindowHandle = arg2;
+                _mainWindowHandle = hWnd;
 
                 Init_WndProc(_mainWindowHandle);
             }
