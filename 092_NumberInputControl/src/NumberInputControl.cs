@@ -122,7 +122,7 @@ namespace NumberInputControl
         /// Adapter for the colour change event signature; the arguments are ignored and the colour
         /// is recomputed from the current state.
         /// </summary>
-        private void UpdateInputTextColor(Color arg0, TranstionStaus arg1)
+        private void UpdateInputTextColor(Color color, TranstionStaus status)
         {
             UpdateInputTextColor();
         }
