@@ -153,55 +153,55 @@ namespace Inspector.UI
             if (_valueType == SlidingInputValueType.Float)
             {
                 float v = StringUtils.ToFloat(text);
-                float _v = Mathf.Clamp(v, Min, Max);
+                float clamped = Mathf.Clamp(v, Min, Max);
                 // Typed text outside the range that clamps to the current value raises no event,
                 // but the box is rewritten. For example, with Max 100 and Value 100, typing 150
                 // resets the text to 100.
-                if (_value == _v)
+                if (_value == clamped)
                 {
-                    if (_v != v)
+                    if (clamped != v)
                     {
                         Deregister();
-                        _inputField.text = StringUtils.ToString(_v);
+                        _inputField.text = StringUtils.ToString(clamped);
                         Register();
                     }
                 }
                 else
                 {
-                    _value = _v;
+                    _value = clamped;
                     if (OnValueChanged != null)
                     {
                         OnValueChanged.Invoke(_value);
                     }
                     Deregister();
-                    _inputField.text = StringUtils.ToString(_v);
-                    _slider.value = _v;
+                    _inputField.text = StringUtils.ToString(clamped);
+                    _slider.value = clamped;
                     Register();
                 }
             }
             else
             {
                 int v = StringUtils.ToInt(text);
-                float _v = Mathf.Clamp(v, Min, Max);
-                if (_value == _v)
+                float clamped = Mathf.Clamp(v, Min, Max);
+                if (_value == clamped)
                 {
-                    if (_v != v)
+                    if (clamped != v)
                     {
                         Deregister();
-                        _inputField.text = StringUtils.ToString(_v);
+                        _inputField.text = StringUtils.ToString(clamped);
                         Register();
                     }
                 }
                 else
                 {
-                    _value = _v;
+                    _value = clamped;
                     if (OnValueChanged != null)
                     {
                         OnValueChanged.Invoke(_value);
                     }
                     Deregister();
-                    _inputField.text = StringUtils.ToString(_v);
-                    _slider.value = _v;
+                    _inputField.text = StringUtils.ToString(clamped);
+                    _slider.value = clamped;
                     Register();
                 }
             }
