@@ -51,10 +51,10 @@ namespace NAssetsDatabase.NEditor
         public void InitCache()
         {
             DirectoryInfo info = new DirectoryInfo(Root);
-            DirectoryTraverse.Traverse(info, info1 =>
+            DirectoryTraverse.Traverse(info, metaInfo =>
             {
                 //读取meta配置文件，内部有资源文件。
-                var metaFile = ReplacePath(info1.FullName);
+                var metaFile = ReplacePath(metaInfo.FullName);
                 var meta = _serializer.Deserialize<AssetMeta>(File.ReadAllText(metaFile));
                 // Absolute paths are rebuilt from the current root, so the cache stays valid if
                 // the root moves.
