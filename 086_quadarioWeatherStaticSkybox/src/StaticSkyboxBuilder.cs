@@ -66,7 +66,7 @@ namespace quadario.Weather.StaticSkybox
                         loadFinishCallback?.Invoke(AsyncResult<IWeatherControl>.GetFailed(string.Format("版本不兼容：请使用{0}以上版本打开！", currentResourceData.version)));
                         return;
                     }
-                    resourceBuilder.LoadResource(currentResourceData, result2 => {
+                    resourceBuilder.LoadResource(currentResourceData, resourceResult => {
                         // Checked again because resource loading is asynchronous and a Close or a
                         // new Open may have happened in the meantime.
                         if (loadPhaseTime != tmpPhaseTime)
@@ -74,9 +74,9 @@ namespace quadario.Weather.StaticSkybox
                             loadFinishCallback?.Invoke(AsyncResult<IWeatherControl>.GetFailed("加载过程被另一个加载取消/中途被关闭"));
                             return;
                         }
-                        if (result2.IsSuccess)
+                        if (resourceResult.IsSuccess)
                         {
-                            _currentControl = new StaticSkyboxControl(result2.Object);
+                            _currentControl = new StaticSkyboxControl(resourceResult.Object);
                             // The control is created from the module and then filled from the
                             // parsed data, so the clamping in the control's setters does not apply
                             // here.
@@ -84,13 +84,13 @@ namespace quadario.Weather.StaticSkybox
                             // Marks that there is something to unload; OnClose skips cleanup while
                             // this is false.
                             _load = true;
-                            Debug.Log("SUCC"+result2.Object);
+                            Debug.Log("SUCC"+resourceResult.Object);
                             loadFinishCallback?.Invoke(AsyncResult<IWeatherControl>.GetSuccess(_currentControl));
                         }
                         else
                         {
-                            Debug.LogWarning(string.Format("加载发生错误{0}", result2.ErrorMsg));
-                            loadFinishCallback?.Invoke(AsyncResult<IWeatherControl>.GetFailed(result2.ErrorMsg));
+                            Debug.LogWarning(string.Format("加载发生错误{0}", resourceResult.ErrorMsg));
+                            loadFinishCallback?.Invoke(AsyncResult<IWeatherControl>.GetFailed(resourceResult.ErrorMsg));
                         }
                     });
                    
