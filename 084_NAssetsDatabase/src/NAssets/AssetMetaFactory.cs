@@ -41,10 +41,10 @@ namespace NAssetsDatabase.NAssets
             if (meta == null) throw new ArgumentNullException("meta");
             if (meta.Asset == null) throw new ArgumentNullException("Asset");
             /*注意 先要上传的是资源文件获取ID*/
-            _ndrResourceFactory.Add(meta.Asset.AbsolutePath, (assetIdentifier, msg1) =>
+            _ndrResourceFactory.Add(meta.Asset.AbsolutePath, (assetIdentifier, assetError) =>
             {
                 /*检测资源文件是否上传成功*/
-                if (!string.IsNullOrEmpty(msg1)) throw new NotSupportedException(msg1);
+                if (!string.IsNullOrEmpty(assetError)) throw new NotSupportedException(assetError);
                 // The meta is serialized only after this assignment, so the stored file carries
                 // the new asset identifier.
                 meta.Asset.Identification = assetIdentifier;
