@@ -53,10 +53,10 @@ namespace NAssetsDatabase.NAssets
                 File.WriteAllText(meta.AbsolutePath, _serializer.Serialize(meta as AssetMeta));
                 
                 /*资源文件上传成功，meta文件上传*/
-                _ndrResourceFactory.Add(meta.AbsolutePath, (metaIdentifier, msg2) =>
+                _ndrResourceFactory.Add(meta.AbsolutePath, (metaIdentifier, metaError) =>
                 {
                     /*检测meta文件是否上传成功*/
-                    if (!string.IsNullOrEmpty(msg2)) throw new NotSupportedException(msg2);
+                    if (!string.IsNullOrEmpty(metaError)) throw new NotSupportedException(metaError);
                     meta.Identifier = metaIdentifier;
                     handler.Invoke(metaIdentifier);
                 });
