@@ -221,10 +221,10 @@ namespace CEF
         {
             switch (cefCursorType)
             {
-                case 1: return (int)HCursor.IDC_CROSS;
-                case 2: return (int)HCursor.IDC_HAND;
-                case 3: return (int)HCursor.IDC_IBEAM;
-                case 4: return (int)HCursor.IDC_WAIT;
+                case (int)BriteRix.CeHCursor.CT_CROSS: return (int)HCursor.IDC_CROSS;
+                case (int)BriteRix.CeHCursor.CT_HAND: return (int)HCursor.IDC_HAND;
+                case (int)BriteRix.CeHCursor.CT_IBEAM: return (int)HCursor.IDC_IBEAM;
+                case (int)BriteRix.CeHCursor.CT_WAIT: return (int)HCursor.IDC_WAIT;
                 default: return (int)HCursor.IDC_ARROW;
             }
         }
