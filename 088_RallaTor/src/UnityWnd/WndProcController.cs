@@ -35,7 +35,7 @@ namespace RallaTor.UnityWnd
         {
             bool isStop = true;
             // 0x004A is WM_COPYDATA; every other message passes through without being read.
-            if (message == 0x004A)
+            if (message == ImportFromDLL.WM_COPYDATA)
             {
                 // Any exception from marshalling or from the listener is swallowed so it never
                 // leaves the window procedure.
