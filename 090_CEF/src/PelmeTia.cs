@@ -342,7 +342,7 @@ namespace CEF
             _webComponent.RegisterEvent(1024,   new Action<string>(OnQuestionAction));
             _webComponent.RegisterEvent(8,      new Action<string>(OnCompleteWordCardLoaded));
             _webComponent.RegisterEvent(40001,  new Action<string>(OnCompleteWordCardLoaded));
-            _webComponent.RegisterEvent(74,     new Action<int, string>(OnReceiveCopyDataCallback));
+            _webComponent.RegisterEvent(KitMessageHandler.WM_COPYDATA, new Action<int, string>(OnReceiveCopyDataCallback));
             _webComponent.RegisterEvent(1025,   new Action<string>(OnReceiveCursorChange));
             _webComponent.RegisterEvent(40006,  new Action<string>(OnReceiveLoadingState));
             _webComponent.RegisterEvent(40003,  new Action<string>(OnReceiveInvokeNotify));
@@ -363,7 +363,7 @@ namespace CEF
             _webComponent.RemoveEvent(1024, new Action<string>(OnQuestionAction));
             _webComponent.RemoveEvent(8, new Action<string>(OnCompleteWordCardLoaded));
             _webComponent.RemoveEvent(40001, new Action<string>(OnCompleteWordCardLoaded));
-            _webComponent.RemoveEvent(74, new Action<int, string>(OnReceiveCopyDataCallback));
+            _webComponent.RemoveEvent(KitMessageHandler.WM_COPYDATA, new Action<int, string>(OnReceiveCopyDataCallback));
             _webComponent.RemoveEvent(1025, new Action<string>(OnReceiveCursorChange));
             _webComponent.RemoveEvent(40006, new Action<string>(OnReceiveLoadingState));
             _webComponent.RemoveEvent(40003, new Action<string>(OnReceiveInvokeNotify));
