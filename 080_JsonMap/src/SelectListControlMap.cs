@@ -38,14 +38,14 @@ namespace JsonMap
 				// The cast assumes Labels holds a JSON array. An empty array yields an empty list,
 				// and each element is taken by its string value.
 				var items = (SimpleJSON.JSONArray)jsonObj[Labels];
-				var items1=new string[items.Count];
+				var labels=new string[items.Count];
 				for(var i=0;i<items.Count;i++)
 				{
-					items1[i] = items[i].Value;
+					labels[i] = items[i].Value;
 				}
 				// Assigns a new list rather than editing the existing one, so earlier labels are
 				// replaced wholesale.
-				selectListControl.Labels = new List<string>(items1);
+				selectListControl.Labels = new List<string>(labels);
 			}
 			var p = obj as Common._3dpControl.Control;
 			if(p!=null&&!p.Is3dpControl)p.OnDeserialized();
