@@ -87,20 +87,20 @@ namespace SRInputEventSystemLib
         /// </summary>
         private void MouseButton()
         {
-            bool key0 = false;
-            bool key1 = false;
+            bool positiveHeld = false;
+            bool negativeHeld = false;
 
-            key0 = SRVLInputManager.GetKey(PositiveButton);
-            key1 = SRVLInputManager.GetKey(NegativeButton);
+            positiveHeld = SRVLInputManager.GetKey(PositiveButton);
+            negativeHeld = SRVLInputManager.GetKey(NegativeButton);
 
             rawValue = 0f;
 
-            if (key0 && key1)
+            if (positiveHeld && negativeHeld)
             {
                 return;
             }
 
-            if (key0)
+            if (positiveHeld)
             {
                 // With snap, pressing the opposite direction resets value to 0 first instead of
                 // ramping back through the gap.
@@ -115,7 +115,7 @@ namespace SRInputEventSystemLib
                 value = Mathf.Min(1, value);
                 rawValue = 1f;
             }
-            else if (key1)
+            else if (negativeHeld)
             {
                 if (snap && value > 0) { value = 0; }
                 else
