@@ -117,19 +117,19 @@ public class SRAssetBoundleLoader : MonoBehaviour
 			try
 			{
 				AssetBundle assetBundle = (request.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
-				string text = null;
+				string assetName = null;
 				string[] allAssetNames = assetBundle.GetAllAssetNames();
-				foreach (string text2 in allAssetNames)
+				foreach (string candidate in allAssetNames)
 				{
-					if (text2.ToLower().Contains(".prefab") || text2.ToLower().Contains(".shader") || text2.ToLower().Contains(".mat"))
+					if (candidate.ToLower().Contains(".prefab") || candidate.ToLower().Contains(".shader") || candidate.ToLower().Contains(".mat"))
 					{
-						text = text2;
+						assetName = candidate;
 						break;
 					}
 				}
-				if (text != null)
+				if (assetName != null)
 				{
-					t = assetBundle.LoadAsset(text) as T;
+					t = assetBundle.LoadAsset(assetName) as T;
 				}
 				assetBundle.Unload(unloadAllLoadedObjects: false);
 			}
