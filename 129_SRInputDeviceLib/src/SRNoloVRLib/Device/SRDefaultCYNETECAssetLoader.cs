@@ -82,10 +82,10 @@ namespace SRNoloVRLib.Device
 			}
 			else if (handleIndex == 2)
 			{
-				string path2 = Path.Combine(SRVLInputManager.ResFileManager.ConfigRootPath, "SRInputDeviceLib/CommonPart/HandSkin/ShouTaoYou_skin.assetbundle");
-				if (File.Exists(path2))
+				string path = Path.Combine(SRVLInputManager.ResFileManager.ConfigRootPath, "SRInputDeviceLib/CommonPart/HandSkin/ShouTaoYou_skin.assetbundle");
+				if (File.Exists(path))
 				{
-					SRAssetBoundleLoader.Instance.LoadAssetBundle(path2, "ShouTaoYou_skin.assetbundle", delegate(GameObject tempGameObject)
+					SRAssetBoundleLoader.Instance.LoadAssetBundle(path, "ShouTaoYou_skin.assetbundle", delegate(GameObject tempGameObject)
 					{
 						if (tempGameObject != null)
 						{
