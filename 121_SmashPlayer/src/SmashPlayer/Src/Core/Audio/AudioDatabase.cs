@@ -107,14 +107,14 @@ namespace SmashPlayer.Src.Core.Audio
                 result = current.TryDeliver();
             }
 
-            bool result2 = false;
+            bool backgroundDelivered = false;
             if (!background.deliverFinished)
             {
                 // The background buffer delivers only packets whose running end fits within the
                 // floored timeSamples. The current buffer delivers all of its packets.
-                result2 = background.TryDeliver(Mathf.FloorToInt(timeSamples));
+                backgroundDelivered = background.TryDeliver(Mathf.FloorToInt(timeSamples));
             }
-            return result || result2;
+            return result || backgroundDelivered;
         }
 
         public bool TryPlay(int timeSamples)
