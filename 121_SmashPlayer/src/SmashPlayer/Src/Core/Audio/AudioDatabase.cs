@@ -136,12 +136,10 @@ namespace SmashPlayer.Src.Core.Audio
                 return true;
             }
 
-            bool result1 = false;
             bool reDelivery;
             // A split makes this return false. The passed object now carries the tail, which has
             // to be received again.
-            result1 = this.TryAddPacket(packet as AudioPacket, out reDelivery) && !reDelivery;
-            return result1;
+            return this.TryAddPacket(packet as AudioPacket, out reDelivery) && !reDelivery;
         }
 
         public override bool CanReceive()
