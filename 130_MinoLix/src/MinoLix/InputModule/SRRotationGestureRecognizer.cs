@@ -299,10 +299,10 @@ namespace MinoLix.InputModule {
 		private bool IsFingersRotateMove(SRTouch finger0, SRTouch finger1 ,Vector2 prePos0 ,Vector2 prePos1)
 		{
 			var temp1 = finger1.position - finger0.position;
-			var temp2 = prePos1 - prePos0;
+			var previousSpan = prePos1 - prePos0;
 
-			float angle0 = Vector2.Angle(temp2, finger0.deltaPosition);
-			float angle1 = Vector2.Angle(temp2, finger1.deltaPosition);
+			float angle0 = Vector2.Angle(previousSpan, finger0.deltaPosition);
+			float angle1 = Vector2.Angle(previousSpan, finger1.deltaPosition);
 
 			if (angle0 > 180) {
 				angle0 = 360 - angle0;
