@@ -298,7 +298,6 @@ namespace MinoLix.InputModule {
 		/// </summary> */
 		private bool IsFingersRotateMove(SRTouch finger0, SRTouch finger1 ,Vector2 prePos0 ,Vector2 prePos1)
 		{
-			var temp1 = finger1.position - finger0.position;
 			var previousSpan = prePos1 - prePos0;
 
 			float angle0 = Vector2.Angle(previousSpan, finger0.deltaPosition);
