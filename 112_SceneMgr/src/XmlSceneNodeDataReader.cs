@@ -262,12 +262,12 @@ namespace SceneMgr
                     XmlSceneNodeDataReader sceneNodeDataReader = new XmlSceneNodeDataReader(childElement, loadSceneData);
 
                     //判断是否是"根场景节点"
-                    bool flag1 = sceneNodeDataReader.isRoot;
+                    bool isRootHolder = sceneNodeDataReader.isRoot;
                     //判断是否是"根场景节点类型"
-                    bool flag2 = sceneNodeDataReader.Node == loadSceneData.rootNode;
+                    bool isSceneRootNode = sceneNodeDataReader.Node == loadSceneData.rootNode;
                     // Link3DP/Copy3DP holders and the scene's own root node are not reparented
                     // here; they are placed by their own loading.
-                    if (!(flag1 || flag2))
+                    if (!(isRootHolder || isSceneRootNode))
                     {
                         // Children of the loader's root are parented under it but registered in
                         // the hierarchy under the scene object, with the last flag false.
