@@ -144,9 +144,9 @@ namespace SRInputDeviceLib
             config.strNegativeButton = axisJson["NagativeBtn"].AsString;
             config.strAltPositiveButton = axisJson["AltPostiveBtn"].AsString;
             config.strAltNegativeButton = axisJson["AltNagativeBtn"].AsString;
-            config.gravity = (float)axisJson["Gravity"].AsFloat;
-            config.dead = (float)axisJson["Dead"].AsFloat;
-            config.sensitivity = (float)axisJson["Sensitivity"].AsFloat;
+            config.gravity = axisJson["Gravity"].AsFloat;
+            config.dead = axisJson["Dead"].AsFloat;
+            config.sensitivity = axisJson["Sensitivity"].AsFloat;
             config.snap = axisJson["Snap"].AsBool;
             config.invert = axisJson["Invert"].AsBool;
             config.type = axisJson["Type"].AsUint;
@@ -162,9 +162,9 @@ namespace SRInputDeviceLib
             config.strNegativeButton = axisJson["NagativeBtn"].AsString;
             config.strAltPositiveButton = axisJson["AltPostiveBtn"].AsString;
             config.strAltNegativeButton = axisJson["AltNagativeBtn"].AsString;
-            config.gravity = (float)axisJson["Gravity"].AsFloat;
-            config.dead = (float)axisJson["Dead"].AsFloat;
-            config.sensitivity = (float)axisJson["Sensitivity"].AsFloat;
+            config.gravity = axisJson["Gravity"].AsFloat;
+            config.dead = axisJson["Dead"].AsFloat;
+            config.sensitivity = axisJson["Sensitivity"].AsFloat;
             config.snap = axisJson["Snap"].AsBool;
             config.invert = axisJson["Invert"].AsBool;
             config.type = axisJson["Type"].AsUint;
