@@ -294,7 +294,7 @@ namespace MinoLix.VLEventSystems
 				catch (Exception e)
 				{
 					IEventSystemHandler eventSystemHandler = list[i];
-					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, ((object)eventSystemHandler).GetType().Name), e));
+					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, eventSystemHandler.GetType().Name), e));
 					continue;
 				}
 				try
@@ -639,7 +639,7 @@ namespace MinoLix.VLEventSystems
 				catch (Exception e)
 				{
 					ISREventComponent srEventComponent = parentContain[i];
-					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, ((object)srEventComponent).GetType().Name), e));
+					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, srEventComponent.GetType().Name), e));
 					continue;
 				}
 				try
@@ -681,7 +681,7 @@ namespace MinoLix.VLEventSystems
 				catch (Exception e)
 				{
 					ISREventComponent srEventComponent = parentContain[i];
-					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, ((object)srEventComponent).GetType().Name), e));
+					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, srEventComponent.GetType().Name), e));
 					continue;
 				}
 				try
