@@ -293,8 +293,7 @@ namespace MinoLix.VLEventSystems
 				}
 				catch (Exception e)
 				{
-					IEventSystemHandler eventSystemHandler = list[i];
-					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, eventSystemHandler.GetType().Name), e));
+					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, list[i].GetType().Name), e));
 					continue;
 				}
 				try
@@ -638,8 +637,7 @@ namespace MinoLix.VLEventSystems
 				}
 				catch (Exception e)
 				{
-					ISREventComponent srEventComponent = parentContain[i];
-					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, srEventComponent.GetType().Name), e));
+					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, parentContain[i].GetType().Name), e));
 					continue;
 				}
 				try
@@ -680,8 +678,7 @@ namespace MinoLix.VLEventSystems
 				}
 				catch (Exception e)
 				{
-					ISREventComponent srEventComponent = parentContain[i];
-					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, srEventComponent.GetType().Name), e));
+					Debug.LogException(new Exception(string.Format("Type {0} expected {1} received.", typeof(T).Name, parentContain[i].GetType().Name), e));
 					continue;
 				}
 				try
