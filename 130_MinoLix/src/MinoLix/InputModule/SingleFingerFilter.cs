@@ -28,7 +28,7 @@ namespace MinoLix.InputModule
 			{
 				// Matches by reference identity only, so an equal but distinct SRTouch instance is
 				// not kept.
-				if ((object)touch == (object)Finger)
+				if (touch == Finger)
 					return fingerList;
 			}
             return emptyList;
