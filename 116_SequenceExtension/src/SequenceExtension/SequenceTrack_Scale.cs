@@ -49,7 +49,7 @@ namespace SequenceExtension
             Track_KeyFrame_Vector3 start = listKeyFrame[beginIndex] as Track_KeyFrame_Vector3;
             Track_KeyFrame_Vector3 end = listKeyFrame[keyframeIndex] as Track_KeyFrame_Vector3;
             // The 1f factor forces float division, so t is not truncated to zero between keys.
-            float t = (float)(1f * (frameCount - start.keyframe)) / (float)(end.keyframe - start.keyframe);
+            float t = 1f * (frameCount - start.keyframe) / (float)(end.keyframe - start.keyframe);
             return Vector3.Lerp(start.data, end.data, t);
         }
 
