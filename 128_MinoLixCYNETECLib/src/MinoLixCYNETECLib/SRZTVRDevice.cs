@@ -313,13 +313,13 @@ namespace MinoLixCYNETECLib
             foreach (var keyCode1 in Enum.GetValues(typeof(SRInputDeviceLib.VLKeyCode)))
             {
                 var keyCode = (SRInputDeviceLib.VLKeyCode) keyCode1;
-                if ((int) keyCode >= 731 && (int) keyCode <= 748)
+                if (keyCode >= SRInputDeviceLib.VLKeyCode.Nolo_TouchPad_L && keyCode <= SRInputDeviceLib.VLKeyCode.Nolo_TouchPadRight_R)
                 {
-                    if ((int) keyCode >= 731 && (int) keyCode <= 739)
+                    if (keyCode >= SRInputDeviceLib.VLKeyCode.Nolo_TouchPad_L && keyCode <= SRInputDeviceLib.VLKeyCode.Nolo_TouchPadRight_L)
                     {
                         _noloLeftKeyCodeList.Add(keyCode);
                     }
-                    else if ((int) keyCode >= 740 && (int) keyCode <= 748)
+                    else if (keyCode >= SRInputDeviceLib.VLKeyCode.Nolo_TouchPad_R && keyCode <= SRInputDeviceLib.VLKeyCode.Nolo_TouchPadRight_R)
                     {
                         _noloRightKeyCodeList.Add(keyCode);
                     }
