@@ -310,9 +310,9 @@ namespace MinoLixCYNETECLib
             _noloRightKeyCodeList.Clear();
             // Only values defined in VLKeyCode are collected. A code in s_codeinfosList without a
             // matching enum member ends up in none of the three lists.
-            foreach (var keyCode1 in Enum.GetValues(typeof(SRInputDeviceLib.VLKeyCode)))
+            foreach (var enumValue in Enum.GetValues(typeof(SRInputDeviceLib.VLKeyCode)))
             {
-                var keyCode = (SRInputDeviceLib.VLKeyCode) keyCode1;
+                var keyCode = (SRInputDeviceLib.VLKeyCode) enumValue;
                 if (keyCode >= SRInputDeviceLib.VLKeyCode.Nolo_TouchPad_L && keyCode <= SRInputDeviceLib.VLKeyCode.Nolo_TouchPadRight_R)
                 {
                     if (keyCode >= SRInputDeviceLib.VLKeyCode.Nolo_TouchPad_L && keyCode <= SRInputDeviceLib.VLKeyCode.Nolo_TouchPadRight_L)
