@@ -22,7 +22,7 @@ public class MinoLixOculusKeyCode : IMinoLixKeyCode
         {
             // Only the enum members in the inclusive range 801 to 814 belong to this device.
             // Values that repeat inside that range are added again for each name.
-            if ((int)key <= 814 && (int)key >= 801)
+            if (key <= VLKeyCode.SRInput_ButtonEnter && key >= VLKeyCode.OVRInput_Button_One)
                 keyCodes.Add(key);
         }
     }
