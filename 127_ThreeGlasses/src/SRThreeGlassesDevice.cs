@@ -180,9 +180,9 @@ public class SRThreeGlassesDevice
         anyKeyDown();
         anyKeyUp();
 
-        // The bound 719+1 covers 701..720, the same as the table; every code in that range must be
+        // The bound covers 701..720, the same as the table; every code in that range must be
         // present or GetKeyCodeInfo returns null.
-        for (VLKeyCode vlKeyCode = (VLKeyCode)Value; vlKeyCode <= ((VLKeyCode)719+1); vlKeyCode = (VLKeyCode)((int)vlKeyCode+1))
+        for (VLKeyCode vlKeyCode = (VLKeyCode)Value; vlKeyCode <= VLKeyCode.ThreeGlasses_HMD_Exit; vlKeyCode = (VLKeyCode)((int)vlKeyCode+1))
         {
             GetKey(vlKeyCode);
             GetKeyDown(vlKeyCode);
@@ -202,11 +202,11 @@ public class SRThreeGlassesDevice
         // Looked up before the range check, so a code outside the table throws here instead of
         // reaching return false.
         input = Instance.GetKeyCodeInfo(ekey).v;
-        if (ekey >= (VLKeyCode)Value && ekey <= (VLKeyCode)708)
+        if (ekey >= (VLKeyCode)Value && ekey <= VLKeyCode.ThreeGlasses_R_RockerRight)
         {
             return ThreeGlasses.TGInput.GetRocker(input.input, input.key);
         }
-        else if (ekey >= (VLKeyCode)709 && ekey <= (VLKeyCode)720)
+        else if (ekey >= VLKeyCode.ThreeGlasses_L_Trigger && ekey <= VLKeyCode.ThreeGlasses_HMD_Exit)
         {
             return ThreeGlasses.TGInput.GetKey(input.input, input.key);
         }
@@ -221,7 +221,7 @@ public class SRThreeGlassesDevice
     {
         // Stops at the first pressed key, so the time grows by one deltaTime per frame no matter
         // how many keys are down.
-        for (VLKeyCode vlKeyCode = (VLKeyCode)Value; vlKeyCode <= ((VLKeyCode)720); vlKeyCode = (VLKeyCode)((int)vlKeyCode + 1))
+        for (VLKeyCode vlKeyCode = (VLKeyCode)Value; vlKeyCode <= VLKeyCode.ThreeGlasses_HMD_Exit; vlKeyCode = (VLKeyCode)((int)vlKeyCode + 1))
         {
             if (GetThreeGlassKey(vlKeyCode))
             {
@@ -267,7 +267,7 @@ public class SRThreeGlassesDevice
     {
         // Any key still held keeps the shared state as it is; only once every key is released does
         // it report UP.
-        for (VLKeyCode vlKeyCode = (VLKeyCode)Value; vlKeyCode <= ((VLKeyCode)720); vlKeyCode = (VLKeyCode)((int)vlKeyCode + 1))
+        for (VLKeyCode vlKeyCode = (VLKeyCode)Value; vlKeyCode <= VLKeyCode.ThreeGlasses_HMD_Exit; vlKeyCode = (VLKeyCode)((int)vlKeyCode + 1))
         {
             if (GetThreeGlassKey(vlKeyCode))
             {
