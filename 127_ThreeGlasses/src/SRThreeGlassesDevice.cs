@@ -98,25 +98,25 @@ public class SRThreeGlassesDevice
         glassesKeyCodeList = new List<VLKeyCode>
         {
             (VLKeyCode)Value,	// 左手柄面板上
-            (VLKeyCode)702,		// 左手柄面板下
-            (VLKeyCode)703,		// 左手柄面板左
-            (VLKeyCode)704,		// 左手柄面板右
-            (VLKeyCode)709,		// 左手柄Trigger键
-            (VLKeyCode)710,     // 左手柄后退键
-            (VLKeyCode)711,     // 左手柄左侧键
-            (VLKeyCode)712,     // 左手柄右侧键
-            (VLKeyCode)713,     // 左手柄Menu键
-            (VLKeyCode)705,		// 右手柄面板上
-            (VLKeyCode)706,		// 右手柄面板下
-            (VLKeyCode)707,		// 右手柄面板左
-            (VLKeyCode)708,		// 右手柄面板右
-            (VLKeyCode)714,     // 右手柄Trigger键
-            (VLKeyCode)715,     // 右手柄后退键
-            (VLKeyCode)716,     // 右手柄左侧键
-            (VLKeyCode)717,     // 右手柄右侧键
-            (VLKeyCode)718,     // 右手柄Menu键
-            (VLKeyCode)719,     // 眼镜菜单键
-            (VLKeyCode)720      // 眼镜退出键
+            VLKeyCode.ThreeGlasses_L_RockerDown,		// 左手柄面板下
+            VLKeyCode.ThreeGlasses_L_RockerLeft,		// 左手柄面板左
+            VLKeyCode.ThreeGlasses_L_RockerRight,		// 左手柄面板右
+            VLKeyCode.ThreeGlasses_L_Trigger,		// 左手柄Trigger键
+            VLKeyCode.ThreeGlasses_L_Back,     // 左手柄后退键
+            VLKeyCode.ThreeGlasses_L_LeftSide,     // 左手柄左侧键
+            VLKeyCode.ThreeGlasses_L_RightSide,     // 左手柄右侧键
+            VLKeyCode.ThreeGlasses_L_Menu,     // 左手柄Menu键
+            VLKeyCode.ThreeGlasses_R_RockerUp,		// 右手柄面板上
+            VLKeyCode.ThreeGlasses_R_RockerDown,		// 右手柄面板下
+            VLKeyCode.ThreeGlasses_R_RockerLeft,		// 右手柄面板左
+            VLKeyCode.ThreeGlasses_R_RockerRight,		// 右手柄面板右
+            VLKeyCode.ThreeGlasses_R_Trigger,     // 右手柄Trigger键
+            VLKeyCode.ThreeGlasses_R_Back,     // 右手柄后退键
+            VLKeyCode.ThreeGlasses_R_LeftSide,     // 右手柄左侧键
+            VLKeyCode.ThreeGlasses_R_RightSide,     // 右手柄右侧键
+            VLKeyCode.ThreeGlasses_R_Menu,     // 右手柄Menu键
+            VLKeyCode.ThreeGlasses_HMD_Menu,     // 眼镜菜单键
+            VLKeyCode.ThreeGlasses_HMD_Exit      // 眼镜退出键
         };
         m_deviceKeyNamedic = new Dictionary<string, VLKeyCode>();
     }
@@ -136,25 +136,25 @@ public class SRThreeGlassesDevice
         // press state.
         keyCodeInfos.Clear();
         keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)Value, SRVLKeyName.GlassesViveKeyName[0], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRockerUp, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)702, SRVLKeyName.GlassesViveKeyName[1], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRockerDown, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)703, SRVLKeyName.GlassesViveKeyName[2], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRockerLeft, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)704, SRVLKeyName.GlassesViveKeyName[3], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRockerRight, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)709, SRVLKeyName.GlassesViveKeyName[4], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandTriggerWeak, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)710, SRVLKeyName.GlassesViveKeyName[5], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandBack, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)711, SRVLKeyName.GlassesViveKeyName[6], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandLeftSide, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)712, SRVLKeyName.GlassesViveKeyName[7], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRightSide, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)713, SRVLKeyName.GlassesViveKeyName[8], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandMenu, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)705, SRVLKeyName.GlassesViveKeyName[9], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerUp, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)706, SRVLKeyName.GlassesViveKeyName[10], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerDown, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)707, SRVLKeyName.GlassesViveKeyName[11], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerLeft, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)708, SRVLKeyName.GlassesViveKeyName[12], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerRight, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)714, SRVLKeyName.GlassesViveKeyName[13], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandTriggerWeak, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)715, SRVLKeyName.GlassesViveKeyName[14], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandBack, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)716, SRVLKeyName.GlassesViveKeyName[15], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandLeftSide, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)717, SRVLKeyName.GlassesViveKeyName[16], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRightSide, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)718, SRVLKeyName.GlassesViveKeyName[17], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandMenu, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)719, SRVLKeyName.GlassesViveKeyName[18], new DeviceTGInput(ThreeGlasses.InputType.HMD, ThreeGlasses.InputKey.HmdMenu, new DeviceKeyData())));
-        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo((VLKeyCode)720, SRVLKeyName.GlassesViveKeyName[19], new DeviceTGInput(ThreeGlasses.InputType.HMD, ThreeGlasses.InputKey.HmdExit, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_RockerDown, SRVLKeyName.GlassesViveKeyName[1], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRockerDown, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_RockerLeft, SRVLKeyName.GlassesViveKeyName[2], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRockerLeft, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_RockerRight, SRVLKeyName.GlassesViveKeyName[3], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRockerRight, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_Trigger, SRVLKeyName.GlassesViveKeyName[4], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandTriggerWeak, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_Back, SRVLKeyName.GlassesViveKeyName[5], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandBack, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_LeftSide, SRVLKeyName.GlassesViveKeyName[6], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandLeftSide, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_RightSide, SRVLKeyName.GlassesViveKeyName[7], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandRightSide, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_L_Menu, SRVLKeyName.GlassesViveKeyName[8], new DeviceTGInput(ThreeGlasses.InputType.LeftWand, ThreeGlasses.InputKey.WandMenu, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_RockerUp, SRVLKeyName.GlassesViveKeyName[9], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerUp, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_RockerDown, SRVLKeyName.GlassesViveKeyName[10], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerDown, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_RockerLeft, SRVLKeyName.GlassesViveKeyName[11], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerLeft, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_RockerRight, SRVLKeyName.GlassesViveKeyName[12], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRockerRight, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_Trigger, SRVLKeyName.GlassesViveKeyName[13], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandTriggerWeak, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_Back, SRVLKeyName.GlassesViveKeyName[14], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandBack, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_LeftSide, SRVLKeyName.GlassesViveKeyName[15], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandLeftSide, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_RightSide, SRVLKeyName.GlassesViveKeyName[16], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandRightSide, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_R_Menu, SRVLKeyName.GlassesViveKeyName[17], new DeviceTGInput(ThreeGlasses.InputType.RightWand, ThreeGlasses.InputKey.WandMenu, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_HMD_Menu, SRVLKeyName.GlassesViveKeyName[18], new DeviceTGInput(ThreeGlasses.InputType.HMD, ThreeGlasses.InputKey.HmdMenu, new DeviceKeyData())));
+        keyCodeInfos.Add(new ThreeGlassKeyCodeInfo(VLKeyCode.ThreeGlasses_HMD_Exit, SRVLKeyName.GlassesViveKeyName[19], new DeviceTGInput(ThreeGlasses.InputType.HMD, ThreeGlasses.InputKey.HmdExit, new DeviceKeyData())));
 
     }
 
