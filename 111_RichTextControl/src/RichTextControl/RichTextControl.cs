@@ -240,8 +240,7 @@ namespace RichTextControl
         public Character GetCharacterFromPosition( Vector2 localMousePos )
         {
             var index = _text.CachedTextPopulator.GetCharacterIndexFromPosition( localMousePos );
-            var character = _text.CachedTextPopulator.GetCharacter( index );
-            return character;
+            return _text.CachedTextPopulator.GetCharacter( index );
         }
 
         /// <summary>
@@ -250,8 +249,7 @@ namespace RichTextControl
         /// </summary>
         public T GetMarker<T>() where T : IMarker , new()
         {
-            var ret = _text.TagMarker.GetMarker<T>();
-            return ret;
+            return _text.TagMarker.GetMarker<T>();
         }
 
 
