@@ -24,8 +24,7 @@ namespace ScrollBarControl
             GameObject controlobj = creator.Create();
             // Mount both wraps the parts and adds ScrollBarControl, so the cast returns that
             // control.
-            var contorl = Mount(controlobj) as ScrollBarControl;
-            return contorl;
+            return Mount(controlobj) as ScrollBarControl;
         }
 
         /// <summary>
@@ -60,8 +59,7 @@ namespace ScrollBarControl
             #endregion
 
             // 创建控件
-            var contorl = controlTemplate.AddComponentAndInitialize<ScrollBarControl>();
-            return contorl;
+            return controlTemplate.AddComponentAndInitialize<ScrollBarControl>();
         }
 
         private IControl MountImage(GameObject controlTemplate)
