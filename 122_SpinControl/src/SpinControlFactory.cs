@@ -18,8 +18,7 @@ namespace SpinControl
         {
             var creator = new SpinCreator();
             var gameObject = creator.Create();
-            var control = Mount(gameObject) as SpinControl;
-            return control;
+            return Mount(gameObject) as SpinControl;
         }
 
         /// <summary>
