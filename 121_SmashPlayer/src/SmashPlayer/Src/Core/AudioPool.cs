@@ -18,8 +18,7 @@ namespace SmashPlayer.Src.Core
         {
             // audioBuffer is shown in bytes (4 per float), bufferPool in bytes, and Object as a
             // count of created packets.
-            string str = string.Format("[audioBuffer]:{0}\n[bufferPool]:{1}\nObject:{2}\n", audioBufferPool.bufferLengthAll * 4, bufferPool.bufferLengthAll, audioSamplingDataPool.countAll);
-            return str;
+            return string.Format("[audioBuffer]:{0}\n[bufferPool]:{1}\nObject:{2}\n", audioBufferPool.bufferLengthAll * 4, bufferPool.bufferLengthAll, audioSamplingDataPool.countAll);
         }
 
         public float[] GetAudioBuffer(int length)
