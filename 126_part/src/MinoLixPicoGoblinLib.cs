@@ -223,9 +223,7 @@ public class PicoGoblinDevice
         else if (value.m_key == Pvr_KeyCode.TOUCHPAD)
             return false;
 
-        bool b = Pvr_UnitySDKAPI.Controller.UPvr_GetKeyDown(value.m_controllerIndex, value.m_key);
-
-        return b;
+        return Pvr_UnitySDKAPI.Controller.UPvr_GetKeyDown(value.m_controllerIndex, value.m_key);
     }
 
 
@@ -248,8 +246,7 @@ public class PicoGoblinDevice
         else if (value.m_key == Pvr_KeyCode.TOUCHPAD)
             return false;
 
-        bool b = Pvr_UnitySDKAPI.Controller.UPvr_GetKey(value.m_controllerIndex, value.m_key);
-        return b;
+        return Pvr_UnitySDKAPI.Controller.UPvr_GetKey(value.m_controllerIndex, value.m_key);
     }
 
 
@@ -273,8 +270,7 @@ public class PicoGoblinDevice
             return false;
 
 
-        bool b = Pvr_UnitySDKAPI.Controller.UPvr_GetKeyUp(value.m_controllerIndex, value.m_key);
-        return b;
+        return Pvr_UnitySDKAPI.Controller.UPvr_GetKeyUp(value.m_controllerIndex, value.m_key);
     }
 
 
@@ -296,8 +292,7 @@ public class PicoGoblinDevice
         else if (value.m_key == Pvr_KeyCode.TOUCHPAD)
             return false;
 
-        bool b = Pvr_UnitySDKAPI.Controller.UPvr_GetKeyDown(value.m_controllerIndex, value.m_key);
-        return b;
+        return Pvr_UnitySDKAPI.Controller.UPvr_GetKeyDown(value.m_controllerIndex, value.m_key);
     }
 
 
@@ -320,8 +315,7 @@ public class PicoGoblinDevice
             return false;
 
 
-        bool b = Pvr_UnitySDKAPI.Controller.UPvr_GetKey(value.m_controllerIndex, value.m_key);
-        return b;
+        return Pvr_UnitySDKAPI.Controller.UPvr_GetKey(value.m_controllerIndex, value.m_key);
     }
 
 
@@ -344,8 +338,7 @@ public class PicoGoblinDevice
             return false;
 
 
-        bool b = Pvr_UnitySDKAPI.Controller.UPvr_GetKeyUp(value.m_controllerIndex, value.m_key);
-        return b;
+        return Pvr_UnitySDKAPI.Controller.UPvr_GetKeyUp(value.m_controllerIndex, value.m_key);
     }
 
 
