@@ -164,7 +164,7 @@ public class PicoGoblinDevice
     /// <returns><c>true</c>, if any key down was gotten, <c>false</c> otherwise.</returns>
     public bool GetAnyKeyDown()
     {
-        bool flag = false;
+        bool anyDown = false;
         // The raw SDK state is queried without any direction filter. All five touchpad codes ask
         // the same TOUCHPAD button, so any touchpad press counts here whatever its direction.
         // Codes without a row are skipped.
@@ -174,10 +174,10 @@ public class PicoGoblinDevice
             if (picoButton == null)
                 continue;
 
-            flag |= Pvr_UnitySDKAPI.Controller.UPvr_GetKeyDown(picoButton.m_controllerIndex, picoButton.m_key);
+            anyDown |= Pvr_UnitySDKAPI.Controller.UPvr_GetKeyDown(picoButton.m_controllerIndex, picoButton.m_key);
         }
 
-        return flag;
+        return anyDown;
     }
 
     /// <summary>
@@ -186,16 +186,16 @@ public class PicoGoblinDevice
     /// <returns><c>true</c>, if any was gotten, <c>false</c> otherwise.</returns>
     public bool GetAny()
     {
-        bool flag = false;
+        bool anyHeld = false;
         foreach (var key in picoKeyCodeList)
         {
             PicoDataWarp picoButton = GetPicoButton(key);
             if (picoButton == null)
                 continue;
 
-            flag |= Pvr_UnitySDKAPI.Controller.UPvr_GetKey(picoButton.m_controllerIndex, picoButton.m_key);
+            anyHeld |= Pvr_UnitySDKAPI.Controller.UPvr_GetKey(picoButton.m_controllerIndex, picoButton.m_key);
         }
-        return flag;
+        return anyHeld;
     }
 
     
