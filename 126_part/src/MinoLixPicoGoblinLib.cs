@@ -351,8 +351,8 @@ public class PicoGoblinDevice
     {
         // Linear scan where the first matching row wins. Returns null until the map has been
         // built.
-        int num = keyCodeInfos.Count;
-        for (int i = 0; i < num; i++)
+        int count = keyCodeInfos.Count;
+        for (int i = 0; i < count; i++)
         {
             if (keyCodeInfos[i].vkeycode == key)
             {
@@ -370,8 +370,8 @@ public class PicoGoblinDevice
     /// <param name="key">Key.</param>
     public PicoDataWarp GetPicoButton(string key)
     {
-        int num = keyCodeInfos.Count;
-        for (int i = 0; i < num; i++)
+        int count = keyCodeInfos.Count;
+        for (int i = 0; i < count; i++)
         {
             if (keyCodeInfos[i].skeycode == key)
             {
