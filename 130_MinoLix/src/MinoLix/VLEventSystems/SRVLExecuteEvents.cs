@@ -617,7 +617,7 @@ namespace MinoLix.VLEventSystems
 			{
 				return false;
 			}
-			int num = 0;
+			int handlerCount = 0;
 
 			var eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null)
@@ -627,7 +627,7 @@ namespace MinoLix.VLEventSystems
 			
 			List<ISREventComponent> allComponent = eventObject.GetAllComponent();
 			List<ISREventComponent> parentContain = SRVLExecuteEvents.GetParentContain<T>(target, allComponent);
-			num += parentContain.Count;
+			handlerCount += parentContain.Count;
 			for (int i = 0; i < parentContain.Count; i++)
 			{
 				T arg;
@@ -649,12 +649,12 @@ namespace MinoLix.VLEventSystems
 					Debug.LogException(exception);
 				}
 			}
-			return num > 0;
+			return handlerCount > 0;
 		}
 
 		public static bool ExcuteEvent<T>(GameObject target, BaseEventData pointerEventData, SRVLExecuteEvents.EventFunction<T> functor, bool isExcute = true) where T : ISRVLEventSystemHandler
 		{
-			int num = 0;
+			int handlerCount = 0;
 			if (target == null)
 			{
 				return false;
@@ -668,7 +668,7 @@ namespace MinoLix.VLEventSystems
 			// A copy, because the upcast below calls GetParentContain again and refills the shared
 			// targetCom.
 			List<ISREventComponent> parentContain = new List<ISREventComponent>(SRVLExecuteEvents.GetParentContain<T>(target, allComponent));
-			num += parentContain.Count;
+			handlerCount += parentContain.Count;
 			for (int i = 0; i < parentContain.Count; i++)
 			{
 				T arg;
@@ -714,7 +714,7 @@ namespace MinoLix.VLEventSystems
 					Debug.LogException(exception);
 				}
 			}
-			return num > 0;
+			return handlerCount > 0;
 		}
 
 		/// <summary>
