@@ -31,23 +31,23 @@ public class SRObjectPool<T> where T : new()
 
 	public T Get()
 	{
-		T val;
+		T element;
 		if (stack.Count == 0)
 		{
 			// Without a factory, falls back to T's parameterless constructor, which the new()
 			// constraint guarantees.
-			val = ((actionOnNew == null) ? Activator.CreateInstance<T>() : actionOnNew());
+			element = ((actionOnNew == null) ? Activator.CreateInstance<T>() : actionOnNew());
 			CountAll++;
 		}
 		else
 		{
-			val = stack.Pop();
+			element = stack.Pop();
 		}
 		if (actionOnGet != null)
 		{
-			actionOnGet(val);
+			actionOnGet(element);
 		}
-		return val;
+		return element;
 	}
 
 	public void Release(T element)
