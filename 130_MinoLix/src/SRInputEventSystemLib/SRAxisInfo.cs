@@ -165,11 +165,11 @@ namespace SRInputEventSystemLib
                         oldpos = cursor.LockedPosition;
                     }
 
-                    var bchanged = _preLockMode == CursorLockMode.Locked && cursor.CursorLockMode != CursorLockMode.Locked;
-                    var bchanged1 = _preLockMode != CursorLockMode.Locked && cursor.CursorLockMode == CursorLockMode.Locked;
+                    var justUnlocked = _preLockMode == CursorLockMode.Locked && cursor.CursorLockMode != CursorLockMode.Locked;
+                    var justLocked = _preLockMode != CursorLockMode.Locked && cursor.CursorLockMode == CursorLockMode.Locked;
                     // On a lock-mode change the baseline jumps to the current position so the
                     // switch does not produce a spike.
-                    if (bchanged || bchanged1)
+                    if (justUnlocked || justLocked)
                     {
                         oldpos = dt.Value;
                     }
