@@ -44,7 +44,7 @@ namespace SRInputEventSystemLib
                     {
                         _eventObject = SREventFacade.eventObjManager.CreateEventObj();
 
-                        _eventObject.eventTriggerType = 22;
+                        _eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 
                         SREventFacade.eventObjManager.SetCommonEventObj(_eventObject);
                     }
