@@ -58,7 +58,7 @@ namespace MinoLix.InputModule
             eventFrameCount++;
         
             
-            IMinoLixGamePad namedGamePad = SRVLInputManager.GetGamePad(0);
+            IMinoLixGamePad namedGamePad = SRVLInputManager.GetGamePad((int)SRPlayerNo.One);
             // 当前的射线为空、或者当前的射线开关处于关闭状态，那么直接return 。若当前的射线不为空，且为开的状态，此时判断射线检测的结果
             if (namedGamePad != null && namedGamePad.Raycaster(SRRaycastMode.Pointer) != null &&
                 namedGamePad.Raycaster(SRRaycastMode.Pointer).enabled && SREventFacade.GestureMgr.GestureEnable)
