@@ -335,8 +335,8 @@ namespace SRInputDeviceLib
             var value = GetValue(json, strKey);
             if (value == null) return Default;
 
-            // Cast to uint; any conversion is done by AsUint.
-            return (uint)value.AsUint;
+            // Any conversion to uint is done by AsUint.
+            return value.AsUint;
         }
 
         public static ulong ReadULong(JsonData json, string strKey, ulong Default = 0)
