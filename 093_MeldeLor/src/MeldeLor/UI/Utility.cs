@@ -79,23 +79,23 @@ namespace MeldeLor.UI{
         public static string TimeParse(long duration)
         {
             string text = "";        
-            long num = duration / 60000;
-            long num2 = duration % 60000;
+            long minutes = duration / 60000;
+            long restMilliseconds = duration % 60000;
             // Rounding can turn 59.6 seconds into 60, giving "00:60" rather than carrying into
             // minutes.
-            long num3 = (long)System.Math.Round((double)((float)num2 / 1000f));
-            if (num < 10)
+            long seconds = (long)System.Math.Round((double)((float)restMilliseconds / 1000f));
+            if (minutes < 10)
             {
                 text += "0";
             }
         
             object obj = text;
-            text = string.Concat(new object[] { obj, num, ":" });
-            if (num3 < 10)
+            text = string.Concat(new object[] { obj, minutes, ":" });
+            if (seconds < 10)
             {
                 text += "0";
             }
-            text = string.Concat(new object[] { text, num3});      
+            text = string.Concat(new object[] { text, seconds});      
 
             return text;
         }
