@@ -89,8 +89,7 @@ namespace MeldeLor.UI{
                 text += "0";
             }
         
-            object obj = text;
-            text = string.Concat(new object[] { obj, minutes, ":" });
+            text = string.Concat(new object[] { text, minutes, ":" });
             if (seconds < 10)
             {
                 text += "0";
