@@ -130,7 +130,7 @@ namespace PanoramaFactory
         public Color[] Parse16Bmp(byte[] bytes, Color[] colors)
         {
             int temp = _width;
-            int temp1 = _width % 2;//补齐
+            int rowPadding = _width % 2;//补齐
             int r, g, b;
 
             // Compression 0 is read as 5-5-5; compression 3 is read as 5-6-5 with no bitmask
@@ -145,11 +145,11 @@ namespace PanoramaFactory
                         int temp2 = j * _width + i;
                         // Offsets 55 and 54 are the high and low bytes of each pixel after the
                         // header; widths with width % 2 not 0 skip 2 bytes of padding per row.
-                        r = bytes[temp2 * 2 + 55 + temp1 * 2 * j] << 1;
+                        r = bytes[temp2 * 2 + 55 + rowPadding * 2 * j] << 1;
                         r = r >> 3;
-                        g = ((bytes[temp2 * 2 + 55 + temp1 * 2 * j] << 6) & 0xFF) >> 3;
-                        g = g + (bytes[temp2 * 2 + 54 + temp1 * 2 * j] >> 5);
-                        b = (bytes[temp2 * 2 + 54 + temp1 * 2 * j]) & 0x1F;
+                        g = ((bytes[temp2 * 2 + 55 + rowPadding * 2 * j] << 6) & 0xFF) >> 3;
+                        g = g + (bytes[temp2 * 2 + 54 + rowPadding * 2 * j] >> 5);
+                        b = (bytes[temp2 * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
 
                         // Dividing by 32 maps 31 to about 0.97, not 1.
                         Color c = new Color((float)r / (float)32, (float)g / (float)32, (float)b / (float)32);
@@ -168,9 +168,9 @@ namespace PanoramaFactory
                         int temp2 = j * _width + i;
                         // Here the reads start at index 54, right after the header, and skip the
                         // same row padding.
-                        r = (bytes[temp2 * 2 + 55 + temp1 * 2 * j]) >> 3;
-                        g = ((bytes[temp2 * 2 + 55 + temp1 * 2 * j] << 3) & 0x3F) + (bytes[temp2 * 2 + 54 + temp1 * 2 * j] >> 5);
-                        b = (bytes[temp2 * 2 + 54 + temp1 * 2 * j]) & 0x1F;
+                        r = (bytes[temp2 * 2 + 55 + rowPadding * 2 * j]) >> 3;
+                        g = ((bytes[temp2 * 2 + 55 + rowPadding * 2 * j] << 3) & 0x3F) + (bytes[temp2 * 2 + 54 + rowPadding * 2 * j] >> 5);
+                        b = (bytes[temp2 * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
                         Color c = new Color((float)r / (float)32, (float)g / (float)63, (float)b / (float)32);
                         colors[temp2] = c;
                     }
