@@ -142,18 +142,18 @@ namespace PanoramaFactory
                 {
                     for (int j = 0; j < _height; ++j)
                     {
-                        int temp2 = j * _width + i;
+                        int pixelIndex = j * _width + i;
                         // Offsets 55 and 54 are the high and low bytes of each pixel after the
                         // header; widths with width % 2 not 0 skip 2 bytes of padding per row.
-                        r = bytes[temp2 * 2 + 55 + rowPadding * 2 * j] << 1;
+                        r = bytes[pixelIndex * 2 + 55 + rowPadding * 2 * j] << 1;
                         r = r >> 3;
-                        g = ((bytes[temp2 * 2 + 55 + rowPadding * 2 * j] << 6) & 0xFF) >> 3;
-                        g = g + (bytes[temp2 * 2 + 54 + rowPadding * 2 * j] >> 5);
-                        b = (bytes[temp2 * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
+                        g = ((bytes[pixelIndex * 2 + 55 + rowPadding * 2 * j] << 6) & 0xFF) >> 3;
+                        g = g + (bytes[pixelIndex * 2 + 54 + rowPadding * 2 * j] >> 5);
+                        b = (bytes[pixelIndex * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
 
                         // Dividing by 32 maps 31 to about 0.97, not 1.
                         Color c = new Color((float)r / (float)32, (float)g / (float)32, (float)b / (float)32);
-                        colors[temp2] = c;
+                        colors[pixelIndex] = c;
                     }
 
                 }
@@ -165,14 +165,14 @@ namespace PanoramaFactory
                 {
                     for (int j = 0; j < _height; ++j)
                     {
-                        int temp2 = j * _width + i;
+                        int pixelIndex = j * _width + i;
                         // Here the reads start at index 54, right after the header, and skip the
                         // same row padding.
-                        r = (bytes[temp2 * 2 + 55 + rowPadding * 2 * j]) >> 3;
-                        g = ((bytes[temp2 * 2 + 55 + rowPadding * 2 * j] << 3) & 0x3F) + (bytes[temp2 * 2 + 54 + rowPadding * 2 * j] >> 5);
-                        b = (bytes[temp2 * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
+                        r = (bytes[pixelIndex * 2 + 55 + rowPadding * 2 * j]) >> 3;
+                        g = ((bytes[pixelIndex * 2 + 55 + rowPadding * 2 * j] << 3) & 0x3F) + (bytes[pixelIndex * 2 + 54 + rowPadding * 2 * j] >> 5);
+                        b = (bytes[pixelIndex * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
                         Color c = new Color((float)r / (float)32, (float)g / (float)63, (float)b / (float)32);
-                        colors[temp2] = c;
+                        colors[pixelIndex] = c;
                     }
                 }
             }
@@ -190,13 +190,13 @@ namespace PanoramaFactory
             {
                 for (int j = 0; j < _height; ++j)
                 {
-                    int temp2 = j * _width + i;
+                    int pixelIndex = j * _width + i;
                     // Bytes come in B, G, R order, so red is at +2 and blue at +0.
                     r = bytes[(j * _width + i) * 3 + 56+width*j];
                     g = bytes[(j * _width + i) * 3 + 55+width*j];
                     b = bytes[(j * _width + i) * 3 + 54+width*j];
                     Color c = new Color(r / 255, g / 255, b / 255);
-                    colors[temp2] = c;
+                    colors[pixelIndex] = c;
                 }
             }
             return colors;
