@@ -687,11 +687,11 @@ namespace MeldeLor.UI
         /// </summary>
         private bool IsPlayerValid()
         {
-            var b1 = !string.IsNullOrEmpty(FilePath);
-            var b2 = PlayStaus != PlayStaus.DownLoading;
-            var b3 = PlayStaus != PlayStaus.Error;
-            var b4 = PlayStaus != PlayStaus.Null;
-            return b1 && b2 && b3 && b4;
+            var hasPath = !string.IsNullOrEmpty(FilePath);
+            var notDownloading = PlayStaus != PlayStaus.DownLoading;
+            var notFailed = PlayStaus != PlayStaus.Error;
+            var hasStatus = PlayStaus != PlayStaus.Null;
+            return hasPath && notDownloading && notFailed && hasStatus;
         }
 
         #endregion private method
