@@ -34,9 +34,9 @@ namespace PainterPlugin.Scripts
             else
             {
              
-                Dictionary<Key2, Value> dictionary2 = new Dictionary<Key2, Value>();
-                dictionary2.Add(key2, value);
-                mDict1.Add(key1, dictionary2);
+                Dictionary<Key2, Value> innerDict = new Dictionary<Key2, Value>();
+                innerDict.Add(key2, value);
+                mDict1.Add(key1, innerDict);
             }
 
         }
@@ -51,10 +51,10 @@ namespace PainterPlugin.Scripts
             if (mDict1.ContainsKey(key1))
             {
    
-                Dictionary<Key2, Value> dictionary2 = mDict1[key1];
-                if (dictionary2.ContainsKey(key2))
+                Dictionary<Key2, Value> innerDict = mDict1[key1];
+                if (innerDict.ContainsKey(key2))
                 {
-                    return dictionary2[key2];
+                    return innerDict[key2];
                 }
             }
 
