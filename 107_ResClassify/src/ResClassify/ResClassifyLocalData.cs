@@ -122,7 +122,7 @@ namespace ResClassify
                 try
                 {
                     List<FrontCategoryResItem> resListbyTag = null;
-                    List<FrontCategoryResItem> list2 = null;
+                    List<FrontCategoryResItem> pageItems = null;
                     if (fliter != null)
                     {
                         // A keyword search is narrowed by dimension and tag; without words, the
@@ -152,7 +152,7 @@ namespace ResClassify
                             // every match.
                             if ((index < resListbyTag.Count) && ((index + count) <= resListbyTag.Count))
                             {
-                                list2 = resListbyTag.GetRange(index, count);
+                                pageItems = resListbyTag.GetRange(index, count);
                             }
                         }
                     }
@@ -160,12 +160,12 @@ namespace ResClassify
                     {
                         resListbyTag = new List<FrontCategoryResItem>();
                     }
-                    if (list2 == null)
+                    if (pageItems == null)
                     {
-                        list2 = new List<FrontCategoryResItem>();
+                        pageItems = new List<FrontCategoryResItem>();
                     }
                     entry = new BaseEntry<FrontCategoryResItem>();
-                    entry.items = list2;
+                    entry.items = pageItems;
                     // Total counts all matches, not just the returned page, so callers can work
                     // out the page count.
                     entry.total = resListbyTag.Count;
