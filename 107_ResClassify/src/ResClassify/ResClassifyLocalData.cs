@@ -139,10 +139,10 @@ namespace ResClassify
                         {
                             // Page count rounded up, e.g. 25 items with size 10 give 3 pages; a
                             // size of zero throws here and the error reaches OnError.
-                            int num = ((resListbyTag.Count - 1) / fliter.size) + 1;
+                            int pageCount = ((resListbyTag.Count - 1) / fliter.size) + 1;
                             int index = (fliter.page - 1) * fliter.size;
                             int count = fliter.size;
-                            if (fliter.page == num)
+                            if (fliter.page == pageCount)
                             {
                                 // The last page takes only the remainder, e.g. page 3 of 25 items
                                 // starts at index 20 and takes 5.
