@@ -23,8 +23,7 @@ namespace MeldeLor.UI
         }
         private void CreateProgress(GameObject root)
         {
-            var temp = new UguiSliderCreator();
-            GameObject go = temp.Create();
+            GameObject go = new UguiSliderCreator().Create();
             go.name = "Progressbar";
             go.transform.SetParent(root.transform);
             RectTransform rectTransform = go.GetComponent<RectTransform>();
@@ -44,8 +43,7 @@ namespace MeldeLor.UI
         }
         private static Toggle CreateIcon(GameObject root)
         {
-            var temp = new UguiToggleCreator();
-            GameObject go = temp.Create();
+            GameObject go = new UguiToggleCreator().Create();
             go.name = "Icon";
             go.transform.SetParent(root.transform);
             RectTransform rectTransform = go.GetComponent<RectTransform>();
