@@ -222,8 +222,7 @@ namespace RichText.Core.Tag
 		[DebuggerHidden]
 		static public string EncodeColor32(Color c)
 		{
-			int num = ColorToInt(c);
-			return DecimalToHex32(num);
+			return DecimalToHex32(ColorToInt(c));
 		}
 
         public static bool HasRgb(string text, int index)
