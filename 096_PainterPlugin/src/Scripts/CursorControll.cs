@@ -27,10 +27,10 @@ namespace PainterPlugin.Scripts
         {
             if(cursorRect)
             {
-                Vector2 vector2;
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(mainCanvas.GetComponent<RectTransform>(),Input.mousePosition,UICamera,out vector2);
+                Vector2 localPoint;
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(mainCanvas.GetComponent<RectTransform>(),Input.mousePosition,UICamera,out localPoint);
                 // z is forced to 0 so the cursor stays on the canvas plane.
-                cursorRect.localPosition = new Vector3(vector2.x,vector2.y,0f);
+                cursorRect.localPosition = new Vector3(localPoint.x,localPoint.y,0f);
             }
         }
 
