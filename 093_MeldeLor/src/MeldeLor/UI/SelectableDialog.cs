@@ -148,13 +148,13 @@ namespace MeldeLor.UI
             resources.standard = null;
             GameObject scrollView = DefaultControls.CreateScrollView(resources);
             scrollView.transform.SetParent(controlList.transform);
-            var rect1 = scrollView.GetComponent<RectTransform>();
-            rect1.anchorMax = Vector2.one;
+            var scrollViewRect = scrollView.GetComponent<RectTransform>();
+            scrollViewRect.anchorMax = Vector2.one;
 
-            rect1.anchorMin = Vector2.zero;
+            scrollViewRect.anchorMin = Vector2.zero;
 
-            rect1.offsetMax = Vector2.zero;
-            rect1.offsetMin = Vector2.zero;
+            scrollViewRect.offsetMax = Vector2.zero;
+            scrollViewRect.offsetMin = Vector2.zero;
 
             ScrollRect view = scrollView.GetComponent<ScrollRect>();
             // Clamped stops the content at its edges with no elastic overshoot.
