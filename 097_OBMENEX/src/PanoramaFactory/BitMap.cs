@@ -152,7 +152,7 @@ namespace PanoramaFactory
                         b = (bytes[pixelIndex * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
 
                         // Dividing by 32 maps 31 to about 0.97, not 1.
-                        Color c = new Color((float)r / (float)32, (float)g / (float)32, (float)b / (float)32);
+                        Color c = new Color((float)r / 32, (float)g / 32, (float)b / 32);
                         colors[pixelIndex] = c;
                     }
 
@@ -171,7 +171,7 @@ namespace PanoramaFactory
                         r = (bytes[pixelIndex * 2 + 55 + rowPadding * 2 * j]) >> 3;
                         g = ((bytes[pixelIndex * 2 + 55 + rowPadding * 2 * j] << 3) & 0x3F) + (bytes[pixelIndex * 2 + 54 + rowPadding * 2 * j] >> 5);
                         b = (bytes[pixelIndex * 2 + 54 + rowPadding * 2 * j]) & 0x1F;
-                        Color c = new Color((float)r / (float)32, (float)g / (float)63, (float)b / (float)32);
+                        Color c = new Color((float)r / 32, (float)g / 63, (float)b / 32);
                         colors[pixelIndex] = c;
                     }
                 }
