@@ -35,10 +35,10 @@ public class LrcLine
 					long beginTime = 0, endTime = 0;
 
 
-					bool ret1 = TryParseTime (timeArray [0], out beginTime);
-					bool ret2 = TryParseTime (timeArray [1], out endTime);
+					bool beginParsed = TryParseTime (timeArray [0], out beginTime);
+					bool endParsed = TryParseTime (timeArray [1], out endTime);
 
-					if (ret1 == true && ret2 == true) 
+					if (beginParsed == true && endParsed == true) 
 					{
 
 						result.wordList.Add (new LrcWord(beginTime, endTime, keyValues[1]));
