@@ -298,32 +298,32 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
         /// </summary>
         private void OpenBoundPosition(Vector2 dire, ref Vector2 currentPosition)
         {
-            int width = dire.x < 0 ? (int)Mathf.Abs(dire.x) + _infoPanelWidth / 2 : _switchIconWidth / 2;
-            int width1 = dire.x < 0 ? _switchIconWidth / 2 : (int)Mathf.Abs(dire.x) + _infoPanelWidth / 2;
-            int height = dire.y < 0 ? (int)Mathf.Abs(dire.y) + _infoPanelHeight / 2 : _switchIconHeight / 2;
-            int height1 = dire.y < 0 ? _switchIconHeight / 2 : (int)Mathf.Abs(dire.y) + _infoPanelHeight / 2;
-            CalculateBounds(width, width1, height, height1, ref currentPosition);
+            int leftMargin = dire.x < 0 ? (int)Mathf.Abs(dire.x) + _infoPanelWidth / 2 : _switchIconWidth / 2;
+            int rightMargin = dire.x < 0 ? _switchIconWidth / 2 : (int)Mathf.Abs(dire.x) + _infoPanelWidth / 2;
+            int bottomMargin = dire.y < 0 ? (int)Mathf.Abs(dire.y) + _infoPanelHeight / 2 : _switchIconHeight / 2;
+            int topMargin = dire.y < 0 ? _switchIconHeight / 2 : (int)Mathf.Abs(dire.y) + _infoPanelHeight / 2;
+            CalculateBounds(leftMargin, rightMargin, bottomMargin, topMargin, ref currentPosition);
         }
 
-        private void CalculateBounds(int width, int width1, int height, int height1, ref Vector2 currentPosition)
+        private void CalculateBounds(int leftMargin, int rightMargin, int bottomMargin, int topMargin, ref Vector2 currentPosition)
         {
             // Each axis is clamped on the low edge first, then the high edge. If the drag area is
             // narrower than the margins, the high edge wins.
-            if (currentPosition.x - width <= _dragSize.xMin - _dragSize.width / 2)
+            if (currentPosition.x - leftMargin <= _dragSize.xMin - _dragSize.width / 2)
             {
-                currentPosition.x = _dragSize.xMin - _dragSize.width / 2 + width;
+                currentPosition.x = _dragSize.xMin - _dragSize.width / 2 + leftMargin;
             }
-            if (currentPosition.x + width1 >= _dragSize.xMin + _dragSize.width / 2)
+            if (currentPosition.x + rightMargin >= _dragSize.xMin + _dragSize.width / 2)
             {
-                currentPosition.x = _dragSize.xMin + _dragSize.width / 2 - width1;
+                currentPosition.x = _dragSize.xMin + _dragSize.width / 2 - rightMargin;
             }
-            if (currentPosition.y - height <= _dragSize.yMax - _dragSize.height / 2)
+            if (currentPosition.y - bottomMargin <= _dragSize.yMax - _dragSize.height / 2)
             {
-                currentPosition.y = _dragSize.yMax - _dragSize.height / 2 + height;
+                currentPosition.y = _dragSize.yMax - _dragSize.height / 2 + bottomMargin;
             }
-            if (currentPosition.y + height1 >= _dragSize.yMax + _dragSize.height / 2)
+            if (currentPosition.y + topMargin >= _dragSize.yMax + _dragSize.height / 2)
             {
-                currentPosition.y = _dragSize.yMax + _dragSize.height / 2 - height1;
+                currentPosition.y = _dragSize.yMax + _dragSize.height / 2 - topMargin;
             }
         }
 
