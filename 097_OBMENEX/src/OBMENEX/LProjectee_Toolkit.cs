@@ -40,7 +40,7 @@ namespace OBMENEX
             //六块
             int pixelsPosH;
             int pixelsPosW;
-            Color[] pix2;
+            Color[] pixels;
             Texture2D myTexture2D;
             for (int i = 0; i < 6; i++)
             {
@@ -50,13 +50,13 @@ namespace OBMENEX
                 pixelsPosH = Mathf.FloorToInt(i * cutHeight);
                 //参数1 起始点x    参数2 起始点y
                 //参数3 宽度      参数4 高度
-                pix2 = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
+                pixels = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
                 myTexture2D = new Texture2D(int_width, _height);
 
                 // Clamp keeps face edges from sampling the opposite side of the face texture.
                 myTexture2D.wrapMode = TextureWrapMode.Clamp;
                 //设置像素
-                myTexture2D.SetPixels(pix2);
+                myTexture2D.SetPixels(pixels);
                 //渲染
                 myTexture2D.Apply();
                 //保存纹理
@@ -80,14 +80,14 @@ namespace OBMENEX
             //六块
             int pixelsPosH;
             int pixelsPosW;
-            Color[] pix2;
+            Color[] pixels;
             Texture2D myTexture2D;
             //0
             pixelsPosW = 0;
             pixelsPosH = 0;
-            pix2 = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
+            pixels = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
             myTexture2D = new Texture2D(int_width, _height);
-            myTexture2D.SetPixels(pix2);
+            myTexture2D.SetPixels(pixels);
             myTexture2D.Apply();
             _texs[0] = myTexture2D;
             //1
@@ -95,41 +95,41 @@ namespace OBMENEX
             // This offset moves row 1 by 5 pixels; the row still reads _height pixels, so the
             // source needs at least floor(cutHeight)*2+5 pixels of height.
             pixelsPosH = Mathf.FloorToInt(1 * cutHeight) + 5;
-            pix2 = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
+            pixels = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
             myTexture2D = new Texture2D(int_width, _height);
-            myTexture2D.SetPixels(pix2);
+            myTexture2D.SetPixels(pixels);
             myTexture2D.Apply();
             _texs[1] = myTexture2D;
             //2
             pixelsPosW = 0;
             pixelsPosH = Mathf.FloorToInt(cutHeight * 2);
-            pix2 = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
+            pixels = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
             myTexture2D = new Texture2D(int_width, _height);
-            myTexture2D.SetPixels(pix2);
+            myTexture2D.SetPixels(pixels);
             myTexture2D.Apply();
             _texs[2] = myTexture2D;
             //3
             pixelsPosW = 0;
             pixelsPosH = Mathf.FloorToInt(cutHeight * 3);
-            pix2 = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
+            pixels = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
             myTexture2D = new Texture2D(int_width, _height);
-            myTexture2D.SetPixels(pix2);
+            myTexture2D.SetPixels(pixels);
             myTexture2D.Apply();
             _texs[3] = myTexture2D;
             //4
             pixelsPosW = 0;
             pixelsPosH = Mathf.FloorToInt(cutHeight * 4);
-            pix2 = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
+            pixels = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
             myTexture2D = new Texture2D(int_width, _height);
-            myTexture2D.SetPixels(pix2);
+            myTexture2D.SetPixels(pixels);
             myTexture2D.Apply();
             _texs[4] = myTexture2D;
             //5
             pixelsPosW = 0;
             pixelsPosH = Mathf.FloorToInt(cutHeight * 5);
-            pix2 = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
+            pixels = tex.GetPixels(pixelsPosW, pixelsPosH, int_width, _height);
             myTexture2D = new Texture2D(int_width, _height);
-            myTexture2D.SetPixels(pix2);
+            myTexture2D.SetPixels(pixels);
             myTexture2D.Apply();
             _texs[5] = myTexture2D;
 
