@@ -317,28 +317,28 @@ namespace ResTransfer.Upload
             {
                 UploadCoverToCs(data, (o) =>
                 {
-                    var o1 = GetObject<UploadFilesData>(o);
+                    var coverResult = GetObject<UploadFilesData>(o);
                     // The cover counts as failed unless it comes back with a dentry id and no
                     // error.
-                    if (o1.UploadStatus == UploadStatus.Failded.ToString()
-                        || !string.IsNullOrEmpty(o1.ErrorMsg)
-                        || o1.CoverData == null
-                        || string.IsNullOrEmpty(o1.CoverData.DentryId))
+                    if (coverResult.UploadStatus == UploadStatus.Failded.ToString()
+                        || !string.IsNullOrEmpty(coverResult.ErrorMsg)
+                        || coverResult.CoverData == null
+                        || string.IsNullOrEmpty(coverResult.CoverData.DentryId))
                     {
                         finished(o);
                         return;
                     }
                     if (data.Files.Count == 0)
                     {
-                        var o2 = GetObject<UploadFilesData>(o);
-                        o2.UploadStatus = UploadStatus.Success.ToString();
-                        o = GetJson(o2);
+                        var successData = GetObject<UploadFilesData>(o);
+                        successData.UploadStatus = UploadStatus.Success.ToString();
+                        o = GetJson(successData);
                         finished(o);
                         return;
                     }
                     // Copies the dentry id into data because the callback got a JSON copy, not the
                     // same object.
-                    data.CoverData.DentryId = o1.CoverData.DentryId;
+                    data.CoverData.DentryId = coverResult.CoverData.DentryId;
                     UploadFilesToCs(data, finished);
                 });
             }
