@@ -293,20 +293,20 @@ namespace PostProcessing.Common
                         // Vector2 and Vector3 with zeros; a value with fewer than four parts
                         // throws.
                         Vector4 vec = new Vector4(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture), float.Parse(values[3], CultureInfo.InvariantCulture));
-                        object vec2 = null;
+                        object fieldValue = null;
                         if (fieldInfo.FieldType == typeof(Vector2))
                         {
-                            vec2 = new Vector2(vec.x, vec.y);
+                            fieldValue = new Vector2(vec.x, vec.y);
                         }
                         else if (fieldInfo.FieldType == typeof(Vector3))
                         {
-                            vec2 = new Vector3(vec.x, vec.y, vec.z);
+                            fieldValue = new Vector3(vec.x, vec.y, vec.z);
                         }
                         else
                         {
-                            vec2 = vec;
+                            fieldValue = vec;
                         }
-                        fieldInfo.SetValue(target, vec2);
+                        fieldInfo.SetValue(target, fieldValue);
                     }
                     break;
                 case FilterPropertyType.Color:
