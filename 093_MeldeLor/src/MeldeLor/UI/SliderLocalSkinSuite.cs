@@ -31,7 +31,7 @@ namespace MeldeLor.UI
 
 
             GameObject fill = target.transform.Find("Fill Area/Fill").gameObject;
-            var fill1 = new ImageSpriteSwapLocalSkinSuite()
+            var fillSkinSuite = new ImageSpriteSwapLocalSkinSuite()
             {
                 DefaultIdentifier = this.DefaultIdentifier,
                 Normal = this.SliderSkinDefine.FillNormal,
@@ -39,7 +39,7 @@ namespace MeldeLor.UI
                 Pressed = this.SliderSkinDefine.FillPressed,
                 Disable = this.SliderSkinDefine.FillDisable
             };
-            fill1.Apply(fill);
+            fillSkinSuite.Apply(fill);
 
 
             GameObject handle = target.transform.Find("Handle Slide Area/Handle").gameObject;
