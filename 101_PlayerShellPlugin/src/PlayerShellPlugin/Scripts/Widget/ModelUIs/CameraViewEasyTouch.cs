@@ -200,8 +200,8 @@ namespace PlayerShellPlugin.Scripts.Widget.ModelUIs
 		{
 			
 			// Releases the Win32 mouse capture only if the player window currently holds it.
-			IntPtr hwnd1 = WindowDll.GetCapture();
-			if (hwnd1 == GlobalValues.CurrentWindowHwnd)
+			IntPtr captureHwnd = WindowDll.GetCapture();
+			if (captureHwnd == GlobalValues.CurrentWindowHwnd)
 			{
                 WindowDll.ReleaseCapture();
 			}
