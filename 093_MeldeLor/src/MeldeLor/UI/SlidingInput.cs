@@ -194,10 +194,10 @@ namespace MeldeLor.UI
         /// <summary>
         /// 输入框值改变时的回调处理
         /// </summary>
-        /// <param name="arg0">输入框文本内容</param>
-        private void OnInputValueChanged(string arg0)
+        /// <param name="text">输入框文本内容</param>
+        private void OnInputValueChanged(string text)
         {
-            if (!float.TryParse(arg0, out var res))
+            if (!float.TryParse(text, out var res))
             {
                 // Empty or partial input such as "-" fails to parse and is replaced by "0" when
                 // editing ends. That write does not re-enter this handler.
