@@ -257,7 +257,7 @@ namespace PlayerShellPlugin
                         {
                             var cds = (COPYDATASTRUCT)Marshal.PtrToStructure(cwp.lparam, typeof(COPYDATASTRUCT));
                             var data = (int)cds.DwData;
-                            if (data == 40300)
+                            if (data == PPT101Helper.CopyDataId)
                             {
                                 var message = GetMessageFromCopyData((int)cds.CbData, cds.LpData);
                                 ParseReceiveHook(message);
