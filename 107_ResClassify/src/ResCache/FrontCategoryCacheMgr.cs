@@ -168,26 +168,22 @@ namespace ResCache
         {
             // Top-level tags are those whose ParentId equals the empty string. A null ParentId
             // does not match.
-            List<TbTag> tags = cacheAllTags.FindAll(o => o.DimensionsId == dimensionId && o.ParentId == "");
-            return tags;
+            return cacheAllTags.FindAll(o => o.DimensionsId == dimensionId && o.ParentId == "");
         }
 
         public List<TbTag> GetTagsByDimensionIdAndTagId(string dimensionId,string tagId)
         {
-            List<TbTag> tags = cacheAllTags.FindAll(o => o.DimensionsId == dimensionId && o.ParentId == tagId);
-            return tags;
+            return cacheAllTags.FindAll(o => o.DimensionsId == dimensionId && o.ParentId == tagId);
         }
 
         private List<TbTag> GetAllTagsByDimensionId(string dimensionId)
         {
-            List<TbTag> tags = cacheAllTags.FindAll(o => o.DimensionsId == dimensionId);
-            return tags;
+            return cacheAllTags.FindAll(o => o.DimensionsId == dimensionId);
         }
 
         public List<TbTag> GetTagsByParentId(string pid)
         {
-            List<TbTag> tags = cacheAllTags.FindAll(o => o.ParentId == pid);
-            return tags;
+            return cacheAllTags.FindAll(o => o.ParentId == pid);
         }
 
         /// <summary>
@@ -278,8 +274,7 @@ namespace ResCache
         public List<TbResource> GetResourcesByTagId(string tagId)
         {
             // Substring match against the joined TagId list.
-            List<TbResource> resources = cacheAllResources.FindAll(o => o.TagId.Contains(tagId));
-            return resources;
+            return cacheAllResources.FindAll(o => o.TagId.Contains(tagId));
         }
 
         // 根据关键字搜索
@@ -287,8 +282,7 @@ namespace ResCache
         {
             // All three tests are substring matches, so passing an empty string for any argument
             // matches every resource on that field.
-            List<TbResource> resources = cacheAllResources.FindAll(o => o.DimensionId.Contains(dimenionId) && o.TagId.Contains(tagId) && o.Name.Contains(words));
-            return resources;
+            return cacheAllResources.FindAll(o => o.DimensionId.Contains(dimenionId) && o.TagId.Contains(tagId) && o.Name.Contains(words));
         }
 
         // 清空当前目录背后的资源列表
