@@ -546,8 +546,7 @@ namespace RichText.Core
                 var generateSettings = GetGenerationSettings(false);
                 // The populator works in pixels; dividing by the canvas scale returns layout
                 // units. Example: 200 px at scale 2 gives 100.
-                var width = CachedTextPopulatorForLayout.GetPreferredWidth(Text, ref generateSettings) / PixelsPerUnit;
-                return width;
+                return CachedTextPopulatorForLayout.GetPreferredWidth(Text, ref generateSettings) / PixelsPerUnit;
             }
         }
 
@@ -563,8 +562,7 @@ namespace RichText.Core
             get
             {
                 var settings = GetGenerationSettings(false);
-                var height = CachedTextPopulatorForLayout.GetPreferredHeight(Text, ref settings) / PixelsPerUnit;
-                return height;
+                return CachedTextPopulatorForLayout.GetPreferredHeight(Text, ref settings) / PixelsPerUnit;
             }
         }
 
