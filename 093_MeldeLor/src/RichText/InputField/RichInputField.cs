@@ -197,8 +197,7 @@ namespace RichText.InputField
 			{
 				if (_textComponent == null)
 					return 0;
-				var length = _textComponent.TagMarker.Length;
-				return length;
+				return _textComponent.TagMarker.Length;
 			}
 		}
 
@@ -380,8 +379,7 @@ namespace RichText.InputField
 			}
 
 			var tagMarker = _textComponent.TagMarker;
-			var result = tagMarker.Substring(startPos, endPos - startPos);
-			return result;
+			return tagMarker.Substring(startPos, endPos - startPos);
 		}
 
 		#endregion
@@ -1378,8 +1376,7 @@ namespace RichText.InputField
 			get
 			{
 				// Falls back to UnityEngine.Input when no event system input module is active.
-				string result =  Input != null ? Input.compositionString : UnityEngine.Input.compositionString;
-				return result;
+				return Input != null ? Input.compositionString : UnityEngine.Input.compositionString;
 			}
 		}
 
@@ -1422,8 +1419,7 @@ namespace RichText.InputField
 		/// </summary>
 		public T GetMarker<T>() where T : IMarker, new()
 		{
-			var marker = TagMarker.GetMarker<T>();
-			return marker;
+			return TagMarker.GetMarker<T>();
 		}
 
 		public Color GetBgColor(int startCharIdx, int endCharIdx) { return GetMarker<BgColorMarker>().GetColor(startCharIdx, endCharIdx); }
@@ -2186,8 +2182,7 @@ namespace RichText.InputField
 
 		protected int GetCharacterIndexFromPosition(Vector2 pos)
 		{
-			var index = _textComponent.CachedTextPopulator.GetCharacterIndexFromPosition(pos);
-			return index;
+			return _textComponent.CachedTextPopulator.GetCharacterIndexFromPosition(pos);
 		}
 
 		private bool MayDrag(PointerEventData eventData)
