@@ -11,8 +11,7 @@ namespace RichText.Pinyin
         public string GetPinyin(int ch)
         {
             // The int is narrowed to char, so code points above the 16-bit range are truncated.
-            var pnyStr = global::NPinyin.Pinyin.GetPinyin((char) ch);
-            return pnyStr;
+            return global::NPinyin.Pinyin.GetPinyin((char) ch);
         }
     }
 }
