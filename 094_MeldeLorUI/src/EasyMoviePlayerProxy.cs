@@ -136,8 +136,7 @@ namespace MeldeLor.UI
                 var cur = _mediaPlayerCtrl.GetSeekPosition();
                 // Position over duration, capped at 1. For example, 30000 of 60000 gives 0.5.
                 var process = (float)cur / FrameCount;
-                var process_  = Mathf.Min(process, 1.0f);
-                return process_;
+                return Mathf.Min(process, 1.0f);
             }
             set
             {
