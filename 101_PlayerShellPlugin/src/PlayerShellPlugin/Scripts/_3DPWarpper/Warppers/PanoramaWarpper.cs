@@ -170,8 +170,7 @@ namespace PlayerShellPlugin.Scripts._3DPWarpper.Warppers
                 return "";
             }
 
-            string key=info.vlckey;
-            return key;
+            return info.vlckey;
         }
 
         public override void Stop()
