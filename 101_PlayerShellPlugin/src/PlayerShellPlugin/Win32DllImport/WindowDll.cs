@@ -303,8 +303,7 @@ namespace PlayerShellPlugin.Win32DllImport
         /// <returns></returns>
         public static IntPtr GetProcessHwndPtr()
         {
-            var findHWND = FindWindow(null, UnityEngine.Application.productName);
-            return findHWND;
+            return FindWindow(null, UnityEngine.Application.productName);
         }
 
         /// <summary>
