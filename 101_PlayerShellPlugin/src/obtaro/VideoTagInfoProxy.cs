@@ -238,8 +238,7 @@ namespace VideoTag
 
             if (tagInfo != null)
             {
-                var chapter = tagInfo.Chapters.Find(item => item.Title == title);
-                return chapter;
+                return tagInfo.Chapters.Find(item => item.Title == title);
             }
 
             return null;
