@@ -30,8 +30,7 @@ namespace PopoverControl
             if(popover == null) {
                 throw new ArgumentNullException(nameof(popover));
             }
-            var popoverControl = popover.AddComponentAndInitialize<PopoverControl>();
-            return popoverControl;
+            return popover.AddComponentAndInitialize<PopoverControl>();
         }
     }
 }
