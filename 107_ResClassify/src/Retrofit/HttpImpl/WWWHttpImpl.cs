@@ -18,8 +18,7 @@ namespace Retrofit.HttpImpl
         /// </summary>
         public object BuildRequest(RestMethodInfo methodInfo, string url)
         {
-            WWW www = new WWW(url);
-            return www;
+            return new WWW(url);
         }
 
         public IEnumerator SendRequest(MonoBehaviour owner, object request)
