@@ -548,8 +548,7 @@ namespace SqliteClient
             {
                 dbName = "lanbetec";
             }
-            var sqlDB = "data source=" + dbPath + dbName + ".db";
-            return sqlDB;
+            return "data source=" + dbPath + dbName + ".db";
         }
 
         protected string GetColTypeByType(Type type)
