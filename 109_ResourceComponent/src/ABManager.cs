@@ -221,8 +221,7 @@ namespace ResourceComponent
         /// </summary>
         public bool IsABLoaded(string abName)
         {
-            bool bres = this._abDic.ContainsKey(abName);
-            return bres;
+            return this._abDic.ContainsKey(abName);
         }
         /// <summary>
         /// 内部调用，移除ExtendAB
