@@ -19,8 +19,7 @@ public class LabDataV07 : AbstractLabData
 	/// </summary>
 	public override void LoadDataFromString(string JsonData)
 	{
-		bool flag = string.IsNullOrEmpty(JsonData);
-		if (flag)
+		if (string.IsNullOrEmpty(JsonData))
 		{
 			throw new Exception("Fail to LoadDataFromString,JsonData is null or empty");
 		}
@@ -30,35 +29,29 @@ public class LabDataV07 : AbstractLabData
 			// instance duplicates their entries.
 			this.Clear();
 			JsonData jsonData = JsonMapper.ToObject(JsonData);
-			bool flag2 = jsonData == null;
-			if (flag2)
+			if (jsonData == null)
 			{
 				throw new Exception("Fail to LoadDataFromString, Cant convert string to jsonData");
 			}
-			bool flag3 = jsonData.ContainsKey("LabTitle");
-			if (flag3)
+			if (jsonData.ContainsKey("LabTitle"))
 			{
 				// The string casts throw if a key holds a non-string value, which ends the whole
 				// load.
 				this.LabTitle = (string)jsonData["LabTitle"];
 			}
-			bool flag4 = jsonData.ContainsKey("FileTimeStamp");
-			if (flag4)
+			if (jsonData.ContainsKey("FileTimeStamp"))
 			{
 				this.FileTimeStamp = (string)jsonData["FileTimeStamp"];
 			}
-			bool flag5 = jsonData.ContainsKey("examId");
-			if (flag5)
+			if (jsonData.ContainsKey("examId"))
 			{
 				this.examId = (string)jsonData["examId"];
-				bool flag6 = string.IsNullOrEmpty(this.examId);
-				if (flag6)
+				if (string.IsNullOrEmpty(this.examId))
 				{
 					U3DUtil.LogAppError("LoadCircuitDatafromjson:lab.examId is null" + JsonData);
 				}
 			}
-			bool flag7 = jsonData.ContainsKey("m_LabObject");
-			if (flag7)
+			if (jsonData.ContainsKey("m_LabObject"))
 			{
 				JsonData jsonData2 = jsonData["m_LabObject"];
 				for (int i = 0; i < jsonData2.Count; i++)
@@ -66,8 +59,7 @@ public class LabDataV07 : AbstractLabData
 					this.m_LabObject.Add((string)jsonData2[i]);
 				}
 			}
-			bool flag8 = jsonData.ContainsKey("m_LabStepObj");
-			if (flag8)
+			if (jsonData.ContainsKey("m_LabStepObj"))
 			{
 				JsonData jsonData3 = jsonData["m_LabStepObj"];
 				for (int j = 0; j < jsonData3.Count; j++)
@@ -75,24 +67,20 @@ public class LabDataV07 : AbstractLabData
 					this.m_LabStepObj.Add((string)jsonData3[j]);
 				}
 			}
-			bool flag9 = jsonData.ContainsKey("m_LabRecord");
-			if (flag9)
+			if (jsonData.ContainsKey("m_LabRecord"))
 			{
 				JsonData jsonData4 = jsonData["m_LabRecord"];
 				// An empty m_LabRecord object leaves the default LabRecord in place.
-				bool flag10 = jsonData4.Count > 0;
-				if (flag10)
+				if (jsonData4.Count > 0)
 				{
 					this.m_LabRecord = JsonMapper.ToObject<LabRecord>(jsonData4.ToJson());
 				}
 			}
-			bool flag11 = jsonData.ContainsKey("m_GlobalSetting");
-			if (flag11)
+			if (jsonData.ContainsKey("m_GlobalSetting"))
 			{
 				this.m_GlobalSetting = (string)jsonData["m_GlobalSetting"];
 			}
-			bool flag12 = jsonData.ContainsKey("m_labScenes");
-			if (flag12)
+			if (jsonData.ContainsKey("m_labScenes"))
 			{
 				JsonData jsonData5 = jsonData["m_labScenes"];
 				for (int k = 0; k < jsonData5.Count; k++)
