@@ -31,8 +31,7 @@ internal class CompatCalculator
 		{
 			string preVersion = this._convertList[num].PreVersion;
 			ILabData labData = labDataFactory.CreateLabDataByVersion(preVersion);
-			bool flag = labData != null;
-			if (flag)
+			if (labData != null)
 			{
 				this._convertList.Insert(++num, labData);
 			}
