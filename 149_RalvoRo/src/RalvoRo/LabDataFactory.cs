@@ -21,9 +21,8 @@ public class LabDataFactory
 	{
 		version = version.ToUpper();
 		Func<ILabData> func = null;
-		bool flag = LabDataFactory._Creaters.TryGetValue(version, out func);
 		ILabData result;
-		if (flag)
+		if (LabDataFactory._Creaters.TryGetValue(version, out func))
 		{
 			result = func();
 		}
@@ -45,8 +44,7 @@ public class LabDataFactory
 	public static void AddCreator(string version, Func<ILabData> creator)
 	{
 		version = version.ToUpper();
-		bool flag = !LabDataFactory._Creaters.ContainsKey(version);
-		if (flag)
+		if (!LabDataFactory._Creaters.ContainsKey(version))
 		{
 			LabDataFactory._Creaters.Add(version, creator);
 		}
@@ -61,8 +59,7 @@ public class LabDataFactory
 	/// </summary>
 	public static void Init()
 	{
-		bool flag = LabDataFactory._Creaters.Count == 0;
-		if (flag)
+		if (LabDataFactory._Creaters.Count == 0)
 		{
 			LabDataFactory.AddCreator("V07", () => new LabDataV07());
 		}
@@ -74,8 +71,7 @@ public class LabDataFactory
 	/// </summary>
 	public static void SetLatestVersion(string version)
 	{
-		bool flag = LabDataFactory.LatestVersion.CompareTo(version) < 0;
-		if (flag)
+		if (LabDataFactory.LatestVersion.CompareTo(version) < 0)
 		{
 			LabDataFactory._LatestVersion = version;
 		}
