@@ -25,9 +25,8 @@ namespace RalvoRo
 		public static string CalcualteObjectNumber(string objName, string typeName)
 		{
 			List<JsonData> list = Singleton<LabObjectManager>.Instance.FindJsonDatas((JsonData x) => x.ContainsKey("LabObjectType") && x["LabObjectType"].ToString() == typeName && x.ContainsKey("ObjName"));
-			bool flag = list.Count <= 0;
 			string result;
-			if (flag)
+			if (list.Count <= 0)
 			{
 				result = objName + "1";
 			}
@@ -40,8 +39,7 @@ namespace RalvoRo
 					// remainder is not an integer are ignored.
 					string s = (!string.IsNullOrEmpty(objName)) ? x["ObjName"].ToString().Replace(objName, "") : x["ObjName"].ToString();
 					int item = 0;
-					bool flag3 = int.TryParse(s, out item);
-					if (flag3)
+					if (int.TryParse(s, out item))
 					{
 						numberList.Add(item);
 					}
@@ -54,9 +52,8 @@ namespace RalvoRo
 
 		private static int GetNewNumber(List<JsonData> numberTextList, string numberName)
 		{
-			bool flag = numberTextList.Count == 0;
 			int result;
-			if (flag)
+			if (numberTextList.Count == 0)
 			{
 				result = 1;
 			}
@@ -67,14 +64,12 @@ namespace RalvoRo
 				{
 					// Objects without a NumberText count as holding number 1.
 					string text = "1";
-					bool flag2 = x.ContainsKey("NumberText");
-					if (flag2)
+					if (x.ContainsKey("NumberText"))
 					{
 						text = ((!string.IsNullOrEmpty(numberName)) ? x["NumberText"].ToString().Replace(numberName, "") : x["NumberText"].ToString());
 					}
 					int item = 0;
-					bool flag3 = int.TryParse(text, out item);
-					if (flag3)
+					if (int.TryParse(text, out item))
 					{
 						numberList.Add(item);
 					}
@@ -94,8 +89,7 @@ namespace RalvoRo
 			numberList.Sort((int x, int y) => x.CompareTo(y));
 			for (int i = 0; i < numberList.Count; i++)
 			{
-				bool flag = numberList[i] != i + 1;
-				if (flag)
+				if (numberList[i] != i + 1)
 				{
 					return i + 1;
 				}
@@ -110,9 +104,8 @@ namespace RalvoRo
 				// The index comes from the trimmed string but is applied to the untrimmed one, so
 				// leading spaces shift the cut.
 				int num = NumberName.Trim().IndexOf(']');
-				bool flag = num < 0;
 				string result;
-				if (flag)
+				if (num < 0)
 				{
 					result = NumberName;
 				}
