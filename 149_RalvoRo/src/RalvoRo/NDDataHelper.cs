@@ -151,9 +151,8 @@ public static class NDDataHelper
 	/// </summary>
 	public static string GetTime()
 	{
-		bool flag = NDDataHelper.stopWatch != null;
 		string result;
-		if (flag)
+		if (NDDataHelper.stopWatch != null)
 		{
 			NDDataHelper.stopWatch.Stop();
 			result = NDDataHelper.stopWatch.Elapsed.ToString();
