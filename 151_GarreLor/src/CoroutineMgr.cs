@@ -17,8 +17,7 @@ namespace GarreLor
         {
             get
             {
-                bool flag = coroutineManager == null;
-                if (flag)
+                if (coroutineManager == null)
                 {
                     coroutineManager = new GameObject("ResFactoryCoroutineMgr").AddComponent<CoroutineMgr>();
                     UnityEngine.Object.DontDestroyOnLoad(coroutineManager);
