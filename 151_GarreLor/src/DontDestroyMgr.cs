@@ -15,8 +15,7 @@ namespace GarreLor
         {
             get
             {
-                bool flag = DontDestroyGameObject == null;
-                if (flag)
+                if (DontDestroyGameObject == null)
                 {
                     DontDestroyGameObject = new GameObject("ResFactoryDontDestroy");
                 }
