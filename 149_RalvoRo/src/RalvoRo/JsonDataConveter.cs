@@ -255,114 +255,114 @@ namespace RalvoRo
             {
                 // The member's current value decides the conversion. When that value is null, none
                 // of the type branches match and null is written back.
-                object obj2 = memInfo.IsField ? (memInfo.Info as FieldInfo).GetValue(LabObj) : (memInfo.Info as PropertyInfo).GetValue(LabObj, null);
+                object memberValue = memInfo.IsField ? (memInfo.Info as FieldInfo).GetValue(LabObj) : (memInfo.Info as PropertyInfo).GetValue(LabObj, null);
                 JsonData data = jsonData[memInfo.Attribute.JsonKeyName];
-                if (obj2 is Enum)
+                if (memberValue is Enum)
                 {
                     // The enum is stored as a boxed int. Field or property SetValue then converts
                     // it to the enum type.
-                    obj2 = (int) data;
+                    memberValue = (int) data;
                 }
-                else if (obj2 is string)
+                else if (memberValue is string)
                 {
-                    obj2 = (string) data;
+                    memberValue = (string) data;
                 }
-                else if (obj2 is double)
+                else if (memberValue is double)
                 {
-                    obj2 = (double) data;
+                    memberValue = (double) data;
                 }
-                else if (obj2 is int)
+                else if (memberValue is int)
                 {
-                    obj2 = (int) data;
+                    memberValue = (int) data;
                 }
-                else if (obj2 is uint)
+                else if (memberValue is uint)
                 {
                     uint result = 0;
                     // A value that fails to parse leaves 0, with no error.
                     uint.TryParse(data.ToString(), out result);
-                    obj2 = result;
+                    memberValue = result;
                 }
-                else if (obj2 is bool)
+                else if (memberValue is bool)
                 {
-                    obj2 = (bool) data;
+                    memberValue = (bool) data;
                 }
-                else if (obj2 is long)
+                else if (memberValue is long)
                 {
-                    obj2 = (long) data;
+                    memberValue = (long) data;
                 }
-                else if (obj2 is float)
+                else if (memberValue is float)
                 {
                     // A float member whose JSON is neither a number nor a string keeps its old
                     // value.
                     if (data.IsDouble)
                     {
-                        obj2 = (float) ((double) data);
+                        memberValue = (float) ((double) data);
                     }
                     else if (data.IsInt)
                     {
-                        obj2 = (float) ((int) data);
+                        memberValue = (float) ((int) data);
                     }
                     else if (data.IsLong)
                     {
-                        obj2 = (float) ((long) data);
+                        memberValue = (float) ((long) data);
                     }
                     else if (data.IsString)
                     {
-                        obj2 = Convert.ToSingle((string) data);
+                        memberValue = Convert.ToSingle((string) data);
                     }
                 }
-                else if (obj2 is IList)
+                else if (memberValue is IList)
                 {
                     if (data.IsArray)
                     {
-                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                        memberValue = U3DUtil.JsonToObject(memberValue.GetType(), data.ToJson());
                     }
                     else if (data.IsString)
                     {
-                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), (string) data);
+                        memberValue = U3DUtil.JsonToObject(memberValue.GetType(), (string) data);
                     }
                 }
-                else if (obj2 is IDictionary)
+                else if (memberValue is IDictionary)
                 {
                     if (data.IsString)
                     {
-                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                        memberValue = U3DUtil.JsonToObject(memberValue.GetType(), data.ToJson());
                     }
                 }
-                else if ((obj2 != null) && obj2.GetType().IsClass)
+                else if ((memberValue != null) && memberValue.GetType().IsClass)
                 {
                     if (data.IsString)
                     {
-                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                        memberValue = U3DUtil.JsonToObject(memberValue.GetType(), data.ToJson());
                     }
                     else
                     {
                         // A nested class is filled in place, so the same reference is written back
                         // afterwards.
-                        ToObjFromJson(data, obj2);
+                        ToObjFromJson(data, memberValue);
                     }
                 }
-                else if ((obj2 != null) && obj2.GetType().IsValueType)
+                else if ((memberValue != null) && memberValue.GetType().IsValueType)
                 {
                     if (data.IsString)
                     {
-                        obj2 = U3DUtil.JsonToObject(obj2.GetType(), data.ToJson());
+                        memberValue = U3DUtil.JsonToObject(memberValue.GetType(), data.ToJson());
                     }
                     else
                     {
                         // A struct is boxed here, so the recursion changes only the boxed copy,
                         // and that copy is what gets written back below.
-                        ToObjFromJson(data, obj2);
+                        ToObjFromJson(data, memberValue);
                     }
                 }
                 // Always writes back, even when no branch changed the value.
                 if (memInfo.IsField)
                 {
-                    (memInfo.Info as FieldInfo).SetValue(LabObj, obj2);
+                    (memInfo.Info as FieldInfo).SetValue(LabObj, memberValue);
                 }
                 else
                 {
-                    (memInfo.Info as PropertyInfo).SetValue(LabObj, obj2, null);
+                    (memInfo.Info as PropertyInfo).SetValue(LabObj, memberValue, null);
                 }
             }
         }
