@@ -48,14 +48,14 @@ namespace RalvoRo
                 LabObjectAttribute attribute = Attribute.GetCustomAttribute(property, typeof(LabObjectAttribute)) as LabObjectAttribute;
                 if ((attribute != null) && jsonData.ContainsKey(attribute.JsonKeyName))
                 {
-                    JsonData data2 = jsonData[attribute.JsonKeyName];
-                    if (Match(property.DeclaringType, data2.GetJsonType()))
+                    JsonData attributeData = jsonData[attribute.JsonKeyName];
+                    if (Match(property.DeclaringType, attributeData.GetJsonType()))
                     {
-                        property.SetValue(LabObj, data2, null);
+                        property.SetValue(LabObj, attributeData, null);
                     }
                     else
                     {
-                        property.SetValue(LabObj, U3DUtil.JsonToObject(property.PropertyType, (string) data2), null);
+                        property.SetValue(LabObj, U3DUtil.JsonToObject(property.PropertyType, (string) attributeData), null);
                     }
                 }
             }
@@ -80,14 +80,14 @@ namespace RalvoRo
                 LabObjectAttribute attribute = Attribute.GetCustomAttribute(field, typeof(LabObjectAttribute)) as LabObjectAttribute;
                 if ((attribute != null) && jsonData.ContainsKey(attribute.JsonKeyName))
                 {
-                    JsonData data2 = jsonData[attribute.JsonKeyName];
-                    if (Match(field.DeclaringType, data2.GetJsonType()))
+                    JsonData attributeData = jsonData[attribute.JsonKeyName];
+                    if (Match(field.DeclaringType, attributeData.GetJsonType()))
                     {
-                        field.SetValue(LabObj, data2);
+                        field.SetValue(LabObj, attributeData);
                     }
                     else
                     {
-                        field.SetValue(LabObj, U3DUtil.JsonToObject(field.FieldType, (string) data2));
+                        field.SetValue(LabObj, U3DUtil.JsonToObject(field.FieldType, (string) attributeData));
                     }
                 }
             }
