@@ -142,17 +142,17 @@ namespace RalvoRo
                 FieldInfo[] fields = type.GetFields();
                 for (int j = 0; j < fields.Length; j++)
                 {
-                    PropertyMetadata metadata2 = new PropertyMetadata
+                    PropertyMetadata fieldMetadata = new PropertyMetadata
                     {
                         Info = fields[j],
                         IsField = true
                     };
-                    metadata2.Attribute = Attribute.GetCustomAttribute(metadata2.Info, typeof(LabObjectAttribute)) as LabObjectAttribute;
-                    if ((metadata2.Attribute != null) && string.IsNullOrEmpty(metadata2.Attribute.JsonKeyName))
+                    fieldMetadata.Attribute = Attribute.GetCustomAttribute(fieldMetadata.Info, typeof(LabObjectAttribute)) as LabObjectAttribute;
+                    if ((fieldMetadata.Attribute != null) && string.IsNullOrEmpty(fieldMetadata.Attribute.JsonKeyName))
                     {
-                        metadata2.Attribute.JsonKeyName = metadata2.Info.Name;
+                        fieldMetadata.Attribute.JsonKeyName = fieldMetadata.Info.Name;
                     }
-                    dictionary.Add((metadata2.Attribute != null) ? metadata2.Attribute.JsonKeyName : metadata2.Info.Name, metadata2);
+                    dictionary.Add((fieldMetadata.Attribute != null) ? fieldMetadata.Attribute.JsonKeyName : fieldMetadata.Info.Name, fieldMetadata);
                 }
                 type_properties.Add(type, dictionary);
             }
