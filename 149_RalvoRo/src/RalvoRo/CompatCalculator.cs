@@ -45,15 +45,15 @@ internal class CompatCalculator
 		num = this._convertList.Count - 2;
 		while (num >= 0)
 		{
-			ILabData labData2 = this._convertList[num];
-			ILabData labData3 = this._convertList[num + 1];
+			ILabData newerData = this._convertList[num];
+			ILabData olderData = this._convertList[num + 1];
 			try
 			{
-				labData2.ConvertFromPreversion(labData3);
+				newerData.ConvertFromPreversion(olderData);
 			}
 			catch (Exception ex)
 			{
-				U3DUtil.LogAppError(string.Format("Fail to convert ILabData from vertion {0} to {1}, {2}", labData3.Version, labData2.Version, ex.Message));
+				U3DUtil.LogAppError(string.Format("Fail to convert ILabData from vertion {0} to {1}, {2}", olderData.Version, newerData.Version, ex.Message));
 				U3DUtil.LogAppError(ex.StackTrace);
 			}
 			num--;
