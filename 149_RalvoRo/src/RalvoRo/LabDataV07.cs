@@ -53,27 +53,27 @@ public class LabDataV07 : AbstractLabData
 			}
 			if (jsonData.ContainsKey("m_LabObject"))
 			{
-				JsonData jsonData2 = jsonData["m_LabObject"];
-				for (int i = 0; i < jsonData2.Count; i++)
+				JsonData labObjects = jsonData["m_LabObject"];
+				for (int i = 0; i < labObjects.Count; i++)
 				{
-					this.m_LabObject.Add((string)jsonData2[i]);
+					this.m_LabObject.Add((string)labObjects[i]);
 				}
 			}
 			if (jsonData.ContainsKey("m_LabStepObj"))
 			{
-				JsonData jsonData3 = jsonData["m_LabStepObj"];
-				for (int j = 0; j < jsonData3.Count; j++)
+				JsonData labStepObjs = jsonData["m_LabStepObj"];
+				for (int j = 0; j < labStepObjs.Count; j++)
 				{
-					this.m_LabStepObj.Add((string)jsonData3[j]);
+					this.m_LabStepObj.Add((string)labStepObjs[j]);
 				}
 			}
 			if (jsonData.ContainsKey("m_LabRecord"))
 			{
-				JsonData jsonData4 = jsonData["m_LabRecord"];
+				JsonData labRecord = jsonData["m_LabRecord"];
 				// An empty m_LabRecord object leaves the default LabRecord in place.
-				if (jsonData4.Count > 0)
+				if (labRecord.Count > 0)
 				{
-					this.m_LabRecord = JsonMapper.ToObject<LabRecord>(jsonData4.ToJson());
+					this.m_LabRecord = JsonMapper.ToObject<LabRecord>(labRecord.ToJson());
 				}
 			}
 			if (jsonData.ContainsKey("m_GlobalSetting"))
@@ -82,10 +82,10 @@ public class LabDataV07 : AbstractLabData
 			}
 			if (jsonData.ContainsKey("m_labScenes"))
 			{
-				JsonData jsonData5 = jsonData["m_labScenes"];
-				for (int k = 0; k < jsonData5.Count; k++)
+				JsonData labScenes = jsonData["m_labScenes"];
+				for (int k = 0; k < labScenes.Count; k++)
 				{
-					this.m_labScenes.Add((string)jsonData5[k]);
+					this.m_labScenes.Add((string)labScenes[k]);
 				}
 			}
 		}
