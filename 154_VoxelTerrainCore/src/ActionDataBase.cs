@@ -570,8 +570,8 @@ namespace VoxelTerrainCore
             // Signed point-to-plane distance: the dot of normal and point minus the dot of normal
             // and the plane point, divided by the normal's length.
             float temp = normal.x * current.x + normal.y * current.y + normal.z * current.z - (normal.x * newP.x + normal.y * newP.y + normal.z * newP.z);
-            float temp1 = Mathf.Sqrt(normal.x * normal.x + normal.y * normal.y + normal.z * normal.z);
-            return temp / temp1;
+            float normalLength = Mathf.Sqrt(normal.x * normal.x + normal.y * normal.y + normal.z * normal.z);
+            return temp / normalLength;
         }
 
         //笔刷精度
