@@ -286,9 +286,9 @@ public class MeshGenerator
 		int max_z = int.MinValue;
 
         var temp = Vector3i.zero;
-        var temp2 = temp + new Vector3i(0, 0, 1);
-        var temp3 = temp + new Vector3i(1, 0, 1);
-        var temp4 = temp + new Vector3i(1, 0, 0);
+        var nextZ = temp + new Vector3i(0, 0, 1);
+        var nextXZ = temp + new Vector3i(1, 0, 1);
+        var nextX = temp + new Vector3i(1, 0, 0);
 
         for (int i = 0; i < needAreaList.Count; i++)
         {
@@ -346,23 +346,23 @@ public class MeshGenerator
             {
                 //以这四个点为基础创建矩形
                 temp = new Vector3i(x, y, z);
-                temp2 = temp + new Vector3i(0, 0, 1);
-                temp3 = temp + new Vector3i(1, 0, 1);
-                temp4 = temp + new Vector3i(1, 0, 0);
+                nextZ = temp + new Vector3i(0, 0, 1);
+                nextXZ = temp + new Vector3i(1, 0, 1);
+                nextX = temp + new Vector3i(1, 0, 0);
                 // A quad is built only where the cell and its +x, +z and +x+z neighbours all
                 // exist.
                 if (tempVertcies.ContainsKey(temp) &&
-                    tempVertcies.ContainsKey(temp2) &&
-                    tempVertcies.ContainsKey(temp3) &&
-                    tempVertcies.ContainsKey(temp4))
+                    tempVertcies.ContainsKey(nextZ) &&
+                    tempVertcies.ContainsKey(nextXZ) &&
+                    tempVertcies.ContainsKey(nextX))
                 {
                     triangleIndex.Add(tempVertcies[temp]);
-                    triangleIndex.Add(tempVertcies[temp2]);
-                    triangleIndex.Add(tempVertcies[temp3]);
+                    triangleIndex.Add(tempVertcies[nextZ]);
+                    triangleIndex.Add(tempVertcies[nextXZ]);
 
                     triangleIndex.Add(tempVertcies[temp]);
-                    triangleIndex.Add(tempVertcies[temp3]);
-                    triangleIndex.Add(tempVertcies[temp4]);
+                    triangleIndex.Add(tempVertcies[nextXZ]);
+                    triangleIndex.Add(tempVertcies[nextX]);
                     quadAmount++;
                 }
             }
