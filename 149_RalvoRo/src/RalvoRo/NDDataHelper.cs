@@ -119,9 +119,9 @@ public static class NDDataHelper
 				StringBuilder eventlabel = new StringBuilder(keyValuePair.Value);
 				NDDataHelper.AddMap(eventid2, eventlabel);
 			}
-			bool result2 = NDDataHelper.AddMapEvent(new StringBuilder(eventid));
+			bool added = NDDataHelper.AddMapEvent(new StringBuilder(eventid));
 			NDDataHelper.ReleaseMap();
-			result = result2;
+			result = added;
 		}
 		return result;
 	}
