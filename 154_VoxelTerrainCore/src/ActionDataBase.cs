@@ -579,11 +579,11 @@ namespace VoxelTerrainCore
 
         protected int GetRealRangeForSphere(int range, float strength)
         {
-            float areaCircle = (float)(range * range * Mathf.PI);
-            float percent = (float)(strength / 10.0f);
+            float areaCircle = range * range * Mathf.PI;
+            float percent = strength / 10.0f;
             // Scales the circle's area by strength/10 and takes the radius back; e.g. range 10 at
             // strength 5 gives √50 ≈ 7.07, rounded to 7.
-            float areaP = (float)(Mathf.Sqrt(areaCircle / Mathf.PI * percent));
+            float areaP = Mathf.Sqrt(areaCircle / Mathf.PI * percent);
             // Rounds half up for non-negative values; Mathf.Round would round 0.5 to even.
             if ((areaP - (int)areaP) >= 0.5)
             {
