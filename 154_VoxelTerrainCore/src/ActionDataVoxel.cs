@@ -839,8 +839,8 @@ namespace VoxelTerrainCore
                                 //local chunk block pos
                                 Vector3i localBlockPos = VoxelMap.BlockPosToLocalBlockPos(pos);
 
-                                float xRatio = (float)(1 / VoxelMap.BlockSize) / VoxelMap.ChunkSizeX;
-                                float zRatio = (float)(1 / VoxelMap.BlockSize) / VoxelMap.ChunkSizeZ;
+                                float xRatio = 1 / VoxelMap.BlockSize / VoxelMap.ChunkSizeX;
+                                float zRatio = 1 / VoxelMap.BlockSize / VoxelMap.ChunkSizeZ;
 
                                 float distance = this.position.DistanceSquared(pos);
                                 AddAffectedChunk(chunkPos, localBlockPos);
