@@ -28,7 +28,7 @@ namespace WorldSearch.UI
         /// </summary>
         public bool RevokePropertyChanged<T>(string name, BindableProperty<T>.ValueChangedHandler callback)
         {
-            if (m_model == null || (object)callback == null)
+            if (m_model == null || callback == null)
             {
                 UnityEngine.Debug.LogError("Revoke error!");
                 return false;
