@@ -50,7 +50,7 @@ namespace GarreLor
                 //如果返回的string  特殊处理
                 if (typeof(T) == typeof(string))
                 {
-                    T t = (T)((object)Convert.ChangeType(jsonText, typeof(T)));
+                    T t = (T)Convert.ChangeType(jsonText, typeof(T));
                     finished(t);
                     return;
                 }
