@@ -16,8 +16,7 @@ namespace GarreLor
 
         public static System.IO.Stream BytesToStream(byte[] bytes)
         {
-            System.IO.MemoryStream ms = new MemoryStream(bytes);
-            return ms;
+            return new MemoryStream(bytes);
         }
         static public Texture2D LoadTGA( byte[] bytes )
         {
