@@ -717,8 +717,7 @@ namespace VoxelTerrainCore
         public static ConfigFileData ParseConfigFileData(Utils.ByteArrayReader byteArrayBuilder)
         {
 
-            ConfigFileData configFileData = ProtoBuf.Serializer.Deserialize<ConfigFileData>(new MemoryStream(byteArrayBuilder.GetByteArray()));
-            return configFileData;
+            return ProtoBuf.Serializer.Deserialize<ConfigFileData>(new MemoryStream(byteArrayBuilder.GetByteArray()));
         }
     }
 }
