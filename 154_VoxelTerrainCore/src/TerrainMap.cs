@@ -228,8 +228,7 @@ namespace VoxelTerrainCore
 
                 // This overload passes an explicit id to the manager. Like AddDecorationNoLimit,
                 // it is not subject to the count limit.
-                DecorationObject decorationObj = _decorationObjectMgr.AddDecoration(placeInfo, decorationGuid, id);
-                return decorationObj;
+                return _decorationObjectMgr.AddDecoration(placeInfo, decorationGuid, id);
             }
         }
 
@@ -245,8 +244,7 @@ namespace VoxelTerrainCore
 
                 // The last argument matches AddDecoration's, but this path never checks
                 // nMaxDecoration and never queues the exceed coroutine.
-                DecorationObject decorationObj = _decorationObjectMgr.AddDecoration(placeInfo, decorationGuid, false, true);
-                return decorationObj;
+                return _decorationObjectMgr.AddDecoration(placeInfo, decorationGuid, false, true);
             }
         }
 
@@ -335,15 +333,13 @@ namespace VoxelTerrainCore
         //显示占位符
         public DecorationObject GetDecorationObjById(int id)
         {
-            var obj = _decorationObjectMgr.GetDecoration(id);
-            return obj;
+            return _decorationObjectMgr.GetDecoration(id);
         }
         //显示占位符
         public List<GameObject> GetDecorationObjectByGuid(string guid)
         {
 
-            var obj = _decorationObjectMgr.GetDecorationByGuid(guid);
-            return obj;
+            return _decorationObjectMgr.GetDecorationByGuid(guid);
         }
         //移动后更新占位符物体
         public void UpdateDecorationObjMgrInfo(GameObject Obj)
@@ -896,8 +892,7 @@ namespace VoxelTerrainCore
         // 提取文件
         public MemoryStream GetMemoryStream(string filePath, string strEntryName)
         {
-            MemoryStream ms = ZipUtils.ExtractZip(filePath, strEntryName);
-            return ms;
+            return ZipUtils.ExtractZip(filePath, strEntryName);
         }
 
         // 获取实体地图大小
