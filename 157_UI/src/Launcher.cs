@@ -217,8 +217,7 @@ public class Launcher : MonoBehaviour
         if (System.IO.Directory.Exists(path))
         {
             //存在，查找此路径下的指定文件
-            string[] files = System.IO.Directory.GetFiles(path, "*.exe", System.IO.SearchOption.TopDirectoryOnly);
-            return files;
+            return System.IO.Directory.GetFiles(path, "*.exe", System.IO.SearchOption.TopDirectoryOnly);
         }
         else
         {
