@@ -957,9 +957,9 @@ namespace VoxelTerrainCore
             }
 
             //通过索引获取
-            int index1 = m_textureList.IndexOf(textureId); //和我们权重信息就是对应上的, 一个是混合纹理信息列表,一个是混合权重信息列表,是按照这个索引来的
-            int indexOffSetByInt = index1 % 4; //余数 每一个控制图负责 4 张贴图 第二个控制图 也是负责4张贴图,  先填1号贴图没填满,再填2号贴图
-            int meshControlMapIndex = index1 / 4; //商 获取当前权重使用的下标
+            int textureSlot = m_textureList.IndexOf(textureId); //和我们权重信息就是对应上的, 一个是混合纹理信息列表,一个是混合权重信息列表,是按照这个索引来的
+            int indexOffSetByInt = textureSlot % 4; //余数 每一个控制图负责 4 张贴图 第二个控制图 也是负责4张贴图,  先填1号贴图没填满,再填2号贴图
+            int meshControlMapIndex = textureSlot / 4; //商 获取当前权重使用的下标
 
             //更新全部贴图权重
             float remainValue = 1 - value; //还剩下的量
