@@ -1063,7 +1063,7 @@ namespace VoxelTerrainCore
             centerHeightValue.y = (int)(position.y * 0.5f);
             centerHeightValue.z = (int)(position.z * 0.5f);
 
-            int radius = (int)Mathf.CeilToInt(size.x);            // 外接正方体半径
+            int radius = Mathf.CeilToInt(size.x);            // 外接正方体半径
             // With Falloff 0 the affected radius equals the brush radius, so no ring is sampled.
             int Falloff = 0;
 
