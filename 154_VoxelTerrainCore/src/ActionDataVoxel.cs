@@ -420,7 +420,7 @@ namespace VoxelTerrainCore
                                 // Linear falloff from the centre. Example: with nRange = 4, a
                                 // block at distance 2 receives half of isovalueToAdd, and one at
                                 // distance 4 receives none.
-                                isoValue *= 1.0f - ((float)distance / nRange);
+                                isoValue *= 1.0f - (distance / nRange);
 
                                 if (BrushData.Instance.DigBrushNoPenetra)
                                 {
@@ -454,7 +454,7 @@ namespace VoxelTerrainCore
                         {
                             voxelTerrain.SetBlockMaterialMat(chunkPos, localBlockPos, nTexture, true);
                             // Paint blend falls off the same way, peaking at 0.5 at the centre.
-                            voxelTerrain.AddBlockBlendFactor(chunkPos, localBlockPos, nTexture, (1.0f - ((float)distance / nRange)) * 0.5f);
+                            voxelTerrain.AddBlockBlendFactor(chunkPos, localBlockPos, nTexture, (1.0f - (distance / nRange)) * 0.5f);
                         }
                     }
                 }
@@ -1029,7 +1029,7 @@ namespace VoxelTerrainCore
                                 {
                                     float isoValue = dig ? isovalueToAdd : -isovalueToAdd;
 
-                                    isoValue *= 1.0f - ((float)distance / nRange);
+                                    isoValue *= 1.0f - (distance / nRange);
 
                                     // When a press would leave this block at an isovalue above
                                     // zero, the block below is retextured with the new texture and
@@ -1085,7 +1085,7 @@ namespace VoxelTerrainCore
                             if (dig)
                             {
                                 voxelTerrain.SetBlockMaterialMat(chunkPos, localBlockPos, nTexture, true);
-                                voxelTerrain.AddBlockBlendFactor(chunkPos, localBlockPos, nTexture, (1.0f - ((float)distance / nRange)) * 0.5f);
+                                voxelTerrain.AddBlockBlendFactor(chunkPos, localBlockPos, nTexture, (1.0f - (distance / nRange)) * 0.5f);
                             }
                             else
                             {
