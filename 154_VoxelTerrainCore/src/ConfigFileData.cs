@@ -172,7 +172,7 @@ namespace VoxelTerrainCore
                 return false;
 
             // Version is parsed but never checked, so files of every version are accepted.
-            float fVersion = (float)jsonConfig["Version"].AsFloat;
+            float fVersion = jsonConfig["Version"].AsFloat;
             if (!LoadMaterialConfigInfo(jsonConfig))
             {
                 return false;
