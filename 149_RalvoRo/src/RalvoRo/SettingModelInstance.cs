@@ -778,7 +778,7 @@ namespace RalvoRo
         /// </summary>
         public float TrajactoryStepTime
         {
-            get => (float)data.dynamicsSetting.trajactoryData.stepTime;
+            get => data.dynamicsSetting.trajactoryData.stepTime;
             set => data.dynamicsSetting.trajactoryData.stepTime = value;
         }
 
