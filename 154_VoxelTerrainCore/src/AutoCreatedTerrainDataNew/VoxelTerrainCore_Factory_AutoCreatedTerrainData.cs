@@ -222,7 +222,7 @@ namespace VoxelTerrainCore.AutoCreatedTerrainDataNew
                                     int index = soilToIndex[soil];
                                     // Where soils share a slot the strongest weight wins rather
                                     // than summing.
-                                    weightArrayTmp[index] = Mathf.Max((float)(weigh1 * weightDirection), weightArrayTmp[index]);
+                                    weightArrayTmp[index] = Mathf.Max(weigh1 * weightDirection, weightArrayTmp[index]);
                                 }
                             }
                         }
@@ -514,7 +514,7 @@ namespace VoxelTerrainCore.AutoCreatedTerrainDataNew
                                     float weightDirection = 1;
                                     if (soil.Orientation != "无")
                                         weightDirection = AutoCreatedVoxelTerrainData.GetTextureWeight(orientation, soil.Orientation);
-                                    weightList[index] = Mathf.Max((float)(weigh1 * weightDirection), weightList[index]);
+                                    weightList[index] = Mathf.Max(weigh1 * weightDirection, weightList[index]);
                                 }
                             }
                         }
