@@ -109,21 +109,21 @@ namespace RalvoRo {
                 }
 
                 Type objType = valueObj.GetType();
-                object convert2Orr;
+                object convertedValue;
                 if (keyAtr.IsEnmu) {
-                    convert2Orr = (int)jsonData[keyAtr.JsonKeyName];
+                    convertedValue = (int)jsonData[keyAtr.JsonKeyName];
                 }
                 else if (objType.Namespace != null && objType.Namespace.Equals("System")) {
                     //使用Convert可能会出错：string to float 带小数，string to int带小数
                     if (objType.Name.Equals("Double", StringComparison.OrdinalIgnoreCase)) {
-                        convert2Orr = jsonData[keyAtr.JsonKeyName].IsDouble ? (double)jsonData[keyAtr.JsonKeyName] : Convert.ToDouble(jsonData[keyAtr.JsonKeyName].ToString());
+                        convertedValue = jsonData[keyAtr.JsonKeyName].IsDouble ? (double)jsonData[keyAtr.JsonKeyName] : Convert.ToDouble(jsonData[keyAtr.JsonKeyName].ToString());
                     }
                     else if (objType.Name.Equals("Single", StringComparison.OrdinalIgnoreCase)) {
                         // Going through ToString accepts both a JSON number and a numeric string.
-                        convert2Orr = (float)Convert.ToDouble(jsonData[keyAtr.JsonKeyName].ToString());
+                        convertedValue = (float)Convert.ToDouble(jsonData[keyAtr.JsonKeyName].ToString());
                     }
                     else if (objType.Name.StartsWith("Int", StringComparison.OrdinalIgnoreCase)) {
-                        convert2Orr = (int)jsonData[keyAtr.JsonKeyName];
+                        convertedValue = (int)jsonData[keyAtr.JsonKeyName];
                     }
                     else if (objType.Name.Equals("Boolean", StringComparison.OrdinalIgnoreCase)) {
                         //服务器返回数字0||1 JsonData类型是String，IPhone6 12.3
@@ -137,27 +137,27 @@ namespace RalvoRo {
                             convert = (Convert.ToInt32(jsonData[keyAtr.JsonKeyName].ToString()) == 1);
                         }
 
-                        convert2Orr = convert;
+                        convertedValue = convert;
                     }
                     else {
                         // The JSON value must be a string here. "123" becomes uint 123 for CRC.
-                        convert2Orr = Convert.ChangeType((string)jsonData[keyAtr.JsonKeyName], valueObj.GetType());
+                        convertedValue = Convert.ChangeType((string)jsonData[keyAtr.JsonKeyName], valueObj.GetType());
                     }
                 }
                 else if (objType.IsClass) {
                     // The class is rebuilt from a JSON string, matching how Attribute2Json writes
                     // it.
-                    convert2Orr = U3DUtil.JsonToObject(objType, (string)jsonData[keyAtr.JsonKeyName]);
+                    convertedValue = U3DUtil.JsonToObject(objType, (string)jsonData[keyAtr.JsonKeyName]);
                 }
                 else {
-                    convert2Orr = JsonMapper.ToObject<string>(((string)jsonData[keyAtr.JsonKeyName]));
+                    convertedValue = JsonMapper.ToObject<string>(((string)jsonData[keyAtr.JsonKeyName]));
                 }
 
                 if (item is FieldInfo) {
-                    (item as FieldInfo).SetValue(LabObj, convert2Orr);
+                    (item as FieldInfo).SetValue(LabObj, convertedValue);
                 }
                 else {
-                    (item as PropertyInfo).SetValue(LabObj, convert2Orr, null);
+                    (item as PropertyInfo).SetValue(LabObj, convertedValue, null);
                 }
             }
         }
