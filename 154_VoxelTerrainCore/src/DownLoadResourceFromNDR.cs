@@ -499,14 +499,14 @@ namespace VoxelTerrainCore
                         // source file and loading it from a local bundle.
                         if (result.lod == LODValue.LV_0)
                         {
-                            DownloadInfoData dporm = new DownloadInfoData(resourceId,
+                            DownloadInfoData downloadInfo = new DownloadInfoData(resourceId,
                             GetFilePath(),
                             ResFileType.RES_FILE_TYPE_SOURCE,
                             GetResPlatform(),
                             ResLod.RES_LOD_NONE,
                             "U3D2017.4.5f1",
                             ResStyle.RES_STYLE_NONE);
-                            ResTransferCompontent.Instance.GetResourceFile(dporm, delegate (DownloadResult downLoadResult)
+                            ResTransferCompontent.Instance.GetResourceFile(downloadInfo, delegate (DownloadResult downLoadResult)
                             {
                                 if (string.IsNullOrEmpty(downLoadResult.Error))
                                 {
@@ -589,14 +589,14 @@ namespace VoxelTerrainCore
                     // as a fallback.
                     if (texture == null)
                     {
-                        DownloadInfoData dporm = new DownloadInfoData(resourceId,
+                        DownloadInfoData downloadInfo = new DownloadInfoData(resourceId,
                             GetFilePath(),
                             ResFileType.RES_FILE_TYPE_SOURCE,
                             GetResPlatform(),
                             ResLod.RES_LOD_NONE,
                             "U3D2017.4.5f1",
                             ResStyle.RES_STYLE_NONE);
-                        ResTransferCompontent.Instance.GetResourceFile(dporm, delegate (DownloadResult downLoadResult)
+                        ResTransferCompontent.Instance.GetResourceFile(downloadInfo, delegate (DownloadResult downLoadResult)
                         {
                             if (string.IsNullOrEmpty(downLoadResult.Error))
                             {
