@@ -172,13 +172,13 @@ namespace VoxelTerrainCore
             // The underwater effect is not added on Android.
             if (Application.platform != RuntimePlatform.Android)
             {
-                var wtm = mainCamera.GetComponent<UnderWaterPostEffect>();
+                var underWaterEffect = mainCamera.GetComponent<UnderWaterPostEffect>();
                 // Only a component added here is remembered, so ExitCamera removes only what this
                 // manager created. A component that already exists is left in place.
-                if (wtm == null)
+                if (underWaterEffect == null)
                 {
-                    wtm = mainCamera.gameObject.AddComponent<UnderWaterPostEffect>();
-                    _UnderWaterPostEffect = wtm;
+                    underWaterEffect = mainCamera.gameObject.AddComponent<UnderWaterPostEffect>();
+                    _UnderWaterPostEffect = underWaterEffect;
                 }
             }
         }
