@@ -115,9 +115,9 @@ public static class NDDataHelper
 			NDDataHelper.CreateMap();
 			foreach (KeyValuePair<string, string> keyValuePair in eventpropertys)
 			{
-				StringBuilder eventid2 = new StringBuilder(keyValuePair.Key);
+				StringBuilder propertyKey = new StringBuilder(keyValuePair.Key);
 				StringBuilder eventlabel = new StringBuilder(keyValuePair.Value);
-				NDDataHelper.AddMap(eventid2, eventlabel);
+				NDDataHelper.AddMap(propertyKey, eventlabel);
 			}
 			bool added = NDDataHelper.AddMapEvent(new StringBuilder(eventid));
 			NDDataHelper.ReleaseMap();
