@@ -94,11 +94,11 @@ public class GetMsg:MonoBehaviour
                 {
                     // Both ':' and ',' split, so the name is element 0 and only the words after it
                     // are kept. Empty pieces, such as those from doubled separators, are dropped.
-                    string[] strs2 = strs[i].Split(':',',');
-                    List<string> strs3 = new List<string>(strs2);
-                    for (int f = 0; f < strs3.Count; f++)
+                    string[] pieceArray = strs[i].Split(':',',');
+                    List<string> pieces = new List<string>(pieceArray);
+                    for (int f = 0; f < pieces.Count; f++)
                     {
-                        if (string.IsNullOrEmpty(strs3[f]))
+                        if (string.IsNullOrEmpty(pieces[f]))
                         {
                             continue;
                         }
@@ -110,7 +110,7 @@ public class GetMsg:MonoBehaviour
                             }
                             else
                             {
-                                AllList[i].Add(strs3[f]);
+                                AllList[i].Add(pieces[f]);
                             }
                         }
                     }
@@ -119,7 +119,7 @@ public class GetMsg:MonoBehaviour
                     // on a repeated key.
                     if (!string.IsNullOrEmpty(strs[i]))
                     {
-                         AllDics.Add(strs3[0], AllList[i]);
+                         AllDics.Add(pieces[0], AllList[i]);
                     }
                 }
             }
