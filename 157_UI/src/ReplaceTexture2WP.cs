@@ -12,9 +12,9 @@ public class ReplaceTexture2WP : ViewBase
 {
     protected override void Start()
     {
-        var txt1 = GetUIComponent<Text>("LevelUpBackground/LUTitle/Text");
-        var txt2 = GetUIComponent<Text>("LevelUpBackground/LUMenuButton/Text");
-        var txt3 = GetUIComponent<Text>("LevelUpBackground/LURestartButton/Text");
+        var titleText = GetUIComponent<Text>("LevelUpBackground/LUTitle/Text");
+        var menuButtonText = GetUIComponent<Text>("LevelUpBackground/LUMenuButton/Text");
+        var restartButtonText = GetUIComponent<Text>("LevelUpBackground/LURestartButton/Text");
 
         var Image1 = GetUIComponent<Image>("LevelUpBackground");
         var Image2 = GetUIComponent<Image>("LevelUpBackground/LUMenuButton");
@@ -68,15 +68,15 @@ public class ReplaceTexture2WP : ViewBase
         {
             if (jsonData["Txts"][i][0].ToString() == "游戏通关界面标题名称")
             {
-                txt1.text = jsonData["Txts"][i][1].ToString();
+                titleText.text = jsonData["Txts"][i][1].ToString();
             }  
             if(jsonData["Txts"][i][0].ToString() == "游戏通关界面返回主界面按钮名称")
             {
-                txt2.text = jsonData["Txts"][i][1].ToString();
+                menuButtonText.text = jsonData["Txts"][i][1].ToString();
             }  
             if(jsonData["Txts"][i][0].ToString() == "游戏通关界面重新开始按钮名称")
             {
-                txt3.text = jsonData["Txts"][i][1].ToString();
+                restartButtonText.text = jsonData["Txts"][i][1].ToString();
             }
         }
         
