@@ -16,43 +16,43 @@ public class ReplaceTexture2WP : ViewBase
         var menuButtonText = GetUIComponent<Text>("LevelUpBackground/LUMenuButton/Text");
         var restartButtonText = GetUIComponent<Text>("LevelUpBackground/LURestartButton/Text");
 
-        var Image1 = GetUIComponent<Image>("LevelUpBackground");
-        var Image2 = GetUIComponent<Image>("LevelUpBackground/LUMenuButton");
-        var Image3 = GetUIComponent<Image>("LevelUpBackground/LURestartButton");
-        var Image4 = GetUIComponent<Image>("LevelUpBackground/LUTitle");
+        var backgroundImage = GetUIComponent<Image>("LevelUpBackground");
+        var menuButtonImage = GetUIComponent<Image>("LevelUpBackground/LUMenuButton");
+        var restartButtonImage = GetUIComponent<Image>("LevelUpBackground/LURestartButton");
+        var titleImage = GetUIComponent<Image>("LevelUpBackground/LUTitle");
 
         // Keys are matched against GameObject names, so renaming a node in the scene silently
         // stops its replacement. A key matching none of the four images is ignored.
         foreach (var item in ReplacedAssetsConfig.ReplaceTextureDic)
         {
-            if ((String)item.Key == Image1.name)
+            if ((String)item.Key == backgroundImage.name)
             {
                 Texture2D temp_texture = Download.Instance().GetObj((String)item.Value) as Texture2D;
                 // The pivot (0,0) is the sprite's bottom-left corner. If the downloaded object is
                 // not a Texture2D, the cast yields null and reading its width throws.
                 Sprite sprite = Sprite.Create(temp_texture, new Rect(0, 0, temp_texture.width, temp_texture.height), new Vector2(0, 0));
-                Image1.sprite = sprite;
+                backgroundImage.sprite = sprite;
             }
 
-            if ((String)item.Key == Image2.name)
+            if ((String)item.Key == menuButtonImage.name)
             {
                 Texture2D temp_texture = Download.Instance().GetObj((String)item.Value) as Texture2D;
                 Sprite sprite = Sprite.Create(temp_texture, new Rect(0, 0, temp_texture.width, temp_texture.height), new Vector2(0, 0));
-                Image2.sprite = sprite;
+                menuButtonImage.sprite = sprite;
             }
 
-            if ((String)item.Key == Image3.name)
+            if ((String)item.Key == restartButtonImage.name)
             {
                 Texture2D temp_texture = Download.Instance().GetObj((String)item.Value) as Texture2D;
                 Sprite sprite = Sprite.Create(temp_texture, new Rect(0, 0, temp_texture.width, temp_texture.height), new Vector2(0, 0));
-                Image3.sprite = sprite;
+                restartButtonImage.sprite = sprite;
             }
 
-            if ((String)item.Key == Image4.name)
+            if ((String)item.Key == titleImage.name)
             {
                 Texture2D temp_texture = Download.Instance().GetObj((String)item.Value) as Texture2D;
                 Sprite sprite = Sprite.Create(temp_texture, new Rect(0, 0, temp_texture.width, temp_texture.height), new Vector2(0, 0));
-                Image4.sprite = sprite;
+                titleImage.sprite = sprite;
             }
         }
 
