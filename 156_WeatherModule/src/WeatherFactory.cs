@@ -120,8 +120,8 @@ namespace WeatherModule {
                             Debug.LogWarning(String.Format("静态天空创建失败:{0}", result.ErrorMsg));
                             loadFinished?.Invoke(false, null);
                         } else {
-                            StaticSkyboxControl suc = result.Object as StaticSkyboxControl;
-                            GameObject go = suc.staticSkyboxModule.gameObject;
+                            StaticSkyboxControl skyboxControl = result.Object as StaticSkyboxControl;
+                            GameObject go = skyboxControl.staticSkyboxModule.gameObject;
                             if (_lastDestoryCheck != null) _lastDestoryCheck.isExitLastWeatherOnDestory = false;//重置上一个场景(天气系统关联不同场景)
                             GameObject newGo = new GameObject(String.Format("StaticWeather_{0}", resID));
                             _lastDestoryCheck = newGo.AddComponent<WeatherDestoryCheck>();
