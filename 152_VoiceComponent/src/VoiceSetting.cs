@@ -43,19 +43,19 @@ namespace VoiceComponent
         {
             string args = string.Empty;
 
-            string microtemp = CMD_MICOPHONE_OPEN;
+            string microPhoneValue = CMD_MICOPHONE_OPEN;
             if (!microPhoneEnable)
             {
-                microtemp = CMD_MICOPHONE_CLOSE;
+                microPhoneValue = CMD_MICOPHONE_CLOSE;
             }
-            args += " -microPhoneEnable " + microtemp;
+            args += " -microPhoneEnable " + microPhoneValue;
 
-            string voltemp = CMD_MICOPHONE_VOLENABLED;
+            string volSenderValue = CMD_MICOPHONE_VOLENABLED;
             if (!volSenderEnable)
             {
-                voltemp = CMD_MICOPHONE_VOLDISENABLED;
+                volSenderValue = CMD_MICOPHONE_VOLDISENABLED;
             }
-            args += " -volSenderEnable " + voltemp;
+            args += " -volSenderEnable " + volSenderValue;
 
 
             return args;
