@@ -788,16 +788,16 @@ namespace VLabObjDownLoad
             }
             www.Dispose();
             www = null;
-            JsonData req_1 = new JsonData();
-            JsonData data_1 = new JsonData();
-            data_1["terminal"] =LabConstants.PublishStandalone.Replace("_", "");
-            data_1["statuses"] = eleState;
-            data_1["type"] = "Business";
-            req_1.Add(data_1);
-            byte[] postData_1 = Encoding.Default.GetBytes(req_1.ToJson());
-            Dictionary<string, string> head_1 = new Dictionary<string, string>();
-            head_1["Content-Type"] = "application/json";
-            www = new WWW(eleRequestURL, postData_1, head_1);
+            JsonData businessReq = new JsonData();
+            JsonData businessData = new JsonData();
+            businessData["terminal"] =LabConstants.PublishStandalone.Replace("_", "");
+            businessData["statuses"] = eleState;
+            businessData["type"] = "Business";
+            businessReq.Add(businessData);
+            byte[] businessPostData = Encoding.Default.GetBytes(businessReq.ToJson());
+            Dictionary<string, string> businessHead = new Dictionary<string, string>();
+            businessHead["Content-Type"] = "application/json";
+            www = new WWW(eleRequestURL, businessPostData, businessHead);
             while (!www.isDone)
             {
                 yield return new WaitForSeconds(0.1f);
