@@ -866,27 +866,27 @@ namespace VLabObjDownLoad
         private List<LabObjZip> GetServerResponseList(string jsonString)
         {
             List<LabObjZip> ServerList = new List<LabObjZip>();
-            JsonData jsonString_1 = JsonMapper.ToObject(jsonString);
+            JsonData responseItems = JsonMapper.ToObject(jsonString);
 
-            if (jsonString_1 != null && jsonString_1.IsArray && jsonString_1.Count > 0)
+            if (responseItems != null && responseItems.IsArray && responseItems.Count > 0)
             {
-                for (int i = 0; i < jsonString_1.Count; i++)
+                for (int i = 0; i < responseItems.Count; i++)
                 {
                     try
                     {
                         LabObjZip ServerInfo = new LabObjZip();
-                        ServerInfo.LabObjVersion = (string)jsonString_1[i]["version"];
-                        int.TryParse(jsonString_1[i]["id"].ToString(), out ServerInfo.ID);
-                        ServerInfo.Url = (string)jsonString_1[i]["url"];
-                        ServerInfo.Name = (string)jsonString_1[i]["name"];
-                        ServerInfo.Standalone = (string)jsonString_1[i]["terminal"];
-                        ServerInfo.classsificate = (string)jsonString_1[i]["type"];
-                        ServerInfo.status = (string)jsonString_1[i]["status"];
-                        uint.TryParse(jsonString_1[i]["crc"].ToString(), out ServerInfo.CRC);
-                        ServerInfo.MiniLabPlayerVersion = (string)jsonString_1[i]["min_player_version"];
-                        ServerInfo.Category = (string)jsonString_1[i]["min_player_version"];
-                        ServerInfo.LabObjName = (string)jsonString_1[i]["cname"];
-                        ServerInfo.SubClassify = (string)jsonString_1[i]["sub_class"];
+                        ServerInfo.LabObjVersion = (string)responseItems[i]["version"];
+                        int.TryParse(responseItems[i]["id"].ToString(), out ServerInfo.ID);
+                        ServerInfo.Url = (string)responseItems[i]["url"];
+                        ServerInfo.Name = (string)responseItems[i]["name"];
+                        ServerInfo.Standalone = (string)responseItems[i]["terminal"];
+                        ServerInfo.classsificate = (string)responseItems[i]["type"];
+                        ServerInfo.status = (string)responseItems[i]["status"];
+                        uint.TryParse(responseItems[i]["crc"].ToString(), out ServerInfo.CRC);
+                        ServerInfo.MiniLabPlayerVersion = (string)responseItems[i]["min_player_version"];
+                        ServerInfo.Category = (string)responseItems[i]["min_player_version"];
+                        ServerInfo.LabObjName = (string)responseItems[i]["cname"];
+                        ServerInfo.SubClassify = (string)responseItems[i]["sub_class"];
                         ServerList.Add(ServerInfo);
                     }
                     catch (Exception ex)
