@@ -902,10 +902,10 @@ namespace VoxelTerrainCore
                     // the original index back.
                     int tempX = (int)lstHeightMapData[i].x;
                     int tempZ = (int)lstHeightMapData[i].z;
-                    Color color = lstControlMap1[i];
-                    Color color1 = lstControlMap2[i];
-                    m_heightMapData.SetControlMapValue(tempX, tempZ, 0, color);  //0位控制值1   4个地形贴图为一组纹理
-                    m_heightMapData.SetControlMapValue(tempX, tempZ, 1, color1);
+                    Color controlColor1 = lstControlMap1[i];
+                    Color controlColor2 = lstControlMap2[i];
+                    m_heightMapData.SetControlMapValue(tempX, tempZ, 0, controlColor1);  //0位控制值1   4个地形贴图为一组纹理
+                    m_heightMapData.SetControlMapValue(tempX, tempZ, 1, controlColor2);
                 }
                 // One upload after the whole batch instead of one per sample.
                 m_heightMapData.RefreshControlMap();
