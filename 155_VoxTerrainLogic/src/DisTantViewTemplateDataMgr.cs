@@ -201,11 +201,11 @@ namespace VoxTerrainLogic
             {
                 if (pair.Value != null)
                 {
-                    foreach (TemplateInfo info2 in pair.Value)
+                    foreach (TemplateInfo candidate in pair.Value)
                     {
                         // Templates are matched by name and child count rather than by reference.
                         // The first classification found wins.
-                        if (info2.name == info.name && info2.nCount == info.nCount)
+                        if (candidate.name == info.name && candidate.nCount == info.nCount)
                         {
                             return pair.Key;
                         }
