@@ -101,8 +101,8 @@ namespace EpubFactory
             
             // Elements belong to the page whose band [page*height, (page+1)*height) holds the
             // absolute y of their top; with height 1080, page 1 takes |y| in [1080, 2160).
-            float deltaL = (float)(page * mStyle.height);
-            float deltaH = (float)((page + 1) * mStyle.height);
+            float deltaL = page * mStyle.height;
+            float deltaH = (page + 1) * mStyle.height;
 
             for (int i = 0; i < mCurChapterElement.Count; i++)
             {
@@ -141,7 +141,7 @@ namespace EpubFactory
                         }
                         rter.anchoredPosition = new Vector3(pos.x, -addY, pos.z);
 
-                        addY += (float)chapter.GetHeight();
+                        addY += chapter.GetHeight();
                         var ecb = obj.GetComponent<ElementBase>();
                         if (ecb)
                         {
@@ -690,7 +690,7 @@ namespace EpubFactory
                     {
                         break;
                     }
-                    float fPosY = (float)rtDelete.anchoredPosition.y;
+                    float fPosY = rtDelete.anchoredPosition.y;
                     // Page index is the top y divided by page height; a remainder of exactly zero
                     // is treated as ending the previous page and bumps the index by one.
                     int iY = (int)((-fPosY) % mStyle.height);
