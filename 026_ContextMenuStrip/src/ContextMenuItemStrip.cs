@@ -369,12 +369,12 @@ namespace ContextMenuStrip
             subMenuRect.GetWorldCorners(corners);
             // Corner 3 is the bottom-right; it is used for both the right and the bottom screen
             // checks.
-            Vector2 faleVect2 = RectTransformUtility.WorldToScreenPoint(canvas.worldCamera, corners[3]);
+            Vector2 bottomRightScreenPos = RectTransformUtility.WorldToScreenPoint(canvas.worldCamera, corners[3]);
 
-            if(faleVect2.x > Screen.width || faleVect2.y < 0)
+            if(bottomRightScreenPos.x > Screen.width || bottomRightScreenPos.y < 0)
             {
                 // 超出右侧范围
-                if (faleVect2.x > Screen.width)
+                if (bottomRightScreenPos.x > Screen.width)
                 {
                     // Flips to the left side: minus half the container width and the submenu
                     // width, e.g. -(100 + 150) = -250.
@@ -382,7 +382,7 @@ namespace ContextMenuStrip
                 }
 
                 // 超出下侧范围
-                if (faleVect2.y <= 0)
+                if (bottomRightScreenPos.y <= 0)
                 {
                     // Raises the submenu so its bottom sits at the item's bottom, e.g. height 120
                     // and item height 30 give y = 105.
