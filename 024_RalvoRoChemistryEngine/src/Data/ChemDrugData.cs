@@ -38,15 +38,15 @@ namespace RalvoRo.ChemistryEngine.Data
                         substances.subsType = (SubstancesType)json.subsType;
                         substances.substances = new DrugSubstance[json.subs.Length];
                         int i = 0;
-                        foreach (var temp2 in json.subs)
+                        foreach (var subJson in json.subs)
                         {
                             var sub = new DrugSubstance
                             {
-                                chemical = ChemDataInstance.Instance.ChemicalInstance.Get(temp2.chemical),
-                                chemicalForm = ChemDataInstance.Instance.ChemicalFormInstance.Get(temp2.chemical, (PhysicalType)temp2.phyType),
-                                percent = temp2.amount,
-                                layer = temp2.layer,
-                                cover = temp2.cover
+                                chemical = ChemDataInstance.Instance.ChemicalInstance.Get(subJson.chemical),
+                                chemicalForm = ChemDataInstance.Instance.ChemicalFormInstance.Get(subJson.chemical, (PhysicalType)subJson.phyType),
+                                percent = subJson.amount,
+                                layer = subJson.layer,
+                                cover = subJson.cover
                             };
 
                             substances.substances[i++] = sub;
