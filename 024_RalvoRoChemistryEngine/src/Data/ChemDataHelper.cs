@@ -91,16 +91,16 @@ namespace RalvoRo.ChemistryEngine.Data
                 {
                     int i = 0;
                     reactionMatterArr = new ReactionMatter[matterJsonArr.Length];
-                    foreach (var matterJson2 in matterJsonArr)
+                    foreach (var matterEntry in matterJsonArr)
                     {
                         ReactionMatter reactionMatter = new ReactionMatter
                         {
-                            chemical = ChemDataInstance.Instance.ChemicalInstance.Get(matterJson2.chemical),
-                            phType = (PhysicalType)matterJson2.type,
-                            shType = (ShapeType)matterJson2.shType,
-                            coefficient = matterJson2.coefficient,
-                            position = matterJson2.position,
-                            adhere = matterJson2.adhere
+                            chemical = ChemDataInstance.Instance.ChemicalInstance.Get(matterEntry.chemical),
+                            phType = (PhysicalType)matterEntry.type,
+                            shType = (ShapeType)matterEntry.shType,
+                            coefficient = matterEntry.coefficient,
+                            position = matterEntry.position,
+                            adhere = matterEntry.adhere
                         };
 
                         reactionMatterArr[i++] = reactionMatter;
