@@ -80,40 +80,35 @@ namespace DropDownControl
             var factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityImage");
             if (factory == null)
                 throw new Tomato.Exceptions.NotFoundComponentException("controlFactory");
-            var control = factory.Mount(controlTemplate);
-            return control;
+            return factory.Mount(controlTemplate);
         }
         private IControl MountScrollview(GameObject controlTemp)
         {
             var factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("ScrollviewControl");
             if (factory == null)
                 throw new Tomato.Exceptions.NotFoundComponentException("controlFactory");
-            var control = factory.Mount(controlTemp);
-            return control;
+            return factory.Mount(controlTemp);
         }
         private IControl MountText(GameObject controlTemp)
         {
             var factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityText");
             if (factory == null)
                 throw new Tomato.Exceptions.NotFoundComponentException("controlFactory");
-            var control = factory.Mount(controlTemp);
-            return control;
+            return factory.Mount(controlTemp);
         }
         private IControl MountInputfield(GameObject controlTemp)
         {
             var factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityInputField");
             if (factory == null)
                 throw new Tomato.Exceptions.NotFoundComponentException("controlFactory");
-            var control = factory.Mount(controlTemp);
-            return control;
+            return factory.Mount(controlTemp);
         }
         private IControl MountToggle(GameObject item)
         {
             var factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityToggleComponent");
             if (factory == null)
                 throw new Tomato.Exceptions.NotFoundComponentException("controlFactory");
-            var control = factory.Mount(item);
-            return control;
+            return factory.Mount(item);
         }
 
         /** 设置是否是系统Control */
