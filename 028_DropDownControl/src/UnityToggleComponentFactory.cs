@@ -61,8 +61,7 @@ namespace DropDownControl
             var factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityImage");
             if (factory == null)
                 throw new NotFoundComponentException("controlFactory");
-            var control = factory.Mount(controlTemplate);
-            return control;
+            return factory.Mount(controlTemplate);
         }
 
         private IControl MountText(GameObject controlTemplate)
@@ -70,8 +69,7 @@ namespace DropDownControl
             var factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityText");
             if (factory == null)
                 throw new NotFoundComponentException("controlFactory");
-            var control = factory.Mount(controlTemplate);
-            return control;
+            return factory.Mount(controlTemplate);
         }
     }
     #endregion
