@@ -30,8 +30,7 @@ namespace EBookConvertPlugin.Scripts.BookFormat
         private List<string> GetMRefList(EPubBookObj ePubBookObj)
         {
             var mRefList = new List<string>();
-            var idrefList = ePubBookObj.GetSpineList();
-            return idrefList;
+            return ePubBookObj.GetSpineList();
         }
 
         private void InitChapterList(List<string> mRefList)
