@@ -443,8 +443,7 @@ namespace EBookEntityPlugin
                     return null;
                 }
 
-                EPubBookObj ePubObj = go.GetComponent<EPubBookObj>();
-                return ePubObj;
+                return go.GetComponent<EPubBookObj>();
             }
 
             List<SceneNodeDescriptor> lstPDFDoc = scene.Root.GetSceneNodeByType(SceneNodeType.PDFDocument);
@@ -457,8 +456,7 @@ namespace EBookEntityPlugin
                     return null;
                 }
 
-                PdfObject pdfObj = go.GetComponent<PdfObject>();
-                return pdfObj;
+                return go.GetComponent<PdfObject>();
             }
 
             eBookFormat = EBookFormat.GUI;

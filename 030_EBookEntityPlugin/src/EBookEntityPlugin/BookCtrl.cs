@@ -59,8 +59,7 @@ namespace EBookEntityPlugin
                 return null;
             }
 
-            Camera camera = sceneNodes[0].RealObject.GetComponent<Camera>();
-            return camera;
+            return sceneNodes[0].RealObject.GetComponent<Camera>();
         }
 
         public void CreateModel(string resId, Action<GameObject> createdFindish = null)
