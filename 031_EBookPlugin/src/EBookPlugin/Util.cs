@@ -11,8 +11,7 @@ namespace EBookPlugin
         /// </summary>
         public static string FilterSymbol(string targetStr)
         {
-            string result = Regex.Replace(targetStr, @"[ \[ \] \^ \-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\""‘’“”-]", "");
-            return result;
+            return Regex.Replace(targetStr, @"[ \[ \] \^ \-_*×――(^)（^）$%~!@#$…&%￥—+=<>《》!！??？:：•`·、。，；,.;\""‘’“”-]", "");
         }
 
         public static bool IsAndroidPlat()
