@@ -31,8 +31,7 @@ public class GuiControlCreator
 		{
 			throw new ArgumentNullException("controlName");
 		}
-		var control = DependencyInjection.Container.ResolveKeyed<Common._3dpControl.IControlFactory>(controlName).Create();
-        return control;
+		return DependencyInjection.Container.ResolveKeyed<Common._3dpControl.IControlFactory>(controlName).Create();
 	}
     public static T CreateControl<T>() where T : class, Common._3dpControl.IControl
     {
