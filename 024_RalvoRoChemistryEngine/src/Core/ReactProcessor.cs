@@ -772,7 +772,7 @@ namespace RalvoRo.ChemistryEngine.Core {
         }
 
         private bool CalBalance(List<double> valus) {
-            if (valus.Count == 2 && Math.Abs(valus[0] - valus[1]) < 0.00001) {
+            if (valus.Count == 2 && Math.Abs(valus[0] - valus[1]) < EngineConfig.BalanceRatio) {
                 return true;
             }
 
