@@ -78,8 +78,7 @@ namespace utils
             {
                 return;
             }
-            string tmepJson = JsonUtility.ToJson(s_info);
-            File.WriteAllText(filePath,tmepJson);
+            File.WriteAllText(filePath,JsonUtility.ToJson(s_info));
         }
 
         protected static void CheckConfigInfo()
