@@ -88,7 +88,7 @@ namespace VoiceRecordControl
             , bool record
             , bool micslider
             , bool bottompuretime
-            ,bool bootempuretips
+            ,bool bottompuretips
            
             )
         {
@@ -104,7 +104,7 @@ namespace VoiceRecordControl
             SetInternal(RecordToggle.gameObject,record);
             SetInternal(MicSlider.gameObject,micslider);
             SetInternal(BottomPureTimeText.gameObject, bottompuretime);
-            SetInternal(BottomPureTipsText.gameObject, bootempuretips);
+            SetInternal(BottomPureTipsText.gameObject, bottompuretips);
         }
 
         /// <summary>
