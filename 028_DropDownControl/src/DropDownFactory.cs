@@ -13,7 +13,7 @@ namespace DropDownControl
     /// Registered under the key "DropDownControl"; this key must match DropDownInfo.ControlType so
     /// the editor can resolve this factory from the catalog entry.
     /// </summary>
-    [Autofac.Register(typeof(IControlFactory), (object)"DropDownControl")]
+    [Autofac.Register(typeof(IControlFactory), "DropDownControl")]
     public class DropDownFactory : IControlFactory, IDynamicControlSetter
     {
         #region Method

@@ -27,7 +27,7 @@ namespace DropDownControl
     {
     }
 
-    [Autofac.Register(typeof(IControl), (object)"DropDownControl")]
+    [Autofac.Register(typeof(IControl), "DropDownControl")]
     public class DropDownControl : Control, IDynamicControlSetter
     {
         #region member

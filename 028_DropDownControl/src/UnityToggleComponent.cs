@@ -15,7 +15,7 @@ namespace DropDownControl
     /// <summary>
     /// Key matches the factory's registration and UnityToggleComponentInfo.ControlType.
     /// </summary>
-    [Autofac.Register(typeof(IControl), (object)"UnityToggleComponent")]
+    [Autofac.Register(typeof(IControl), "UnityToggleComponent")]
     public class UnityToggleComponent : Control
     {
         #region Member

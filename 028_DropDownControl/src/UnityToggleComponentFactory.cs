@@ -17,7 +17,7 @@ namespace DropDownControl
     /// This factory only mounts existing item templates; Create is not supported because items are
     /// cloned from the dropdown template.
     /// </summary>
-    [Autofac.Register(typeof(IControlFactory), (object)"UnityToggleComponent")]
+    [Autofac.Register(typeof(IControlFactory), "UnityToggleComponent")]
     public class UnityToggleComponentFactory : IControlFactory
     {
         #region Method
