@@ -271,8 +271,8 @@ namespace EBookPlugin.Scripts.BookController
             // 书籍/教材的翻页模式
             EBookViewType viewType = _book.GetBookView().GetBookViewType();
             // 根据翻页模式获取要展示的页数
-            int num = (int) viewType;
-            for (int i = 0; i < num; i++)
+            int pagesPerView = (int) viewType;
+            for (int i = 0; i < pagesPerView; i++)
             {
                 pageIndex = pageIndex + i;
                 // 获取要展示内容锚点strkey，根据锚点strkey获取对应元素
