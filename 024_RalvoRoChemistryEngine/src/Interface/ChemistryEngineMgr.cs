@@ -51,7 +51,7 @@ namespace RalvoRo.ChemistryEngine.Interface
 
         private bool isRunning = false;
 
-        private double reactionTimestep = 0.06;
+        private double reactionTimestep = Constants.REACTION_TIMESTEP;
 
         private Thread thread = null;
 
