@@ -12,9 +12,9 @@ namespace RalvoRo.ChemistryEngine.Core
             this.temperatures = new List<double>();
             this.temperatures.AddRange(temperature);
             // The lower bound is clamped to absolute zero.
-            if (temperatures[0] < -273.15)
+            if (temperatures[0] < Common.Constants.TEMPERATURE_ABSOLUTE_ZERO)
             {
-                temperatures[0] = -273.15;
+                temperatures[0] = Common.Constants.TEMPERATURE_ABSOLUTE_ZERO;
             }
             // An upper bound of 0 means no upper limit, so a range of exactly 0 degrees cannot be
             // expressed.
