@@ -389,8 +389,8 @@ namespace RalvoRo.ChemistryEngine.Core {
                     // per reaction times the first reactant's coefficient turns that into a rate.
                     // For example, 1 A over 1 s with 2 electrons and coefficient 1 gives about
                     // 5.2e-6.
-                    var currentLimit = elecData.anodeArt.ElectricCurrent * EngineConfig.TimeStep / 1.60217733e-19 /
-                                       6.02e+23 / (elecData.transElectron * formula.Reactants[0].coefficient);
+                    var currentLimit = elecData.anodeArt.ElectricCurrent * EngineConfig.TimeStep / Constants.ELEMENTARY_CHARGE /
+                                       Constants.AVOGADRO_CONSTANT / (elecData.transElectron * formula.Reactants[0].coefficient);
                     speed = Math.Min(speed, currentLimit);
                 }
 
