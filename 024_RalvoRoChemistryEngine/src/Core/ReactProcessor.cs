@@ -705,12 +705,12 @@ namespace RalvoRo.ChemistryEngine.Core {
         /// falls.
         /// </summary>
         private double AdjustSpeedByTemperature(double originSpeed) {
-            var currentTemp = container.Environment.Temperature - -273.15;
+            var currentTemp = container.Environment.Temperature - Constants.TEMPERATURE_ABSOLUTE_ZERO;
             //选取 25℃(298.15K) 作为基准温度
-            var deltaTemp = container.Environment.Temperature - 25f;
+            var deltaTemp = container.Environment.Temperature - Constants.TEMPERATURE_NORMAL;
 
             // 使用近似公式计算Boltzmann因子
-            var exponent = (SPEED_PARAM_EA * deltaTemp) / (SPEED_PARAM_R * 298.15 * currentTemp);
+            var exponent = (SPEED_PARAM_EA * deltaTemp) / (SPEED_PARAM_R * Constants.TEMPERATURE_NORMAL_REL * currentTemp);
             return originSpeed * Math.Exp(exponent);
         }
 
