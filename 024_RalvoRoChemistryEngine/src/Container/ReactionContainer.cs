@@ -26,9 +26,9 @@ namespace RalvoRo.ChemistryEngine.Container
         /// <summary>
         /// Starting environment is 25 °C, 101.325 kPa and 300 lm until something sets them.
         /// </summary>
-        private double temperature = 25;                                    //当前容器温度
-        private double pressure = 101.325;                                  //当前容器的环境压强
-        private double lightPower = 300;                                    //当前容器的光照度流明，默认为办公照明300lm
+        private double temperature = Constants.TEMPERATURE_NORMAL;          //当前容器温度
+        private double pressure = Constants.NORMAL_PRESSURE;                //当前容器的环境压强
+        private double lightPower = Constants.NORMAL_LIGHT_POWER;           //当前容器的光照度流明，默认为办公照明300lm
 
         public IContainerEnvironment Environment => (this);
 
@@ -46,7 +46,7 @@ namespace RalvoRo.ChemistryEngine.Container
             set
             {
                 // Clamped at absolute zero, so any lower value is stored as -273.15.
-                value = Math.Max(-273.15, value);
+                value = Math.Max(Constants.TEMPERATURE_ABSOLUTE_ZERO, value);
                 if (temperature != value)
                 {
                     temperature = value;
@@ -209,7 +209,7 @@ namespace RalvoRo.ChemistryEngine.Container
             {
                 // The lower limit is never stored below absolute zero. The upper limit is stored
                 // as given.
-                MinTempLimit = Math.Max(tempLimit, -273.15);
+                MinTempLimit = Math.Max(tempLimit, Constants.TEMPERATURE_ABSOLUTE_ZERO);
                 HeatFlag = TransferHeatFlag.TransferForCool;
             }
         }
