@@ -26,7 +26,7 @@ namespace RalvoRo.ChemistryEngine.Core
 
             if (artifacts.Count == 0)
             {
-                container.Environment.Temperature = 25;
+                container.Environment.Temperature = Constants.TEMPERATURE_NORMAL;
                 return;
             }
 
