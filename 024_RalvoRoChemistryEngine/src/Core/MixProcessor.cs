@@ -284,7 +284,7 @@ namespace RalvoRo.ChemistryEngine.Core
             if (double.IsNaN(temp))
             {
                 Logger.LogError("混合气体药品时计算温度异常：温度计算结果为NaN, 药品总体温度{0}，药品总体积{1}",totalTemp,totalVolume);
-                art.Temperature = 25;
+                art.Temperature = Constants.TEMPERATURE_NORMAL;
             }
             else
             {
@@ -326,7 +326,7 @@ namespace RalvoRo.ChemistryEngine.Core
             if (double.IsNaN(temp))
             {
                 Logger.LogError("混合粉末药品时计算温度异常：温度计算结果为NaN, 药品总体温度{0}，药品总质量{1}",totalTemp,totalMass);
-                art.Temperature = 25;
+                art.Temperature = Constants.TEMPERATURE_NORMAL;
             }
             else
             {
@@ -366,7 +366,7 @@ namespace RalvoRo.ChemistryEngine.Core
             if (double.IsNaN(temp))
             {
                 Logger.LogError("混合粉末药品时计算温度异常：温度计算结果为NaN, 药品总体温度{0}，药品总质量{1}",totalTemp,totalMass);
-                art.Temperature = 25;
+                art.Temperature = Constants.TEMPERATURE_NORMAL;
             }
             else
             {
@@ -650,7 +650,7 @@ namespace RalvoRo.ChemistryEngine.Core
                 if (double.IsNaN(temp))
                 {
                     Logger.LogError("混合液体药品时计算温度异常：温度计算结果为NaN, 药品总体温度{0}，药品总体积{1}",totalTemp,totalVolume);
-                    mainArt.Temperature = 25;
+                    mainArt.Temperature = Constants.TEMPERATURE_NORMAL;
                 }
                 else
                 {
