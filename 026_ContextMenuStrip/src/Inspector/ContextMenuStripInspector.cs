@@ -57,7 +57,7 @@ namespace ContextMenuStrip.Inspector
 
         private void OnContextMenuStripSizeChange()
         {
-            _eventAggregator.GetEvent<ControlSizeChangeEvent>().Publish(_container as IControl);
+            _eventAggregator.GetEvent<ControlSizeChangeEvent>().Publish(_container);
         }
 
         //树型控件选中状态改变
