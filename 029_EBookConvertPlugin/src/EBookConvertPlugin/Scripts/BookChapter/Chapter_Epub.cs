@@ -30,7 +30,7 @@ namespace EBookConvertPlugin.Scripts.BookChapter
             {
                 // Returns true even if the read yields null, and a null result makes the next Load
                 // read again.
-                ePubChapterObj = ePubBookObj.ReadChapterByPath(mRef as string);
+                ePubChapterObj = ePubBookObj.ReadChapterByPath(mRef);
                 return true;
             }
             return true;
