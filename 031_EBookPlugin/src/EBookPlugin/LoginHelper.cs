@@ -19,12 +19,12 @@ namespace EBookPlugin {
         }
 
         public static void AddGuestLogin () {
-            var loginContainer = FrameworkUIManager.GetInstance ().GetPDType<DlgLoginContainer> () as DlgLoginContainer;
+            var loginContainer = FrameworkUIManager.GetInstance ().GetPDType<DlgLoginContainer> ();
             AddGuestLogin (loginContainer);
         }
 
         public static void AddRegisterAccounts (List<string> registerAccounts) {
-            var loginContainer = FrameworkUIManager.GetInstance ().GetPDType<DlgLoginContainer> () as DlgLoginContainer;
+            var loginContainer = FrameworkUIManager.GetInstance ().GetPDType<DlgLoginContainer> ();
             if (loginContainer != null) {
                 loginContainer.SetRegisterAccounts (registerAccounts);
             }
