@@ -97,7 +97,7 @@ namespace EBookPlugin.Scripts
         /// </summary>
         public void CloudAtlasLogin()
         {
-            var bundle = ((Context.Context)ApplicationContext.Instance).GetBundle();
+            var bundle = ApplicationContext.Instance.GetBundle();
             if (bundle != null)
             {
                 string userID = bundle.GetValue<string>("UserInfo.UserId");
@@ -116,7 +116,7 @@ namespace EBookPlugin.Scripts
             CloudAtlas.LogOut();
             EBookTimer.Instance().Stop("Login");
             var timeSpan = EBookTimer.Instance().GetTimeSpan("Login");
-            var bundle = ((Context.Context)ApplicationContext.Instance).GetBundle();
+            var bundle = ApplicationContext.Instance.GetBundle();
             if (bundle != null)
             {
                 CloudAtlas.LoginOutTime(bundle.GetValue<string>("UserInfo.UserId"), EBookTimer.GetCurrentDateTime(),
