@@ -46,8 +46,8 @@ namespace EBookPlugin.Scripts.EBookUI
 
             // These are the rest values PlayBookExitAnim tweens back to. They are static, so every
             // instance shares the last values written by Init.
-            DefaultAnchorPos = (Vector2)new Vector2(22.5f, -8f);
-            DefaultSizeDelta = (Vector2)new Vector2(-85f, -116f);
+            DefaultAnchorPos = new Vector2(22.5f, -8f);
+            DefaultSizeDelta = new Vector2(-85f, -116f);
         }
 
         /// <summary>
