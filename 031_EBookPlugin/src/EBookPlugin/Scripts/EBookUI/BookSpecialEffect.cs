@@ -89,9 +89,9 @@ namespace EBookPlugin.Scripts.EBookUI
             _bookGo.gameObject.SetActive(true);
 
             float scaleSize = 0.5f;
-            _bookRect.localScale = (Vector2)new Vector2(scaleSize, scaleSize);
+            _bookRect.localScale = new Vector2(scaleSize, scaleSize);
             // With scale 0.5 and width W, x = -W·0.5/4 = -W/8, which puts it left of center.
-            _bookRect.localPosition = (Vector2)new Vector2(
+            _bookRect.localPosition = new Vector2(
                 - _defaultWidth * scaleSize / 4f, 0);
         }
 
