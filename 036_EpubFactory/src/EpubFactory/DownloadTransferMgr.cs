@@ -63,7 +63,7 @@ namespace EpubFactory
                     }
                     Notify(guid, obj.LocalPath);
 
-                }, (Action<DownloadProgress>)null, false, "");
+                }, null, false, "");
             }
             else
             {
