@@ -620,13 +620,13 @@ namespace RalvoRo.ChemistryEngine.Core
                             // When several mixed liquids match one rule, their solute moles add
                             // up. The fraction kept is the first one recorded, so later liquids
                             // change only the mole total.
-                            if (dilutionFractions.ContainsKey((int)d.Record.ruleId))
+                            if (dilutionFractions.ContainsKey(d.Record.ruleId))
                             {
-                                dilutionFractions[(int)d.Record.ruleId].mole += matAMole;
+                                dilutionFractions[d.Record.ruleId].mole += matAMole;
                             }
                             else
                             {
-                                dilutionFractions.Add((int)d.Record.ruleId, new DilutionMatterRecord(matterFraction,matAMole));
+                                dilutionFractions.Add(d.Record.ruleId, new DilutionMatterRecord(matterFraction,matAMole));
                             }
                         }
                     }
@@ -674,7 +674,7 @@ namespace RalvoRo.ChemistryEngine.Core
                             out matAMol);
                         if (matterFraction != 0)
                         {
-                            curSolutionFractions.Add((int)d.Record.ruleId, matterFraction);
+                            curSolutionFractions.Add(d.Record.ruleId, matterFraction);
                         }
                     }
                 }
@@ -875,7 +875,7 @@ namespace RalvoRo.ChemistryEngine.Core
                                 {
                                     beforeShakePhens.Remove(s);
                                 }
-                                afterShakePhens.Add(p.id,(int)mixData.Record.ruleId);
+                                afterShakePhens.Add(p.id,mixData.Record.ruleId);
                                 container.NotifyAdditionalPhen(p, null);
                             }
                         }
@@ -927,7 +927,7 @@ namespace RalvoRo.ChemistryEngine.Core
                 {
                     // A rule whose settled phenomenon is already showing does not bring back its
                     // before-shake phenomena.
-                    if (afterCalmPhens.ContainsValue((int)mixData.Record.ruleId))
+                    if (afterCalmPhens.ContainsValue(mixData.Record.ruleId))
                     {
                         return;
                     }
@@ -937,7 +937,7 @@ namespace RalvoRo.ChemistryEngine.Core
                         {
                             if (!beforeShakePhens.ContainsKey(p.id))
                             {
-                                beforeShakePhens.Add(p.id,(int)mixData.Record.ruleId);
+                                beforeShakePhens.Add(p.id,mixData.Record.ruleId);
                                 container.NotifyAdditionalPhen(p, null);
                             }
                         }
