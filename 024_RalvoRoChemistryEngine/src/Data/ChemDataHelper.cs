@@ -59,7 +59,7 @@ namespace RalvoRo.ChemistryEngine.Data
             List<int> valencyList = new List<int>();
             foreach (var ion in ions)
             {
-                valencyList.Add((int)Math.Abs(ion.Record.valency));
+                valencyList.Add(Math.Abs(ion.Record.valency));
             }
 
             // The result for a zero valency or an empty array depends on FindLCM.
