@@ -6,7 +6,7 @@ namespace GUISceneManager
   using UnityEngine.Events;
 
   internal delegate void InternalSceneNodeEvent(SceneNode node);
-  // InternalProgressEvent, InternalLoadSaveEvent and InternalChildEvent: one copy each, in GUISceneManager.2.cs.
+  // InternalProgressEvent, InternalLoadSaveEvent and InternalChildEvent: one copy each, in ISceneNodeFactory.cs.
 
   /// <summary>
   /// 场景节点的基类

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace GUISceneManager
 {
-    // UnZipFinishEvent and CompressFinishEvent: one copy each, in EventDelegate.cs and GUISceneManager.2.cs.
+    // UnZipFinishEvent and CompressFinishEvent: one copy each, in EventDelegate.cs and ISceneNodeFactory.cs.
     /// <summary>
     /// Zip jobs report back through flags polled in Update, so the finish events run on Unity's
     /// main thread.
