@@ -15,8 +15,7 @@ namespace Statistics.Scripts
 		{
 			get
 			{
-				bool flag = instance == null;
-				if (flag)
+				if (instance == null)
 				{
 					// The tracker is created on first access and shared from then on.
 					instance = new StatisticsMgr();
@@ -31,13 +30,11 @@ namespace Statistics.Scripts
 		/// <param name="ivlstatistics">统计事件类实例</param>
 		public void TrackEvent(string flag, StatisticsContainer ivlstatistics)
 		{
-			bool flag2 = this._dic != null;
-			if (flag2)
+			if (this._dic != null)
 			{
 				// The first event under a label creates its list, and later ones append in call
 				// order. A null label throws here.
-				bool flag3 = this._dic.ContainsKey(flag);
-				if (flag3)
+				if (this._dic.ContainsKey(flag))
 				{
 					this._dic[flag].Add(ivlstatistics);
 				}
@@ -58,17 +55,15 @@ namespace Statistics.Scripts
 		{
 			// An empty label sums every label, an unknown label gives 0, and a null label throws,
 			// since ContainsKey rejects null keys.
-			bool flag2 = this._dic == null;
 			float result;
-			if (flag2)
+			if (this._dic == null)
 			{
 				result = 0f;
 			}
 			else
 			{
 				float num = 0f;
-				bool flag3 = string.Empty.Equals(flag);
-				if (flag3)
+				if (string.Empty.Equals(flag))
 				{
 					foreach (List<StatisticsContainer> current in this._dic.Values)
 					{
@@ -81,8 +76,7 @@ namespace Statistics.Scripts
 				}
 				else
 				{
-					bool flag4 = !this._dic.ContainsKey(flag);
-					if (flag4)
+					if (!this._dic.ContainsKey(flag))
 					{
 						result = 0f;
 					}
@@ -107,9 +101,8 @@ namespace Statistics.Scripts
 			// changes what is stored. The containers inside are still shared with the tracker.
 			Dictionary<string, List<StatisticsContainer>> dictionary = new Dictionary<string, List<StatisticsContainer>>(this._dic);
 			List<StatisticsContainer> list = new List<StatisticsContainer>();
-			bool flag2 = string.Empty.Equals(flag);
 			List<StatisticsContainer> result;
-			if (flag2)
+			if (string.Empty.Equals(flag))
 			{
 				foreach (List<StatisticsContainer> current in dictionary.Values)
 				{
@@ -122,8 +115,7 @@ namespace Statistics.Scripts
 			}
 			else
 			{
-				bool flag3 = dictionary.ContainsKey(flag);
-				if (flag3)
+				if (dictionary.ContainsKey(flag))
 				{
 					// An unknown label leaves this as an empty list rather than null.
 					list = new List<StatisticsContainer>(dictionary[flag]);
