@@ -67,9 +67,9 @@ namespace Statistics.Scripts
 				{
 					foreach (List<StatisticsContainer> current in this._dic.Values)
 					{
-						foreach (StatisticsContainer current2 in current)
+						foreach (StatisticsContainer container in current)
 						{
-							num += current2.Analytics();
+							num += container.Analytics();
 						}
 					}
 					result = num;
@@ -82,9 +82,9 @@ namespace Statistics.Scripts
 					}
 					else
 					{
-						foreach (StatisticsContainer current3 in this._dic[flag])
+						foreach (StatisticsContainer container in this._dic[flag])
 						{
-							num += current3.Analytics();
+							num += container.Analytics();
 						}
 						result = num;
 					}
@@ -106,9 +106,9 @@ namespace Statistics.Scripts
 			{
 				foreach (List<StatisticsContainer> current in dictionary.Values)
 				{
-					foreach (StatisticsContainer current2 in current)
+					foreach (StatisticsContainer container in current)
 					{
-						list.Add(current2);
+						list.Add(container);
 					}
 				}
 				result = list;
