@@ -65,9 +65,9 @@ namespace Statistics.Scripts
 				float num = 0f;
 				if (string.Empty.Equals(flag))
 				{
-					foreach (List<StatisticsContainer> current in this._dic.Values)
+					foreach (List<StatisticsContainer> containers in this._dic.Values)
 					{
-						foreach (StatisticsContainer container in current)
+						foreach (StatisticsContainer container in containers)
 						{
 							num += container.Analytics();
 						}
@@ -104,9 +104,9 @@ namespace Statistics.Scripts
 			List<StatisticsContainer> result;
 			if (string.Empty.Equals(flag))
 			{
-				foreach (List<StatisticsContainer> current in dictionary.Values)
+				foreach (List<StatisticsContainer> containers in dictionary.Values)
 				{
-					foreach (StatisticsContainer container in current)
+					foreach (StatisticsContainer container in containers)
 					{
 						list.Add(container);
 					}
