@@ -62,17 +62,17 @@ namespace Statistics.Scripts
 			}
 			else
 			{
-				float num = 0f;
+				float total = 0f;
 				if (string.Empty.Equals(flag))
 				{
 					foreach (List<StatisticsContainer> containers in this._dic.Values)
 					{
 						foreach (StatisticsContainer container in containers)
 						{
-							num += container.Analytics();
+							total += container.Analytics();
 						}
 					}
-					result = num;
+					result = total;
 				}
 				else
 				{
@@ -84,9 +84,9 @@ namespace Statistics.Scripts
 					{
 						foreach (StatisticsContainer container in this._dic[flag])
 						{
-							num += container.Analytics();
+							total += container.Analytics();
 						}
-						result = num;
+						result = total;
 					}
 				}
 			}
