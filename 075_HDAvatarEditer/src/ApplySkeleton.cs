@@ -496,7 +496,7 @@ namespace HDAvatarEditer
         {
             Matrix4x4 bindPoseMatrix; bindPoseMatrix = new Matrix4x4();
 
-            float ra = (float)(Mathf.PI / 2);
+            float ra = Mathf.PI / 2;
 
             bindPoseMatrix.SetColumn(0, new Vector4(1, 0, 0, 0));
             bindPoseMatrix.SetColumn(1, new Vector4(0, Mathf.Cos(ra), Mathf.Sin(ra), 0));
