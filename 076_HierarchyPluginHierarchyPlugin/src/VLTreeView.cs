@@ -124,10 +124,10 @@ namespace HierarchyPlugin.HierarchyPlugin {
                 folderTempItem.AddComponent<VLTreeViewFolderComponet>();
             }
 
-            Transform item2 = transform.Find("TreeView/TempNode/TreeViewItem");
-            if (item2)
+            Transform itemNode = transform.Find("TreeView/TempNode/TreeViewItem");
+            if (itemNode)
             {
-                treeviewTempItem = item2.gameObject;
+                treeviewTempItem = itemNode.gameObject;
 
                 var item = treeviewTempItem.AddComponent<VL_DragItem>();
                 item.isResetPos = true;
