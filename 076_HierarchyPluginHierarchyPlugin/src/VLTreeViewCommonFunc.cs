@@ -155,9 +155,7 @@ namespace HierarchyPlugin.HierarchyPlugin
             {
                 StringBuilder ss = new StringBuilder();
                 ss.Append(tempCharArray[index]);
-                string str1 = ss.ToString();
-
-                byte[] gb2312 = Encoding.GetEncoding("GB2312").GetBytes(str1);
+                byte[] gb2312 = Encoding.GetEncoding("GB2312").GetBytes(ss.ToString());
                 charLength += gb2312.Length;
 
                 // A character whose bytes would pass toCount is left out, but its length is still
