@@ -82,8 +82,8 @@ namespace UnityToggle
                 PackIdentifier = DefaultIdentifier,
                 Asset = Background
             });
-            UnityImage.UnityImage image2 = unityToggle.CheckmarkImageControl;
-            RegisterAsSkin(image2, "ImageSource", new NAssetsDatabase.AssetSprite
+            UnityImage.UnityImage checkmarkImage = unityToggle.CheckmarkImageControl;
+            RegisterAsSkin(checkmarkImage, "ImageSource", new NAssetsDatabase.AssetSprite
             {
                 Category = NAssetsDatabase.Category.SkinSuite,
                 PackIdentifier = DefaultIdentifier,
@@ -194,8 +194,8 @@ namespace UnityToggle
             IControl imageControl = MountImage(image.gameObject);
             // The checkmark is looked up under Background, so it is nested inside the background
             // image.
-            var image2 = controlTemplate.transform.Find("Background/Checkmark").GetComponent<Image>();
-            IControl imageControl2 = MountImage(image2.gameObject);
+            var checkmarkImage = controlTemplate.transform.Find("Background/Checkmark").GetComponent<Image>();
+            IControl imageControl2 = MountImage(checkmarkImage.gameObject);
             var text = controlTemplate.transform.Find("Label");
             IControl textControl = MountText(text.gameObject);
             // The child image and text controls are mounted before the toggle is added, and the
