@@ -84,13 +84,13 @@ namespace GUISceneManager
             }
 
             string position = element.GetAttribute("position");
-            string[] list2 = AnalysisString(position);
+            string[] positionList = AnalysisString(position);
 
-            if (list2.Length == 3)
+            if (positionList.Length == 3)
             {
                 // Position and rotation are set in world space, so they depend on the current
                 // parent's transform.
-                uiNode.transform.position = new Vector3(float.Parse(list2[0], CultureInfo.InvariantCulture), float.Parse(list2[1], CultureInfo.InvariantCulture), float.Parse(list2[2], CultureInfo.InvariantCulture));
+                uiNode.transform.position = new Vector3(float.Parse(positionList[0], CultureInfo.InvariantCulture), float.Parse(positionList[1], CultureInfo.InvariantCulture), float.Parse(positionList[2], CultureInfo.InvariantCulture));
             }
 
             string sizedelta = element.GetAttribute("sizedelta");
