@@ -81,14 +81,12 @@ namespace HDAvatarEditer
                 }
                 if (!texinfo.HasValue || !texinfo.HasValue)
                 {
-                    string aa = string.Format("load tex : {0} is faied,error: texinfo is null", InputData.Resid.GetidInfoforPrint());
-                    FinishedDel(aa);
+                    FinishedDel(string.Format("load tex : {0} is faied,error: texinfo is null", InputData.Resid.GetidInfoforPrint()));
                     return;
                 }
                 if (texinfo.Value.bError)
                 {
-                    string bb = string.Format("load tex : {0} is faied,error: {1}", InputData.Resid.GetidInfoforPrint(), texinfo.Value.errorMsg);
-                    FinishedDel(bb);
+                    FinishedDel(string.Format("load tex : {0} is faied,error: {1}", InputData.Resid.GetidInfoforPrint(), texinfo.Value.errorMsg));
                 }
                 else
                 {
