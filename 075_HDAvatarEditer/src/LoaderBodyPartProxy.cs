@@ -470,10 +470,9 @@ namespace HDAvatarEditer
                         {
                             continue;
                         }
-                        var eerm = err as string;
                         // Error texts are joined without a separator. Null entries were skipped
                         // above.
-                        errorMsg += eerm;
+                        errorMsg += err as string;
                     }
                     Finished(errorMsg, texlist);
                 });
@@ -796,8 +795,7 @@ namespace HDAvatarEditer
                     {
                         // Null results add nothing, because string concatenation treats null as
                         // empty.
-                        var eerm = err as string;
-                        errorMsg += eerm;
+                        errorMsg += err as string;
                     }
                     Finished(errorMsg, AllResInfos);
                 });
