@@ -171,11 +171,11 @@ namespace HDAvatarEditer
         public void LoadFromCharacterData(CharacterBase C)
         {
             LoadedCharacterData data = C.Data;
-            var roldataCinfid = data.PluginDatas.GetData(this.Name);
-            if (roldataCinfid != null)
+            var storedData = data.PluginDatas.GetData(this.Name);
+            if (storedData != null)
             {
                 // Replaces the whole struct with the stored entry found by Name.
-                this = roldataCinfid.Value;
+                this = storedData.Value;
             }
         }
     }
