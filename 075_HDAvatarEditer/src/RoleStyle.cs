@@ -372,8 +372,7 @@ namespace HDAvatarEditer
 
                     while (!www.isDone) { }
 
-                    string pathtest = string.Format("{0}/{1}", folder, path);
-                    File.WriteAllBytes(pathtest, www.bytes);
+                    File.WriteAllBytes(string.Format("{0}/{1}", folder, path), www.bytes);
                 }
             }
         }
