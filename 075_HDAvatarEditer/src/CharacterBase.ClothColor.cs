@@ -286,7 +286,7 @@ namespace HDAvatarEditer
             curPart.ClearColorData();
             CharacterSerializedata.RoleParts[index] = curPart;
             //重置材质
-            List<string> parsussNames = new List<string>();
+            List<string> changedModelNames = new List<string>();
             for (int i = 0; i < colorInfos.Count; i++)
             {
                 Texture finaltex = null;
@@ -307,10 +307,10 @@ namespace HDAvatarEditer
                 // Several layers can sit on the same model, so names are de-duplicated and
                 // observers get one event for all of them.
                 if (!string.IsNullOrEmpty(parsussName))
-                    parsussNames.AddIfNotExsit(parsussName);
+                    changedModelNames.AddIfNotExsit(parsussName);
             }
-            if (parsussNames.Count != 0)
-                m_DelRoleModify?.Invoke(this, ROLEMODTYPE.Texture, parsussNames);
+            if (changedModelNames.Count != 0)
+                m_DelRoleModify?.Invoke(this, ROLEMODTYPE.Texture, changedModelNames);
             if (callback == null)
                 return;
             callback(null);
