@@ -168,13 +168,13 @@ namespace HDAvatarEditer
             if (finaltex == null)
                 finaltex = curColorInfo.mainTex;
             // 设置材质
-            string parsussName = SetAreaColorTexToMat(PartName, curColorInfo.MatIndex, finaltex, callback);
-            if (!string.IsNullOrEmpty(parsussName))
+            string changedModelName = SetAreaColorTexToMat(PartName, curColorInfo.MatIndex, finaltex, callback);
+            if (!string.IsNullOrEmpty(changedModelName))
             {
                 // Observers are notified only when a material was actually replaced, identified by
                 // the model's name.
                 if (m_DelRoleModify != null)
-                    m_DelRoleModify(this, ROLEMODTYPE.Texture, new List<string>() { parsussName });
+                    m_DelRoleModify(this, ROLEMODTYPE.Texture, new List<string>() { changedModelName });
             }
         }
 
@@ -300,14 +300,14 @@ namespace HDAvatarEditer
                 // colors.
                 finaltex = colorMaskInfo.mainTex;
                 // 设置材质
-                string parsussName = SetAreaColorTexToMat(PartName, colorMaskInfo.MatIndex, finaltex, (err) =>
+                string changedModelName = SetAreaColorTexToMat(PartName, colorMaskInfo.MatIndex, finaltex, (err) =>
                 {
                     if (!err.IsNullOrEmpty()) Debug.LogWarningFormat("设置换色贴图 {0} 失败 MatIndex {1} ", PartName, colorMaskInfo.MatIndex);
                 });
                 // Several layers can sit on the same model, so names are de-duplicated and
                 // observers get one event for all of them.
-                if (!string.IsNullOrEmpty(parsussName))
-                    changedModelNames.AddIfNotExsit(parsussName);
+                if (!string.IsNullOrEmpty(changedModelName))
+                    changedModelNames.AddIfNotExsit(changedModelName);
             }
             if (changedModelNames.Count != 0)
                 m_DelRoleModify?.Invoke(this, ROLEMODTYPE.Texture, changedModelNames);
