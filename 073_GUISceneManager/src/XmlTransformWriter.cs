@@ -22,8 +22,8 @@ namespace GUISceneManager
             Quaternion rotation = transform.rotation;
             ros = new float[] { rotation.x, rotation.y, rotation.z, rotation.w };
 
-            Vector3 lovssyScale = transform.lossyScale;
-            scale = new float[] { lovssyScale.x, lovssyScale.y, lovssyScale.z };
+            Vector3 lossyScale = transform.lossyScale;
+            scale = new float[] { lossyScale.x, lossyScale.y, lossyScale.z };
 
             string positionStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", pos[0], pos[1], pos[2]);
             string rotationStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", ros[0], ros[1], ros[2], ros[3]);
