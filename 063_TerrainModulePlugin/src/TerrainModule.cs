@@ -25,12 +25,12 @@ namespace TerrainModulePlugin
 			// absent, so repeated initialisation creates no duplicates.
 			if(DownloadResourceCoroutineInstance.Instance == null)
 			{
-				GameObject tamp  = GameObject.Find("DownloadResourceObj");
-				if (tamp == null) {
-					tamp = new GameObject("DownloadResourceObj");
+				GameObject downloadObj  = GameObject.Find("DownloadResourceObj");
+				if (downloadObj == null) {
+					downloadObj = new GameObject("DownloadResourceObj");
 				}
-					if (tamp.GetComponent<DownloadResourceCoroutineInstance>() == null) {
-					tamp.AddComponent<DownloadResourceCoroutineInstance>();
+					if (downloadObj.GetComponent<DownloadResourceCoroutineInstance>() == null) {
+					downloadObj.AddComponent<DownloadResourceCoroutineInstance>();
 				}
             }
 
