@@ -38,12 +38,12 @@ namespace HDAvatarEditer
             }
             // Role type is compared ignoring case here, while the overload that takes a config
             // compares it exactly, so the two can disagree on casing.
-            var mWhats = tmpPartDescriptor.Value.QuerySkinMatInfo(m => m.RoleType.Equals(GetRolePhysique(), StringComparison.OrdinalIgnoreCase));
-            if (mWhats == null || !mWhats.HasValue || mWhats.Value.Skinmats == null || mWhats.Value.Skinmats .Length == 0)
+            var skinMatInfo = tmpPartDescriptor.Value.QuerySkinMatInfo(m => m.RoleType.Equals(GetRolePhysique(), StringComparison.OrdinalIgnoreCase));
+            if (skinMatInfo == null || !skinMatInfo.HasValue || skinMatInfo.Value.Skinmats == null || skinMatInfo.Value.Skinmats .Length == 0)
                 return false;
             // Only file names without extension are compared, so "Skin_A.mat" matches "Skin_A" or
             // a path ending in "Skin_A".
-            return mWhats.Value.Skinmats.ToList().Exists(m => (Path.GetFileNameWithoutExtension(m.SkinMat)).Equals(Path.GetFileNameWithoutExtension(MatName), StringComparison.Ordinal));
+            return skinMatInfo.Value.Skinmats.ToList().Exists(m => (Path.GetFileNameWithoutExtension(m.SkinMat)).Equals(Path.GetFileNameWithoutExtension(MatName), StringComparison.Ordinal));
 
         }
 
@@ -68,10 +68,10 @@ namespace HDAvatarEditer
                 Debug.Log("Check Failed: " + logstr);
                 return false;
             }
-            var mWhats = tmpPartDescriptor.Value.QuerySkinMatInfo(m => m.RoleType == GetRolePhysique());
-            if (mWhats == null || !mWhats.HasValue || mWhats.Value.Skinmats == null || mWhats.Value.Skinmats.Length == 0)
+            var skinMatInfo = tmpPartDescriptor.Value.QuerySkinMatInfo(m => m.RoleType == GetRolePhysique());
+            if (skinMatInfo == null || !skinMatInfo.HasValue || skinMatInfo.Value.Skinmats == null || skinMatInfo.Value.Skinmats.Length == 0)
                 return false;
-            return mWhats.Value.Skinmats.ToList().Exists(m => Path.GetFileNameWithoutExtension(m.SkinMat).Equals(Path.GetFileNameWithoutExtension(MatName), StringComparison.Ordinal));
+            return skinMatInfo.Value.Skinmats.ToList().Exists(m => Path.GetFileNameWithoutExtension(m.SkinMat).Equals(Path.GetFileNameWithoutExtension(MatName), StringComparison.Ordinal));
 
         }
 
