@@ -450,15 +450,15 @@ namespace HDAvatarEditer
         public List<string> GetCurrentPartSkinMaterial(string categoryName)
         {
             List<string> tmpstrs = new List<string>();
-            var whats = AvatarRole.StyleConfig.Style.Value.QueryParts(part => part.CategoryName == categoryName);
-            if (whats == null || whats.Length == 0)
+            var parts = AvatarRole.StyleConfig.Style.Value.QueryParts(part => part.CategoryName == categoryName);
+            if (parts == null || parts.Length == 0)
             {
                 Debug.Log("找不到当前人物中 " + categoryName + " 该分类下的部件!");
                 return null;
             }
             // Only the first part found in the category is used; other parts of that category are
             // ignored.
-            tmpstrs = GetCurrentPartSkinMaterialByPartName(whats[0].PartName);
+            tmpstrs = GetCurrentPartSkinMaterialByPartName(parts[0].PartName);
 
             return tmpstrs;
         }
@@ -491,18 +491,18 @@ namespace HDAvatarEditer
         public List<string> GetCurrentPartSkinMaterialByPartName(string partName)
         {
             List<string> tmpstrs = new List<string>();   
-            var whats = AvatarRole.StyleConfig.Style.Value.QueryParts(part => part.PartName == partName);
-            if (whats == null || whats.Length == 0)
+            var parts = AvatarRole.StyleConfig.Style.Value.QueryParts(part => part.PartName == partName);
+            if (parts == null || parts.Length == 0)
             {
                 Debug.Log("找不到当前人物中 " + partName + " 该部件!");
                 return null;
             }
-            if (whats[0].SkinMaterialNames == null || whats[0].SkinMaterialNames.Length == 0)
+            if (parts[0].SkinMaterialNames == null || parts[0].SkinMaterialNames.Length == 0)
             {
                 Debug.Log(partName + " 该部件不存在皮肤材质!");
                 return null;
             }
-            foreach (var item in whats[0].SkinMaterialNames)
+            foreach (var item in parts[0].SkinMaterialNames)
             {
                 // Role type is compared to the physique enum's name with exact case.
                 if (item.RoleType == this.RolePhysique.ToString())
