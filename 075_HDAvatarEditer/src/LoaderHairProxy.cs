@@ -148,14 +148,14 @@ namespace HDAvatarEditer
             }
             if(string.IsNullOrEmpty(InputData.PluginType))
             {
-                var restd = HDAvartarModule.HDModuleHandle.ResMgr.GetResInfoByResName(InputData.Path, Owner.CharacterStyle);
-                if (restd != null)
+                var resInfo = HDAvartarModule.HDModuleHandle.ResMgr.GetResInfoByResName(InputData.Path, Owner.CharacterStyle);
+                if (resInfo != null)
                 {
-                    finalResult.PartName = Owner.GetPartNameByCategory(restd.Value.Category);
+                    finalResult.PartName = Owner.GetPartNameByCategory(resInfo.Value.Category);
                     var hairData = InputData;
                     // InputData is a struct, so it is copied, changed and assigned back to persist
                     // PluginType.
-                    hairData.PluginType = restd.Value.Category;
+                    hairData.PluginType = resInfo.Value.Category;
                     InputData = hairData;
                     
                 }

@@ -41,12 +41,12 @@ namespace HDAvatarEditer
                     finalresult.plguinconfig = PluginConfg.Value.PluginConfig;
                     if (string.IsNullOrEmpty(InputData.PluginType))
                     {
-                        var restd = HDAvartarModule.HDModuleHandle.ResMgr.GetResInfoByResName(InputData.Path, Owner.CharacterStyle);
+                        var resInfo = HDAvartarModule.HDModuleHandle.ResMgr.GetResInfoByResName(InputData.Path, Owner.CharacterStyle);
                         // Category is applied only when lookup returns a non-default ResInfo;
                         // otherwise Type keeps the value from the config.
-                        if (restd.HasValue && !restd.Equals(default(ResInfo)))
+                        if (resInfo.HasValue && !resInfo.Equals(default(ResInfo)))
                         {
-                            finalresult.plguinconfig.pluginInfo.Type = restd.Value.Category;
+                            finalresult.plguinconfig.pluginInfo.Type = resInfo.Value.Category;
                         }
                     }
                     else
