@@ -60,7 +60,7 @@ namespace HierarchyPlugin.HierarchyPlugin
                     {
                         // Type 0 is a folder built from the config entry, type 1 is an existing
                         // data node matched by guid; other types are skipped.
-                        if (node.type == 0)
+                        if (node.type == VLEditorTreeViewDefine.TYPE_FOLDER)
                         {
                             VLTreeViewFolderNode folderNode = new VLTreeViewFolderNode(node);
                             groupNode = new VLTreeViewGroupNode();
@@ -156,7 +156,7 @@ namespace HierarchyPlugin.HierarchyPlugin
                 for (int i = 0; i < editorNode.childrenList.Count; i++)
                 {
                     childEditorNode = editorNode.childrenList[i];
-                    if (childEditorNode.type == 0)
+                    if (childEditorNode.type == VLEditorTreeViewDefine.TYPE_FOLDER)
                     {
                         VLTreeViewFolderNode folderNode = new VLTreeViewFolderNode(childEditorNode);
                         FillViewTree(folderNode, childEditorNode, ref datas);
@@ -168,7 +168,7 @@ namespace HierarchyPlugin.HierarchyPlugin
                             FolderDatas.Add(folderNode);
                         }
                     }
-                    else if (childEditorNode.type == 1)
+                    else if (childEditorNode.type == VLEditorTreeViewDefine.TYPE_OBJECT)
                     {
                         if (viewNode is VLTreeViewFolderNode)
                         {
