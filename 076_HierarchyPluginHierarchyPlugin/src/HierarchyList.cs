@@ -568,7 +568,7 @@ namespace HierarchyPlugin.HierarchyPlugin
             for (int i = 0; i < config.treeviewRootList.Count; i++)
             {
                 node = config.treeviewRootList[i];
-                if (node != null && node.type == 0)
+                if (node != null && node.type == VLEditorTreeViewDefine.TYPE_FOLDER)
                 {
                     CreateFolderNode(node, string.Empty);
                 }
@@ -634,7 +634,7 @@ namespace HierarchyPlugin.HierarchyPlugin
         private void CreateFolderNode(VLEditorTreeviewNode curNode, string parentId)
         {
             // Type 0 is a folder and type 1 is an object. Any other type is ignored.
-            if (curNode.type == 0)
+            if (curNode.type == VLEditorTreeViewDefine.TYPE_FOLDER)
             {
                 VLTreeViewFolderNode newNode = new VLTreeViewFolderNode(curNode);
                 newNode.Guid = curNode.guid;
@@ -677,7 +677,7 @@ namespace HierarchyPlugin.HierarchyPlugin
             {
                 return;
             }
-            if (curNode.type == 0)
+            if (curNode.type == VLEditorTreeViewDefine.TYPE_FOLDER)
             {
                 VLTreeViewFolderNode newNode = new VLTreeViewFolderNode(curNode);
                 newNode.Guid = curNode.guid;
