@@ -84,7 +84,7 @@ namespace HierarchyPlugin.HierarchyPlugin
 
             editorNode = new VLEditorTreeviewNode()
             {
-                type = 1,
+                type = VLEditorTreeViewDefine.TYPE_OBJECT,
                 guid = viewNode.Guid,
                 id = viewNode.Id,
                 oldId = viewNode.OldId,
@@ -107,7 +107,7 @@ namespace HierarchyPlugin.HierarchyPlugin
 
             editorNode = new VLEditorTreeviewNode()
             {
-                type = 0,
+                type = VLEditorTreeViewDefine.TYPE_FOLDER,
                 guid = viewNode.Guid,
                 id = viewNode.Id,
                 oldId = viewNode.OldId,
