@@ -80,7 +80,7 @@ namespace MessageCommunication
 			public _cbBuffer cbBuffer;
 
 			[UnsafeValueType]
-			[StructLayout(LayoutKind.Sequential, Size = 10240)]
+			[StructLayout(LayoutKind.Sequential, Size = IPC_BUFFER)]
 			public struct _cbBuffer
 			{
 				public Byte FixedElementField;
