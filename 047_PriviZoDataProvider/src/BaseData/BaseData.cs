@@ -107,8 +107,7 @@ namespace PriviZo.DataProvider.BaseData
         /// </summary>
         public virtual object Clone()
         {
-            BaseData dataClone = null;
-            return dataClone;
+            return null;
         }
     } //end of class BaseData
 } //end of namespace PriviZo.DataProvider.BaseData
