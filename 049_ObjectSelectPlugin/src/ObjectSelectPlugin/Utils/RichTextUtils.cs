@@ -50,8 +50,7 @@ namespace ObjectSelectPlugin.Utils
 				return GetVisibleCount(textGen);
 			}
 			// 全局的字符索引，减去不可见字符的数量，才是当前行的字符的索引
-			var localCharIndex = globalCharIndex - invisibleCharCount;
-			return localCharIndex;
+			return globalCharIndex - invisibleCharCount;
 		}
 
 		/// <summary>
