@@ -93,8 +93,7 @@ namespace ViewComponent
             // Type.GetType to find them.
             string viewName = string.Format("ViewComponent.{0}{1}", type.ToString(), "View");
             Type ctrlType = Type.GetType(viewName);
-            ViewBase ctrl = target.AddComponent(ctrlType) as ViewBase;
-            return ctrl;
+            return target.AddComponent(ctrlType) as ViewBase;
         }
     }
 }
