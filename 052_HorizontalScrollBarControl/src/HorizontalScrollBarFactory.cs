@@ -47,8 +47,7 @@ namespace HorizontalScrollBarControl
             {
                 throw new ArgumentNullException("controlTemplate");
             }
-            var horizontalScrollBarControl= controlTemplate.AddComponent<HorizontalScrollBarControl>();
-            return horizontalScrollBarControl;
+            return controlTemplate.AddComponent<HorizontalScrollBarControl>();
         }
     }
 }
