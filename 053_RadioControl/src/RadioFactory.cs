@@ -27,8 +27,7 @@ namespace RadioControl
         {
             var controlCreator = new RadioCreator();
             var skinNormal = controlCreator.Create();
-            var control = Mount(skinNormal);
-            return control;
+            return Mount(skinNormal);
         }
 
         public IControl Mount(GameObject controlTemplate)
@@ -63,8 +62,7 @@ namespace RadioControl
             var controlFactory = new UnityToggleFactory();
             if (controlFactory == null)
                 throw new NotFoundComponentException("controlFactory");
-            var control = controlFactory.Mount(controlTemplate);
-            return control;
+            return controlFactory.Mount(controlTemplate);
         }
 
         private IControl MountImage(GameObject controlTemplate)
@@ -74,8 +72,7 @@ namespace RadioControl
             var controlFactory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("ImageControl");
             if (controlFactory == null)
                 throw new NotFoundComponentException("controlFactory");
-            var control = controlFactory.Mount(controlTemplate);
-            return control;
+            return controlFactory.Mount(controlTemplate);
         }
 
         private IControl MountUnityImage(GameObject controlTemplate)
@@ -83,8 +80,7 @@ namespace RadioControl
             var controlFactory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("UnityImage");
             if (controlFactory == null)
                 throw new NotFoundComponentException("controlFactory");
-            var control = controlFactory.Mount(controlTemplate);
-            return control;
+            return controlFactory.Mount(controlTemplate);
         }
     }
 }
