@@ -43,8 +43,7 @@ namespace MessageCommandFrame
         {
             // LitJson throws on malformed input, and nothing here catches it, unlike
             // LoadJsonFromString.
-            T obj = JsonMapper.ToObject<T>(jsonStr);
-            return obj;
+            return JsonMapper.ToObject<T>(jsonStr);
         }
 
         //解析Json字符串
