@@ -47,8 +47,7 @@ namespace VerticalScrollBarControl
                 throw new ArgumentNullException("controlTemplate");
             }
 
-            VerticalScrollBarControl control = controlTemplate.AddComponent<VerticalScrollBarControl>();
-            return control;
+            return controlTemplate.AddComponent<VerticalScrollBarControl>();
         }
     }
 }
