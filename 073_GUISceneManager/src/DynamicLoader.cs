@@ -50,8 +50,7 @@ namespace GUISceneManager
             List<System.Reflection.Assembly> lAssemblys = GetAndLoadAssembly(folderPath);
             List<Type> filteredTypes = new List<Type>();
             filteredTypes.Add(filterType);
-            List<Type> ls = assembyMgr.Filter(lAssemblys, filteredTypes);
-            return ls;
+            return assembyMgr.Filter(lAssemblys, filteredTypes);
         }
 
         public Type LoadAndFilter(string assemblyPath, Type filterType)
