@@ -22,8 +22,7 @@ namespace GUISceneManager
 
             if (!string.IsNullOrEmpty(component))
             {
-                string[] sArray = component.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
-                return sArray;
+                return component.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
             }
             {
                 return new string[0];
