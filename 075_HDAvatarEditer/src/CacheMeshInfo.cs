@@ -241,8 +241,7 @@ namespace HDAvatarEditer
         {
             // Both null and "" fall back to PartName. For example, SubpartName "" with PartName
             // "Hair" returns "Hair".
-            string PartName = (string.IsNullOrEmpty(SubpartName))?this.PartName : SubpartName;
-            return PartName;
+            return (string.IsNullOrEmpty(SubpartName))?this.PartName : SubpartName;
         }
 
         /// <summary>
