@@ -795,8 +795,7 @@ namespace HDAvatarEditer
                 Debug.LogWarning("当前character 没有部件信息！！！");
                 return null;
             }
-            List<RolePartObj> findparts = AvatarRole.ModelsInBody.FindAll(part => { return part.PartName == PartName; });
-            return findparts;
+            return AvatarRole.ModelsInBody.FindAll(part => { return part.PartName == PartName; });
         }
 
 
