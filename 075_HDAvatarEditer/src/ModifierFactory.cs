@@ -89,8 +89,7 @@ namespace HDAvatarEditer
             // null if the type does not implement IModifierData.
             var refobj = objectType.Assembly.CreateInstance(objectType.FullName);
             if (refobj == null || refobj == null) return null;
-            var ret = refobj as IModifierData;
-            return ret;
+            return refobj as IModifierData;
         }
 
         public static ILoaderProxy CreateLoaderProxy(MODIFIER_TYPE modifytype, IModifierData data, CharacterBase owner,
@@ -167,9 +166,7 @@ namespace HDAvatarEditer
             }
 
 
-            var ret = refobj as ILoaderProxy;
-
-            return ret;
+            return refobj as ILoaderProxy;
         }
 
         /// <summary>
@@ -254,8 +251,7 @@ namespace HDAvatarEditer
                 }
             }
 
-            var ret = refobj as ILoaderWorkerInterface;
-            return ret;
+            return refobj as ILoaderWorkerInterface;
         }
     }
 }
