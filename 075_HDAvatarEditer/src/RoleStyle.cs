@@ -201,8 +201,7 @@ namespace HDAvatarEditer
                 return null;
 
             // Returns the first match by name, or null when there is none.
-            var result = commInfoList.Where(a => a.ResName == condition).Select(a => (CommonInfo?)a).ToList().FirstOrDefault();
-            return result;
+            return commInfoList.Where(a => a.ResName == condition).Select(a => (CommonInfo?)a).ToList().FirstOrDefault();
         }
         public bool SetCommonInfo(CommonInfo info)
         {
