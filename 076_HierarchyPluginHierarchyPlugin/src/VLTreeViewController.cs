@@ -163,9 +163,7 @@ namespace HierarchyPlugin.HierarchyPlugin
 			if(treeViewDataMgr == null)
 				return null;
 
-			VLTreeViewNodeBase node = treeViewDataMgr.GetDataById(id);
-
-			return node;
+			return treeViewDataMgr.GetDataById(id);
 		}
 
 		public void ClearAllSelectAndSelectItem(string idStr)
