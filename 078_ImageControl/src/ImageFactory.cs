@@ -32,8 +32,7 @@ namespace ImageControl
             {
                 throw new ArgumentNullException("controlTemplate");
             }
-            var imageProxy = controlTemplate.AddComponentAndInitialize<ImageControl>();
-            return imageProxy;
+            return controlTemplate.AddComponentAndInitialize<ImageControl>();
         }
     }
 }
