@@ -35,12 +35,12 @@ namespace HDAvatarEditer
 
             types = new List<System.Type>(Assembly.GetExecutingAssembly().GetTypes().Where(type =>
            {
-               var basetttype = type.BaseType;
-               while (basetttype != null)
+               var ancestor = type.BaseType;
+               while (ancestor != null)
                {
-                   if (basetttype.Equals(basetype))
+                   if (ancestor.Equals(basetype))
                        return true;
-                   basetttype = basetttype.BaseType;
+                   ancestor = ancestor.BaseType;
                }
 
                return false;
