@@ -848,10 +848,10 @@ namespace HDAvatarEditer
                         continue;
                     }
                     //最终的贴图格式
-                    var texrueName = CharacterInfo.GetClothTexResNameByShaderProperty(ModelName, MatIndex, properties[texindex]);
+                    var textureName = CharacterInfo.GetClothTexResNameByShaderProperty(ModelName, MatIndex, properties[texindex]);
                     if (!result.ContainsKey(properties[texindex]))
                     {
-                        result.Add(properties[texindex], texrueName);
+                        result.Add(properties[texindex], textureName);
                     }
                 }
             }
