@@ -225,9 +225,7 @@ namespace VerticalScrollBarControl
             inputField.readOnly = true;
 
             go = rootTrans.Find("DownArrowSprite").gameObject;
-            // The down arrow row is wired to OnRightArrowSpriteChanged, which sets
-            // DownArrowSpritePath.
-            BindSpriteRow(go, OnRightArrowSpriteChanged);
+            BindSpriteRow(go, OnDownArrowSpriteChanged);
             inputField = go.transform.Find("InputFiled").GetComponent<InputField>();
             inputField.readOnly = false;
             inputField.text = _verticallScrollBarProxy.DownArrowSpritePath;
@@ -379,10 +377,7 @@ namespace VerticalScrollBarControl
             _verticallScrollBarProxy.UpArrowSpritePath = path;
         }
 
-        /// <summary>
-        /// Despite the name, this handler sets the down arrow image.
-        /// </summary>
-        void OnRightArrowSpriteChanged(string path)
+        void OnDownArrowSpriteChanged(string path)
         {
             _verticallScrollBarProxy.DownArrowSpritePath = path;
         }
