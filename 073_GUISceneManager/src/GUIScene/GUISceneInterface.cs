@@ -487,13 +487,13 @@ namespace GUIScene
                 return null;
             }
 
-            // Although named stack, this is a FIFO queue, so the search is breadth-first. The
+            // The queue is FIFO, so the search is breadth-first. The
             // nearest match by depth is returned. goNameSpace is ignored.
-            Queue<SceneNode> stack = new Queue<SceneNode>();
-            stack.Enqueue(scene.RootSceneNode);
-            while (stack.Count > 0)
+            Queue<SceneNode> queue = new Queue<SceneNode>();
+            queue.Enqueue(scene.RootSceneNode);
+            while (queue.Count > 0)
             {
-                var node = stack.Dequeue();
+                var node = queue.Dequeue();
 
                 if (node.Guid.Equals(guid))
                 {
@@ -505,7 +505,7 @@ namespace GUIScene
                     var root = node as RootNode;
                     for (int i = 0; i < root.SceneNodes.Count; i++)
                     {
-                        stack.Enqueue(root.SceneNodes[i]);
+                        queue.Enqueue(root.SceneNodes[i]);
                     }
                 }
             }
