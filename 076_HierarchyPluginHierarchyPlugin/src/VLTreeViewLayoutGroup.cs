@@ -62,7 +62,7 @@ namespace HierarchyPlugin.HierarchyPlugin
         public void Fit()
         {
             float width = 0;
-            float height = 0;
+            float contentWidth = 0;
             float tempHeigth = 0;
             SortLayout();
             for (int i = 0; i < layouts.Count; i++)
@@ -91,10 +91,10 @@ namespace HierarchyPlugin.HierarchyPlugin
             // ItemOffset adds to the total height but does not move the rows.
             tempHeigth += LeftTopOffset.y * 2;
             tempHeigth += ItemOffset * (layouts.Count - 1); 
-            // Despite its name, height holds the content width: the widest row plus both side
+            // The content width is the widest row plus both side
             // margins.
-            height = width + LeftTopOffset.x * 2;
-            Size = new Vector2(height, tempHeigth);
+            contentWidth = width + LeftTopOffset.x * 2;
+            Size = new Vector2(contentWidth, tempHeigth);
 
             if (layoutContent)
             {
