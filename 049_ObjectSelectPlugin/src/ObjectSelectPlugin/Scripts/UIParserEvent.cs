@@ -109,7 +109,7 @@ namespace ObjectSelectPlugin.Scripts
                     return;
 
                 if (MouseLDrag != null)
-                    MouseLDrag(uiGo, (Vector2)Input.mousePosition);
+                    MouseLDrag(uiGo, Input.mousePosition);
             }
         }
 
@@ -122,7 +122,7 @@ namespace ObjectSelectPlugin.Scripts
                     return;
 
                 if (MouseLUp != null)
-                    MouseLUp(uiGo, (Vector2)Input.mousePosition);
+                    MouseLUp(uiGo, Input.mousePosition);
 
 
                 //点击事件
@@ -132,7 +132,7 @@ namespace ObjectSelectPlugin.Scripts
                 uiGo = _isEventSystem ? EventSystem.current.currentSelectedGameObject : uiGo;
 
                 if (MouseLClick != null)
-                    MouseLClick(uiGo, (Vector2)_downPos);
+                    MouseLClick(uiGo, _downPos);
             }
         }
 
