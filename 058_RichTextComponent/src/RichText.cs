@@ -16,7 +16,7 @@ namespace RichTextComponent
         {
             Stack<string> stackStr = new Stack<string>();
             Stack<int> stackIdx = new Stack<int>();
-            Stack<RichTag> qureyTag = new Stack<RichTag>();
+            Stack<RichTag> openTags = new Stack<RichTag>();
             List<RichTag> parsedTags = new List<RichTag>();
             
             int idx = 0;
@@ -52,15 +52,15 @@ namespace RichTextComponent
                             RichTag tag = new RichTag();
                             tag.StartIdx = index;
                             tag.EndIdx = idx;
-                            qureyTag.Push(tag);
+                            openTags.Push(tag);
                         }
                         else if (tail == "</")
                         {
                             // A closing tag with no open tag is dropped and stays in the visible
                             // text.
-                            if (qureyTag.Count > 0)
+                            if (openTags.Count > 0)
                             {
-                                RichTag tag = qureyTag.Pop();
+                                RichTag tag = openTags.Pop();
                                 tag.suffixTag = new RichTag();
                                 tag.suffixTag.StartIdx = index;
                                 tag.suffixTag.EndIdx = idx;
