@@ -363,14 +363,14 @@ namespace SequenceExtension
             }
             m_Animator = fake.GetComponentInChildren<Animator>();
 
-            Animator gOjbAnimator = gObj.GetComponentInChildren<Animator>();
+            Animator gObjAnimator = gObj.GetComponentInChildren<Animator>();
             // Whichever side lacks an Animator gets a new one so AnimationPlayer always finds
             // a component to drive.
             if (m_Animator == null)
                 m_Animator = fake.AddComponent<Animator>();
-            if (gOjbAnimator == null)
+            if (gObjAnimator == null)
             {
-                gOjbAnimator = gObj.AddComponent<Animator>(); // 添加一个空白的Animator组件，防止动画播放的时候缺少AnimatorController
+                gObjAnimator = gObj.AddComponent<Animator>(); // 添加一个空白的Animator组件，防止动画播放的时候缺少AnimatorController
             }
 
             bInitOk = true;
