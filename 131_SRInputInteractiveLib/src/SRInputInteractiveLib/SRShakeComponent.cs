@@ -305,8 +305,7 @@ namespace SRInputInteractiveLib
 
                 // Offset per axis is wrapped to -180..180, so a step from 359° to 1° reads as +2,
                 // not -358.
-                var aarr = ClmpEularAngle(quaternionR.eulerAngles - tttraa);
-                m_cCallBackInfo.m_v3Offset = aarr;
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionR.eulerAngles - tttraa);
             } 
             else{
                 // 物体转动
@@ -571,8 +570,7 @@ namespace SRInputInteractiveLib
                         qu = VRRotateObj.transform.rotation;
                     }
                 }
-                var kk = ClmpEularAngle(qu.eulerAngles - gu);
-                m_cCallBackInfo.m_v3Offset = kk;
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - gu);
             }
             else {
                 // Controller movement is scaled by 200 and brought into camera space so x and y
@@ -625,8 +623,7 @@ namespace SRInputInteractiveLib
                         qu = qua * FlagObj.transform.rotation;
                     }
                 }
-                var eu = ClmpEularAngle(qu.eulerAngles - gu);
-                m_cCallBackInfo.m_v3Offset = eu;
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - gu);
             }
 
             m_cCallBackInfo.m_strType = ShakeStrType.Shaking;
@@ -883,8 +880,7 @@ namespace SRInputInteractiveLib
                 quaternionR = oldRotation * go.transform.rotation;
             }
 
-            var bbbb = ClmpEularAngle(quaternionR.eulerAngles- tbbb);
-            m_cCallBackInfo.m_v3Offset = bbbb;
+            m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionR.eulerAngles- tbbb);
 
             if (AR.bSetRange)
             {
