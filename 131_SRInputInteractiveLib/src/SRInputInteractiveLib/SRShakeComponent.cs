@@ -287,7 +287,7 @@ namespace SRInputInteractiveLib
 
                 m_cCallBackInfo.m_v3Offset = Vector3.zero;
 
-                var tttraa = go.transform.eulerAngles;
+                var startEulerAngles = go.transform.eulerAngles;
                 Quaternion quaternionR;
                 // With EnableCtrl off nothing moves; the would-be rotation is still computed so
                 // listeners get the offset.
@@ -305,7 +305,7 @@ namespace SRInputInteractiveLib
 
                 // Offset per axis is wrapped to -180..180, so a step from 359° to 1° reads as +2,
                 // not -358.
-                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionR.eulerAngles - tttraa);
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionR.eulerAngles - startEulerAngles);
             } 
             else{
                 // 物体转动
@@ -552,7 +552,7 @@ namespace SRInputInteractiveLib
 
             m_cCallBackInfo.Reset();
             // Angles before this step, so the offset reported is only this frame's change.
-            var gu = FlagObj.transform.eulerAngles;
+            var startEulerAngles = FlagObj.transform.eulerAngles;
             Quaternion qu = FlagObj.transform.rotation;
             if (isLimitAxis)
             {
@@ -570,7 +570,7 @@ namespace SRInputInteractiveLib
                         qu = VRRotateObj.transform.rotation;
                     }
                 }
-                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - gu);
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - startEulerAngles);
             }
             else {
                 // Controller movement is scaled by 200 and brought into camera space so x and y
@@ -623,7 +623,7 @@ namespace SRInputInteractiveLib
                         qu = qua * FlagObj.transform.rotation;
                     }
                 }
-                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - gu);
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - startEulerAngles);
             }
 
             m_cCallBackInfo.m_strType = ShakeStrType.Shaking;
@@ -868,7 +868,7 @@ namespace SRInputInteractiveLib
             Quaternion oldRotation = Quaternion.AngleAxis(eularAngle,normal);
             
             Quaternion tt = go.transform.rotation;
-            var tbbb = go.transform.eulerAngles;
+            var startEulerAngles = go.transform.eulerAngles;
             Quaternion quaternionR;
             if (EnableCtrl)
             {
@@ -880,7 +880,7 @@ namespace SRInputInteractiveLib
                 quaternionR = oldRotation * go.transform.rotation;
             }
 
-            m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionR.eulerAngles- tbbb);
+            m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionR.eulerAngles- startEulerAngles);
 
             if (AR.bSetRange)
             {
