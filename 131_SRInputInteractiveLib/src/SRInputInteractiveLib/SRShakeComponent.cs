@@ -553,7 +553,7 @@ namespace SRInputInteractiveLib
             m_cCallBackInfo.Reset();
             // Angles before this step, so the offset reported is only this frame's change.
             var startEulerAngles = FlagObj.transform.eulerAngles;
-            Quaternion qu = FlagObj.transform.rotation;
+            Quaternion newRotation = FlagObj.transform.rotation;
             if (isLimitAxis)
             {
                 var hand = SRVLInputManager.GetGamePad(eventData.handle);
@@ -567,10 +567,10 @@ namespace SRInputInteractiveLib
                             FlagObj.transform.rotation = VRRotateObj.transform.rotation;
                             FlagObj.transform.position = hand.gameobject.transform.position;
                         }
-                        qu = VRRotateObj.transform.rotation;
+                        newRotation = VRRotateObj.transform.rotation;
                     }
                 }
-                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - startEulerAngles);
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(newRotation.eulerAngles - startEulerAngles);
             }
             else {
                 // Controller movement is scaled by 200 and brought into camera space so x and y
@@ -601,29 +601,29 @@ namespace SRInputInteractiveLib
                     {
                         FlagObj.transform.rotation = Quaternion_X * FlagObj.transform.rotation;
                         FlagObj.transform.rotation = Quaternion_Y * FlagObj.transform.rotation;
-                        qu = FlagObj.transform.rotation;
+                        newRotation = FlagObj.transform.rotation;
                     }
                     else {
-                        qu = Quaternion_X * FlagObj.transform.rotation;
-                        qu = Quaternion_Y * qu;
+                        newRotation = Quaternion_X * FlagObj.transform.rotation;
+                        newRotation = Quaternion_Y * newRotation;
                     }                    
                 }
                 else {
                     Vector3 enuAxis = CalculateUtility.Calculate3PointsPlaneNormal(gameobject.transform.position, eventData.previousFramePosition, eventData.previousFramePosition + eventData.controllerDelta);
                     // Angle is the squared scaled move, so faster motion turns much more than
                     // slower.
-                    Quaternion qua = Quaternion.AngleAxis(LOCPos.sqrMagnitude, enuAxis); 
+                    Quaternion stepRotation = Quaternion.AngleAxis(LOCPos.sqrMagnitude, enuAxis); 
                     if (EnableCtrl)
                     {
-                        FlagObj.transform.rotation = qua * FlagObj.transform.rotation;
-                        qu = FlagObj.transform.rotation;
+                        FlagObj.transform.rotation = stepRotation * FlagObj.transform.rotation;
+                        newRotation = FlagObj.transform.rotation;
                     }
                     else
                     {
-                        qu = qua * FlagObj.transform.rotation;
+                        newRotation = stepRotation * FlagObj.transform.rotation;
                     }
                 }
-                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(qu.eulerAngles - startEulerAngles);
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(newRotation.eulerAngles - startEulerAngles);
             }
 
             m_cCallBackInfo.m_strType = ShakeStrType.Shaking;
