@@ -750,22 +750,22 @@ namespace SRInputInteractiveLib
         private void SetRotation(GameObject go, Vector3 point, float mouseDeltaMag = 0f)
         {          
             //会变化的离散值
-            float num = 0f;
-            float num2 = 0f;
-            float num3 = 0f;
-            float num4 = 0f;
+            float angleStep = 0f;
+            float pointAngle = 0f;
+            float upAngle = 0f;
+            float lastPointAngle = 0f;
 
             //当前位置相对物体坐标的Vector
             Vector3 from = point - gameobject.transform.position; 
-            Vector3 vector1 = camera.transform.right;
+            Vector3 cameraRight = camera.transform.right;
             //计算两向量间的角度
-            num2 = Vector3.Angle(from, vector1);
+            pointAngle = Vector3.Angle(from, cameraRight);
             // Sign flips the 0..180 angle to 0..360 by which side of the camera-right line the
             // point lies.
-            num2 = from.y - vector1.y > 0 ? num2 : -num2;
-            if (num2 < 0f)
+            pointAngle = from.y - cameraRight.y > 0 ? pointAngle : -pointAngle;
+            if (pointAngle < 0f)
             {
-                num2 += 360f;
+                pointAngle += 360f;
             }
             //等于0时仅设置lastPoint  第一次
             if (lastPoint == Vector3.zero)
@@ -777,75 +777,75 @@ namespace SRInputInteractiveLib
             //上次位置相对物体坐标的Vector
             Vector3 from2 = lastPoint - gameobject.transform.position;
             //求夹角
-            num4 = Vector3.Angle(from2, vector1);
-            num4 = from2.y - vector1.y > 0 ? num4 : -num4;
-            if (num4 < 0f)
+            lastPointAngle = Vector3.Angle(from2, cameraRight);
+            lastPointAngle = from2.y - cameraRight.y > 0 ? lastPointAngle : -lastPointAngle;
+            if (lastPointAngle < 0f)
             {
-                num4 += 360f;
+                lastPointAngle += 360f;
             }
-            num = num2 - num4;
+            angleStep = pointAngle - lastPointAngle;
             // Wraps the step to -180..180 so crossing 0/360 is not read as a near full turn.
-            if (num < -180f)
+            if (angleStep < -180f)
             {
-                num += 360f;
+                angleStep += 360f;
             }
-            if (num > 180f)
+            if (angleStep > 180f)
             {
-                num -= 360f;
+                angleStep -= 360f;
             }
 
-            rotateoffset += num;
+            rotateoffset += angleStep;
             // Allows the jump past the limit only after about a full turn minus both limit bands,
             // e.g. 360 - 90 = 270 with AngleLimit 45.
             bool rotateAllowed = Mathf.Abs(rotateoffset) >= 360f - 2 * AngleLimit;
             var RA = Vector3.Angle(gameobject.transform.up, Vector3.up);
-            Vector3 vector2 = gameobject.transform.up;
-            num3 = Vector3.Angle(vector2, vector1);
-            num3 = vector2.y - vector1.y > 0 ? num3 : -num3;
+            Vector3 objectUp = gameobject.transform.up;
+            upAngle = Vector3.Angle(objectUp, cameraRight);
+            upAngle = objectUp.y - cameraRight.y > 0 ? upAngle : -upAngle;
             // When this step would tilt the object's up beyond AngleLimit from world up, the step
             // is cut back to the limit, with 0.0001 kept so the tilt stays just inside.
-            if (RA + Mathf.Abs(num) > AngleLimit)
+            if (RA + Mathf.Abs(angleStep) > AngleLimit)
             {
 
-                if (num3 > 90f && num > 0)
+                if (upAngle > 90f && angleStep > 0)
                 {
-                    if (num2<=90f&& num2 > 90f - AngleLimit && rotateAllowed)
+                    if (pointAngle<=90f&& pointAngle > 90f - AngleLimit && rotateAllowed)
                     {
-                        num = -2 * AngleLimit + num2 - (90f - AngleLimit);
+                        angleStep = -2 * AngleLimit + pointAngle - (90f - AngleLimit);
                         rotateoffset = 0f;
                     }
                     else
-                        num = AngleLimit - Vector3.Angle(gameobject.transform.up, Vector3.up) - 0.0001f;
+                        angleStep = AngleLimit - Vector3.Angle(gameobject.transform.up, Vector3.up) - 0.0001f;
                 }
-                if (num3 < 90f && num < 0)
+                if (upAngle < 90f && angleStep < 0)
                 {
-                    if (num2>=90f && num2 <= 90f + AngleLimit && rotateAllowed)
+                    if (pointAngle>=90f && pointAngle <= 90f + AngleLimit && rotateAllowed)
                     {
-                        num = 2 * AngleLimit + num2 - (90f + AngleLimit);
+                        angleStep = 2 * AngleLimit + pointAngle - (90f + AngleLimit);
                         rotateoffset = 0f;
                     }
                     else
-                        num = -(AngleLimit - Vector3.Angle(gameobject.transform.up, Vector3.up)) + 0.0001f;
+                        angleStep = -(AngleLimit - Vector3.Angle(gameobject.transform.up, Vector3.up)) + 0.0001f;
                 }
             }
             lastPoint = point;
-            if (num > 180f)
+            if (angleStep > 180f)
             {
-                num -= 360f;
+                angleStep -= 360f;
             }
 
             // On PC or screen shake only the step's sign is kept; its size is the raw pointer
             // delta length.
             if (bScreenShake || support == SupportDevice.PC)
             {
-                if (num >= 0)
-                    num = mouseDeltaMag;
+                if (angleStep >= 0)
+                    angleStep = mouseDeltaMag;
                 else
-                    num = -mouseDeltaMag;
+                    angleStep = -mouseDeltaMag;
             }
-            m_cCallBackInfo.m_v3Offset = new Vector3(0f, 0f, num);
+            m_cCallBackInfo.m_v3Offset = new Vector3(0f, 0f, angleStep);
 
-            float eularAngle = GetRotateValue(AR, num);
+            float eularAngle = GetRotateValue(AR, angleStep);
 
             float currRotateZ = eularAngle;
             if (isInit)
