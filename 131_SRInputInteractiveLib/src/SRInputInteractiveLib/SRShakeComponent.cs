@@ -867,7 +867,6 @@ namespace SRInputInteractiveLib
 
             Quaternion oldRotation = Quaternion.AngleAxis(eularAngle,normal);
             
-            Quaternion tt = go.transform.rotation;
             var startEulerAngles = go.transform.eulerAngles;
             Quaternion quaternionR;
             if (EnableCtrl)
