@@ -355,8 +355,7 @@ namespace SRInputInteractiveLib
                     }
 
                     // Example: 350 - 10 = 340 becomes -20, so the offset is the short way round.
-                    Vector3 tmpB = ClmpEularAngle(quaternionxx.eulerAngles - tmpxx);
-                    m_cCallBackInfo.m_v3Offset = tmpB;
+                    m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionxx.eulerAngles - tmpxx);
                 }
                 else if (Agent.rotateMode == RotateMode.Mode2)
                 {
@@ -441,8 +440,7 @@ namespace SRInputInteractiveLib
                 }
 
 
-                Vector3 tmpB = ClmpEularAngle(quaternionxx.eulerAngles - tmpxx);
-                m_cCallBackInfo.m_v3Offset = tmpB;
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionxx.eulerAngles - tmpxx);
             }
 
             m_cCallBackInfo.m_strType = RotateStrType.Rotate;
