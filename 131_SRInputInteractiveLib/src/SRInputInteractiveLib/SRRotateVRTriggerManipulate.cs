@@ -335,8 +335,8 @@ namespace SRInputInteractiveLib
             m_cCallBackInfo.Reset();
 
             /// 记录旋转之前的角度
-            var tmpxx = Agent.FlagObj.transform.eulerAngles;
-            var quaternionxx = Agent.FlagObj.transform.rotation;
+            var startEulerAngles = Agent.FlagObj.transform.eulerAngles;
+            var newRotation = Agent.FlagObj.transform.rotation;
 
             if (Agent.isLimitAxis)
             {
@@ -351,11 +351,11 @@ namespace SRInputInteractiveLib
                         {
                             Agent.FlagObj.transform.rotation = Agent.VRRotateObj.transform.rotation;
                         }
-                        quaternionxx = Agent.VRRotateObj.transform.rotation;
+                        newRotation = Agent.VRRotateObj.transform.rotation;
                     }
 
                     // Example: 350 - 10 = 340 becomes -20, so the offset is the short way round.
-                    m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionxx.eulerAngles - tmpxx);
+                    m_cCallBackInfo.m_v3Offset = ClmpEularAngle(newRotation.eulerAngles - startEulerAngles);
                 }
                 else if (Agent.rotateMode == RotateMode.Mode2)
                 {
@@ -409,14 +409,14 @@ namespace SRInputInteractiveLib
                         // used in the EnableCtrl-off branch.
                         Agent.FlagObj.transform.rotation = rotatYAxisQuaternion * Agent.FlagObj.transform.rotation;
                         Agent.FlagObj.transform.rotation = rotatXAxisQuaternion * Agent.FlagObj.transform.rotation;
-                        quaternionxx = Agent.FlagObj.transform.rotation;
+                        newRotation = Agent.FlagObj.transform.rotation;
                     }
                     else
                     {
                         // With EnableCtrl off, the rotation is only computed for the reported
                         // offset; FlagObj is left unchanged.
-                        quaternionxx = rotatYAxisQuaternion * Agent.FlagObj.transform.rotation;
-                        quaternionxx = rotatXAxisQuaternion * quaternionxx;                       
+                        newRotation = rotatYAxisQuaternion * Agent.FlagObj.transform.rotation;
+                        newRotation = rotatXAxisQuaternion * newRotation;                       
                     }
                 }
                 else
@@ -431,16 +431,16 @@ namespace SRInputInteractiveLib
                     if (Agent.EnableCtrl)
                     {
                         Agent.FlagObj.transform.rotation = rotateQuaternion2 * Agent.FlagObj.transform.rotation;
-                        quaternionxx = Agent.FlagObj.transform.rotation;
+                        newRotation = Agent.FlagObj.transform.rotation;
                     }
                     else
                     {
-                        quaternionxx = rotateQuaternion2 * Agent.FlagObj.transform.rotation;
+                        newRotation = rotateQuaternion2 * Agent.FlagObj.transform.rotation;
                     }                  
                 }
 
 
-                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(quaternionxx.eulerAngles - tmpxx);
+                m_cCallBackInfo.m_v3Offset = ClmpEularAngle(newRotation.eulerAngles - startEulerAngles);
             }
 
             m_cCallBackInfo.m_strType = RotateStrType.Rotate;
