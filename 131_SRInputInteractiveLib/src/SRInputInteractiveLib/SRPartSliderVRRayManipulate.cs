@@ -58,18 +58,18 @@ namespace SRInputInteractiveLib
                 }
                 Vector3 vector = Agent.dirVector[(int)Agent.axisIndex];
                 Agent.plane = new Plane(vector, Agent.gameobject.transform.position);
-                float num = Vector3.Angle(Agent.camera.transform.forward, vector);
+                float viewAngle = Vector3.Angle(Agent.camera.transform.forward, vector);
                 // Near 90 degrees to the plane normal the hits become unstable, so the alternate
                 // normal three entries later in dirVector is used.
-                if (70f < num && num < 110f)
+                if (70f < viewAngle && viewAngle < 110f)
                 {
                     Agent.plane = new Plane(Agent.dirVector[(int)Agent.axisIndex + 3], Agent.gameobject.transform.position);
                 }
                 // Value throws when the gamepad reports no ray, since the ray is nullable.
                 Ray ray = SRVLInputManager.GetGamePad(eventData.handle).GetGamePadRay().Value;
-                float num2;
-                if (!Agent.plane.Raycast(ray, out num2)) return;
-                Agent.previouPos = ray.GetPoint(num2);
+                float hitDistance;
+                if (!Agent.plane.Raycast(ray, out hitDistance)) return;
+                Agent.previouPos = ray.GetPoint(hitDistance);
                 Agent.m_bCanDrag = true;
             }
         }
@@ -85,9 +85,9 @@ namespace SRInputInteractiveLib
             if (!Agent.m_bCanDrag) return;
             Vector3 vector = Vector2.zero;
             Ray ray = SRVLInputManager.GetGamePad(eventData.handle).GetGamePadRay().Value;
-            float num;
-            if (!Agent.plane.Raycast(ray, out num)) return;
-            vector = ray.GetPoint(num);
+            float hitDistance;
+            if (!Agent.plane.Raycast(ray, out hitDistance)) return;
+            vector = ray.GetPoint(hitDistance);
             // A hit at the part's exact world position counts as no movement.
             if (vector == Agent.gameobject.transform.position) return;
             // Incremental offset from the previous controller hit, not from the drag start.
