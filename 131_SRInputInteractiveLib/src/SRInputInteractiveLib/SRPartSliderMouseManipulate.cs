@@ -66,11 +66,11 @@ namespace SRInputInteractiveLib
                 // hits on it move the part along that axis.
                 Vector3 vector = Agent.dirVector[(int)Agent.axisIndex];
                 Agent.plane=new Plane(vector, Agent.gameobject.transform.position);
-                float num = Vector3.Angle(Agent.camera.transform.forward, vector);
+                float viewAngle = Vector3.Angle(Agent.camera.transform.forward, vector);
                 // Between 70 and 110 degrees the view is nearly edge-on to that plane and ray hits
                 // become unstable, so the alternate direction stored three entries later in
                 // dirVector is used as the normal instead.
-                if (70f < num && num < 110f)
+                if (70f < viewAngle && viewAngle < 110f)
                 {
                     Agent.plane = new Plane(Agent.dirVector[(int)Agent.axisIndex + 3], Agent.gameobject.transform.position);
                 }

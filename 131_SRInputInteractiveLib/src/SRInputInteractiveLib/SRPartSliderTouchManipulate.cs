@@ -57,10 +57,10 @@ namespace SRInputInteractiveLib
                 }
                 Vector3 vector = Agent.dirVector[(int)Agent.axisIndex];
                 Agent.plane = new Plane(vector, Agent.gameobject.transform.position);
-                float num = Vector3.Angle(Agent.camera.transform.forward, vector);
+                float viewAngle = Vector3.Angle(Agent.camera.transform.forward, vector);
                 // When the view is nearly edge-on to the plane normal to the axis, the alternate
                 // normal three entries later in dirVector keeps ray hits stable.
-                if (70f < num && num < 110f)
+                if (70f < viewAngle && viewAngle < 110f)
                 {
                     Agent.plane = new Plane(Agent.dirVector[(int)Agent.axisIndex + 3], Agent.gameobject.transform.position);
                 }
