@@ -71,8 +71,7 @@ namespace ToolbarControl
             // Throws if the template has no TextControl in its children, because textControl is
             // then null.
             textControlFactory.Mount(textControl.gameObject);
-            var menuControl = _btnFactory.Mount(controlTemplate);
-            return menuControl;
+            return _btnFactory.Mount(controlTemplate);
         }
 
         /// <summary>
@@ -91,8 +90,7 @@ namespace ToolbarControl
 
             AddHoriLayoutGroup(toolbarControl);
 
-            var controlDll = toolbarControl.AddComponent<ToolbarControl>();
-            return controlDll;
+            return toolbarControl.AddComponent<ToolbarControl>();
         }
 
         /// <summary>
