@@ -94,8 +94,7 @@ namespace UIEditor
                            Control = new UIControlData {Info = _serializer.Serialize(control)}
                        };
 
-            var json = _serializer.Serialize(dump);
-            return json;
+            return _serializer.Serialize(dump);
         }
 
         /// <summary>
