@@ -92,8 +92,7 @@ namespace UIEditor.Sketchapd
         public ContainerControl.ContainerControl AddContainerControlComponent(GameObject controlTemplate)
         {
             // The sketchpad is added to the template object itself, not to a new child.
-            var sketchpad = controlTemplate.AddComponentAndInitialize<Sketchpad>();
-            return sketchpad;
+            return controlTemplate.AddComponentAndInitialize<Sketchpad>();
         }
     }
 }
