@@ -20,8 +20,7 @@ namespace UIEditor
         /// </summary>
         public string Read(string url)
         {
-            string text = System.IO.File.ReadAllText(url);
-            return text;
+            return System.IO.File.ReadAllText(url);
         }
 
         public void Save(string url, string content)
