@@ -31,8 +31,7 @@ namespace UnityImage
 				throw new ArgumentNullException("controlTemplate");
 			}
 
-			var realControlInstance = controlTemplate.AddComponentAndInitialize<UnityImage>();
-			return realControlInstance;
+			return controlTemplate.AddComponentAndInitialize<UnityImage>();
 		}
 	}
 }
