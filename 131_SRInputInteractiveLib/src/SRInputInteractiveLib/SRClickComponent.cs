@@ -32,9 +32,9 @@ namespace SRInputInteractiveLib
             m_clickCallBackInfo.Reset();
             m_clickCallBackInfo.m_strInteractiveType = InteractiveType.Click;
             // The event data must be a PointerEventData, or this cast throws.
-            m_clickCallBackInfo.m_v2ScreenPosition = ((PointerEventData)data).position;
+            m_clickCallBackInfo.m_v2ScreenPosition = data.position;
             m_clickCallBackInfo.m_nVrHandIndex = data.handle;
-            m_clickCallBackInfo.m_v3WorldPosition = ((PointerEventData) data).pointerPressRaycast.worldPosition;
+            m_clickCallBackInfo.m_v3WorldPosition = data.pointerPressRaycast.worldPosition;
             // Which callbacks run is chosen by the event's customButton.
             CallBackInvoke(data.customButton, m_clickCallBackInfo);
         }
