@@ -22,7 +22,7 @@ namespace SRInputInteractiveLib
         public void OnPointerDown(SRVLCustomEventData eventData)
         {
             // eventData already has this type, so the cast returns the same reference or null.
-            var customEventData = eventData as SRVLCustomEventData;
+            var customEventData = eventData;
             if (customEventData == null)
             {
                 // This only logs. Execution continues, so a null eventData still reaches the casts
@@ -39,8 +39,8 @@ namespace SRInputInteractiveLib
             m_cCallBackInfo.Reset();
             m_cCallBackInfo.m_strInteractiveType = InteractiveType.ClickDown;
             // Both casts require the event data to be a PointerEventData.
-            m_cCallBackInfo.m_v2ScreenPosition = ((PointerEventData)eventData).position;
-            m_cCallBackInfo.m_v3WorldPosition = ((PointerEventData)eventData).pointerPressRaycast.worldPosition;
+            m_cCallBackInfo.m_v2ScreenPosition = eventData.position;
+            m_cCallBackInfo.m_v3WorldPosition = eventData.pointerPressRaycast.worldPosition;
             CallBackInvoke(customEventData.customButton, m_cCallBackInfo);
         }
 
@@ -54,7 +54,7 @@ namespace SRInputInteractiveLib
 
         public void OnVRPointerDown(SRVLCustomEventData eventData)
         {
-            var customEventData = eventData as SRVLCustomEventData;
+            var customEventData = eventData;
             if (customEventData == null)
             {
                 Debug.Log("OnVRPointerDown eventData error");
@@ -68,8 +68,8 @@ namespace SRInputInteractiveLib
             // Same as OnPointerDown, except the VR hand index is also recorded.
             m_cCallBackInfo.Reset();
             m_cCallBackInfo.m_strInteractiveType = InteractiveType.ClickDown;
-            m_cCallBackInfo.m_v2ScreenPosition = ((PointerEventData)customEventData).position;
-            m_cCallBackInfo.m_v3WorldPosition = ((PointerEventData) customEventData).pointerPressRaycast.worldPosition;
+            m_cCallBackInfo.m_v2ScreenPosition = customEventData.position;
+            m_cCallBackInfo.m_v3WorldPosition = customEventData.pointerPressRaycast.worldPosition;
             m_cCallBackInfo.m_nVrHandIndex = customEventData.handle;
             CallBackInvoke(customEventData.customButton, m_cCallBackInfo);
         }
