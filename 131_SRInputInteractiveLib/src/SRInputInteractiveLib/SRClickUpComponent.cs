@@ -27,7 +27,7 @@ namespace SRInputInteractiveLib
 
         public void OnPointerUp(SRVLCustomEventData eventData)
         {
-            var data = eventData as SRVLCustomEventData;
+            var data = eventData;
             if (data == null)
             {
                 Debug.Log("OnVRPointerUp eventData error");
@@ -56,7 +56,7 @@ namespace SRInputInteractiveLib
 
         public void OnVRPointerUp(SRVLCustomEventData eventData)
         {
-            var data = eventData as SRVLCustomEventData;
+            var data = eventData;
             if (data == null)
             {
                 Debug.Log("OnVRPointerUp eventData error");
