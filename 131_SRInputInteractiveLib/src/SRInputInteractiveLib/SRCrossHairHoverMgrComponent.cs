@@ -117,7 +117,7 @@ namespace SRInputInteractiveLib
 
         public void UnBindItem(int id)
         {
-            if (_crossHairItems.TryGetValue(id, out SRCrossHairItem item) && (ISRCrossHairItem)item == _curItem)
+            if (_crossHairItems.TryGetValue(id, out SRCrossHairItem item) && item == _curItem)
             {
                 _curItem = null;
                 _bPause = true;
