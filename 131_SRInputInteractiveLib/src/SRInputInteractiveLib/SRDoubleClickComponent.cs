@@ -46,9 +46,9 @@ namespace SRInputInteractiveLib
             m_clickCallBackInfo.Reset();
             m_clickCallBackInfo.m_strInteractiveType = InteractiveType.DoubleClick;
             // The data must be a PointerEventData, or this cast throws.
-            m_clickCallBackInfo.m_v2ScreenPosition = ((PointerEventData)data).position;
+            m_clickCallBackInfo.m_v2ScreenPosition = data.position;
             m_clickCallBackInfo.m_nVrHandIndex = data.handle;
-            m_clickCallBackInfo.m_v3WorldPosition = ((PointerEventData)data).pointerPressRaycast.worldPosition;
+            m_clickCallBackInfo.m_v3WorldPosition = data.pointerPressRaycast.worldPosition;
             CallBackInvoke(data.customButton, m_clickCallBackInfo);
         }
     }
