@@ -14,7 +14,7 @@ using UnityEngine.EventSystems;
 
 namespace SRInputInteractiveLib
 {
-    [RegisterAttribute(typeof(ISRRotateManipulate), (object) "Mouse")]
+    [RegisterAttribute(typeof(ISRRotateManipulate), "Mouse")]
     internal class SRRotateMouseManipulate : ISRRotateManipulate, ISRVLBeginDragHandler, ISRVLDragHandler, ISRVLEndDragHandler
     {
         /// <summary>
@@ -69,7 +69,7 @@ namespace SRInputInteractiveLib
 
             if (!Agent.isTrigger)
             {
-                Agent.worldPoint = ((PointerEventData)eventData).pointerPressRaycast.worldPosition;
+                Agent.worldPoint = eventData.pointerPressRaycast.worldPosition;
             }
             else
             {
