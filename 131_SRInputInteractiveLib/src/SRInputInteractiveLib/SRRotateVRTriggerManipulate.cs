@@ -707,7 +707,7 @@ namespace SRInputInteractiveLib
                         }
                         else
                         {
-                            LocalAngle = ((Vector3)(point - Agent.worldPoint)).y > 0 ? -mouseDeltaMag : mouseDeltaMag;
+                            LocalAngle = (point - Agent.worldPoint).y > 0 ? -mouseDeltaMag : mouseDeltaMag;
                         }
                     }
 
@@ -761,7 +761,7 @@ namespace SRInputInteractiveLib
                         }
                         else
                         {
-                            LocalAngle = ((Vector3)(point - Agent.worldPoint)).y > 0 ? -mouseDeltaMag : mouseDeltaMag;
+                            LocalAngle = (point - Agent.worldPoint).y > 0 ? -mouseDeltaMag : mouseDeltaMag;
                         }
                     }
 
@@ -806,7 +806,7 @@ namespace SRInputInteractiveLib
                         }
                         else
                         {
-                            LocalAngle = ((Vector3)(point - Agent.worldPoint)).y > 0 ? -mouseDeltaMag : mouseDeltaMag;
+                            LocalAngle = (point - Agent.worldPoint).y > 0 ? -mouseDeltaMag : mouseDeltaMag;
                         }
                     }
 
