@@ -88,7 +88,7 @@ namespace SRInputInteractiveLib
         /// </summary>
         public void OnTwoFingerPinchMove(SRVLCustomEventData pointerEventData)
         {
-            ((PointerEventData)pointerEventData).scrollDelta = new Vector2(0, pointerEventData.fdelta);
+            pointerEventData.scrollDelta = new Vector2(0, pointerEventData.fdelta);
             OnScaleMoveHandle(pointerEventData);
         }
 
@@ -123,7 +123,7 @@ namespace SRInputInteractiveLib
             Vector3 scale = gameobject.transform.localScale;
             // Each step changes scale by scrollDelta.y × speed × 10 % of the current scale: delta
             // 1 at speed 1 turns 2 into 2.2, and delta -1 turns it into 1.8.
-            Vector3 newscale = gameobject.transform.localScale + ((PointerEventData)eventData).scrollDelta.y * ScaleSpeed * scale * 0.1f;
+            Vector3 newscale = gameobject.transform.localScale + eventData.scrollDelta.y * ScaleSpeed * scale * 0.1f;
             newscale = LimitScaleValue(newscale);
             // With control disabled the object is not changed, but listeners still get the offset
             // that would have been applied.
