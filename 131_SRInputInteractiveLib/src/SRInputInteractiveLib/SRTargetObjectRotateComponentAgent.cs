@@ -84,7 +84,7 @@ namespace SRInputInteractiveLib
 				if (value as ISRTwoFingerDragMove != null) {
 					// Two-finger drag maps horizontal delta to yaw and vertical delta to pitch,
 					// with no roll.
-					value.OnRotate(eventData, ((PointerEventData)eventData).delta.x, ((PointerEventData)eventData).delta.y, 0f);
+					value.OnRotate(eventData, eventData.delta.x, eventData.delta.y, 0f);
 				}
 			}
 		}
@@ -113,7 +113,7 @@ namespace SRInputInteractiveLib
 				if (value as ISRCombineDragMove != null) {
 					// Combine drag feeds only the horizontal delta, as roll around the camera's
 					// forward axis.
-					value.OnRotate(eventData, 0f, 0f, ((PointerEventData)eventData).delta.x);
+					value.OnRotate(eventData, 0f, 0f, eventData.delta.x);
 				}
 			}
 		}
@@ -124,7 +124,7 @@ namespace SRInputInteractiveLib
 				// Plain drag is gated on the scroll handler interface, not on a drag interface, so
 				// only scroll-capable manipulates rotate on drag.
 				if (value as ISRVLScrollHandler != null) {
-					value.OnRotate(eventData, ((PointerEventData)eventData).delta.x, ((PointerEventData)eventData).delta.y, 0f);
+					value.OnRotate(eventData, eventData.delta.x, eventData.delta.y, 0f);
 				}
 			}
 		}
@@ -139,7 +139,7 @@ namespace SRInputInteractiveLib
 					if (value as ISRVLScrollHandler != null) {
 						// Scroll delta is scaled by 10 into roll input, so one notch of 1 becomes
 						// 10 before the conversion ratio applies.
-						value.OnRotate(eventData, 0f, 0f, ((PointerEventData)eventData).scrollDelta.y * 10f);
+						value.OnRotate(eventData, 0f, 0f, eventData.scrollDelta.y * 10f);
 					}
 				}
 			}
