@@ -37,14 +37,14 @@ namespace SRInputInteractiveLib
 			if (eventData != null && bEnable && (eventFrameCount != eventData.eventFrameCount || callbacktime)) {
 				eventFrameCount = eventData.eventFrameCount;
 				// Strictly greater: a hit exactly at the set distance is not reported.
-				if (distance > ((PointerEventData)eventData).pointerCurrentRaycast.distance) {
+				if (distance > eventData.pointerCurrentRaycast.distance) {
 					m_cCallBackInfo.Reset();
 					m_cCallBackInfo.m_strInteractiveType = InteractiveType.RangeEnter;
 					m_cCallBackInfo.m_bEnter = true;
 					m_cCallBackInfo.m_goInteractiveObj = gameobject;
 					m_cCallBackInfo.m_strPath = objPath;
 					m_cCallBackInfo.m_strParam = strParam;
-					m_cCallBackInfo.m_distance = ((PointerEventData)eventData).pointerCurrentRaycast.distance;
+					m_cCallBackInfo.m_distance = eventData.pointerCurrentRaycast.distance;
 					foreach (KeyValuePair<string, Action<SRInteractiveData>> item in _dicInteractiveInfo) {
 						item.Value?.Invoke(m_cCallBackInfo);
 					}
@@ -58,7 +58,7 @@ namespace SRInputInteractiveLib
 				eventFrameCount = eventData.eventFrameCount;
 				// Exit uses the same distance check as enter, so an exit beyond the range is not
 				// reported.
-				if (distance > ((PointerEventData)eventData).pointerCurrentRaycast.distance) {
+				if (distance > eventData.pointerCurrentRaycast.distance) {
 					m_cCallBackInfo.Reset();
 					m_cCallBackInfo.m_strInteractiveType = InteractiveType.RangeExit;
 					m_cCallBackInfo.m_bEnter = false;
