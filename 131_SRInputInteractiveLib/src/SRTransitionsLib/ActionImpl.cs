@@ -312,7 +312,7 @@ namespace SRTransitionsLib
         {
             // This samples resolution+1 points from p1 to p2 inclusive. GetPoint is linear, so the
             // result equals the straight distance.
-            float dist = (float)resolution;
+            float dist = resolution;
 
             float retLen = 0f;
 
