@@ -41,7 +41,7 @@ namespace SRTransitionsLib
                 eventId = SREventFacade.eventObjManager.GetEventObjectId(player);
             }
 
-            IActionPerformance performance = actionPerformance as IActionPerformance;
+            IActionPerformance performance = actionPerformance;
             SRCameraActionPlayerComponent playerCompoent = new SRCameraActionPlayerComponent();
             // The component is attached only when a performance is supplied. With a null
             // performance the player object still exists and is tracked, but it does nothing.
