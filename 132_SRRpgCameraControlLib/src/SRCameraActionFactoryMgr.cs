@@ -48,7 +48,7 @@ namespace SRRpgCameraControlLib
                 id = SREventFacade.eventObjManager.GetEventObjectId(go);
             }
 
-            IActionPerformance actionPerformance1 = actionPerformance as IActionPerformance;
+            IActionPerformance actionPerformance1 = actionPerformance;
             
             SRCameraActionPlayerComponent behavior = new SRCameraActionPlayerComponent();
             // With a null performance the object is still created and bound, but gets no player
