@@ -190,7 +190,7 @@ namespace TerrainEditPlugin
             TerraSetInfo terraSetInfo = new TerraSetInfo()
             {
                 terrainType = terrainType,
-                TerraSize = new Vector3((float)terrainSize, (float)terrainHeight, (float)terrainSize),
+                TerraSize = new Vector3(terrainSize, terrainHeight, terrainSize),
                 uTerraTextureID = textureId,
             };
 
