@@ -310,7 +310,7 @@ namespace UIFramework
                        string retInfo = info;
                        if (ab != null)
                        {
-                           asset = (T)ab.GetAsset<T>(assetName);
+                           asset = ab.GetAsset<T>(assetName);
                        }
                        else 
                        {
