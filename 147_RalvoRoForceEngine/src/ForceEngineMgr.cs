@@ -82,7 +82,7 @@ namespace RalvoRo.ForceEngine
         {
             if (speedRate >= 0)
             {
-                this.runningSpeed = (float)speedRate;
+                this.runningSpeed = speedRate;
             }
             else
             {
