@@ -219,7 +219,7 @@ namespace RalvoRo.ForceEngine
                 // longer touch it.
                 pulleiesDict.Remove(pulleyId);
                 staticPulleyGroup.RemovePulley(pulleyId);
-                ((IPulleyGroup)dynamicPulleyGroup).RemovePulley(pulleyId);
+                dynamicPulleyGroup.RemovePulley(pulleyId);
             }
             else
             {
@@ -259,7 +259,7 @@ namespace RalvoRo.ForceEngine
         {
             // The group reports how many entries it removed; zero means the id was not in the
             // group.
-            if (((IPulleyGroup)dynamicPulleyGroup).RemovePulley(pulleyId) == 0)
+            if (dynamicPulleyGroup.RemovePulley(pulleyId) == 0)
             {
                 Debug.LogError($"RemovePulleyFromDynamicGroup ERROR : 无法找到指ID对象 pulleyId = {pulleyId}");
                 return false;
