@@ -113,7 +113,7 @@ namespace RenlaVia
             // Resonance curve, a Gaussian in the frequency mismatch. It peaks near 0.6 ×
             // drivingAmplitude when the frequencies match, and a mismatch of 0.1 cuts it to
             // exp(-1.5), about 22% of the peak.
-            swingAmplitude = (float)(drivingAmplitude * 2.5f * 0.6f * (Mathf.Pow(Mathf.Exp(1), -150 * Mathf.Pow(delta_n, 2))) / (float)(System.Math.Sqrt(2 * System.Math.PI)));
+            swingAmplitude = (drivingAmplitude * 2.5f * 0.6f * (Mathf.Pow(Mathf.Exp(1), -150 * Mathf.Pow(delta_n, 2))) / (float)(System.Math.Sqrt(2 * System.Math.PI)));
             // Inverse of the chord formula; the Asin argument stays within [-1, 1] only while
             // swingAmplitude ≤ 2 × the forced length.
             swingAngular = (float)System.Math.Asin(0.5f * swingAmplitude / forcedVibrationPendum.PendulumLength) * Mathf.Rad2Deg;
@@ -141,7 +141,7 @@ namespace RenlaVia
                     //Whip swing
                     drivingSwingAngular = (-0.08f) * A0 * (Time.time - startTime) + A0;
                     //Amplitude
-                    swingAmplitude = (float)(drivingAmplitude * 2.5f * 0.6f * (Mathf.Pow(Mathf.Exp(1), -150 * Mathf.Pow(delta_n, 2))) / (float)(System.Math.Sqrt(2 * System.Math.PI)));
+                    swingAmplitude = (drivingAmplitude * 2.5f * 0.6f * (Mathf.Pow(Mathf.Exp(1), -150 * Mathf.Pow(delta_n, 2))) / (float)(System.Math.Sqrt(2 * System.Math.PI)));
                     //Coercive vibration amplitude
                     swingAmplitude = swingAmplitude * (Time.time - startTime) / 5;
                     //Coercive vibration angle
@@ -155,7 +155,7 @@ namespace RenlaVia
                     //Whip swing
                     drivingSwingAngular = 0.6f * A0;
                     //Amplitude
-                    swingAmplitude = (float)(drivingAmplitude * 2.5f * 0.6f * (Mathf.Pow(Mathf.Exp(1), -150 * Mathf.Pow(delta_n, 2))) / (float)(System.Math.Sqrt(2 * System.Math.PI)));
+                    swingAmplitude = (drivingAmplitude * 2.5f * 0.6f * (Mathf.Pow(Mathf.Exp(1), -150 * Mathf.Pow(delta_n, 2))) / (float)(System.Math.Sqrt(2 * System.Math.PI)));
                     //Coercive vibration angle
                     swingAngular = 2 * (float)System.Math.Asin((double)(0.5f * swingAmplitude) / forcedVibrationPendum.PendulumLength) * Mathf.Rad2Deg;
                 }
