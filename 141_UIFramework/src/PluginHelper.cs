@@ -18,8 +18,7 @@ namespace UIFramework
                 return;
             }
 
-            Type _type = type;
-            MethodInfo mInfo = _type.GetMethod(funcName);
+            MethodInfo mInfo = type.GetMethod(funcName);
 
             if (mInfo != null)
             {
