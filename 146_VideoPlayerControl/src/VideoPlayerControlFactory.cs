@@ -77,8 +77,7 @@ namespace VideoPlayerControl
         /// </summary>
         private IControl Mount(GameObject controlTemplate, string controlName)
         {
-            var cpt = DependencyInjection.Container;
-            IControlFactory factory = cpt.ResolveKeyed<IControlFactory>(controlName);
+            IControlFactory factory = DependencyInjection.Container.ResolveKeyed<IControlFactory>(controlName);
             if (factory == null)
             {
                 // Reports a missing factory as NotFoundComponentException.
