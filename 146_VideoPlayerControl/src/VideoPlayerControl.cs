@@ -161,8 +161,7 @@ namespace VideoPlayerControl
         {
             base.OnAwake();
             UiVideoPlayer = GetComponent<MeldeLor.UI.VideoPlayer>();
-            var com = DependencyInjection.Container;
-            _runtime = com.Resolve<IRuntime>();
+            _runtime = DependencyInjection.Container.Resolve<IRuntime>();
             // Subscribed here and removed in OnDestroy; both must stay paired so a destroyed
             // control is not called on a context change.
             _runtime.RuntimeContextChangedEvent += Runtime_RuntimeContextChangedEvent;
