@@ -179,8 +179,7 @@ namespace RenlaVia
                     var forceMotion = _hookMechanicObject.GetComponent<ForceMotion>();
                     if (forceMotion != null)
                     {
-                        Vector3 tmp = _velocity - forceMotion.GetVelocity();
-                        return (tmp).magnitude < 0.1f;
+                        return (_velocity - forceMotion.GetVelocity()).magnitude < 0.1f;
                     }
                     return false;
                 }
