@@ -87,8 +87,7 @@ namespace EBookWindow
 
             // Index 3 looks up "Color3", so the valid range is 1 to 6, as wired in OnEnter; any
             // other index finds no object and does nothing.
-            string Str = "Color" + index;
-            var mColorButton = mBind.GetGameObject(Str);
+            var mColorButton = mBind.GetGameObject("Color" + index);
 
             if (mColorButton == null) return;
 
