@@ -402,7 +402,7 @@ namespace RalvoRo.ForceEngine
         {
             // The load weight is tray mass plus moving pulley mass times g; it is shared over
             // effectiveLineNumber segments, so 2 kg on 4 segments gives 19.62 / 4 = 4.905 N.
-            float mg = (tray.TotalMass + dynamicPulleyGroup.TotalMass) * 9.81f;
+            float mg = (tray.TotalMass + dynamicPulleyGroup.TotalMass) * Constants.g;
             _handleforce = mg / effectiveLineNumber;
 
             // Only one side is driven per step: the driven part's delta is read, and the other
