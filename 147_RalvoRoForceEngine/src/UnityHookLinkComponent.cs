@@ -59,7 +59,7 @@ namespace RalvoRo.ForceEngine
                 rigidbodyComp = owner.AddComponent<UnityRigidbodyComponent>();
             UnityRigidbody = rigidbodyComp.UnityRigidbody;
             // More solver iterations keep the locked joint chain from stretching under load.
-            UnityRigidbody.solverIterations = 16;
+            UnityRigidbody.solverIterations = Constants.JOINT_SOLVER_ITERATIONS;
 
             jointHelper = owner.UnityObject.GetComponent<UnityJointHelper>();
             if(jointHelper == null)
@@ -117,7 +117,7 @@ namespace RalvoRo.ForceEngine
 
             if (crigidbodyComp != null && crigidbodyComp.UnityRigidbody != null)
             {
-                crigidbodyComp.UnityRigidbody.solverIterations = 16;
+                crigidbodyComp.UnityRigidbody.solverIterations = Constants.JOINT_SOLVER_ITERATIONS;
                 configJoint.connectedBody = crigidbodyComp.UnityRigidbody;
                 configJoint.anchor = selfPosition;
                 configJoint.connectedAnchor = targetPosition;
