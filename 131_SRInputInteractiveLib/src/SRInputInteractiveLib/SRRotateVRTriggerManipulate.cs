@@ -672,7 +672,7 @@ namespace SRInputInteractiveLib
             /// 记录角度
             float LocalAngle = 0;
             AngleRange AR = Agent.m_dicRanges[Agent.type];
-            float tmpFloat = 0;
+            float stepAngle = 0;
             Quaternion quaternion = Quaternion.identity;
             quaternion.SetFromToRotation(B.normalized, A.normalized);
 
@@ -715,15 +715,15 @@ namespace SRInputInteractiveLib
                     m_cCallBackInfo.m_v3Offset = new Vector3(0, LocalAngle, 0);
 
                     /// 获得固定轴需要旋转的角度
-                    tmpFloat = GetRotateValue(AR, LocalAngle);
-                    var tmp_tmpFloat = tmpFloat;
+                    stepAngle = GetRotateValue(AR, LocalAngle);
+                    var absoluteAngle = stepAngle;
 
                     /// 如果在初始化中，则从初始化的欧拉角度旋转
                     if (Agent.isInit)
                     {
                         // First step after init: the difference between the stored and initial
                         // local angle is added, then init is marked done.
-                        tmpFloat = tmpFloat + Agent.LocalEularAngle.y - Agent.initEularAngle.y;
+                        stepAngle = stepAngle + Agent.LocalEularAngle.y - Agent.initEularAngle.y;
                         Agent.isInit = false;
 
                         /// 将旋转的角度重置
@@ -735,11 +735,11 @@ namespace SRInputInteractiveLib
                         // Subtracting the previous absolute value turns it into a step. For
                         // example, a previous value of 30 and a new value of 45 give a rotation of
                         // 15 degrees. At a bound the step becomes 0.
-                        tmpFloat -= Agent.LocalEularAngle.y;
+                        stepAngle -= Agent.LocalEularAngle.y;
                     }
                     // The unadjusted absolute value is stored, so the next step subtracts the
                     // right base.
-                    Agent.LocalEularAngle.y = tmp_tmpFloat;
+                    Agent.LocalEularAngle.y = absoluteAngle;
 
                     break;
                 case RotateType.XY:
@@ -768,13 +768,13 @@ namespace SRInputInteractiveLib
 
                     m_cCallBackInfo.m_v3Offset = new Vector3(0, 0, LocalAngle);
                     /// 获得固定轴需要旋转的角度
-                    tmpFloat = GetRotateValue(AR, LocalAngle);
-                    tmp_tmpFloat = tmpFloat;
+                    stepAngle = GetRotateValue(AR, LocalAngle);
+                    absoluteAngle = stepAngle;
 
                     /// 如果在初始化中，则从初始化的欧拉角度旋转
                     if (Agent.isInit)
                     {
-                        tmpFloat = tmpFloat + Agent.LocalEularAngle.z - Agent.initEularAngle.z;
+                        stepAngle = stepAngle + Agent.LocalEularAngle.z - Agent.initEularAngle.z;
                         Agent.isInit = false;
 
                         /// 将旋转的角度重置
@@ -783,9 +783,9 @@ namespace SRInputInteractiveLib
                     else
                     {
                         
-                        tmpFloat -= Agent.LocalEularAngle.z;
+                        stepAngle -= Agent.LocalEularAngle.z;
                     }
-                    Agent.LocalEularAngle.z = tmp_tmpFloat; 
+                    Agent.LocalEularAngle.z = absoluteAngle; 
                     break;
                 case RotateType.YZ:
                     LocalAngle = quaternion.eulerAngles.x;
@@ -813,13 +813,13 @@ namespace SRInputInteractiveLib
 
                     m_cCallBackInfo.m_v3Offset = new Vector3(LocalAngle, 0, 0);
                     /// 获得固定轴需要旋转的角度
-                    tmpFloat = GetRotateValue(AR, LocalAngle);
+                    stepAngle = GetRotateValue(AR, LocalAngle);
 
-                    tmp_tmpFloat = tmpFloat;
+                    absoluteAngle = stepAngle;
                     /// 如果在初始化中，则从初始化的欧拉角度旋转
                     if (Agent.isInit)
                     {
-                        tmpFloat = tmpFloat + Agent.LocalEularAngle.x - Agent.initEularAngle.x;
+                        stepAngle = stepAngle + Agent.LocalEularAngle.x - Agent.initEularAngle.x;
                         Agent.isInit = false;
 
                         /// 将旋转的角度重置
@@ -828,9 +828,9 @@ namespace SRInputInteractiveLib
                     else
                     {
                         
-                        tmpFloat -= Agent.LocalEularAngle.x;
+                        stepAngle -= Agent.LocalEularAngle.x;
                     }
-                    Agent.LocalEularAngle.x = tmp_tmpFloat;
+                    Agent.LocalEularAngle.x = absoluteAngle;
 
 
                     break;
@@ -838,7 +838,7 @@ namespace SRInputInteractiveLib
 
 
             /// 获得宽领的旋转
-            Quaternion rotation = Quaternion.AngleAxis(tmpFloat, Agent.normal);
+            Quaternion rotation = Quaternion.AngleAxis(stepAngle, Agent.normal);
 
             if (Agent.EnableCtrl)
             {
