@@ -67,7 +67,7 @@ namespace PriviZo.MediaComponent
                 {
                     DoMediaControl(ND.PPT.MediaPlayer.MediaPlayStates.Play);
                 }
-                else //修复优化任务#20246 【Bug】幻灯片页面插入视频后，视频无针自动播放；解决方法：在取消静音时，动态将视频停止播放；
+                else //幻灯片页面插入视频后，视频无针自动播放；解决方法：在取消静音时，动态将视频停止播放；
                 {
                     DoMediaControl(ND.PPT.MediaPlayer.MediaPlayStates.Stop);
                 }
@@ -598,7 +598,7 @@ namespace PriviZo.MediaComponent
         #region Play callback
         void OnMovieInfoReady()
         {
-            //bug::65177::VR-视频， 视频窗口使用快捷键关闭；
+            //VR-视频， 视频窗口使用快捷键关闭；
             if (_infoInited) return;
             _mediaplayerview.EnableDisplay(true);
             string strError = "";
@@ -880,7 +880,7 @@ namespace PriviZo.MediaComponent
             _newMediaPlayer.Volume = val / 10;
             Volumn = val;
         }
-        //20160422增加两个事件，fixbug#67236【VR】【播放】播放器音量条位置调整时发生了多次操作。
+        //20160422增加两个事件，播放器音量条位置调整时发生了多次操作。
         /// <summary>
         /// 修改音量条事件，在修改开始时，记录原来的音量值
         /// </summary>
