@@ -149,19 +149,19 @@ namespace annotation
 			Vector3 position = component.ScreenToWorldPoint(screenPos);
 			// On a 1000 px wide screen, x above 650 uses the right layout, 350 to 650 the middle
 			// one, and below 350 the left one.
-			float num = (float)Screen.width * 0.65f;
-			float num2 = (float)Screen.width * 0.35f;
-			if (screenPos.x > num)
+			float rightLayoutMinX = (float)Screen.width * 0.65f;
+			float leftLayoutMaxX = (float)Screen.width * 0.35f;
+			if (screenPos.x > rightLayoutMinX)
 			{
 				this.mBackground.pivot = this.mRightPivot;
 				this.SetBackground("EBook/MobileUI/Pic/NewSelectMenuRightBG");
 			}
-			else if (screenPos.x <= num && screenPos.x >= num2)
+			else if (screenPos.x <= rightLayoutMinX && screenPos.x >= leftLayoutMaxX)
 			{
 				this.mBackground.pivot = this.mMiddlePivot;
 				this.SetBackground("EBook/MobileUI/Pic/SelectMenuMiddleBG");
 			}
-			else if (screenPos.x < num2)
+			else if (screenPos.x < leftLayoutMaxX)
 			{
 				this.mBackground.pivot = this.mLetfPivot;
 				this.SetBackground("EBook/MobileUI/Pic/NewSelectMenuLeftBG");
