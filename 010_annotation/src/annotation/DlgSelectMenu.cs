@@ -140,13 +140,13 @@ namespace annotation
 			{
 				return;
 			}
-			GameObject gameObject = GameObject.FindWithTag("UICamera");
-			if (gameObject == null)
+			GameObject uiCameraObject = GameObject.FindWithTag("UICamera");
+			if (uiCameraObject == null)
 			{
 				return;
 			}
-			Camera component = gameObject.GetComponent<Camera>();
-			Vector3 position = component.ScreenToWorldPoint(screenPos);
+			Camera uiCamera = uiCameraObject.GetComponent<Camera>();
+			Vector3 position = uiCamera.ScreenToWorldPoint(screenPos);
 			// On a 1000 px wide screen, x above 650 uses the right layout, 350 to 650 the middle
 			// one, and below 350 the left one.
 			float rightLayoutMinX = (float)Screen.width * 0.65f;
@@ -214,15 +214,15 @@ namespace annotation
 				return;
 			}
 			string key = "Color" + index;
-			GameObject gameObject = this.mUiBind.GetGameObject(key);
-			if (gameObject == null)
+			GameObject colorObject = this.mUiBind.GetGameObject(key);
+			if (colorObject == null)
 			{
 				return;
 			}
-			Toggle component = gameObject.GetComponent<Toggle>();
-			if (component != null)
+			Toggle toggle = colorObject.GetComponent<Toggle>();
+			if (toggle != null)
 			{
-				component.isOn = true;
+				toggle.isOn = true;
 			}
 		}
 
@@ -266,10 +266,10 @@ namespace annotation
 				Debug.LogError("DlgSelectMenu SetBackground Failed.Sprite is null");
 				return;
 			}
-			Image component = this.mBackground.GetComponent<Image>();
-			if (component)
+			Image image = this.mBackground.GetComponent<Image>();
+			if (image)
 			{
-				component.sprite = sprite;
+				image.sprite = sprite;
 			}
 		}
 
