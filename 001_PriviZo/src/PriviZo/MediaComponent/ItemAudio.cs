@@ -274,15 +274,15 @@ namespace PriviZo.MediaComponent
         {
             if (Root != null && ItemDataAudio != null && parentGameObj != null)
             {
-                Transform transform = Root.transform;
+                Transform rootTransform = Root.transform;
                 // worldPositionStays is false, so the stored local position, rotation and scale
                 // apply relative to the new parent. Root is returned unchanged when any argument
                 // is missing.
-                transform.SetParent(parentGameObj.transform, false);
-                transform.localPosition = ItemDataAudio.LocalPosition;
-                transform.localRotation = Quaternion.Euler(ItemDataAudio.LocalRotation);
-                transform.localScale = ItemDataAudio.LocalScale;
-                transform.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemDataAudio.Width, ItemDataAudio.Height);
+                rootTransform.SetParent(parentGameObj.transform, false);
+                rootTransform.localPosition = ItemDataAudio.LocalPosition;
+                rootTransform.localRotation = Quaternion.Euler(ItemDataAudio.LocalRotation);
+                rootTransform.localScale = ItemDataAudio.LocalScale;
+                rootTransform.GetComponent<RectTransform>().sizeDelta = new Vector2(ItemDataAudio.Width, ItemDataAudio.Height);
             }
             return Root;
         }
