@@ -239,13 +239,12 @@ namespace BluePrint
                 }
                 else
                 {
-                    object v2 = new
+                    return new
                     {
                         type = vector.GetType().ToString(),
                         x = vector.x,
                         y = vector.y
                     };
-                    return v2;
                 }
 
             }
@@ -259,14 +258,13 @@ namespace BluePrint
                 }
                 else
                 {
-                    object v3 = new
+                    return new
                     {
                         type = vector.GetType().ToString(),
                         x = vector.x,
                         y = vector.y,
                         z =vector.z
                     };
-                    return v3;
                 }
 
             }
