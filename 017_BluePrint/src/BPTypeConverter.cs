@@ -208,13 +208,11 @@ namespace BluePrint
                     float f0, f1, f2;
                     if (para.Length == 2 && float.TryParse(para[0], out f0) && float.TryParse(para[1], out f1))
                     {
-                        Vector2 v2 = new Vector2(f0, f1);
-                        value = v2;
+                        value = new Vector2(f0, f1);
                     }
                     if (para.Length == 3 && float.TryParse(para[0], out f0) && float.TryParse(para[1], out f1) && float.TryParse(para[2], out f2))
                     {
-                        Vector3 v3 = new Vector3(f0, f1, f2);
-                        value = v3;
+                        value = new Vector3(f0, f1, f2);
                     }
                 }
                 // A string like "RGBA(1, 0, 0, 1)" becomes a Color. It needs exactly four parts.
@@ -225,8 +223,7 @@ namespace BluePrint
                     string[] para = newValue.Split(',');
                     if (para.Length == 4)
                     {
-                        Color v2 = new Color(Convert.ToSingle(para[0]), Convert.ToSingle(para[1]), Convert.ToSingle(para[2]), Convert.ToSingle(para[3]));
-                        value = v2;
+                        value = new Color(Convert.ToSingle(para[0]), Convert.ToSingle(para[1]), Convert.ToSingle(para[2]), Convert.ToSingle(para[3]));
                     }
                 }
                 // Handles the text of an anonymous object, "{ Type = System.Single, V = 2 }",
