@@ -87,11 +87,11 @@ namespace CardListControl
 				// The value is clamped to the same range the inspector shows, so values set from
 				// code also stay within 1 to 30.
 				value = Mathf.Clamp(value, 1, 30);
-				var vector2 = GridLayoutGroup.spacing;
-				vector2.x = value;
+				var spacing = GridLayoutGroup.spacing;
+				spacing.x = value;
 				// GridLayoutGroup.spacing is a struct copy, so it must be written back for the
 				// layout to see the change.
-				GridLayoutGroup.spacing = vector2;
+				GridLayoutGroup.spacing = spacing;
 			}
 		}
 
@@ -102,9 +102,9 @@ namespace CardListControl
 			set
 			{
 				value = Mathf.Clamp(value, 1, 30);
-				var vector2 = GridLayoutGroup.spacing;
-				vector2.y = value;
-				GridLayoutGroup.spacing = vector2;
+				var spacing = GridLayoutGroup.spacing;
+				spacing.y = value;
+				GridLayoutGroup.spacing = spacing;
 			}
 		}
 
