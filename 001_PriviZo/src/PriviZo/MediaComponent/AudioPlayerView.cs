@@ -362,7 +362,7 @@ namespace PriviZo.MediaComponent
                 if (TotalLength != 0)
                 {
                     // Example: at 45000 ms of a 180000 ms clip the slider shows 0.25.
-                    float persent = (float)currentPosition / (float)TotalLength;
+                    float persent = currentPosition / TotalLength;
 
                     SetProgressSilder(persent);
                 }
@@ -556,7 +556,7 @@ namespace PriviZo.MediaComponent
             {
                 // TotalLength is in ms, so it is divided by 1000 before GetTimeString, which here
                 // gets seconds.
-                string timerStr = currentItemAudio.GetTimeString((progressSlider.value) * (((float) TotalLength) / 1000.0f));
+                string timerStr = currentItemAudio.GetTimeString((progressSlider.value) * (TotalLength / 1000.0f));
                 CurrentTimeText.text = timerStr;
             }
         }
