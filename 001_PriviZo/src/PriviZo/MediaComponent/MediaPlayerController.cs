@@ -371,7 +371,7 @@ namespace PriviZo.MediaComponent
 
             if (mediaViewObj != null)
             {
-                GameObject go = GameObject.Instantiate(mediaViewObj) as GameObject;
+                GameObject go = GameObject.Instantiate(mediaViewObj);
                 if (go != null)
                 {
                     _mediaplayerview = go.GetComponent<MediaPlayerView>();
@@ -478,7 +478,7 @@ namespace PriviZo.MediaComponent
                     // The decoded frames are routed to this view's screen image, so the player
                     // object can live outside the view hierarchy.
                     svPlayer.renderTargets.Add(_mediaplayerview.PlayerScreenProxy.gameObject);
-                    svPlayer.renderUGUIs.Add(_mediaplayerview.PlayerScreenProxy as RawImage);
+                    svPlayer.renderUGUIs.Add(_mediaplayerview.PlayerScreenProxy);
                 }
 
                 // Registers this controller in the static list used to pause all players on freeze
