@@ -41,7 +41,7 @@ namespace AgentSystem
                 BinaryReader reader = new BinaryReader(steam);
 
                 // Reading starts at the type byte; a leading int32 is not consumed here.
-                val.type = (byte)reader.ReadByte();
+                val.type = reader.ReadByte();
                 val.valueLength = reader.ReadInt32();
                 // Value stays an empty array when the length is zero or negative.
                 if (val.valueLength > 0)
