@@ -93,7 +93,7 @@ namespace AgentSystem
             var d = other.GetPosition();
             // Uses the other agent's RelevantDis and is inclusive: agents exactly 10 apart with
             // RelevantDis 10 are relevant.
-            relevantFor = ((double)Vector3.Distance(dis, d) <= (double)other.RelevantDis);
+            relevantFor = ((double)Vector3.Distance(dis, d) <= other.RelevantDis);
             this.dictRelevancy.Add(other.id, relevantFor);
             return relevantFor;
         }
