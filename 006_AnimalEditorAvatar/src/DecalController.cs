@@ -82,7 +82,7 @@ namespace AnimalEditor.Avatar
                             }
 									else if ((obj as LoadAssetInfo).Asset is LodAssetInfo)
 									{
-										layer.texture = ((obj as LoadAssetInfo).Asset as LodAssetInfo).Object as Texture2D;
+										layer.texture = ((obj as LoadAssetInfo).Asset as LodAssetInfo).Object;
 
 										completeCb?.Invoke(true);
 									}

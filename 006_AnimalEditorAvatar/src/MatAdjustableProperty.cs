@@ -221,7 +221,7 @@ namespace AnimalEditor.Avatar
 
                         if ((asset as LoadAssetInfo).Asset is LodAssetInfo)
                         {
-                            tex = (((asset as LoadAssetInfo).Asset as LodAssetInfo).Object as Texture2D);
+                            tex = (((asset as LoadAssetInfo).Asset as LodAssetInfo).Object);
                         }
                         else
                         {
