@@ -779,7 +779,7 @@ namespace DallaVio
             {
                 try
                 {
-                    containerEventsFilter.ContainerFilter(e.Datas as Dictionary<string, object>);
+                    containerEventsFilter.ContainerFilter(e.Datas);
                 }
                 catch (Exception ex)
                 {
@@ -788,7 +788,7 @@ namespace DallaVio
             }
             // Keys are overwritten one at a time and missing keys keep their old values, so
             // containerDic accumulates every key ever reported.
-            foreach (KeyValuePair<string, object> pair in e.Datas as Dictionary<string, object>)
+            foreach (KeyValuePair<string, object> pair in e.Datas)
             {
                 containerDic[pair.Key] = pair.Value;
             }
@@ -803,7 +803,7 @@ namespace DallaVio
             {
                 try
                 {
-                    artListEventsFilter.Filter(e.Datas as Dictionary<string, object>);
+                    artListEventsFilter.Filter(e.Datas);
                 }
                 catch (Exception ex)
                 {
@@ -827,7 +827,7 @@ namespace DallaVio
             {
                 try
                 {
-                    item.Filter(e.Datas as Dictionary<string, object>);
+                    item.Filter(e.Datas);
                 }
                 catch (System.Exception ex)
                 {
