@@ -203,7 +203,7 @@ namespace BluePrint
                 return null;
             }
             node.context= bluePrintAttribute.context;
-            object com= (object)null;
+            object com= null;
             Type[] types = T.GetInterfaces();
          // IPermanentCom classes are shared: one instance per type per manager, reused by every
          // action node of that type.
