@@ -25,7 +25,7 @@ public class BPOnChangeVariable : MonoBehaviour, IResBluePrintCom, IBluePrintEve
             variableId = 蓝图变量ID;
             DataNode dataNode = node as DataNode;
             // The current value is cached first so the first callback only fires on a real change.
-            nodeValue = ((CBaseProperty)dataNode.Data).ObjectProperty.ToString();
+            nodeValue = dataNode.Data.ObjectProperty.ToString();
             dataNode.Data.GetNodeIdDelegate += ChangeValue;
 
         }
