@@ -67,15 +67,15 @@ namespace RalvoRo.ChemistryContainer
             {
                 // The explicit cast needs the JSON value to be stored as a double. An integer
                 // literal such as 5 in the JSON fails this cast.
-                Radius = (double)((double)(jsonDatas["Radius"]));
+                Radius = (double)(jsonDatas["Radius"]);
             }
             if (jsonDatas.ContainsKey("Length"))
             {
-                Length = (double)((double)(jsonDatas["Length"]));
+                Length = (double)(jsonDatas["Length"]);
             }
             if (jsonDatas.ContainsKey("HeatRate"))
             {
-                HeatRate = (double)((double)(jsonDatas["HeatRate"]));
+                HeatRate = (double)(jsonDatas["HeatRate"]);
             }
             if (jsonDatas.ContainsKey("StartChannel"))
             {
