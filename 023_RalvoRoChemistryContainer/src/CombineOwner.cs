@@ -354,7 +354,7 @@ namespace RalvoRo.ChemistryContainer
             var list = new Dictionary<string, IReactionOwner>(owners.Count);
             foreach (var owner in owners)
             {
-                list[owner.Key] = owner.Value as IReactionOwner;
+                list[owner.Key] = owner.Value;
             }
             return list;
         }

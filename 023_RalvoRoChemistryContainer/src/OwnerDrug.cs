@@ -49,7 +49,7 @@ namespace RalvoRo.ChemistryContainer
         }
         internal OwnerDrug(ArtifactComponent art)
         {
-            ArtID = ((ChemistryComponentBase)art).ComponentID;
+            ArtID = art.ComponentID;
             Volume = art.Volume;
             Mole = art.Mole;
             Density = art.Density;

@@ -137,7 +137,7 @@ namespace RalvoRo.ChemistryContainer
             {
                 return false;
             }
-            else if ((channel.Owner as ReactionOwner) is TransferPipe)
+            else if (channel.Owner is TransferPipe)
             {
                 List<TransferPipe> record;
                 Channel closedChannel;
