@@ -243,13 +243,13 @@ namespace PriviZo.MediaComponent
                     RectTransform trans = Root.GetComponent<RectTransform>();
                     trans.sizeDelta = new Vector3(ItemDataAudio.Width, ItemDataAudio.Height);
                     // 重置根实例物体碰撞体积
-                    var aa = Root.GetComponent<BoxCollider>();
-                    if (aa == null)
+                    var boxCollider = Root.GetComponent<BoxCollider>();
+                    if (boxCollider == null)
                     {
-						aa = Root.AddComponent<BoxCollider>();
+						boxCollider = Root.AddComponent<BoxCollider>();
                     }
                     // The collider takes the rect's width and height with zero depth.
-                    aa.size = new Vector3(trans.sizeDelta.x, trans.sizeDelta.y, 0);
+                    boxCollider.size = new Vector3(trans.sizeDelta.x, trans.sizeDelta.y, 0);
                     // 音频实例初始化
                     Task.CreateTask(AudioInit(), true);
                     // Registered under Root; GetAudio and the selection handler in MediaModule
