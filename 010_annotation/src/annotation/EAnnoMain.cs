@@ -434,13 +434,13 @@ namespace annotation {
                 foreach (var tt in listTarget) {
                     var textGoList = ObjectDataMgr.GetInstance().GetGameObjectByAnchor(tt.targetGUID);
                     if (textGoList != null && textGoList.Count > 0) {
-                        foreach (var ttt in textGoList) {
-                            if (ttt == null) continue;
-                            int indexOffset = ObjectDataMgr.GetInstance().GetTextBeginIndex(ttt);
+                        foreach (var textGo in textGoList) {
+                            if (textGo == null) continue;
+                            int indexOffset = ObjectDataMgr.GetInstance().GetTextBeginIndex(textGo);
                             // Stored ranges are book-level, so the offset is subtracted to test
                             // against this object's local characters. For example, 25..30 with
                             // offset 20 becomes 5..10.
-                            bool flag = ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, ttt, position, tt.begin - indexOffset, tt.end - indexOffset);
+                            bool flag = ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, textGo, position, tt.begin - indexOffset, tt.end - indexOffset);
                             if (flag) return v;
                         }
                     }
@@ -462,11 +462,11 @@ namespace annotation {
                 foreach (var tt in listTarget) {
                     var textGoList = ObjectDataMgr.GetInstance().GetGameObjectByAnchor(tt.targetGUID);
                     if (textGoList != null && textGoList.Count > 0) {
-                        foreach (var ttt in textGoList) {
-                            if (ttt == null) continue;
-                            int indexOffset = ObjectDataMgr.GetInstance().GetTextBeginIndex(ttt);
+                        foreach (var textGo in textGoList) {
+                            if (textGo == null) continue;
+                            int indexOffset = ObjectDataMgr.GetInstance().GetTextBeginIndex(textGo);
                             // Subtracts the offset in the same way as GetClickStoreNote.
-                            bool flag = ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, ttt, position, tt.begin - indexOffset, tt.end - indexOffset);
+                            bool flag = ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, textGo, position, tt.begin - indexOffset, tt.end - indexOffset);
                             if (flag) return v;
                         }
                     }
