@@ -440,8 +440,7 @@ namespace annotation {
                             // Stored ranges are book-level, so the offset is subtracted to test
                             // against this object's local characters. For example, 25..30 with
                             // offset 20 becomes 5..10.
-                            bool flag = ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, textGo, position, tt.begin - indexOffset, tt.end - indexOffset);
-                            if (flag) return v;
+                            if (ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, textGo, position, tt.begin - indexOffset, tt.end - indexOffset)) return v;
                         }
                     }
                 }
@@ -466,8 +465,7 @@ namespace annotation {
                             if (textGo == null) continue;
                             int indexOffset = ObjectDataMgr.GetInstance().GetTextBeginIndex(textGo);
                             // Subtracts the offset in the same way as GetClickStoreNote.
-                            bool flag = ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, textGo, position, tt.begin - indexOffset, tt.end - indexOffset);
-                            if (flag) return v;
+                            if (ObjectDataMgr.GetInstance().IsScreenPosInsideText(mBookCamera, textGo, position, tt.begin - indexOffset, tt.end - indexOffset)) return v;
                         }
                     }
                 }
