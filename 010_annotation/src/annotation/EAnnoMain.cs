@@ -331,14 +331,14 @@ namespace annotation {
         public bool IsOverlapTextAnnotation() {
             var listTarget = GetSelectUITexts(mCurtSelectObject);
             var curTextAnno = EAnnoUtil.CreateAnno_Note(mBookGuid, listTarget);
-            bool flag = false;
+            bool overlaps = false;
             for (int index = 0; index < mListCurtNote.Count; index++) {
                 if (EAnnoUtil.IsOverlapTextAnnotation(mListCurtNote[index], curTextAnno)) {
-                    flag = true;
+                    overlaps = true;
                     break;
                 }
             }
-            return flag;
+            return overlaps;
         }
 
         /// <summary>
