@@ -19,12 +19,12 @@ namespace AgentSystemExtension
         {
             // The out parameter receives the id of the new rotate performance, used for the next
             // two calls.
-            int obj = 0;
-            SRPerformanceFacade.CreatePerformance<ISRRotateComponent>(Owner.agentObj, "", out obj);
+            int performanceId = 0;
+            SRPerformanceFacade.CreatePerformance<ISRRotateComponent>(Owner.agentObj, "", out performanceId);
             // Binds the default axis key with no callback; SetRotateCallBack can later replace it.
-            SRPerformanceFacade.GetPerformance<ISRRotateComponent>(obj).SetCallBack("mastercontrol0", null);
+            SRPerformanceFacade.GetPerformance<ISRRotateComponent>(performanceId).SetCallBack("mastercontrol0", null);
             // Starts rotating about the camera axis until SetRotateAxies changes it.
-            SRPerformanceFacade.GetPerformance<ISRRotateComponent>(obj).SetRotateAxies(RotateType.Camera);
+            SRPerformanceFacade.GetPerformance<ISRRotateComponent>(performanceId).SetRotateAxies(RotateType.Camera);
         }
 
         [AgentAttriInFunction]

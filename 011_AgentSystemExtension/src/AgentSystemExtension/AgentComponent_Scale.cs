@@ -18,10 +18,10 @@ namespace AgentSystemExtension
         [AgentAttriInFunction]
         public void OnScale()
         {
-            int obj;
+            int performanceId;
             // Creation and default axis binding happen in one chain; the returned id is not kept
             // because later calls look up by agent object.
-            SRPerformanceFacade.CreatePerformance<ISRScaleComponent>(Owner.agentObj, "", out obj).SetCallBack("mastercontrol0", null);
+            SRPerformanceFacade.CreatePerformance<ISRScaleComponent>(Owner.agentObj, "", out performanceId).SetCallBack("mastercontrol0", null);
         }
 
         [AgentAttriInFunction]
