@@ -673,8 +673,7 @@ namespace PriviZo.MediaComponent
             }
             // SeekTimeMs is in milliseconds; for example, 65000 becomes 65 before formatting.
             currenttime /= 1000;
-            string sTime = Helper.GetTimeString(currenttime);
-            return sTime;
+            return Helper.GetTimeString(currenttime);
         }
 
         /// <summary>
@@ -691,8 +690,7 @@ namespace PriviZo.MediaComponent
             // The duration is treated as milliseconds too; with no player or media info, the
             // result is the formatting of 0.
             totalTime /= 1000;
-            string sTime = Helper.GetTimeString(totalTime);
-            return sTime;
+            return Helper.GetTimeString(totalTime);
         }
 
         /// <summary>

@@ -320,8 +320,7 @@ namespace PriviZo.MediaComponent
             Vector3 tempPosOffsetWorld2 = cam.ScreenToWorldPoint(offsetPos);
             Vector3 transOffsetPos = trans.InverseTransformPoint(tempPosOffsetWorld);
             Vector3 transOffsetPos2 = trans.InverseTransformPoint(tempPosOffsetWorld2);
-            var diffLength = Vector3.Distance(transOffsetPos, transOffsetPos2);
-            return diffLength;
+            return Vector3.Distance(transOffsetPos, transOffsetPos2);
         }
 
         //由保存的数据中获取播放器行为 状态
@@ -777,8 +776,7 @@ namespace PriviZo.MediaComponent
             // as a separate texture. Both steps pass the same vertical flip flag, so the
             // orientation matches.
             string filepath = FileUtil.SaveTextureToFolder(tex, path, strGUID, "frame.dat", mp.TextureProducer.RequiresVerticalFlip());
-            var re = FileUtil.LoadTexFromFolder(filepath, tex.width, tex.height, mp.TextureProducer.RequiresVerticalFlip());
-            return re;
+            return FileUtil.LoadTexFromFolder(filepath, tex.width, tex.height, mp.TextureProducer.RequiresVerticalFlip());
         }
         //ppt 设置时无法捕获鼠标响应，忽略捕捉 
         public void SetUIPanelUnable()
