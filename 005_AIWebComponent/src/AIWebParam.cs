@@ -116,8 +116,7 @@ namespace AIWebComponent
         public string GetCorpusUrl()
         {
             // Both appid and userId go into the path unescaped, so they must not contain slashes.
-            string url = string.Format("/v0.2.1/app/{0}/user/{1}/chat", appid, userId);
-            return url;
+            return string.Format("/v0.2.1/app/{0}/user/{1}/chat", appid, userId);
         }
         #endregion
         /// <summary>
