@@ -75,8 +75,7 @@ namespace BluePrint
                 // Only the first matching attribute is returned.
                 if (attribute.GetType() == typeof(BluePrintAttribute))
                 {
-                    BluePrintAttribute bpInfos = attribute as BluePrintAttribute;
-                    return bpInfos;
+                    return attribute as BluePrintAttribute;
                 }
             }
             return null;

@@ -284,14 +284,12 @@ namespace BluePrint
         /// </summary>
         public virtual BPNodeData GetData(CBaseBluePrintNode node)
         {
-            BPNodeData data = new BPNodeData();
-            return data;
+            return new BPNodeData();
         }
 
         public virtual CBaseBluePrintNode GetNode(BPNodeData data)
         {
-            CBaseBluePrintNode node = new CBaseBluePrintNode();
-            return node;
+            return new CBaseBluePrintNode();
         }
 
     }

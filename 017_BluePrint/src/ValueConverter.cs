@@ -47,8 +47,7 @@ namespace BluePrint
         {
             JObject jObject = JObject.Load(reader);
             // A missing or null component is read as 0.
-            Vector2 result = new Vector2(((float?)jObject["x"]).GetValueOrDefault(), ((float?)jObject["y"]).GetValueOrDefault());
-            return result;
+            return new Vector2(((float?)jObject["x"]).GetValueOrDefault(), ((float?)jObject["y"]).GetValueOrDefault());
         }
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
