@@ -83,8 +83,7 @@ namespace BluePrint {
                 return dot > 0 ? 0 : Mathf.PI;
             }
 			// Rounding can push dot slightly past ±1, which would make Acos return NaN.
-			var result = (float)Math.Acos(Mathf.Clamp(dot, -1f, 1f));
-            return result;
+			return (float)Math.Acos(Mathf.Clamp(dot, -1f, 1f));
         }
 
         /// <summary>
@@ -113,8 +112,7 @@ namespace BluePrint {
             lineDir.Normalize();
             // Example: point (1,2,0), linePt origin, dir (1,0,0) gives (1,0,0), and the distance
             // is 2.
-            Vector3 projPt = linePt + lineDir * Vector3.Dot(point - linePt, lineDir);
-            return projPt;
+            return linePt + lineDir * Vector3.Dot(point - linePt, lineDir);
         }
     }
 }

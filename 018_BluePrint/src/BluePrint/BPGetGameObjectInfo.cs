@@ -32,8 +32,7 @@ namespace BluePrint
 			if (target == null)
 				return 0;
 
-			var instanceID = target.GetInstanceID();
-			return instanceID;
+			return target.GetInstanceID();
 		}
 
 		/// <summary>

@@ -27,8 +27,7 @@ namespace BluePrintActionCommon
         [BluePrint("GetGameObjectPosition", "GetGameObjectPosition", "Transform行为/得到位置", null, CodeComments = "得到物体位置")]
         public Vector3 GetGameObjectPosition(GameObject go)
         {
-            var position = go.transform.position;
-            return position;
+            return go.transform.position;
         }
         /// <summary>
         /// 得到物体旋转
@@ -36,8 +35,7 @@ namespace BluePrintActionCommon
         [BluePrint("GetGameObjectRotation", "GetGameObjectRotation", "Transform行为/得到旋转", null, CodeComments = "得到物体旋转")]
         public Vector3 GetGameObjectRotation(GameObject go)
         {
-            var rotation = go.transform.eulerAngles;
-            return rotation;
+            return go.transform.eulerAngles;
         }
     }
 }
