@@ -149,8 +149,7 @@ namespace ButtonControl
             var imageControlFactory = DependencyInjection.Container.ResolveKeyed<IControlFactory>("ImageControl");
             if (imageControlFactory == null)
                 throw new NotFoundComponentException("controlFactory");
-            var imageControl = imageControlFactory.Mount(controlTemplate);
-            return imageControl;
+            return imageControlFactory.Mount(controlTemplate);
         }
     }
 
