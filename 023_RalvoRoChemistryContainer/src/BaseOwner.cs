@@ -109,8 +109,7 @@ namespace RalvoRo.ChemistryContainer
             {
                 if (channel.Linkdata != null)
                 {
-                    var ret = channel.Linkdata.pressure;
-                    return ret;
+                    return channel.Linkdata.pressure;
                 }
                 return -1;
             }

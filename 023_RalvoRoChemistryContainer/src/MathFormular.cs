@@ -266,8 +266,7 @@ namespace RalvoRo.ChemistryContainer
             }
             // Sagitta from a chord c: s = r - √(r² - (c/2)²). For example, r = 5 and c = 8 give s
             // = 2. If c > 2r, the result is NaN.
-            double variateS = radius - Math.Sqrt(Math.Pow(radius, 2) - Math.Pow(0.5 * chordlength, 2));
-            return variateS;
+            return radius - Math.Sqrt(Math.Pow(radius, 2) - Math.Pow(0.5 * chordlength, 2));
         }
         internal double GetArchArea(double radius, double sagitta)
         {

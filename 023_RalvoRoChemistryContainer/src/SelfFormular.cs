@@ -310,8 +310,7 @@ namespace RalvoRo.ChemistryContainer {
                 // For example x = -8 gives y = -2 instead of NaN.
                 y = -Math.Pow((-x), n);
             }
-            double h = (y + R) / k;
-            return h;
+            return (y + R) / k;
         }
 
         //@beginGetCylinderSplitVolumeWithAngle
