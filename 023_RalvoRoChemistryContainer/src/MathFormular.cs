@@ -60,35 +60,35 @@ namespace RalvoRo.ChemistryContainer
         /// </summary>
         internal static double GetLiquidPressure(double density, double height)
         {
-            return (density * 9.80672d * height * 0.01d);
+            return (density * ChemistryContainerData.g * height * 0.01d);
         }
         internal static double GetWaterPressure(double height)
         {
-            return (9.80672d * height * 0.01d);
+            return (ChemistryContainerData.g * height * 0.01d);
         }
         internal static double GetGasPressure(double mole, double temperature, double volume)
         {
             // Ideal gas law p = nRT / V, with R = 8.31451. A volume of 0 divides by zero.
-            return (mole * 8.31451 * temperature / volume);
+            return (mole * ChemistryContainerData.R * temperature / volume);
         }
         internal static double CalGasPressure(double gasVolume, double temperature, double volume)
         {
             // The gas volume is turned into moles by dividing by 24.5, a molar volume. The divisor
             // is 24500 in the routines below, so the volume units here differ from theirs.
-            return (gasVolume * 8.31451 * temperature / (24.5d * volume));
+            return (gasVolume * ChemistryContainerData.R * temperature / (ChemistryContainerData.GasVolumeMole * volume));
         }
         internal static double GetGasMole(double pressure, double temperature, double volume)
         {
-            return (pressure * volume / (8.31451 * temperature));
+            return (pressure * volume / (ChemistryContainerData.R * temperature));
         }
         internal static double GetGasVolume(double pressure, double temperature, double volume)
         {
-            return (pressure * volume * 24500.0d / (8.31451 * temperature));
+            return (pressure * volume * ChemistryContainerData.GVM / (ChemistryContainerData.R * temperature));
         }
         internal static double GetGasMole(double volume)
         {
             // The inverse of the 24500 scaling used in GetGasVolume.
-            return volume / 24500.0d;
+            return volume / ChemistryContainerData.GVM;
         }
         internal double GetConeHeightByVolume(double r, double v)
         {
