@@ -39,7 +39,7 @@ namespace RalvoRo.ChemistryContainer
                 temperature = value;
                 // Temperatures are kept in Celsius and Kelvin together, so always assign
                 // Temperature, not the field. NaN is rejected and the old value is kept.
-                KTemperature = temperature + 273.15;
+                KTemperature = temperature + ChemistryContainerData.T;
             }
         }
         /// <summary>

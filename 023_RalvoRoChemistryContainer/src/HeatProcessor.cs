@@ -80,7 +80,7 @@ namespace RalvoRo.ChemistryContainer
             ContainerTemperature = temperature;
             // Kelvin is Celsius plus 273.15, so 25 gives 298.15. Gas pressure depends on this
             // value.
-            KTemperatrue = ContainerTemperature + 273.15;
+            KTemperatrue = ContainerTemperature + ChemistryContainerData.T;
 
             if (null != owner.heatMedium)
             {
