@@ -150,9 +150,8 @@ namespace AIWebComponent
         {
             string format = "{0}#/ai/my-personal-skill/{1}/{2}/event_template?";
             var url = string.Format(format, NetworkModule.Instance.GetAddress("http://", Param.GetSkillHost(), ""), Param.appid, skillId);
-            var url2 = string.Format("{0}access_token={1}&mac_key={2}&refresh_token={3}&user_id={4}",
+            return string.Format("{0}access_token={1}&mac_key={2}&refresh_token={3}&user_id={4}",
                 url, Param.accessToken, Param.macKey, "refreshToken", Param.userId);
-            return url2;
         }
 
         public AIConferencePolling StartAIConferencePolling(Action<string> onEventListener)
