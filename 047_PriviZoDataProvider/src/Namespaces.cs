@@ -1,4 +1,4 @@
-// 001_PriviZo imports the data provider's namespaces PriviZo.DataProvider (ItemDataVideo.cs, ItemVideo.2.cs),
+// 001_PriviZo imports the data provider's namespaces PriviZo.DataProvider (ItemDataVideo.cs, ItemVideo.cs),
 // PriviZo.DataProvider.Interface (AudioPlayerView.cs) and the top-level DataProvider (MediaPlayerController.cs,
 // VideoPlayerService.cs) and uses none of their types. A namespace exists only through a type, so each holds this one
 // marker.
