@@ -275,7 +275,7 @@ namespace AgentSystemExtension
                     {
                         // Compares by reference; an equal LuaFunction wrapping the same Lua
                         // function in a different object does not match.
-                        if ((object)dels[i] == (object)luaFunc)
+                        if (dels[i] == luaFunc)
                         {
                             dels.RemoveAt(i);
                         }
