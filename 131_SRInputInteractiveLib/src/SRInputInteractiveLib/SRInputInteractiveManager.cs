@@ -23,7 +23,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			// One common component per event object: the first blank-click, double-click or
@@ -55,7 +55,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			SRCommonComponent commonComponent = eventObject.GetEventComponent<SRCommonComponent>();
@@ -83,7 +83,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			// Key bindings live in a separate key component on the same common object;
@@ -102,7 +102,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			SRKeyComponent keyComponent = eventObject.GetEventComponent<SRKeyComponent>();
@@ -121,7 +121,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			SRCommonComponent commonComponent = eventObject.GetEventComponent<SRCommonComponent>();
@@ -142,7 +142,7 @@ namespace SRInputInteractiveLib
 			// though there is nothing to remove.
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			SRCommonComponent commonComponent = eventObject.GetEventComponent<SRCommonComponent>();
@@ -161,7 +161,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			SRKeyComponent keyComponent = eventObject.GetEventComponent<SRKeyComponent>();
@@ -176,7 +176,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			SRKeyComponent keyComponent = eventObject.GetEventComponent<SRKeyComponent>();
@@ -194,7 +194,7 @@ namespace SRInputInteractiveLib
 			if (eventObject == null) {
 				objectId = SREventFacade.eventObjManager.BindEventObject(obj, out eventObject);
 				// Newly bound objects get trigger type 22, the same as the common event object.
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 			} else {
 				objectId = SREventFacade.eventObjManager.GetEventObjectId(obj);
 			}
@@ -207,7 +207,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetEventObjectByGameObject(obj);
 			if (eventObject == null) {
 				SREventFacade.eventObjManager.BindEventObject(obj, out eventObject);
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 			} else {
 				SREventFacade.eventObjManager.GetEventObjectId(obj);
 			}
@@ -333,7 +333,7 @@ namespace SRInputInteractiveLib
 			ISREventObject eventObject = SREventFacade.eventObjManager.GetCommonEventObj();
 			if (eventObject == null) {
 				eventObject = SREventFacade.eventObjManager.CreateEventObj();
-				eventObject.eventTriggerType = 22;
+				eventObject.eventTriggerType = (int)SREventTriggerType.TriggerSolution;
 				SREventFacade.eventObjManager.SetCommonEventObj(eventObject);
 			}
 			// Created once and then reused, so all callers share one crosshair hover manager.
