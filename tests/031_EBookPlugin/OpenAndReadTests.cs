@@ -53,6 +53,9 @@ namespace Tests.EBookOpenTests
                 singleton.GetField("_applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
                 singleton.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
+            // 029's DelayInvoke closes DlgHint 700 ms of wall-clock time after it opens; paused, each frame's length is
+            // added to the wait, so a slow machine's frames do not close a hint before a test reads it.
+            DelayInvoke.isPause = true;
             Directory.CreateDirectory(mFolder);
             // The annotations' cache the book's plug-ins load from (another test may have closed the service).
             AnnoService<EAnnotationData>.DbFile = Path.Combine(mFolder, "anno.db");
@@ -75,6 +78,7 @@ namespace Tests.EBookOpenTests
             AnnoService<EAnnotationData>.DbFile = null;
             SceneManager.Instance.ClearAllScenePackages();
             Directory.Delete(mFolder, true);
+            DelayInvoke.isPause = false;
         }
 
         /// <summary>The scene cleared but for 010's EAnnoMain (see DropAnnoMain), which another test may hold.</summary>
