@@ -29,7 +29,7 @@ namespace Tests.GarreLorTests
         /// <summary>The content server, as ResFactory.Init's csHost (no scheme).</summary>
         public string CsHost => new Uri(_server.Url).Authority + "/cs";
 
-        /// <summary>Uploads a file to the CS at path, as 110 does (HTTPClient's upload in chunks).</summary>
+        /// <summary>Uploads a file to the CS at path, as 110 does (HTTPClient's upload in 110's chunks of 20 MB).</summary>
         public void PutFile(string path, byte[] content)
         {
             string local = Path.Combine(Path.GetTempPath(), "upload-" + Guid.NewGuid().ToString("N") + "-" + Path.GetFileName(path));
@@ -37,7 +37,7 @@ namespace Tests.GarreLorTests
             NDHttpResponse answer = null;
             bool done = false;
             NDCSModule.Instance.Upload(new Uri(_server.Url + "cs/v0.1/upload?session=" + Guid.NewGuid()), local, path, "1",
-                (r, response) => { answer = response; done = true; }, null, null, r => done = true, 1000);
+                (r, response) => { answer = response; done = true; }, null, null, r => done = true, 20971520);
             Assert.True(ResFactoryTests.Frames(() => done));
             File.Delete(local);
             Assert.True(answer != null && answer.IsSuccess, "upload of " + path);
