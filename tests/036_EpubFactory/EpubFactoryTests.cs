@@ -126,6 +126,18 @@ namespace Tests.EpubFactoryTests
         }
 
         [Fact]
+        public void EmptyChapterReadsAsNullEveryTimeAndIsNotKeptForReflow()
+        {
+            EPubBookObj book = Load(MakeBook(new Dictionary<string, string> { { "OPS/Text/c3.xhtml", "" } }));
+            Assert.Null(book.ReadChapterByIndex(2));
+            Assert.Null(book.ReadChapterByIndex(2));
+            Assert.Null(book.ReadChapterByPath("Text/c3.xhtml"));
+            int pages = book.ReadChapterByIndex(0).GetAmountPage();
+            book.ChangeFontSize(0);
+            Assert.Equal(pages, book.ReadChapterByIndex(0).GetAmountPage());
+        }
+
+        [Fact]
         public void ChapterIsPaginatedInDocumentOrderWithinBounds()
         {
             EPubBookObj book = Load(MakeBook());

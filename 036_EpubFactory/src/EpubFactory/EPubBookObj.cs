@@ -240,9 +240,6 @@ namespace EpubFactory
             epubChapter.chapterIndex = index;
             epubChapter.tempIndex = sPosFlag;
             sPosFlag++;
-            // Added before the content check, so a chapter with empty content is cached and a
-            // later call for the same href returns that unparsed object instead of null.
-            mChapterList.Add(epubChapter);
 
             if (string.IsNullOrEmpty(epubChapter.content))
             {
@@ -250,7 +247,9 @@ namespace EpubFactory
             }
             IHtmlParser iHtml = HtmlParserManager.HtmlParserMgr.GetInstance().ReadHtml(epubChapter.content);
             epubChapter.InitChapter(iHtml.Body, mSytle);
-            // Recorded only after a successful parse and layout.
+            // Cached and recorded only after a successful parse and layout, so an empty or failed
+            // chapter reads as null again rather than as an unlaid-out object.
+            mChapterList.Add(epubChapter);
             mStrCurHref = strHref;
             return epubChapter;
         }
@@ -307,8 +306,6 @@ namespace EpubFactory
             epubChapter.chapterIndex = index;
             epubChapter.tempIndex = sPosFlag;
             sPosFlag++;
-            // Cached before the empty-content check, as in ReadChapterByIndex.
-            mChapterList.Add(epubChapter);
 
             if (string.IsNullOrEmpty(epubChapter.content))
             {
@@ -316,6 +313,8 @@ namespace EpubFactory
             }
             IHtmlParser iHtml = HtmlParserManager.HtmlParserMgr.GetInstance().ReadHtml(epubChapter.content);
             epubChapter.InitChapter(iHtml.Body, mSytle);
+            // Cached only once laid out, as in ReadChapterByIndex.
+            mChapterList.Add(epubChapter);
             mStrCurHref = href;
             return epubChapter;
         }
