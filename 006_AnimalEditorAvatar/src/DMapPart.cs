@@ -75,12 +75,12 @@ namespace AnimalEditor.Avatar
             set
             {
                 var timeSince = new AnimalEditor.Common.TimeSince("胖瘦顶点计算");
-                // Without a mesh the new value is dropped, not stored.
+                _value = value;
+                // Without a mesh the value is only stored; SetMesh lays it on the mesh.
                 if (!_mesh)
                 {
                     return;
                 }
-                _value = value;
                 // Only one side is non-zero. E.g. with MinValue 2, Value 0.25 gives delta_min =
                 // 0.25 * 2 = 0.5 and delta_max = 0; Value 1 with MaxValue 2 gives delta_max = 1.
                 var delta_min = _value < 0.5f ? (0.5f - _value) * _dMapPart.MinValue : 0;

@@ -154,5 +154,20 @@ namespace Tests.AnimalEditor
             Assert.Single(Bone(avatar, "LegBL").GetComponents<DynamicBoneCollider>());
             Assert.Single(DynamicBoneConfig.LoadFromXml(config.ToString()).DynamicBoneDatas.Single().Colliders);
         }
+
+        // The body-shape (D-map) part: a fat/thin value set before the skin's mesh is given is kept and laid on
+        // the mesh when it comes.
+        [Fact]
+        public void ABodyShapeValueSetBeforeTheMeshIsLaidOnIt()
+        {
+            var type = typeof(AnimalAvatar).Assembly.GetType("AnimalEditor.Avatar.DMapPart");
+            var part = Activator.CreateInstance(type, new DMapPartInfo { PartName = "Dmap", MinValue = 1, MaxValue = 1 });
+            type.GetProperty("Value").SetValue(part, 1f);
+            var mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.up, Vector3.right }, triangles = new[] { 0, 1, 2 } };
+            var offsets = new[] { Vector3.forward, Vector3.forward, Vector3.forward };
+            type.GetMethod("SetMesh").Invoke(part, new object[] { mesh, offsets, offsets, null, null, null, null });
+            Assert.Equal(1f, (float)type.GetProperty("Value").GetValue(part));
+            Assert.Equal(0.5f, mesh.vertices[0].z, 3);
+        }
     }
 }
