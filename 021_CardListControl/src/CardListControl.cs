@@ -79,16 +79,16 @@ namespace CardListControl
 		[InspectorLabel("行间距"), Range(1f, 30)]
 		public float RowSpacing
 		{
-			// The x component holds the horizontal gap of the grid layout, so the getter and
-			// setter read and write x here.
-			get => GridLayoutGroup.spacing.x;
+			// The y component holds the vertical gap of the grid layout, the gap between rows, so
+			// the getter and setter read and write y here.
+			get => GridLayoutGroup.spacing.y;
 			set
 			{
 				// The value is clamped to the same range the inspector shows, so values set from
 				// code also stay within 1 to 30.
 				value = Mathf.Clamp(value, 1, 30);
 				var spacing = GridLayoutGroup.spacing;
-				spacing.x = value;
+				spacing.y = value;
 				// GridLayoutGroup.spacing is a struct copy, so it must be written back for the
 				// layout to see the change.
 				GridLayoutGroup.spacing = spacing;
@@ -98,12 +98,12 @@ namespace CardListControl
 		[InspectorLabel("列间距"), Range(1f, 30)]
 		public float ColSpacing
 		{
-			get => GridLayoutGroup.spacing.y;
+			get => GridLayoutGroup.spacing.x;
 			set
 			{
 				value = Mathf.Clamp(value, 1, 30);
 				var spacing = GridLayoutGroup.spacing;
-				spacing.y = value;
+				spacing.x = value;
 				GridLayoutGroup.spacing = spacing;
 			}
 		}

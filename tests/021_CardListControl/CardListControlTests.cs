@@ -50,6 +50,9 @@ namespace Tests.CardListControlTests
             Assert.Equal(50, list.Row);
             list.RowSpacing = 100;
             Assert.Equal(30, list.RowSpacing);
+            list.ColSpacing = 12;
+            // Rows lie one above the other: their gap is the grid's vertical spacing, the columns' the horizontal.
+            Assert.Equal(new Vector2(12, 30), list.GetComponent<GridLayoutGroup>().spacing);
         }
 
         [Fact]
