@@ -14,8 +14,8 @@ namespace Examples
 
     // 037's event routing as the AI-character app wires it: handlers "roleModule" (the character), "uiModule" (the
     // bubble dialogue), "msgHandlerFactory" and "equipmodule" are added to EventManager and RegisterEvent subscribes to
-    // the character's events. The shipped condition table has no entry for roleModule; the app adds
-    // roleModule_0 -> uiModule 0 (a shown model shows the bubble) and roleModule_1 -> uiModule 1 (hidden: hides it).
+    // the character's events. The shipped condition table sends roleModule's show and hide back to roleModule; the app
+    // sets roleModule_0 -> uiModule 0 (a shown model shows the bubble) and roleModule_1 -> uiModule 1 (hidden: hides it).
     //   mono out/Examples.exe 037 [TARGET/NAME[=PARAM]...]   events the character publishes (default: model/show=hi model/hide)
     // prints each event published and each one a handler receives; then CallAction straight to equipmodule, and a
     // JSON round trip through JsonHelper (a file in the temp folder).

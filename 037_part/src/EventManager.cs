@@ -75,6 +75,9 @@ public class EventManager {
     /// </summary>
     public Dictionary<string, KeyValuePair<string, int>> ConditionDic = new Dictionary<string, KeyValuePair<string, int>>()
     {
+        { "roleModule_0", new KeyValuePair<string, int>("roleModule", 0)},
+        { "roleModule_1", new KeyValuePair<string, int>("roleModule", 1)},
+
         { "uiModule_0", new KeyValuePair<string, int>("uiModule", 0)},
         { "uiModule_1", new KeyValuePair<string, int>("uiModule", 1)},
         { "uiModule_2", new KeyValuePair<string, int>("uiModule", 2)},
@@ -138,8 +141,7 @@ public class EventManager {
             // BubbleDialogue/Hide under uiModule gives index 1, key "uiModule_1".
             int index = list.FindIndex(a => a.Name == args.Action.Name && a.Target == args.Action.Target);
             string conditionKey = $"{args.HandlerName}_{index}";
-            // Keys missing from ConditionDic, such as "uiModule_-1" or any roleModule key, drop
-            // the event.
+            // Keys missing from ConditionDic, such as "uiModule_-1", drop the event.
             if(ConditionDic.ContainsKey(conditionKey))
             {
                 KeyValuePair<string, int> pair = ConditionDic[conditionKey];

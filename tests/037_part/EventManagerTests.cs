@@ -31,11 +31,11 @@ namespace Tests.EventManagerTests
         public void Destroy() { }
     }
 
-    /// <summary>The app's handlers added to EventManager (cleared after); conditions added here are taken out again.</summary>
+    /// <summary>The app's handlers added to EventManager (cleared after); conditions set or removed here are put back as shipped.</summary>
     public sealed class Wiring : IDisposable
     {
         public readonly Dictionary<string, Handler> Handlers = new Dictionary<string, Handler>();
-        private readonly List<string> _added = new List<string>();
+        private readonly Dictionary<string, KeyValuePair<string, int>?> _shipped = new Dictionary<string, KeyValuePair<string, int>?>();
 
         public Wiring()
         {
@@ -49,13 +49,30 @@ namespace Tests.EventManagerTests
 
         public void Condition(string key, string handler, int index)
         {
+            Keep(key);
             EventManager.Instance.ConditionDic[key] = new KeyValuePair<string, int>(handler, index);
-            _added.Add(key);
+        }
+
+        public void NoCondition(string key)
+        {
+            Keep(key);
+            EventManager.Instance.ConditionDic.Remove(key);
+        }
+
+        private void Keep(string key)
+        {
+            KeyValuePair<string, int> shipped;
+            if (!_shipped.ContainsKey(key))
+                _shipped[key] = EventManager.Instance.ConditionDic.TryGetValue(key, out shipped) ? shipped : (KeyValuePair<string, int>?)null;
         }
 
         public void Dispose()
         {
-            foreach (var key in _added) EventManager.Instance.ConditionDic.Remove(key);
+            foreach (var kv in _shipped)
+            {
+                if (kv.Value == null) EventManager.Instance.ConditionDic.Remove(kv.Key);
+                else EventManager.Instance.ConditionDic[kv.Key] = kv.Value.Value;
+            }
             EventManager.Instance.Destroy();
         }
     }
@@ -81,10 +98,25 @@ namespace Tests.EventManagerTests
         }
 
         [Fact]
+        public void ShippedTableSendsTheCharactersShowAndHideToItsOwnHandler()
+        {
+            using (var wiring = new Wiring())
+            {
+                EventManager.Instance.RegisterEvent();
+
+                wiring.Handlers["roleModule"].Publish(new EventArgBase("roleModule", "model", "show", new object[] { "hi" }));
+                wiring.Handlers["roleModule"].Publish(new EventArgBase("roleModule", "model", "hide"));
+
+                Assert.Equal(new[] { "roleModule: model/show hi", "roleModule: model/hide" }, wiring.Handlers["roleModule"].Received);
+            }
+        }
+
+        [Fact]
         public void EventsWithoutActionOrConditionEntriesAreDropped()
         {
             using (var wiring = new Wiring())
             {
+                wiring.NoCondition("roleModule_0");
                 wiring.Condition("roleModule_1", "uiModule", 9);
                 EventManager.Instance.RegisterEvent();
 
