@@ -99,12 +99,10 @@ public class JsonHelper
         val = 0;
         if (jObj.TryGetValue(key, out var value))
         {
-            // Returns true even when the text is not an integer; "1.5" gives true and 0.
             if (Int32.TryParse(jObj[key].ToString(), out val))
             {
-                
+                ret = true;
             }
-            ret = true;
         }
         return ret;
     }

@@ -162,6 +162,8 @@ namespace Tests.EventManagerTests
                 Assert.True(JsonHelper.TryGetJArrayByKey(obj, "list", out list));
                 Assert.Equal("book 3 1 2", name + " " + count + " " + pos["x"] + " " + list.Count);
                 Assert.False(JsonHelper.TryGetJObjStrValByKey(obj, "missing", out name));
+                Assert.False(JsonHelper.TryGetJObjIntValByKey(JObject.Parse("{\"n\":1.5}"), "n", out count));
+                Assert.False(JsonHelper.TryGetJObjIntValByKey(JObject.Parse("{\"n\":\"many\"}"), "n", out count));
 
                 JsonHelper.WriteToJsonFile(Path.Combine(folder, "none"), "b.json", obj);
                 Assert.False(File.Exists(Path.Combine(folder, "none", "b.json")));
