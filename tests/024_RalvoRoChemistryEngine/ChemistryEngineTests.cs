@@ -136,6 +136,10 @@ namespace Tests.RalvoRo.ChemistryEngine
             Assert.Equal(0.4, lye.Mass * Percent(lye, "NaOH"), 6); // 0.01 mol NaOH
             Assert.Equal(14, lye.PH, 1);                           // 1 mol/L OH-
             Assert.Equal(info.Mass, lye.Mass);
+            var copy = new ChemArtifactInfo();
+            copy.Copy(info);
+            Assert.Equal(info.Density, copy.Density);
+            Assert.True(info.Density > 0);
         }
 
         [Fact]

@@ -10,8 +10,7 @@ namespace RalvoRo.ChemistryEngine.Interface
     public class ChemArtifactInfo
     {
         /// <summary>
-        /// Copy and the parameterless constructor both leave Density alone, so it keeps whatever
-        /// value it already had.
+        /// The parameterless constructor leaves Density alone, so it keeps its default of 0.
         /// </summary>
         public string ComponentId { get; internal set; }
         /// <summary>
@@ -65,6 +64,7 @@ namespace RalvoRo.ChemistryEngine.Interface
             this.ComponentId = copy.ComponentId;
             this.CnName = copy.CnName;
             this.PhyType = copy.PhyType;
+            this.Density = copy.Density;
             this.Mass = copy.Mass;
             this.Mole = copy.Mole;
             this.Volume = copy.Volume;
