@@ -113,11 +113,11 @@ namespace AnimalEditor.Common
                     var animalResCfgBytes = Encoding.UTF8.GetBytes(animalResCfgStr);
 
                     Debug.Log($"上传物种配置文件: {animalResCfgStr}");
-                    // The configuration is uploaded under the source config's guid with update set
-                    // to true, unlike the child assets, which use each task's own ToUpdate.
+                    // The configuration is uploaded under the source config's guid with the
+                    // manager's update flag, unlike the child assets, which use each task's own ToUpdate.
                     _uploader.Upload(new AssetInfo(AnimalAssetType.AnimalResourceConfig, animalResCfg.guid),
                                              animalResCfgBytes,
-                                             uploadInfo, true,
+                                             uploadInfo, _toUpdate,
                                              (r) =>
                                              {
                                                  if (r)

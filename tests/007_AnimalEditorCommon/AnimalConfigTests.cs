@@ -127,5 +127,43 @@ namespace Tests.AnimalEditor
             }
             Directory.Delete(dir, true);
         }
+
+        // Job 6: the species upload queue sends its skeleton, skins and clips, then the species config, which goes
+        // as a new upload or an update as the manager was made to.
+        [Fact]
+        public void TheSpeciesConfigIsUploadedNewOrAsUpdateAsTheManagerSays()
+        {
+            foreach (bool toUpdate in new[] { false, true })
+            {
+                var uploader = new RecordingUploader();
+                var manager = new ResourceUploadManager(uploader, AnimalSamples.Assets(), new NoPaths(), null, toUpdate);
+                var species = AnimalResourceConfig.LoadXml(AnimalSamples.SpeciesXml());
+                species.guid = AnimalSamples.Species;
+                AsyncResult<string> done = null;
+                manager.GetAnimalResourceUpLoadSequence(species, new UploadInfo { title = "Fox" }, r => done = r, r => r.Object.Do());
+                Assert.True(done != null && done.IsSuccess, done?.ErrorMsg);
+                Assert.Equal(toUpdate, uploader.Sent[AnimalAssetType.AnimalResourceConfig]);
+            }
+        }
+
+        class RecordingUploader : IUploader
+        {
+            public readonly System.Collections.Generic.Dictionary<AnimalAssetType, bool> Sent = new System.Collections.Generic.Dictionary<AnimalAssetType, bool>();
+
+            public void Upload(AssetInfo assetInfo, byte[] cfgBin, UploadInfo uploadInfo, bool toUpdate, Action<AsyncResult<UploadResultInfo>> completeCb, Action<float> progressCb = null)
+            {
+                Sent[assetInfo.AssetType] = toUpdate;
+                completeCb(AsyncResult<UploadResultInfo>.GetSuccess(new UploadResultInfo { resId = "up-" + assetInfo.Guid }));
+            }
+        }
+
+        class NoPaths : ILocalPathFinder
+        {
+            public string GetClassifyPath(AssetInfo assetInfo) { return null; }
+            public string GetAssetPath(AssetInfo assetInfo) { return assetInfo.Guid + ".xml"; }
+            public string AnimalCfgPath { get; set; }
+            public string AnimalResRootPath { get; set; }
+            public bool IsUploadable(AssetInfo assetInfo) { return true; }
+        }
     }
 }
