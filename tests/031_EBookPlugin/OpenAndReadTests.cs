@@ -277,6 +277,18 @@ namespace Tests.EBookOpenTests
             Assert.Equal(new[] { 0, 1 }, mReader.Shown());
         }
 
+        // A book canvas whose Content (the book's background) is not there: the book still opens and gets the desktop's
+        // default size, 1590x865.
+        [Fact]
+        public void ABookCanvasWithoutItsBackgroundStillSizesTheBook()
+        {
+            GameObject.FindGameObjectWithTag("BookCanvas").transform.Find("Content").name = "Pages";
+            Book book = mReader.Open(mReader.Pictures(5));
+            Assert.Null(EBookController.GetInstance().GetBookBg());
+            Assert.Equal(new Vector2(1590, 865), book.GetBookView().GetBookViwRoot().GetComponent<RectTransform>().sizeDelta);
+            Assert.Equal(new[] { 0, 1 }, mReader.Shown());
+        }
+
         // The menu's 查看CPU prints the process's working set and CPU use every second beside the frames, which run on meanwhile.
         [Fact]
         public void TheCpuMenuItemPrintsItsReadoutWhileTheFramesRunOn()

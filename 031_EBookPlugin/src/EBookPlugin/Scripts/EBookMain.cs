@@ -550,7 +550,7 @@ namespace EBookPlugin.Scripts
                         bookBg.gameObject.AddComponent<BookBgAdaptive>();
                     }
                 }
-                EBookController.GetInstance().BgAdaptive = bookBg.GetComponent<BookBgAdaptive>();
+                EBookController.GetInstance().BgAdaptive = bookBg ? bookBg.GetComponent<BookBgAdaptive>() : null;
                 EBookController.GetInstance().SetBookDefaultMatchMode();
             }
         }
