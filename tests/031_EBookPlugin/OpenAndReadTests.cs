@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using annotation;
 using AnnotationService.AnnotationService;
+using BookCurl;
 using EBookConvertPlugin.Scripts.BookFormat;
 using EBookEntityPlugin;
 using EBookPlugin;
@@ -441,6 +442,28 @@ namespace Tests.EBookOpenTests
 
             mReader.Click("DlgEBookWindow/LeftPageTurnGroup/LeftPrePageBtn");
             Assert.Equal(new[] { 2, 3 }, mReader.Shown());
+        }
+
+        // A drag at the left edge of the closed cover (paper 0, no page before it) does nothing, and the next left drag
+        // on an open spread turns back as ever, object selection on again after it.
+        [Fact]
+        public void ALeftDragOnTheClosedCoverLeavesTheNextLeftDragWorking()
+        {
+            mReader.Open(mReader.Pictures(5));
+            BookPro pro = ThirdPluginsMgr.Instance().mBookCtrl.GetComponent<BookPro>();
+            GameObject left = mReader.Find("DlgEBookWindow/LeftPageCheckArea");
+            pro.currentPaper = 0;
+            EventSystem.SimulateDrag(left, new Vector2(100, 0), 5);
+            Assert.Equal(0, pro.currentPaper);
+            pro.currentPaper = 1;
+
+            EventSystem.SimulateDrag(mReader.Find("DlgEBookWindow/RightPageCheckArea"), new Vector2(-100, 0), 5);
+            PlayerLoopRunner.RunFrames(30);
+            Assert.Equal(new[] { 2, 3 }, mReader.Shown());
+            EventSystem.SimulateDrag(left, new Vector2(100, 0), 5);
+            PlayerLoopRunner.RunFrames(30);
+            Assert.Equal(new[] { 0, 1 }, mReader.Shown());
+            Assert.True(ObjectSelectPlugin.Scripts.ObjectSelectMgr.mSwitch);
         }
 
         // Go-to takes pages from 1 to the page count: 0 and past the end only show the "no such page" hint; a page on

@@ -239,7 +239,10 @@ namespace EBookPlugin.Scripts.EBookUI
                 return;
             if (mSide == PageCheckAreaSide.Left && mBookPro.currentPaper <= 0
                 || mSide == PageCheckAreaSide.Right && mBookPro.currentPaper > mBookPro.papers.Length)
+            {
+                _dontDrag = false;
                 return;
+            }
             if (_dontDrag)
             {
                 _dontDrag = false;
