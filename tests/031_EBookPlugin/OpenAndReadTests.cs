@@ -383,6 +383,21 @@ namespace Tests.EBookOpenTests
             Assert.Equal("书签功能敬请期待", mReader.Hint());
         }
 
+        // SetToggleSelected selects the page tab of its flag: 2 tasks, 3 key points, 4 study report, 5 knowledge map; the
+        // window has no book tab, so 1 selects none.
+        [Fact]
+        public void SetToggleSelectedSelectsThePageTabOfItsFlag()
+        {
+            mReader.Open(mReader.Pictures(5));
+            mReader.Window.SetToggleSelected(1);
+            string[] tabs = { "TasksBtn", "KeyPointsBtn", "LeaningStatusBtn", "ProgressBtn" };
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                mReader.Window.SetToggleSelected(i + 2);
+                Assert.True(mReader.Find("DlgEBookWindow/BottomMenu/BottomMenuRightPart/" + tabs[i]).GetComponent<Toggle>().isOn);
+            }
+        }
+
         // Job 3 (catalogue): an EPUB's table of contents is 076's tree (CatalogueMgr), hidden until the catalogue button
         // shows it (and a click beside the tree hides it again); a chapter picked there is opened at its first page.
         [Fact]

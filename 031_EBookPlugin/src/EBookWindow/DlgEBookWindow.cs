@@ -388,7 +388,7 @@ namespace EBookWindow
                 };
             }
 
-            var TogImportantPoints = AddToggleListener("KeyPointsBtn", OnPageImportant);
+            var TogImportantPoints = mPageImportant = AddToggleListener("KeyPointsBtn", OnPageImportant);
             if (TogImportantPoints)
             {
                 // Each page toggle that opens a URL is enabled only when that URL is configured,
@@ -413,20 +413,20 @@ namespace EBookWindow
 
             var TogIm = AddToggleListener("IM", OnBtnWeb99U);
 
-            var TogKnowledgeMap = AddToggleListener("ProgressBtn", OnBtnKnowledgeMap);
+            var TogKnowledgeMap = mPageKnowledgeMap = AddToggleListener("ProgressBtn", OnBtnKnowledgeMap);
             if (TogKnowledgeMap)
             {
                 TogKnowledgeMap.interactable =
                     !string.IsNullOrEmpty(UrlConfigMgr.Instance.UrlData.KnowledgeUrl);
             }
 
-            var TogStudyRpt = AddToggleListener("LeaningStatusBtn", OnBtnStudyReport);
+            var TogStudyRpt = mPageStudyReport = AddToggleListener("LeaningStatusBtn", OnBtnStudyReport);
             if (TogStudyRpt)
             {
                 TogStudyRpt.interactable =
                     !string.IsNullOrEmpty(UrlConfigMgr.Instance.UrlData.StudyReportUrl);
             }
-            var TogPageTask = AddToggleListener("TasksBtn", OnPageTask);
+            var TogPageTask = mPageTask = AddToggleListener("TasksBtn", OnPageTask);
             if (TogPageTask)
             {
                 TogPageTask.interactable =
@@ -868,10 +868,12 @@ namespace EBookWindow
             switch (flag)
             {
                 case 1:
-                    // mPageBook, mPageTask, mPageImportant, mPageStudyReport and mPageKnowledgeMap
-                    // are never assigned in OnEnter, so these fields are null when this method
-                    // runs.
-                    mPageBook.isOn = true;
+                    // The window has no book page toggle, so mPageBook stays null and no tab is
+                    // selected.
+                    if (mPageBook)
+                    {
+                        mPageBook.isOn = true;
+                    }
                     break;
                 case 2:
                     mPageTask.isOn = true;
