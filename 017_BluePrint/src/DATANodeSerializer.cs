@@ -78,7 +78,7 @@ namespace BluePrint
                 dataNode.goGuid = data.value.ToString();
                 dataNode.Data.ObjectProperty = BPUtils.FindGoByGuid(data.value.ToString());
             }
-            else if (data.value != null && data.value is ArrayList && objs.Count > 0 && objs[0] != null && (objs[0].ToString().Contains(BPUtils.GameObjectTag)))
+            else if (data.value != null && data.value is ArrayList && objs.Count > 0 && objs[0] != null && (objs[0].ToString().Contains(BPUtils.GameObjectTag) || BPUtils.FindGoByGuid(objs[0].ToString()) != null))
             {
                 ArrayList arrayobjst = new ArrayList();
                 foreach(var ob in objs)
@@ -91,6 +91,10 @@ namespace BluePrint
                         arrayobjst.Add(gameObject);
                         // Placeholders are recorded in the manager's GarbageCollection list.
                         bpManager.GarbageCollection.Add(gameObject);
+                    }
+                    else if (BPUtils.FindGoByGuid(obj) != null)
+                    {
+                        arrayobjst.Add(BPUtils.FindGoByGuid(obj));
                     }
                     else
                     {

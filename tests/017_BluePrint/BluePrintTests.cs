@@ -153,6 +153,19 @@ namespace Tests.BluePrintTests
         }
 
         [Fact]
+        public void DataNodeListOfSceneObjectsLoadsBackAsTheObjects()
+        {
+            var cup = scene.CreateSceneNode("", SceneNodeType.Empty);
+            var table = scene.CreateSceneNode("", SceneNodeType.Empty);
+            manager.DeserializationByJson(Graph("{\"nodeID\":\"list\",\"type\":7,\"value\":[\"" + cup.Guid + "\",\"" + table.Guid + "\"]}"));
+            Assert.Equal(new object[] { cup.RealObject, table.RealObject }, (((DataNode)manager.GetBPNode("list")).Data.ObjectProperty as System.Collections.ArrayList)?.ToArray());
+
+            // A list whose first object was no scene node keeps the scene objects after it.
+            manager.DeserializationByJson(Graph("{\"nodeID\":\"mixed\",\"type\":7,\"value\":[\"Loose" + BPUtils.GameObjectTag + "\",\"" + cup.Guid + "\"]}"));
+            Assert.Same(cup.RealObject, (((DataNode)manager.GetBPNode("mixed")).Data.ObjectProperty as System.Collections.ArrayList)[1]);
+        }
+
+        [Fact]
         public void ServerNodesAreKeptOnlyForAServerPartAndSavedUnderTheServerKey()
         {
             string json = Graph(Start, Print("first", "client"),
