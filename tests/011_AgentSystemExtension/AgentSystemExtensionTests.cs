@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using ActionSystemShell;
+using Autofac;
 using SRInputDeviceLib;
 using SRInputEventSystemLib;
 using SRInputPerformanceLib;
@@ -157,6 +158,32 @@ namespace Tests.AgentSystemExtensionTests
             Click(board);
             Assert.Equal("4 more", agent.insTable["said"]);
             Assert.Equal(new object[] { true, true }, new[] { agent.insTable["k1"], agent.insTable["k2"] });
+        }
+
+        static void ClickBlank()
+        {
+            Input.SimulateMousePosition(new Vector2(10, 10));
+            Input.SimulateKeyPress(KeyCode.Mouse0);
+            // A single click is told once the time for a second one has passed.
+            for (int i = 0; i < 60; i++)
+                PlayerLoopRunner.RunFrame();
+        }
+
+        // Rule (interactive-work listeners): a listener added to the interaction manager, and one a script binds, is no
+        // longer called once removed with the same function.
+        [Fact]
+        public void RemovedInteractiveWorkListenersAreNoLongerCalled()
+        {
+            int works = 0;
+            Action<ulong, string, string, string> work = (id, path, type, param) => works++;
+            var mgr = DependencyInjection.Container.Resolve<ASEInteractive.IInteractiveMgr>();
+            mgr.AddClickBlank("mastercontrol0", () => { });
+            mgr.AddInteractiveWork(work);
+            ClickBlank();
+            Assert.Equal(1, works);
+            mgr.RemoveInteractiveWork(work);
+            ClickBlank();
+            Assert.Equal(1, works);
         }
 
         // Job 4 (cursor): a cursor bound from Lua (CursorRegister.Bind) calls its Lua function on a click on its object, and

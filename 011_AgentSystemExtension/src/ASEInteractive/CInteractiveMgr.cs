@@ -489,13 +489,15 @@ namespace ASEInteractive
         {
         }
 
+        Dictionary<Action<ulong, string, string, string>, Action<SRInteractiveData>> workDict = new Dictionary<Action<ulong, string, string, string>, Action<SRInteractiveData>>();
+
         /// <summary>
         /// A null agent gives agent id 0. The data field is set only for the duration of the
         /// action.
         /// </summary>
         public void AddInteractiveWork(Action<ulong, string, string, string> action)
         {
-            SRPerformanceFacade.AddInteractiveOnWork((SRInteractiveData data) =>
+            Action<SRInteractiveData> work = (SRInteractiveData data) =>
             {
                 Agent agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(data.m_goInteractiveObj);
                 ulong agentid = 0;
@@ -509,29 +511,23 @@ namespace ASEInteractive
                 this.data = data;
                 action?.Invoke(agentid, path, type, data.m_strParam);
                 this.data = null;
-            });
+            };
+            // Kept by the script's action so RemoveInteractiveWork removes this same delegate; an
+            // action added again replaces its earlier delegate, as the facade keeps one only once.
+            RemoveInteractiveWork(action);
+            if (action != null)
+                workDict[action] = work;
+            SRPerformanceFacade.AddInteractiveOnWork(work);
         }
 
-        public void RemoveInteractiveWork(Action<ulong, string, string> action)
+        public void RemoveInteractiveWork(Action<ulong, string, string, string> action)
         {
-            // A fresh lambda is built here, so it is not the same delegate instance that
-            // AddInteractiveWork registered. Removal succeeds only if the facade matches handlers
-            // by something other than reference.
-            SRPerformanceFacade.RemoveInteractiveOnWork((SRInteractiveData data) =>
+            Action<SRInteractiveData> work;
+            if (action != null && workDict.TryGetValue(action, out work))
             {
-                Agent agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(data.m_goInteractiveObj);
-                ulong agentid = 0;
-                if (agent != null)
-                {
-                    agentid = (ulong)agent.id;
-                }
-                string path = data.m_strPath;
-                string type = data.m_strInteractiveType;
-
-                this.data = data;
-                action?.Invoke(agentid, path, type);
-                this.data = null;
-            });
+                workDict.Remove(action);
+                SRPerformanceFacade.RemoveInteractiveOnWork(work);
+            }
         }
 
         public void SetSupport(int nInteractiveId, SupportDevice device)

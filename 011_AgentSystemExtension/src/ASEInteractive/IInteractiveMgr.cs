@@ -150,7 +150,7 @@ namespace ASEInteractive
         /// <summary>
         /// 移除交互操作回调监听
         /// </summary>
-        void RemoveInteractiveWork(Action<ulong, string, string> action);
+        void RemoveInteractiveWork(Action<ulong, string, string, string> action);
 
         /// <summary>
         /// 监听快捷按键

@@ -126,11 +126,11 @@ namespace AgentSystemExtension
         public void RemoveInteractiveWork(LuaFunction callback)
 		{
             var interactiveObj = GetInteractiveMgr(1000);
-            interactiveObj.RemoveInteractiveWork((id, path, type) =>
+            interactiveObj.RemoveInteractiveWork((id, path, type, interactParam) =>
             {
                 if (callback == null)
                     return;
-                callback.Call(Owner.insTable, id, path, type );
+                callback.Call(Owner.insTable, id, path, type, interactParam);
             });
         }
 
