@@ -184,6 +184,23 @@ namespace Tests.AgentSystemExtensionTests
             mgr.RemoveInteractiveWork(work);
             ClickBlank();
             Assert.Equal(1, works);
+
+            GameObject board;
+            var agent = Board(@"
+                local B = {}
+                function B:Start()
+                    self.works = 0
+                    self.onWork = function(me, id, path, type, param) me.works = me.works + 1 end
+                    self.InteractiveCommon:BindInteractiveWork(self.onWork)
+                    self.started = true
+                end
+                return B", out board);
+            board.SetActive(false); // the clicks are on nothing
+            ClickBlank();
+            Assert.Equal(1, Convert.ToInt32(agent.insTable["works"]));
+            ((NLua.LuaFunction)AgentSystem.AgentSystem.singleton._lua.DoString("return function(a) a.InteractiveCommon:RemoveInteractiveWork(a.onWork) end", "off")[0]).Call(agent.insTable);
+            ClickBlank();
+            Assert.Equal(1, Convert.ToInt32(agent.insTable["works"]));
         }
 
         // Job 4 (cursor): a cursor bound from Lua (CursorRegister.Bind) calls its Lua function on a click on its object, and

@@ -4,6 +4,7 @@ namespace AgentSystemExtension
     using Autofac;
     using NLua;
     using SRInputDeviceLib;
+    using System.Collections.Generic;
     using UnityEngine;
 
     /// <summary>
@@ -15,6 +16,8 @@ namespace AgentSystemExtension
     {
         private LuaFunction _callback;
         private LuaFunction _dBCallback;
+        // Each bound function with the listener made for it, so RemoveInteractiveWork removes that listener.
+        private List<KeyValuePair<LuaFunction, System.Action<ulong, string, string, string>>> _works = new List<KeyValuePair<LuaFunction, System.Action<ulong, string, string, string>>>();
 
 
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.ENABLE)]
@@ -113,12 +116,14 @@ namespace AgentSystemExtension
             var interactiveObj = GetInteractiveMgr(1000);
             // Each call registers a new closure capturing callback; the manager id 1000 is
             // returned, not a per-binding handle.
-            interactiveObj.AddInteractiveWork((id, path, type,interactParam) =>
+            System.Action<ulong, string, string, string> work = (id, path, type,interactParam) =>
             {
                 if (callback == null)
                     return;
                 callback.Call(Owner.insTable, id, path, type, interactParam);
-            });
+            };
+            _works.Add(new KeyValuePair<LuaFunction, System.Action<ulong, string, string, string>>(callback, work));
+            interactiveObj.AddInteractiveWork(work);
             return 1000;
         }
 
@@ -126,12 +131,12 @@ namespace AgentSystemExtension
         public void RemoveInteractiveWork(LuaFunction callback)
 		{
             var interactiveObj = GetInteractiveMgr(1000);
-            interactiveObj.RemoveInteractiveWork((id, path, type, interactParam) =>
-            {
-                if (callback == null)
-                    return;
-                callback.Call(Owner.insTable, id, path, type, interactParam);
-            });
+            // Lua hands over a new LuaFunction object on each call; Equals compares the Lua functions.
+            int index = _works.FindIndex(w => Equals(w.Key, callback));
+            if (index < 0)
+                return;
+            interactiveObj.RemoveInteractiveWork(_works[index].Value);
+            _works.RemoveAt(index);
         }
 
 
