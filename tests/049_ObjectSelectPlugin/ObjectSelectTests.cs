@@ -221,7 +221,7 @@ namespace Tests.ObjectSelection
 
             mgr.SetTextBackgroundColor(text, new Color32(255, 230, 91, 128), 98, 102);
             mgr.SetUnderLine(text, 104, 106, false, new Color32(255, 0, 0, 255));
-            Assert.Equal(new[] { "255,230,91 0,-23-33,0", "0,0,0 44,-23-71.6,-21.62" }, Marks(p1));
+            Assert.Equal(new[] { "255,230,91 0,-23-33,0", "255,0,0 44,-23-71.6,-21.62" }, Marks(p1));
 
             // A range wholly outside the text marks nothing.
             mgr.SetTextBackgroundColor(text, new Color32(0, 0, 255, 128), 200, 210);

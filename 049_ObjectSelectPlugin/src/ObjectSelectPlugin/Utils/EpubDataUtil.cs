@@ -317,7 +317,7 @@ namespace ObjectSelectPlugin.Utils
             if (length < endIndex)
                 endIndex = length;
 
-            textMask.SetUnderline(startIndex, endIndex, Color.black);
+            textMask.SetUnderline(startIndex, endIndex, lineColor);
         }
 
         public void CancelUnderLine(GameObject go)
