@@ -184,6 +184,10 @@ namespace Tests.GUISceneManagerTests
             var b = Node(scene, SceneNodeType.Empty, "B", new Vector3(0, 2, 0), a.RealObject);
             var c = Node(scene, SceneNodeType.Empty, "C", new Vector3(0, 3, 0), b.RealObject);
             var keep = Node(scene, SceneNodeType.Empty, "Keep", new Vector3(7, 0, 0));
+            // The older facade finds a node's object by its guid, and no object or descriptor for a guid not in the scene.
+            Assert.Same(keep.RealObject, GUIScene.SceneManager.Instance.FindSceneNode(keep.Guid));
+            Assert.Null(GUIScene.SceneManager.Instance.FindSceneNode("no-such-guid"));
+            Assert.Null(GUIScene.SceneManager.Instance.GetSceneNodeDescriptor("no-such-guid"));
             // A descriptor holds its node weakly: once deleted, a collected node's Guid reads null.
             string[] guids = { a.Guid, b.Guid, c.Guid };
             var deleted = new List<string>();

@@ -310,9 +310,8 @@ namespace GUIScene
         {
             if (scene != null)
             {
-                // When the guid is not found the search returns null and RealObject throws. Only a
-                // missing scene gives null.
-                return SearchSecenNode(scene.Root, guid).RealObject;
+                // A guid that is not in the scene gives null, as a missing scene does.
+                return SearchSecenNode(scene.Root, guid)?.RealObject;
             }
             return null;
         }
@@ -379,7 +378,8 @@ namespace GUIScene
         {
             if (scene != null)
             {
-                return SceneNodeDescriptor.ToSelf(scene.Root.GetSceneNode(guid));
+                var node = scene.Root.GetSceneNode(guid);
+                return node != null ? SceneNodeDescriptor.ToSelf(node) : null;
             }
             return null;
         }
