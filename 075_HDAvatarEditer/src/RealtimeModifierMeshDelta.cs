@@ -1082,7 +1082,6 @@ namespace HDAvatarEditer{
                 else
                 {
                     Debug.LogFormat("the part:{0} cannot accept dmap!", BodypartType);
-                    continue;
                 }
                 if (partdesc.HasValue && partdesc.HasValue)
                 {

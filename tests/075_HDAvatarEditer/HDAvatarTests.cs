@@ -36,8 +36,8 @@ namespace Tests.HDAvatar
         }
 
         /// <summary>A new style with the shipped Default style's config (its body taking displacement maps and morphs when
-        /// deltas), in the streaming assets until the test ends; its name.</summary>
-        string Style(bool deltas)
+        /// deltas, only morphs unless dmaps), in the streaming assets until the test ends; its name.</summary>
+        string Style(bool deltas, bool dmaps = true)
         {
             string name = "Test" + Guid.NewGuid().ToString("N"), assets = Path.Combine(Application.streamingAssetsPath, "HDAvatarEditer/PublicAssets/");
             _styleFiles.Add(Directory.CreateDirectory(assets + name).FullName);
@@ -45,7 +45,7 @@ namespace Tests.HDAvatar
             {
                 string text = File.ReadAllText(file).Replace("Default", name);
                 File.WriteAllText(Path.Combine(assets + name, Path.GetFileName(file).Replace("Default", name)),
-                    deltas ? text.Replace("false</isAcceptDMap><isAcceptMorph>false", "true</isAcceptDMap><isAcceptMorph>true") : text);
+                    deltas ? text.Replace("false</isAcceptDMap><isAcceptMorph>false", (dmaps ? "true" : "false") + "</isAcceptDMap><isAcceptMorph>true") : text);
             }
             return name;
         }
@@ -259,10 +259,11 @@ namespace Tests.HDAvatar
         // Job 3: a unified reshape moves the bones and the mesh deltas together; at its end each delta's vertices move by
         // its weight and the description keeps the weight. (Nothing in the tree loads a morph: the body's morph is put in
         // the role's loaded datas as a morph loader would.)
-        [Fact]
-        public void AUnifiedReshapeMovesTheDeltasVertices()
+        // A body taking morphs but no displacement maps is reshaped the same.
+        [Theory, InlineData(true), InlineData(false)]
+        public void AUnifiedReshapeMovesTheDeltasVertices(bool dmaps)
         {
-            var role = Load(PublishSample(_platform, style: Style(true)));
+            var role = Load(PublishSample(_platform, style: Style(true, dmaps)));
             var body = role.AvatarRole.GetSkinModelByType("Body", 0).GetComponent<SkinnedMeshRenderer>();
             var start = body.sharedMesh.vertices;
             role.Data.MorphDatas.UpdateData(new LoadedMorphData { Name = "Fat", PartName = "Body", BSInfo = new MorphBSInfo { deltVerts = Enumerable.Repeat(Vector3.up, 4).ToArray(), deltNormals = new Vector3[4], deltTangents = new Vector3[4] } });
