@@ -67,5 +67,28 @@ namespace Tests.JaldaRexTests
                 Assert.False(File.Exists(missing));
             }
         }
+
+        // A message received while the frame reads the queue waits for the queue's lock instead of changing it underneath.
+        [Fact]
+        public void ReceivedMessagesAreQueuedUnderTheQueuesLock()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var client = new SocketClient { connectCompleteCallback = () => { } };
+            client.AsynConnect("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port);
+            using (var peer = listener.AcceptTcpClient())
+            {
+                lock (client.MessageQueue)
+                {
+                    peer.GetStream().Write(new byte[] { 1, 2, 3 }, 0, 3);
+                    Thread.Sleep(300);
+                    Assert.Equal(0, client.MessageQueue.Count);
+                }
+                RunFramesUntil(() => { lock (client.MessageQueue) return client.MessageQueue.Count == 1; });
+                Assert.Equal(3, client.MessageQueue.Dequeue().Length);
+            }
+            client.Dispose();
+            listener.Stop();
+        }
     }
 }

@@ -537,10 +537,13 @@ namespace JaldaRex
             if (this.socketClient != null)
             {
                 //接受网络信息，并处理
-                while (this.socketClient.MessageQueue.Count != 0)
+                lock (this.socketClient.MessageQueue)
                 {
-                    SocketClient.Message message = this.socketClient.MessageQueue.Dequeue();
-                    ParseReceiveData(message.Data, message.Length);
+                    while (this.socketClient.MessageQueue.Count != 0)
+                    {
+                        SocketClient.Message message = this.socketClient.MessageQueue.Dequeue();
+                        ParseReceiveData(message.Data, message.Length);
+                    }
                 }
             }
         }

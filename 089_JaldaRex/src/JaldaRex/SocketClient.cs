@@ -19,6 +19,7 @@ namespace JaldaRex
         // unset while a send is under way: Dispose lets it go out before shutting the socket
         private readonly System.Threading.ManualResetEvent sendDone = new System.Threading.ManualResetEvent(true);
 
+        // filled on the socket's receive threads: lock it while reading it
         public Queue<Message> MessageQueue
         {
             get
@@ -97,7 +98,7 @@ namespace JaldaRex
                     Message message = new Message();
                     message.Data = data;
                     message.Length = length;
-                    this.messageQueue.Enqueue(message);
+                    lock (this.messageQueue) this.messageQueue.Enqueue(message);
                     AsynRecive(tcpClient);
                 }
                 else
