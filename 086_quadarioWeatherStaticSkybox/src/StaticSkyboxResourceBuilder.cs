@@ -68,9 +68,6 @@ namespace quadario.Weather.StaticSkybox
                     if (!result.IsSuccess)
                     {
                         cb?.Invoke(AsyncResult.GetFailed(resData.hdr + "加载失败！"));
-                        // On failure loadFinish is invoked here directly as well as through cb, so
-                        // the caller may get its failure callback twice.
-                        loadFinish?.Invoke(AsyncResult<StaticSkyboxModule>.GetFailed(result.ErrorMsg));
                     }
                     else
                     {

@@ -130,7 +130,7 @@ namespace Tests.WeatherStaticSkyboxTests
 
             _builder.Open(files.staticSky, r => { if (!r.IsSuccess) failures++; });
 
-            Assert.True(failures >= 1);
+            Assert.Equal(1, failures);
         }
 
         // Job 5: a sky file or string is parsed; a missing file gives null.
