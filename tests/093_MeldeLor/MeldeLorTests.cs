@@ -116,6 +116,11 @@ namespace Tests.MeldeLor
             EventSystem.SimulateClick(cancel.gameObject);
             Assert.Equal(new[] { 1 }, pressed);
             Assert.True(box == null);
+
+            // The code-built button's label has a font to draw with.
+            var creator = Activator.CreateInstance(typeof(MessageBox).Assembly.GetType("MeldeLor.UI.MessageBoxButtonCreator"));
+            var made = Keep((GameObject)creator.GetType().GetMethod("CreateButton").Invoke(creator, new object[] { new CancelButton() }));
+            Assert.NotNull(made.GetComponentInChildren<Text>().font);
         }
 
         [Fact]

@@ -48,6 +48,7 @@ namespace MeldeLor.UI
 
             var text = textObj.AddComponent<Text>();
             text.text = item.GetText();
+            text.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
             text.color=new Color(50/255f,50/255f,50/255f,1);
             text.alignment = TextAnchor.MiddleCenter;
             RectTransform rt = textObj.GetComponent<RectTransform>();
