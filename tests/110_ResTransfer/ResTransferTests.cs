@@ -247,6 +247,12 @@ namespace Tests.ResTransferTests
 
             _platform.Send("PUT", _platform.ResHost + "/v0.6/assets/" + id, new JObject { ["title"] = "changed" });
             Assert.False(download().IsExistFile);
+
+            // A resource with no usable file is answered with an error, and its queue slot is freed.
+            id = Guid.NewGuid().ToString();
+            _platform.Send("POST", _platform.ResHost + "/v0.6/assets/" + id, new JObject { ["title"] = "none", ["life_cycle"] = new JObject { ["version"] = "v0.1" }, ["tech_info"] = new JObject() });
+            Assert.False(string.IsNullOrEmpty(download().Error));
+            Assert.Equal(0, DownloadMgr.Instance.CurDownload);
         }
 
         // Rule: StopAllDownload ends a download mid-file; the server that was sending it answers the next one.

@@ -343,8 +343,14 @@ namespace ResTransfer.Download
 
                 downloadInfo.IsExistFile = false;
                 downloadInfo.LastUpdateTime = resInforData.lifeCycle.lastUpdate;
-                // If no tech-info entry matches, GetEnableTechInfor returns null, and this line
-                // throws inside the callback.
+                // No tech-info entry matches: there is no file to download, and the caller is told so.
+                if (teckInfo == null)
+                {
+                    downloadInfo.downloadProgress = new DownloadProgress(() => { return 1; });
+                    DownloadResult result = new DownloadResult(downloadInfo.Id, downloadInfo.ResourceId, downloadInfo.LocalPath, "文件不存在");
+                    finished(GetJson(result));
+                    return;
+                }
                 downloadInfo.FileSize = teckInfo.size.ToString();
                 if (teckInfo.md5 != null)
                 {
