@@ -27,8 +27,8 @@ public class VLCLogger
 		if (!Directory.Exists(m_filePath))
 				Directory.CreateDirectory(m_filePath);
 		// CreateText truncates an existing logger.txt, so every run starts with an empty log.
-		// VLCLogger1 uses the same path. Failures here are thrown to the caller, outside the try
-		// below.
+		// VLCLogger1 writes logger1.txt beside it. Failures here are thrown to the caller, outside
+		// the try below.
 		writer = File.CreateText(m_fileName);
 	}
 	

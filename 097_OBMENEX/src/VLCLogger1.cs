@@ -20,13 +20,13 @@ public class VLCLogger1
 	{
 		m_filePath = new FileInfo(System.Environment.GetCommandLineArgs()[0]).Directory.FullName + "/VLCLog";
 		
-		m_fileName = m_filePath + "/logger.txt";
+		m_fileName = m_filePath + "/logger1.txt";
 		
 		//检查相对文件路径的文件夹是否存在，不存在则创建
 		if (!Directory.Exists(m_filePath))
 			Directory.CreateDirectory(m_filePath);
-		// Opens the same logger.txt that VLCLogger uses and truncates it. Any error is thrown to
-		// the caller.
+		// Opens logger1.txt and truncates it; VLCLogger keeps logger.txt open, so each has its own
+		// file. Any error is thrown to the caller.
 		writer = File.CreateText(m_fileName);
 	}
 	

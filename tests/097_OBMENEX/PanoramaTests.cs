@@ -203,6 +203,19 @@ namespace Tests.PanoramaTests
             }
         }
 
+        // Both of 097's VLC loggers log in one process, each to its own file.
+        [Fact]
+        public void BothVlcLoggersLogInOneProcess()
+        {
+            VLCLogger.Log("first");
+            VLCLogger1.Log("second");
+            VLCLogger.OnApplicationQuit();
+            VLCLogger1.OnApplicationQuit();
+            string log = new FileInfo(Environment.GetCommandLineArgs()[0]).Directory.FullName + "/VLCLog/";
+            Assert.Contains("first", File.ReadAllText(log + "logger.txt"));
+            Assert.Contains("second", File.ReadAllText(log + "logger1.txt"));
+        }
+
         private static void LoadScene()
         {
             SceneManager.Instance.CreatePackage();
