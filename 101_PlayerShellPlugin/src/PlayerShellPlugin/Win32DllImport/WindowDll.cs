@@ -225,8 +225,11 @@ namespace PlayerShellPlugin.Win32DllImport
             WindowWorkRecT win32WorkRect;
             win32WorkRect = new WindowWorkRecT();
             // SPI_GETWORKAREA fills the rect with the primary desktop area not covered by
-            // taskbars, in screen coordinates.
+            // taskbars, in screen coordinates: its corners, so Width and Height get the right and
+            // bottom edges, which are made the size here.
             SystemParametersInfo(SPI_GETWORKAREA, 0, ref win32WorkRect, 0);
+            win32WorkRect.Width -= win32WorkRect.x;
+            win32WorkRect.Height -= win32WorkRect.y;
             return win32WorkRect;
 
         }
