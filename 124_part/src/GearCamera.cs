@@ -183,16 +183,16 @@ public class GearCamera : IMinoLixMainInput
         // the lines below dereference m_root and expect the children "Rotater" and
         // "Rotater/Slider".
         EnableRaycaster = true;
-        if (OnDeviceInitFinish != null)
-            OnDeviceInitFinish(this);
-        // The root is reset before the cached children are looked up. Callers of
-        // OnDeviceInitFinish run before this and before Rotator and Slider are set.
+        // The root is reset before the cached children are looked up. OnDeviceInitFinish runs
+        // after this, once Rotator and Slider are set.
         SRHelper.Reset(m_root);
         m_rotator = m_root.transform.Find("Rotater").gameObject;
         // Scaling and rotation share one object, so SetScaler changes the scale of the rotator's
         // subtree.
         m_Scaler = m_rotator;
         m_Slider = m_rotator.transform.Find("Slider").gameObject;
+        if (OnDeviceInitFinish != null)
+            OnDeviceInitFinish(this);
     }
 
     /// <summary>

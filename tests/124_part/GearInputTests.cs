@@ -16,8 +16,15 @@ namespace Tests.GearInputTests
         [Fact]
         public void ActivationLoadsTheRigFromItsBundle()
         {
-            InputKit.Activate("GearInput");
+            // A listener of the finished device init (as the camera rigs) places the rig's slider.
+            bool placed = false;
+            System.Action sdk = () => placed = SRVLInputManager.deviceMainInput.SetSlider(Vector3.forward, true);
+            MinoLixInputListener.OnDeviceInitFinish += sdk;
+            try { InputKit.Activate("GearInput"); }
+            finally { MinoLixInputListener.OnDeviceInitFinish -= sdk; }
             var rig = SRVLInputManager.deviceMainInput;
+            Assert.True(placed);
+            Assert.Equal(Vector3.forward, rig.GetSlider(true));
 
             Assert.Equal("[SRCameraRoot]", rig.Root.name);
             Assert.Same(Camera.main, rig.CameraComponent);
