@@ -53,11 +53,10 @@ namespace NS_Sequence
         public void Init(SequenceAdapter adpter, 
             List<Assembly> trackExtensions = null, List<Assembly> controllersAsm = null)
         {
-            // The scene is created before the adapter is replaced, so its guid comes from the
-            // previous adapter, which is the default empty one on first Init; the lookup then
-            // returns null.
-            curEditScene = CreateSceneSequences();
+            // The adapter is replaced before the scene is created, so the scene takes its guid
+            // from the adapter given here.
             Adpter = adpter;
+            curEditScene = CreateSceneSequences();
 
             if (trackExtensions != null)
             {

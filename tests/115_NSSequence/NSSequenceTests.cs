@@ -29,6 +29,10 @@ namespace Tests.NSSequence
             mgr.Load();
             Assert.True(finished);
             Assert.Same(Adapter.objects["obj"], seq.gObj);
+
+            // The edit scene takes its guid from the adapter Init is given.
+            SequenceControl.singleton.Init(new SequenceAdapter { GetCurrentSceneID_ = () => "start" });
+            Assert.Equal("start", SequenceControl.singleton.curEditScene.guid);
         }
 
         [Fact]
