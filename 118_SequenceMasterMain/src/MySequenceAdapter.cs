@@ -100,11 +100,8 @@ public class MySequenceAdapter : SequenceAdapter
         Agent agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(obj);
         if (agent!= null)
         {
-            // The script runs twice for a found agent: once as a function on insTable, then again
-            // as a plain chunk on the agent's Lua state.
+            // The script runs once for a found agent, as a function on insTable.
             func.Call(agent.insTable);
-
-            agent._lua.DoString(luaStr, "chunk");
         }
     }
 

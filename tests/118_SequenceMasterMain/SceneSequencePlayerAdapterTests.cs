@@ -76,6 +76,8 @@ namespace Tests.SequenceMasterMainTests
             Assert.Equal("bright", agent.insTable["on"]);
             adapter.DoLuaString(go, "if self then self.lit = self.on end");
             Assert.Equal("bright", agent.insTable["lit"]);
+            adapter.DoLuaString(go, "luaRuns = (luaRuns or 0) + 1");
+            Assert.Equal(1, Convert.ToInt32(AgentSystem.AgentSystem.singleton._lua["luaRuns"]));
             Assert.False(adapter.BindAgentWithObject(go, "lamp-guid", "missing"));
 
             Assert.True(adapter.RemoveObjectBindAgent(go, "lamp-guid"));
