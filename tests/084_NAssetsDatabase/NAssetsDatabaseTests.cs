@@ -107,9 +107,11 @@ namespace Tests.NAssetsDatabaseTests
             Assert.Same(first.Sprite, second.Sprite);
             Assert.Equal(3, Database.Datas[id].RefCount);
 
+            var firstHolder = GameObject.Find("First").GetComponent<NAssetsDatabase.AssetRegistHolder>().AssetHolder;
             GameObject.Destroy(GameObject.Find("First"));
             PlayerLoopRunner.RunFrame();
             Assert.Equal(2, Database.Datas[id].RefCount);
+            Assert.Empty(firstHolder.Assets);
 
             second.Unload();
             Assert.False(second.IsFlushed);

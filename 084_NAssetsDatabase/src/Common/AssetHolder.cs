@@ -128,9 +128,9 @@ namespace NAssetsDatabase.Common
                 {
                     var pair = ns.Current;
                     pair.Value.RemoveTargetBindHandler(pair.Key);
+                    objs.Add(pair.Key);
                     if (--pair.Value.RefCount <= 1)
                     {
-                        objs.Add(pair.Key);
                         removes.Add(pair.Value);
                     }
                 }
