@@ -2060,6 +2060,7 @@ namespace LoginModule
                 if (!TimeSpan.TryParse(_timeSpan, out spanData))
                 {
                     //token超时了，强制用户登录
+                    _isLogining = false;
                     _loginStatus = LoginStatus.Failed;
                     _LoginErrorCode = "UC/AUTH_TOKEN_EXPIRED";
                     _loginUcUser = null;

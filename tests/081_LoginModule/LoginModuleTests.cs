@@ -76,6 +76,30 @@ namespace Tests.LoginModuleTests
             Assert.Contains("alice", File.ReadAllText(Path.Combine(_user, "RememberSetting.json")));
         }
 
+        // A remembered sign-in whose stored clock offset cannot be read fails as expired; the password sign-in then still goes.
+        [Fact]
+        public void ExpiredRememberedSignInLeavesThePasswordSignInOpen()
+        {
+            LoginData data = null;
+            Open(d => data = d);
+            InputField.SimulateTyping(Find("L_UsernameInputField").GetComponent<InputField>(), "alice");
+            InputField.SimulateTyping(Find("L_PasswordInputField").GetComponent<InputField>(), "secret");
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_RememberPwdToggle"));
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_LoginBtn"));
+            Assert.True(ObservableWait.Frames(() => data != null));
+            string remember = Path.Combine(_user, "RememberSetting.json");
+            File.WriteAllText(remember, Regex.Replace(File.ReadAllText(remember), "\"TimeSpan\":\"[^\"]*\"", "\"TimeSpan\":\"bad\""));
+            UnityEngine.Object.DestroyImmediate(_canvas);
+
+            data = null;
+            Open(d => data = d);
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_LoginBtn"));
+            PlayerLoopRunner.RunFrames(2);
+            InputField.SimulateTyping(Find("L_PasswordInputField").GetComponent<InputField>(), "secret");
+            UnityEngine.EventSystems.EventSystem.SimulateClick(Find("L_LoginBtn"));
+            Assert.True(ObservableWait.Frames(() => data != null));
+        }
+
         // Job 3: registration by mobile (the text-message code the user centre sent), then the new account signed in with its password.
         [Fact]
         public void RegisteringByMobileSignsTheNewAccountIn()
