@@ -175,6 +175,7 @@ namespace Tests.NAssetsDatabaseTests
             EventSystem.SimulateClick(panel.transform.Find("AssetPack/Bind").gameObject);
             Assert.Null(flushed);
             EventSystem.SimulateClick(panel.transform.Find("AssetBinder/Bind").gameObject);
+            Assert.Equal("pack-1", _browser.Picking.PackIdentifier);
             _browser.OnAssetFileSelectedEvent("Knob");
 
             Assert.Same(sprite, flushed);
@@ -309,9 +310,9 @@ namespace Tests.NAssetsDatabaseTests
 
             public void OpenAssets() => OnAssetBindEvent?.Invoke(Pick, 0, 0);
 
-            public void OpenAssetFilePicker(IAssetDescription description)
-            {
-            }
+            public IAssetDescription Picking;
+
+            public void OpenAssetFilePicker(IAssetDescription description) => Picking = description;
         }
     }
 }

@@ -257,6 +257,7 @@ namespace NAssetsDatabase.Editor
                 #endregion
             };
             var categorey = Category.Categories[_curOptionIndex];
+            Browser.OpenAssetFilePicker(new AssetObject { Category = categorey, PackIdentifier = _curPacketIdentifier });
         }
 
         private void OnBtnAssetUnloadClick()
