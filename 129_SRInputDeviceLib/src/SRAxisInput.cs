@@ -373,12 +373,10 @@ namespace SRInputDeviceLib
             deltaEuler = ClmpEularAngle(Rotation.eulerAngles - oldRotation);
 
 
-            oldRotation = eularRotation;
-
             float tempValue = 0;
-            // If the stored angles are exactly zero, as with no device, the output is 0 instead of
-            // a jump from the missing device.
-            if (oldRotation != Vector3.zero)
+            // If the stored or the current angles are exactly zero, as with no device, the output is
+            // 0 instead of a jump from or to the missing device.
+            if (oldRotation != Vector3.zero && eularRotation != Vector3.zero)
             {
                 switch (axis)
                 {
@@ -398,6 +396,7 @@ namespace SRInputDeviceLib
                     tempValue = 0;
                 }
             }
+            oldRotation = eularRotation;
             value = tempValue * sensitivity;
 
             rawValue = value;

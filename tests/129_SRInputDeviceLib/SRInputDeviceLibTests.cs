@@ -222,11 +222,21 @@ namespace Tests.SRInputDeviceLibTests
             Assert.Equal(new[] { "5a0c2b8e-1f4d-4c6a-9e1b-3d7f0a2c4e61" }, config.GetDiffVersionGuid());
         }
 
-        // Job 3: a named axis of axisinfo.json follows its keys: it rises while D is held and snaps back when A is.
+        // Job 3: a named axis of axisinfo.json follows its keys: it rises while D is held and snaps back when A is. A
+        // headset angle axis gives no jump on the frame its camera appears, then the turn of each frame.
         [Fact]
         public void AxisFollowsItsKeys()
         {
+            var turn = new SRAxisInput { type = 21, paramData = 3, axis = 1, sensitivity = 1 };
+            turn.AxisUpdate();
             InputKit.Activate("SRUnityInput");
+            Transform head = SRVLInputManager.deviceMainInput.CameraComponent.transform;
+            head.eulerAngles = new Vector3(0, 30, 0);
+            turn.AxisUpdate();
+            Assert.Equal(0f, turn.value);
+            head.eulerAngles = new Vector3(0, 40, 0);
+            turn.AxisUpdate();
+            Assert.Equal(10f, turn.value, 3);
             Assert.Contains(SRVLInputManager.GetAllAxesConfigs(), a => a.AxesName == "Horizontal");
             Input.SimulateKey(KeyCode.D, true);
             for (int i = 0; i < 5; i++)
