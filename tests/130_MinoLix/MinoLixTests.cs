@@ -194,6 +194,18 @@ namespace Tests.MinoLixTests
             Assert.Contains("CommonEvent drag move (20.0, 0.0)", _log);
             Assert.Contains("CommonEvent drag end", _log);
             Assert.DoesNotContain(_log, e => e.Contains("pinch"));
+
+            // Queued gesture events run for the route that claimed them: an object's under Target, global ones under Common.
+            _log.Clear();
+            foreach (var type in new[] { SRGestureAcitveType.Target, SRGestureAcitveType.Common })
+            {
+                SRGestureExecuteManager.ActiveType = type;
+                SRGestureExecuteManager.GestureToExecuteEvents.Add(new Queued(_log, true));
+                SRGestureExecuteManager.GestureToExecuteEvents.Add(new Queued(_log, false));
+                SRGestureExecuteManager.ExecuteEvents();
+            }
+            SRGestureExecuteManager.ActiveType = SRGestureAcitveType.None;
+            Assert.Equal(new[] { "target ran", "global ran" }, _log);
         }
 
         // Job 6: a headset controller carrying a ControllerEntryWarp (its trigger sphere and body) moved into a box collider
@@ -248,6 +260,23 @@ namespace Tests.MinoLixTests
             public void OnTwoFingerDragEnd(SRVLCustomEventData e) { Add("drag end"); }
             public void OnVRTriggerPointerEnter(SRVLCustomEventData e) { Add("controller enter " + e.handle); }
             public void OnVRTriggerPointerExit(SRVLCustomEventData e) { Add("controller exit " + e.handle); }
+        }
+
+        /// <summary>A queued gesture event that logs when it runs.</summary>
+        private class Queued : ISRGestureExecuteEvent
+        {
+            private readonly List<string> _log;
+
+            public Queued(List<string> log, bool global)
+            {
+                _log = log;
+                IsGlobalEvent = global;
+            }
+
+            public ExcuteType excuteType { get; set; }
+            public bool IsGlobalEvent { get; set; }
+            public bool IsNeedResetAcitveType { get; set; }
+            public void Excute() { _log.Add(IsGlobalEvent ? "global ran" : "target ran"); }
         }
 
         private class SecondRecorder : Recorder

@@ -11,8 +11,8 @@ namespace MinoLix.InputModule
             new List<ISRGestureExecuteEvent>();
         public static void ExecuteEvents()
         {
-            // Every queued event always runs once. The ActiveType checks only choose which branch
-            // calls Excute.
+            // With Target only the targeted events run, with Common only the global ones, and with
+            // None every queued event runs once.
             foreach (var item in GestureToExecuteEvents)
             {
                 if (ActiveType == SRGestureAcitveType.Target&&!item.IsGlobalEvent)
@@ -26,7 +26,8 @@ namespace MinoLix.InputModule
                     continue;
                 }
 
-                item.Excute();
+                if (ActiveType == SRGestureAcitveType.None)
+                    item.Excute();
 
             }
             // The queue is emptied after execution, so each event runs for one frame only.
