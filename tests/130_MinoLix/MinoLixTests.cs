@@ -208,6 +208,26 @@ namespace Tests.MinoLixTests
             Assert.Equal(new[] { "target ran", "global ran" }, _log);
         }
 
+        // Job 5: a component started from a late (fixed) update runs in late (fixed) updates from the next frame on.
+        [Fact]
+        public void ComponentsStartedInUpdatesRunFromTheNextFrame()
+        {
+            Ticker late = new LateTicker(_log) { Next = new LateTicker(_log) };
+            Ticker fixedOne = new FixedTicker(_log) { Next = new FixedTicker(_log) };
+            var names = new Dictionary<Ticker, string> { { late, "X" }, { late.Next, "Y" }, { fixedOne, "A" }, { fixedOne.Next, "B" } };
+            foreach (var ticker in names)
+            {
+                ISREventObject eventObject;
+                SREventFacade.eventObjManager.BindEventObject(new GameObject(ticker.Value), out eventObject);
+                eventObject.AddEventComponent(ticker.Key);
+            }
+            late.StartUpdate();
+            fixedOne.StartUpdate();
+            Frames(8);
+            Assert.Contains("Y late", _log);
+            Assert.Contains("B fixed", _log);
+        }
+
         // Job 6: a headset controller carrying a ControllerEntryWarp (its trigger sphere and body) moved into a box collider
         // and out again: the box gets the VR collider module's trigger enter and exit for that hand.
         [Fact]
@@ -260,6 +280,37 @@ namespace Tests.MinoLixTests
             public void OnTwoFingerDragEnd(SRVLCustomEventData e) { Add("drag end"); }
             public void OnVRTriggerPointerEnter(SRVLCustomEventData e) { Add("controller enter " + e.handle); }
             public void OnVRTriggerPointerExit(SRVLCustomEventData e) { Add("controller exit " + e.handle); }
+        }
+
+        /// <summary>Logs each of its updates; on the first it starts Next.</summary>
+        private class Ticker : SREventComponent
+        {
+            private readonly List<string> _log;
+            public Ticker Next;
+
+            public Ticker(List<string> log)
+            {
+                _log = log;
+            }
+
+            protected void Tick(string when)
+            {
+                _log.Add(gameobject.name + " " + when);
+                Next?.StartUpdate();
+                Next = null;
+            }
+        }
+
+        private class LateTicker : Ticker, ISREventLateUpdateHandler
+        {
+            public LateTicker(List<string> log) : base(log) { }
+            public void OnLateUpdate() { Tick("late"); }
+        }
+
+        private class FixedTicker : Ticker, ISREventFixedUpdateHandler
+        {
+            public FixedTicker(List<string> log) : base(log) { }
+            public void OnFixedUpdate() { Tick("fixed"); }
         }
 
         /// <summary>A queued gesture event that logs when it runs.</summary>

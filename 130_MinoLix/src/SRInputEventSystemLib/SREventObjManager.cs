@@ -414,18 +414,18 @@ namespace SRInputEventSystemLib
                     AddProcess(item.component, item.nIndex);
             }
 
-            // Iterated by index and the pending lists are cleared only afterwards, so queue
-            // changes made by late-update handlers during this loop are dropped.
-            for (int i = 0; i < listLateUpdate.Count; ++i)
-            {
-                listLateUpdate[i].OnLateUpdate();
-            }
-
             if (listLateUpdateDel.Count > 0)
                 listLateUpdateDel.Clear();
 
             if (listLateUpdateAdd.Count > 0)
                 listLateUpdateAdd.Clear();
+
+            // Iterated by index. The pending lists are cleared before it, so queue changes made by
+            // late-update handlers during this loop are applied on the next pass.
+            for (int i = 0; i < listLateUpdate.Count; ++i)
+            {
+                listLateUpdate[i].OnLateUpdate();
+            }
         }
 
 
@@ -443,18 +443,18 @@ namespace SRInputEventSystemLib
                     AddProcess(item.component, item.nIndex);
             }
 
-            // Same ordering as LateUpdate: queue changes made during these callbacks are cleared
-            // without being applied.
-            for (int i = 0; i < listFixUpdate.Count; ++i)
-            {
-                listFixUpdate[i].OnFixedUpdate();
-            }
-
             if (listFixUpdateDel.Count > 0)
                 listFixUpdateDel.Clear();
 
             if (listFixUpdateAdd.Count > 0)
                 listFixUpdateAdd.Clear();
+
+            // Same ordering as LateUpdate: queue changes made during these callbacks are applied
+            // on the next pass.
+            for (int i = 0; i < listFixUpdate.Count; ++i)
+            {
+                listFixUpdate[i].OnFixedUpdate();
+            }
         }
 
         private Dictionary<int, ISREventObject> m_dicBindId = new Dictionary<int, ISREventObject>();
