@@ -119,6 +119,14 @@ namespace Tests.MinoLixTests
             Frames(3);
 
             Assert.Equal(new[] { "Button click", "Button click", "Panel click" }, _log.FindAll(e => e.EndsWith("click")));
+
+            // A global handler added again is kept and listening once.
+            var keys = new KeyRecorder(_log);
+            SREventFacade.eventObjManager.GetEventObjectByGameObject(button).AddEventComponent(keys);
+            SREventFacade.eventObjManager.GetEventObjectByGameObject(button).AddEventComponent(keys);
+            Input.SimulateKeyPress(KeyCode.Space);
+            Frames(2);
+            Assert.Single(_log.FindAll(e => e.StartsWith("Button key")));
         }
 
         // Job 5: an event object that does not pass events up keeps them; a click on nothing is a click on blank for the
@@ -280,6 +288,18 @@ namespace Tests.MinoLixTests
             public void OnTwoFingerDragEnd(SRVLCustomEventData e) { Add("drag end"); }
             public void OnVRTriggerPointerEnter(SRVLCustomEventData e) { Add("controller enter " + e.handle); }
             public void OnVRTriggerPointerExit(SRVLCustomEventData e) { Add("controller exit " + e.handle); }
+        }
+
+        private class KeyRecorder : SREventComponent, ISRVLKeyDownHandler
+        {
+            private readonly List<string> _log;
+
+            public KeyRecorder(List<string> log)
+            {
+                _log = log;
+            }
+
+            public void OnKeyDown(SRVLCustomEventData e) { _log.Add(gameobject.name + " key " + e.keyCode); }
         }
 
         /// <summary>Logs each of its updates; on the first it starts Next.</summary>

@@ -42,7 +42,6 @@ namespace SRInputEventSystemLib
 
         public void AddEventComponent(ISREventComponent component)
         {
-            AddListener(component);
             Type type = component.GetType();
             // A component is rejected when an existing one is an instance of its type, including a
             // subclass of that type. Adding a subclass while its base type is present is allowed.
@@ -50,6 +49,7 @@ namespace SRInputEventSystemLib
             {
                 return;
             }
+            AddListener(component);
 
             // gameobject and eventobject are set before Init so Init can use them. The component
             // joins the list only after Init returns.
@@ -62,12 +62,12 @@ namespace SRInputEventSystemLib
 
         public void AddEventComponent(ISREventComponent component,string strobjPath,string param)
         {
-            AddListener(component);
             Type type = component.GetType();
             if (CheckType(type))
             {
                 return;
             }
+            AddListener(component);
 
             component.gameobject = gameobject;
             component.eventobject = this;
