@@ -143,6 +143,53 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.True(crate.transform.position.x - start.x > 0.5f, "moved " + (crate.transform.position - start));
         }
 
+        // Rule (migration): a Mouse move component that takes over a drag in progress from another (its data migrated)
+        // goes on with the drag by the same button and grab point, and ends it.
+        [Fact]
+        public void MigratedMoveComponentCarriesOnTheDrag()
+        {
+            // The Mouse component's chain starts with a boundary calculator the tree has no implementation of: one that limits nothing.
+            DependencyInjection.Build(b => b.RegisterType<NoBoundary>().As<IBoundaryLimitAreaSpeedCalculator>());
+            GameObject crate = Stage("Crate", new Vector2(-150, -100));
+            var first = DependencyInjection.Container.ResolveKeyed<ISRMoveComponent>("Mouse");
+            DependencyInjection.Container.Resolve<ISRInputInteractiveManager>().AddInteractiveComponent(crate, "", first);
+            first.SetMovePlane(PlaneType.PLANEXY, crate.transform.position);
+            first.SetCallBack("mastercontrol0", d => _log.Add(d.m_strType));
+            Vector2 grab = new Vector2(20, 20);
+            Vector2 from = EventSystem.ScreenPointOf(crate) + grab;
+            Input.SimulateMousePosition(from);
+            Input.SimulateKey(KeyCode.Mouse0, true);
+            Frames(2);
+            Input.SimulateMousePosition(from + new Vector2(10, 0));
+            Frames(1);
+
+            var second = DependencyInjection.Container.ResolveKeyed<ISRMoveComponent>("Mouse");
+            SREventFacade.eventObjManager.GetEventObjectByGameObject(crate).RemoveEventComponent((ISREventComponent)first);
+            DependencyInjection.Container.Resolve<ISRInputInteractiveManager>().AddInteractiveComponent(crate, "", second);
+            ((ISRDataMigrationBase)second).MigrateData(((ISRDataMigrationBase)first).GetDataToBeMigrate());
+            for (int i = 2; i <= 4; i++)
+            {
+                Input.SimulateMousePosition(from + new Vector2(10 * i, 0));
+                Frames(1);
+            }
+            Input.SimulateKey(KeyCode.Mouse0, false);
+            Frames(2);
+
+            Assert.Equal(MoveType.EndMove, _log.Last());
+            Assert.False(SRDragObjectInfoCenter.isMoveComActive);
+            Assert.True((EventSystem.ScreenPointOf(crate) + grab - (Vector2)Input.mousePosition).magnitude < 2, "off the grab point by " + (EventSystem.ScreenPointOf(crate) + grab - (Vector2)Input.mousePosition));
+        }
+
+        private class NoBoundary : IBoundaryLimitAreaSpeedCalculator
+        {
+            public Vector3 Calculate(Vector3 pOffset) { return pOffset; }
+            public void Init(object pData) { }
+            public void Update() { }
+            public void RefreshBounds() { }
+            public void RefreshBounds(Bounds bounds, Vector3 offset) { }
+            public void SetBounds(Vector3 center, Vector3 size) { }
+        }
+
         // Job 1 (rotate) and rule (angle range): a drag on a dial with a rotate performance on XY turns it about its Z axis
         // only, the way the pointer goes round it, and never past the range set.
         [Fact]

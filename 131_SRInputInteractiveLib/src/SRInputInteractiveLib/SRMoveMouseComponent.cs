@@ -816,6 +816,8 @@ namespace SRInputInteractiveLib
             result.prevMousePosition = prevMousePosition;
             result.isMouseBeginDrag = isMouseBeginDrag;
             result._breakMove = _breakMove;
+            result.customAxisButton = _customAxisButton;
+            result.originalOffset = originalOffset;
             return result;
         }
 
@@ -840,6 +842,8 @@ namespace SRInputInteractiveLib
             prevMousePosition = target.prevMousePosition;
             isMouseBeginDrag = target.isMouseBeginDrag;
             _breakMove = target._breakMove;
+            _customAxisButton = target.customAxisButton;
+            originalOffset = target.originalOffset;
         }
 
         public void ForceRefreshBounds()

@@ -61,6 +61,12 @@ namespace SRInputPerformanceLib
         public bool isMouseBeginDrag = false;
 
         public bool _breakMove = false;
+
+        /// <summary>
+        /// The button that started the drag in progress, and the grab point's offset taken at pointer down.
+        /// </summary>
+        public string customAxisButton = "";
+        public Vector3 originalOffset;
         
         /// <summary>
         /// The gamepad driving the current interaction, if there is one.
