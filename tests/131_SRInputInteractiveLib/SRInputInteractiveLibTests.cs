@@ -466,6 +466,21 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.True(cam.position.x - start.x < -0.01f, "A moved " + (cam.position - start));
         }
 
+        // Job 3 (bind): on the VR platform the camera control agent, given a camera object, controls the device input that
+        // takes that camera.
+        [Fact]
+        public void CameraControlBindsACameraObjectOnVR()
+        {
+            SRPerformanceFacade.TransformPlatform("VR");
+            int id;
+            var control = SRPerformanceFacade.CreatePerformance<ISRCameraControl>(new GameObject("CameraControl"), "", out id);
+            var camera = new GameObject("Camera").AddComponent<Camera>();
+            Assert.True(control.SetControlObject(camera.gameObject));
+            Assert.True(control.IsInitFinish);
+            Assert.Same(SRVLInputManager.deviceMainInput, control.SRCamera);
+            Assert.Same(camera.gameObject, SRVLInputManager.deviceMainInput.CameraGameObject);
+        }
+
         // Job 3 (cursor): a cursor agent on an object shows its Enter cursor while the pointer is over it and its Click
         // cursor while pressed there, and takes them away when released and left.
         [Fact]

@@ -299,13 +299,17 @@ namespace SRInputInteractiveLib
         return false;
       }
 
-      if (isDestroyPrev)
+      if (isDestroyPrev && m_srCamera?.CameraGameObject != cameraObject)
       {
         m_srCamera?.Destroy(true);
       }
-      // This overload never binds the passed object. It always clears the current camera and still
-      // reports success, which makes IsInitFinish false afterwards.
-      m_srCamera = null;
+      // The object is handed to the shared device input, which the component then controls.
+      if (!SRVLInputManager.deviceMainInput.SetCamera(cameraObject))
+      {
+        if (null != callback) { callback.Invoke(false); }
+        return false;
+      }
+      m_srCamera = SRVLInputManager.deviceMainInput;
       if (null != callback) { callback.Invoke(true); }
       return true;
     }

@@ -98,16 +98,24 @@ namespace SRInputInteractiveLib
                 return false;
             }
 
-            if (isDestroyPrev)
+            if (isDestroyPrev && Agent.srCamera?.CameraGameObject != cameraObject)
             {
-                // The previous device camera is destroyed only on request. Either way the
-                // reference is cleared, and the passed GameObject is never stored, so this
-                // overload only detaches.
+                // The previous device camera is destroyed only on request, and not when the
+                // passed object is its own.
                 Agent.srCamera?.Destroy(true);
 
 
             }
-            Agent.srCamera = null;
+            // The object is handed to the shared device input, which the agent then controls.
+            if (!SRVLInputManager.deviceMainInput.SetCamera(cameraObject))
+            {
+                if (callback != null)
+                {
+                    callback(false);
+                }
+                return false;
+            }
+            Agent.srCamera = SRVLInputManager.deviceMainInput;
 
             if (callback != null)
             {
