@@ -272,17 +272,17 @@ namespace SRRpgCameraControlLib
                 if (_deviceCamera == null || !_theoryPosition.HasValue)
                     return;
 
-                // In third person the offset becomes the local slider position. In first person it
-                // is added to the current root position, so setting it twice moves the root twice.
-                // Example: root (0,1,0) and offset (0,0.5,0) give (0,1.5,0), and the same offset
-                // again gives (0,2,0).
+                // In third person the offset becomes the local slider position. In first person the
+                // root is placed at the center object plus the offset, as cameraType does, so setting
+                // it again places it once more rather than moving it on. Example: center (0,1,0) and
+                // offset (0,0.5,0) give (0,1.5,0) however often it is set.
                 if (_cameraType == SRECameraType.ThirdPerson)
                 {
                     _deviceCamera.SetSlider(_theoryPosition.Value, true);
                 }
-                else
+                else if (_centerGameObject != null)
                 {
-                    _deviceCamera.SetRootPosition(_deviceCamera.GetRootPosition() + _theoryPosition.Value);
+                    _deviceCamera.SetRootPosition(_centerGameObject.transform.position + _theoryPosition.Value);
                 }
             }
         }
@@ -596,7 +596,7 @@ namespace SRRpgCameraControlLib
                 localScale = _localScale.Value;
 
             // The theory offset is replayed here again after the camera type and center object. In
-            // first person it is added once to the root that was placed above.
+            // first person it places the root at the center object plus the offset.
             if (_theoryPosition != null)
                 theoryPosition = _theoryPosition.Value;
 

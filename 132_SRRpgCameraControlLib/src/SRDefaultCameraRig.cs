@@ -340,7 +340,7 @@ namespace SRRpgCameraControlLib
 
         /// <summary>
         /// Used as an offset, not a position. In third person it becomes the local slider;
-        /// otherwise it is added to the world root position.
+        /// otherwise the world root is placed at the centre object plus it.
         /// </summary>
         Vector3? _theoryPosition = default(Vector3?);
 
@@ -362,11 +362,13 @@ namespace SRRpgCameraControlLib
                     return;
                 }
 
-                // Adds the offset to the current world root on every assignment. For example, root
-                // (1,0,0) with offset (0,2,0) gives (1,2,0), and assigning the same offset again
-                // gives (1,4,0). Start-up replay assigns it again, so the offset stacks onto
-                // whatever root is current then.
-                _DeviceCamera.SetRootPosition(_DeviceCamera.GetRootPosition(false) + (Vector3)_theoryPosition, false);
+                // Places the world root at the centre object plus the offset, as cameraType does, on
+                // every assignment. For example, centre (1,0,0) with offset (0,2,0) gives (1,2,0),
+                // and assigning the same offset again, or the start-up replay, keeps (1,2,0).
+                if (_centerGameObject != null)
+                {
+                    _DeviceCamera.SetRootPosition(_centerGameObject.transform.position + (Vector3)_theoryPosition, false);
+                }
             }
         }
 
@@ -659,7 +661,8 @@ namespace SRRpgCameraControlLib
         /// <summary>
         /// Resets the camera object, then reapplies the stored settings in a fixed order. Each
         /// later setter can override an earlier one: the camera type and the centre object set the
-        /// root and slider, the explicit positions follow, and the offset then stacks onto the root.
+        /// root and slider, the explicit positions follow, and in first person the offset then puts the
+        /// root on the centre plus the offset.
         /// Changing this order changes the final pose.
         /// </summary>
         void InitCameraRigOnCameraCreated()

@@ -165,6 +165,21 @@ namespace Tests.SRRpgCameraControlLibTests
             Assert.Equal(new Vector3(1, 2, 3), still.transform.position);
         }
 
+        // Job 2: in first person a rig's root sits on its centre object plus the theory offset, however often it is set.
+        [Fact]
+        public void FirstPersonRigTakesTheTheoryOffsetOnce()
+        {
+            _player.transform.position = new Vector3(1, 0, 2);
+            foreach (var rig in new[] { _rig, SRCameraModuleFacade.cameraRigFactory.Create("MinoLixCameraRig") })
+            {
+                rig.centerGameObject = _player;
+                rig.cameraType = SRECameraType.FirstPerson;
+                rig.theoryPosition = new Vector3(0, 1.5f, 0);
+                rig.theoryPosition = new Vector3(0, 1.5f, 0);
+                Assert.Equal(new Vector3(1, 1.5f, 2), rig.rootPosition);
+            }
+        }
+
         // Job 2: a camera handed to the rig again stays alive as the rig's camera.
         [Fact]
         public void RigKeepsACameraGivenTwice()
