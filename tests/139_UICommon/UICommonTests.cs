@@ -79,6 +79,11 @@ namespace Tests.UICommonTests
 
             suite.Member = "Missing";
             Assert.Throws<NotSupportedException>(() => suite.ApplyNewSkin(go));
+
+            // The three-argument Apply puts the new value into the caller's sprite.
+            suite.Apply(go, target.Kept, new AssetSprite { PackIdentifier = "other", Asset = "b" });
+            Assert.Equal("other/b", target.Kept.Identifier);
+            Assert.Throws<ArgumentNullException>(() => suite.Apply(go, target.Kept, null));
         }
 
         [Fact]

@@ -127,8 +127,12 @@ namespace UICommon._3dpControl
                 throw new ArgumentNullException("targetAssetSprite");
             }
 
-            targetAssetSprite = newValue;
-            targetAssetSprite.Apply();
+            if (newValue == null)
+            {
+                throw new ArgumentNullException("newValue");
+            }
+
+            targetAssetSprite.Apply(newValue.PackIdentifier, newValue.Asset, newValue.Category, (NAssetsDatabase.ResStyle)newValue.Style, (NAssetsDatabase.LODLevel)newValue.LodValue);
         }
 
         private MemberTypes GetMemberType(object definitionTarget, string assetSpriteName)
