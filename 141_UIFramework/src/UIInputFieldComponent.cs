@@ -21,13 +21,12 @@ namespace UIFramework
                 {
                     UIInputField inputFieldCtrl = ctrl as UIInputField;
 
-                    // Text is assigned before characterLimit and contentType, so the component may
-                    // process this text under the limit and type still in place from the last
-                    // apply.
-                    _inputFieldCompl.text = inputFieldCtrl.Text;
+                    // Text is assigned after characterLimit, contentType and lineType, so the
+                    // component processes this text under this apply's limit and type.
                     _inputFieldCompl.characterLimit = inputFieldCtrl.CharacterLimit;
                     _inputFieldCompl.contentType = inputFieldCtrl.ContentType;
                     _inputFieldCompl.lineType = inputFieldCtrl.LineType;
+                    _inputFieldCompl.text = inputFieldCtrl.Text;
                     _inputFieldCompl.caretBlinkRate = inputFieldCtrl.CaretBlinkRate;
                     _inputFieldCompl.caretWidth = inputFieldCtrl.CaretWidth;
                     _inputFieldCompl.customCaretColor = inputFieldCtrl.CustomCaretColor;

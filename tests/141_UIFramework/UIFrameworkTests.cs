@@ -165,6 +165,25 @@ namespace Tests.UIFrameworkTests
             Assert.Null(scroll.GetContent(viewport));
         }
 
+        // An input field applied again takes its new limit and content type before its new text.
+        [Fact]
+        public void InputFieldAppliesItsLimitAndTypeBeforeItsText()
+        {
+            PlayerLoopRunner.ClearScene();
+            var go = new GameObject("Field", typeof(RectTransform), typeof(InputField));
+            var component = go.AddComponent<UIInputFieldComponent>();
+            var ctrl = new UIInputField(go.GetInstanceID()) { CharacterLimit = 3, ContentType = InputField.ContentType.IntegerNumber, Text = "123" };
+            component.UIControl = ctrl;
+            component.Create(null);
+            Assert.Equal("123", go.GetComponent<InputField>().text);
+
+            ctrl.CharacterLimit = 8;
+            ctrl.ContentType = InputField.ContentType.Standard;
+            ctrl.Text = "abcdefgh";
+            component.Create(null);
+            Assert.Equal("abcdefgh", go.GetComponent<InputField>().text);
+        }
+
         // A path that is not a .json file builds nothing.
         [Fact]
         public void CreateUIIgnoresOtherFiles()
