@@ -172,6 +172,13 @@ namespace Tests.MeldeLor
             EventSystem.SimulateClick(eve.gameObject);
             EventSystem.SimulateClick(Day(go, 1, false).gameObject);
             Assert.Equal(new[] { new DateTime(2024, 2, 9) }, picked);
+
+            // The year range may also be set minimum first, before Start.
+            var other = Keep(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MeldeLor/Calendar"))).GetComponent<CalendarWidget>();
+            other.MinYear = 2023;
+            other.MaxYear = 2025;
+            PlayerLoopRunner.RunFrames(1);
+            Assert.Equal(new[] { 2023, 2025, 3 }, new[] { other.MinYear, other.MaxYear, other.YearDropDown.options.Count });
         }
 
         [Fact]

@@ -49,9 +49,10 @@ namespace MeldeLor.UI.Calendar
             get { return _minYear; }
             set
             {
-                // Minimum must stay strictly below the maximum; other values are ignored. A
-                // current year below the new minimum is raised to it.
-                if (!(value < _maxYear)) return;
+                // Minimum must stay strictly below the maximum once one is set (a maximum of 0 is
+                // none yet); other values are ignored. A current year below the new minimum is
+                // raised to it.
+                if (_maxYear != 0 && !(value < _maxYear)) return;
                 _minYear = value;
                 InitYearDropdown();
                 if (_currentDateTime.Year >= _minYear) return;
@@ -167,9 +168,9 @@ namespace MeldeLor.UI.Calendar
 
         private void Start()
         {
-            // Both years at 0 means no range was set before Start, so it defaults to five years
-            // either side of today, e.g. 2020..2030 around 2025.
-            if (_maxYear == _minYear && _maxYear == 0)
+            // A maximum of 0 means no range was set before Start (a minimum alone is dropped), so
+            // it defaults to five years either side of today, e.g. 2020..2030 around 2025.
+            if (_maxYear == 0)
             {
                 var d = DateTime.Today;
                 _minYear = d.AddYears(-5).Year;
