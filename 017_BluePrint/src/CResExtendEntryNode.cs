@@ -233,6 +233,8 @@ namespace BluePrint
                 this.Process();
             }
             MessageHelper.RemoveListener(bindMessage,this.Process);
+            MessageHelper.RemoveListener<string>(bindMessage,this.Process);
+            MessageHelper.RemoveListener<float>(bindMessage,this.Process);
         }
 
         public override void Pause()
@@ -250,6 +252,8 @@ namespace BluePrint
             }
             // Pause always removes the listener, and Play adds it back.
             MessageHelper.RemoveListener(bindMessage, this.Process);
+            MessageHelper.RemoveListener<string>(bindMessage, this.Process);
+            MessageHelper.RemoveListener<float>(bindMessage, this.Process);
         }
 
         private void ChangeComponent()

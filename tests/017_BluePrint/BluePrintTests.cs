@@ -219,15 +219,18 @@ namespace Tests.BluePrintTests
         public void PausedPoolRunsNoChainsUntilPlayedAgain()
         {
             manager.DeserializationByJson(Graph(
-                "{\"nodeID\":\"on_msg\",\"type\":1,\"mehtodID\":\"onmessagereceiver\",\"inputParams\":[null,\"hello\"],\"nextNodeID\":\"m\"}", Print("m", "message")));
+                "{\"nodeID\":\"on_msg\",\"type\":1,\"mehtodID\":\"onmessagereceiver\",\"inputParams\":[null,\"hello\"],\"nextNodeID\":\"m\"}", Print("m", "message"),
+                "{\"nodeID\":\"on_news\",\"type\":16,\"mehtodID\":\"onmessagereceiverpro\",\"inputParams\":[null,\"news\"],\"nextNodeID\":\"n\"}", Print("n", "news")));
             pool.Play();
             pool.Pause();
             pool.Resume();
             MessageHelper.BroadcastMsg("hello");
+            MessageHelper.BroadcastMsg("news", "today"); // a listener taking the message's text
             Assert.Empty(printed);
             pool.Play();
             MessageHelper.BroadcastMsg("hello");
-            Assert.Equal(new[] { "message" }, printed);
+            MessageHelper.BroadcastMsg("news", "today");
+            Assert.Equal(new[] { "message", "news" }, printed);
         }
 
         [Fact]
