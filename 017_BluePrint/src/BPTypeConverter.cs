@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace BluePrint
@@ -206,11 +207,11 @@ namespace BluePrint
                     newValue = newValue.TrimEnd(')');
                     string[] para = newValue.Split(',');
                     float f0, f1, f2;
-                    if (para.Length == 2 && float.TryParse(para[0], out f0) && float.TryParse(para[1], out f1))
+                    if (para.Length == 2 && float.TryParse(para[0], NumberStyles.Float, CultureInfo.InvariantCulture, out f0) && float.TryParse(para[1], NumberStyles.Float, CultureInfo.InvariantCulture, out f1))
                     {
                         value = new Vector2(f0, f1);
                     }
-                    if (para.Length == 3 && float.TryParse(para[0], out f0) && float.TryParse(para[1], out f1) && float.TryParse(para[2], out f2))
+                    if (para.Length == 3 && float.TryParse(para[0], NumberStyles.Float, CultureInfo.InvariantCulture, out f0) && float.TryParse(para[1], NumberStyles.Float, CultureInfo.InvariantCulture, out f1) && float.TryParse(para[2], NumberStyles.Float, CultureInfo.InvariantCulture, out f2))
                     {
                         value = new Vector3(f0, f1, f2);
                     }
@@ -223,7 +224,7 @@ namespace BluePrint
                     string[] para = newValue.Split(',');
                     if (para.Length == 4)
                     {
-                        value = new Color(Convert.ToSingle(para[0]), Convert.ToSingle(para[1]), Convert.ToSingle(para[2]), Convert.ToSingle(para[3]));
+                        value = new Color(Convert.ToSingle(para[0], CultureInfo.InvariantCulture), Convert.ToSingle(para[1], CultureInfo.InvariantCulture), Convert.ToSingle(para[2], CultureInfo.InvariantCulture), Convert.ToSingle(para[3], CultureInfo.InvariantCulture));
                     }
                 }
                 // Handles the text of an anonymous object, "{ Type = System.Single, V = 2 }",

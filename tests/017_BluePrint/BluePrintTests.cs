@@ -150,6 +150,13 @@ namespace Tests.BluePrintTests
             // A data node's Vector2, as the converters save it, loads back as a Vector2.
             manager.DeserializationByJson(Graph("{\"nodeID\":\"pos\",\"type\":7,\"value\":{\"type\":\"UnityEngine.Vector2\",\"x\":1.5,\"y\":2.0}}"));
             Assert.Equal(new Vector2(1.5f, 2f), ((DataNode)manager.GetBPNode("pos")).Data.ObjectProperty);
+
+            // A table's Vector2 and Color keys, saved as their dot-decimal text, load back alike where the culture uses a comma.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { manager.DeserializationByJson(Graph("{\"nodeID\":\"table\",\"type\":7,\"value\":{\"" + new Vector2(1.5f, 2f) + "\":1,\"" + new Color(1f, 0.5f, 0f, 1f) + "\":2}}")); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(new object[] { new Vector2(1.5f, 2f), new Color(1f, 0.5f, 0f, 1f) }, ((HashList)((DataNode)manager.GetBPNode("table")).Data.ObjectProperty).Keys.Cast<object>());
         }
 
         [Fact]
