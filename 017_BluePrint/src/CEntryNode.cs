@@ -46,7 +46,7 @@ namespace BluePrint
                 }
                 // The bound GameObject always stays at slot 0, so method parameters start at slot
                 // 1; OnKeyDown and OnMessageReceiver read their key or message name from there.
-                pInfo.Insert(0, new CInputProperty { ObjectProperty = bpManager.InstanceGO });
+                pInfo.Insert(0, new CInputProperty { ObjectProperty = bpManager?.InstanceGO });
                 InputParameters = pInfo;
                 OutputParameters = rInfo;
                
@@ -58,7 +58,7 @@ namespace BluePrint
         {
             type = BluePrintType.Entry;
            
-            InputParameters = new List<CInputProperty>() {new CInputProperty { ObjectProperty= bpManager.InstanceGO} };
+            InputParameters = new List<CInputProperty>() {new CInputProperty { ObjectProperty= bpManager?.InstanceGO} };
             OutputParameters = new List<COutputProperty>();
             // Remembered so Play can tell whether the target object was changed since binding.
             oldBindGameObj = InputParameters[0];

@@ -55,7 +55,7 @@ namespace BluePrint
                 }
                 // Input 0 is always the target GameObject, so method parameter i ends up at input
                 // i+1.
-                CInputs.Insert(0,new CInputProperty { ObjectProperty = bpManager.InstanceGO});
+                CInputs.Insert(0,new CInputProperty { ObjectProperty = bpManager?.InstanceGO});
                 InputParameters = CInputs;
                 OutputParameters = COutputs;
             }
@@ -66,7 +66,7 @@ namespace BluePrint
         public CResExtendEntryNode(string nodeId, BPManager manager = null) : base(nodeId, manager)
         {
             this.type = BluePrintType.ResExtendEntry;
-            InputParameters = new List<CInputProperty>() { new CInputProperty { ObjectProperty = this.bpManager.InstanceGO } };
+            InputParameters = new List<CInputProperty>() { new CInputProperty { ObjectProperty = this.bpManager?.InstanceGO } };
             OutputParameters = new List<COutputProperty>();
             // oldBindGameObj holds the CInputProperty itself, not its value, so it compares
             // unequal to the GameObject and the first ChangeComponent moves the component.

@@ -53,7 +53,7 @@ namespace BluePrint
                     CInputs.Add(cInput);
                 }
                 // Input 0 is always the target GameObject, so method parameters start at index 1.
-                CInputs.Insert(0, new CInputProperty { ObjectProperty = bpManager.InstanceGO });
+                CInputs.Insert(0, new CInputProperty { ObjectProperty = bpManager?.InstanceGO });
                 InputParameters = CInputs;
                 OutputParameters = COutputs;
             }
@@ -70,9 +70,8 @@ namespace BluePrint
             updateNode = new COutputProperty();
             endNode = new COutputProperty();
             Data = new COutputProperty();
-            // bPManager is dereferenced here, so this node cannot be built without a manager, in
-            // spite of the optional parameter.
-            InputParameters = new List<CInputProperty>() { new CInputProperty { ObjectProperty = bPManager.InstanceGO } };
+            // Without a manager the target slot starts empty.
+            InputParameters = new List<CInputProperty>() { new CInputProperty { ObjectProperty = bPManager?.InstanceGO } };
             OutputParameters = new List<COutputProperty>();
             // This stores the property, not the GameObject, so the first ChangeComponent moves the
             // component.

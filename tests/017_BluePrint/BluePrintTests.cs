@@ -103,6 +103,18 @@ namespace Tests.BluePrintTests
         }
 
         [Fact]
+        public void EntryNodesBuildWithoutAManager()
+        {
+            // The target slot starts empty, and stays so when the method is set.
+            var entry = new CEntryNode("entry") { Method = typeof(BPOnStart).GetMethod("OnStart") };
+            var extended = new CResExtendEntryNode("extended") { Method = typeof(BPOnMessageReceiver).GetMethod("OnMessageReceiverPro") };
+            var res = new ResEntryNode("res") { Method = typeof(BPOnStart).GetMethod("OnStart") };
+            Assert.Null(entry.InputParameters[0].ObjectProperty);
+            Assert.Equal(new object[] { null, null }, extended.InputParameters.Select(p => p.ObjectProperty));
+            Assert.Null(res.InputParameters[0].ObjectProperty);
+        }
+
+        [Fact]
         public void PlayedGraphRunsItsChainsInOrderWithLinkedValues()
         {
             manager.DeserializationByJson(Graph(Start,
