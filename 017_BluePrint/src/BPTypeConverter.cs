@@ -227,11 +227,11 @@ namespace BluePrint
                         value = new Color(Convert.ToSingle(para[0], CultureInfo.InvariantCulture), Convert.ToSingle(para[1], CultureInfo.InvariantCulture), Convert.ToSingle(para[2], CultureInfo.InvariantCulture), Convert.ToSingle(para[3], CultureInfo.InvariantCulture));
                     }
                 }
-                // Handles the text of an anonymous object, "{ Type = System.Single, V = 2 }",
+                // Handles the text of an anonymous object, "{ type = System.Single, value = 2 }",
                 // which yields 2f. Only Single and Int32 are recognised.
-                if (newValue.StartsWith("{ Type = System.") && newValue.Contains("V") && newValue.Contains("}"))
+                if (newValue.StartsWith("{ type = System.") && newValue.Contains("value") && newValue.Contains("}"))
                 {
-                    newValue = newValue.Replace("{ Type = System.", "");
+                    newValue = newValue.Replace("{ type = System.", "");
                     newValue = newValue.Replace("}", "");
                     string[] para = newValue.Split(',');
                     string[] v = para[1].Split('=');

@@ -162,6 +162,9 @@ namespace Tests.BluePrintTests
             // A data node's Vector2, as the converters save it, loads back as a Vector2.
             manager.DeserializationByJson(Graph("{\"nodeID\":\"pos\",\"type\":7,\"value\":{\"type\":\"UnityEngine.Vector2\",\"x\":1.5,\"y\":2.0}}"));
             Assert.Equal(new Vector2(1.5f, 2f), ((DataNode)manager.GetBPNode("pos")).Data.ObjectProperty);
+            // A table's number key, as the converters save it, loads back as that number.
+            manager.DeserializationByJson(Graph("{\"nodeID\":\"ids\",\"type\":7,\"value\":{\"{ type = System.Int32, value = 3 }\":\"three\"}}"));
+            Assert.Equal("three", ((HashList)((DataNode)manager.GetBPNode("ids")).Data.ObjectProperty)[3]);
 
             // A table's Vector2 and Color keys, saved as their dot-decimal text, load back alike where the culture uses a comma.
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
