@@ -205,6 +205,24 @@ namespace Tests.Annotation
             Assert.Single(Stored(mBook));
         }
 
+        private class PagesTarget : EAnnotationTarget
+        {
+            public int[] pages;
+            public string[] words;
+        }
+
+        // The storage of a target's fields: an array field keeps its elements through save and load.
+        [Fact]
+        public void ATargetsArrayFieldsAreStoredWithTheirElements()
+        {
+            string json = (string)EAnnotationSerializer.Serialize(new PagesTarget { targetGUID = "p0", pages = new[] { 3, 4 }, words = new[] { "ice", "water" } });
+            var loaded = new PagesTarget();
+            EAnnotationSerializer.DeSerializeOverWrite(json, loaded);
+            Assert.Equal(new[] { 3, 4 }, loaded.pages);
+            Assert.Equal(new[] { "ice", "water" }, loaded.words);
+            Assert.Equal("p0", loaded.targetGUID);
+        }
+
         // The signed-in user (the context as 082's sign-in writes it) is the annotations' creator when none is set, and
         // the painting goes to that user's folder.
         [Fact]

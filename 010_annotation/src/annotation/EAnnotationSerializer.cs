@@ -87,7 +87,7 @@ namespace annotation
         }
         /// <summary>
         /// Writes one field of objValue into jObject. Leaf values (primitives, enums, strings,
-        /// System structs) become JSON values. Classes and custom structs become nested objects,
+        /// arrays, System structs) become JSON values. Classes and custom structs become nested objects,
         /// built recursively. Recursion follows values down to nulls, so the object graph must be
         /// acyclic.
         /// </summary>
@@ -104,8 +104,8 @@ namespace annotation
                 return;
             }
 
-            // string is a class, so it has to be named here to be treated as a leaf.
-            if ((!fieldType.IsClass && !IsCustomStruct(fieldType)) || fieldType == typeof(string))
+            // string and arrays are classes, so they have to be named here to be treated as leaves.
+            if ((!fieldType.IsClass && !IsCustomStruct(fieldType)) || fieldType == typeof(string) || fieldType.IsArray)
             {
                 System.Object filedObj = field.GetValue(objValue);
                 // A null leaf writes no key. On load, the field then keeps whatever its
@@ -137,7 +137,7 @@ namespace annotation
                     }
                     else
                     {
-                        // Other leaves (int, bool, long, double and the like) go through
+                        // Other leaves (int, bool, long, double, arrays and the like) go through
                         // Newtonsoft's default conversion.
                         jObject.Add(field.Name, JToken.FromObject(filedObj));
                     }
@@ -283,7 +283,7 @@ namespace annotation
         }
         /// <summary>
         /// Converts a leaf token to the field's type. Only float, double, string, int, uint, long,
-        /// bool, byte and enums are read. Any other leaf type comes back null, even though
+        /// bool, byte, enums and arrays are read. Any other leaf type comes back null, even though
         /// ObjectToData writes it.
         /// </summary>
         private static System.Object JsonDataToValueWithValueType(JToken jToken, Type t)
@@ -324,6 +324,10 @@ namespace annotation
             {
                 return jToken.Value<byte>();
             }
+            else if (t.IsArray && jToken.Type == JTokenType.Array)
+            {
+                return jToken.ToObject(t);
+            }
             else if (t.IsEnum)
             {
                 string enumstr = jToken.Value<string>();
@@ -363,7 +367,7 @@ namespace annotation
             }
 
             Type fieldType = field.FieldType;
-            if ((!fieldType.IsClass && !IsCustomStruct(fieldType)) || fieldType == typeof(string))
+            if ((!fieldType.IsClass && !IsCustomStruct(fieldType)) || fieldType == typeof(string) || fieldType.IsArray)
             {
 
                 System.Object filedObj = JsonDataToValueWithValueType(jToken, fieldType);
