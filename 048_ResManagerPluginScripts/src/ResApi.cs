@@ -150,8 +150,8 @@ namespace ResManagerPlugin.Scripts
         /// <param name="sourcefilePath">原始路径</param>
         private FileInfo CopyUploadFile(string sourcefilePath)
         {
-            // Returns null on a missing file or a failed copy; UploadFileToCs then returns null,
-            // which breaks the chain instead of emitting an error.
+            // Returns null on a missing file or a failed copy; UploadFileToCs then ends without a
+            // value, so the upload or update ends with no id and no error.
             if (!File.Exists(sourcefilePath))
             {
                 Debug.LogError("sourcefile is not exist :" + sourcefilePath);
@@ -267,7 +267,7 @@ namespace ResManagerPlugin.Scripts
         {
             if (copyFileInfo == null)
             {
-                return null;
+                return Observable.Create<UploadResult>(observer => { observer.OnCompleted(); return Disposable.Empty; });
             }
             // The upload result comes back through a callback, so it is wrapped in an observable;
             // errors reported in ErrMsg become OnError.

@@ -82,6 +82,15 @@ namespace Tests.ResManagerTests
 
             Assert.Contains(id, Stored());
             Assert.Equal(new[] { path }, Directory.GetFiles(Path.GetDirectoryName(path)));
+
+            // A file that is not there: the upload ends with no id and no error.
+            var api = new ResApi { USER_ID = "painter" };
+            api.Init();
+            string got = "none";
+            bool ended = false;
+            UniRx.ObservableExtensions.Subscribe(api.UploadRes(_dir + "gone.png", ResType.Image), r => got = r, e => got = e.Message, () => ended = true);
+            Assert.True(ResFactoryTests.Frames(() => ended));
+            Assert.Equal("none", got);
         }
 
         // Job 1 at a session's start: a painting saved as ResMgr starts (Instance's new ResMgr and Init), before its
