@@ -41,11 +41,11 @@ namespace GUISceneManager
         /// Each call binds a new ZipUtil to this controller, so concurrent jobs share the same
         /// finish flags.
         /// </summary>
-        public void StartUnZip(string dir, string fileName)
+        public void StartUnZip(string fileName, string dir)
         {
             ZipUtil zip = new ZipUtil();
             zip.zipController = this;
-            zip.StartUnZipFile(dir, fileName);
+            zip.StartUnZipFile(fileName, dir);
         }
 
         public void StartCompress(string dir, string fileName)
