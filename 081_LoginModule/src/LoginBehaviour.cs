@@ -1910,6 +1910,7 @@ namespace LoginModule
                             {
                                 _LoginErrorCode = errorCode;
                                 _loginUcUser = null;
+                                _isGetTokenToLogin = false;
                                 Debug.LogError("Login error : " + errorCode);
                                 return;
                             }

@@ -100,6 +100,32 @@ namespace Tests.LoginModuleTests
             Assert.True(ObservableWait.Frames(() => data != null));
         }
 
+        // Edmodo's page passes its token (copy data); a refused token fails with a toast, and the user's next try signs in.
+        [Fact]
+        public void EdmodoSignInGoesOnAfterARefusedToken()
+        {
+            LoginData data = null;
+            var behaviour = Open(d => data = d);
+            string error = null;
+            UcManager.Instance.Login("bob", "secret", "", false, (u, e) => error = e ?? "");
+            Assert.True(ObservableWait.Frames(() => error != null));
+            var token = UcManager.Instance.GetMacToken();
+            var choose = typeof(LoginModule.LoginBehaviour).GetMethod("OnLoginMethodChange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Action<string> pass = macKey =>
+            {
+                choose.Invoke(behaviour, new object[] { true, "Edmodo" });
+                var request = new Newtonsoft.Json.Linq.JObject { ["access_token"] = token.AccessToken, ["mac_key"] = macKey, ["server_time"] = "2024-01-01T00:00:00.000 0800", ["user_id"] = token.UserId };
+                var eventData = new Newtonsoft.Json.Linq.JObject { ["passToken"] = true, ["request"] = request };
+                _canvas.GetComponentInChildren<CEF.PelmeTia>(true).OnReceiveCopyData.Invoke(0, new Newtonsoft.Json.Linq.JObject { ["eventData"] = eventData.ToString() }.ToString());
+            };
+
+            pass("wrong");
+            Assert.True(ObservableWait.Frames(() => Find("ToastGroup").activeSelf));
+            pass(token.MacKey);
+            Assert.True(ObservableWait.Frames(() => data != null));
+            Assert.Equal("bob", data.UserInfo.UserName);
+        }
+
         // Job 3: registration by mobile (the text-message code the user centre sent), then the new account signed in with its password.
         [Fact]
         public void RegisteringByMobileSignsTheNewAccountIn()
