@@ -1428,8 +1428,10 @@ namespace HDAvatarEditer{
                     delta.PositiveDeltaVertex[i] = otherOutputVertices[i] - data.InputVertices[i];
                 }
 
-                // The negative pass expects NegativeDeltaVertex to be set; an entry flagged
-                // isModifyBone whose negative map was never loaded keeps it null.
+                // An entry flagged isModifyBone whose negative map was never loaded keeps
+                // NegativeDeltaVertex null and has no negative pass.
+                if (delta.NegativeDeltaVertex == null)
+                    continue;
                 for (int i = 0; i < OuteDeltaVertices.Length; i++)
                 {
                     OuteDeltaVertices[i] = original[i] + delta.NegativeDeltaVertex[i];
@@ -1546,9 +1548,12 @@ namespace HDAvatarEditer{
                     float weiht1 = (curweight > 0.0f) ? curweight : 0.0f;
                     float weight2 = (curweight > 0.0f) ? 0.0f : curweight * (-1.0f);
                     // A zero weight takes the negative branch with weight 0, which resets vertices
-                    // to the cached base.
+                    // to the cached base. An ID with no deltas on that side (a morph, or a map not
+                    // loaded) is passed over.
                     Vector3[] vertex = (curweight > 0.0f) ? idinfo.PositiveDeltaVertex : idinfo.NegativeDeltaVertex;
                     Vector3[] normal = (curweight > 0.0f) ? idinfo.PositiveDeltaNormal : idinfo.NegativeDeltaNormal;
+                    if (vertex == null)
+                        continue;
                     if (curweight > 0.0f)
                     {
                         for (int cou = 0; cou < vertices.Count; cou++)
