@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using MeldeLor.UI.TextEditor;
 using MeldeLor.UI.TextEditor.Interface;
 using RichText.Core;
@@ -161,7 +162,15 @@ namespace Tests.MeldeLor
 
             Assert.Equal("ab", field.Text);
             Assert.Equal("**", field.TextComponent.Text);
+
+            // The editor's OnValidate on a field of a derived class runs once and keeps the content type.
+            var derived = field.gameObject.AddComponent<DerivedField>();
+            derived.contentType = RichInputField.ContentType.Password;
+            typeof(RichInputField).GetMethod("OnValidate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(derived, null);
+            Assert.Equal(RichInputField.ContentType.Password, derived.contentType);
         }
+
+        private class DerivedField : RichInputField { }
 
         [Fact]
         public void TagParserKeepsAStackPerStyleAndShowsUnknownOrMalformedTagsAsText()

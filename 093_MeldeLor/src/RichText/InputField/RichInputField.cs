@@ -1936,7 +1936,7 @@ namespace RichText.InputField
 		protected void OnValidate()
 		{
 			// This method hides, rather than overrides, a base OnValidate. The nearest non-public
-			// instance OnValidate up the hierarchy is found and run on this object.
+			// instance OnValidate above this class is found and run on this object.
 			InvokeEditorOnValidate(this);
 
 			EnforceContentType();
@@ -1955,7 +1955,7 @@ namespace RichText.InputField
 
 		private void InvokeEditorOnValidate(object behaviour)
 		{
-			var classType = behaviour.GetType();
+			var classType = typeof(RichInputField);
 			var baseType = classType.BaseType;
 			while (baseType != null)
 			{
