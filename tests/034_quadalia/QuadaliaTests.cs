@@ -50,6 +50,7 @@ namespace Tests.Quadalia
             Assert.Equal("TOKEN", args.AccessToken);
             Assert.Equal(new Uri(_mmo.Url).Port.ToString(), EbGameSdk.Instance.GetHostConfig().MmoPort);
             Assert.Contains("\"MacKey\":\"KEY\"", EbGameSdk.Instance.GetOriArgs());
+            Assert.Equal("", quadalia.Util.Base64.Decode("not base64!"));
         }
 
         [Fact]

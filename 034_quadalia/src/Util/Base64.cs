@@ -27,9 +27,9 @@ namespace quadalia.Util
         public static string Decode(string encodeStr)
         {
 			var decodeStr = "";
-			var bytes = Convert.FromBase64String(encodeStr);
 			try
 			{
+				var bytes = Convert.FromBase64String(encodeStr);
 				decodeStr = Encoding.UTF8.GetString(bytes);
 			}
 			catch (System.Exception e)
