@@ -124,9 +124,15 @@ public class JsonHelper
             // A JSON null or empty string value returns false.
             if (string.IsNullOrEmpty(jObji.ToString()))
                 return ret;
-            // val is a separate copy of the value; a non-object value makes Parse throw, uncaught.
-            val = JObject.Parse(jObji.ToString());
-            ret = true;
+            // val is a separate copy of the value; a non-object value returns false.
+            try
+            {
+                val = JObject.Parse(jObji.ToString());
+                ret = true;
+            }
+            catch (Exception ex)
+            {
+            }
         }
         return ret;
     }
@@ -148,8 +154,14 @@ public class JsonHelper
             if (string.IsNullOrEmpty(jObji.ToString()))
                 return ret;
             // Same rules as above, but the value must be a JSON array.
-            val = JArray.Parse(jObji.ToString());
-            ret = true;
+            try
+            {
+                val = JArray.Parse(jObji.ToString());
+                ret = true;
+            }
+            catch (Exception ex)
+            {
+            }
         }
         return ret;
     }

@@ -164,6 +164,8 @@ namespace Tests.EventManagerTests
                 Assert.False(JsonHelper.TryGetJObjStrValByKey(obj, "missing", out name));
                 Assert.False(JsonHelper.TryGetJObjIntValByKey(JObject.Parse("{\"n\":1.5}"), "n", out count));
                 Assert.False(JsonHelper.TryGetJObjIntValByKey(JObject.Parse("{\"n\":\"many\"}"), "n", out count));
+                Assert.False(JsonHelper.TryGetJObjByKey(JObject.Parse("{\"n\":5}"), "n", out pos));
+                Assert.False(JsonHelper.TryGetJArrayByKey(JObject.Parse("{\"n\":\"many\"}"), "n", out list));
 
                 JsonHelper.WriteToJsonFile(Path.Combine(folder, "none"), "b.json", obj);
                 Assert.False(File.Exists(Path.Combine(folder, "none", "b.json")));
