@@ -166,6 +166,7 @@ namespace Tests.MeldeLor
             go.GetComponent<CalendarWidget>().OnSelectedDateTime.AddListener(d => picked.Add(d.ToDateTime()));
 
             Assert.Equal("2024年", go.transform.Find("NavigationPanel/YearDropdown/Label").GetComponent<Text>().text);
+            Assert.Equal(new[] { "中文", "English" }, new CalendarLocalization().Languages);
             Assert.Equal("春节", Day(go, 10).transform.Find("Text").GetComponent<Text>().text);
             var eve = Day(go, 9);
             Assert.Equal("除夕", eve.transform.Find("Text").GetComponent<Text>().text);

@@ -94,7 +94,7 @@ namespace MeldeLor.UI.Calendar.Localization
         public void AddPhrase(List<Phrase> phrases)
         {
             // A phrase whose name already exists is skipped, not merged, so its translations are
-            // dropped. This overload does not fill Languages.
+            // dropped. The languages of the phrases added join Languages.
             if (phrases == null || phrases.Count == 0) return;
             if (Phrases == null)
                 Phrases = new List<Phrase>();
@@ -105,6 +105,8 @@ namespace MeldeLor.UI.Calendar.Localization
                 if (p != null) // 已经存在
                     continue;
                 Phrases.Add(phrase);
+                foreach (Translation translation in phrase.Translations)
+                    AddLanguage(translation.Language);
             }
         }
 
