@@ -278,9 +278,9 @@ public class MarkPlayBar
     {
         markContents.Sort();
 
-        // A single row becomes current on its own. With more rows, the current row only changes
-        // through a click or a completion.
-        if (markContents.Count == 1)
+        // Until a click or a completion turns a row on, the earliest row is current; after that
+        // the current row only changes through a click or a completion.
+        if (_currentMarkContent == null || !_currentMarkContent.isOn)
         {
             _currentMarkContent = markContents[0];
         }

@@ -185,6 +185,49 @@ namespace Tests.PlayerShellTests
             Assert.True(ResFactoryTests.Frames(() => PanoramaVideo() != null && State(PanoramaVideo()) == "Play", 20), "the change after the operation did not run");
         }
 
+        // A video's chapter bar, its chapters loaded in any order: progress goes to the earliest row until one is chosen.
+        [Fact]
+        public void TheChapterBarsCurrentRowIsTheEarliestWhateverTheLoadOrder()
+        {
+            string dir = Path.Combine(Application.dataPath, "Resources/Obtaro/Prefabs");
+            Directory.CreateDirectory(dir);
+            // The rows the bar finds by name; a graphic brings its RectTransform.
+            File.WriteAllText(dir + "/MarkPanel.prefab", @"GameObject: MarkPanel
+  Component: UnityEngine.RectTransform
+  GameObject: VideoBackground
+    Component: UnityEngine.RectTransform
+    GameObject: VideoSmallWindow
+      Component: UnityEngine.UI.RawImage
+  GameObject: Mask
+    GameObject: MarkContainer
+      Component: UnityEngine.RectTransform
+  GameObject: Background
+    Component: UnityEngine.RectTransform
+    GameObject: VideoName
+      Component: UnityEngine.UI.Text
+    GameObject: Button
+      Component: UnityEngine.UI.Button
+");
+            File.WriteAllText(dir + "/MarkContent.prefab", @"GameObject: MarkContent
+  Component: UnityEngine.RectTransform
+  GameObject: PlayBtn
+    Component: UnityEngine.UI.Button
+  GameObject: PlayProgress
+    Component: UnityEngine.UI.Image
+    GameObject: Fill
+      Component: UnityEngine.UI.Image
+    GameObject: Text
+      Component: UnityEngine.UI.Text
+  GameObject: ConnectBar
+    Component: UnityEngine.UI.Image
+");
+            var bar = new MarkPlayBar();
+            bar.LoadMarkPanel(new GameObject("Marks", typeof(RectTransform)).GetComponent<RectTransform>());
+            bar.LoadMarkContent(20000, "Second");
+            bar.LoadMarkContent(10000, "First");
+            Assert.Equal(10000, bar.CurrentMarkContent.playTimeNode);
+        }
+
         // Job 3: a video list (its path a folder) plays the folder's first video through 097's panorama node, with the
         // panorama's controls joined to it (the host's Pause reaches it).
         [Fact]
