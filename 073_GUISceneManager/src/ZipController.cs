@@ -11,6 +11,8 @@ namespace GUISceneManager
     {
         internal bool IsLoadPackageFinished = false;
         internal bool IsSavePackageFinished = false;
+        internal bool IsLoadPackageFailed = false;
+        internal bool IsSavePackageFailed = false;
 
         internal event UnZipFinishEvent UnZipPackageEvent;
         internal event CompressFinishEvent CompressPackageEvent;
@@ -23,17 +25,16 @@ namespace GUISceneManager
         // Update is called once per frame
         void Update()
         {
-            // Each flag is cleared when its event fires, always reporting
-            // success.
+            // Each flag is cleared when its event fires, reporting failure when the job threw.
             if(IsLoadPackageFinished && UnZipPackageEvent != null)
             {
                 IsLoadPackageFinished = false;
-                UnZipPackageEvent(true);
+                UnZipPackageEvent(!IsLoadPackageFailed);
             }
             if (IsSavePackageFinished && CompressPackageEvent != null)
             {
                 IsSavePackageFinished = false;
-                CompressPackageEvent(true);
+                CompressPackageEvent(!IsSavePackageFailed);
             }
         }
 

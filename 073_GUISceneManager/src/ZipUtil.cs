@@ -41,9 +41,8 @@ namespace GUISceneManager
             fileData.FileDir = dir;
             fileData.fileName = targetFileName;
 
-            // An exception thrown on this thread is never passed to the caller, and the finished
-            // flag then stays false.
-            Thread th = new Thread(new ParameterizedThreadStart(Compress));
+            // An exception thrown on this thread marks the job failed and finished.
+            Thread th = new Thread(o => { try { Compress(o); } catch (Exception e) { Debug.LogException(e); zipController.IsSavePackageFinished = zipController.IsSavePackageFailed = true; } });
             th.IsBackground = true;
             th.Start(fileData);
         }
@@ -54,7 +53,7 @@ namespace GUISceneManager
             fileData.FileDir = unZipDir;
             fileData.fileName = zipFilePath;
 
-            Thread th = new Thread(new ParameterizedThreadStart(UnZipFile));
+            Thread th = new Thread(o => { try { UnZipFile(o); } catch (Exception e) { Debug.LogException(e); zipController.IsLoadPackageFinished = zipController.IsLoadPackageFailed = true; } });
             th.IsBackground = true;
             th.Start(fileData);
         }

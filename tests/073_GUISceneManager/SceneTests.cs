@@ -307,6 +307,12 @@ namespace Tests.GUISceneManagerTests
             Assert.Same(loaded.Root.transform, first2.Root.RealObject.transform.parent);
             Assert.Equal(new[] { first.SceneID, second.SceneID }.OrderBy(s => s), finished.OrderBy(s => s));
             Assert.False(Directory.Exists(loaded.Directory));
+            // A missing archive, or a folder that cannot be written, ends the job with a failure.
+            bool? unwritable = null, missing = null;
+            loaded.SavePackage(Path.Combine(Folder, "none", "p.zip"), ok => unwritable = ok, p => { });
+            Assert.True(Frames(() => unwritable != null, 5) && unwritable == false, "save failure not reported");
+            loaded.LoadPackage(Path.Combine(Folder, "none.zip"), ok => missing = ok, p => { });
+            Assert.True(Frames(() => missing != null, 5) && missing == false, "load failure not reported");
         }
 
     }
