@@ -247,6 +247,9 @@ namespace Tests.ResTransferTests
 
             _platform.Send("PUT", _platform.ResHost + "/v0.6/assets/" + id, new JObject { ["title"] = "changed" });
             Assert.False(download().IsExistFile);
+            // In a batch, an item whose download id is not its resource id is looked up by its resource id.
+            string batch = Wait<string>(f => DownloadMgr.Instance.DownloadResources(JsonConvert.SerializeObject(new[] { new { Id = "batch-" + id, ResourceId = id, LocalFloder = _dir + "batch/" } }), r => f(r)));
+            Assert.Equal(content, File.ReadAllBytes(JsonConvert.DeserializeObject<List<DownloadResult>>(batch)[0].LocalPath));
 
             // A resource with no usable file is answered with an error, and its queue slot is freed.
             id = Guid.NewGuid().ToString();

@@ -440,8 +440,6 @@ namespace ResTransfer.Download
             }
 
             string strJson = GetJson(downloadInfos);
-            // GetResourceInfos looks resources up by each item's Id, while the matching below
-            // compares ResourceId with ResourceID.
             GetResourceInfos(strJson, (resInfos) =>
             {
                 for (int i = 0; i < resInfos.Count; i++)
@@ -773,7 +771,7 @@ namespace ResTransfer.Download
             List<ResourceInfoData> infos = new List<ResourceInfoData>();
             for (int i = 0; i < downloadInfos.Count; i++)
             {
-                NDRHttpClient.ResourceApi.Instance.GetResourceDetailInfo(downloadInfos[i].Id, (resData) =>
+                NDRHttpClient.ResourceApi.Instance.GetResourceDetailInfo(downloadInfos[i].ResourceId, (resData) =>
                 {
                     infos.Add(resData);
                     if (infos.Count == downloadInfos.Count)
