@@ -131,6 +131,11 @@ namespace Tests.ResClassifyTests
                 Assert.Equal(new[] { "owl", "crow" }, cached.items.Select(r => r.id).OrderByDescending(i => i));
                 ResClassifyComponent.Instance.ResClassifyCacheClear();
                 Assert.Empty(ObservableWait.Await(ResClassifyMgr.Instance.GetFrontCategoryList(Books("birds"))).items);
+                // A batch of new resources reaches the database, a row for each format of a resource.
+                Func<string, ResTable.TbResource> format = f => new ResTable.TbResource { ResId = "fmt", FormatType = f, TagId = "t1", DimensionId = "d", Name = "n" };
+                Func<string, string> stored = f => SqliteClient.SqlServer.Instance.Select().Where("res_id='fmt' and format_type='" + f + "'").DoRead<ResTable.TbResource>().Select(r => r.TagId).FirstOrDefault();
+                ResCache.FrontCategoryCacheMgr.Instance.CreateResources(new[] { format("pdf"), format("epub") }.ToList());
+                Assert.True(ObservableWait.Frames(() => stored("pdf") == "t1" && stored("epub") == "t1"));
             }
             finally
             {

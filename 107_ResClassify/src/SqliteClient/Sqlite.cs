@@ -510,7 +510,10 @@ namespace SqliteClient
                     sb.Append(c);
                 }
             }
-            parts.Add(sb.ToString());
+            if (sb.Length > 0)
+            {
+                parts.Add(sb.ToString());
+            }
             return parts.ToArray();
         }
 
