@@ -136,6 +136,10 @@ namespace Tests.ResClassifyTests
                 Func<string, string> stored = f => SqliteClient.SqlServer.Instance.Select().Where("res_id='fmt' and format_type='" + f + "'").DoRead<ResTable.TbResource>().Select(r => r.TagId).FirstOrDefault();
                 ResCache.FrontCategoryCacheMgr.Instance.CreateResources(new[] { format("pdf"), format("epub") }.ToList());
                 Assert.True(ObservableWait.Frames(() => stored("pdf") == "t1" && stored("epub") == "t1"));
+                // A tag added to one format's row leaves the other format's row as it was.
+                ResCache.FrontCategoryCacheMgr.Instance.CreateResources(new[] { format("pdf") }.Select(r => { r.TagId = "t2"; return r; }).ToList());
+                Assert.True(ObservableWait.Frames(() => stored("pdf") == "t1,t2"));
+                Assert.Equal("t1", stored("epub"));
             }
             finally
             {

@@ -241,13 +241,14 @@ namespace ResCache
                     }
 
                     // On an append, the incoming object replaces the cached one so memory holds
-                    // the merged lists. The row update matches on res_id alone.
+                    // the merged lists. The row update matches on res_id and format_type, as the
+                    // cache lookup does.
                     if (IsUpdate)
                     {
                         cacheAllResources.Remove(cacheItem);
                         // 添加到返回资源集合里
                         cacheAllResources.Add(resourceItem);
-                        SqliteClient.SqlServer.Instance.Update<TbResource>().SetParamValue($"tag_id='{Escape(resourceItem.TagId)}', dimension_id ='{Escape(resourceItem.DimensionId)}'").Where($"res_id='{Escape(resourceItem.ResId)}'").DoCommandAsync();
+                        SqliteClient.SqlServer.Instance.Update<TbResource>().SetParamValue($"tag_id='{Escape(resourceItem.TagId)}', dimension_id ='{Escape(resourceItem.DimensionId)}'").Where($"res_id='{Escape(resourceItem.ResId)}' and format_type='{Escape(resourceItem.FormatType)}'").DoCommandAsync();
                         // 更新数据库
                     }
 
