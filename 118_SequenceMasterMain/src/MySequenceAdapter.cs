@@ -27,8 +27,8 @@ public class MySequenceAdapter : SequenceAdapter
         GarreLor.ResFactory.Instance.
             GetAssetFile(guid, (data) =>
             {
-                // A failed asset-file fetch never invokes LoadFinish, so a caller waiting on it
-                // gets no signal.
+                // A failed asset-file fetch calls LoadFinish with null, so a caller waiting on it
+                // still gets its signal.
                 if (string.IsNullOrEmpty(data.Error))
                 {
                     GarreLor.ResFactory.Instance.
@@ -40,6 +40,10 @@ public class MySequenceAdapter : SequenceAdapter
                                 LoadFinish(ret);
                             }
                         }, null, false, "");
+                }
+                else if (LoadFinish != null)
+                {
+                    LoadFinish(null);
                 }
             }, (progress) =>
             {
@@ -68,6 +72,10 @@ public class MySequenceAdapter : SequenceAdapter
                                 LoadFinish(ret);
                             }
                         }, null, false, GarreLor.FileCategory.Animation.ToString());
+                }
+                else if (LoadFinish != null)
+                {
+                    LoadFinish(null);
                 }
             }, null, false, GarreLor.FileCategory.Animation.ToString());
 

@@ -83,6 +83,18 @@ namespace Tests.SequenceMasterMainTests
             Assert.True(adapter.RemoveObjectBindAgent(go, "lamp-guid"));
             Assert.Null(AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(go));
         }
+
+        // A clip or sound whose file cannot be fetched still ends its load, with nothing, so its key does not wait.
+        [Fact]
+        public void AFailedFetchStillFinishesTheLoad()
+        {
+            OfflineResources();
+            var adapter = new MySequenceAdapter();
+            int calls = 0;
+            adapter.GetAnimationResourceByGuid(Guid.NewGuid().ToString(), "Animation", o => { Assert.Null(o); calls++; });
+            adapter.GetAudioResourceByGuid(Guid.NewGuid().ToString(), "Audio", o => { Assert.Null(o); calls++; });
+            Assert.Equal(2, calls);
+        }
     }
 
     public class SequenceMasterMainTests : IDisposable
