@@ -1715,12 +1715,17 @@ namespace LoginModule
             if (!string.IsNullOrEmpty(www.error) || string.IsNullOrEmpty(www.text))
             {
                 Debug.LogError("GetFacebookToken error :" + www.error ?? "");
+                delLoginResult(new InnerLoginResult(www.error));
                 yield break;
             }
             var data = LitJson.JsonMapper.ToObject(www.text);
             if (data.ContainsKey("access_token"))
             {
                 StartCoroutine(GetFacebookUser(data["access_token"].AsString, delLoginResult));
+            }
+            else
+            {
+                delLoginResult(new InnerLoginResult(www.text));
             }
         }
 
@@ -1751,6 +1756,10 @@ namespace LoginModule
                         delLoginResult(new InnerLoginResult(ucUser));
                     }
                 );
+            }
+            else
+            {
+                delLoginResult(new InnerLoginResult(www.text));
             }
         }
 

@@ -126,6 +126,16 @@ namespace Tests.LoginModuleTests
             Assert.Equal("bob", data.UserInfo.UserName);
         }
 
+        // Facebook's page hands back its code; a token request that fails (here no connection) ends with a toast.
+        [Fact]
+        public void FacebookSignInShowsAFailedTokenRequest()
+        {
+            var behaviour = Open(d => { });
+            typeof(LoginModule.LoginBehaviour).GetMethod("OnLoginMethodChange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(behaviour, new object[] { true, "Facebook" });
+            _canvas.GetComponentInChildren<CEF.PelmeTia>(true).OnUrlResponse.Invoke(new CEF.UrlResponse(null, true, CEF.ResponseAct.UrlChange, "{\"eventData\":\"https://cb.invalid/facebook?code=abc\"}"));
+            Assert.True(ObservableWait.Frames(() => Find("ToastGroup").activeSelf));
+        }
+
         // Job 3: registration by mobile (the text-message code the user centre sent), then the new account signed in with its password.
         [Fact]
         public void RegisteringByMobileSignsTheNewAccountIn()
