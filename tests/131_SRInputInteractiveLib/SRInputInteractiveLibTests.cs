@@ -466,6 +466,33 @@ namespace Tests.SRInputInteractiveLibTests
             Assert.True(cam.position.x - start.x < -0.01f, "A moved " + (cam.position - start));
         }
 
+        // Job 3 (self rotate): under self control the camera pitches on its vertical rotate axis (up arrow) by speed times frame time,
+        // as far with the view limit off as with it on (well inside the limit).
+        [Fact]
+        public void SelfControlPitchesAlikeWithOrWithoutTheViewLimit()
+        {
+            int id;
+            var control = SRPerformanceFacade.CreatePerformance<ISRCameraControl>(new GameObject("CameraControl"), "", out id);
+            Assert.True(control.SetControlObject(SRVLInputManager.deviceMainInput));
+            control.EnableRotate = true;
+            control.EnableSelfControl = true;
+            Assert.True(control.SetVRotateAxis("Orbit Y"));
+            Transform cam = SRVLInputManager.deviceMainInput.CameraGameObject.transform;
+            var pitches = new List<float>();
+            foreach (bool limit in new[] { true, false })
+            {
+                control.EnableLimitView = limit;
+                float start = cam.eulerAngles.x;
+                Input.SimulateKey(KeyCode.UpArrow, true);
+                Frames(6);
+                Input.SimulateKey(KeyCode.UpArrow, false);
+                Frames(2);
+                pitches.Add(Mathf.DeltaAngle(start, cam.eulerAngles.x));
+            }
+            Assert.True(pitches[0] > 0.01f, "limited pitch " + pitches[0]);
+            Assert.Equal(pitches[0], pitches[1], 3);
+        }
+
         // Job 3 (bind): on the VR platform the camera control agent, given a camera object, controls the device input that
         // takes that camera.
         [Fact]

@@ -648,7 +648,7 @@ namespace SRInputInteractiveLib
                     );
 
                     //绕局部x轴旋转
-                    cameraobj.transform.Rotate(Vector3.right, Agent.vRotateSpeed * yz);//垂直轴无限
+                    cameraobj.transform.Rotate(Vector3.right, Agent.vRotateSpeed * yz * Time.deltaTime);//垂直轴无限
                 }
                  
 
