@@ -186,6 +186,24 @@ namespace Tests.TerrainEditPluginTests
             Assert.Equal("grass", texture(-30));
         }
 
+        // A rule configuration becomes a biome whose soil features take their soils' textures and whose plant
+        // features take their plants' decorations, with the plants' noise settings.
+        [Fact]
+        public void ARuleConfigurationConvertsToABiomeWithItsLinks()
+        {
+            Directory.CreateDirectory(_folder);
+            string file = Path.Combine(_folder, "rules.json");
+            File.WriteAllText(file, "{ \"SoilList\": [{ \"SoilCode\": \"s1\", \"TextureName\": \"grass\" }, { \"SoilCode\": \"s2\", \"TextureName\": \"rock\" }],"
+                + " \"VegetationList\": [{ \"VegetationCode\": \"v1\", \"DecorationName\": \"pine\", \"Persistence\": 0.3, \"Lacunarity\": 3 }],"
+                + " \"RuleList\": [{ \"RuleName\": \"r\", \"SoilCodes\": [\"s2\", \"s1\"], \"VegetationCodes\": [\"v1\"] }] }");
+            var converted = TerrainEditPlugin.AutoCreateTerrain.AutoCreateTerrainParams.CreateWithFile(file + ".none");
+            converted.NewFileThansformToOld(file);
+            var features = converted.Biomes.Single().TerrainFeaturesList;
+            Assert.Equal(new[] { 0, 1 }, features.Take(2).Select(f => f.TextureParamsIndexList.Single()));
+            Assert.All(features.Take(2), f => Assert.Equal(1f, f.TextureProportionValueList.Single()));
+            Assert.Equal(0, features[2].DecorationParamsIndexList.Single());
+        }
+
         private class Runner : MonoBehaviour { }
     }
 }

@@ -1130,6 +1130,9 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                     textureList.Add(textureParams);
 
                     TerrainFeatures terrainFeatures = new TerrainFeatures($"地形特征{j}", soil.MinElevation, soil.MaxElevation, soil.MinRatio1, soil.MaxRatio1, soil.MinRatio2, soil.MaxRatio2, null, 0.5f, 1, TextureRenderType.RandomDistribute);
+                    // The soil's feature takes the soil's texture, made at the same index, whole.
+                    terrainFeatures.TextureParamsIndexList.Add(j);
+                    terrainFeatures.TextureProportionValueList.Add(1.0f);
 
                     featureList.Add(terrainFeatures);
 
@@ -1146,8 +1149,9 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                     decorationList.Add(decorationParams);
                     // Vegetation features are numbered after the soil features. For example, 3
                     // soils give feature names ending 0–2, and 2 plants give names ending 3 and 4.
-                    // No texture or decoration index links are set here.
+                    // Each links the decoration made from its plant, at the same index.
                     TerrainFeatures terrainFeatures = new TerrainFeatures($"地形特征{featureCount + j}", vegetation.MinElevation, vegetation.MaxElevation, vegetation.MinRatio1, vegetation.MaxRatio1, vegetation.MinRatio2, vegetation.MaxRatio2, null, 0.5f, 1, TextureRenderType.RandomDistribute);
+                    terrainFeatures.DecorationParamsIndexList.Add(j);
 
                     featureList.Add(terrainFeatures);
                 }
