@@ -149,10 +149,13 @@ namespace VoxTerrainLogic
                     }
                     else
                     {
-                        // A normal undo drops any buffered branching command, so from then on only
-                        // the redo stack drives Redo.
+                        // A normal undo moves any buffered branching command onto the redo stack in
+                        // place of the old branch, so Redo replays it after this one; from then on
+                        // only the redo stack drives Redo.
                         if (m_commandBuffer != null)
                         {
+                            _Redocommands.Clear();
+                            PushRedoCommand(m_commandBuffer);
                             m_commandBuffer = null;
                         }
                         PushRedoCommand(command);

@@ -199,6 +199,11 @@ namespace Tests.VoxTerrainLogicTests
             UndoRedo.singleton.Undo(1);
             Assert.Equal(new[] { "undo b", "undo c" }, Step.Log);
             Assert.Same(b, UndoRedo.singleton.redoCommands.Single());
+
+            // Undoing past the branch and redoing comes back to the newer edit, not the old branch.
+            UndoRedo.singleton.Undo(1);
+            UndoRedo.singleton.Redo(3);
+            Assert.Equal(new[] { "undo b", "undo c", "undo a", "do a", "do c" }, Step.Log);
         }
 
         // A further edit after the new edit was undone replaces it: Redo does not replay the undone edit.
