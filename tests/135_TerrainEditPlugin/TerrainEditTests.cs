@@ -202,6 +202,21 @@ namespace Tests.TerrainEditPluginTests
             Assert.Equal(new[] { 0, 1 }, features.Take(2).Select(f => f.TextureParamsIndexList.Single()));
             Assert.All(features.Take(2), f => Assert.Equal(1f, f.TextureProportionValueList.Single()));
             Assert.Equal(0, features[2].DecorationParamsIndexList.Single());
+            var pine = converted.Biomes.Single().DecorationParamsList.Single();
+            Assert.Equal(new[] { 0.3f, 3f }, new[] { pine.Persistence, pine.Lacunarity });
+        }
+
+        // A biome file, old layout or versioned, gives its decorations the noise settings it holds.
+        [Fact]
+        public void ABiomeFileKeepsItsDecorationsNoiseSettings()
+        {
+            string biomes = "\"biomeList\": [{ \"biomeName\": \"b\", \"decorationParamsList\": [{ \"decorationName\": \"pine\", \"jsonGuid\": \"p\", \"minScale\": 1,"
+                + " \"maxScale\": 1, \"parallelToHitNormal\": false, \"density\": 1, \"threshold\": 0, \"seed\": 1, \"persistence\": 0.3, \"lacunarity\": 3 }] }]";
+            foreach (string json in new[] { "{ " + biomes + " }", "{ \"terrainVersion\": \"1.0\", " + biomes + " }" })
+            {
+                var pine = TerrainEditPlugin.AutoCreateTerrain.AutoCreateTerrainParams.CreateWithString(json).Biomes.Single().DecorationParamsList.Single();
+                Assert.Equal(new[] { 0.3f, 3f }, new[] { pine.Persistence, pine.Lacunarity });
+            }
         }
 
         private class Runner : MonoBehaviour { }

@@ -277,7 +277,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 }
 
                                 var decorationParams = new DecorationParams(decorationName, jsonGuid, minScale, maxScale,
-                                    parallelToHitNormal, density, toward, threshold, seed, octaves, isGPU);
+                                    parallelToHitNormal, density, toward, threshold, seed, octaves, isGPU) { Persistence = persistence, Lacunarity = lacunarity };
                                 biome.DecorationParamsList.Add(decorationParams);
 
                                 if (decorationParamsJsonData.ContainsKey("terrainFeaturesIndexes"))
@@ -653,7 +653,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                                 }
 
                                 var decorationParams = new DecorationParams(decorationName, jsonGuid, minScale, maxScale,
-                                    parallelToHitNormal, density, toward, threshold, seed, octaves, isGPU);
+                                    parallelToHitNormal, density, toward, threshold, seed, octaves, isGPU) { Persistence = persistence, Lacunarity = lacunarity };
 
                                 biome.DecorationParamsList.Add(decorationParams);
                             }
@@ -1144,7 +1144,7 @@ namespace TerrainEditPlugin.AutoCreateTerrain
                 {
                     AutoCreatedTerrainDataNew.Vegetation vegetation = config.VegetationDict[vegetationCodes[j]];
                     DecorationParams decorationParams = new DecorationParams(vegetation.DecorationName, vegetation.DecorationJsonGuid, vegetation.MinScale, vegetation.MaxScale,
-                        vegetation.ParallelToHitNormal, vegetation.Density, StringToBindToward(vegetation.Orientation), vegetation.Threshold, vegetation.Seed, vegetation.Octaves, false);
+                        vegetation.ParallelToHitNormal, vegetation.Density, StringToBindToward(vegetation.Orientation), vegetation.Threshold, vegetation.Seed, vegetation.Octaves, false) { Persistence = vegetation.Persistence, Lacunarity = vegetation.Lacunarity };
                     //装饰物参数
                     decorationList.Add(decorationParams);
                     // Vegetation features are numbered after the soil features. For example, 3
