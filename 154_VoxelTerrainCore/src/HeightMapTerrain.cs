@@ -480,9 +480,9 @@ namespace VoxelTerrainCore
                             eastLod = areaEast.GetPreLodType();
                         }
 
-                        // An area is rebuilt only when its edge levels changed, which keeps the
-                        // per-frame call cheap when the view stays still.
-                        if (area.CheckIsNeedUpdate(northLod, southLod, westLod, eastLod))
+                        // An area is rebuilt only when its edge levels changed (which keeps the
+                        // per-frame call cheap when the view stays still) or when all are asked for.
+                        if (isAllUpdate || area.CheckIsNeedUpdate(northLod, southLod, westLod, eastLod))
                         {
                             area.SetBoundLodType(northLod, southLod, westLod, eastLod);
                             area.ShowArea(IsUseAllCollider);
@@ -1678,9 +1678,7 @@ namespace VoxelTerrainCore
         internal override void SetUseAllCollider(bool flag)
         {
             IsUseAllCollider = flag;
-            // The second argument is not read by ProcessImmediately. Only areas whose edge levels
-            // changed are rebuilt, so those are the ones that pick up the new collider setting
-            // right away.
+            // Every area in range is rebuilt, so all pick up the new collider setting right away.
             ProcessImmediately(false, true);
         }
     }

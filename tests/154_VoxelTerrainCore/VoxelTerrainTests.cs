@@ -118,6 +118,19 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.Contains(new Vector3i(11, 6, 10), water._area);
         }
 
+        // Turning on all colliders gives every shown area of a height-map terrain its collider at once, the view unmoved.
+        [Fact]
+        public void TurningOnAllCollidersReachesEveryHeightMapArea()
+        {
+            var heights = TerrainMgr.Instance.CreateTerrain(new TerraSetInfo { TerraSize = new Vector3(64, 16, 64), terrainType = TerrainType.HeightMap_Terrain });
+            var areas = heights.GetComponentsInChildren<MeshFilter>().Where(f => f.name.StartsWith("HeightMapArea")).ToList();
+            Assert.NotEmpty(areas);
+            Assert.All(areas, a => Assert.Null(a.GetComponent<MeshCollider>()));
+            TerrainMgr.Instance.SetUseAllCollider(true);
+            TerrainMgr.Instance.IsUseAllCollider = false;
+            Assert.All(areas, a => Assert.NotNull(a.GetComponent<MeshCollider>()));
+        }
+
         // Job 5: the cloud resources of a category are browsed a page at a time; only released ones are listed, and a page
         // of one still reaches each released resource behind unreleased ones.
         [Fact]
