@@ -56,8 +56,11 @@ namespace Tests.RalvoRo
             var objects = LabModelInstance.Instance.sceneModelInstance.equipObjectModelInstance.GetAllEquipObjectInstance().Values.ToList();
             Assert.Equal(new[] { 1001 }, objects.Select(o => o.LabObjectType));
             Assert.Equal(false, LabModelInstance.Instance.settingModelInstance.GetValue("XianShiDuShu"));
-            // The save time is kept in its sortable form (e.g. 2024-05-01T14:30:00), as GetJson wrote it.
+            // The creation time is kept in its sortable form (e.g. 2024-05-01T14:30:00), as GetJson wrote it.
             Assert.Matches(@"^\d{4}-\d{2}-\d{2}T\d{2}:\d{2}:\d{2}$", LabModelInstance.Instance.data.createTime);
+            // Saving the opened lab again keeps its creation time.
+            LabModelInstance.Instance.data.createTime = "2020-01-02T03:04:05";
+            Assert.Contains("\"createTime\":\"2020-01-02T03:04:05\"", LabModelInstance.Instance.GetJson());
             // A lab file that is not there fails to open, rather than reopening the lab unpacked before.
             Assert.False(RaldeDor.LoadLabDataFromZip(Path.Combine(temp, "missing.raldedor")));
         }

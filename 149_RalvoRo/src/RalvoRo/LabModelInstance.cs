@@ -82,11 +82,8 @@ namespace RalvoRo
 
             if (string.IsNullOrEmpty(data.createTime))
             {
-                data.createTime = DateTime.Now.ToShortDateString();
+                data.createTime = DateTime.Now.ToString("s");
             }
-            // This overwrite always wins, so createTime ends up as the current local time in
-            // sortable form, e.g. 2024-05-01T14:30:00.
-            data.createTime = DateTime.Now.ToString("s");
     
             var srcVersion = "2.0.0";
             var dstVersion = "2.0.0";
