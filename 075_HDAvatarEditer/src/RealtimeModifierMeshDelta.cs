@@ -1547,9 +1547,9 @@ namespace HDAvatarEditer{
                     float curweight = GetDeltaWeight(idinfo.DeltaIDName);
                     float weiht1 = (curweight > 0.0f) ? curweight : 0.0f;
                     float weight2 = (curweight > 0.0f) ? 0.0f : curweight * (-1.0f);
-                    // A zero weight takes the negative branch with weight 0, which resets vertices
-                    // to the cached base. An ID with no deltas on that side (a morph, or a map not
-                    // loaded) is passed over.
+                    // A zero weight takes the negative branch with weight 0, which adds nothing.
+                    // An ID with no deltas on that side (a morph, or a map not loaded) is passed
+                    // over.
                     Vector3[] vertex = (curweight > 0.0f) ? idinfo.PositiveDeltaVertex : idinfo.NegativeDeltaVertex;
                     Vector3[] normal = (curweight > 0.0f) ? idinfo.PositiveDeltaNormal : idinfo.NegativeDeltaNormal;
                     if (vertex == null)
@@ -1558,13 +1558,11 @@ namespace HDAvatarEditer{
                     {
                         for (int cou = 0; cou < vertices.Count; cou++)
                         {
-                            // Each ID rewrites from the cached base rather than adding to the
-                            // running result, so with several IDs only the last one's offset shows
-                            // in the mesh.
-                            vertices[cou] = Cache.Value.InputVertices[cou] + weiht1 * vertex[cou];
+                            // Each ID adds to the running result, so several IDs' offsets sum.
+                            vertices[cou] = vertices[cou] + weiht1 * vertex[cou];
                             if (normal != null)
                             {
-                                normals[cou] = Cache.Value.InputNormals[cou] + normal[cou] * weiht1;
+                                normals[cou] = normals[cou] + normal[cou] * weiht1;
                             }
                         }
 
@@ -1573,10 +1571,10 @@ namespace HDAvatarEditer{
                     {
                         for (int cou = 0; cou < vertices.Count; cou++)
                         {
-                            vertices[cou] = Cache.Value.InputVertices[cou] + weight2 * vertex[cou];
+                            vertices[cou] = vertices[cou] + weight2 * vertex[cou];
                             if (normal != null)
                             {
-                                normals[cou] = Cache.Value.InputNormals[cou] + normal[cou] * weight2;
+                                normals[cou] = normals[cou] + normal[cou] * weight2;
                             }
                         }
                     }

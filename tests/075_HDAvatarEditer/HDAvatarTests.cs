@@ -284,32 +284,36 @@ namespace Tests.HDAvatar
             Assert.Equal(0.5f, role.CharacterSerializedata.Modifierdatalist.OfType<ModifierDataMorph>().Single().ChannelValue);
         }
 
-        // A body whose displacement map moves bones (its vertices written from the map's deltas) and that takes a morph too:
-        // the map moves the vertices by its weight, the morph (a blend shape) is passed over, and so is the map's missing thin side.
+        // A body whose displacement maps move bones (its vertices written from the maps' deltas) and that takes a morph too:
+        // each map moves the vertices by its weight, the offsets summing, the morph (a blend shape) is passed over, and so is
+        // the maps' missing thin side.
         [Fact]
         public void ABoneMovingMapReshapesAPartWithAMorph()
         {
             string style = Style(true);
             var role = Load(PublishSample(_platform, style: style));
-            HDModuleHandle.ResMgr.GetRoleStyle(style).SetRoleConfig(role.RolePhysique, new DEFORMATIONCONFIG { AllDmapConfig = { new DmapInfo { DmapID = "7" } } });
+            HDModuleHandle.ResMgr.GetRoleStyle(style).SetRoleConfig(role.RolePhysique, new DEFORMATIONCONFIG { AllDmapConfig = { new DmapInfo { DmapID = "7" }, new DmapInfo { DmapID = "8" } } });
             var body = role.AvatarRole.GetSkinModelByType("Body", 0).GetComponent<SkinnedMeshRenderer>();
             var start = body.sharedMesh.vertices;
-            var map = new DMapLoadResult("7", 0f, "7_1");
-            map.DmapInfos.Add(new DmapVerticesInfo { BodyName = "Body_Woman", BodypartCate = "Body", vertices = Enumerable.Repeat(Vector3.right, 4).ToArray() });
-            map.AdjustBonesInDmap.Add(new ModifierDataAdjustBone { BoneName = "Spine" });
-            role.Data.DMapDatas.UpdateData(map);
+            foreach (var id in new[] { "7", "8" })
+            {
+                var map = new DMapLoadResult(id, 0f, id + "_1");
+                map.DmapInfos.Add(new DmapVerticesInfo { BodyName = "Body_Woman", BodypartCate = "Body", vertices = Enumerable.Repeat(id == "7" ? Vector3.right : Vector3.forward, 4).ToArray() });
+                map.AdjustBonesInDmap.Add(new ModifierDataAdjustBone { BoneName = "Spine" });
+                role.Data.DMapDatas.UpdateData(map);
+            }
             role.Data.MorphDatas.UpdateData(new LoadedMorphData { Name = "Fat", PartName = "Body", BSInfo = new MorphBSInfo { deltVerts = Enumerable.Repeat(Vector3.up, 4).ToArray(), deltNormals = new Vector3[4], deltTangents = new Vector3[4] } });
             var manager = new RealtimeModifierManager(role);
             Func<float, RealtimeModifierManager.ModifyUnifiedData> edit = w => new RealtimeModifierManager.ModifyUnifiedData
             {
-                MeshDelta = new List<RealtimeModifyUnified.ModifiedMeshDeltaData> { new RealtimeModifyUnified.ModifiedMeshDeltaData { MeshDeltaID = "7", Weight = w }, new RealtimeModifyUnified.ModifiedMeshDeltaData { MeshDeltaID = "Fat", Weight = w } }
+                MeshDelta = new List<RealtimeModifyUnified.ModifiedMeshDeltaData> { new RealtimeModifyUnified.ModifiedMeshDeltaData { MeshDeltaID = "7", Weight = w }, new RealtimeModifyUnified.ModifiedMeshDeltaData { MeshDeltaID = "8", Weight = w }, new RealtimeModifyUnified.ModifiedMeshDeltaData { MeshDeltaID = "Fat", Weight = w } }
             };
 
             manager.BeginUnified(edit(0));
             manager.ModifyUnified(edit(0.5f));
             ResFactoryTests.Frames(() => body.sharedMesh.vertices[0] != start[0], 3);
 
-            Assert.Equal(start.Select(v => v + new Vector3(0.5f, 0, 0)), body.sharedMesh.vertices);
+            Assert.Equal(start.Select(v => v + new Vector3(0.5f, 0, 0.5f)), body.sharedMesh.vertices);
         }
 
         // Job 4: the part ids of a description, each once, in the order first named.
