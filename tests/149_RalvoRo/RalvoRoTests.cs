@@ -75,6 +75,26 @@ namespace Tests.RalvoRo
             Assert.Equal(3, LabModelInstance.Instance.sceneModelInstance.ID);
         }
 
+        // An old lab's text box, anchored at its parent's corner, is put back where it was saved.
+        [Fact]
+        public void OldLabElementIsRestoredWhereItWasSaved()
+        {
+            var parent = (RectTransform)new GameObject("Panel", typeof(RectTransform)).transform;
+            parent.sizeDelta = new Vector2(200, 100);
+            var saved = (RectTransform)new GameObject("Text", typeof(RectTransform)).transform;
+            saved.SetParent(parent, false);
+            saved.anchorMin = saved.anchorMax = Vector2.zero;
+            saved.anchoredPosition = new Vector2(10, 20);
+            var info = new OldLabData.Transform2DInfo();
+            info.SetTransform2D(saved);
+
+            var restored = (RectTransform)new GameObject("Text", typeof(RectTransform)).transform;
+            restored.SetParent(parent, false);
+            info.ResetTransformInfo(restored);
+            Assert.Equal(saved.localPosition, restored.localPosition);
+            Assert.Equal(new Vector2(10, 20), restored.anchoredPosition);
+        }
+
         [Theory]
         [InlineData("2.0.0", "2.0.0", true)]
         [InlineData("2.0.0", "2.0", true)]

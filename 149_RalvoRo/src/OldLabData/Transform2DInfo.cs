@@ -53,8 +53,8 @@ namespace OldLabData
         }
 
         /// <summary>
-        /// Anchors and pivot are set before position, since anchoredPosition is measured against
-        /// them.
+        /// Anchors and pivot are set before position, since the local position is turned into an
+        /// anchored position against them.
         /// </summary>
         public void ResetTransformInfo(RectTransform trans)
         {
@@ -63,8 +63,6 @@ namespace OldLabData
             trans.pivot = GetPivot();
 
             trans.localPosition = transInfo.GetPos();
-            // Overwrites the x and y just set by localPosition; only z is kept from that step.
-            trans.anchoredPosition = new Vector2(transInfo.PositionX, transInfo.PositionY);
             trans.localScale = transInfo.GetScale();
             trans.localRotation = transInfo.GetRotation();
             // Size is set last, after anchors, since sizeDelta is relative to the anchor
