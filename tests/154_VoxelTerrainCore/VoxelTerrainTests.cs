@@ -118,7 +118,7 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.Contains(new Vector3i(11, 6, 10), water._area);
         }
 
-        // Turning on all colliders gives every shown area of a height-map terrain its collider at once, the view unmoved.
+        // Turning all colliders on or off reaches every shown area of a height-map terrain at once, the view unmoved.
         [Fact]
         public void TurningOnAllCollidersReachesEveryHeightMapArea()
         {
@@ -127,8 +127,13 @@ namespace Tests.VoxelTerrainCoreTests
             Assert.NotEmpty(areas);
             Assert.All(areas, a => Assert.Null(a.GetComponent<MeshCollider>()));
             TerrainMgr.Instance.SetUseAllCollider(true);
-            TerrainMgr.Instance.IsUseAllCollider = false;
             Assert.All(areas, a => Assert.NotNull(a.GetComponent<MeshCollider>()));
+            // A rebuilt area's collider takes the new mesh; turning colliders off removes them.
+            TerrainMgr.Instance.SetUseAllCollider(true);
+            Assert.All(areas, a => Assert.Same(a.sharedMesh, a.GetComponent<MeshCollider>().sharedMesh));
+            TerrainMgr.Instance.SetUseAllCollider(false);
+            PlayerLoopRunner.RunFrame();
+            Assert.All(areas, a => Assert.Null(a.GetComponent<MeshCollider>()));
         }
 
         // Job 5: the cloud resources of a category are browsed a page at a time; only released ones are listed, and a page

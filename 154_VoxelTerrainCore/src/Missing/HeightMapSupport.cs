@@ -76,7 +76,9 @@ namespace VoxelTerrainCore
             mesh.SetVertices(vertices);
             mesh.SetTriangles(indices, 0);
             obj.GetComponent<MeshFilter>().sharedMesh = mesh;
-            if (useCollider && obj.GetComponent<MeshCollider>() == null) obj.AddComponent<MeshCollider>().sharedMesh = mesh;
+            var meshCollider = obj.GetComponent<MeshCollider>();
+            if (useCollider) (meshCollider != null ? meshCollider : obj.AddComponent<MeshCollider>()).sharedMesh = mesh;
+            else if (meshCollider != null) UnityEngine.Object.Destroy(meshCollider);
             obj.SetActive(true);
             m_isEdited = false;
         }
